@@ -1,0 +1,22 @@
+using System.Web;
+using System.Data.SqlClient;
+using BelleRia.Base;
+using System.Data;
+
+namespace ServiceLib.CallCenter
+{
+    public class SR_ProductConsult
+    {
+        /// <summary>
+        /// The condition is parsed by PublicFunction.Str2HashTable, and each key becomes a
+        /// parameter of BPM_SearchProductConsult.
+        /// </summary>
+        public DataTable Search(string conditon)
+        {
+            ParameterList parameList = PublicFunction.Hashtable2Pl(PublicFunction.Str2HashTable(conditon));
+            DataTable resultDt = new DataTable();
+            ReturnCode _RC = DataSource.RunProc("BPM_SearchProductConsult", parameList, resultDt);
+            return resultDt;
+        }
+    }
+}

@@ -1,0 +1,11 @@
+namespace WyglClass.IyfwyDataServiceCenter {
+    
+    [System.CodeDom.Compiler.GeneratedCodeAttribute("System.ServiceModel", "4.0.0.0")]
+    [System.ServiceModel.ServiceContractAttribute(Namespace="http://transe.itf.nc/IyfwyDataServiceCenter", ConfigurationName="IyfwyDataServiceCenter.IyfwyDataServiceCenterPortType")]
+    public interface IyfwyDataServiceCenterPortType {
+        
+        [System.ServiceModel.OperationContractAttribute(Action="urn:getData", ReplyAction="urn:getDataResponse")]
+        [return: System.ServiceModel.MessageParameterAttribute(Name="return")]
+        getDataResponse getData(getDataRequest request);
+    }
+}

@@ -1,0 +1,11 @@
+namespace WyglClass.IyfwyDataVoucher {
+    
+    [System.CodeDom.Compiler.GeneratedCodeAttribute("System.ServiceModel", "4.0.0.0")]
+    [System.ServiceModel.ServiceContractAttribute(Namespace="http://transe.itf.nc/IyfwyDataVoucher", ConfigurationName="IyfwyDataVoucher.IyfwyDataVoucherPortType")]
+    public interface IyfwyDataVoucherPortType {
+        
+        [System.ServiceModel.OperationContractAttribute(Action="urn:getData", ReplyAction="urn:getDataResponse")]
+        [return: System.ServiceModel.MessageParameterAttribute(Name="return")]
+        getDataResponse getData(getDataRequest request);
+    }
+}

@@ -1,0 +1,16 @@
+using System;
+using System.Web;
+using System.Web.UI;
+using System.Web.UI.HtmlControls;
+
+namespace WebRoot.CrmManagement.MessageGroup
+{
+    public class MessageIndex_New : BasePage
+    {
+        protected string MessageStatus;
+        protected void Page_Load(object sender, EventArgs e)
+        {
+            MessageStatus = Request.QueryString["MessageStatus"];
+        }
+    }
+}

@@ -1,0 +1,15 @@
+namespace WebRoot.CrmManagement.RepairManagement
+{
+    public partial class RepairAssignJobReviewList
+    {
+        protected global::System.Web.UI.HtmlControls.HtmlForm form1;
+        protected global::System.Web.UI.HtmlControls.HtmlInputButton btnSearch;
+        protected global::System.Web.UI.HtmlControls.HtmlInputButton btnCheck;
+        protected global::System.Web.UI.HtmlControls.HtmlInputHidden PrecinctFlag;
+        protected global::System.Web.UI.WebControls.TextBox hdnPrecinctNames;
+        protected global::System.Web.UI.WebControls.TextBox ResName;
+        protected global::System.Web.UI.HtmlControls.HtmlInputHidden HouseID;
+        protected global::System.Web.UI.HtmlControls.HtmlInputHidden Flag;
+        protected global::System.Web.UI.HtmlControls.HtmlInputText txtQuestionName;
+    }
+}

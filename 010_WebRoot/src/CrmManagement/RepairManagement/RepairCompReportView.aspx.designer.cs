@@ -1,0 +1,8 @@
+namespace WebRoot.CrmManagement.RepairManagement
+{
+    public partial class RepairCompReportView
+    {
+        protected global::System.Web.UI.HtmlControls.HtmlForm form1;
+        protected global::WebRoot.ExtendControl.ReportViewerControl rptViewer;
+    }
+}

@@ -1,0 +1,10 @@
+namespace WebRoot.CrmManagement.RepairManagement
+{
+    public partial class RepairExemptAdd
+    {
+        protected global::System.Web.UI.HtmlControls.HtmlForm form1;
+        protected global::System.Web.UI.HtmlControls.HtmlInputButton btnSave;
+        protected global::System.Web.UI.HtmlControls.HtmlInputRadioButton rdoExemptType1;
+        protected global::System.Web.UI.HtmlControls.HtmlInputRadioButton rdoExemptType2;
+    }
+}

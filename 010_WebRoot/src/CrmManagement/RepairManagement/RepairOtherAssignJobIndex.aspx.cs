@@ -1,0 +1,14 @@
+using System;
+using System.Web;
+using System.Web.UI;
+
+namespace WebRoot.CrmManagement.RepairManagement
+{
+    public class RepairOtherAssignJobIndex : BasePage
+    {
+        protected void Page_Load(object sender, EventArgs e)
+        {
+
+        }
+    }
+}

@@ -1,0 +1,8 @@
+namespace WebRoot.CrmManagement.RepairManagement
+{
+    public partial class RepairVisaTreeXLoad
+    {
+        protected global::System.Web.UI.HtmlControls.HtmlForm form1;
+        protected global::System.Web.UI.HtmlControls.HtmlInputHidden hidPrecinctID;
+    }
+}

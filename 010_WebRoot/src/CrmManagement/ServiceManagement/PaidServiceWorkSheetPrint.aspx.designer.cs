@@ -1,0 +1,7 @@
+namespace WebRoot.CrmManagement.ServiceManagement
+{
+    public partial class PaidServiceWorkSheetPrint
+    {
+        protected global::System.Web.UI.HtmlControls.HtmlForm paramForm;
+    }
+}

@@ -1,0 +1,8 @@
+namespace WebRoot.CrmManagement.ServiceManagement.Reports
+{
+    public partial class ServiceValidityReportPrint_QUAROTRO
+    {
+        protected global::System.Web.UI.HtmlControls.HtmlForm myForm;
+        protected global::WebRoot.ExtendControl.ReportViewerControl ReportViewerControl1;
+    }
+}

@@ -1,0 +1,17 @@
+namespace WebRoot.CrmManagement.ServiceManagement
+{
+    public partial class ServiceCenter_Upgrade
+    {
+        protected global::System.Web.UI.HtmlControls.HtmlForm form1;
+        protected global::System.Web.UI.HtmlControls.HtmlInputButton btnSearch;
+        protected global::System.Web.UI.HtmlControls.HtmlInputButton btnExecl;
+        protected global::System.Web.UI.HtmlControls.HtmlInputText hdnPrecinctNames;
+        protected global::System.Web.UI.HtmlControls.HtmlInputHidden PrecinctFlag;
+        protected global::System.Web.UI.HtmlControls.HtmlInputText txtCustomerRoomName;
+        protected global::System.Web.UI.HtmlControls.HtmlInputHidden hdnCustomerRoomID;
+        protected global::System.Web.UI.HtmlControls.HtmlSelect txtServiceState;
+        protected global::System.Web.UI.HtmlControls.HtmlInputText txtServiceTypeName;
+        protected global::System.Web.UI.HtmlControls.HtmlInputHidden hdnServiceTypeID;
+        protected global::System.Web.UI.HtmlControls.HtmlSelect ddlSource;
+    }
+}

@@ -1,0 +1,15 @@
+namespace WebRoot.CrmManagement.ServiceManagement
+{
+    public partial class ServiceSetContentList
+    {
+        protected global::System.Web.UI.HtmlControls.HtmlForm form1;
+
+        protected global::System.Web.UI.HtmlControls.HtmlInputButton btnSearch;
+
+        protected global::System.Web.UI.HtmlControls.HtmlInputButton btnAdd;
+
+        protected global::System.Web.UI.HtmlControls.HtmlInputButton btnDelete;
+
+        protected global::System.Web.UI.WebControls.RadioButtonList StyleID;
+    }
+}

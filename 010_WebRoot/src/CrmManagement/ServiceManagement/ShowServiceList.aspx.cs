@@ -1,0 +1,18 @@
+using System;
+using System.Web;
+using System.Web.UI;
+using System.Web.UI.WebControls;
+
+namespace WebRoot.CrmManagement.ServiceManagement
+{
+    /// <summary>
+    /// 客服管理
+    /// </summary>
+    public partial class ShowServiceList : BasePage
+    {
+        protected void Page_Load(object sender, EventArgs e)
+        {
+             
+        }
+    }
+}

@@ -1,0 +1,20 @@
+using System;
+using System.Web;
+using System.Web.Security;
+using System.Web.UI;
+using System.Web.UI.WebControls;
+using System.Web.UI.WebControls.WebParts;
+using System.Web.UI.HtmlControls;
+using BelleRia.Base;
+using RegisterManagerLib;
+
+namespace WebRoot.OfficeManagement.ActivityManagement
+{
+    public partial class CompanyScoreSettingIndex : BasePage
+    {
+        protected void Page_Load(object sender, EventArgs e)
+        {
+
+        }
+    }
+}

@@ -1,0 +1,8 @@
+namespace WebRoot.OfficeManagement.MemberManager
+{
+    public partial class CertificateImport
+    {
+        protected global::System.Web.UI.HtmlControls.HtmlForm form1;
+        protected global::System.Web.UI.WebControls.PlaceHolder dataHolder;
+    }
+}

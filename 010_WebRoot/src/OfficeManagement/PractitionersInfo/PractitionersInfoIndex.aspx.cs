@@ -1,0 +1,25 @@
+#region Using directives
+
+using System;
+using System.Web;
+using System.Web.Security;
+using System.Web.UI;
+using System.Web.UI.HtmlControls;
+using System.Web.UI.WebControls;
+using System.Web.UI.WebControls.WebParts;
+
+#endregion
+
+namespace WebRoot.OfficeManagement.PractitionersInfo
+{
+    public class PractitionersInfoIndex : BasePage
+    {
+         
+        protected void Page_Load(object sender, EventArgs e)
+        {
+
+        }
+
+        
+    }
+}

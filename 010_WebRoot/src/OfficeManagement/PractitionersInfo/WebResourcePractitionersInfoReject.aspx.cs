@@ -1,0 +1,28 @@
+using RegisterManager.Activity;
+using System;
+using System.Web;
+using System.Web.UI;
+using System.Web.UI.WebControls;
+
+namespace WebRoot.OfficeManagement.PractitionersInfo
+{
+    public partial class WebResourcePractitionersInfoReject : BasePage
+    {
+        protected string TreatmentLinkDisplay = "none";
+        protected string ID = "";
+        protected string BusinessID = "";
+        WebResourcePractitionersInfo bllWebResourcePractitionersInfo = new WebResourcePractitionersInfo();
+        protected void Page_Load(object sender, EventArgs e)
+        {
+            AjaxPro.Utility.RegisterTypeForAjax(typeof(WebResourcePractitionersInfoReject));
+            ID = BelleRia.Base.PublicFuction.CNullToStr(Request["ID"]);
+        }
+        [AjaxPro.AjaxMethod(AjaxPro.HttpSessionStateRequirement.ReadWrite)]
+        public string Reject(string ids, long userID,string checkerReason)
+        {
+
+            BelleRia.Base.ReturnCode returnCode = bllWebResourcePractitionersInfo.Audit(ids, (byte)RegisterManager.Activity.WebResourcePractitionersInfoEntity.EnumStatus.Back, userID, checkerReason);
+            return Microsoft.JScript.GlobalObject.escape(Newtonsoft.Json.JsonConvert.SerializeObject(returnCode));
+        }
+    }
+}

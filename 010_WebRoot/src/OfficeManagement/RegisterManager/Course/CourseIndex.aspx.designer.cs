@@ -1,0 +1,7 @@
+namespace WebRoot.OfficeManagement.RegisterManager.Course
+{
+    public partial class CourseIndex
+    {
+        protected global::System.Web.UI.HtmlControls.HtmlHead Head1;
+    }
+}

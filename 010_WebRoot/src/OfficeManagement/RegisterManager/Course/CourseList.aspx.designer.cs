@@ -1,0 +1,13 @@
+namespace WebRoot.OfficeManagement.RegisterManager.Course
+{
+    public partial class CourseList
+    {
+        protected global::System.Web.UI.HtmlControls.HtmlForm form1;
+
+        protected global::System.Web.UI.HtmlControls.HtmlInputButton btnSearch;
+
+        protected global::System.Web.UI.HtmlControls.HtmlInputButton btnAdd;
+
+        protected global::System.Web.UI.HtmlControls.HtmlInputButton btnDelete;
+    }
+}

@@ -1,0 +1,8 @@
+namespace WebRoot.OfficeManagement.RegisterManager.Course
+{
+    public partial class CourseSelect
+    {
+        protected global::System.Web.UI.HtmlControls.HtmlForm form1;
+        protected global::System.Web.UI.WebControls.DropDownList selType;
+    }
+}

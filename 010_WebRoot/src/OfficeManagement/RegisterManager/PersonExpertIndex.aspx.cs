@@ -1,0 +1,11 @@
+using System;
+
+namespace WebRoot.OfficeManagement.RegisterManager
+{
+    public class PersonExpertIndex : BasePage
+    {
+        protected void Page_Load(object sender, EventArgs e)
+        {
+        }
+    }
+}

@@ -1,0 +1,11 @@
+using System;
+
+namespace WebRoot.OfficeManagement.RegisterManager
+{
+    public class PersonMemberIndex : BasePage
+    {
+        protected void Page_Load(object sender, EventArgs e)
+        {
+        }
+    }
+}

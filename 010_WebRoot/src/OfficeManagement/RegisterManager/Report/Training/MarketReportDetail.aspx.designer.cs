@@ -1,0 +1,7 @@
+namespace WebRoot.OfficeManagement.RegisterManager.Report.Training
+{
+    public partial class MarketReportDetail
+    {
+        protected global::System.Web.UI.HtmlControls.HtmlForm form1;
+    }
+}

@@ -1,0 +1,11 @@
+namespace WebRoot.OfficeManagement.RegisterManager
+{
+    public partial class TrainingNoticeList
+    {
+        protected global::System.Web.UI.HtmlControls.HtmlForm form1;
+        protected global::System.Web.UI.HtmlControls.HtmlInputButton btnSearch;
+        protected global::System.Web.UI.HtmlControls.HtmlInputButton btnAdd;
+        protected global::System.Web.UI.HtmlControls.HtmlInputButton btnDelete;
+        protected global::System.Web.UI.HtmlControls.HtmlInputButton btnPrint;
+    }
+}

@@ -1,0 +1,7 @@
+namespace WebRoot.OfficeManagement.RegisterManager
+{
+    public partial class Upload
+    {
+        protected global::System.Web.UI.WebControls.PlaceHolder jsHolder;
+    }
+}

@@ -1,0 +1,10 @@
+namespace WebRoot.OfficeManagement.SystemManager.system
+{
+    public partial class IDMDeptSync
+    {
+        protected global::System.Web.UI.HtmlControls.HtmlForm Form1;
+        protected global::System.Web.UI.HtmlControls.HtmlInputHidden Action;
+        protected global::System.Web.UI.HtmlControls.HtmlInputButton btnSave;
+        protected global::System.Web.UI.HtmlControls.HtmlInputText AncestorName;
+    }
+}

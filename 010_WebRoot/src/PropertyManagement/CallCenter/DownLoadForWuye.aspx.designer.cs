@@ -1,0 +1,7 @@
+namespace webroot.PropertyManagement.CallCenter
+{
+    public partial class DownLoadForWuye
+    {
+        protected global::System.Web.UI.HtmlControls.HtmlForm form1;
+    }
+}

@@ -1,0 +1,7 @@
+namespace WebRoot.PropertyManagement.FinancialInterface.UFIDA
+{
+    public partial class NcReturnLogList
+    {
+        protected global::System.Web.UI.HtmlControls.HtmlForm paramForm;
+    }
+}

@@ -1,0 +1,9 @@
+namespace WebRoot.PropertyManagement.Report
+{
+    public partial class Charge_ChargeModifyInfoReport
+    {
+        protected global::System.Web.UI.HtmlControls.HtmlForm form1;
+
+        protected global::WebRoot.ExtendControl.ReportViewerControl ReportViewerControl1;
+    }
+}

@@ -1,0 +1,13 @@
+namespace WebRoot.PropertyManagement.Report
+{
+    public partial class CompanyName
+    {
+        /// <summary>
+        /// Form1 控件。
+        /// </summary>
+        /// <remarks>
+        /// 自动生成的字段定义。
+        /// </remarks>
+        protected global::System.Web.UI.HtmlControls.HtmlForm Form1;
+    }
+}

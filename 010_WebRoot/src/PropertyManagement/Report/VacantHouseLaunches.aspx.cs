@@ -1,0 +1,46 @@
+using System;
+using System.Web;
+using System.Web.Security;
+using System.Web.UI;
+using System.Web.UI.WebControls;
+using System.Web.UI.WebControls.WebParts;
+using System.Web.UI.HtmlControls;
+using WebRoot.PropertyManagement.charge.Report;
+using BelleRia;
+
+namespace WebRoot.PropertyManagement.Report
+{
+    public class VacantHouseLaunches : BasePage
+    {
+        #region 页面加载
+        private void Page_Load(object sender, System.EventArgs e)
+        {
+            // Both this class and ChargeDetail are registered, so the page's script can call
+            // either through AjaxPro.
+            AjaxPro.Utility.RegisterTypeForAjax(typeof(VacantHouseLaunches));
+            AjaxPro.Utility.RegisterTypeForAjax(typeof(ChargeDetail));
+        }
+        #endregion
+
+        #region Web 窗体设计器生成的代码
+        override protected void OnInit(EventArgs e)
+        {
+            //
+            // CODEGEN: 该调用是 ASP.NET Web 窗体设计器所必需的。
+            //
+            InitializeComponent();
+            // InitializeComponent attaches Page_Load to Load before base.OnInit runs.
+            base.OnInit(e);
+        }
+
+        /// <summary>
+        /// 设计器支持所需的方法 - 不要使用代码编辑器修改
+        /// 此方法的内容。
+        /// </summary>
+        private void InitializeComponent()
+        {
+            this.Load += new System.EventHandler(this.Page_Load);
+        }
+        #endregion
+    }
+}

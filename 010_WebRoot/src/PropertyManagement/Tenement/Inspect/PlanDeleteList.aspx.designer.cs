@@ -1,0 +1,7 @@
+namespace webroot.PropertyManagement.Tenement.Inspect
+{
+    public partial class PlanDeleteList
+    {
+        protected global::System.Web.UI.HtmlControls.HtmlForm form1;
+    }
+}

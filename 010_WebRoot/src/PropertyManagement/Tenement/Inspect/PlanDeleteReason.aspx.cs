@@ -1,0 +1,14 @@
+using System;
+using System.Web;
+using System.Web.UI;
+using WebRoot;
+using BelleRia;
+namespace webroot.PropertyManagement.Tenement.Inspect
+{
+    public partial class PlanDeleteReason : WebRoot.BasePage
+    {
+        protected void Page_Load(object sender, EventArgs e)
+        {
+        }
+    }
+}

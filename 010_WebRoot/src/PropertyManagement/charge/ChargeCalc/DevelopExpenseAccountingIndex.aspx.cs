@@ -1,0 +1,17 @@
+using System;
+using System.Web;
+using System.Web.UI;
+using System.Web.UI.WebControls;
+using System.Web.UI.HtmlControls;
+using BelleRia.Base;
+
+namespace WebRoot.PropertyManagement.charge.ChargeCalc
+{
+    public partial class DevelopExpenseAccountingIndex : BasePage
+    {
+        protected void Page_Load(object sender, EventArgs e)
+        {
+        }
+
+    }
+}

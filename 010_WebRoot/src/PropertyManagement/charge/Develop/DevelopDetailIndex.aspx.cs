@@ -1,0 +1,12 @@
+using System;
+using WyglClass.ContractExpand;
+using PrideNex.Deploy.PackageDeploy;
+namespace WebRoot.PropertyManagement.charge.Develop
+{
+    public class DevelopDetailIndex : System.Web.UI.Page
+	{
+        protected void Page_Load(object sender, EventArgs e)
+		{
+		}
+	}
+}

@@ -1,0 +1,15 @@
+namespace WebRoot.StoreHouseManagementNew.Common.ShowSelect
+{
+    public partial class AssetBuyBillSelectMore
+    {
+        protected global::System.Web.UI.HtmlControls.HtmlHead Head1;
+        protected global::System.Web.UI.HtmlControls.HtmlForm Form1;
+        protected global::System.Web.UI.WebControls.Label lbl_BillNo;
+        protected global::System.Web.UI.WebControls.Label lbl_ApplyBuyDate;
+        protected global::System.Web.UI.WebControls.Label Label8;
+        protected global::System.Web.UI.WebControls.Label Label1;
+        protected global::System.Web.UI.WebControls.TextBox tmpValue;
+        protected global::System.Web.UI.WebControls.TextBox frmName;
+        protected global::System.Web.UI.WebControls.LinkButton LinkButtonHidden;
+    }
+}

@@ -1,0 +1,11 @@
+namespace WebRoot.StoreHouseManagementNew
+{
+    using System;
+
+    public class CompensationManageIndex : BasePage
+    {
+         protected void Page_Load(object sender, EventArgs e)
+        {
+        }
+    }
+}

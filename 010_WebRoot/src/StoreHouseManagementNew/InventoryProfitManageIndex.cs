@@ -1,0 +1,19 @@
+using System;
+using System.Web;
+using System.Web.Security;
+using System.Web.UI;
+using System.Web.UI.WebControls;
+using System.Web.UI.WebControls.WebParts;
+using System.Web.UI.HtmlControls;
+
+namespace WebRoot.StoreHouseManagementNew
+{
+    public class InventoryProfitManageIndex : BasePage
+    {
+        protected void Page_Load(object sender, EventArgs e)
+        {
+            //初始化，获取 sys_DataBaseId
+            new BasePage().SetDefaultDBId();
+        }
+    }
+}

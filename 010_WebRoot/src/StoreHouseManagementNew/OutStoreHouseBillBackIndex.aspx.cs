@@ -1,0 +1,15 @@
+using System;
+using WyglClass.StoreHouseNew;
+
+namespace WebRoot.StoreHouseManagementNew
+{
+    public partial class OutStoreHouseBillBackIndex : BasePage
+    {
+        protected void Page_Load(object sender, EventArgs e)
+        {
+             // SetDefaultDBId is called on a new BasePage instance, not on this page object.
+             new BasePage().SetDefaultDBId();
+           
+        }
+    }
+}

@@ -1,0 +1,33 @@
+namespace WebRoot.StoreHouseManagementNew
+{
+    public partial class PartyAMaterialList
+    {
+        protected global::System.Web.UI.HtmlControls.HtmlHead Head1;
+
+        protected global::System.Web.UI.HtmlControls.HtmlForm Form1;
+
+        protected global::System.Web.UI.HtmlControls.HtmlInputButton btnAdd;
+
+        protected global::System.Web.UI.HtmlControls.HtmlInputButton btnDel;
+
+        protected global::System.Web.UI.HtmlControls.HtmlInputButton btnExcelIn;
+
+        protected global::System.Web.UI.HtmlControls.HtmlInputButton btnExcelInFull;
+
+        protected global::System.Web.UI.HtmlControls.HtmlInputButton btnExcelOut;
+
+        protected global::System.Web.UI.HtmlControls.HtmlGenericControl Excel;
+
+        protected global::System.Web.UI.WebControls.Label lbl_SAPCode;
+
+        protected global::System.Web.UI.WebControls.Label Label2;
+
+        protected global::System.Web.UI.WebControls.Label Label4;
+
+        protected global::System.Web.UI.WebControls.Label Label8;
+
+        protected global::System.Web.UI.WebControls.Label Label1;
+
+        protected global::System.Web.UI.WebControls.Label Label3;
+    }
+}

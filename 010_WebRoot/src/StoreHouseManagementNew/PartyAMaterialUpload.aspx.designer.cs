@@ -1,0 +1,9 @@
+namespace WebRoot.StoreHouseManagementNew
+{
+    public partial class PartyAMaterialUpload
+    {
+        protected global::System.Web.UI.HtmlControls.HtmlForm form1;
+
+        protected global::System.Web.UI.WebControls.PlaceHolder dataHolder;
+    }
+}

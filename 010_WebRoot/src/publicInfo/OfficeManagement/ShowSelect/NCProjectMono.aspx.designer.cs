@@ -1,0 +1,9 @@
+namespace WebRoot.publicInfo.OfficeManagement.ShowSelect
+{
+
+
+    public partial class NCProjectMono
+    {
+
+    }
+}
