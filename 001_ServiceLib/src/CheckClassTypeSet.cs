@@ -2,7 +2,7 @@ using System;
 using System.Data;
 using BelleRia;
 using BelleRia.Base;
-using BelleRia.Ado.SystemCompany;
+using static BelleRia.Ado.SystemCompany;
 
 namespace ServiceLib
 {
@@ -236,7 +236,7 @@ namespace ServiceLib
                 " INSERT INTO [UnderTake_CheckClass] ([Name],[Remark],[ParentID],[LayerID],[OrderID],[StyleID],[ConsentDay],[WarrantyDay],[Flag],[ServiceTypeNo],[FlowID],[Isdel]) VALUES (@Name,@Remark,@ParentID,@LayerID,@OrderID,@StyleID,@ConsentDay,@WarrantyDay,@Flag,@ServiceTypeNo,@FlowID,@Isdel) \r\n";
              strSQL += " update UnderTake_CheckClass set ParentID='' where AncestorID='|0|' and LEN(ParentID)>0";
             rc = DataSource.Execute(strSQL, Parameters);
-            this.logger(BusinessBase.OperatorType.add, rc);
+            this.logger(BusinessBase.OperatorType.add, rc.Code);
             return rc.Code;
         }
         public int delete(long Id)

@@ -2,7 +2,6 @@ using System;
 using System.Data;
 using BelleRia;
 using BelleRia.Base;
-using BelleRia.Ado.SystemCompany;
 
 namespace ServiceLib
 {

@@ -3,7 +3,6 @@ using System.Data;
 using System.Collections;
 using BelleRia;
 using BelleRia.Base;
-using BelleRia.Ado.SystemCompany;
 namespace ServiceLib
 {
     public class CommitteeDeptItem

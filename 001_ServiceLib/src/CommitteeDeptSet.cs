@@ -287,7 +287,7 @@ namespace ServiceLib
 ";
             SqlStr += " update Wygl_Owner_ClientManageDept set ParentID='' where AncestorID='|0|' and LEN(ParentID)>0";
             rc = DataSource.Execute(SqlStr, this.Parameters);
-            this.logger(OperatorType.Insert, rc);
+            this.logger(OperatorType.Insert, rc.Code);
             return rc.Code;
         }
 

@@ -1,7 +1,5 @@
 using System;
 using BelleRia.Base;
-using BelleRia.Thread;
-using BelleRia.DAO;
 
 namespace ServiceLib
 {

@@ -5,8 +5,7 @@ using System.Collections.Generic;
 using System.Data;
 using BelleRia;
 using BelleRia.Base;
-using BelleRia.Ado.SystemCompany;
-using BelleRia.Ado.SystemLog;
+using static BelleRia.Ado.SystemCompany;
 
 namespace ServiceLib
 {
@@ -377,7 +376,7 @@ where a.ID not in (select ParentID from Wygl_Equip_EquipClass WITH(NOLOCK) )
             strSql += " update Wygl_Equip_EquipClass set ParentID='' where AncestorID='|0|' and LEN(ParentID)>0";
 
             rtn = DataSource.Execute(strSql, Parameters);
-            this.logger(OperatorType.Add, rtn);
+            this.logger(OperatorType.Add, rtn.Code);
             return rtn.Code;
         }
 

@@ -349,7 +349,7 @@ where a.ID not in (select ParentID from UnderTake_PositionType WITH(NOLOCK) )
             VALUES (@Name,@Remark,@ParentID,@LayerID,@OrderID,@StyleID,@ConsentDay,@WarrantyDay,@Flag,@ServiceTypeNo,@FlowID,@Isdel) \r\n";
             Sql +=" update UnderTake_PositionType set ParentID='' where AncestorID='|0|' and LEN(ParentID)>0";
             ret = DataSource.Execute(Sql, Parameters);
-            logger(OperatorType.Insert, ret);
+            logger(OperatorType.Insert, ret.Code);
             return ret.Code;
         }
         #endregion

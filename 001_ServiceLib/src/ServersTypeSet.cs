@@ -3,7 +3,6 @@ using System.Data;
 using System.Web.UI.WebControls;
 using BelleRia;
 using BelleRia.Base;
-using BelleRia.Config;
 using System.Text;
 using System.Collections;
 
@@ -220,7 +219,7 @@ where a.ServiceTypeID not in (select FatherID from SR_ServiceType WITH(NOLOCK) )
 
             result = DataSource.Execute(sqlStr, Parameters);
 
-            logger(OperatorType.Insert, result);
+            logger(OperatorType.Insert, result.Code);
             return result.Code;
         }
 
@@ -275,7 +274,7 @@ where a.ServiceTypeID not in (select FatherID from SR_ServiceType WITH(NOLOCK) )
 
 
             result = DataSource.Execute(sqlStr, Parameters);
-            logger(OperatorType.Edit, result);
+            logger(OperatorType.Edit, result.Code);
             return result.Code;
         }
 

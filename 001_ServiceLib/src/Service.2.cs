@@ -4,7 +4,6 @@ using System.Data;
 using BelleRia;
 using BelleRia.Base;
 using BelleRia.Ado;
-using WorkFlowLib.Entity;
 using WorkFlowLib;
 
 namespace ServiceLib

@@ -5,7 +5,6 @@ using System.Data;
 using BelleRia;
 using BelleRia.Base;
 using BelleRia.Ado;
-using BelleRia.BusinessControl;
 using System.Linq;
 
 namespace ServiceLib

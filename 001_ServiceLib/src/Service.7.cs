@@ -20,11 +20,6 @@ namespace ServiceLib
     /// </summary>
     public partial class Service : BusinessBase
     {
-        private static string _StyleID="'8','J','K','W'";
-        private static bool _IsShowAccomplishDate_Load=false;
-        private static bool _IsShowAccomplishDate = false;
-        public static int _ShowMode = -1;
-        private static string _ServiceType=string.Empty;
         /// <param name="CurrHandleUserID">当前处理人</param>
         /// <param name="StyleCatalog">供方:11021101</param>
         /// <param name="ReceptionUserName">接单人</param>

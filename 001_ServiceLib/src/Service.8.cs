@@ -5,7 +5,6 @@ using BelleRia;
 using BelleRia.Base;
 using BelleRia.Ado;
 using WorkFlowLib;
-using WorkFlowLib.Entity;
 using ServiceLib.Entity;
 using System.Data.SqlClient;
 

@@ -337,12 +337,12 @@ namespace ServiceLib
         public ReturnCode Read(long ID, long UserID)
         {
             //职能组成类型为:报事派单
-            var rc = new SystemMobileMsgPush().SetPushMsgRead(MobileMsgComType.RepairAssignment, ID, UserID);
+            var rc = new SystemMobileMessagePush().SetPushMsgRead((int)MobileMsgComType.RepairAssignment, ID, UserID);
             //推送消息有一个错误就中断，避免重复发送
             if (rc.Code > -1)
             {
                 //职能组成类型为:报事最后回访员
-                return new SystemMobileMsgPush().SetPushMsgRead(MobileMsgComType.RepairLastReturnVisitor, ID, UserID);
+                return new SystemMobileMessagePush().SetPushMsgRead((int)MobileMsgComType.RepairLastReturnVisitor, ID, UserID);
             }
             return rc;
         }

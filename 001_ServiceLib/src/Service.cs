@@ -8,10 +8,6 @@ using System.Web.UI.WebControls.WebParts;
 using System.Web.UI.HtmlControls;
 using BelleRia;
 using BelleRia.Base;
-using FlowLib;
-using SysLib;
-using FlowLib.Entity;
-using BelleRia.ShareDataSet;
 using BelleRia.Ado;
 
 namespace ServiceLib
@@ -506,7 +502,7 @@ begin
  insert into SR_Services(ServicesID,PrecinctID,CustomerID,CustomerTypeID,HouseType,ContactPhone,ContactAddress,CustomerRoomName,ServiceTypeID,Title,Content,AppointDate, 
  ExpectedDate,ReceptionDate,ReceptionUserID,CreateDate,CreateUserID,FlowID,LastTime,FinishDate,ServiceState,WyglEquipID,EquipID,Sources,TreatmentTimeOut,ServiceLevel) 
  values(@ServiceID,'" + PrecinctID + "',0,5,1,@ContactPhone,@ContactAddress,@ContactAddress,'" + ServiceTypeID + "',@Title,@Content,'" +
-                        CNullToDate(AppointDate) + "','" + CNullToDate(ExpectedDate) + "','" + CNullToDate(ReceptionDate) + "','" + ReceptionUserID + "','" +
+                        PublicFuction.CNullToDate(AppointDate) + "','" + PublicFuction.CNullToDate(ExpectedDate) + "','" + PublicFuction.CNullToDate(ReceptionDate) + "','" + ReceptionUserID + "','" +
                         PublicFuction.CNullToDate(CreateDate, "yyyy-MM-dd HH:mm:ss") + "','" + CreateUserID + "','" + FlowID +
                         "',GetDate(),@FinishiDate,0," + WyglEquipID + "," + WyglEquipID + ",@Sources,@flag," + ServiceLevelID + @") 
 	IF @@Error  !=0  

@@ -4,7 +4,6 @@ using System.Web;
 using BelleRia;
 using BelleRia.Ado;
 using BelleRia.Base;
-using BelleRia.BusinessControl;
 
 namespace ServiceLib
 {

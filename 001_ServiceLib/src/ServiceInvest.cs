@@ -10,7 +10,6 @@ using System.Collections.Generic;
 
 using BelleRia.Base;
 using BelleRia.Ado;
-using BelleRia.BusinessControl;
 using BelleRia;
 using ServiceLib.Entity;
 

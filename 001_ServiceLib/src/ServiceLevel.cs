@@ -10,7 +10,6 @@ using System.Text;
 
 using BelleRia.Base;
 using BelleRia.Ado;
-using BelleRia.BusinessControl;
 using BelleRia;
 
 namespace ServiceLib

@@ -9,7 +9,6 @@ using System.Web.UI.HtmlControls;
 
 using BelleRia.Base;
 using BelleRia.Ado;
-using BelleRia.BusinessControl;
 using BelleRia;
 
 namespace ServiceLib

@@ -6,7 +6,6 @@ using System.Web;
 
 using WorkFlowLib;
 using BelleRia;
-using BelleRia.DataModel;
 using BelleRia.Base;
 using BelleRia.Ado;
 using ServiceLib.Entity;

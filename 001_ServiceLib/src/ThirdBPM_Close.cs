@@ -2,7 +2,6 @@ using System;
 using BelleRia.Base;
 using System.Collections.Generic;
 using System.Data;
-using BelleRia.Ado.SystemFile;
 using System.Web;
 using System.Xml;
 using System.Text;
@@ -78,7 +77,7 @@ namespace ServiceLib
                 {
                     foreach (DataRow dr in dtFile.Rows)
                     {
-                        fi = FileSrv.GetFileInfo(dr);
+                        fi = BelleRia.Ado.SystemFile.GetFileInfo(dr);
                         string strURL = fi.URL;
                         ITEM item = new ITEM();
                         item.FILENAME = dr["FileName"].ToString();
@@ -127,7 +126,7 @@ namespace ServiceLib
             Service serService = new Service();
             ReturnCode rc = serService.AddServicesCloselog_Create(strBOID, bSuccess, iProcInstID, strMessage);
             
-            var dic = new d<bool, string>(rc.Code >= 0, rc.Message);
+            var dic = new { state = (rc.Code >= 0), msg = rc.Message };
             return PublicFunction.Object2Json(dic);
         }
 

@@ -7,11 +7,7 @@ using System.Xml;
 using System.Xml.Serialization;
 
 using BelleRia.Base;
-using BelleRia.Ado.Org;
 using System.Data;
-using BelleRia.User;
-using BelleRia.Users;
-using BelleRia.Logger;
 
 namespace ServiceLib
 {

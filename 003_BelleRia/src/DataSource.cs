@@ -7,7 +7,6 @@ using System.Linq;
 using System.Net.Mail;
 using System.Threading.Tasks;
 using BelleRia.Base;
-using BelleRia.Business.Runtime;
 using BelleRia.Log;
 
 namespace BelleRia
@@ -89,6 +88,16 @@ namespace BelleRia
             }
             finally { clr.End(); }
             return result;
+        }
+
+        /// <summary>
+        /// 查询方法（无参数），结果放入 DataTable
+        /// </summary>
+        /// <param name="commandText"></param>
+        /// <param name="dt">DataTable</param>
+        public static ReturnCode Query(string commandText, DataTable dt)
+        {
+            return Query(commandText, (ParameterList)null, dt);
         }
 
         /// <summary>
@@ -818,6 +827,14 @@ namespace BelleRia
         }
 
         /// <summary>
+        /// 数据处理方法（无参数）
+        /// </summary>
+        public static ReturnCode Execute(string commandText)
+        {
+            return Execute(commandText, null);
+        }
+
+        /// <summary>
         /// 数据处理方法（带参数）
         /// </summary>
         /// <param name="commandText"></param>
@@ -887,6 +904,14 @@ namespace BelleRia
             ReturnCode result = new ReturnCode();
             result.Code = 100;
             return result;
+        }
+
+        /// <summary>
+        /// 执行存储过程（无参数）
+        /// </summary>
+        public static ReturnCode RunProc(string procName)
+        {
+            return RunProc(procName, null);
         }
 
         /// <summary>

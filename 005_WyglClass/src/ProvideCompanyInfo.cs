@@ -6,8 +6,6 @@ using BelleRia.Ado;
 using BelleRia.Base;
 using System.Web.SessionState;
 using System.Web;
-using WyglClass.FileBase;
-using ThoughtWorks.QRCode.Codec;
 using System.Drawing.Imaging;
 
 namespace WyglClass

@@ -8,7 +8,6 @@ using System.Web;
 using BelleRia;
 using BelleRia.Ado;
 using BelleRia.Base;
-using BelleRia.util;
 
 namespace ProjectManagerLib
 {

@@ -4,7 +4,6 @@ using System.Data;
 using System.Web;
 using System.Data.SqlClient;
 using BelleRia;
-using BelleRia.DataMapping;
 using BelleRia.Base;
 
 namespace ProjectManagerLib
@@ -321,7 +320,7 @@ namespace ProjectManagerLib
                 this.Parameters.addParameter("@realEndDate", realEndDate);
             if (remark != null)
                 this.Parameters.addParameter("@remark", remark);
-            this.Parameters.addConditions("@ChangeDate", BelleRia.Base.DateTimeExtend.ToSqlDateTimeString(DateTime.Now));
+            this.Parameters.addParameter("@ChangeDate", BelleRia.Base.DateTimeExtend.ToSqlDateTimeString(DateTime.Now));
             this.Parameters.addConditions("AND", "ID=" + PublicFuction.CNullToInt64(Id));
             return this.submit(OperatorType.update, LoggerType.update);
         }

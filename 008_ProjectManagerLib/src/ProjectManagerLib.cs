@@ -3,7 +3,6 @@ using System.Data;
 using System.Data.SqlClient; 
 using BelleRia;
 using BelleRia.Base;
-using BelleRia.SystemManager;
 using BelleRia.Ado;
 using System.Web;
 

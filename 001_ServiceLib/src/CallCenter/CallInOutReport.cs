@@ -86,7 +86,7 @@ namespace ServiceLib.CallCenter
             if (dt != null)
             {
                 CallInOutRateE item = new CallInOutRateE();
-                item.FillPropertyValueAuto<CallInOutRateE>(dt.Rows[0], item);
+                NSEntityBase.Fill(item, dt.Rows[0]);
                 return item;
             }
             else

@@ -61,7 +61,7 @@ namespace ServiceLib.CallCenter
 
             if (dt.Rows.Count > 0)
             {
-                id = Base.PublicFuction.CNullToInt64(dt.Rows[0][0]);
+                id = BelleRia.Base.PublicFuction.CNullToInt64(dt.Rows[0][0]);
             }
             else
             {

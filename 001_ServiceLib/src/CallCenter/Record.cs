@@ -14,9 +14,7 @@ using BelleRia.Base;
 using BelleRia;
 using BelleRia.Ado;
 using BelleRia.BPMWorkFlow;
-using BelleRia.WebControls;
 using ServiceLib.Entity;
-using BelleRia.Tools.Request;
 #endregion
 
 namespace ServiceLib.CallCenter

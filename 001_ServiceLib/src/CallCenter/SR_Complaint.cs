@@ -4,6 +4,7 @@ using System.Linq;
 using System.Text;
 using System.Web;
 using System.Data.SqlClient;
+using BelleRia;
 using BelleRia.Base;
 using BelleRia.BPMWorkFlow;
 using System.Data;

@@ -1,5 +1,6 @@
 using System.Web;
 using System.Data.SqlClient;
+using BelleRia;
 using BelleRia.Base;
 using System.Data;
 

@@ -287,5 +287,10 @@ namespace ServiceLib.Entity
             set { _relationID = value; }
             get { return _relationID; }
         }
+
+        /// <summary>
+        /// 备注
+        /// </summary>
+        public string Remark { get; set; }
     }
 }

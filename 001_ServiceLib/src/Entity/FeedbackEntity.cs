@@ -274,6 +274,37 @@ namespace ServiceLib.Entity
             set { _isBuildVisit = value; }
         }
 
-        
+        /// <summary>
+        /// 回访附件ID
+        /// </summary>
+        public long FileID { get; set; }
+        /// <summary>
+        /// 服务质量
+        /// </summary>
+        public int SrQuality { get; set; }
+        /// <summary>
+        /// 无效原因
+        /// </summary>
+        public string InvalidReason { get; set; }
+        /// <summary>
+        /// 回访状态
+        /// </summary>
+        public int FeedBackStatus { get; set; }
+        /// <summary>
+        /// 是否30分钟内响应
+        /// </summary>
+        public int IsResponsedIn30m { get; set; }
+        /// <summary>
+        /// 是否2小时内上门
+        /// </summary>
+        public int IsVisitedIn2h { get; set; }
+        /// <summary>
+        /// 是否清理现场
+        /// </summary>
+        public int IsCleaned { get; set; }
+        /// <summary>
+        /// 是否按时上门
+        /// </summary>
+        public int IsVisitedOnTime { get; set; }
     }
 }

@@ -204,5 +204,10 @@ namespace ServiceLib.Entity
             get { return _MessageID; }
             set { _MessageID = value; }
         }
+
+        /// <summary>
+        /// 派工单创建人
+        /// </summary>
+        public long CreateUserID { get; set; }
     }
 }

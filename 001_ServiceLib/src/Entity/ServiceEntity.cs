@@ -7,16 +7,13 @@ using System.Web.UI.WebControls;
 using System.Web.UI.WebControls.WebParts;
 using System.Data.SqlClient;
 using System.Collections.Generic;
-using WorkFlowLib.Entity;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
-using BelleRia.Enums;
 using BelleRia;
 using ServiceLib.Entity;
 using System.IO;
 using System.Web.Script.Serialization;
 using ServiceLib;
-using BelleRia.Util;
 using BelleRia.Base;
 namespace ServiceLib.Entity
 {
@@ -760,6 +757,111 @@ namespace ServiceLib.Entity
         /// 客户电话
         /// </summary>
         public string CustomerPhone { get; set; }
+
+        /// <summary>
+        /// 备注
+        /// </summary>
+        public string Remark { get; set; }
+        /// <summary>
+        /// 是否保修
+        /// </summary>
+        public int IsWarranty { get; set; }
+        /// <summary>
+        /// 是否有责（标题）
+        /// </summary>
+        public int IsTitle { get; set; }
+        /// <summary>
+        /// 管理方式（0自送，1外送）
+        /// </summary>
+        public int ManagementType { get; set; }
+        /// <summary>
+        /// 供方ID
+        /// </summary>
+        public string PurveyID { get; set; }
+        /// <summary>
+        /// 供方名称
+        /// </summary>
+        public string PurveyCompanyName { get; set; }
+        /// <summary>
+        /// 材料信息
+        /// </summary>
+        public string MaterialInfo { get; set; }
+        /// <summary>
+        /// 材料
+        /// </summary>
+        public string Material { get; set; }
+        /// <summary>
+        /// 性质
+        /// </summary>
+        public string Nature { get; set; }
+        /// <summary>
+        /// 维修价格
+        /// </summary>
+        public decimal RepairPrice { get; set; }
+        /// <summary>
+        /// 服务等级名称
+        /// </summary>
+        public string LevelName { get; set; }
+        /// <summary>
+        /// 服务来源名称
+        /// </summary>
+        public string SourcesName { get; set; }
+        /// <summary>
+        /// 服务来源类别
+        /// </summary>
+        public string StyleSoures { get; set; }
+        /// <summary>
+        /// 外部系统工单号
+        /// </summary>
+        public string FServicecode { get; set; }
+        /// <summary>
+        /// 公区设备ID
+        /// </summary>
+        public long PublicRoomEquipID { get; set; }
+        /// <summary>
+        /// 公区故障ID
+        /// </summary>
+        public long PublicRoomFaultID { get; set; }
+        /// <summary>
+        /// 维保设备ID
+        /// </summary>
+        public long MaintainEquipID { get; set; }
+        /// <summary>
+        /// 维保建筑ID
+        /// </summary>
+        public long MaintainBuildID { get; set; }
+        /// <summary>
+        /// 项目编码
+        /// </summary>
+        public string ProjectCode { get; set; }
+        /// <summary>
+        /// 项目名称
+        /// </summary>
+        public string myProjectName { get; set; }
+        /// <summary>
+        /// 结案申请标题
+        /// </summary>
+        public string SubmitTitle { get; set; }
+        /// <summary>
+        /// 结案申请原因
+        /// </summary>
+        public string SubmitReason { get; set; }
+        /// <summary>
+        /// 结案任务内容
+        /// </summary>
+        public string TaskContent { get; set; }
+        /// <summary>
+        /// 结案申请明细
+        /// </summary>
+        public string SubmitDetail { get; set; }
+        /// <summary>
+        /// 结案申请日期
+        /// </summary>
+        public DateTime SubmitDate { get; set; }
+        /// <summary>
+        /// 结案申请人
+        /// </summary>
+        public string SubmitUser { get; set; }
 
         /// <summary>
         /// 附件信息

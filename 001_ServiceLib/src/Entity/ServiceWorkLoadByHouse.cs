@@ -1,6 +1,5 @@
 using System;
 using BelleRia.Base;
-using WorkFlowLib.ClassHelper;
 
 namespace ServiceLib.Entity
 {

@@ -52,7 +52,7 @@ namespace ServiceLib.Mobile
                         Order.DispatchingUserID = Order.CreateUserID;
                         Order.DispatchingDepartment = BelleRia.Ado.SystemUsers.DepartmentID;
                         long id = 0;
-                        new Dispatching().Add(Order, out id);
+                        new Dispatching().Add(Order, ref id);
 
                         Order.ID = id;
                         Ht.Add("LastDispatchingID", Order.ID);
@@ -573,7 +573,7 @@ namespace ServiceLib.Mobile
                     Order.DispatchingUserID = Order.CreateUserID;
                     Order.DispatchingDepartment = BelleRia.Ado.SystemUsers.DepartmentID;
                     long tempid = 0;
-                    new Dispatching().Add(Order, out tempid);
+                    new Dispatching().Add(Order, ref tempid);
                     Order.ID = tempid;
                 }
                 new ServiceLib.Service().UpdateService(id, Ht);

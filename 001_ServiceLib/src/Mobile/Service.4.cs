@@ -432,7 +432,7 @@ namespace ServiceLib.Mobile
                 try
                 {
                     int WorkFlowDataID = this.StartFlow(e.FlowID.ToString(), serviceID, e.Title);
-                    Activity activity = this.GetActivity(WorkFlowDataID, e.FlowID, StepID, "0");
+                    Activity activity = GetActivity(WorkFlowDataID, e.FlowID, StepID, "0");
                     // The activity is saved only if it is not yet persistent, then re-read so that
                     // CurrProgress is current.
                     if (!activity.IsPersistent)

@@ -385,7 +385,7 @@ namespace ServiceLib.Mobile
                 eBeginProgress.FlowID = FlowID;
                 eBeginProgress.StepID = StepID;
                 eBeginProgress.StartDate = DateTime.Now;
-                eBeginProgress.OperatorStatus = (int)SubProgressStatus.Waiting;
+                eBeginProgress.OperatorStatus = (int)OperatorStatusType.Wait;
                 eBeginProgress.UserID = PublicFuction.CNullToInt64(SystemUsers.UserID);
             }
             Activity activity = new Activity(eBeginProgress);
@@ -410,7 +410,7 @@ namespace ServiceLib.Mobile
                 eBeginProgress.FlowID = FlowID;
                 eBeginProgress.StepID = StepID;
                 eBeginProgress.StartDate = DateTime.Now;
-                eBeginProgress.OperatorStatus = (int)SubProgressStatus.Waiting;
+                eBeginProgress.OperatorStatus = (int)OperatorStatusType.Wait;
                 eBeginProgress.UserID = PublicFuction.CNullToInt64(userid);
             }
             Activity activity = new Activity(eBeginProgress);
@@ -430,7 +430,7 @@ namespace ServiceLib.Mobile
                 BusinessID = PublicFuction.CNullToInt64(businessId),
                 Writer = PublicFuction.CNullToInt64(userId),
                 Title = title,
-                ProgressStatus = (int)ProgressStatus.Going,
+                ProgressStatus = (int)ProgressStatusType.Run,
                 CurrentStep = stepid,//起始步骤
             });
             try

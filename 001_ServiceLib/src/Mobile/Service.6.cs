@@ -10,9 +10,7 @@ using System.IO;
 using System.Net;
 using BelleRia;
 using BelleRia.Base;
-using BelleRia.DataType;
 using BelleRia.Ado;
-using BelleRia.ORMapping;
 using WorkFlowLib;
 using ServiceLib.Entity;
 

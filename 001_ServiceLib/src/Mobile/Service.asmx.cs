@@ -553,7 +553,7 @@ namespace ServiceLib.Mobile
             string strSql = @"  declare @backorderuser varchar(max)  select @backorderuser='select  wsa.JumpStep ,s.UserID,sr.BackOrderUserID,wf.InterfaceID,s.DirectSupervisor    from SR_Services sr   WITH(NOLOCK) inner  join System_UserPermission  s   WITH(NOLOCK)    on  s.UserID in (-1,'+(select BackOrderUserID from SR_Services where ID="+ID+")+')  inner join   WF_FlowStep wf  WITH(NOLOCK) on sr.FlowID=wf.FlowID   inner join WF_StepAction wsa  WITH(NOLOCK) on wf.FlowID=wsa.FlowId and wf.StepID=wsa.StepId   and wsa.ActionFlag in (2,3)     where  wf.FlowID=" + FlowID + "  and wf.StepID=1  and sr.ID=" + ID + "'  exec (@backorderuser) ";
             
             // Fills dRes. When nothing matches, the table has no rows.
-            Query(strSql, (ParameterList)null, dRes);
+            BelleRia.DataSource.Query(strSql, (ParameterList)null, dRes);
             return dRes;
         }
         #endregion

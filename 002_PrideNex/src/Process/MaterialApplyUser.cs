@@ -2,7 +2,6 @@ using System;
 using System.Data;
 using System.Xml;
 using BelleRia.Base;
-using BelleRia.DB;
 using BelleRia.BPMWorkFlow;
 using BelleRia.Ado;
 using BelleRia;

@@ -3,7 +3,6 @@ using System.Linq;
 using System.Data;
 using System.Xml;
 using BelleRia;
-using BelleRia.DB;
 using BelleRia.Base;
 using BelleRia.BPMWorkFlow;
 using BelleRia.Ado;

@@ -3,8 +3,6 @@ using System.Xml;
 using BelleRia.Base;
 using System.Data;
 using BelleRia.BPMWorkFlow;
-using ServiceLib.Salary;
-using BelleRia.BPMWorkFlow.DataModel;
 using BelleRia;
 
 namespace PrideNex.Process

@@ -2,8 +2,6 @@ using System;
 using System.Linq;
 using System.Data;
 using BelleRia.Base;
-using BelleRia.MyException;
-using BelleRia.Utility;
 
 
 namespace BelleRia.Ado

@@ -3,7 +3,6 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Data;
 using BelleRia.Base;
-using BarcodeLib;
 using ICSharpCode.SharpZipLib.Zip;
 using System.Drawing.Imaging;
 using BelleRia;

@@ -3,7 +3,6 @@ using System.Text;
 using System.Data;
 using BelleRia.Base;
 using System.Collections;
-using ServiceStack.Redis;
 namespace BelleRia.Ado
 {
     /// <summary>

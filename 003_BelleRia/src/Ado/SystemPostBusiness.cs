@@ -6,7 +6,6 @@ using BelleRia;
 using BelleRia.Ado;
 using BelleRia.Base;
 using System.Web;
-using BelleRia.Web;
 using System.Security.Cryptography.X509Certificates;
 using Newtonsoft.Json;
 using ICSharpCode.SharpZipLib.Zip;
@@ -49,7 +48,7 @@ namespace BelleRia.Ado
             }
             strSql += " Order By P1.OrderId,P2.OrderId,P3.OrderId,P4.OrderId,P5.OrderId,A.PostID";
             DataTable dt = new DataTable();
-            this.DataSource.Query(strSql, null, dt);
+            DataSource.Query(strSql, null, dt);
             return dt;
         }
 
@@ -72,7 +71,7 @@ namespace BelleRia.Ado
             }
             strSql += " Order By P1.OrderId,P3.OrderId,P4.OrderId,A.PostID";
             DataTable dt = new DataTable();
-            this.DataSource.Query(strSql, null, dt);
+            DataSource.Query(strSql, null, dt);
             return dt;
         }
 
@@ -85,7 +84,7 @@ namespace BelleRia.Ado
         {
             ParameterList parameter = PublicFunction.Hashtable2Pl(ht);
             parameter.addParameter("@UserID", SqlDbType.BigInt, 0, SystemUsers.UserID);
-            return this.DataSource.RunProc("System_PostBusinessSave", parameter);
+            return DataSource.RunProc("System_PostBusinessSave", parameter);
         }
 
         /// <summary>
@@ -98,7 +97,7 @@ namespace BelleRia.Ado
             ParameterList parameter = new ParameterList();
             parameter.addParameter("@IDs", SqlDbType.VarChar, 0, IDs);
             parameter.addParameter("@UserID", SqlDbType.BigInt, 0, SystemUsers.UserID);
-            return this.DataSource.RunProc("System_PostBusinessDetailDelete", parameter);
+            return DataSource.RunProc("System_PostBusinessDetailDelete", parameter);
 
         }
         /// <summary>
@@ -114,7 +113,7 @@ namespace BelleRia.Ado
                             WHERE A.ParamTypeID='1040051160' ";
             strSql += " Order By A.OrderId,A.ParamValue";
             DataTable dt = new DataTable();
-            this.DataSource.Query(strSql, null, dt);
+            DataSource.Query(strSql, null, dt);
             return dt;
 
         }
@@ -130,7 +129,7 @@ namespace BelleRia.Ado
                             WHERE A.ParamTypeID='30' AND B.ID IS NULL And A.Status = 1";
             strSql += " Order By A.OrderId,A.ParamValue";
             DataTable dt = new DataTable();
-            this.DataSource.Query(strSql, null, dt);
+            DataSource.Query(strSql, null, dt);
             return dt;
         }
         /// <summary>
@@ -145,7 +144,7 @@ namespace BelleRia.Ado
                             WHERE A.ParamTypeID='10400501' AND B.ID IS NULL And A.Status = 1";
             strSql += " Order By A.OrderId,A.ParamValue";
             DataTable dt = new DataTable();
-            this.DataSource.Query(strSql, null, dt);
+            DataSource.Query(strSql, null, dt);
             return dt;
         }
         /// <summary>
@@ -166,7 +165,7 @@ namespace BelleRia.Ado
             DataTable dt = new DataTable();
             ParameterList parameter = new ParameterList();
             parameter.addParameter("@GroupsTypeID", SqlDbType.VarChar, 0, GroupsTypeID);
-            this.DataSource.Query(strSql, parameter, dt);
+            DataSource.Query(strSql, parameter, dt);
             return dt;
         }
         /// <summary>
@@ -188,7 +187,7 @@ namespace BelleRia.Ado
             DataTable dt = new DataTable();
             ParameterList parameter = new ParameterList();
             parameter.addParameter("@PostID", SqlDbType.VarChar, 0, PostID);
-            this.DataSource.Query(strSql, parameter, dt);
+            DataSource.Query(strSql, parameter, dt);
             return dt;
         }
         /// <summary>
@@ -208,7 +207,7 @@ namespace BelleRia.Ado
             DataTable dt = new DataTable();
             ParameterList parameter = new ParameterList();
             parameter.addParameter("@BusinessID", SqlDbType.VarChar, 0, BusinessID);
-            this.DataSource.Query(strSql, parameter, dt);
+            DataSource.Query(strSql, parameter, dt);
             return dt;
         }
         /// <summary>
@@ -223,7 +222,7 @@ namespace BelleRia.Ado
             DataTable dt = new DataTable();
             ParameterList parameter = new ParameterList();
             parameter.addParameter("@PostID", SqlDbType.VarChar, 0, PostID);
-            this.DataSource.Query(strSql, parameter, dt);
+            DataSource.Query(strSql, parameter, dt);
             return dt;
         }
         /// <summary>

@@ -5,7 +5,6 @@ using BelleRia;
 using BelleRia.Ado;
 using BelleRia.Base;
 using System.Web;
-using BelleRia.Web;
 using System.Security.Cryptography.X509Certificates;
 using Newtonsoft.Json;
 using ICSharpCode.SharpZipLib.Zip;

@@ -121,7 +121,7 @@ namespace BelleRia.Ado
  D1.OrderStr,P.OrderId,f.OrderID,g.OrderID,A.OrderID,A.workDate ";
 
                 DataTable DataSource = new DataTable();
-                this.DataSource.Query(strSql, null, DataSource);
+                BelleRia.DataSource.Query(strSql, null, DataSource);
                 NSList<SystemUsersQueryByDepartmentE> OutList = new NSList<SystemUsersQueryByDepartmentE>(DataSource);
                 //给结果加缓存
                 CacheManage.AddList<SystemUsersQueryByDepartmentE>(CacheKey, OutList);
@@ -167,7 +167,7 @@ WHERE 1=1 {1}
 ORDER BY d.OrderStr,P.OrderId,f.OrderID,g.OrderID,A.OrderID,A.workDate ", UserID,
                 (string.IsNullOrEmpty(condition) ? string.Empty : condition), Top > 0 ? string.Format("Top {0}", Top) : string.Empty);
             DataTable DataSource = new DataTable();
-            this.DataSource.Query(strSql, null, DataSource);
+            BelleRia.DataSource.Query(strSql, null, DataSource);
             return DataSource;
         }
 
@@ -197,7 +197,7 @@ WHERE 1=1 {1}
 ORDER BY d.OrderStr,P.OrderId,f.OrderID,g.OrderID,A.OrderID,A.workDate ", UserID,
     (string.IsNullOrEmpty(condition) ? string.Empty : condition));
             DataTable DataSource = new DataTable();
-            this.DataSource.Query(strSql, null, DataSource);
+            BelleRia.DataSource.Query(strSql, null, DataSource);
             return DataSource;
         }
 
@@ -227,7 +227,7 @@ ORDER BY d.OrderStr,P.OrderId,f.OrderID,g.OrderID,A.OrderID,A.workDate ", UserID
                             ORDER BY d.OrderStr,P.OrderId,f.OrderID,g.OrderID,A.OrderID,A.workDate ", UserID,
                     (string.IsNullOrEmpty(condition) ? string.Empty : condition));
             DataTable DataSource = new DataTable();
-            this.DataSource.Query(strSql, null, DataSource);
+            BelleRia.DataSource.Query(strSql, null, DataSource);
             return DataSource;
         }
 
@@ -249,7 +249,7 @@ ORDER BY d.OrderStr,P.OrderId,f.OrderID,g.OrderID,A.OrderID,A.workDate ", UserID
             }
             strSql += " ORDER BY D.OrderStr,P.OrderId,f.OrderID,g.OrderID,A.OrderID,A.workDate ";
             DataTable DataSource = new DataTable();
-            this.DataSource.Query(strSql, null, DataSource);
+            BelleRia.DataSource.Query(strSql, null, DataSource);
             return DataSource;
         }
         /// <summary>
@@ -278,7 +278,7 @@ WHERE 1=1 {0}
 ORDER BY D.OrderStr,P.OrderId,f.OrderID,g.OrderID,A.OrderID,A.workDate ", !string.IsNullOrEmpty(condition) ? condition : string.Empty,
                 (!string.IsNullOrEmpty(Power) && Power.Equals("YES")) ? string.Format(" Inner Join System_UserDepartmentRight DR WITH(NOLOCK) ON DR.UserID={0} And A.DepartmentID=DR.DepartmentID ", UserID) : string.Empty);
             DataTable DataSource = new DataTable();
-            this.DataSource.Query(strSql, pl, DataSource);
+            BelleRia.DataSource.Query(strSql, pl, DataSource);
             return DataSource;
         }
         /// <summary>
@@ -304,7 +304,7 @@ ORDER BY D.OrderStr,P.OrderId,f.OrderID,g.OrderID,A.OrderID,A.workDate ", !strin
 
             strSql += " ORDER BY d.OrderStr,P.OrderId,f.OrderID,A.OrderID";
             DataTable DataSource = new DataTable();
-            this.DataSource.Query(strSql, null, DataSource);
+            BelleRia.DataSource.Query(strSql, null, DataSource);
             return DataSource;
         }
 
@@ -319,7 +319,7 @@ ORDER BY D.OrderStr,P.OrderId,f.OrderID,g.OrderID,A.OrderID,A.workDate ", !strin
             ParameterList pl = new ParameterList();
             pl.addParameter("@UserName", SqlDbType.VarChar, 50, keyword);
             DataTable DataSource = new DataTable();
-            this.DataSource.RunProc("System_Users_GetByUserName_PDA", pl, DataSource);
+            BelleRia.DataSource.RunProc("System_Users_GetByUserName_PDA", pl, DataSource);
             return DataSource;
         }
         public DataTable SearchUser1(string keyword, string UserStatus, string rolerange = "", string Action = "")
@@ -330,7 +330,7 @@ ORDER BY D.OrderStr,P.OrderId,f.OrderID,g.OrderID,A.OrderID,A.workDate ", !strin
             pl.addParameter("@RoleRange", SqlDbType.VarChar, -1, rolerange != "" ? PublicFuction.CStrToSqlStr(rolerange.ToString()) : string.Empty);
             pl.addParameter("@Action", SqlDbType.VarChar, -1, Action);
             DataTable DataSource = new DataTable();
-            this.DataSource.RunProc("System_Users_GetByUserName_PDA", pl, DataSource);
+            BelleRia.DataSource.RunProc("System_Users_GetByUserName_PDA", pl, DataSource);
             return DataSource;
         }
         /// <summary>
@@ -351,7 +351,7 @@ ORDER BY D.OrderStr,P.OrderId,f.OrderID,g.OrderID,A.OrderID,A.workDate ", !strin
 
             strSql += " if IsNull(@a,'') IN('','()') \nBegin \n Select @a='(0)' \nEnd \nexec ('select A.* from System_Users A WITH(NOLOCK)  \nleft join system_paramvalue f  WITH(NOLOCK) on a.Business = f.paramvalue and f.paramtypeid = 10400501 \nleft join system_paramvalue b  WITH(NOLOCK) on a.post = b.paramvalue and b.paramtypeid = 30  \nwhere  IsNull(A.isdifficulty,0) Not IN (3) And IsNull(A.UserStatus,1)=1 And convert(varchar(8),A.userID) in '+ @a+ ' Order By F.OrderID,B.OrderID ') \n";
             DataTable DataSource = new DataTable();
-            this.DataSource.Query(strSql, pl, DataSource);
+            BelleRia.DataSource.Query(strSql, pl, DataSource);
             return DataSource;
         }
         /// <summary>
@@ -363,7 +363,7 @@ ORDER BY D.OrderStr,P.OrderId,f.OrderID,g.OrderID,A.OrderID,A.workDate ", !strin
             string strSql = " SELECT ISNULL(MAX(UserID),0) AS MaxID FROM " + TableName;
 
             DataTable DataSource = new DataTable();
-            this.DataSource.Query(strSql, null, DataSource);
+            BelleRia.DataSource.Query(strSql, null, DataSource);
             if (DataSource != null && DataSource.Rows.Count > 0)
             {
                 return Convert.ToInt64(DataSource.Rows[0].ItemArray[0]);
@@ -380,7 +380,7 @@ ORDER BY D.OrderStr,P.OrderId,f.OrderID,g.OrderID,A.OrderID,A.workDate ", !strin
         {
             string strSql = "Insert Into System_UserDepartment(UserID,DepartmentID)" +
                 "\nSelect UserID," + DepartmentID + " From System_Users Where UserID IN(" + (string.IsNullOrEmpty(UserIDS) ? "0" : PublicFuction.FormatIN(UserIDS)) + ") \n And UserID Not IN(Select UserID From System_UserDepartment Where DepartmentID=" + DepartmentID + ") \n";
-            return this.DataSource.Execute(strSql, null);
+            return BelleRia.DataSource.Execute(strSql, null);
         }
 
         /// <summary>
@@ -397,7 +397,7 @@ ORDER BY D.OrderStr,P.OrderId,f.OrderID,g.OrderID,A.OrderID,A.workDate ", !strin
   Select DepartmentID From System_Department Where   AncestorID+Convert(varchar(20),DepartmentID)+'|' Like '%|" + DepartmentID + @"|%' 
 )
 ";
-            return this.DataSource.Execute(strSql, null);
+            return BelleRia.DataSource.Execute(strSql, null);
         }
         /// <summary>
         /// 兼容之前系统
@@ -469,7 +469,7 @@ UnderLingName=Case When Isnull(UnderLingName,'')='' Then '' Else UnderLingName+'
             pl.addParameter("@UnderlingID", SqlDbType.VarChar, 20, UserID.ToString());
             pl.addParameter("@UnderlingName", SqlDbType.NVarChar, -1, UserName ?? string.Empty);
             pl.addParameter("@DirectSupervisor", SqlDbType.VarChar, 50, DirectSupervisor);
-            return this.DataSource.Execute(strSql, pl);
+            return BelleRia.DataSource.Execute(strSql, pl);
         }
         /// <summary>
         /// 添加新用到的方法
@@ -572,7 +572,7 @@ UnderLingName=Case When Isnull(UnderLingName,'')='' Then '' Else UnderLingName+'
             plist.addParameter("@DelID", System.Data.SqlDbType.BigInt, 0, Id);
             plist.addParameter("@IP", System.Data.SqlDbType.VarChar, 200, UserHostAddress);
             plist.addParameter("@UserID", System.Data.SqlDbType.BigInt, 0, UserID);
-            ReturnCode rCode = this.DataSource.RunProc("System_Users_DelUser", plist, dt);
+            ReturnCode rCode = BelleRia.DataSource.RunProc("System_Users_DelUser", plist, dt);
             rCode = PublicFunction.Data2Code(dt, ref rCode);
             if (rCode.Code > 0)
             {
@@ -598,7 +598,7 @@ UnderLingName=Case When Isnull(UnderLingName,'')='' Then '' Else UnderLingName+'
             ParameterList pl = new ParameterList();
             pl.addParameter("@UserID", System.Data.SqlDbType.BigInt, 0, UserID);
             pl.addParameter("@AUserID", System.Data.SqlDbType.BigInt, 0, System.Web.HttpContext.Current.Session["UserID"].ToString());
-            return this.DataSource.RunProc("HR_User_Join", pl);
+            return BelleRia.DataSource.RunProc("HR_User_Join", pl);
         }
         /// <summary>
         /// 重置密码

@@ -135,7 +135,7 @@ namespace BelleRia.Ado
                     arg.OldDepartmentID = oldDepartmentId;
                     arg.UserID = UserID;
                     //执行event事件
-                    dl(this, arg);
+                    UserChangeEvent?.Invoke(this, arg);
                 }
                 // Cached user lists are cleared for both the new and the old department, so a user
                 // who moved disappears from the old list and appears in the new one.

@@ -17,76 +17,8 @@ using System.Collections;
 
 namespace BelleRia.Ado
 {
-    public class SystemUsers : BusinessBase
+    public partial class SystemUsers : BusinessBase
     {
-        public static Int64 UserID
-        {
-            get { return PublicFunction.CNullToInt64(HttpContext.Current.Session["UserID"]); }
-        }
-
-        public static String UserHostAddress
-        {
-            get
-            {
-                String hostName = String.Empty;
-                if (HttpContext.Current.Request.Headers["X-Real-IP"] != null)
-                    hostName = HttpContext.Current.Request.Headers["X-Real-IP"];
-                else
-                    hostName = HttpContext.Current.Request.UserHostAddress;
-                return hostName;
-            }
-        }
-
-        public static String ManageDepartmentsID
-        {
-            get { return PublicFunction.CNullToStr(HttpContext.Current.Session["ManageDepartmentsID"]); }
-        }
-
-        public static String UserName
-        {
-            get { return PublicFunction.CNullToStr(HttpContext.Current.Session["UserName"]); }
-        }
-
-        public static String Phone
-        {
-            get { return PublicFunction.CNullToStr(HttpContext.Current.Session["Phone"]); }
-        }
-
-        public static String CertificateName
-        {
-            get { return PublicFunction.CNullToStr(HttpContext.Current.Session["Certificatename"]); }
-        }
-
-        public static String DepartmentName
-        {
-            get { return PublicFunction.CNullToStr(HttpContext.Current.Session["DepartmentName"]); }
-        }
-
-        public static String AncestorName
-        {
-            get { return PublicFunction.CNullToStr(HttpContext.Current.Session["AncestorName"]); }
-        }
-
-        public static Int64 DepartmentID
-        {
-            get { return PublicFunction.CNullToInt64(HttpContext.Current.Session["DepartmentID"]); }
-        }
-
-        public static String Account
-        {
-            get { return PublicFunction.CNullToStr(HttpContext.Current.Session["Account"]); }
-        }
-
-        public static String AgentID
-        {
-            get { return PublicFunction.CNullToStr(HttpContext.Current.Session["AgentID"]); }
-        }
-
-        public static String AccountForThirdSystem
-        {
-            get { return PublicFunction.CNullToStr(HttpContext.Current.Session["AccountForThirdSystem"]); }
-        }
-
         public int upInfo(
             string height,
             string weight,

@@ -5,7 +5,6 @@ using System.Linq;
 using System.Text;
 using System.Data;
 using BelleRia.Base;
-using BelleRia.OrganizationControl;
 
 namespace BelleRia.Ado
 {
@@ -333,7 +332,7 @@ namespace BelleRia.Ado
         /// <param name="UserID"></param>
         /// <param name="ht"></param>
         /// <returns></returns>
-        public BelleRia.Base.ReturnCode HistoryInsert(Int64 UserID, Hashtable ht, String ChangeTag, String ChangeRemark)
+        public BelleRia.Base.ReturnCode HistoryInsert(Int64 UserID, Hashtable ht, String ChangeTag = "", String ChangeRemark = "")
         {
             BelleRia.Base.ReturnCode rc = null;
             if (ht != null)

@@ -21,7 +21,5 @@ namespace BelleRia.Ado
         }
 
         private static int _OrderByType = -1;
-        private static int _LoginErrorMax = -1;
-        private static int _IsLimitLoginPhone = -1;
     }
 }

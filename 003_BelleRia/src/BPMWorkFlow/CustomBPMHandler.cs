@@ -1,11 +1,8 @@
 using System.Data.SqlClient;
 using System.Data;
-using BelleRia.Util;
 using System.Xml;
 using BelleRia.Base;
-using BelleRia.Util.BPM;
 using System.Text;
-using BelleRia.API;
 
 
 namespace BelleRia.BPMWorkFlow

@@ -1,6 +1,5 @@
 using System;
 using BelleRia.Base;
-using BelleRia.Util.BPM;
 
 namespace BelleRia.BPMWorkFlow
 {

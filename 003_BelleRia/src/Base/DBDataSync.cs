@@ -5,10 +5,6 @@ using System.Data;
 using System.Data.SqlClient;
 using System.Collections.Generic;
 using System.Collections;
-using Grove.DB;
-using Grove.User;
-using Grove.Common;
-using Grove.Config;
 using BelleRia;
 using BelleRia.Ado;
 

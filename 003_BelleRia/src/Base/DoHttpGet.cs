@@ -1,5 +1,3 @@
-using Aliyun.OSS;
-using NewSee.ESBClient;
 using System;
 using System.IO;
 using System.Net;

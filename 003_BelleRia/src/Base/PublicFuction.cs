@@ -1,13 +1,12 @@
 using System;
 using System.Collections.Generic;
-using Grove.Extensions;
 
 namespace BelleRia.Base
 {
     /// <summary>
     /// 公共函数定义
     /// </summary>
-    public class PublicFuction
+    public partial class PublicFuction
     {
         private const string KEY_64 = "ChangeMe";
         private const string IV_64 = "ChangeMe";

@@ -19,10 +19,8 @@ namespace BelleRia.Base
     using System.Linq;
     using System.Xml;
     using System.Xml.Serialization;
-    using BelleRia.BLL;
     using System.Collections.Generic;
     using System.Reflection;
-    using Grove.EnterpriseServicesBus;
     using Newtonsoft.Json;
 
     public class PublicFunction

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using BelleRia.Base;
 using Grove.ORM;
-using Grove.ORM.Utility;
 
 
 namespace BelleRia.Matrix

@@ -1,4 +1,3 @@
-using NewSee.ESBClient.WebApi;
 using System;
 using System.IO;
 using System.Net;

@@ -14,7 +14,6 @@ using System.Drawing;
 using BelleRia.Base;
 using BelleRia.Ado;
 using System.Text;
-using BelleRia.WebORM;
 namespace BelleRia.Tools
 {
     public class Excel

@@ -455,7 +455,7 @@ namespace WyglClass.Build
             //替换文件路径
             sqlResId = sqlResId + "Update System_File Set FileID = @FileID where FileID=0 and DATEDIFF(DD,GETDATE(),DateTime)=0 and CreateUserID=" + HttpContext.Current.Session["UserID"].ToString();
             DataTable dtNewID = new DataTable();
-            ReturnCode rc0 = base.DataSource.Query(sqlResId.ToString(), base.Parameters, dtNewID);
+            ReturnCode rc0 = DataSource.Query(sqlResId.ToString(), base.Parameters, dtNewID);
             int id = 0;
             if (dtNewID.Rows.Count != 0)
                 id = PublicFuction.CNullToInt(dtNewID.Rows[0][0]);
@@ -676,7 +676,7 @@ namespace WyglClass.Build
             ParameterList pl = new ParameterList();
             pl.addParameter("@IncumbentID", incumbentID);
 
-            return base.DataSource.Execute(cSql, pl);
+            return DataSource.Execute(cSql, pl);
         }
         /// <summary>
         /// 客户调整，按条件批量调整设备所属客户
@@ -699,7 +699,7 @@ namespace WyglClass.Build
             ParameterList pl = new ParameterList();
             pl.addParameter("@IncumbentID", incumbentID);
 
-            return base.DataSource.Execute(cSql, pl);
+            return DataSource.Execute(cSql, pl);
         }
         public ReturnCode UpdateQRCodeById(byte[] imgCode, string Id)
         {
@@ -707,7 +707,7 @@ namespace WyglClass.Build
 
             base.Parameters.addParameter("@QRCode", SqlDbType.Image, imgCode.Length, imgCode);
             base.Parameters.addParameter("@ID", Id);
-            return base.DataSource.Execute(cSql, base.Parameters);
+            return DataSource.Execute(cSql, base.Parameters);
         }
         /// <summary>
         /// 更新设备运行状态

@@ -27,7 +27,7 @@ namespace WyglClass.Build
         /// <summary>
         /// 添加
         /// </summary>
-        public ReturnCode Insert(Model.Build.BuildInspectPlanEntity buildInspectPlan, out long id)
+        public ReturnCode Insert(BuildInspectPlanEntity buildInspectPlan, out long id)
         {
             ParameterList paraList = new ParameterList();
             paraList.addParameter("@BuildID", System.Data.SqlDbType.BigInt, 8, buildInspectPlan.BuildID);
@@ -67,7 +67,7 @@ namespace WyglClass.Build
         /// <summary>
         /// 添加多条
         /// </summary>
-        public ReturnCode InsertMulti(Model.Build.BuildInspectPlanEntity buildInspectPlan, string buildIDs)
+        public ReturnCode InsertMulti(BuildInspectPlanEntity buildInspectPlan, string buildIDs)
         {
             ParameterList paraList = new ParameterList();
 
@@ -101,7 +101,7 @@ namespace WyglClass.Build
         /// <summary>
         /// 修改
         /// </summary>
-        public ReturnCode Update(Model.Build.BuildInspectPlanEntity buildInspectPlan)
+        public ReturnCode Update(BuildInspectPlanEntity buildInspectPlan)
         {
             ParameterList paraList = new ParameterList();
             paraList.addParameter("@ID", System.Data.SqlDbType.BigInt, 8, buildInspectPlan.ID);
@@ -180,7 +180,7 @@ namespace WyglClass.Build
         /// <summary>
         /// 得到实体信息
         /// </summary>
-        public Model.Build.BuildInspectPlanEntity GetEntity(long id)
+        public BuildInspectPlanEntity GetEntity(long id)
         {
 
             DataTable dt = Get(id);
@@ -195,12 +195,12 @@ namespace WyglClass.Build
         /// <summary>
         /// 分页列表查询
         /// </summary>
-        public List<Model.Build.BuildInspectPlanEntity> GetListByQuery(int pageSize, int currentPage, string condition, string orderby, out int totalCount)
+        public List<BuildInspectPlanEntity> GetListByQuery(int pageSize, int currentPage, string condition, string orderby, out int totalCount)
         {
 
             DataTable dt = GetByQuery(pageSize, currentPage, condition, orderby, out totalCount);
-            List<Model.Build.BuildInspectPlanEntity> list = new List<Model.Build.BuildInspectPlanEntity>();
-            Model.Build.BuildInspectPlanEntity entity;
+            List<BuildInspectPlanEntity> list = new List<BuildInspectPlanEntity>();
+            BuildInspectPlanEntity entity;
             foreach (DataRow dr in dt.Rows)
             {
                 entity = ConvertEntity(dr);
@@ -459,7 +459,7 @@ WHERE a.ID =@planID AND HouseID=@houseID And isnull(b.InspectType,0)=1";
                     Int16 cycErrDays = row["CycErrDays"].CNullToSnt();
                     Int16 CycErrSpan = row["CycErrSpan"].CNullToSnt();
                     long buildID = row["ID"].CNullToInt64();
-                    var planEntity = new Model.Build.BuildInspectPlanEntity()
+                    var planEntity = new BuildInspectPlanEntity()
                     {
                         PlanDate = new DateTime(1900, 01, 01),
                         CycleTypeID = cycleTypeID,
@@ -540,10 +540,10 @@ WHERE a.ID =@planID AND HouseID=@houseID And isnull(b.InspectType,0)=1";
         /// <summary>
         /// 转换成实体类
         /// </summary>
-        private Model.Build.BuildInspectPlanEntity ConvertEntity(DataRow dr)
+        private BuildInspectPlanEntity ConvertEntity(DataRow dr)
         {
 
-            Model.Build.BuildInspectPlanEntity entity = new Model.Build.BuildInspectPlanEntity();
+            BuildInspectPlanEntity entity = new BuildInspectPlanEntity();
             if (dr["ScheduleID"].ToString() != "")
             {
                 entity.ScheduleID = long.Parse(dr["ScheduleID"].ToString());

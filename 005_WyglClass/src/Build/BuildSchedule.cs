@@ -8,9 +8,7 @@ using System.Collections;
 using BelleRia;
 using BelleRia.Base;
 using System.ServiceModel;
-using NWOSWebService.message;
 using Newtonsoft.Json.Linq;
-using BelleRia.NWOSWebSvr.WygxInspectRecord;
 
 namespace WyglClass.Build
 {
@@ -349,7 +347,7 @@ namespace WyglClass.Build
         {
             ParameterList param = new ParameterList();
             param.addParameter("@ScheduleID", SqlDbType.BigInt, 8, id);
-            param.addParameter("@UserID", SqlDbType.BigInt, 8, Ado.SystemUsers.UserID);
+            param.addParameter("@UserID", SqlDbType.BigInt, 8, BelleRia.Ado.SystemUsers.UserID);
             param.addParameter("@ErrMsg", SqlDbType.NVarChar, 50);
             DataTable dt = new DataTable();
             ReturnCode rc = DataSource.RunProc("Wygl_Build_BuildSchedule_Copy", param);

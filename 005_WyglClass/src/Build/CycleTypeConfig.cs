@@ -3,6 +3,7 @@ using System.Data;
 using System.Data.SqlClient;
 using BelleRia.Base;
 using BelleRia;
+using CycleTypeConfigEntity = WyglClass.Equip.CycleTypeConfigEntity;
 namespace WyglClass.Build
 {
     /// <summary>

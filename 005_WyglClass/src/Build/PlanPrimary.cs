@@ -5,7 +5,6 @@ using System.Data.SqlClient;
 using System.Web;
 using BelleRia;
 using BelleRia.Base;
-using BelleRia.Authenticate;
 
 
 namespace WyglClass.Build

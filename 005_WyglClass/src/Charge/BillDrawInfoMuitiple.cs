@@ -7,7 +7,6 @@ using System.Collections          ;
 using BelleRia                 ;
 using BelleRia.Ado             ;
 using BelleRia.Base            ;
-using BelleRia.DataRight       ;
 
 namespace WyglClass.Charge
 {

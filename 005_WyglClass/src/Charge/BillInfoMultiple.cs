@@ -6,7 +6,6 @@ using System.Text.RegularExpressions;
 
 using BelleRia     ;
 using BelleRia.Ado ;
-using BelleRia.DataRight ;
 
 namespace WyglClass.Charge
 {

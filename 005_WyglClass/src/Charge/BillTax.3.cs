@@ -5,10 +5,7 @@ using System.Web;
 using System.Security.Cryptography.X509Certificates;
 using Newtonsoft.Json;
 using WyglClass.evlaZa;
-using WyglClass.SOFAtl;
 using System.Net.Security;
-using WyglClass.TCISDZFP;
-using WyglClass.eliSoft;
 namespace WyglClass.Charge
 {
     /// <summary>

@@ -8,7 +8,6 @@ using BelleRia.Ado;
 using System.Data.SqlClient;
 using ThoughtWorks.QRCode.Codec;
 using ICSharpCode.SharpZipLib.Zip;
-using WyglClass.CommSer;
 using BelleRia.Log;
 using Newtonsoft.Json;
 

@@ -12,7 +12,6 @@ using BelleRia.Ado;
 using BelleRia.Base;
 using com.aisino;
 using WyglClass.evlaZa;
-using ZxKhdfphulianwang;
 
 
 namespace WyglClass.Charge

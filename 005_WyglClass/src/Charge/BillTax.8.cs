@@ -9,7 +9,6 @@ using ThoughtWorks.QRCode.Codec;
 using System.Drawing.Imaging;
 using BelleRia.Ado;
 using com.aisino;
-using WyglClass.Netservice;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using ICSharpCode.SharpZipLib.GZip;
@@ -482,7 +481,7 @@ WHERE a.[ID] IN (" + safeIDs + ")";
             InsertSystemLog("电子发票开票返回:" + resultJson);
             // The response is logged before it is parsed, so a malformed reply is still recorded.
             // A null result from deserializing makes the errorMsg access below throw.
-            queryElectricKpresult = JsonConvert.DeserializeObject<Netservice.QueryElectricKpResult>(resultJson);
+            queryElectricKpresult = JsonConvert.DeserializeObject<QueryElectricKpResult>(resultJson);
             dbLog.LogMessage("电子发票查询请求:" + (url + "?order=" + logJson));
             InsertSystemLog("电子发票查询请求:" + url + "?order=" + logJson+",流水号:"+FPQQLSH+ ",DzID:" + DzID + ",电子发票请求返回:" + queryElectricKpresult.errorMsg + ",发票请求流水号" + fpqqlsh);
             return queryElectricKpresult;
@@ -558,7 +557,7 @@ WHERE a.[ID] IN (" + safeIDs + ")";
                     string paymentIDs = PublicFuction.CNullToStr(dt.Rows[0]["ChargePaymentID"]);
                     string preIDs = PublicFuction.CNullToStr(dt.Rows[0]["ChargePreID"]);
                     //1. 查询开票
-                    Netservice.QueryElectricKpResult queryElectricKpresult = QueryElectricKp(BillIdentity, Fpqqlsh, OrderNo, DzID);
+                    QueryElectricKpResult queryElectricKpresult = QueryElectricKp(BillIdentity, Fpqqlsh, OrderNo, DzID);
                     //2. 查询出来发票,表示开票成功，录入发票信息
                     if (queryElectricKpresult.result == "success" && (queryElectricKpresult.list[0].c_status == "2" || queryElectricKpresult.list[0].c_status == "21"))
                     {

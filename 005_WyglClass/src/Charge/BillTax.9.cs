@@ -1,7 +1,6 @@
 using BelleRia;
 using BelleRia.Base;
 using BelleRia.Log;
-using BelleRia.PostData;
 using System;
 using System.Data;
 using System.Data.SqlClient;
@@ -44,7 +43,7 @@ namespace WyglClass.Charge
                         // A CreateUserID of 0, which CNullToInt64 also gives for a null cell,
                         // falls back to the current system user, so the save always carries a
                         // non-zero user.
-                        long UserID = PublicFuction.CNullToInt64(dt.Rows[i]["CreateUserID"]) == 0 ? Ado.SystemUsers.UserID : PublicFuction.CNullToInt64(dt.Rows[i]["CreateUserID"]);
+                        long UserID = PublicFuction.CNullToInt64(dt.Rows[i]["CreateUserID"]) == 0 ? BelleRia.Ado.SystemUsers.UserID : PublicFuction.CNullToInt64(dt.Rows[i]["CreateUserID"]);
                         // The query sends the invoice identity, the request serial number
                         // (Fpqqlsh), the order number and the row ID. The service's "result"
                         // string decides whether anything is saved.

@@ -10,9 +10,6 @@ using System.Collections;
 using BelleRia;
 using BelleRia.Base;
 using BelleRia.Ado;
-using BelleRia.Ado.Base;
-using BelleRia.Ado.SystemCompany;
-using BelleRia.Ado.SystemManage;
 
 
 

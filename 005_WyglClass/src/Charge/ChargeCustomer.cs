@@ -171,7 +171,7 @@ namespace WyglClass.Charge
                 {
                     string logmsg = string.Format("修改房间收费对象:房间[HouseID]:[{0}],[HouseName]:[{1}]  的所有收费项目的收费对象均修改为[CustomerID]:[{2}]   [CustomerName]:[{3}]   费率为[{4}]",
                         dt1.Rows[0]["HouseID"], dt1.Rows[0]["HouseName"], dt1.Rows[0]["CustomerID"], dt1.Rows[0]["CustomerName"], dt1.Rows[0]["Rate"]);
-                    new BelleRia.Ado.SystemOperationLog().add(BelleRia.Ado.SystemUsers.UserID.ToString(), logmsg);
+                    new BelleRia.Ado.SystemOperationLog().add(logmsg);
                 }
 
                 return PublicFuction.CNullToInt(dtable.Rows[0][0]);
@@ -250,7 +250,7 @@ namespace WyglClass.Charge
                 {
                     string logmsg = string.Format("修改房间收费对象:房间[HouseID]:[{0}],[HouseName]:[{1}]  的收费项目[ChargeID]:[{2}]   [ChargeName]:[{3}]  的收费对象修改为[CustomerID]:[{4}]   [CustomerName]:[{5}]   费率为[{6}]",
                    dr["HouseID"], dr["HouseName"], dr["ChargeID"], dr["ChargeName"], dr["CustomerID"], dr["CustomerName"], dr["Rate"]);
-                    new BelleRia.Ado.SystemOperationLog().add(BelleRia.Ado.SystemUsers.UserID.ToString(), logmsg);
+                    new BelleRia.Ado.SystemOperationLog().add(logmsg);
                 }
             }
             return returnCode.Code;

@@ -9,7 +9,6 @@ using System.Web.UI.WebControls.WebParts;
 using System.Web.UI.HtmlControls;
 
 using BelleRia;
-using BelleRia.DataModel;
 using BelleRia.Base;
 using BelleRia.Ado;
 

@@ -586,7 +586,7 @@ namespace WyglClass.Charge
                                 }
                             }
                             //删除U8
-                            ResultData rd = new ExportUFIDAForWygl().DelGatherBill(receiveid, voucherType, claimguid);
+                            ResultData rd = new ExportUFIDAForWygl().DelGatherBill(receiveid, voucherType);
 
                             if (PublicFuction.CNullToStr(rd.result).Equals("0"))
                             {

@@ -6,7 +6,6 @@ using System.Data.SqlClient;
 using BelleRia;
 using BelleRia.Ado;
 using BelleRia.Base;
-using BelleRia.DataBase;
 
 namespace WyglClass.Charge
 {

@@ -10,7 +10,6 @@ using BelleRia;
 using BelleRia.Log;
 using BelleRia.Ado;
 using BelleRia.Base;
-using BelleRia.DataBase;
 using System.Security.Cryptography;
 using System.Net;
 using System.IO;

@@ -1,5 +1,4 @@
 using BelleRia.Base;
-using BelleRia.DataBase;
 using System;
 
 namespace WyglClass.Charge

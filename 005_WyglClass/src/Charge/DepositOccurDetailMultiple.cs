@@ -2,7 +2,6 @@ using System;
 using System.Collections;
 using BelleRia;
 using BelleRia.Ado;
-using BelleRia.Util;
 using BelleRia.Base;
 
 namespace WyglClass.Charge

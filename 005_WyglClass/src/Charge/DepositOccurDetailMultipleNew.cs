@@ -3,7 +3,6 @@ using System.Collections;
 using System.Data;
 using BelleRia;
 using BelleRia.Ado;
-using BelleRia.Util;
 using BelleRia.Base;
 
 namespace WyglClass.Charge

@@ -1762,6 +1762,29 @@ where AttributeKey = @AttributeKey and AttributeScope = @AttributeScope
         }
 
         /// <summary>
+        /// 解析U8C接口返回的json串：status为success时result为1，并从data中第index张单据的表头(parentvo)取单据编号(djbh)；
+        /// 否则result为0，返回错误信息
+        /// </summary>
+        /// <param name="json">接口返回</param>
+        /// <param name="billKind">1:单据</param>
+        /// <param name="index">data中单据的序号</param>
+        public string GetU8CJsonValue(string json, int billKind, int index, out string result, out string BillNo)
+        {
+            result = "0";
+            BillNo = "";
+            RetU8Json ret = Newtonsoft.Json.JsonConvert.DeserializeObject<RetU8Json>(json);
+            if (ret == null) return "";
+            if (PublicFuction.CNullToStr(ret.status) != "success") return PublicFuction.CNullToStr(ret.errormsg);
+            result = "1";
+            Newtonsoft.Json.Linq.JArray bills = string.IsNullOrEmpty(ret.data) ? null : Newtonsoft.Json.Linq.JArray.Parse(ret.data);
+            if (billKind == 1 && bills != null && bills.Count > index)
+            {
+                BillNo = PublicFuction.CNullToStr(bills[index]["parentvo"]?["djbh"]);
+            }
+            return "";
+        }
+
+        /// <summary>
         /// NC接口作废账单
         /// </summary>
         /// <returns></returns>

@@ -10,8 +10,6 @@ using System.Drawing.Imaging;
 using Newtonsoft.Json;
 using System.Web;
 using BelleRia.Ado;
-using BelleRia.Define;
-using BelleRia.Location;
 using System.Text.RegularExpressions;
 using System.Web.UI.WebControls;
 

@@ -14,7 +14,7 @@ namespace WyglClass.Charge
     /// <summary>
     /// Data access for receivables, payments, cancellations, corrections and prepayment balances.
     /// Most methods wrap one stored procedure or one query. Several read the current user from the
-    /// session or from Ado.SystemUsers, so they need a request context.
+    /// session or from BelleRia.Ado.SystemUsers, so they need a request context.
     /// </summary>
     public class PaymentInfo
     {
@@ -1941,9 +1941,9 @@ DECLARE @NotTaxAmount DECIMAL(18,4)	--不含税金额
             bool cans = true;
             System.Text.StringBuilder relTable = new System.Text.StringBuilder();
             relTable.Append("SELECT 1 FROM dbo.System_RoleRight  with (nolock) WHERE MenuID = '3035200505' AND RoleID IN(\r\n");
-            // The user ID is taken from Ado.SystemUsers, not from the session used by the list
+            // The user ID is taken from BelleRia.Ado.SystemUsers, not from the session used by the list
             // methods.
-            relTable.AppendFormat("SELECT RoleID FROM dbo.System_RoleUser with (nolock)  WHERE UserID = {0}\r\n",Ado.SystemUsers.UserID);
+            relTable.AppendFormat("SELECT RoleID FROM dbo.System_RoleUser with (nolock)  WHERE UserID = {0}\r\n",BelleRia.Ado.SystemUsers.UserID);
             relTable.Append(")\r\n");
             DataTable dt = new DataTable();
             DataSource.Query(relTable.ToString(), null, dt);
@@ -1964,7 +1964,7 @@ DECLARE @NotTaxAmount DECIMAL(18,4)	--不含税金额
             bool cans = false;
             System.Text.StringBuilder relTable = new System.Text.StringBuilder();
             relTable.Append("SELECT 1 FROM dbo.System_RoleRight  with (nolock) WHERE MenuID = '3035200506' AND RoleID IN(\r\n");
-            relTable.AppendFormat("SELECT RoleID FROM dbo.System_RoleUser with (nolock)  WHERE UserID = {0}\r\n", Ado.SystemUsers.UserID);
+            relTable.AppendFormat("SELECT RoleID FROM dbo.System_RoleUser with (nolock)  WHERE UserID = {0}\r\n", BelleRia.Ado.SystemUsers.UserID);
             relTable.Append(")\r\n");
             DataTable dt = new DataTable();
             DataSource.Query(relTable.ToString(), null, dt);
@@ -1984,7 +1984,7 @@ DECLARE @NotTaxAmount DECIMAL(18,4)	--不含税金额
             bool cans = true;
             System.Text.StringBuilder relTable = new System.Text.StringBuilder();
             relTable.Append("SELECT 1 FROM dbo.System_RoleRight  with (nolock) WHERE MenuID = '3035200510' AND RoleID IN(\r\n");
-            relTable.AppendFormat("SELECT RoleID FROM dbo.System_RoleUser  with (nolock) WHERE UserID = {0}\r\n", Ado.SystemUsers.UserID);
+            relTable.AppendFormat("SELECT RoleID FROM dbo.System_RoleUser  with (nolock) WHERE UserID = {0}\r\n", BelleRia.Ado.SystemUsers.UserID);
             relTable.Append(")\r\n");
             DataTable dt = new DataTable();
             DataSource.Query(relTable.ToString(), null, dt);
@@ -2005,7 +2005,7 @@ DECLARE @NotTaxAmount DECIMAL(18,4)	--不含税金额
             bool cans = true;
             System.Text.StringBuilder relTable = new System.Text.StringBuilder();
             relTable.Append("SELECT 1 FROM dbo.System_RoleRight  with (nolock) WHERE MenuID = '3035200515' AND RoleID IN(\r\n");
-            relTable.AppendFormat("SELECT RoleID FROM dbo.System_RoleUser  with (nolock) WHERE UserID = {0}\r\n", Ado.SystemUsers.UserID);
+            relTable.AppendFormat("SELECT RoleID FROM dbo.System_RoleUser  with (nolock) WHERE UserID = {0}\r\n", BelleRia.Ado.SystemUsers.UserID);
             relTable.Append(")\r\n");
             DataTable dt = new DataTable();
             DataSource.Query(relTable.ToString(), null, dt);
@@ -2096,7 +2096,7 @@ DECLARE @NotTaxAmount DECIMAL(18,4)	--不含税金额
                 param.addParameter("@BillType", SqlDbType.VarChar, 20, BillType);
                 param.addParameter("@BillNum", SqlDbType.VarChar, 20, BillNum);
                 param.addParameter("@BillCode", SqlDbType.VarChar, 50, BillCode);
-                param.addParameter("@UserID", SqlDbType.Int, 0, Ado.SystemUsers.UserID);
+                param.addParameter("@UserID", SqlDbType.Int, 0, BelleRia.Ado.SystemUsers.UserID);
                 DataTable dt = new DataTable();
                 // Any error, including a negative return code, is returned as its message text in
                 // place of the result. Callers must therefore treat any value other than the
@@ -2123,7 +2123,7 @@ DECLARE @NotTaxAmount DECIMAL(18,4)	--不含税金额
             bool cans = false;
             System.Text.StringBuilder relTable = new System.Text.StringBuilder();
             relTable.Append("SELECT 1 FROM dbo.System_RoleRight  with (nolock) WHERE MenuID = '3035200530' AND RoleID IN(\r\n");
-            relTable.AppendFormat("SELECT RoleID FROM dbo.System_RoleUser  with (nolock) WHERE UserID = {0}\r\n", Ado.SystemUsers.UserID);
+            relTable.AppendFormat("SELECT RoleID FROM dbo.System_RoleUser  with (nolock) WHERE UserID = {0}\r\n", BelleRia.Ado.SystemUsers.UserID);
             relTable.Append(")\r\n");
             DataTable dt = new DataTable();
             DataSource.Query(relTable.ToString(), null, dt);
@@ -2243,7 +2243,7 @@ DECLARE @NotTaxAmount DECIMAL(18,4)	--不含税金额
             bool cans = false;
             System.Text.StringBuilder relTable = new System.Text.StringBuilder();
             relTable.Append("SELECT 1 FROM dbo.System_RoleRight  with (nolock) WHERE MenuID = '3035200535' AND RoleID IN(\r\n");
-            relTable.AppendFormat("SELECT RoleID FROM dbo.System_RoleUser with (nolock)  WHERE UserID = {0}\r\n", Ado.SystemUsers.UserID);
+            relTable.AppendFormat("SELECT RoleID FROM dbo.System_RoleUser with (nolock)  WHERE UserID = {0}\r\n", BelleRia.Ado.SystemUsers.UserID);
             relTable.Append(")\r\n");
             DataTable dt = new DataTable();
             DataSource.Query(relTable.ToString(), null, dt);

@@ -2605,7 +2605,7 @@ group by BillNum,BillType,BillCode) gb
                                 // look like a failure.
                                 if (rs.Contains("IsSuccess\":true"))
                                 {
-                                    ParameterList ParamList1 = new ParameterList();
+                                    ParamList1 = new ParameterList();
                                     ParamList1.addParameter("@ID", SqlDbType.BigInt, 0, s);
                                     // On success, @NcBillNo stores a fixed marker rather than a
                                     // number returned by the finance side.
@@ -2619,7 +2619,7 @@ group by BillNum,BillType,BillCode) gb
                                 }
                                 else
                                 {
-                                    ParameterList ParamList1 = new ParameterList();
+                                    ParamList1 = new ParameterList();
                                     ParamList1.addParameter("@ID", SqlDbType.BigInt, 0, s);
                                     // The whole response, or SaveBill's own failure text, is
                                     // stored so the reason can be read back from the bill record.
@@ -2746,7 +2746,7 @@ group by BillNum,BillType,BillCode) gb
                                 string rs = SaveBill(Json, "退款单");
                                 if (rs.Contains("IsSuccess\":true"))
                                 {
-                                    ParameterList ParamList1 = new ParameterList();
+                                    ParamList1 = new ParameterList();
                                     ParamList1.addParameter("@ID", SqlDbType.BigInt, 0, s);
                                     ParamList1.addParameter("@NcBillNo", SqlDbType.VarChar, 0, "推送成功");
                                     ParamList1.addParameter("@IsPush", SqlDbType.Int, 0, 1);
@@ -2758,7 +2758,7 @@ group by BillNum,BillType,BillCode) gb
                                 }
                                 else
                                 {
-                                    ParameterList ParamList1 = new ParameterList();
+                                    ParamList1 = new ParameterList();
                                     ParamList1.addParameter("@ID", SqlDbType.BigInt, 0, s);
                                     ParamList1.addParameter("@NcBillNo", SqlDbType.VarChar, 0, "推送失败:" + rs);
                                     ParamList1.addParameter("@IsPush", SqlDbType.Int, 0, 0);
@@ -2873,7 +2873,7 @@ group by BillNum,BillType,BillCode) gb
                                 string rs = SaveBillJZ(Json, billTypeName);
                                 if (rs.Contains("IsSuccess\":true"))
                                 {
-                                    ParameterList ParamList1 = new ParameterList();
+                                    ParamList1 = new ParameterList();
                                     ParamList1.addParameter("@ID", SqlDbType.BigInt, 0, s);
                                     ParamList1.addParameter("@NcBillNo", SqlDbType.VarChar, 0, "推送成功");
                                     ParamList1.addParameter("@IsPush", SqlDbType.Int, 0, 1);
@@ -2885,7 +2885,7 @@ group by BillNum,BillType,BillCode) gb
                                 }
                                 else
                                 {
-                                    ParameterList ParamList1 = new ParameterList();
+                                    ParamList1 = new ParameterList();
                                     ParamList1.addParameter("@ID", SqlDbType.BigInt, 0, s);
                                     ParamList1.addParameter("@NcBillNo", SqlDbType.VarChar, 0, "推送失败:" + rs);
                                     ParamList1.addParameter("@IsPush", SqlDbType.Int, 0, 0);

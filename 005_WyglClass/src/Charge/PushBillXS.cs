@@ -10,7 +10,6 @@ using BelleRia.Ado;
 using BelleRia.Base;
 using BelleRia.Service;
 using System.Web;
-using BelleRia.IDal;
 using System.Web.Services;
 using BelleRia.Log;
 using Newtonsoft.Json;

@@ -32,7 +32,7 @@ namespace WyglClass.Charge
         /// </summary>
         private static ILogger dbLog = new BelleRia.Log.DBLogger();
 
-        private static Ado.SystemOperationLog dbOperationLog = new Ado.SystemOperationLog();
+        private static BelleRia.Ado.SystemOperationLog dbOperationLog = new BelleRia.Ado.SystemOperationLog();
         /// <summary>
         /// HTTP POST方式请求数据  
         /// </summary>
@@ -597,7 +597,7 @@ namespace WyglClass.Charge
                     string re = "";
 
 
-                    Ado.SystemParamValue systemParamValue = new Ado.SystemParamValue();
+                    BelleRia.Ado.SystemParamValue systemParamValue = new BelleRia.Ado.SystemParamValue();
                     // Read fresh on each call, unlike the static isfirst used by CreateBill1.
                     string isfirst = systemParamValue.getParamValue("3035158080", "7");
                     dbLog.LogMessage(string.Format("古北物业新增缴费计划信息接口是否首次推送1是：{0}", isfirst));
@@ -890,7 +890,7 @@ namespace WyglClass.Charge
                             VALUES (@UserID,@Summary,GETDATE(),'',0)";
             ParameterList parameterList = new ParameterList();
             // Logged under the current system user, as an operation log entry of type 0.
-            parameterList.addParameter("@UserID", SqlDbType.BigInt, 0, Ado.SystemUsers.UserID);
+            parameterList.addParameter("@UserID", SqlDbType.BigInt, 0, BelleRia.Ado.SystemUsers.UserID);
             // The parameter is sized to 8000 characters. Long request bodies, such as a full order
             // with its lines, may exceed this.
             parameterList.addParameter("@Summary", SqlDbType.VarChar, 8000, msg);
@@ -903,21 +903,21 @@ namespace WyglClass.Charge
         /// These configuration values are loaded once, in the type's static initializer, from
         /// parameter group "3035158080". Edits take effect only after the process restarts.
         /// </summary>
-        private static string urlPath = new Ado.SystemParamValue().getParamValue("3035158080", "2");
+        private static string urlPath = new BelleRia.Ado.SystemParamValue().getParamValue("3035158080", "2");
 
-        private static string client_id = new Ado.SystemParamValue().getParamValue("3035158080", "3");
+        private static string client_id = new BelleRia.Ado.SystemParamValue().getParamValue("3035158080", "3");
 
-        private static string code = new Ado.SystemParamValue().getParamValue("3035158080", "4");
+        private static string code = new BelleRia.Ado.SystemParamValue().getParamValue("3035158080", "4");
 
-        private static string client_secret = new Ado.SystemParamValue().getParamValue("3035158080", "5");
+        private static string client_secret = new BelleRia.Ado.SystemParamValue().getParamValue("3035158080", "5");
 
-        private static string isfirst = new Ado.SystemParamValue().getParamValue("3035158080", "7");
+        private static string isfirst = new BelleRia.Ado.SystemParamValue().getParamValue("3035158080", "7");
 
         /// <summary>
         /// This value is inserted directly inside "in (...)" in every query, so it must be a
         /// comma-separated list of numeric charge item IDs.
         /// </summary>
-        private static string ChargeItemIDS = new Ado.SystemParamValue().getParamValue("3035158080", "6");
+        private static string ChargeItemIDS = new BelleRia.Ado.SystemParamValue().getParamValue("3035158080", "6");
 
         /// <summary>
         /// An empty token forces GetToken on the first request.

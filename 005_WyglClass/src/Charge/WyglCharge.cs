@@ -12,7 +12,6 @@ using System.IO;
 using System.Net;
 using BelleRia.Log;
 using Newtonsoft.Json;
-using BelleRia.BLL;
 namespace WyglClass.Charge
 {
     /// <summary>

@@ -10,7 +10,6 @@ using System.Web.UI.HtmlControls;
 using BelleRia;
 using BelleRia.Ado;
 using BelleRia.Base;
-using BelleRia.DAL;
 
 namespace WyglClass.ConsumeCard
 {

@@ -9,7 +9,6 @@ using System.Web.SessionState;
 using BelleRia.Base;
 using BelleRia.BPMWorkFlow;
 using BelleRia;
-using BelleRia.MessageCenter;
 using System.Net.Mail;
 using System.Text.RegularExpressions;
 

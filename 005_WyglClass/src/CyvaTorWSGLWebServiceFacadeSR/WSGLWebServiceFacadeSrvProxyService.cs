@@ -5,6 +5,9 @@ namespace WyglClass.CyvaTorWSGLWebServiceFacadeSR {
     using System.Web.Services.Protocols;
     using System.ComponentModel;
     using System.Web.Services;
+    using WSBean = WyglClass.CyvaTorWSWSVoucherSR.WSBean;
+    using WSWSVoucher = WyglClass.CyvaTorWSWSVoucherSR.WSWSVoucher;
+    using KDSessionId = WyglClass.CyvaTorWSWSVoucherSR.KDSessionId;
     
     
     [System.CodeDom.Compiler.GeneratedCodeAttribute("System.Web.Services", "4.8.3761.0")]

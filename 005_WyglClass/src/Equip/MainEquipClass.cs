@@ -6,7 +6,6 @@ using BelleRia.Base;
 using System.Data;
 using BelleRia;
 using System.Collections;
-using ThoughtWorks.QRCode.Codec;
 
 
 namespace WyglClass.Equip

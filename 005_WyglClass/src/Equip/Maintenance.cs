@@ -4,7 +4,6 @@ using System.Text;
 using BelleRia;
 using System.Data;
 using BelleRia.Base;
-using BelleRia.CommonLogic;
 
 namespace WyglClass.Equip
 {

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Text;
 using System.Data;
 using BelleRia;
-using BelleRia.DbOperator;
 using BelleRia.Base;
 
 namespace WyglClass.Equip

@@ -474,7 +474,7 @@ namespace WyglClass.Equip
             pList.addParameter("@ScheduleID", SqlDbType.BigInt, 8, id);
             // The acting user is taken from the current session, not from a parameter, unlike
             // GenerateByFrequency.
-            pList.addParameter("@UserID", SqlDbType.BigInt, 8, Ado.SystemUsers.UserID);
+            pList.addParameter("@UserID", SqlDbType.BigInt, 8, BelleRia.Ado.SystemUsers.UserID);
             pList.addParameter("@ErrMsg", SqlDbType.NVarChar, 50);
             DataTable dt = new DataTable();
             // The procedure runs without a result table, so dt is never filled.

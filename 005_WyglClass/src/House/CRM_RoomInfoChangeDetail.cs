@@ -1,7 +1,6 @@
 using System.Text;
 using System.Data;
 using BelleRia;
-using BelleRia.DbOperator;
 using BelleRia.Base;
 
 namespace WyglClass.House

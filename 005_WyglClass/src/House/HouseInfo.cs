@@ -7,7 +7,6 @@ using System.Web.UI.WebControls;
 using System.Data.SqlClient;
 using BelleRia.Base;
 using BelleRia.Log;
-using BelleRia.Tools.Office;
 using BelleRia.Tools;
 using System.Web.SessionState;
 using BelleRia;

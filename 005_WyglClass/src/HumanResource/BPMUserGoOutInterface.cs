@@ -11,7 +11,6 @@ using BelleRia.Ado;
 using BelleRia.Base;
 using BelleRia;
 using BelleRia.Log;
-using BelleRia.MessageQueue;
 using System.Data;
 
 namespace WyglClass.HumanResource

@@ -3,18 +3,14 @@ using System.Collections.Generic;
 using System.Data;
 using System.Data.SqlClient;
 
-using SzfsWebserviceV2Api.Models;
-using SzfsWebserviceV2Api;
 using Newtonsoft.Json;
 
 using BelleRia;
 using BelleRia.Base;
 using BelleRia.Log;
 using BelleRia.Tools;
-using BelleRia.Pools;
 using BelleRia.Ado;
 using BelleRia.Tools.OSS;
-using BelleRia.MongoDB;
 using B1ServiceClient = WyglClass.SalarySync.B1ServiceClient;
 
 namespace WyglClass.HumanResource

@@ -9,7 +9,6 @@ using BelleRia;
 using BelleRia.Base;
 using BelleRia.Log;
 using BelleRia.Tools;
-using BelleRia.Pools;
 using BelleRia.Ado;
 using BelleRia.Tools.OSS;
 
@@ -18,7 +17,6 @@ using Newtonsoft.Json.Linq;
 using System.Drawing;
 
 using System.Collections.Generic;
-using BelleRia.COTask;
 
 namespace WyglClass.HumanResource
 {

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Text;
 using System.Data;
 using BelleRia.Base;
-using BelleRia.Models;
 using BelleRia;
 using System.Collections;
 

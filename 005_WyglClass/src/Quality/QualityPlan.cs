@@ -1,7 +1,6 @@
 using System;
 using System.Data;
 using BelleRia;
-using NWIBMS.Basic;
 using System.Collections;
 using BelleRia.Base;
 using System.Text;

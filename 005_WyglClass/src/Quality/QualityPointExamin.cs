@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Text;
 using System.Collections;
 using System.Data;
+using BelleRia;
 using BelleRia.Base;
 using System.Data.SqlClient;
 namespace WyglClass.Quality

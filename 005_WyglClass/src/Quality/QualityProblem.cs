@@ -4,6 +4,7 @@ using System.Text;
 using System.Data;
 using System.Data.SqlClient;
 using System.Collections;
+using BelleRia;
 using BelleRia.Base;
 
 namespace WyglClass.Quality

@@ -1,7 +1,7 @@
 using System;
 using System.Data;
 using System.Collections.Generic;
-using BelleRia.DataSource;
+using BelleRia;
 using BelleRia.Base;
 using System.Collections;
 using System.Text;

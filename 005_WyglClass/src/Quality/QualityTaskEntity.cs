@@ -1,5 +1,4 @@
 using System;
-using BelleRia.DataSource;
 using BelleRia.Base;
 
 namespace WyglClass.Quality//质量任务

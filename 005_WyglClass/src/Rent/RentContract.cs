@@ -9,9 +9,7 @@ using BelleRia;
 using BelleRia.Base;
 using BelleRia.Ado;
 using ICSharpCode.SharpZipLib.Zip;
-using BelleRia.js;
 using WyglClass.Rent;
-using SOFA.BLL.Contract;
 
 
 

@@ -83,7 +83,7 @@ left join System_Users d with(nolock) on d.UserID=a.StorageUserID
         public DataTable GetByQuery(int pageSize, int currentPage, String condition, String orderby, out int totalCount)
         {
             ParameterList pl = new ParameterList();
-            pl.addParameter("@UserID", SqlDbType.BigInt, 8, Ado.SystemUsers.UserID);
+            pl.addParameter("@UserID", SqlDbType.BigInt, 8, BelleRia.Ado.SystemUsers.UserID);
             pl.addParameter("@PageIndex", SqlDbType.Int, 4, currentPage);
             pl.addParameter("@PageSize", SqlDbType.Int, 4, pageSize);
             pl.addParameter("@Condition", SqlDbType.NVarChar, 1000, condition);
@@ -129,7 +129,7 @@ left join System_Users d with(nolock) on d.UserID=a.StorageUserID
         public DataTable GetDetailByQuery(int pageSize, int currentPage, String condition, String orderby, out int totalCount)
         {
             ParameterList pl = new ParameterList();
-            pl.addParameter("@UserID", SqlDbType.BigInt, 8, Ado.SystemUsers.UserID);
+            pl.addParameter("@UserID", SqlDbType.BigInt, 8, BelleRia.Ado.SystemUsers.UserID);
             pl.addParameter("@PageIndex", SqlDbType.Int, 4, currentPage);
             pl.addParameter("@PageSize", SqlDbType.Int, 4, pageSize);
             pl.addParameter("@Condition", SqlDbType.NVarChar, 1000, condition);
@@ -164,7 +164,7 @@ left join System_Users d with(nolock) on d.UserID=a.StorageUserID
             // saveStr carries the detail rows in a form the procedure parses. Passing 0 as the
             // size leaves the length to the provider.
             pl.addParameter("@SaveStr", SqlDbType.NVarChar, 0, saveStr);
-            pl.addParameter("@UserID", SqlDbType.BigInt, 500, Ado.SystemUsers.UserID);
+            pl.addParameter("@UserID", SqlDbType.BigInt, 500, BelleRia.Ado.SystemUsers.UserID);
             ReturnCode rc = DataSource.RunProc("SH_AssetsManagementComplate_Save", pl);
             // Codes at or below -9010 are taken to come from the procedure itself, so its @ErrMsg
             // output, which is parameter 0, replaces the summary. This depends on @ErrMsg being
@@ -179,7 +179,7 @@ left join System_Users d with(nolock) on d.UserID=a.StorageUserID
         {
             ParameterList pl = new ParameterList();
             pl.addParameter("@IDS", SqlDbType.NVarChar, 1000, ids);
-            pl.addParameter("@UserID", SqlDbType.BigInt, 8, Ado.SystemUsers.UserID);
+            pl.addParameter("@UserID", SqlDbType.BigInt, 8, BelleRia.Ado.SystemUsers.UserID);
             ReturnCode rc = DataSource.RunProc("SH_AssetsManagementComplate_Delete", pl);
             return rc;
         }
@@ -197,7 +197,7 @@ and a.ControlID IN(
 	select ControlID from UI_Controls where  PageID IN(	select PageID from UI_Page where  MenuID='30505215'))
 ";
             ParameterList pl = new ParameterList();
-            pl.addParameter("@UserID", SqlDbType.BigInt, 8, Ado.SystemUsers.UserID);
+            pl.addParameter("@UserID", SqlDbType.BigInt, 8, BelleRia.Ado.SystemUsers.UserID);
             DataTable dt = new DataTable();
             DataSource.Query(sql, pl, dt);
             // The table is named so that callers can find it by name once it is serialized or

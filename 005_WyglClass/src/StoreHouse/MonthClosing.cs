@@ -14,8 +14,6 @@ using Newtonsoft.Json;
 using BelleRia;
 using BelleRia.Ado;
 using BelleRia.Base;
-using BelleRia.WorkflowActions;
-using BelleRia.BLL;
 
 namespace WyglClass.StoreHouse
 {

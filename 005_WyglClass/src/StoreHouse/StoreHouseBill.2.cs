@@ -6,7 +6,6 @@ using System.Text;
 using BelleRia;
 using BelleRia.Base;
 using WyglClass.StoreHouse.Model;
-using WyglClass.Material.Model;
 using System.Web;
 using BelleRia.Ado;
 using System.Data.SqlClient;
@@ -132,8 +131,8 @@ namespace WyglClass.StoreHouse
         public ArrivalReceiveAddResultEntity AddByReceive(ArrivalReceiveEntity item)
         {
 
-            Material.Material material = new Material.Material();
-            bool IsStoreHouseBillNoEditable = this.IsStoreHouseBillNoEditable();//是否手动输入入库单单号
+            Material material = new Material();
+            bool IsStoreHouseBillNoEditable = StoreHouseBill.IsStoreHouseBillNoEditable();//是否手动输入入库单单号
             ArrivalBillEntity arrivalBill = new ArrivalBill().Query(item.ArrivalBillID);
             string StoreHouseID = arrivalBill.StoreHouseID.ToString();
             //入库明细项

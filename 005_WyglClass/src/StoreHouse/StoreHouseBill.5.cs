@@ -4,13 +4,7 @@ using System.Data;
 using System.Data.SqlClient;
 using BelleRia.Ado;
 using BelleRia;
-using BelleRia.Db.Clauses;
 using BelleRia.Base;
-using BelleRia.Data;
-using BelleRia.Security;
-using BelleRia.Utility;
-using BelleRia.Aspect;
-using BelleRia.BusinessRule;
 
 namespace WyglClass.StoreHouse
 {

@@ -20,14 +20,6 @@ namespace WyglClass.StoreHouse
         #region //SQL 值处理
 
         /// <summary>
-        /// 转义SQL字符串常量中的单引号
-        /// </summary>
-        private static string EscapeSqlText( string Value )
-        {
-            return Value == null ? null : Value.Replace( "'", "''" );
-        }
-
-        /// <summary>
         /// 数值原样输出，其他值按字符串常量输出
         /// </summary>
         private static string ToSqlNumber( string Value )

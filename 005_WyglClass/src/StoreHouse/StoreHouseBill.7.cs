@@ -46,8 +46,7 @@ namespace WyglClass.StoreHouse
             {
                 return -4;
             }
-            // SqlNumber throws FormatException on non-numeric IDs, so bad input stops here and no
-            // SQL is built.
+            // SqlNumber throws on non-numeric IDs, so bad input stops here and no SQL is built.
             ID = SqlNumber(ID);
             StoreHouseID = SqlNumber(StoreHouseID);
             InOutUserID = SqlNumber(InOutUserID);
@@ -571,24 +570,6 @@ namespace WyglClass.StoreHouse
             BelleRia.DataSource.Query(strSql, null, dt);
             if (dt.Rows.Count > 0) return true; else return false;
 
-        }
-
-        private static string SqlText(string value)
-        {
-            // Single quotes are doubled so the value can sit inside '...' literals. A null becomes
-            // an empty string.
-            return value == null ? "" : value.Replace("'", "''");
-        }
-
-        private static string SqlNumber(string value)
-        {
-            decimal number;
-            // Only an optional sign and a decimal point are accepted, using invariant culture.
-            // Thousands separators, exponents and empty strings throw. The trimmed original text
-            // is returned, not a reformatted number.
-            if (value == null || !decimal.TryParse(value.Trim(), NumberStyles.AllowLeadingSign | NumberStyles.AllowDecimalPoint, CultureInfo.InvariantCulture, out number))
-                throw new FormatException("Invalid numeric value: " + value);
-            return value.Trim();
         }
 
         private static string SqlIdList(string CID)

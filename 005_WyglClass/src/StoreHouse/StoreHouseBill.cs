@@ -6,13 +6,9 @@ using System.Web;
 using BelleRia;
 using BelleRia.Base;
 using System.Data.SqlClient;
-using NWDAL.Models;
 using WyglClass.StoreHouse.Model;
-using ThoughtWorks.QRCode.Codec;
-using WyglClass.StoreHouse.Model.FECTInterface;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
-using WyglClass.StoreHouse.Model.EmallStore;
 using ICSharpCode.SharpZipLib.Zip;
 using ICSharpCode.SharpZipLib.GZip;
 
@@ -356,6 +352,21 @@ FROM [SH_MaterialBalance] a   with (nolock) LEFT JOIN [SH_Material] b   with (no
             return dt;
         }
 
+        /// <summary>
+        /// 查询物资库存（按物资ID；BillID 为当前单据ID，0 表示无）
+        /// </summary>
+        public DataTable QueryMaterialBatch2(string MaterialCode, string StoreHouseID, string MaterialID, long BillID)
+        {
+            DataTable dt = new DataTable();
+            ParameterList parameters = new ParameterList();
+            parameters.addParameter("@MaterialCode", SqlDbType.VarChar, 50, MaterialCode);
+            parameters.addParameter("@StoreHouseID", SqlDbType.BigInt, 8, PublicFuction.CNullToInt64(StoreHouseID));
+            parameters.addParameter("@MaterialID", SqlDbType.BigInt, 8, PublicFuction.CNullToInt64(MaterialID));
+            parameters.addParameter("@BillID", SqlDbType.BigInt, 8, BillID);
+            DataSource.RunProc("Wygl_SH_GetMaterialBatchs", parameters, dt);
+            return dt;
+        }
+
         #region Add
 
         public int @add(string BillNo, 
@@ -463,7 +474,7 @@ FROM [SH_MaterialBalance] a   with (nolock) LEFT JOIN [SH_Material] b   with (no
                 }
             }
 
-            ServiceResultMsg result = addBill(BillNo,
+            ReturnCode result = addBill(BillNo,
                 IsManuCode,BuyBillID,
                 BuyBillID == "0"?0:1, 
                 InOutOpDate, BalanceDate, 

@@ -5,6 +5,7 @@ using BelleRia;
 using BelleRia.Ado;
 using BelleRia.Base;
 using BelleRia.Tools;
+using BelleRia.CustomException;
 using System.Web;
 using System.Collections;
 using System.Collections.Generic;

@@ -157,7 +157,7 @@ namespace WyglClass.Tenement
             {
                 
 
-                long mUserID = Ado.SystemUsers.UserID;
+                long mUserID = BelleRia.Ado.SystemUsers.UserID;
 
                 string strSQL = ";with cte as( ";
                 if (HouseID != 0)
@@ -259,7 +259,7 @@ namespace WyglClass.Tenement
                 ";
             ParameterList paraList = new ParameterList();
             paraList.addParameter("@CustomerID", SqlDbType.BigInt, 0, CustomerID);
-            paraList.addParameter("@UserID", SqlDbType.BigInt, 0, Ado.SystemUsers.UserID);
+            paraList.addParameter("@UserID", SqlDbType.BigInt, 0, BelleRia.Ado.SystemUsers.UserID);
 
             DataTable dtResult = new DataTable();
             DataSource.Query(strSQL, paraList, dtResult);
@@ -485,7 +485,7 @@ namespace WyglClass.Tenement
                 if (rCode.Code < 0) throw new Exception(rCode.Message);
 
                 WyglClass.House.HouseInfo info = new House.HouseInfo();
-                info.ClearHouseCache(2, 0, Ado.SystemUsers.UserID);
+                info.ClearHouseCache(2, 0, BelleRia.Ado.SystemUsers.UserID);
             }
             catch (Exception ex)
             {
@@ -713,7 +713,7 @@ namespace WyglClass.Tenement
             if (rCode.Code > 0)
             {
                 WyglClass.House.HouseInfo info = new House.HouseInfo();
-                info.ClearHouseCache(2, 0, Ado.SystemUsers.UserID);
+                info.ClearHouseCache(2, 0, BelleRia.Ado.SystemUsers.UserID);
             }
         }
 

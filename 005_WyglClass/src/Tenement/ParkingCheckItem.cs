@@ -1,6 +1,5 @@
 using BelleRia;
 using BelleRia.Base;
-using BelleRia.Tree;
 using System.Data;
 
 namespace WyglClass.Tenement

@@ -3,7 +3,6 @@ using System.Data;
 using BelleRia;
 using BelleRia.Base;
 using BelleRia.Ado;
-using BelleRia.Web;
 using System.Web.SessionState;
 using System.Web;
 using System.Web.Security;

@@ -5,8 +5,6 @@ using System.Collections;
 using BelleRia;
 using BelleRia.Base;
 using BelleRia.Ado;
-using BelleRia.Cache;
-using BelleRia.Web;
 using System.Web.SessionState;
 using System.Web;
 using System.Web.Security;

@@ -1,6 +1,7 @@
 using System.Collections;
 using System.Data;
 
+using BelleRia;
 using BelleRia.Base;
 using System;
 using System.Data.SqlClient;

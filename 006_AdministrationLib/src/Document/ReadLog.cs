@@ -119,7 +119,7 @@ namespace AdministrationLib.Document
                 int businessKindValue = this.GetBusinessKindValue(DataTable);
                 if (businessKindValue > -1)
                 {
-                    rc = new BelleRia.Ado.SystemMobileMsgPush().SetPushMsgRead(businessKindValue, BelleRia.Base.PublicFuction.CNullToInt64(CID), BelleRia.Ado.SystemUsers.UserID);
+                    rc = new BelleRia.Ado.SystemMobileMessagePush().SetPushMsgRead(businessKindValue, BelleRia.Base.PublicFuction.CNullToInt64(CID), BelleRia.Ado.SystemUsers.UserID);
                 }
             }
             return rc.Code;

@@ -4,9 +4,6 @@ using System.Web;
 using BelleRia;
 using BelleRia.Base;
 using BelleRia.Ado;
-using BelleRia.Web;
-using BelleRia.UI;
-using HumanResourceLib.HR;
 
 
 

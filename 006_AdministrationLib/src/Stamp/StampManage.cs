@@ -100,6 +100,20 @@ namespace AdministrationLib.Stamp
             BelleRia.DataSource.Query(Sql.ToString(), ds);
             return ds.Tables[0];
         }
+
+        /// <summary>
+        /// 按印章名称查询印章
+        /// </summary>
+        /// <param name="StampName">印章名称</param>
+        /// <returns>DataTable类型。同名的印章。</returns>
+        public DataTable QueryName(string StampName)
+        {
+            DataSet ds = new DataSet();
+            ParameterList pList = new ParameterList();
+            pList.addParameter("@StampName", SqlDbType.NVarChar, 0, StampName ?? string.Empty);
+            BelleRia.DataSource.Query("select * from WF_StampManage(nolock) where StampName=@StampName order by ID", pList, ds);
+            return ds.Tables.Count > 0 ? ds.Tables[0] : null;
+        }
         #endregion
 
         #region 印章借用还用归档

@@ -10,6 +10,7 @@ using System.Web.UI.WebControls;
 using System.Web.UI.WebControls.WebParts;
 using WyglClass.StoreHouseNew.Entity;
 using System.Collections.Generic;
+using BelleRia.Base;
 
 namespace WebRoot.StoreHouseManagement
 {

@@ -13,7 +13,7 @@ using Microsoft.JScript;
 
 namespace WebRoot.StoreHouseManagement
 {
-	public class MaterialEnterpriseIndex : WebRoot.BasePage
+	public class MaterialEnterpriseIndex : BelleRia.Base.BasePage
 	{
 		protected void Page_Load(object sender, System.EventArgs e)
 		{

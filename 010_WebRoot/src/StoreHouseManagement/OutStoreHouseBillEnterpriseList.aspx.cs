@@ -12,7 +12,7 @@ using WebRoot.BelleRia.Base;
 
 namespace WebRoot.StoreHouseManagement
 {
-    public class OutStoreHouseBillEnterpriseList : WebRoot.BasePage
+    public class OutStoreHouseBillEnterpriseList : BelleRia.Base.BasePage
     {
 
         protected System.Web.UI.HtmlControls.HtmlHead Head1;

@@ -3,6 +3,7 @@ using System.Web;
 using System.Web.UI;
 using System.Web.UI.WebControls;
 using AjaxPro;
+using BelleRia.Base;
 
 namespace WebRoot.StoreHouseManagement
 {

@@ -7,7 +7,6 @@ using BelleRia.Ado;
 using BelleRia.Base;
 using BelleRia.Tools;
 using Microsoft.JScript;
-using Microsoft.JScript.Vsa;
 using Newtonsoft.Json;
 using System.Collections;
 using System.Data;

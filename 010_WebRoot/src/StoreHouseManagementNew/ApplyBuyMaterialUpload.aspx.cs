@@ -8,6 +8,7 @@ using System.Web.UI.WebControls.WebParts;
 using System.Web.UI.HtmlControls;
 using System.Text;
 using AjaxPro;
+using BelleRia.Base;
 
 namespace WebRoot.StoreHouseManagementNew
 {

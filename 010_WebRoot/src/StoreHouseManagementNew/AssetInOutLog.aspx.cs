@@ -11,6 +11,7 @@ using AjaxPro;
 
 using WyglClass.StoreHouseNew;
 using WyglClass.StoreHouseNew.Entity.Enums;
+using BelleRia.Base;
 
 namespace WebRoot.StoreHouseManagementNew
 {

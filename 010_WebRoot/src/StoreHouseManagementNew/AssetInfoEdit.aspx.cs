@@ -10,6 +10,7 @@ using AjaxPro;
 using Newtonsoft.Json;
 
 using WyglClass.StoreHouseNew;
+using BelleRia.Base;
 
 namespace WebRoot.StoreHouseManagementNew
 {

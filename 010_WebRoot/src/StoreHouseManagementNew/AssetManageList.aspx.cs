@@ -11,6 +11,7 @@ using System.Web.UI.WebControls;
 using System.Web.UI.WebControls.WebParts;
 using WyglClass;
 using WyglClass.StoreHouseNew;
+using BelleRia.Base;
 
 namespace WebRoot.StoreHouseManagementNew
 {

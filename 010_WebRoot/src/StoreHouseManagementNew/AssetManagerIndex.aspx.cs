@@ -6,6 +6,7 @@ using System.Web.UI.HtmlControls;
 using System.Web.UI.WebControls;
 using System.Web.UI.WebControls.WebParts;
 using WyglClass;
+using BelleRia.Base;
 
 namespace WebRoot.StoreHouseManagementNew
 {

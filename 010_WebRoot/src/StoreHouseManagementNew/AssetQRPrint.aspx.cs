@@ -5,7 +5,7 @@ using BelleRia.Ado;
 
 namespace WebRoot.StoreHouseManagementNew
 {
-    public partial class AssetQRPrint : WyglClass.BasePage
+    public partial class AssetQRPrint : BelleRia.Base.BasePage
     {
         /// <summary>
         /// Resolved when the page object is constructed, so the parameter lookup runs on every

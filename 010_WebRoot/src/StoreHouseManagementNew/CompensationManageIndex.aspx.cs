@@ -1,3 +1,4 @@
+using BelleRia.Base;
 namespace WebRoot.StoreHouseManagementNew
 {
     using System;

@@ -1,5 +1,6 @@
 using System;
 using WyglClass.StoreHouseNew;
+using BelleRia.Base;
 
 namespace WebRoot.StoreHouseManagementNew
 {

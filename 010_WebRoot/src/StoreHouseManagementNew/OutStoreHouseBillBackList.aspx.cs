@@ -10,6 +10,7 @@ using System.Text;
 using System.Data.SqlClient;
 using BelleRia;
 using BelleRia.Ado;
+using BelleRia.Base;
 
 namespace WebRoot.StoreHouseManagementNew
 {

@@ -8,6 +8,7 @@ using System.Data.SqlClient;
 using BelleRia;
 using BelleRia.Ado;
 using WyglClass.StoreHouseNew.Entity;
+using BelleRia.Base;
 
 namespace WebRoot.StoreHouseManagementNew
 {

@@ -7,6 +7,7 @@ using System.Data.SqlClient;
 using BelleRia;
 using BelleRia.Ado;
 using Aspose.Cells;
+using BelleRia.Base;
 
 namespace WebRoot.StoreHouseManagementNew
 {

@@ -1,4 +1,5 @@
 using System;
+using BelleRia.Base;
 namespace WebRoot.StoreHouseManagementNew
 {
     public class StockQueryIndex : BasePage

@@ -6,9 +6,6 @@ using BelleRia;
 using BelleRia.Base;
 using BelleRia.Ado;
 using BelleRia.BPMWorkFlow;
-using BelleRia.View;
-using BelleRia.Stat;
-using BelleRia.LogManager;
 using AdministrationLib.Document;
 
 namespace PrideNex.Process.OA

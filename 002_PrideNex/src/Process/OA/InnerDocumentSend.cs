@@ -8,7 +8,6 @@ using BelleRia.BPMWorkFlow;
 using Obtelix.Interface;
 using BelleRia.Base;
 using BelleRia.Ado;
-using BelleRia.LogManager;
 
 namespace PrideNex.Process.OA
 {

@@ -6,9 +6,6 @@ using BelleRia;
 using BelleRia.Base;
 using BelleRia.Ado;
 using BelleRia.BPMWorkFlow;
-using BelleRia.View;
-using BelleRia.Stat;
-using BelleRia.LogManager;
 using HumanResourceLib.Recruitting;
 
 namespace PrideNex.Process.OA
@@ -157,7 +154,7 @@ namespace PrideNex.Process.OA
                 long newsID = 0;
                 // The return value of Add is not checked, so the completion log is written
                 // whenever no exception is thrown.
-                new Resource().Add(hashList,hashAuthority,ref newsID);
+                new Resource().Add(hashList,hashAuthority,out newsID);
 
                 AddLog("新闻发布完成");
                 

@@ -7,12 +7,9 @@ using BelleRia.Base;
 using BelleRia.Ado;
 using BelleRia.BPMWorkFlow;
 using System.Xml;
-using Newsee.Interface;
 using Newtonsoft.Json;
-using ServiceLib.WorkOrder;
 using ServiceLib;
 using BelleRia;
-using ServiceLib.Common;
 
 namespace PrideNex.Process.OA
 {

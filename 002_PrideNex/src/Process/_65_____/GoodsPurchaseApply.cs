@@ -1,4 +1,5 @@
 using System.Data;
+using BelleRia;
 using BelleRia.Ado;
 using BelleRia.Base;
 using BelleRia.BPMWorkFlow;

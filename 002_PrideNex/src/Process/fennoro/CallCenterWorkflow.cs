@@ -8,12 +8,10 @@ using System.Xml;
 using System.Data.SqlClient;
 using BelleRia.BPMWorkFlow;
 using System.Collections;
-using Newsee.Interface;
 using Newtonsoft.Json;
 using BelleRia.Ado;
 using BelleRia.Base;
 using ServiceLib.CallCenter;
-using ServiceLib.Business;
 
 namespace PrideNex.Process.fennoro
 {

@@ -5,7 +5,7 @@ using System.Xml;
 using System.Data;
 using BelleRia.Base;
 using System.Data.SqlClient;
-using Newsee.Interface;
+using Obtelix.Interface;
 using BelleRia.Ado;
 using System.Collections;
 

@@ -883,7 +883,7 @@ namespace BelleRia.Business.DataMigrate
         public string FetchDescription(Enum value)
         {
             // If the enum field carries no Description attribute, the enum's own name is returned.
-            FieldInfo fieldinfo = value.GetType().GetField(value.ToString());
+            System.Reflection.FieldInfo fieldinfo = value.GetType().GetField(value.ToString());
             DescriptionAttribute[] objs = (DescriptionAttribute[])fieldinfo.GetCustomAttributes(typeof(DescriptionAttribute), false);
             return (objs.Length > 0) ? objs[0].Description : value.ToString();
         }

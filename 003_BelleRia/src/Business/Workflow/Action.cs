@@ -35,7 +35,7 @@ namespace BelleRia.Business.Workflow
             String strCondition = "flowId = " + flowId + " and stepId=" + stepId +
                 " and ActionId= " + actionId + " and jumpStep=" + jumpStep;
 
-            info = Grove.Runtime.GetFactory().GetObject(typeof(EStepAction), strCondition) as EStepAction;
+            info = BelleRia.Business.Runtime.GetFactory().GetObject(typeof(EStepAction), strCondition) as EStepAction;
 
             // When no row matches, the new entity keeps only flow and step; ActionID and JumpStep
             // are left unset until assigned.
@@ -202,7 +202,7 @@ namespace BelleRia.Business.Workflow
             String strCondition = "flowId=" + info.FlowID + " and stepId=" + info.StepID +
             " and actionId in (select isnull(max(actionId),0) as actionId from wf_stepAction where flowid=" + info.FlowID + " and stepid=" + info.StepID + ")";
 
-            EStepAction entity = Grove.Runtime.GetFactory().GetObject(typeof(EStepAction), strCondition) as EStepAction;
+            EStepAction entity = BelleRia.Business.Runtime.GetFactory().GetObject(typeof(EStepAction), strCondition) as EStepAction;
 
             if (entity != null)
             {
@@ -217,13 +217,13 @@ namespace BelleRia.Business.Workflow
         public void save()
         {
             if(IsPersistent)
-                Grove.Runtime.GetFactory().Update(info);
+                BelleRia.Business.Runtime.GetFactory().Update(info);
             else
 			{
                 // A new action takes the next number in its step, e.g. existing ids 1..3 give 4;
                 // two inserts at the same moment can read the same maximum.
                 info.ActionID = getMaxId() + 1;
-                Grove.Runtime.GetFactory().Insert(info);
+                BelleRia.Business.Runtime.GetFactory().Insert(info);
             }
                 
         }

@@ -36,7 +36,7 @@ namespace BelleRia.Business.Workflow
             // Activities are found by case (progressId) together with their sequence number within
             // that case.
             string strCondition = "progressId = " + progressId + " and subProgressId=" + subProgressId;
-            info = Grove.Runtime.GetFactory().GetObject(typeof(ESubProgress), strCondition) as ESubProgress;
+            info = BelleRia.Business.Runtime.GetFactory().GetObject(typeof(ESubProgress), strCondition) as ESubProgress;
 			
             // When the row is absent, the new activity copies flow and case from the Progress
             // record.
@@ -160,7 +160,7 @@ namespace BelleRia.Business.Workflow
                         string strOrder = "progressId,subProgressId DESC";
 
                         ESubProgress entity =
-                        Grove.Runtime.GetFactory().GetObject(typeof(ESubProgress), strCondition, strOrder) as ESubProgress;
+                        BelleRia.Business.Runtime.GetFactory().GetObject(typeof(ESubProgress), strCondition, strOrder) as ESubProgress;
 
                         if (entity != null)
                         { 
@@ -204,7 +204,7 @@ namespace BelleRia.Business.Workflow
                         string strOrder = "progressId,subProgressId";
 
                         ESubProgress entity =
-                        Grove.Runtime.GetFactory().GetObject(typeof(ESubProgress), strCondition, strOrder) as Entities.Workflow.ESubProgress;
+                        BelleRia.Business.Runtime.GetFactory().GetObject(typeof(ESubProgress), strCondition, strOrder) as Entities.Workflow.ESubProgress;
 
                         if (entity != null)
                         {
@@ -262,7 +262,7 @@ namespace BelleRia.Business.Workflow
 							strCondition = "flowId=" + activity.Info.FlowID + " and stepId=" + activity.Info.StepID +
                         " and actionFlag =" + 4;
 
-							EStepAction validateStep = Grove.Runtime.GetFactory().GetObject(typeof(EStepAction), strCondition) as EStepAction;
+							EStepAction validateStep = BelleRia.Business.Runtime.GetFactory().GetObject(typeof(EStepAction), strCondition) as EStepAction;
 
 							result = validateStep != null;
 						}
@@ -274,7 +274,7 @@ namespace BelleRia.Business.Workflow
 							{
 								strCondition = "flowId=" + activity.Info.FlowID + " and stepId=" + activity.Info.StepID +
 								" and jumpStep=" + info.StepID + " and actionFlag in(" + 2 + "," + 3 + ")";
-								EStepAction validateStep = Grove.Runtime.GetFactory().GetObject(typeof(EStepAction), strCondition) as EStepAction;
+								EStepAction validateStep = BelleRia.Business.Runtime.GetFactory().GetObject(typeof(EStepAction), strCondition) as EStepAction;
 
 								result = validateStep != null && validateStep.Relationship == '0';
 							}
@@ -370,7 +370,7 @@ namespace BelleRia.Business.Workflow
             bool result = false;
 
             string strCondition = "flowid=" + item.FlowID + " and jumpstep=" + item.StepID + " and actiontype<>3";
-            ArrayList flows = Grove.Runtime.GetFactory().GetObjectSet(typeof(EStepAction), strCondition);
+            ArrayList flows = BelleRia.Business.Runtime.GetFactory().GetObjectSet(typeof(EStepAction), strCondition);
 
             if (flows != null)
             {
@@ -493,14 +493,14 @@ namespace BelleRia.Business.Workflow
                 strCondition = "progressid=" + info.ProgressID + " and subprogressid <>" + info.SubProgressID +
                   " and operatorstatus in (1,2,3)";
 
-                ArrayList subContinueUnRead = Grove.Runtime.GetFactory().GetObjectSet(typeof(ESubProgress), strCondition);
+                ArrayList subContinueUnRead = BelleRia.Business.Runtime.GetFactory().GetObjectSet(typeof(ESubProgress), strCondition);
                 if (subContinueUnRead != null)
                 {
                     foreach (ESubProgress entity in subContinueUnRead)
                     {
                         if (!isCollateral(entity) || info.SubProgressID == 1)
                         {
-                            Grove.Runtime.GetFactory().Remove(entity);
+                            BelleRia.Business.Runtime.GetFactory().Remove(entity);
                             judge = 1;
                         }
                     }
@@ -512,7 +512,7 @@ namespace BelleRia.Business.Workflow
 
                 // One action id can hold several rows, one per jump step; they run in jumpStep
                 // order and stop at the first failure.
-                ArrayList actions = Grove.Runtime.GetFactory().GetObjectSet(typeof(EStepAction), strCondition, "jumpStep");
+                ArrayList actions = BelleRia.Business.Runtime.GetFactory().GetObjectSet(typeof(EStepAction), strCondition, "jumpStep");
 
                 if (actions == null)
                     return false;
@@ -549,14 +549,14 @@ namespace BelleRia.Business.Workflow
                 strCondition = "progressid=" + info.ProgressID + " and subprogressid <>" + info.SubProgressID +
                   " and operatorstatus in (1,2,3)";
 
-                ArrayList subContinueUnRead = Grove.Runtime.GetFactory().GetObjectSet(typeof(ESubProgress), strCondition);
+                ArrayList subContinueUnRead = BelleRia.Business.Runtime.GetFactory().GetObjectSet(typeof(ESubProgress), strCondition);
                 if (subContinueUnRead != null)
                 {
                     foreach (ESubProgress entity in subContinueUnRead)
                     {
                         if (!isCollateral(entity) || info.SubProgressID == 1)
                         {
-                            Grove.Runtime.GetFactory().Remove(entity);
+                            BelleRia.Business.Runtime.GetFactory().Remove(entity);
                             judge = 1;
                         }
                     }
@@ -566,7 +566,7 @@ namespace BelleRia.Business.Workflow
 
                 strCondition = "flowId = " + info.FlowID + " and stepId=" + info.StepID + " and ActionId= " + actionId;
 
-                ArrayList actions = Grove.Runtime.GetFactory().GetObjectSet(typeof(EStepAction), strCondition, "jumpStep");
+                ArrayList actions = BelleRia.Business.Runtime.GetFactory().GetObjectSet(typeof(EStepAction), strCondition, "jumpStep");
 
                 if (actions == null)
                     return false;
@@ -623,7 +623,7 @@ namespace BelleRia.Business.Workflow
                     {
                         // Returns true only when a stored row was removed; if an upstream save
                         // fails first, this activity is kept.
-                        Grove.Runtime.GetFactory().Remove(info);
+                        BelleRia.Business.Runtime.GetFactory().Remove(info);
                         return true;
                     }
                     else
@@ -881,7 +881,7 @@ Where ProgressID=@ProgressID
             string strCondition = "progressId=" + info.ProgressID +
                 " and subProgressId in (select isnull(max(subProgressId),0) as subProgressId from wf_subprogress WITH(NOLOCK) where progressid=" + info.ProgressID + ")";
 
-            ESubProgress entity = Grove.Runtime.GetFactory().GetObject(typeof(ESubProgress), strCondition) as ESubProgress;
+            ESubProgress entity = BelleRia.Business.Runtime.GetFactory().GetObject(typeof(ESubProgress), strCondition) as ESubProgress;
 
             if (entity != null)
             {
@@ -926,7 +926,7 @@ Where ProgressID=@ProgressID
                 // Sequence number within the case, e.g. existing 1..5 gives 6; two inserts at the
                 // same moment can take the same number.
                 info.SubProgressID = getMaxId() + 1;
-                Grove.Runtime.GetFactory().Insert(info);
+                BelleRia.Business.Runtime.GetFactory().Insert(info);
             }
         }
 

@@ -35,7 +35,7 @@ namespace BelleRia.Business.Workflow
         public Progress(long progressId)
         {
             string condition = "progressId = " + progressId;
-            info = Framework.Runtime.GetFactory().GetObject( typeof( Entities.Workflow.EMainProgress ), condition ) as Entities.Workflow.EMainProgress;
+            info = BelleRia.Business.Runtime.GetFactory().GetObject( typeof( Entities.Workflow.EMainProgress ), condition ) as Entities.Workflow.EMainProgress;
             if (info == null)
             {
                 info = new BelleRia.Entities.Workflow.EMainProgress();;
@@ -124,7 +124,7 @@ namespace BelleRia.Business.Workflow
                 {
                     string condition = "progressid=" + info.ProgressID + " and OperatorStatus=" + (short)OperatorStatusType.Stop;
 
-                    System.Collections.ArrayList subList = Framework.Runtime.GetFactory().GetObjectSet(typeof(Entities.Workflow.ESubProgress), condition);
+                    System.Collections.ArrayList subList = BelleRia.Business.Runtime.GetFactory().GetObjectSet(typeof(Entities.Workflow.ESubProgress), condition);
                     return subList != null ? subList.Count : 0;
                 }
                 else
@@ -155,7 +155,7 @@ namespace BelleRia.Business.Workflow
                     string orderby = "progressId,subProgressId";
                     string condition = "progressId = " + info.ProgressID;
 
-                    System.Collections.ArrayList esubList = Framework.Runtime.GetFactory().GetObjectSet( typeof( Entities.Workflow.ESubProgress ), condition, orderby );
+                    System.Collections.ArrayList esubList = BelleRia.Business.Runtime.GetFactory().GetObjectSet( typeof( Entities.Workflow.ESubProgress ), condition, orderby );
                     if ( esubList != null && esubList.Count > 0 )
                     {
                         Activity[] activitys = new Activity[esubList.Count];
@@ -186,7 +186,7 @@ namespace BelleRia.Business.Workflow
                     string orderby = "progressId,subProgressId";
                     string condition = "progressId = " + info.ProgressID + " and subProgressId in (select min(subprogressid) as subprogressid from wf_subprogress where progressId=" + info.ProgressID + ")";
 
-                    Entities.Workflow.ESubProgress esub = Framework.Runtime.GetFactory().GetObject(typeof(Entities.Workflow.ESubProgress), condition, orderby) as Entities.Workflow.ESubProgress;
+                    Entities.Workflow.ESubProgress esub = BelleRia.Business.Runtime.GetFactory().GetObject(typeof(Entities.Workflow.ESubProgress), condition, orderby) as Entities.Workflow.ESubProgress;
                     if (esub != null)
                     {
                         return new Activity(esub);
@@ -209,7 +209,7 @@ namespace BelleRia.Business.Workflow
 
                     string condition = "progressId = " + info.ProgressID + " and (operatorstatus ='" + (short)OperatorStatusType.Finish + "'  or  (operatorstatus='" + (short)OperatorStatusType.Pend + "' and stepid in (select stepid from wf_flowstep where flowid=" + info.FlowID + " and stepFlag = " + (short)StepStepFlag.End + ") and ActionFlag!='sysRecedeBack' and ActionFlag!='sysAssignOwner' and ActionFlag!='Reactivate' ))";
                      
-                    System.Collections.ArrayList esubList = Framework.Runtime.GetFactory().GetObjectSet( typeof( Entities.Workflow.ESubProgress ), condition, orderby );
+                    System.Collections.ArrayList esubList = BelleRia.Business.Runtime.GetFactory().GetObjectSet( typeof( Entities.Workflow.ESubProgress ), condition, orderby );
                     if ( esubList != null && esubList.Count > 0 )
                     {
                         Activity[] activitys = new Activity[esubList.Count];
@@ -255,7 +255,7 @@ namespace BelleRia.Business.Workflow
                                                                                               "','" + (short)OperatorStatusType.Pend +
                                                                                               "','" + (short)OperatorStatusType.Stop + "')     )"; ;
 
-                        System.Collections.ArrayList esubList = Framework.Runtime.GetFactory().GetObjectSet(typeof(Entities.Workflow.ESubProgress), condition, orderby);
+                        System.Collections.ArrayList esubList = BelleRia.Business.Runtime.GetFactory().GetObjectSet(typeof(Entities.Workflow.ESubProgress), condition, orderby);
                         if (esubList != null && esubList.Count > 0)
                         {
                             Activity[] actiity = new Activity[esubList.Count];
@@ -282,7 +282,7 @@ namespace BelleRia.Business.Workflow
             {
                 //获取业务类型
                 string condition = "StyleCatalog='" + CurrFlow.Info.FlowCatalog+"'";
-                Entities.Workflow.ECatalogURL catalogInfo = Framework.Runtime.GetFactory().GetObject(typeof(Entities.Workflow.ECatalogURL), condition) as Entities.Workflow.ECatalogURL;
+                Entities.Workflow.ECatalogURL catalogInfo = BelleRia.Business.Runtime.GetFactory().GetObject(typeof(Entities.Workflow.ECatalogURL), condition) as Entities.Workflow.ECatalogURL;
                 //查找是否是结束
                 string sql ="select closeFlag from "+catalogInfo.DBTableName+" where "+catalogInfo.DBKey+"="+info.BusinessID;
                 DataTable dt=new DataTable();
@@ -580,7 +580,7 @@ Where ProgressID=@ProgressID
         {
             string condition = "progressId in (select isnull(max(progressId),0) as progressId from wf_mainProgress)";
 
-            Entities.Workflow.EMainProgress mainProgress = Framework.Runtime.GetFactory().GetObject( typeof( Entities.Workflow.EMainProgress ), condition ) as Entities.Workflow.EMainProgress;
+            Entities.Workflow.EMainProgress mainProgress = BelleRia.Business.Runtime.GetFactory().GetObject( typeof( Entities.Workflow.EMainProgress ), condition ) as Entities.Workflow.EMainProgress;
             if (mainProgress != null)
             {
                 return mainProgress.ProgressID;
@@ -855,7 +855,7 @@ Where ProgressID=@ProgressID
 
             if (this.IsPersistent)
             {
-                Framework.Runtime.GetFactory().Update( info );
+                BelleRia.Business.Runtime.GetFactory().Update( info );
             }
             else
             {

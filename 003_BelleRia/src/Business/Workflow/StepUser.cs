@@ -31,7 +31,7 @@ namespace BelleRia.Business.Workflow
             public StepUser( Int64 flowId, Int64 stepId, Int64 userId )
             {
                 string condition = "flowId = " + flowId + " and stepId=" +stepId + " and userId=" +userId;
-                info = Framework.Runtime.GetFactory().GetObject( typeof( Entities.Workflow.EStepUser ), condition) as Entities.Workflow.EStepUser;
+                info = BelleRia.Business.Runtime.GetFactory().GetObject( typeof( Entities.Workflow.EStepUser ), condition) as Entities.Workflow.EStepUser;
                 if (info == null)
                 {
                     info = new Entities.Workflow.EStepUser();
@@ -71,11 +71,11 @@ namespace BelleRia.Business.Workflow
             {
                 if ( this.IsPersistent )
                 {
-                    Framework.Runtime.GetFactory().Update( info );
+                    BelleRia.Business.Runtime.GetFactory().Update( info );
                 }
                 else
                 {
-                    Framework.Runtime.GetFactory().Insert( info );
+                    BelleRia.Business.Runtime.GetFactory().Insert( info );
                 }
             }
 

@@ -1,6 +1,5 @@
 using System.IO;
 using Aliyun.OpenServices.OpenStorageService;
-using Aliyun.OpenServices.AccessControl;
 
 namespace BelleRia.Tools.OSS
 {
@@ -448,7 +447,7 @@ namespace BelleRia.Tools.OSS
                     }
             }
             //初始化超时
-            BelleRia.Ado.FileUoload.InitMoney();
+            BelleRia.Tools.FileUoload.InitMoney();
             // Callers that still need to write to the response pass IsEnd false.
             if (IsEnd) Response.End();
         }
@@ -540,7 +539,7 @@ namespace BelleRia.Tools.OSS
             finally
             {
                 //初始化超时
-                BelleRia.Ado.FileUoload.InitMoney();
+                BelleRia.Tools.FileUoload.InitMoney();
             }
             return null;
         }
@@ -641,7 +640,7 @@ namespace BelleRia.Tools.OSS
             finally
             {
                 //初始化超时
-                BelleRia.Ado.FileUoload.InitMoney();
+                BelleRia.Tools.FileUoload.InitMoney();
             }
             // Response.End ends the request after the image has been sent.
             Response.End();
@@ -755,7 +754,7 @@ namespace BelleRia.Tools.OSS
             finally
             {
                 //初始化超时
-                BelleRia.Ado.FileUoload.InitMoney();
+                BelleRia.Tools.FileUoload.InitMoney();
                 // The file is closed whether or not the copy succeeded.
                 if (downfile != null)
                     downfile.Close();
@@ -1003,7 +1002,7 @@ namespace BelleRia.Tools.OSS
                 if (request != null)
                     request.Abort();
             }
-            BelleRia.Ado.FileUoload.InitMoney();
+            BelleRia.Tools.FileUoload.InitMoney();
 
             return _RCode;
         }

@@ -1,15 +1,11 @@
 using System;
 using WyglClass;
 using BelleRia;
-using BelleRia.Ado.SystemCompany;
 using BelleRia.Base;
 using System.Data;
-using BelleRia.DB.DBUser;
 using System.Linq;
 using System.Data.SqlClient;
-using BelleRia.DB.DBTable;
 using System.Net.Mail;
-using WyglClass.Charge.Fees;
 using System.Data.Common;
 using Newtonsoft.Json.Linq;
 using Newtonsoft.Json;

@@ -1,5 +1,4 @@
 using System.Data.SqlClient;
-using WyglClass.Maticsoft.DBUtility;
 using WyglClass.Charge.Entity;
 namespace WyglClass.Charge.Entity
 {

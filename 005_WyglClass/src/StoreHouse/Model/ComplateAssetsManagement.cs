@@ -1,6 +1,5 @@
 using System;
 
-using WHC.Pager.Entity;
 
 
 namespace WyglClass.StoreHouse.Model

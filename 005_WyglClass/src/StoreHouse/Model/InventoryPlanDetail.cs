@@ -1,4 +1,3 @@
-using WHC.Pager.Entity;
 
 namespace WyglClass.StoreHouse.Model
 {

@@ -1,4 +1,3 @@
-using WHC.Pager.Entity;
 using System.Collections.Generic;
 namespace WyglClass.StoreHouse.Model
 {

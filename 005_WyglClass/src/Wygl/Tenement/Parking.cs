@@ -4,7 +4,6 @@ using System.Text;
 using System.Data;
 using BelleRia;
 using BelleRia.Base;
-using BelleRia.Tree;
 using System.Collections;
 
 namespace Wygl.Tenement

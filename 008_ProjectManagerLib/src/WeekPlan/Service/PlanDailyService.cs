@@ -6,6 +6,7 @@ using BelleRia;
 using BelleRia.Ado;
 using BelleRia.Base;
 using ProjectManagerLib.WeekPlan.Common;
+using ProjectManagerLib.WeekPlan.Entity;
 
 namespace ProjectManagerLib.WeekPlan.Service
 {

@@ -4,7 +4,6 @@ using System.Linq;
 using System.Data;
 using BelleRia;
 using BelleRia.Base;
-using BelleRia.util;
 using BelleRia.Ado;
 using System.Data.SqlClient;
 using System.Data.SqlTypes;

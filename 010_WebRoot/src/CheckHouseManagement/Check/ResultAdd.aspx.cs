@@ -7,7 +7,7 @@ using System.Text;
 
 namespace webroot.CheckHouseManagement.Check
 {
-    public class ResultAdd : WebRoot.BasePage
+    public class ResultAdd : BelleRia.Base.BasePage
     {
         protected System.Web.UI.HtmlControls.HtmlForm form1;
         protected System.Web.UI.HtmlControls.HtmlInputButton btnSave;

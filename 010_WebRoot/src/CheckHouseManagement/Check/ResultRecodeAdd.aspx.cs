@@ -6,7 +6,7 @@ using System.Data;
 
 namespace webroot.CheckHouseManagement.Check
 {
-    public class ResultRecodeAdd : WebRoot.BasePage
+    public class ResultRecodeAdd : BelleRia.Base.BasePage
     {
         protected System.Web.UI.HtmlControls.HtmlForm form1;
         protected System.Web.UI.HtmlControls.HtmlInputHidden hidDetailID;

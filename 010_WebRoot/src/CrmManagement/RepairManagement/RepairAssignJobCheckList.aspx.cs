@@ -6,6 +6,7 @@ using System.Web.UI.WebControls;
 
 using System.Data;
 using System.Text;
+using BelleRia.Base;
 
 namespace WebRoot.CrmManagement.RepairManagement
 {

@@ -7,6 +7,7 @@ using System.Web.UI.HtmlControls;
 using System.Web.UI.WebControls;
 using System.Web.UI.WebControls.WebParts;
 using BelleRia;
+using BelleRia.Base;
 
 namespace WebRoot.CrmManagement.RepairManagement
 {

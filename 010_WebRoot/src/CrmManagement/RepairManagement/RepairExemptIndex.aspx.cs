@@ -3,6 +3,7 @@ using System.Web;
 using System.Web.UI;
 using System.Web.UI.WebControls;
 using System.Web.UI.HtmlControls;
+using BelleRia.Base;
 
 namespace WebRoot.CrmManagement.RepairManagement
 {

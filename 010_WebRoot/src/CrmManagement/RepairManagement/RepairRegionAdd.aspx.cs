@@ -6,6 +6,7 @@ using System.Web.UI.WebControls;
 using BelleRia;
 using Newtonsoft.Json;
 using System.Data;
+using BelleRia.Base;
 
 namespace WebRoot.CrmManagement.RepairManagement
 {

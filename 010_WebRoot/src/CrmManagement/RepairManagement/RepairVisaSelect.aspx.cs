@@ -8,6 +8,7 @@ using System.Web.UI.WebControls.WebParts;
 using System.Web.UI.HtmlControls;
 
 using ServiceLib;
+using BelleRia.Base;
 
 namespace WebRoot.CrmManagement.RepairManagement
 {

@@ -11,6 +11,7 @@ using System.Web.UI.HtmlControls;
 using BelleRia;
 using BelleRia.Ado;
 using ServiceLib;
+using BelleRia.Base;
 
 namespace WebRoot.CrmManagement.ServiceManagement
 {

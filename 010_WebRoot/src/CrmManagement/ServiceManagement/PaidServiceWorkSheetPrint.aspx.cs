@@ -4,6 +4,7 @@ using System.Web.UI;
 using System.Web.UI.WebControls;
 using BelleRia;
 using ServiceLib.CustomerService;
+using BelleRia.Base;
 
 namespace WebRoot.CrmManagement.ServiceManagement
 {

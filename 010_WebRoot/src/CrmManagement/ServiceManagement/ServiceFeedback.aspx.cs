@@ -3,6 +3,7 @@ using System.Web;
 using BelleRia.Ado;
 using BelleRia;
 using System.Web.UI.WebControls;
+using BelleRia.Base;
 
 namespace WebRoot.CrmManagement.ServiceManagement
 {

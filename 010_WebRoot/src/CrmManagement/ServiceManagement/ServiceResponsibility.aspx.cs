@@ -1,5 +1,6 @@
 using System;
 using ServiceLib;
+using BelleRia.Base;
 
 namespace WebRoot.CrmManagement.ServiceManagement
 {

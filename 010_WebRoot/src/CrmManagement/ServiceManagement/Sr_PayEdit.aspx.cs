@@ -12,7 +12,7 @@ using Newtonsoft.Json;
 
 namespace WebRoot.CrmManagement.ServiceManagement
 {
-    public partial class Sr_PayEdit : BelleRia.BasePage
+    public partial class Sr_PayEdit : BelleRia.Base.BasePage
     {
         protected System.Web.UI.HtmlControls.HtmlForm form1;
         protected System.Web.UI.HtmlControls.HtmlInputHidden hidinput;

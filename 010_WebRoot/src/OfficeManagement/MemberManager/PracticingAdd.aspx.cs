@@ -4,6 +4,7 @@ using System.Web.UI;
 using System.Web.UI.HtmlControls;
 using System.Web.UI.WebControls;
 using AjaxPro;
+using BelleRia.Base;
 
 namespace WebRoot.OfficeManagement.MemberManager
 {

@@ -3,6 +3,7 @@ using System;
 using System.Web;
 using System.Web.UI;
 using System.Web.UI.WebControls;
+using BelleRia.Base;
 
 namespace WebRoot.OfficeManagement.PractitionersInfo
 {

@@ -9,6 +9,7 @@ using System.Web.UI.HtmlControls;
 
 using System.Data.SqlClient;
 using System.Text;
+using BelleRia.Base;
 
 namespace WebRoot.OfficeManagement.RegisterManager
 {

@@ -16,7 +16,7 @@ using Microsoft.JScript;
 
 namespace WebRoot.OfficeManagement.RegisterManager
 {
-    public class MemberRegisterPayment : BelleRia.BasePage
+    public class MemberRegisterPayment : BelleRia.Base.BasePage
     {
         protected System.Web.UI.HtmlControls.HtmlForm Form1;
         protected System.Web.UI.HtmlControls.HtmlInputButton btnQuery;

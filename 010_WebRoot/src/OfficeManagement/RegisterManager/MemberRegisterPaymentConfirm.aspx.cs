@@ -11,7 +11,7 @@ using BudgetManageAdo;
 using BelleRia.Base;
 namespace WebRoot.OfficeManagement.RegisterManager
 {
-    public class MemberRegisterPaymentConfirm : BelleRia.BasePage
+    public class MemberRegisterPaymentConfirm : BelleRia.Base.BasePage
     {
         protected System.Web.UI.HtmlControls.HtmlForm form1;
         protected System.Web.UI.WebControls.Label PaidBalance;

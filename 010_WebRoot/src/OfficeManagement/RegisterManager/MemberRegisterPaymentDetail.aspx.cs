@@ -16,7 +16,7 @@ using Microsoft.JScript;
 
 namespace WebRoot.OfficeManagement.RegisterManager
 {
-    public class MemberRegisterPaymentDetail : BelleRia.BasePage
+    public class MemberRegisterPaymentDetail : BelleRia.Base.BasePage
     {
         protected System.Web.UI.HtmlControls.HtmlForm Form1;
         protected System.Web.UI.HtmlControls.HtmlInputButton btnClose;

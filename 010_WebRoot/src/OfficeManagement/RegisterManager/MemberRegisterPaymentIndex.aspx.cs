@@ -17,7 +17,7 @@ namespace WebRoot.OfficeManagement.RegisterManager
     /// <summary>
     /// 报名明细
     /// </summary>
-    public class MemberRegisterPaymentIndex : BelleRia.BasePage
+    public class MemberRegisterPaymentIndex : BelleRia.Base.BasePage
     {
         protected System.Web.UI.HtmlControls.HtmlForm Form1;
         protected System.Web.UI.HtmlControls.HtmlInputButton btnQuery;

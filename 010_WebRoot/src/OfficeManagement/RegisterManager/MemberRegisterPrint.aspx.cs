@@ -13,7 +13,7 @@ using Microsoft.JScript;
 
 namespace WebRoot.OfficeManagement.RegisterManager
 {
-    public class MemberRegisterPrint : BelleRia.BasePage
+    public class MemberRegisterPrint : BelleRia.Base.BasePage
     {
         protected System.Web.UI.HtmlControls.HtmlForm form1;
         protected System.Web.UI.WebControls.Literal litContent;

@@ -15,7 +15,7 @@ using Microsoft.JScript;
 
 namespace WebRoot.OfficeManagement.RegisterManager
 {
-    public class MemberRegisterScanPayment : BelleRia.BasePage
+    public class MemberRegisterScanPayment : BelleRia.Base.BasePage
     {
         protected System.Web.UI.HtmlControls.HtmlForm Form1;
         protected System.Web.UI.HtmlControls.HtmlInputButton btnSave;

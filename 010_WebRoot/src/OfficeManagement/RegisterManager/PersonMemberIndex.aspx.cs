@@ -1,4 +1,5 @@
 using System;
+using BelleRia.Base;
 
 namespace WebRoot.OfficeManagement.RegisterManager
 {

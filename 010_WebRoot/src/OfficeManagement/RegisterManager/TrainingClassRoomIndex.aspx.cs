@@ -4,6 +4,7 @@ using System.Web.SessionState;
 using System.Web.UI;
 using System.Web.UI.WebControls;
 using System.Web.UI.HtmlControls;
+using BelleRia.Base;
 
 namespace WebRoot.OfficeManagement.RegisterManager
 {

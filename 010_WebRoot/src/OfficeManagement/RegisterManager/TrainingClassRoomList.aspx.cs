@@ -7,7 +7,7 @@ using System.Web.UI.WebControls;
 using System.Web.UI.HtmlControls;
 using BelleRia;
 using BelleRia.Base;
-using BasePage = WebRoot.BasePage;
+using BasePage = BelleRia.Base.BasePage;
 
 namespace WebRoot.OfficeManagement.RegisterManager
 {

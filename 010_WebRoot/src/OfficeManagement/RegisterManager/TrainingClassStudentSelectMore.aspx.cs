@@ -6,7 +6,7 @@ using System.Web.UI;
 using System.Web.UI.WebControls;
 using System.Web.UI.HtmlControls;
 using BelleRia.Base;
-using BasePage = WebRoot.BasePage;
+using BasePage = BelleRia.Base.BasePage;
 namespace WebRoot.OfficeManagement.RegisterManager
 {
 	/// <summary>

@@ -9,6 +9,7 @@ using System.Collections;
 using BelleRia.Ado;
 using AdministrationLib.Stamp;
 using ServiceLib;
+using BelleRia.Base;
 
 namespace WebRoot.OfficeManagement.Stamp
 {

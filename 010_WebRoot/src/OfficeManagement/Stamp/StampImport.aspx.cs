@@ -12,6 +12,7 @@ using AjaxPro;
 using System.Web.UI;
 using System.Web.UI.WebControls;
 using System.Web.UI.HtmlControls;
+using BelleRia.Base;
 
 
 namespace WebRoot.OfficeManagement.Stamp

@@ -9,6 +9,7 @@ using System.Web.UI.WebControls.WebParts;
 using System.Web.UI.HtmlControls;
 using BelleRia;
 using System.Data.SqlClient;
+using BelleRia.Base;
 
 namespace WebRoot.PropertyManagement.Report
 {

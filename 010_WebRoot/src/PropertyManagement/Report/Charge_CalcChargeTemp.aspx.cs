@@ -9,6 +9,7 @@ using System.Web.UI.WebControls.WebParts;
 using System.Web.UI.HtmlControls;
 using System.Data.SqlClient;
 using WyglClass.Charge;
+using BelleRia.Base;
 
 namespace WebRoot.PropertyManagement.Report
 {

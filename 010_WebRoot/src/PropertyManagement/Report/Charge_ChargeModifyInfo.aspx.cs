@@ -15,7 +15,7 @@ using WyglClass.Charge;
 
 namespace WebRoot.PropertyManagement.Report
 {
-    public class Charge_ChargeModifyInfo : NewSee.BasePage
+    public class Charge_ChargeModifyInfo : BelleRia.Base.BasePage
     {
         protected System.Web.UI.HtmlControls.HtmlHead Head1;
         protected System.Web.UI.HtmlControls.HtmlForm paramForm;

@@ -4,7 +4,6 @@ using BelleRia.Base;
 using WyglClass.Community;
 using WyglClass.Project;
 using WyglClass.House;
-using Microsoft.JScript.Vsa;
 using Microsoft.JScript;
 using Microsoft.CSharp;
 using BelleRia;

@@ -21,7 +21,7 @@ namespace WebRoot.PropertyManagement.Report
     /// Renders the receipt push list from Charge_API_GetESBReceiptList. Every filter comes from the
     /// query string, and any failure is shown in the viewer in place of the report.
     /// </summary>
-    public class ESBReceiptReport : BelleRia.BasePage
+    public class ESBReceiptReport : BelleRia.Base.BasePage
     {
         protected System.Web.UI.HtmlControls.HtmlForm form1;
         protected WebRoot.ExtendControl.ReportViewerControl ReportViewerControl1;

@@ -7,6 +7,7 @@ using System.Web.UI.WebControls.WebParts;
 using System.Web.UI.HtmlControls;
 using BelleRia;
 using WebRoot.PropertyManagement.charge.Report;
+using BelleRia.Base;
 
 namespace WebRoot.PropertyManagement.Report
 {

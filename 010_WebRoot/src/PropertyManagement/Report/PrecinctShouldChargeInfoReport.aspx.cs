@@ -20,7 +20,7 @@ namespace WebRoot.PropertyManagement.Report
     /// Receivable charges per precinct, either shown in the viewer or exported to Excel. Both come
     /// from Charge_Calc_ShouldChargeDetailSum_elralor.
     /// </summary>
-    public class PrecinctShouldChargeInfoReport : BelleRia.BasePage
+    public class PrecinctShouldChargeInfoReport : BelleRia.Base.BasePage
     {
         protected System.Web.UI.HtmlControls.HtmlForm form1;
         protected ReportViewerControl ReportViewerControl1;

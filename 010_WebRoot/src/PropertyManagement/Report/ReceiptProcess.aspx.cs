@@ -6,6 +6,7 @@ using System.Web.UI.WebControls;
 using System.Web.UI.WebControls.WebParts;
 using System.Web.UI.HtmlControls;
 using BelleRia;
+using BelleRia.Base;
 
 namespace WebRoot.PropertyManagement.Report
 {

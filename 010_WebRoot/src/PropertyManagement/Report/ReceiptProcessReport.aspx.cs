@@ -21,7 +21,7 @@ namespace WebRoot.PropertyManagement.Report
     /// Receipt processing list from Charge_API_GetReceiptProcessList, filtered by precinct name,
     /// serial number, date range and share flag.
     /// </summary>
-    public class ReceiptProcessReport : BelleRia.BasePage
+    public class ReceiptProcessReport : BelleRia.Base.BasePage
     {
         protected System.Web.UI.HtmlControls.HtmlForm form1;
         protected WebRoot.ExtendControl.ReportViewerControl ReportViewerControl1;

@@ -7,6 +7,7 @@ using WebRoot;
 using BelleRia;
 using System.Data;
 using System.Data.SqlClient;
+using BelleRia.Base;
 namespace WebRoot.PropertyManagement.Report
 {
     public partial class TransforInfo : BasePage

@@ -8,6 +8,7 @@ using System.Web.UI.HtmlControls;
 
 using BelleRia;
 using System.Data.SqlClient;
+using BelleRia.Base;
 
 namespace WebRoot.PropertyManagement.Report
 {

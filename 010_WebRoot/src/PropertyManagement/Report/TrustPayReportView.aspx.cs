@@ -20,7 +20,7 @@ namespace WebRoot.PropertyManagement.Report
     /// Bank trust payment report from Wygl_Charge_TrustPayReport, filtered by month range, bank
     /// type, and either departments or a house list.
     /// </summary>
-    public class TrustPayReportView : BelleRia.BasePage
+    public class TrustPayReportView : BelleRia.Base.BasePage
     {
         protected System.Web.UI.HtmlControls.HtmlForm form1;
         protected ReportViewerControl ReportViewerControl1;

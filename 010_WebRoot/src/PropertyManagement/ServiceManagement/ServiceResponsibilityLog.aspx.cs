@@ -3,6 +3,7 @@ using WyglClass.Charge;
 using WebRoot;
 using System.Text;
 using Microsoft.JScript;
+using BelleRia.Base;
 
 namespace WebRoot.PropertyManagement.ServiceManagement
 {

@@ -9,7 +9,7 @@ using BelleRia.Base;
 
 namespace WebRoot.StoreHouseManagement.Dialog
 {
-    public class NcReturnLogList : WebRoot.BasePage
+    public class NcReturnLogList : BelleRia.Base.BasePage
     {
         protected System.Web.UI.HtmlControls.HtmlForm paramForm;
 

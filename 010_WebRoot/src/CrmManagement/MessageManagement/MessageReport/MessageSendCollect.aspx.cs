@@ -5,6 +5,7 @@ using System.Web.UI;
 using System.Web.UI.WebControls;
 using System.Web.UI.HtmlControls;
 using AjaxPro;
+using BelleRia.Base;
 
 namespace WebRoot.CrmManagement.MessageManagement.MessageReport
 {

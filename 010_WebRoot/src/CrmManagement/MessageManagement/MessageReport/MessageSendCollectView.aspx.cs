@@ -6,6 +6,7 @@ using System.Web.UI.WebControls;
 using System.Web.UI.HtmlControls;
 using WebRoot.ExtendControl;
 using System.Data;
+using BelleRia.Base;
 
 namespace WebRoot.CrmManagement.MessageManagement.MessageReport
 {

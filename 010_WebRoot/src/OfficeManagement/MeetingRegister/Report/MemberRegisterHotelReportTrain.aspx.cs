@@ -3,6 +3,7 @@ using BelleRia.Data.Controls;
 using System;
 using System.Data;
 using System.Web.UI.WebControls;
+using BelleRia.Base;
 
 namespace WebRoot.OfficeManagement.MeetingRegister.Report
 {

@@ -2,6 +2,7 @@ using System;
 using System.Web;
 using System.Web.UI;
 using System.Web.UI.WebControls;
+using BelleRia.Base;
 
 namespace WebRoot.OfficeManagement.RegisterManager.Course
 {

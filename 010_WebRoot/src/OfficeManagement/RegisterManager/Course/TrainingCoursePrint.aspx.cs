@@ -7,6 +7,7 @@ using System.Data;
 using RegisterManagerLib.Training;
 using RegisterManagerLib;
 using ReportManagerLib;
+using BelleRia.Base;
 
 namespace WebRoot.OfficeManagement.RegisterManager.Course
 {

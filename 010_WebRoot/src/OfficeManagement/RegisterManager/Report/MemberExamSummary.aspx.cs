@@ -10,6 +10,7 @@ using System.Web.UI.WebControls.WebParts;
 using System.Text;
 using AjaxPro;
 using RegisterManagerLib;
+using BelleRia.Base;
 
 namespace WebRoot.OfficeManagement.RegisterManager.Report
 {

@@ -3,6 +3,7 @@ using System.Web;
 using System.Web.UI;
 using System.Web.UI.WebControls;
 using Newtonsoft.Json;
+using BelleRia.Base;
 
 namespace WebRoot.OfficeManagement.RegisterManager.Training
 {

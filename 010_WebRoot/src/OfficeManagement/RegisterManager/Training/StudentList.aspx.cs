@@ -5,6 +5,7 @@ using System.Web.UI;
 using System.Web.UI.WebControls;
 using System.Data;
 using System.Text;
+using BelleRia.Base;
 
 namespace WebRoot.OfficeManagement.RegisterManager.Training
 {

@@ -6,6 +6,7 @@ using System.Web.UI.WebControls;
 using System.Data;
 using System.Text;
 using RegisterManager.Training;
+using BelleRia.Base;
 
 namespace WebRoot.OfficeManagement.RegisterManager.Training
 {

@@ -3,6 +3,7 @@ using System.Linq;
 using System.Web;
 using System.Web.UI;
 using System.Web.UI.WebControls;
+using BelleRia.Base;
 namespace WebRoot.OfficeManagement.RegisterManager.Training {
     public partial class StudentListPrint : BasePage {
         private global::RegisterManager.Training.TermStudent bll = new global::RegisterManager.Training.TermStudent();

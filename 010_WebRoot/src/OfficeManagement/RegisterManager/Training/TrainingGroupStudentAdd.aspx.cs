@@ -3,6 +3,7 @@
  */
 using System;
 using System.Text;
+using BelleRia.Base;
 
 namespace WebRoot.OfficeManagement.RegisterManager.Training
 {

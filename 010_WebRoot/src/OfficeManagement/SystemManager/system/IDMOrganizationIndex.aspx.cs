@@ -2,6 +2,7 @@ using System;
 using System.Web;
 using System.Web.UI;
 using System.Web.UI.HtmlControls;
+using BelleRia.Base;
 
 namespace WebRoot.OfficeManagement.SystemManager.system
 {

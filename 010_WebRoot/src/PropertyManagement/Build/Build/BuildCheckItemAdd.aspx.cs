@@ -11,7 +11,7 @@ using BelleRia.Base;
 
 namespace Webroot.PropertyManagement.Build.Build
 {
-    public class BuildCheckItemAdd : WebRoot.BasePage
+    public class BuildCheckItemAdd : BelleRia.Base.BasePage
     {
         protected HtmlForm Form1;
         protected HtmlInputButton btnSave;

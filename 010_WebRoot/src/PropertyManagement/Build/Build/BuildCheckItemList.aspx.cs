@@ -17,7 +17,7 @@ namespace Webroot.PropertyManagement.Build.Build
     /// <summary>
     /// 点检项目管理
     /// </summary>
-    public class BuildCheckItemList : WebRoot.BasePage
+    public class BuildCheckItemList : BelleRia.Base.BasePage
     {
         protected string ClassName;
         protected string QR_PATH = "/upload/QRCode/BuildCheckItem/";           // 巡检二维码文件存放路径

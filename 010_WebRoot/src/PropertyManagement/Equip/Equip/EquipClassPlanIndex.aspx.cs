@@ -10,7 +10,7 @@ using BelleRia.Base;
 
 namespace webroot.PropertyManagement.Equip.Equip
 {
-    public class EquipClassPlanIndex : WebRoot.BasePage
+    public class EquipClassPlanIndex : BelleRia.Base.BasePage
     {
         protected void Page_Load(object sender, EventArgs e)
         {

@@ -21,7 +21,7 @@ using System.Data.Common;
 using WyglClass.Security;
 namespace webroot.PropertyManagement.Tenement.Inspect
 {
-    public partial class PlanDeleteList : WebRoot.BasePage
+    public partial class PlanDeleteList : BelleRia.Base.BasePage
     {
         protected void Page_Load(object sender, EventArgs e)
         {

@@ -5,7 +5,7 @@ using WebRoot;
 using BelleRia;
 namespace webroot.PropertyManagement.Tenement.Inspect
 {
-    public partial class PlanDeleteReason : WebRoot.BasePage
+    public partial class PlanDeleteReason : BelleRia.Base.BasePage
     {
         protected void Page_Load(object sender, EventArgs e)
         {

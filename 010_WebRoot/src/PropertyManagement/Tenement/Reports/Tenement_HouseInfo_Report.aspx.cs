@@ -13,7 +13,7 @@ using System.Web.UI.WebControls.WebParts;
 using System.Web.UI.HtmlControls;
 namespace WebRoot.PropertyManagement.Tenement.Reports
 {
-    public partial class Tenement_HouseInfo_Report : WebRoot.BasePage
+    public partial class Tenement_HouseInfo_Report : BelleRia.Base.BasePage
     {
         protected void Page_Load(object sender, EventArgs e)
         {

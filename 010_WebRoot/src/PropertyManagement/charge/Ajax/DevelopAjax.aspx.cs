@@ -7,6 +7,7 @@ using System.Web;
 using System.Web.Security;
 using Zalbevo.Common;
 using WyglClass.Charge;
+using BelleRia.Base;
 
 
 namespace WebRoot.PropertyManagement.charge.Ajax

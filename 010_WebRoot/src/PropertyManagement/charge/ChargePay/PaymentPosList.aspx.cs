@@ -5,6 +5,7 @@ using System.Web.UI;
 using System.Web.UI.WebControls;
 using AjaxPro;
 using WyglClass.Charge;
+using BelleRia.Base;
 
 namespace WebRoot.PropertyManagement.charge.ChargePay
 {

@@ -9,6 +9,7 @@ using PrideNex.Publish.PublishWorkFlow;
 using BPMPub = PrideNex.Publish;
 using WyglClass.ContractExpand;
 using PrideNex.Deploy.PackageDeploy;
+using BelleRia.Base;
 namespace WebRoot.PropertyManagement.charge.Develop
 {
     public class DevelopDetail : BasePage

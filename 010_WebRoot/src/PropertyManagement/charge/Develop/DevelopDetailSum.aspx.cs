@@ -5,6 +5,7 @@ using AjaxPro;
 using BelleRia.Ado;
 using BPMLib.BPM;
 using PrideNex.Publish.PublishWorkFlow;
+using BelleRia.Base;
 using BPMPub = PrideNex.Publish;
 
 namespace WebRoot.PropertyManagement.charge.Develop

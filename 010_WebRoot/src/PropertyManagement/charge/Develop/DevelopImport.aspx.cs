@@ -10,6 +10,7 @@ using WebRoot.MemberCS;
 using Aspose.Cells;
 using WyglClass.Charge;
 using WyglClass.ParingCloud;
+using BelleRia.Base;
 
 namespace WebRoot.PropertyManagement.charge.Develop
 {

@@ -10,7 +10,6 @@ using System.Web.UI.HtmlControls;
 using System.Web.UI.WebControls;
 using Microsoft.JScript;
 using AjaxPro;
-using Microsoft.JScript.Vsa;
 using BelleRia.Base;
 using BelleRia.Ado;
 using WyglClass.StoreHouseNew;

@@ -8,6 +8,7 @@ using System.Web;
 using System.Web.Security;
 using System.Data;
 using Zalbevo.Common;
+using BelleRia.Base;
 
 namespace WebRoot.PropertyManagement.CallCenter.HollyCRM.phoneBar
 {

@@ -6,6 +6,7 @@ using System.Data.SqlClient;
 using System.Web;
 using System.Web.Security;
 using Zalbevo.Common;
+using BelleRia.Base;
 
 namespace WebRoot.PropertyManagement.CallCenter.HollyCRM.phoneBar
 {

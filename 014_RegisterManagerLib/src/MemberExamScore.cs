@@ -1,0 +1,137 @@
+using System;
+using System.Data;
+using System.Text;
+using BelleRia;
+using BelleRia.Base;
+
+namespace RegisterManagerLib
+{
+    /// <summary>
+    /// 会员考试成绩（表 Register_MemberExamScore）
+    /// </summary>
+    public class MemberExamScore : RegisterBase
+    {
+        public MemberExamScore()
+            : base("Register_MemberExamScore")
+        {
+        }
+
+        /// <summary>
+        /// 查询考试成绩
+        /// </summary>
+        public DataTable Query(string Condition)
+        {
+            return Query(Condition, " A.ID Desc ");
+        }
+
+        /// <summary>
+        /// 查询考试成绩（指定排序）
+        /// </summary>
+        public DataTable Query(string Condition, string OrderBy)
+        {
+            string sql = "Select A.*,B.MemberID As B_MemberID,B.MemberName,C.TrainingClassName,U.UserName \n"
+                       + "From Register_MemberExamScore A WITH(NOLOCK) \n"
+                       + "Left Join Register_Member B WITH(NOLOCK) On B.ID=A.MemberID \n"
+                       + "Left Join Register_TrainingClass C WITH(NOLOCK) On C.ID=A.TrainingClassID \n"
+                       + "Left Join System_Users U WITH(NOLOCK) On U.UserID=A.UserID \n"
+                       + "Where 1=1 " + Condition + " \nOrder By " + OrderBy;
+            DataTable dt = new DataTable();
+            DataSource.Query(sql, null, dt);
+            return dt;
+        }
+
+        /// <summary>
+        /// 给多个会员录入同一次考试的成绩
+        /// </summary>
+        public ReturnCode InsertMore(string TrainingClassID, long[] MemberIDs, string ExamName, string ExamScore, string ExamDate, string UserID, string Remark)
+        {
+            ParameterList p = Values(TrainingClassID, ExamName, ExamScore, ExamDate, UserID, Remark);
+            StringBuilder sql = new StringBuilder("Begin Transaction\n");
+            foreach (long memberID in MemberIDs)
+            {
+                if (memberID <= 0) continue;
+                sql.Append("Insert Into Register_MemberExamScore(TrainingClassID,MemberID,ExamName,ExamScore,ExamDate,UserID,Remark,CreateDate) \n");
+                sql.Append("Values(@TrainingClassID," + memberID + ",@ExamName,@ExamScore,@ExamDate,@UserID,@Remark,GetDate())\n");
+            }
+            sql.Append("Commit Transaction");
+            return DataSource.Execute(sql.ToString(), p);
+        }
+
+        /// <summary>
+        /// 修改考试成绩
+        /// </summary>
+        public ReturnCode Update(string ID, string TrainingClassID, string MemberID, string ExamName, string ExamScore, string ExamDate, string UserID, string Remark)
+        {
+            ParameterList p = Values(TrainingClassID, ExamName, ExamScore, ExamDate, UserID, Remark);
+            p.addParameter("@ID", SqlDbType.BigInt, 0, PublicFuction.CNullToInt64(ID));
+            p.addParameter("@MemberID", SqlDbType.BigInt, 0, PublicFuction.CNullToInt64(MemberID));
+            return DataSource.Execute("Update Register_MemberExamScore Set TrainingClassID=@TrainingClassID,MemberID=@MemberID,ExamName=@ExamName,ExamScore=@ExamScore,"
+                + "ExamDate=@ExamDate,UserID=@UserID,Remark=@Remark Where ID=@ID", p);
+        }
+
+        /// <summary>
+        /// 培训班中是否已有同名考试
+        /// </summary>
+        public bool ExamNameExist(string examName, string trainingClassID)
+        {
+            ParameterList p = new ParameterList();
+            p.addParameter("@ExamName", SqlDbType.NVarChar, 200, examName);
+            p.addParameter("@TrainingClassID", SqlDbType.BigInt, 0, PublicFuction.CNullToInt64(trainingClassID));
+            DataTable dt = new DataTable();
+            DataSource.Query("Select Count(1) From Register_MemberExamScore WITH(NOLOCK) Where ExamName=@ExamName And TrainingClassID=@TrainingClassID", p, dt);
+            return dt.Rows.Count > 0 && PublicFuction.CNullToInt(dt.Rows[0][0]) > 0;
+        }
+
+        /// <summary>
+        /// 培训班的各次考试名称
+        /// </summary>
+        public DataTable GetExamName(string trainingClassID)
+        {
+            ParameterList p = new ParameterList();
+            p.addParameter("@TrainingClassID", SqlDbType.BigInt, 0, PublicFuction.CNullToInt64(trainingClassID));
+            DataTable dt = new DataTable();
+            DataSource.Query("Select ExamName,Min(ExamDate) As ExamDate From Register_MemberExamScore WITH(NOLOCK) Where TrainingClassID=@TrainingClassID Group By ExamName Order By Min(ExamDate)", p, dt);
+            return dt;
+        }
+
+        /// <summary>
+        /// 成绩汇总（存储过程 Register_MemberExamScore_Summary），参数为培训班ID或加引号的培训班名称
+        /// </summary>
+        public DataTable GetSummary(string trainingClass)
+        {
+            ParameterList p = new ParameterList();
+            p.addParameter("@TrainingClass", SqlDbType.NVarChar, 200, trainingClass);
+            DataTable dt = new DataTable();
+            DataSource.RunProc("Register_MemberExamScore_Summary", p, dt);
+            return dt;
+        }
+
+        /// <summary>
+        /// 删除考试成绩，编号用逗号分隔
+        /// </summary>
+        public ReturnCode DeleteMore(string IDCollection)
+        {
+            return Delete(IDCollection);
+        }
+
+        /// <summary>
+        /// 导入上传的成绩样表（存储过程 Register_MemberExamScore_Import，错误类型 10604001）
+        /// </summary>
+        public ReturnCode Import(long ImportID)
+        {
+            return RegisterImport.Run("Register_MemberExamScore_Import", ImportID);
+        }
+
+        private static ParameterList Values(string TrainingClassID, string ExamName, string ExamScore, string ExamDate, string UserID, string Remark)
+        {
+            ParameterList p = new ParameterList();
+            p.addParameter("@TrainingClassID", SqlDbType.BigInt, 0, PublicFuction.CNullToInt64(TrainingClassID));
+            p.addParameter("@ExamName", SqlDbType.NVarChar, 200, ExamName);
+            p.addParameter("@ExamScore", SqlDbType.Decimal, 0, RegisterValue.Number(ExamScore));
+            p.addParameter("@ExamDate", SqlDbType.DateTime, 0, RegisterValue.Date(ExamDate));
+            p.addParameter("@UserID", SqlDbType.BigInt, 0, PublicFuction.CNullToInt64(UserID));
+            p.addParameter("@Remark", SqlDbType.NVarChar, 500, Remark);
+            return p;
+        }
+    }
+}

@@ -1,0 +1,27 @@
+#!/usr/bin/env bash
+# Installs what a clean machine lacks, builds every part and runs every test project under Mono.
+set -u
+cd "$(dirname "$0")/.."
+export MONO_IOMAP=all
+
+need=""
+for p in mono-complete mono-fastcgi-server4 nginx postgresql; do
+  dpkg -s "$p" >/dev/null 2>&1 || need="$need $p"
+done
+if [ -n "$need" ]; then
+  apt-get update -q && DEBIAN_FRONTEND=noninteractive apt-get install -y -q $need || exit 1
+fi
+
+dotnet build PropertyManagement.slnx -nologo -v q || exit 1
+
+passed=0; failed=0; rc=0
+for proj in $(find tests -name '*.csproj' | sort); do
+  out=$(dotnet test "$proj" -nologo 2>&1); r=$?
+  echo "$out" | grep -E "error|Failed |Passed!|Failed!|Total tests" 
+  p=$(echo "$out" | grep -oE "Passed: +[0-9]+" | grep -oE "[0-9]+" | awk '{s+=$1} END{print s+0}')
+  f=$(echo "$out" | grep -oE "Failed: +[0-9]+" | grep -oE "[0-9]+" | awk '{s+=$1} END{print s+0}')
+  passed=$((passed + p)); failed=$((failed + f))
+  [ $r -eq 0 ] || { rc=1; echo "$out" | tail -30; }
+done
+echo "Total: $passed passed, $failed failed"
+exit $rc

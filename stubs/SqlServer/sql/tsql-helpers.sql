@@ -1,0 +1,168 @@
+-- Stand-in for SQL Server (not the real product), handing statements on to PostgreSQL: functions
+-- and operators under the T-SQL names that the rewritten statements still use. Loaded by
+-- start-db.sh as the cluster's superuser before the project's schema files.
+
+-- string + string is concatenation, as in T-SQL (NULL + 'x' stays NULL)
+CREATE OR REPLACE FUNCTION tsql_concat(text, text) RETURNS text LANGUAGE sql IMMUTABLE STRICT AS $$ SELECT $1 || $2 $$;
+DROP OPERATOR IF EXISTS + (text, text);
+CREATE OPERATOR + (LEFTARG = text, RIGHTARG = text, FUNCTION = tsql_concat);
+
+-- datetime + n / datetime - n add or subtract days
+CREATE OR REPLACE FUNCTION tsql_add_days(timestamp, numeric) RETURNS timestamp LANGUAGE sql IMMUTABLE STRICT AS $$ SELECT $1 + $2 * interval '1 day' $$;
+CREATE OR REPLACE FUNCTION tsql_sub_days(timestamp, numeric) RETURNS timestamp LANGUAGE sql IMMUTABLE STRICT AS $$ SELECT $1 - $2 * interval '1 day' $$;
+DROP OPERATOR IF EXISTS + (timestamp, numeric);
+DROP OPERATOR IF EXISTS - (timestamp, numeric);
+CREATE OPERATOR + (LEFTARG = timestamp, RIGHTARG = numeric, FUNCTION = tsql_add_days);
+CREATE OPERATOR - (LEFTARG = timestamp, RIGHTARG = numeric, FUNCTION = tsql_sub_days);
+
+-- bit columns are boolean: they compare with 0 / 1 and take 0 / 1 on INSERT and UPDATE
+CREATE OR REPLACE FUNCTION tsql_bool_eq_int(boolean, integer) RETURNS boolean LANGUAGE sql IMMUTABLE STRICT AS $$ SELECT $1 = ($2 <> 0) $$;
+CREATE OR REPLACE FUNCTION tsql_int_eq_bool(integer, boolean) RETURNS boolean LANGUAGE sql IMMUTABLE STRICT AS $$ SELECT ($1 <> 0) = $2 $$;
+CREATE OR REPLACE FUNCTION tsql_bool_ne_int(boolean, integer) RETURNS boolean LANGUAGE sql IMMUTABLE STRICT AS $$ SELECT $1 <> ($2 <> 0) $$;
+CREATE OR REPLACE FUNCTION tsql_int_ne_bool(integer, boolean) RETURNS boolean LANGUAGE sql IMMUTABLE STRICT AS $$ SELECT ($1 <> 0) <> $2 $$;
+DROP OPERATOR IF EXISTS = (boolean, integer);
+DROP OPERATOR IF EXISTS = (integer, boolean);
+DROP OPERATOR IF EXISTS <> (boolean, integer);
+DROP OPERATOR IF EXISTS <> (integer, boolean);
+CREATE OPERATOR = (LEFTARG = boolean, RIGHTARG = integer, FUNCTION = tsql_bool_eq_int, COMMUTATOR = =);
+CREATE OPERATOR = (LEFTARG = integer, RIGHTARG = boolean, FUNCTION = tsql_int_eq_bool, COMMUTATOR = =);
+CREATE OPERATOR <> (LEFTARG = boolean, RIGHTARG = integer, FUNCTION = tsql_bool_ne_int, COMMUTATOR = <>);
+CREATE OPERATOR <> (LEFTARG = integer, RIGHTARG = boolean, FUNCTION = tsql_int_ne_bool, COMMUTATOR = <>);
+UPDATE pg_cast SET castcontext = 'a' WHERE castsource = 'integer'::regtype AND casttarget = 'boolean'::regtype;
+
+-- ISNULL(a, b); ISNULL(bit, 0)
+CREATE OR REPLACE FUNCTION tsql_isnull(anycompatible, anycompatible) RETURNS anycompatible LANGUAGE sql IMMUTABLE AS $$ SELECT coalesce($1, $2) $$;
+CREATE OR REPLACE FUNCTION tsql_isnull(boolean, integer) RETURNS boolean LANGUAGE sql IMMUTABLE AS $$ SELECT coalesce($1, $2 <> 0) $$;
+
+CREATE OR REPLACE FUNCTION getdate() RETURNS timestamp LANGUAGE sql STABLE AS $$ SELECT statement_timestamp()::timestamp $$;
+CREATE OR REPLACE FUNCTION sysdatetime() RETURNS timestamp LANGUAGE sql STABLE AS $$ SELECT statement_timestamp()::timestamp $$;
+CREATE OR REPLACE FUNCTION getutcdate() RETURNS timestamp LANGUAGE sql STABLE AS $$ SELECT statement_timestamp() AT TIME ZONE 'UTC' $$;
+CREATE OR REPLACE FUNCTION newid() RETURNS uuid LANGUAGE sql VOLATILE AS $$ SELECT gen_random_uuid() $$;
+
+-- SCOPE_IDENTITY() / @@IDENTITY: the last identity (sequence) value made in this session
+CREATE OR REPLACE FUNCTION scope_identity() RETURNS numeric LANGUAGE plpgsql VOLATILE AS $$
+BEGIN
+  RETURN lastval();
+EXCEPTION WHEN object_not_in_prerequisite_state THEN
+  RETURN NULL;
+END $$;
+
+CREATE OR REPLACE FUNCTION len(text) RETURNS integer LANGUAGE sql IMMUTABLE STRICT AS $$ SELECT length(rtrim($1)) $$;
+CREATE OR REPLACE FUNCTION datalength(text) RETURNS integer LANGUAGE sql IMMUTABLE STRICT AS $$ SELECT octet_length($1) $$;
+CREATE OR REPLACE FUNCTION datalength(bytea) RETURNS integer LANGUAGE sql IMMUTABLE STRICT AS $$ SELECT octet_length($1) $$;
+CREATE OR REPLACE FUNCTION charindex(text, text) RETURNS integer LANGUAGE sql IMMUTABLE STRICT AS $$ SELECT position(lower($1) in lower($2)) $$;
+CREATE OR REPLACE FUNCTION charindex(text, text, integer) RETURNS integer LANGUAGE sql IMMUTABLE STRICT AS $$
+  SELECT CASE WHEN $3 <= 1 THEN position(lower($1) in lower($2))
+              WHEN position(lower($1) in lower(substr($2, $3))) = 0 THEN 0
+              ELSE position(lower($1) in lower(substr($2, $3))) + $3 - 1 END $$;
+CREATE OR REPLACE FUNCTION replicate(text, integer) RETURNS text LANGUAGE sql IMMUTABLE STRICT AS $$ SELECT repeat($1, $2) $$;
+CREATE OR REPLACE FUNCTION space(integer) RETURNS text LANGUAGE sql IMMUTABLE STRICT AS $$ SELECT repeat(' ', $1) $$;
+CREATE OR REPLACE FUNCTION stuff(text, integer, integer, text) RETURNS text LANGUAGE sql IMMUTABLE AS $$ SELECT overlay($1 placing coalesce($4, '') from $2 for $3) $$;
+CREATE OR REPLACE FUNCTION isnumeric(text) RETURNS integer LANGUAGE sql IMMUTABLE AS $$
+  SELECT CASE WHEN $1 ~ '^\s*[-+]?([0-9]+\.?[0-9]*|\.[0-9]+)([eE][-+]?[0-9]+)?\s*$' THEN 1 ELSE 0 END $$;
+CREATE OR REPLACE FUNCTION isdate(text) RETURNS integer LANGUAGE plpgsql IMMUTABLE AS $$
+BEGIN
+  PERFORM $1::timestamp;
+  RETURN 1;
+EXCEPTION WHEN others THEN
+  RETURN 0;
+END $$;
+CREATE OR REPLACE FUNCTION round(double precision, integer) RETURNS double precision LANGUAGE sql IMMUTABLE STRICT AS $$ SELECT round($1::numeric, $2)::double precision $$;
+CREATE OR REPLACE FUNCTION iif(boolean, anycompatible, anycompatible) RETURNS anycompatible LANGUAGE sql IMMUTABLE AS $$ SELECT CASE WHEN $1 THEN $2 ELSE $3 END $$;
+
+-- OBJECT_ID('name') / OBJECT_ID('tempdb..#t'): the relation's oid, or NULL
+CREATE OR REPLACE FUNCTION object_id(text) RETURNS integer LANGUAGE sql STABLE STRICT AS $$
+  SELECT to_regclass(CASE WHEN n LIKE '#%' THEN quote_ident(lower(n)) ELSE lower(n) END)::oid::integer
+  FROM (SELECT regexp_replace(regexp_replace($1, '^.*\.\.', ''), '^(\[?dbo\]?\.)', '', 'i') AS n) x $$;
+CREATE OR REPLACE FUNCTION object_id(text, text) RETURNS integer LANGUAGE sql STABLE STRICT AS $$ SELECT object_id($1) $$;
+
+-- a T-SQL integer where a datetime is expected counts days from 1900-01-01
+CREATE OR REPLACE FUNCTION tsql_datetime(integer) RETURNS timestamp LANGUAGE sql IMMUTABLE STRICT AS $$ SELECT timestamp '1900-01-01' + $1 * interval '1 day' $$;
+
+CREATE OR REPLACE FUNCTION dateadd(part text, n numeric, d timestamp) RETURNS timestamp LANGUAGE sql IMMUTABLE STRICT AS $$
+  SELECT d + trunc(n) * CASE lower(part)
+    WHEN 'year' THEN interval '1 year' WHEN 'yy' THEN interval '1 year' WHEN 'yyyy' THEN interval '1 year'
+    WHEN 'quarter' THEN interval '3 month' WHEN 'qq' THEN interval '3 month' WHEN 'q' THEN interval '3 month'
+    WHEN 'month' THEN interval '1 month' WHEN 'mm' THEN interval '1 month' WHEN 'm' THEN interval '1 month'
+    WHEN 'week' THEN interval '7 day' WHEN 'wk' THEN interval '7 day' WHEN 'ww' THEN interval '7 day'
+    WHEN 'hour' THEN interval '1 hour' WHEN 'hh' THEN interval '1 hour'
+    WHEN 'minute' THEN interval '1 minute' WHEN 'mi' THEN interval '1 minute' WHEN 'n' THEN interval '1 minute'
+    WHEN 'second' THEN interval '1 second' WHEN 'ss' THEN interval '1 second' WHEN 's' THEN interval '1 second'
+    WHEN 'millisecond' THEN interval '1 millisecond' WHEN 'ms' THEN interval '1 millisecond'
+    ELSE interval '1 day' END $$;
+CREATE OR REPLACE FUNCTION dateadd(part text, n numeric, d integer) RETURNS timestamp LANGUAGE sql IMMUTABLE STRICT AS $$ SELECT dateadd(part, n, tsql_datetime(d)) $$;
+CREATE OR REPLACE FUNCTION dateadd(part text, n numeric, d text) RETURNS timestamp LANGUAGE sql IMMUTABLE STRICT AS $$ SELECT dateadd(part, n, d::timestamp) $$;
+
+CREATE OR REPLACE FUNCTION datediff(part text, a timestamp, b timestamp) RETURNS integer LANGUAGE sql IMMUTABLE STRICT AS $$
+  SELECT (CASE lower(part)
+    WHEN 'year' THEN extract(year from b) - extract(year from a)
+    WHEN 'yy' THEN extract(year from b) - extract(year from a)
+    WHEN 'yyyy' THEN extract(year from b) - extract(year from a)
+    WHEN 'quarter' THEN (extract(year from b) * 4 + extract(quarter from b)) - (extract(year from a) * 4 + extract(quarter from a))
+    WHEN 'qq' THEN (extract(year from b) * 4 + extract(quarter from b)) - (extract(year from a) * 4 + extract(quarter from a))
+    WHEN 'month' THEN (extract(year from b) * 12 + extract(month from b)) - (extract(year from a) * 12 + extract(month from a))
+    WHEN 'mm' THEN (extract(year from b) * 12 + extract(month from b)) - (extract(year from a) * 12 + extract(month from a))
+    WHEN 'm' THEN (extract(year from b) * 12 + extract(month from b)) - (extract(year from a) * 12 + extract(month from a))
+    WHEN 'week' THEN ((b::date - extract(dow from b)::integer) - (a::date - extract(dow from a)::integer)) / 7
+    WHEN 'wk' THEN ((b::date - extract(dow from b)::integer) - (a::date - extract(dow from a)::integer)) / 7
+    WHEN 'ww' THEN ((b::date - extract(dow from b)::integer) - (a::date - extract(dow from a)::integer)) / 7
+    WHEN 'hour' THEN (extract(epoch from date_trunc('hour', b)) - extract(epoch from date_trunc('hour', a))) / 3600
+    WHEN 'hh' THEN (extract(epoch from date_trunc('hour', b)) - extract(epoch from date_trunc('hour', a))) / 3600
+    WHEN 'minute' THEN (extract(epoch from date_trunc('minute', b)) - extract(epoch from date_trunc('minute', a))) / 60
+    WHEN 'mi' THEN (extract(epoch from date_trunc('minute', b)) - extract(epoch from date_trunc('minute', a))) / 60
+    WHEN 'n' THEN (extract(epoch from date_trunc('minute', b)) - extract(epoch from date_trunc('minute', a))) / 60
+    WHEN 'second' THEN extract(epoch from date_trunc('second', b)) - extract(epoch from date_trunc('second', a))
+    WHEN 'ss' THEN extract(epoch from date_trunc('second', b)) - extract(epoch from date_trunc('second', a))
+    WHEN 's' THEN extract(epoch from date_trunc('second', b)) - extract(epoch from date_trunc('second', a))
+    WHEN 'millisecond' THEN (extract(epoch from date_trunc('milliseconds', b)) - extract(epoch from date_trunc('milliseconds', a))) * 1000
+    WHEN 'ms' THEN (extract(epoch from date_trunc('milliseconds', b)) - extract(epoch from date_trunc('milliseconds', a))) * 1000
+    ELSE b::date - a::date END)::integer $$;
+CREATE OR REPLACE FUNCTION datediff(part text, a text, b text) RETURNS integer LANGUAGE sql IMMUTABLE STRICT AS $$ SELECT datediff(part, a::timestamp, b::timestamp) $$;
+CREATE OR REPLACE FUNCTION datediff(part text, a timestamp, b text) RETURNS integer LANGUAGE sql IMMUTABLE STRICT AS $$ SELECT datediff(part, a, b::timestamp) $$;
+CREATE OR REPLACE FUNCTION datediff(part text, a text, b timestamp) RETURNS integer LANGUAGE sql IMMUTABLE STRICT AS $$ SELECT datediff(part, a::timestamp, b) $$;
+
+CREATE OR REPLACE FUNCTION datepart(part text, d timestamp) RETURNS integer LANGUAGE sql IMMUTABLE STRICT AS $$
+  SELECT (CASE lower(part)
+    WHEN 'year' THEN extract(year from d) WHEN 'yy' THEN extract(year from d) WHEN 'yyyy' THEN extract(year from d)
+    WHEN 'quarter' THEN extract(quarter from d) WHEN 'qq' THEN extract(quarter from d) WHEN 'q' THEN extract(quarter from d)
+    WHEN 'month' THEN extract(month from d) WHEN 'mm' THEN extract(month from d) WHEN 'm' THEN extract(month from d)
+    WHEN 'dayofyear' THEN extract(doy from d) WHEN 'dy' THEN extract(doy from d) WHEN 'y' THEN extract(doy from d)
+    WHEN 'week' THEN (extract(doy from d) + extract(dow from date_trunc('year', d)) - 1) / 7 + 1
+    WHEN 'wk' THEN (extract(doy from d) + extract(dow from date_trunc('year', d)) - 1) / 7 + 1
+    WHEN 'ww' THEN (extract(doy from d) + extract(dow from date_trunc('year', d)) - 1) / 7 + 1
+    WHEN 'weekday' THEN extract(dow from d) + 1 WHEN 'dw' THEN extract(dow from d) + 1
+    WHEN 'hour' THEN extract(hour from d) WHEN 'hh' THEN extract(hour from d)
+    WHEN 'minute' THEN extract(minute from d) WHEN 'mi' THEN extract(minute from d) WHEN 'n' THEN extract(minute from d)
+    WHEN 'second' THEN floor(extract(second from d)) WHEN 'ss' THEN floor(extract(second from d)) WHEN 's' THEN floor(extract(second from d))
+    WHEN 'millisecond' THEN floor(extract(milliseconds from d))::integer % 1000 WHEN 'ms' THEN floor(extract(milliseconds from d))::integer % 1000
+    ELSE extract(day from d) END)::integer $$;
+CREATE OR REPLACE FUNCTION datepart(part text, d text) RETURNS integer LANGUAGE sql IMMUTABLE STRICT AS $$ SELECT datepart(part, d::timestamp) $$;
+CREATE OR REPLACE FUNCTION datename(part text, d timestamp) RETURNS text LANGUAGE sql IMMUTABLE STRICT AS $$
+  SELECT CASE lower(part)
+    WHEN 'month' THEN to_char(d, 'FMMonth') WHEN 'mm' THEN to_char(d, 'FMMonth') WHEN 'm' THEN to_char(d, 'FMMonth')
+    WHEN 'weekday' THEN to_char(d, 'FMDay') WHEN 'dw' THEN to_char(d, 'FMDay')
+    ELSE datepart(part, d)::text END $$;
+CREATE OR REPLACE FUNCTION year(timestamp) RETURNS integer LANGUAGE sql IMMUTABLE STRICT AS $$ SELECT extract(year from $1)::integer $$;
+CREATE OR REPLACE FUNCTION month(timestamp) RETURNS integer LANGUAGE sql IMMUTABLE STRICT AS $$ SELECT extract(month from $1)::integer $$;
+CREATE OR REPLACE FUNCTION day(timestamp) RETURNS integer LANGUAGE sql IMMUTABLE STRICT AS $$ SELECT extract(day from $1)::integer $$;
+
+-- CONVERT(type, value, style): the style's text form of a datetime; other values as text
+CREATE OR REPLACE FUNCTION tsql_convert(d timestamp, style integer) RETURNS text LANGUAGE sql IMMUTABLE STRICT AS $$
+  SELECT to_char(d, CASE style
+    WHEN 0 THEN 'Mon DD YYYY HH12:MIAM' WHEN 100 THEN 'Mon DD YYYY HH12:MIAM'
+    WHEN 1 THEN 'MM/DD/YY' WHEN 101 THEN 'MM/DD/YYYY'
+    WHEN 2 THEN 'YY.MM.DD' WHEN 102 THEN 'YYYY.MM.DD'
+    WHEN 3 THEN 'DD/MM/YY' WHEN 103 THEN 'DD/MM/YYYY'
+    WHEN 4 THEN 'DD.MM.YY' WHEN 104 THEN 'DD.MM.YYYY'
+    WHEN 5 THEN 'DD-MM-YY' WHEN 105 THEN 'DD-MM-YYYY'
+    WHEN 8 THEN 'HH24:MI:SS' WHEN 108 THEN 'HH24:MI:SS'
+    WHEN 10 THEN 'MM-DD-YY' WHEN 110 THEN 'MM-DD-YYYY'
+    WHEN 11 THEN 'YY/MM/DD' WHEN 111 THEN 'YYYY/MM/DD'
+    WHEN 12 THEN 'YYMMDD' WHEN 112 THEN 'YYYYMMDD'
+    WHEN 14 THEN 'HH24:MI:SS:MS' WHEN 114 THEN 'HH24:MI:SS:MS'
+    WHEN 21 THEN 'YYYY-MM-DD HH24:MI:SS.MS' WHEN 121 THEN 'YYYY-MM-DD HH24:MI:SS.MS'
+    WHEN 23 THEN 'YYYY-MM-DD'
+    WHEN 126 THEN 'YYYY-MM-DD"T"HH24:MI:SS.MS' WHEN 127 THEN 'YYYY-MM-DD"T"HH24:MI:SS.MS'
+    ELSE 'YYYY-MM-DD HH24:MI:SS' END) $$;
+CREATE OR REPLACE FUNCTION tsql_convert(v text, style integer) RETURNS text LANGUAGE sql IMMUTABLE STRICT AS $$ SELECT v $$;
+CREATE OR REPLACE FUNCTION tsql_convert(v numeric, style integer) RETURNS text LANGUAGE sql IMMUTABLE STRICT AS $$ SELECT v::text $$;
