@@ -146,6 +146,41 @@ namespace ServiceLib
             DataSource.Execute(strSql, pl);
 
         }
+        /// <summary>
+        /// 新加工作联系单记录，录音按编号关联：byCallsheetId 为 true 时 callID 是呼叫中心推送的 CallsheetId，否则是通话 Guid
+        /// </summary>
+        public ReturnCode add(string ServiceID, string CustomerID, int UserID, DateTime WorkTime
+            , string LinkType, string CustomerIdea, string LinkContent, long InsertUser, int IsContact, DateTime InsertDate, long FileID, int RelationType, string phoneNumber, string callID, bool byCallsheetId)
+        {
+            string strSql = @"Begin Transaction 
+ Declare @LogID int=0 
+";
+            ParameterList pl = new ParameterList();
+            if (!String.IsNullOrEmpty(callID))
+            {
+                strSql = strSql + (byCallsheetId
+                    ? " Select Top 1 @LogID=(Case When LogID Is Not Null Then LogID Else 0 End ) From CRM_CallInOut  WITH(NOLOCK) Where CallsheetId=@CallID order by ID desc \n"
+                    : " Select Top 1 @LogID=(Case When LogID Is Not Null Then LogID Else 0 End ) From CRM_CallInOut  WITH(NOLOCK) Where Guid=@CallID order by recordfilename desc \n");
+                pl.addParameter("@CallID", SqlDbType.NVarChar, 0, callID);
+            }
+            strSql = strSql + @" insert into SR_RelationList(ServiceID,CustomerID,UserID,WorkTime,LinkType,CustomerIdea,LinkContent,InsertUser,InsertDate,IsContact,FileID,RelationType,PhoneNumber,LogID) 
+ values(@ServiceID,@CustomerID,@UserID,@WorkTime,@LinkType,@CustomerIdea,@LinkContent,@InsertUser,@InsertDate,@IsContact,@FileID,@RelationType,@PhoneNumber,@LogID)";
+            strSql += " Commit Transaction";
+            pl.addParameter("@ServiceID", SqlDbType.NVarChar, 0, ServiceID ?? "");
+            pl.addParameter("@CustomerID", SqlDbType.NVarChar, 0, CustomerID ?? "");
+            pl.addParameter("@UserID", SqlDbType.Int, 0, UserID);
+            pl.addParameter("@WorkTime", SqlDbType.DateTime, 0, WorkTime);
+            pl.addParameter("@LinkType", SqlDbType.NVarChar, 0, LinkType ?? "");
+            pl.addParameter("@CustomerIdea", SqlDbType.NVarChar, 0, CustomerIdea ?? "");
+            pl.addParameter("@LinkContent", SqlDbType.NVarChar, 0, LinkContent ?? "");
+            pl.addParameter("@InsertUser", SqlDbType.BigInt, 0, InsertUser);
+            pl.addParameter("@InsertDate", SqlDbType.DateTime, 0, InsertDate);
+            pl.addParameter("@IsContact", SqlDbType.Int, 0, IsContact);
+            pl.addParameter("@FileID", SqlDbType.BigInt, 0, FileID);
+            pl.addParameter("@RelationType", SqlDbType.Int, 0, RelationType);
+            pl.addParameter("@PhoneNumber", SqlDbType.NVarChar, 0, phoneNumber ?? "");
+            return DataSource.Execute(strSql, pl);
+        }
 
         #endregion
 

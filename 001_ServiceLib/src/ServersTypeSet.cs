@@ -176,6 +176,17 @@ where a.ServiceTypeID not in (select FatherID from SR_ServiceType WITH(NOLOCK) )
         }
 
 
+        /// <summary>
+        /// 依条件查询（Condition 以 where 开头，由页面给出）
+        /// </summary>
+        public DataTable QueryByCondition(string Condition)
+        {
+            string sqlStr = " SELECT * FROM " + base.TableName + " WITH(NOLOCK) " + (Condition ?? "") + " ORDER BY LayerID,OrderID";
+            DataTable returnValue = new DataTable();
+            DataSource.Query(sqlStr, null, returnValue);
+            return returnValue;
+        }
+
         public int findClass(string ServiceTypeID)
         {
             string sql = " SELECT * From SR_ServiceType   WITH(NOLOCK) Where ServiceTypeID = '" + (ServiceTypeID ?? "").Replace("'", "''") + "' order by OrderID";

@@ -27,6 +27,15 @@ namespace ServiceLib
             load(StyleCatalog, PrecinctID);
         }
 
+        /// <summary>
+        /// 依条件（以 where 开头的 SQL 条件）查询；type 为页面的用途（如 list）
+        /// </summary>
+        public ServersTypeTree(string Condition, string type)
+        {
+            ServersTypeSet setting = new ServersTypeSet();
+            SetRoot(setting.QueryByCondition(Condition));
+        }
+
         public ServersTypeItem Root
         {
             get

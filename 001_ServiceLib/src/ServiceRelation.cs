@@ -13,6 +13,15 @@ namespace ServiceLib
     {
         public ReturnCode Insert(ServiceRelationEntity serviceRelation)
         {
+            long id;
+            return Insert(serviceRelation, out id);
+        }
+
+        /// <summary>
+        /// 添加，id 返回新记录的ID
+        /// </summary>
+        public ReturnCode Insert(ServiceRelationEntity serviceRelation, out long id)
+        {
             ParameterList parameters = new ParameterList();
             parameters.addParameter("@RelationUserID", SqlDbType.BigInt, 8, serviceRelation.RelationUserID);
             parameters.addParameter("@HouseID", SqlDbType.BigInt, 8, serviceRelation.HouseID);
@@ -31,6 +40,7 @@ namespace ServiceLib
             sql.AppendLine("select SCOPE_IDENTITY()");
             DataTable table = new DataTable();
             ReturnCode rtu = DataSource.Query(sql.ToString(), parameters, table);
+            id = table.Rows.Count > 0 ? PublicFuction.CNullToInt64(table.Rows[0][0]) : 0;
             if (rtu.Code > 0)
             {
                 rtu = UpdateRelationHouse(Convert.ToInt32(serviceRelation.HouseID));
@@ -178,6 +188,11 @@ namespace ServiceLib
         /// <summary>
         /// 获取查询结果:
         /// </summary>
+        public List<ServiceRelationEntity> GetListByQuery(int pageSize, int currentPage, string condition, string orderby, out int totalCount)
+        {
+            return GetListByQuery(pageSize, currentPage, condition, "", orderby, out totalCount);
+        }
+
         public List<ServiceRelationEntity> GetListByQuery(int pageSize, int currentPage, string condition, string HouseID, string orderby, out int totalCount)
         {
             DataTable dt = this.GetByQuery(pageSize, currentPage, condition, HouseID, orderby, out totalCount);

@@ -34,7 +34,7 @@ namespace RegisterManagerLib
         /// </summary>
         /// <param name="PageIndex">页码(从0开始)</param>
         /// <param name="PageSize">每页记录数</param>
-        public DataTable GetByQuery(int PageIndex, int PageSize, string Condition, string OrderBy, out int RecordCount)
+        public new DataTable GetByQuery(int PageIndex, int PageSize, string Condition, string OrderBy, out int RecordCount)
         {
             return base.GetByQuery(PageSize, PageIndex, Condition, OrderBy, out RecordCount);
         }
@@ -116,7 +116,7 @@ namespace RegisterManagerLib
         /// </summary>
         public DataTable StatEducation(string condition)
         {
-            return Stat("Education", 10400502, condition);
+            return Stat("Education", 5, condition);
         }
 
         /// <summary>
@@ -201,13 +201,13 @@ namespace RegisterManagerLib
         }
 
         /// <summary>
-        /// 解锁会员（清除登录错误次数）；返回提示
+        /// 解锁会员（登录错误次数清零）；返回提示
         /// </summary>
         public string Unlock(string ID)
         {
             ParameterList p = new ParameterList();
             p.addParameter("@ID", SqlDbType.BigInt, 0, PublicFuction.CNullToInt64(ID));
-            ReturnCode rc = DataSource.Execute("Update Register_Member Set LoginErrorCount=0,IsLock=0 Where ID=@ID", p);
+            ReturnCode rc = DataSource.Execute("Update Register_Member Set LoginError=0 Where ID=@ID", p);
             return rc.Message;
         }
         #endregion

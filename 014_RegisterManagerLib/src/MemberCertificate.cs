@@ -50,8 +50,8 @@ namespace RegisterManagerLib
             foreach (long memberID in MemberIDs)
             {
                 if (memberID <= 0) continue;
-                sql.Append("Insert Into Register_MemberCertificate(MemberID,CertificateName,CertificateID,CertificateType,CertifyingAuthority,EffectBeginDate,EffectEndDate,Remark,UserID,CreateDate) \n");
-                sql.Append("Values(" + memberID + ",@CertificateName,@CertificateID,@CertificateType,@CertifyingAuthority,@EffectBeginDate,@EffectEndDate,@Remark,@UserID,GetDate())\n");
+                sql.Append("Insert Into Register_MemberCertificate(MemberID,CertificateName,CertificateID,CertificateType,CertifyingAuthority,EffectBeginDate,EffectEndDate,Remark,UserID) \n");
+                sql.Append("Values(" + memberID + ",@CertificateName,@CertificateID,@CertificateType,@CertifyingAuthority,@EffectBeginDate,@EffectEndDate,@Remark,@UserID)\n");
             }
             sql.Append("Commit Transaction");
             return DataSource.Execute(sql.ToString(), p);

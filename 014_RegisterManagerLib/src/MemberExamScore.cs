@@ -11,6 +11,11 @@ namespace RegisterManagerLib
     /// </summary>
     public class MemberExamScore : RegisterBase
     {
+        /// <summary>
+        /// 及格线
+        /// </summary>
+        private const decimal PassScore = 60;
+
         public MemberExamScore()
             : base("Register_MemberExamScore")
         {
@@ -50,8 +55,8 @@ namespace RegisterManagerLib
             foreach (long memberID in MemberIDs)
             {
                 if (memberID <= 0) continue;
-                sql.Append("Insert Into Register_MemberExamScore(TrainingClassID,MemberID,ExamName,ExamScore,ExamDate,UserID,Remark,CreateDate) \n");
-                sql.Append("Values(@TrainingClassID," + memberID + ",@ExamName,@ExamScore,@ExamDate,@UserID,@Remark,GetDate())\n");
+                sql.Append("Insert Into Register_MemberExamScore(TrainingClassID,MemberID,ExamName,ExamScore,ExamDate,UserID,Remark) \n");
+                sql.Append("Values(@TrainingClassID," + memberID + ",@ExamName,@ExamScore,@ExamDate,@UserID,@Remark)\n");
             }
             sql.Append("Commit Transaction");
             return DataSource.Execute(sql.ToString(), p);
@@ -85,24 +90,51 @@ namespace RegisterManagerLib
         /// <summary>
         /// 培训班的各次考试名称
         /// </summary>
-        public DataTable GetExamName(string trainingClassID)
+        public DataTable GetExamName(long trainingClassID)
         {
             ParameterList p = new ParameterList();
-            p.addParameter("@TrainingClassID", SqlDbType.BigInt, 0, PublicFuction.CNullToInt64(trainingClassID));
+            p.addParameter("@TrainingClassID", SqlDbType.BigInt, 0, trainingClassID);
             DataTable dt = new DataTable();
             DataSource.Query("Select ExamName,Min(ExamDate) As ExamDate From Register_MemberExamScore WITH(NOLOCK) Where TrainingClassID=@TrainingClassID Group By ExamName Order By Min(ExamDate)", p, dt);
             return dt;
         }
 
         /// <summary>
-        /// 成绩汇总（存储过程 Register_MemberExamScore_Summary），参数为培训班ID或加引号的培训班名称
+        /// 培训班各次考试的人数、及格人数和及格率、不及格人数和不及格率（及格线 PassScore 分）
         /// </summary>
-        public DataTable GetSummary(string trainingClass)
+        public DataTable GetSummary(long trainingClassID)
         {
             ParameterList p = new ParameterList();
-            p.addParameter("@TrainingClass", SqlDbType.NVarChar, 200, trainingClass);
+            p.addParameter("@TrainingClassID", SqlDbType.BigInt, 0, trainingClassID);
+            return Summary("A.TrainingClassID=@TrainingClassID", p);
+        }
+
+        /// <summary>
+        /// 按培训班名称汇总，名称为加引号的文本（如 'XX培训班'）
+        /// </summary>
+        public DataTable GetSummary(string trainingClassName)
+        {
+            string name = (trainingClassName ?? "").Trim();
+            if (name.Length >= 2 && name.StartsWith("'") && name.EndsWith("'"))
+            {
+                name = name.Substring(1, name.Length - 2).Replace("''", "'");
+            }
+            ParameterList p = new ParameterList();
+            p.addParameter("@TrainingClassName", SqlDbType.NVarChar, 200, name);
+            return Summary("C.TrainingClassName=@TrainingClassName", p);
+        }
+
+        private static DataTable Summary(string where, ParameterList p)
+        {
+            p.addParameter("@PassScore", SqlDbType.Decimal, 0, PassScore);
+            string sql = "Select T.ExamName,T.[Count],T.PassCount,Cast(Round(T.PassCount*100.0/T.[Count],2) As Decimal(10,2)) As PassRate, \n"
+                       + " T.[Count]-T.PassCount As NoPassCount,Cast(Round((T.[Count]-T.PassCount)*100.0/T.[Count],2) As Decimal(10,2)) As NoPassRate \n"
+                       + "From (Select A.ExamName,Count(1) As [Count],Sum(Case When A.ExamScore>=@PassScore Then 1 Else 0 End) As PassCount \n"
+                       + " From Register_MemberExamScore A WITH(NOLOCK) \n"
+                       + " Left Join Register_TrainingClass C WITH(NOLOCK) On C.ID=A.TrainingClassID \n"
+                       + " Where " + where + " Group By A.ExamName) T Order By T.ExamName";
             DataTable dt = new DataTable();
-            DataSource.RunProc("Register_MemberExamScore_Summary", p, dt);
+            DataSource.Query(sql, p, dt);
             return dt;
         }
 

@@ -108,12 +108,11 @@ namespace RegisterManagerLib
             p.addParameter("@InfoCompanyName", SqlDbType.NVarChar, 200, InfoCompanyName);
             p.addParameter("@Status", SqlDbType.Int, 0, PublicFuction.CNullToInt(Status));
             p.addParameter("@Remark", SqlDbType.NVarChar, 500, Remark);
-            p.addParameter("@UserID", SqlDbType.BigInt, 0, SystemUsers.UserID);
             string sql;
             if (PublicFuction.CNullToInt64(ID) <= 0)
             {
-                sql = "Insert Into Register_Practicing_Audit(PractID,InfoType,InfoDate,InfoName,InfoCompanyName,Status,CreateUserID,CreateDate) \n"
-                    + "Values(@PractID,@InfoType,@InfoDate,@InfoName,@InfoCompanyName,0,@UserID,GetDate())";
+                sql = "Insert Into Register_Practicing_Audit(PractID,InfoType,InfoDate,InfoName,InfoCompanyName,Status) \n"
+                    + "Values(@PractID,@InfoType,@InfoDate,@InfoName,@InfoCompanyName,0)";
             }
             else if ("0".Equals(Type))
             {
@@ -121,7 +120,7 @@ namespace RegisterManagerLib
             }
             else
             {
-                sql = "Update Register_Practicing_Audit Set Status=@Status,Remark=@Remark,AuditUserID=@UserID,AuditDate=GetDate() Where ID=@ID";
+                sql = "Update Register_Practicing_Audit Set Status=@Status,Remark=@Remark Where ID=@ID";
             }
             return DataSource.Execute(sql, p).Message;
         }

@@ -39,7 +39,7 @@ namespace RegisterManagerLib
         /// </summary>
         /// <param name="PageIndex">页码(从0开始)</param>
         /// <param name="PageSize">每页记录数</param>
-        public DataTable GetByQuery(int PageIndex, int PageSize, string Condition, string OrderBy, out int RecordCount)
+        public new DataTable GetByQuery(int PageIndex, int PageSize, string Condition, string OrderBy, out int RecordCount)
         {
             return base.GetByQuery(PageSize, PageIndex, Condition, OrderBy, out RecordCount);
         }

@@ -88,8 +88,7 @@ namespace RegisterManagerLib
         {
             ParameterList p = new ParameterList();
             p.addParameter("@IsCancel", SqlDbType.Int, 0, isCancel);
-            p.addParameter("@UserID", SqlDbType.BigInt, 0, SystemUsers.UserID);
-            ReturnCode rc = DataSource.Execute("Update Register_MemberRegisterPayment Set IsCancel=@IsCancel,UpdateUserID=@UserID,UpdateDate=GetDate() Where ID In(" + IdList(ids) + ")", p);
+            ReturnCode rc = DataSource.Execute("Update Register_MemberRegisterPayment Set IsCancel=@IsCancel Where ID In(" + IdList(ids) + ")", p);
             return rc.Code + "#" + rc.Summary;
         }
     }

@@ -42,8 +42,8 @@ namespace RegisterManagerLib
             foreach (long memberID in MemberIDs)
             {
                 if (memberID <= 0) continue;
-                sql.Append("Insert Into Register_MemberStudyEvaluation(MemberID,TrainingClassID,StudyEvaluation,StudyTimes,IsExam,UserID,Remark,CreateDate) \n");
-                sql.Append("Values(" + memberID + ",@TrainingClassID,@StudyEvaluation,@StudyTimes,@IsExam,@UserID,@Remark,GetDate())\n");
+                sql.Append("Insert Into Register_MemberStudyEvaluation(MemberID,TrainingClassID,StudyEvaluation,StudyTimes,IsExam,UserID,Remark) \n");
+                sql.Append("Values(" + memberID + ",@TrainingClassID,@StudyEvaluation,@StudyTimes,@IsExam,@UserID,@Remark)\n");
             }
             sql.Append("Commit Transaction");
             return DataSource.Execute(sql.ToString(), p);

@@ -26,7 +26,7 @@ namespace RegisterManagerLib
         /// <param name="condition">查询条件</param>
         /// <param name="orderby">排序</param>
         /// <param name="totalCount">记录总数</param>
-        public virtual DataTable GetByQuery(int pageSize, int currentPage, string condition, string orderby, out int totalCount)
+        public DataTable GetByQuery(int pageSize, int currentPage, string condition, string orderby, out int totalCount)
         {
             ParameterList p = new ParameterList();
             p.addParameter("@PageIndex", SqlDbType.Int, 4, currentPage);

@@ -35,7 +35,7 @@ as_pg() {   # PostgreSQL refuses to run as root: use the postgres account then
 stop_standin() {
   if [ -f "$DIR/sqlserver.pid" ]; then
     local pid; pid="$(cat "$DIR/sqlserver.pid")"
-    if kill -0 "$pid" 2>/dev/null; then
+    if kill -0 "$pid" 2>/dev/null && grep -q SqlServer.exe "/proc/$pid/cmdline" 2>/dev/null; then
       kill "$pid"
       for _ in $(seq 1 50); do kill -0 "$pid" 2>/dev/null || break; sleep 0.1; done
     fi
@@ -64,7 +64,7 @@ start_all() {
   fi
   if ! as_pg "$PGBIN/pg_ctl" -D "$DATA" status >/dev/null 2>&1; then
     as_pg "$PGBIN/pg_ctl" -D "$DATA" -w -l "$DIR/postgres.log" \
-      -o "-p $PG_PORT -c listen_addresses=127.0.0.1 -k $DIR" start >/dev/null 9>&-
+      -o "-p $PG_PORT -c listen_addresses=127.0.0.1 -k $DIR -c max_connections=300" start >/dev/null 9>&-
   fi
 
   local exists
@@ -100,7 +100,7 @@ start_all() {
   exit 1
 }
 
-running() { [ -f "$DIR/sqlserver.pid" ] && kill -0 "$(cat "$DIR/sqlserver.pid")" 2>/dev/null && (exec 3<>"/dev/tcp/127.0.0.1/$PORT") 2>/dev/null; }
+running() { [ -f "$DIR/sqlserver.pid" ] && grep -q SqlServer.exe "/proc/$(cat "$DIR/sqlserver.pid")/cmdline" 2>/dev/null && (exec 3<>"/dev/tcp/127.0.0.1/$PORT") 2>/dev/null; }
 
 mkdir -p "$DIR"
 exec 9>"$DIR/.lock"

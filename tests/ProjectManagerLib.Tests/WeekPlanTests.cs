@@ -30,5 +30,13 @@ namespace ProjectManagerLib.Tests
             ChangeHistoryEntity entity = new ChangeHistoryEntity { PlanID = 1, ChangeType = PlanChangeType.Content, OriginalValue = "计划A", NewValue = "计划A" };
             Assert.Equal(100, new ChangeHistoryService().Add(entity).Code);
         }
+
+        // Only published plans of others can be seen: another user's draft is hidden outright.
+        [Fact]
+        public void DailyPlan_OthersDraftIsHidden()
+        {
+            DailyEntity draft = new DailyEntity { UserID = 5, PlanDate = new DateTime(2024, 5, 6), Status = PlanStatus.Draft };
+            Assert.False(new PlanDailyService().CanSeePlan(draft));
+        }
     }
 }

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Diagnostics;
 using System.IO;
 using System.Text;
 using System.Web;
@@ -11,7 +12,8 @@ namespace WebRoot.Tests
 {
     /// <summary>
     /// An HttpContext for one request (headers, posted body, session) outside a web server, in an application
-    /// whose folder is the site's (010_WebRoot/src): the appSettings read under a request are web.config's.
+    /// whose folder is the site's (010_WebRoot/src): the appSettings read under a request are web.config's; the database
+    /// stand-in is started when it does not run.
     /// </summary>
     public static class SiteContext
     {
@@ -23,6 +25,15 @@ namespace WebRoot.Tests
             string root = AppDomain.CurrentDomain.BaseDirectory;
             while (root != null && !File.Exists(Path.Combine(root, "010_WebRoot", "src", "web.config")))
                 root = Path.GetDirectoryName(root.TrimEnd(Path.DirectorySeparatorChar));
+            // the database stand-in the site's connection string names (started unless it runs already)
+            ProcessStartInfo psi = new ProcessStartInfo("bash", "\"" + Path.Combine(root, "stubs", "SqlServer", "start-db.sh") + "\" ensure")
+            { UseShellExecute = false, RedirectStandardOutput = true, RedirectStandardError = true };
+            using (Process p = Process.Start(psi))
+            {
+                string output = p.StandardOutput.ReadToEnd() + p.StandardError.ReadToEnd();
+                p.WaitForExit();
+                if (p.ExitCode != 0) throw new InvalidOperationException("start-db.sh failed: " + output);
+            }
             // the site's folder as this application's, so that the web configuration read under a request is the site's web.config
             string site = Path.Combine(root, "010_WebRoot", "src") + Path.DirectorySeparatorChar;
             Site = site;

@@ -8,22 +8,14 @@ namespace WyglClass.Tests
     public class ChargeTransferTests
     {
         [Fact]
-        public void OldCustomerShareIsProratedByDaysBeforeTransfer()
+        public void OldCustomerShareIsProratedByDaysBeforeTransferToOneDecimal()
         {
-            decimal share = CustomerChargeTransfer.CalcOldCustomerCharge(300m,
-                new DateTime(2024, 1, 1), new DateTime(2024, 1, 30), new DateTime(2024, 1, 11));
+            Assert.Equal(100.0m, CustomerChargeTransfer.CalcOldCustomerCharge(300m,
+                new DateTime(2024, 1, 1), new DateTime(2024, 1, 30), new DateTime(2024, 1, 11)));
 
-            Assert.Equal(100.0m, share);
-        }
-
-        [Fact]
-        public void OldCustomerShareIsRoundedToOneDecimal()
-        {
             // 100 over a 3-day period, transferred on the second day: 100 * 1 / 3
-            decimal share = CustomerChargeTransfer.CalcOldCustomerCharge(100m,
-                new DateTime(2024, 3, 1), new DateTime(2024, 3, 3), new DateTime(2024, 3, 2));
-
-            Assert.Equal(33.3m, share);
+            Assert.Equal(33.3m, CustomerChargeTransfer.CalcOldCustomerCharge(100m,
+                new DateTime(2024, 3, 1), new DateTime(2024, 3, 3), new DateTime(2024, 3, 2)));
         }
     }
 }

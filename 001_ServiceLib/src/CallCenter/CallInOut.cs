@@ -11,7 +11,7 @@ namespace ServiceLib.CallCenter
     using System.Text;
     using System.Web;
 
-    public class CallInOut : BusinessBase
+    public partial class CallInOut : BusinessBase
     {
         public CallInOut() : base("CRM_CallInOut")
         {

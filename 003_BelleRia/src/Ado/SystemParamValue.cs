@@ -387,10 +387,49 @@ LEFT JOIN CRM_HouseInfo C  WITH(NOLOCK) ON C.ParentID=0 and C.ResKind='1' and C.
         }
 
         /// <summary>
+        /// 根据ParamTypeID及逗号分隔的ParamValue值列表取参数值(含ParamValueName)
+        /// </summary>
+        public DataTable QueryTypeIDAndValues(string ParamTypeID, string ValueList)
+        {
+            ParameterList p = new ParameterList();
+            p.addParameter("@ParamTypeID", SqlDbType.NVarChar, 0, ParamTypeID ?? "");
+            StringBuilder values = new StringBuilder();
+            int i = 0;
+            foreach (string value in (ValueList ?? "").Split(new char[] { ',' }, StringSplitOptions.RemoveEmptyEntries))
+            {
+                values.Append(i > 0 ? "," : "").Append("@V" + i);
+                p.addParameter("@V" + i, SqlDbType.NVarChar, 0, value.Trim());
+                i++;
+            }
+            DataTable dt = new DataTable();
+            if (i == 0)
+            {
+                return dt;
+            }
+            DataSource.Query("Select * From System_ParamValue WITH(NOLOCK) Where ParamTypeID=@ParamTypeID And ParamValue In(" + values + ") Order by OrderID ASC,ParamValueID ASC", p, dt);
+            return dt;
+        }
+
+        /// <summary>
         /// 根据ParamTypeID获取参数类型名称ParamFlagName
         /// </summary>
         /// <param name="ParamTypeID"></param>
         /// <returns></returns>
+        /// <summary>
+        /// 文件保存目录：参数类别下启用的参数值（第一列 ParamValue 为绝对路径），按 OrderID、ParamValueID 排序
+        /// </summary>
+        /// <param name="ParamTypeID">参数类别编号（如 2010）</param>
+        /// <returns></returns>
+        public DataTable SelectFilePath(long ParamTypeID)
+        {
+            string sql = "Select A.ParamValue From System_ParamValue A WITH(NOLOCK) Where A.ParamTypeID=@ParamTypeID And A.Status=1 Order By A.OrderID,A.ParamValueID ";
+            ParameterList pl = new ParameterList();
+            pl.addParameter("@ParamTypeID", SqlDbType.VarChar, 100, ParamTypeID.ToString());
+            DataTable dt = new DataTable();
+            DataSource.Query(sql, pl, dt);
+            return dt;
+        }
+
         public DataTable GetParamValueName(string ParamTypeID)
         {
             string str = string.Format(@"Select * From System_ParamValue  WITH(NOLOCK) Where ParamTypeID='{0}' ", PublicFuction.CStrToSqlStr(ParamTypeID));

@@ -64,5 +64,29 @@ namespace BelleRia.Ado
 
             return DataSource.Execute(sbSql.ToString(), pl);
         }
+
+        /// <summary>
+        /// 保存用户的地区权限（System_UserAreaRelation）：先删除该用户原有的地区，再加入给定的地区
+        /// </summary>
+        /// <param name="UserID">用户ID</param>
+        /// <param name="AreaCodes">地区编码，逗号分隔</param>
+        /// <returns></returns>
+        public ReturnCode AddAreaPower(string UserID, string AreaCodes)
+        {
+            string[] arryAreaCodes = (AreaCodes ?? string.Empty).Split(new char[] { ',' }, StringSplitOptions.RemoveEmptyEntries);
+
+            StringBuilder sbSql = new StringBuilder();
+            sbSql.Append("Delete From System_UserAreaRelation Where UserId=@UserID \n");
+
+            ParameterList pl = new ParameterList();
+            pl.addParameter("@UserID", SqlDbType.BigInt, 0, PublicFuction.CNullToInt64(UserID));
+            for (int i = 0; i < arryAreaCodes.Length; i++)
+            {
+                sbSql.Append("Insert Into System_UserAreaRelation(UserId,AreaCode) Values(@UserID,@AreaCode" + i + ") \n");
+                pl.addParameter("@AreaCode" + i, SqlDbType.VarChar, 0, arryAreaCodes[i].Trim());
+            }
+
+            return DataSource.Execute(sbSql.ToString(), pl);
+        }
     }
 }

@@ -937,7 +937,7 @@ namespace BelleRia.Base
         /// <param name="url"></param>
         /// <param name="addHeader"></param>
         /// <returns></returns>
-        public static string DoPost(string json, string url, Hashtable addHeader)
+        public static string DoPost(string json, string url, Hashtable addHeader, string ContentType = "text/json")
         {
             string responseJson = "";
             byte[] bytes = System.Text.Encoding.UTF8.GetBytes(json);
@@ -946,7 +946,7 @@ namespace BelleRia.Base
                 HttpWebRequest request = (HttpWebRequest)WebRequest.Create(url);
                 request.Method = "POST";
                 request.ContentLength = bytes.Length;
-                request.ContentType = "text/json";
+                request.ContentType = ContentType;
 
                 if (addHeader != null)
                 {

@@ -1,3 +1,7 @@
+using System.Collections.Generic;
+using System.IO;
+using System.Net;
+using System.Text;
 using BelleRia.Service;
 
 namespace BelleRia.Base
@@ -22,6 +26,28 @@ namespace BelleRia.Base
         public static string Post(string url, string data, string contentType)
         {
             return DoPostHttps.DoHttpPost(data, url, contentType);
+        }
+
+        /// <summary>
+        /// 带请求头的 GET 请求，返回应答正文（queryString 非空时以 ? 接在地址后）
+        /// </summary>
+        public static string GetHeader(string url, string queryString, Dictionary<string, string> headers)
+        {
+            string address = string.IsNullOrEmpty(queryString) ? url : url + "?" + queryString;
+            HttpWebRequest request = (HttpWebRequest)WebRequest.Create(address);
+            request.Method = "GET";
+            if (headers != null)
+            {
+                foreach (KeyValuePair<string, string> header in headers)
+                {
+                    request.Headers.Add(header.Key, header.Value);
+                }
+            }
+            using (HttpWebResponse response = (HttpWebResponse)request.GetResponse())
+            using (StreamReader reader = new StreamReader(response.GetResponseStream(), Encoding.UTF8))
+            {
+                return reader.ReadToEnd();
+            }
         }
     }
 }

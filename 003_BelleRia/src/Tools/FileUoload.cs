@@ -10,7 +10,7 @@ namespace BelleRia.Tools
     ///  类名：FileUoload.cs
     ///  功能：文件上传下载的公共处理：站点路径、上传保存路径（参数 90100511 第1项）、保存上传文件、执行超时复位
     /// </summary>
-    public class FileUoload
+    public partial class FileUoload
     {
         /// <summary>
         /// 站点的物理根目录（不带结尾分隔符）

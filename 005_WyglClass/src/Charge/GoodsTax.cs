@@ -9,7 +9,7 @@ using System.Collections.Generic;
 
 namespace WyglClass.Charge
 {
-    public class GoodsTax
+    public partial class GoodsTax
     {
         public DataTable Query(string Condition)
         {

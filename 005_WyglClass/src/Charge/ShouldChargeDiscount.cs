@@ -13,7 +13,7 @@ namespace WyglClass.Charge
     /// database that the workflow's DBID points to, while log rows are written through the default
     /// data source.
     /// </summary>
-    public class ShouldChargeDiscount
+    public partial class ShouldChargeDiscount
     {
         /// <summary>
         /// 绑定调整数据

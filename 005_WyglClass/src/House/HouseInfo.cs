@@ -18,7 +18,7 @@ using BelleRia.Ado;
 using System.Data.Common;
 namespace WyglClass.House
 {
-    public class HouseInfo
+    public partial class HouseInfo
     {
         #region 参数定义
         private BelleRia.Log.ILogger dbLog = new BelleRia.Log.DBLogger();

@@ -7,7 +7,7 @@ using BelleRia.Base;
 
 namespace WyglClass.StoreHouse
 {
-		public class MaterialClass : BusinessBase 
+		public partial class MaterialClass : BusinessBase 
 		{
 			public MaterialClass () : base("SH_MaterialClass")
 			{

@@ -15,6 +15,21 @@ namespace WyglClass.StoreHouse
         }
 
         /// <summary>
+        /// 按仓库ID查询仓库
+        /// </summary>
+        /// <param name="StoreHouseID">仓库ID</param>
+        /// <returns></returns>
+        public DataTable QueryStoreHouseByID(long StoreHouseID)
+        {
+            string strSql = "Select A.* From SH_StoreHouse A with (nolock) Where A.ID=@ID";
+            ParameterList pl = new ParameterList();
+            pl.addParameter("@ID", SqlDbType.BigInt, 0, StoreHouseID);
+            DataTable dt = new DataTable();
+            DataSource.Query(strSql, pl, dt);
+            return dt;
+        }
+
+        /// <summary>
         /// 查询用户管理部门ID
         /// </summary>
         /// <param name="UserID"></param>

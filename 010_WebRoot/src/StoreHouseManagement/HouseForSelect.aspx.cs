@@ -11,7 +11,6 @@ using System.Data.SqlClient;
 using BelleRia;
 using BelleRia.Ado;
 using BelleRia.Base;
-using WyglClass.Contract.Entity;
 using Newtonsoft.Json;
 using Obtelix.Sales;
 

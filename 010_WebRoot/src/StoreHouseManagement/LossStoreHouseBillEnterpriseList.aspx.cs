@@ -18,7 +18,6 @@ using BelleRia.Ado;
 using BPM;
 using WyglClass.StoreHouseNew.Entity;
 using WyglClass.StoreHouse;
-using WyglClass.Enterprise;
 
 namespace WebRoot.StoreHouseManagement
 {

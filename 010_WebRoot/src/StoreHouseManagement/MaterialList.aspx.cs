@@ -12,7 +12,6 @@ using BelleRia.Base;
 using BelleRia.Ado;
 using WyglClass.StoreHouse;
 using BelleRia.Tools;
-using BelleRia.WebCtrl.Tags;
 namespace WebRoot.StoreHouseManagement
 {
 	/// <summary>

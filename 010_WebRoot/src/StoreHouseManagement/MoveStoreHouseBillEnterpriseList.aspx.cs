@@ -10,7 +10,6 @@ using System.Collections;
 using BelleRia.Base;
 using BelleRia.Ado;
 using WyglClass.StoreHouseNew;
-using WyglClass.StoreHouseNew.Component.StoreHousePurchaseOut;
 using AjaxPro;
 
 

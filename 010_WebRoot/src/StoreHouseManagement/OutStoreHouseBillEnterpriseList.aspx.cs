@@ -8,7 +8,7 @@ using System.Web.UI.WebControls.WebParts;
 using System.Web.UI.HtmlControls;
 using Microsoft.JScript;
 using System.Text;
-using WebRoot.BelleRia.Base;
+using BelleRia.Base;
 
 namespace WebRoot.StoreHouseManagement
 {
@@ -51,7 +51,7 @@ namespace WebRoot.StoreHouseManagement
             AjaxPro.Utility.RegisterTypeForAjax(typeof(WebRoot.BPMSite.WorkFlow.Business2BPMList));
             if (!this.IsPostBack)
             {
-                BelleRia.Base.Authorization compAuth = new WebRoot.BelleRia.Base.Authorization("30502025");
+                BelleRia.Base.Authorization compAuth = new BelleRia.Base.Authorization("30502025");
                 if (!compAuth.Add)
                 {
                     this.btnAdd.Visible = false;
@@ -66,10 +66,10 @@ namespace WebRoot.StoreHouseManagement
                     this.btnExcelOut.Visible = false;
                 }
 
-                if (WebRoot.BelleRia.Base.PublicFuction.CNullToInt(Request["DoExport"]) == 1)
+                if (BelleRia.Base.PublicFuction.CNullToInt(Request["DoExport"]) == 1)
                     this.DoExport();
 
-                if (WebRoot.BelleRia.Base.PublicFuction.CNullToInt(Request["DoExport"]) == 2)
+                if (BelleRia.Base.PublicFuction.CNullToInt(Request["DoExport"]) == 2)
                     this.DoDetailExport();
             }
 
@@ -85,9 +85,9 @@ namespace WebRoot.StoreHouseManagement
             CurrentPage = CurrentPage < 0 ? 0 : CurrentPage;
             try
             {
-                System.Collections.Hashtable ht = WebRoot.BelleRia.Base.PublicFunction.Str2HashTable(Condition);
+                System.Collections.Hashtable ht = BelleRia.Base.PublicFunction.Str2HashTable(Condition);
 
-                ht.Add("@SearchUserID", WebRoot.BelleRia.Ado.SystemUsers.UserID);
+                ht.Add("@SearchUserID", BelleRia.Ado.SystemUsers.UserID);
 
                 if (!ht.ContainsKey("@PageNum"))
                 {
@@ -102,7 +102,7 @@ namespace WebRoot.StoreHouseManagement
                 ht.Add("@ViewRight", ViewRight.ToString());
 
                 long lngRecordCount = 0;
-                DataTable dt = new WebRoot.WyglClass.StoreHouseNew.InOutStock().QueryInOutBillList(ht, out lngRecordCount);
+                DataTable dt = new WyglClass.StoreHouseNew.InOutStock().QueryInOutBillList(ht, out lngRecordCount);
 
                 strb.Append("<TABLE>");
                 strb.Append("<Count>" + lngRecordCount + "</Count>");
@@ -112,49 +112,49 @@ namespace WebRoot.StoreHouseManagement
                 {
                     strb.Append("<Item>");
                     strb.Append("<ID CLASS=\"Col0\" >");
-                    strb.Append("<![CDATA[\n<input type=checkbox  value='" + WebRoot.BelleRia.Base.PublicFuction.CNullToInt(row["ID"]) +
+                    strb.Append("<![CDATA[\n<input type=checkbox  value='" + BelleRia.Base.PublicFuction.CNullToInt(row["ID"]) +
                         "' ID=\"CID\" name=\"CID\" style=\"border:0:padding:0;background:null;\">\n]]>");
                     strb.Append("</ID>");
                     strb.Append("<z CLASS=\"ColL\">");
-                    strb.Append("<![CDATA[\n <a href='#' onclick=\"OutStockBill.Detail('" + WebRoot.BelleRia.Base.PublicFuction.CNullToInt64(row["ID"]) + "',0)\">" + WebRoot.BelleRia.Base.PublicFuction.CNullToStr(row["BillNo"])
+                    strb.Append("<![CDATA[\n <a href='#' onclick=\"OutStockBill.Detail('" + BelleRia.Base.PublicFuction.CNullToInt64(row["ID"]) + "',0)\">" + BelleRia.Base.PublicFuction.CNullToStr(row["BillNo"])
                      + "</a> \n]]>");
                     strb.Append("</z>");
                     strb.Append("<z display=\"none\"  CLASS=\"ColL\">");
-                    strb.Append("<![CDATA[\n" + WebRoot.BelleRia.Base.PublicFuction.CNullToStr(row["LanLingBPMIncident"]) + " \n]]>");
+                    strb.Append("<![CDATA[\n" + BelleRia.Base.PublicFuction.CNullToStr(row["LanLingBPMIncident"]) + " \n]]>");
                     strb.Append("</z>");
                     strb.Append("<z CLASS=\"ColL\">");
-                    strb.Append("<![CDATA[\n" + WebRoot.BelleRia.Base.PublicFuction.CNullToStr(row["CompanyName"]) + " \n]]>");
+                    strb.Append("<![CDATA[\n" + BelleRia.Base.PublicFuction.CNullToStr(row["CompanyName"]) + " \n]]>");
                     strb.Append("</z>");
 
                     strb.Append("<z CLASS=\"ColL\">");
-                    strb.Append("<![CDATA[\n" + WebRoot.BelleRia.Base.PublicFuction.CNullToStr(row["StoreHouseName"]) + " \n]]>");
+                    strb.Append("<![CDATA[\n" + BelleRia.Base.PublicFuction.CNullToStr(row["StoreHouseName"]) + " \n]]>");
                     strb.Append("</z>");
                     strb.Append("<z CLASS=\"ColL\">");
-                    strb.Append("<![CDATA[\n " + WebRoot.BelleRia.Base.PublicFuction.CNullToStr(row["HouseName"]) + "\n]]>");
+                    strb.Append("<![CDATA[\n " + BelleRia.Base.PublicFuction.CNullToStr(row["HouseName"]) + "\n]]>");
                     strb.Append("</z>");
                     strb.Append("<z CLASS=\"ColL\">");
-                    strb.Append("<![CDATA[\n " + WebRoot.BelleRia.Base.PublicFuction.CNullToStr(row["DeptName"]) + "\n]]>");
+                    strb.Append("<![CDATA[\n " + BelleRia.Base.PublicFuction.CNullToStr(row["DeptName"]) + "\n]]>");
                     strb.Append("</z>");
                     strb.Append("<z CLASS=\"ColL\">");
-                    strb.Append("<![CDATA[\n " + WebRoot.BelleRia.Base.PublicFuction.CNullToStr(row["ApplyUserName"]) + "\n]]>");
+                    strb.Append("<![CDATA[\n " + BelleRia.Base.PublicFuction.CNullToStr(row["ApplyUserName"]) + "\n]]>");
                     strb.Append("</z>");
                     strb.Append("<z CLASS=\"ColL\">");
-                    strb.Append("<![CDATA[\n " + WebRoot.BelleRia.Base.PublicFuction.CNullToDateString(row["SubmitDate"]) + "\n]]>");
+                    strb.Append("<![CDATA[\n " + BelleRia.Base.PublicFuction.CNullToDateString(row["SubmitDate"]) + "\n]]>");
                     strb.Append("</z>");
                     strb.Append("<z CLASS=\"ColL\">");
-                    strb.Append("<![CDATA[\n " + WebRoot.BelleRia.Base.PublicFuction.CNullToDateString(row["InOutStockDate"]) + "\n]]>");
+                    strb.Append("<![CDATA[\n " + BelleRia.Base.PublicFuction.CNullToDateString(row["InOutStockDate"]) + "\n]]>");
                     strb.Append("</z>");
-                    int checkstatus = WebRoot.BelleRia.Base.PublicFuction.CNullToInt(row["CheckStatus"]);
+                    int checkstatus = BelleRia.Base.PublicFuction.CNullToInt(row["CheckStatus"]);
                     strb.Append("<z CLASS=\"ColL CheckStatusName\">");
-                    strb.Append("<![CDATA[\n " + Enum.GetName(typeof(WebRoot.WyglClass.StoreHouseNew.Entity.Enums.CheckStatus), checkstatus) + "\n]]>");
+                    strb.Append("<![CDATA[\n " + Enum.GetName(typeof(WyglClass.StoreHouseNew.Entity.Enums.CheckStatus), checkstatus) + "\n]]>");
                     strb.Append("</z>");
 
                     strb.Append("<z CLASS=\"ColL\"><![CDATA[\n");
-                    if (WebRoot.BelleRia.Base.PublicFuction.CNullToInt(row["IsImport"]) == 0
-                        && WebRoot.BelleRia.Base.PublicFuction.CNullToInt64(row["CreateUserID"]) == WebRoot.BelleRia.Ado.SystemUsers.UserID)
+                    if (BelleRia.Base.PublicFuction.CNullToInt(row["IsImport"]) == 0
+                        && BelleRia.Base.PublicFuction.CNullToInt64(row["CreateUserID"]) == BelleRia.Ado.SystemUsers.UserID)
                     {
 
-                        if (checkstatus != (int)WebRoot.WyglClass.StoreHouseNew.Entity.Enums.CheckStatus.BPMUnSubmit
+                        if (checkstatus != (int)WyglClass.StoreHouseNew.Entity.Enums.CheckStatus.BPMUnSubmit
                             && PublicFuction.CNullToStr(row["BPMURL"]) == "")
                         {
                             strb.Append("<a href=\"javascript:void(0);\" onclick=\"BPMRead(" + PublicFuction.CNullToInt(row["BPMIncident"]) + ")\">查看流程</a>");
@@ -165,13 +165,13 @@ namespace WebRoot.StoreHouseManagement
                             int IsAddOtherInfo = DetailsCount > 0 ? 1 : 0;
                             switch (checkstatus)
                             {
-                                case (int)WebRoot.WyglClass.StoreHouseNew.Entity.Enums.CheckStatus.BPMUnSubmit:
+                                case (int)WyglClass.StoreHouseNew.Entity.Enums.CheckStatus.BPMUnSubmit:
                                     strb.Append("<a href=\"javascript:void(0);\" onclick=\"LLBPMSubmit(" + PublicFuction.CNullToInt(row["ID"]) + ",'0'," + IsAddOtherInfo + ",this)\">发起审批</a>");
                                     break;
-                                case (int)WebRoot.WyglClass.StoreHouseNew.Entity.Enums.CheckStatus.BPMProcessing:
+                                case (int)WyglClass.StoreHouseNew.Entity.Enums.CheckStatus.BPMProcessing:
                                     strb.Append( "<a href=\"" + PublicFuction.CNullToStr(row["BPMURL"]) + "\" target= \"_blank\">查看流程</a>");
                                         break;
-                                case (int)WebRoot.WyglClass.StoreHouseNew.Entity.Enums.CheckStatus.BPMCheckOver:
+                                case (int)WyglClass.StoreHouseNew.Entity.Enums.CheckStatus.BPMCheckOver:
                                     strb.Append("<a href=\"" + PublicFuction.CNullToStr(row["BPMURL"]) + "\" target= \"_blank\">查看流程</a>");
                                     if (PublicFuction.CNullToStr(row["BPMIncident"]).Length>0)
                                         {
@@ -182,7 +182,7 @@ namespace WebRoot.StoreHouseManagement
                                         strb.Append("<a href=\"javascript:void(0);\" onclick=\"LLBPMOper('BPMGetBack'," + PublicFuction.CNullToInt(row["ID"]) + ",'" + PublicFuction.CNullToStr(row["LanLingBPMIncident"]) + "')\">撤回</a>");
                                     }
                                         break;
-                                case (int)WebRoot.WyglClass.StoreHouseNew.Entity.Enums.CheckStatus.BPMUnPass:
+                                case (int)WyglClass.StoreHouseNew.Entity.Enums.CheckStatus.BPMUnPass:
                                     if (PublicFuction.CNullToStr(row["BPMIncident"]).Length > 0)
                                         {
                                         strb.Append("<a href=\"javascript:void(0);\" onclick=\"BPMSubmit(" + PublicFuction.CNullToInt(row["ID"]) + ",'" + PublicFuction.CNullToStr(row["BPMIncident"]) + "')\">重新审批</a>");
@@ -194,7 +194,7 @@ namespace WebRoot.StoreHouseManagement
                                         strb.Append("<a href=\"javascript:void(0);\" onclick=\"LLBPMOper('BPMGiveUp'," + PublicFuction.CNullToInt(row["ID"]) + ",'" + PublicFuction.CNullToStr(row["LanLingBPMIncident"]) + "')\">废弃</a>");
                                     }
                                     break;
-                                case (int)WebRoot.WyglClass.StoreHouseNew.Entity.Enums.CheckStatus.AssetOver:
+                                case (int)WyglClass.StoreHouseNew.Entity.Enums.CheckStatus.AssetOver:
                                     strb.Append("<a href=\"" + PublicFuction.CNullToStr(row["BPMURL"]) + "\" target= \"_blank\">查看流程</a>");
                                     break;
                             }
@@ -217,17 +217,17 @@ namespace WebRoot.StoreHouseManagement
         [AjaxPro.AjaxMethod(AjaxPro.HttpSessionStateRequirement.Read)]
         public string Delete(string ids)
         {
-            DataTable dt = new WebRoot.WyglClass.StoreHouseNew.InOutStock().DeleteOutBill(ids,BelleRia.Ado.SystemUsers.UserID);
+            DataTable dt = new WyglClass.StoreHouseNew.InOutStock().DeleteOutBill(ids,BelleRia.Ado.SystemUsers.UserID);
             return Newtonsoft.Json.JsonConvert.SerializeObject(dt);
         }
 
 
         public void DoExport()
         {
-            string Condition = WebRoot.BelleRia.Base.PublicFuction.CNullToStr(Request["Condition"]);
-            System.Collections.Hashtable ht = WebRoot.BelleRia.Base.PublicFunction.Str2HashTable(Condition);
+            string Condition = BelleRia.Base.PublicFuction.CNullToStr(Request["Condition"]);
+            System.Collections.Hashtable ht = BelleRia.Base.PublicFunction.Str2HashTable(Condition);
 
-            ht.Add("@SearchUserID", WebRoot.BelleRia.Ado.SystemUsers.UserID);
+            ht.Add("@SearchUserID", BelleRia.Ado.SystemUsers.UserID);
 
             if (!ht.ContainsKey("@PageNum"))
             {
@@ -246,7 +246,7 @@ namespace WebRoot.StoreHouseManagement
                 ht["@PageSize"] = 5000;
             }
             long lngRecordCount = 0;
-            DataTable dt = new WebRoot.WyglClass.StoreHouseNew.InOutStock().QueryInOutBillList(ht, out lngRecordCount);
+            DataTable dt = new WyglClass.StoreHouseNew.InOutStock().QueryInOutBillList(ht, out lngRecordCount);
             DataTable dtNew = new DataTable();
             dtNew.Columns.Add("序号");
             dtNew.Columns.Add("出库单号");
@@ -264,7 +264,7 @@ namespace WebRoot.StoreHouseManagement
                 DataRow row = dt.Rows[i];
                 DataRow rowNew = dtNew.NewRow();
                 string bustype = "";
-                switch (WebRoot.BelleRia.Base.PublicFuction.CNullToStr(row["BusType"]))
+                switch (BelleRia.Base.PublicFuction.CNullToStr(row["BusType"]))
                 {
                     case "9201": bustype = "客户服务类"; break;
                     case "9202": bustype = "秩序维护类"; break;
@@ -278,28 +278,28 @@ namespace WebRoot.StoreHouseManagement
                 }
 
                 rowNew["序号"] = i + 1;
-                rowNew["出库单号"] = WebRoot.BelleRia.Base.PublicFuction.CNullToStr(row["BillNo"]);
-                rowNew["地区物业公司"] = WebRoot.BelleRia.Base.PublicFuction.CNullToStr(row["CompanyName"]);
-                rowNew["仓库名称"] = WebRoot.BelleRia.Base.PublicFuction.CNullToStr(row["StoreHouseName"]);
-                rowNew["领用项目"] = WebRoot.BelleRia.Base.PublicFuction.CNullToStr(row["HouseName"]);
-                rowNew["领用部门"] = WebRoot.BelleRia.Base.PublicFuction.CNullToStr(row["DeptName"]);
-                rowNew["领用人"] = WebRoot.BelleRia.Base.PublicFuction.CNullToStr(row["ApplyUserName"]);
-                rowNew["出库日期"] = WebRoot.BelleRia.Base.PublicFuction.CNullToDateString(row["InOutStockDate"]);
+                rowNew["出库单号"] = BelleRia.Base.PublicFuction.CNullToStr(row["BillNo"]);
+                rowNew["地区物业公司"] = BelleRia.Base.PublicFuction.CNullToStr(row["CompanyName"]);
+                rowNew["仓库名称"] = BelleRia.Base.PublicFuction.CNullToStr(row["StoreHouseName"]);
+                rowNew["领用项目"] = BelleRia.Base.PublicFuction.CNullToStr(row["HouseName"]);
+                rowNew["领用部门"] = BelleRia.Base.PublicFuction.CNullToStr(row["DeptName"]);
+                rowNew["领用人"] = BelleRia.Base.PublicFuction.CNullToStr(row["ApplyUserName"]);
+                rowNew["出库日期"] = BelleRia.Base.PublicFuction.CNullToDateString(row["InOutStockDate"]);
                 rowNew["出库类型"] = bustype;
-                rowNew["审核状态"] = Enum.GetName(typeof(WebRoot.WyglClass.StoreHouseNew.Entity.Enums.CheckStatus), WebRoot.BelleRia.Base.PublicFuction.CNullToInt(row["CheckStatus"]));
+                rowNew["审核状态"] = Enum.GetName(typeof(WyglClass.StoreHouseNew.Entity.Enums.CheckStatus), BelleRia.Base.PublicFuction.CNullToInt(row["CheckStatus"]));
                 rowNew["创建日期"] = row["SubmitDate"] is DBNull ? "" : System.Convert.ToDateTime(row["SubmitDate"]).ToString("yyyy-MM-dd");
                 dtNew.Rows.Add(rowNew);
             }
             string fileName = "资产领用单据列表清单(" + DateTime.Now.ToString("yyyy-MM-dd") + ")";
 
-            dt = new WebRoot.BelleRia.Tools.Excel().FormatData(dtNew);
-            new WebRoot.BelleRia.Tools.Excel().ToExcelFast(null, dt, fileName);
+            dt = new BelleRia.Tools.Excel().FormatData(dtNew);
+            new BelleRia.Tools.Excel().ToExcelFast(null, dt, fileName);
         }
 
         public void DoDetailExport()
         {
-            long billid = WebRoot.BelleRia.Base.PublicFuction.CNullToInt64(Request["CID"]);
-            DataTable Details = new WebRoot.WyglClass.StoreHouseNew.InOutStock().QueryBuyInStockDetailInfo(billid, null);
+            long billid = BelleRia.Base.PublicFuction.CNullToInt64(Request["CID"]);
+            DataTable Details = new WyglClass.StoreHouseNew.InOutStock().QueryBuyInStockDetailInfo(billid, null);
 
             DataTable dtNew = new DataTable();
             dtNew.Columns.Add("序号");
@@ -324,27 +324,27 @@ namespace WebRoot.StoreHouseManagement
                 DataRow row = Details.Rows[i];
                 DataRow rowNew = dtNew.NewRow();
                 rowNew["序号"] = i + 1;
-                rowNew["资产分类编码"] = WebRoot.BelleRia.Base.PublicFuction.CNullToStr(row["MaterialCode"]);
-                rowNew["资产名称"] = WebRoot.BelleRia.Base.PublicFuction.CNullToStr(row["MaterialName"]);
-                rowNew["品牌"] = WebRoot.BelleRia.Base.PublicFuction.CNullToStr(row["Brand"]);
-                rowNew["规格"] = WebRoot.BelleRia.Base.PublicFuction.CNullToStr(row["Spec"]);
-                rowNew["型号"] = WebRoot.BelleRia.Base.PublicFuction.CNullToStr(row["Model"]);
-                rowNew["资产类别"] = WebRoot.BelleRia.Base.PublicFuction.CNullToStr(row["AssetClassName"]);
-                rowNew["资产编码"] =WebRoot.BelleRia.Base.PublicFuction.CNullToStr(row["AssetCode"]);
-                rowNew["财务NC编码"] = WebRoot.BelleRia.Base.PublicFuction.CNullToStr(row["NCCode"]);
-                rowNew["最小计量单位"] = WebRoot.BelleRia.Base.PublicFuction.CNullToStr(row["MinUnitName"]);
-                rowNew["最小计量单位数量"] = WebRoot.BelleRia.Base.PublicFuction.KeepFourDec(WebRoot.BelleRia.Base.PublicFuction.CNullToDec(row["MinUnitAmount"]));
-                rowNew["最小计量单位单价"] = WebRoot.BelleRia.Base.PublicFuction.KeepFourDec(WebRoot.BelleRia.Base.PublicFuction.CNullToDec(row["StockPrice"]));
-                rowNew["总金额"] = WebRoot.BelleRia.Base.PublicFuction.KeepFourDec(WebRoot.BelleRia.Base.PublicFuction.CNullToDec(row["TotalMoney"]));
-                rowNew["用途"] = WebRoot.BelleRia.Base.PublicFuction.CNullToStr(row["UsedTo"]);
-                rowNew["使用位置"] = WebRoot.BelleRia.Base.PublicFuction.CNullToStr(row["UsePlace"]);
-                rowNew["备注"] = WebRoot.BelleRia.Base.PublicFuction.CNullToStr(row["Remark"]);
+                rowNew["资产分类编码"] = BelleRia.Base.PublicFuction.CNullToStr(row["MaterialCode"]);
+                rowNew["资产名称"] = BelleRia.Base.PublicFuction.CNullToStr(row["MaterialName"]);
+                rowNew["品牌"] = BelleRia.Base.PublicFuction.CNullToStr(row["Brand"]);
+                rowNew["规格"] = BelleRia.Base.PublicFuction.CNullToStr(row["Spec"]);
+                rowNew["型号"] = BelleRia.Base.PublicFuction.CNullToStr(row["Model"]);
+                rowNew["资产类别"] = BelleRia.Base.PublicFuction.CNullToStr(row["AssetClassName"]);
+                rowNew["资产编码"] =BelleRia.Base.PublicFuction.CNullToStr(row["AssetCode"]);
+                rowNew["财务NC编码"] = BelleRia.Base.PublicFuction.CNullToStr(row["NCCode"]);
+                rowNew["最小计量单位"] = BelleRia.Base.PublicFuction.CNullToStr(row["MinUnitName"]);
+                rowNew["最小计量单位数量"] = BelleRia.Base.PublicFuction.KeepFourDec(BelleRia.Base.PublicFuction.CNullToDec(row["MinUnitAmount"]));
+                rowNew["最小计量单位单价"] = BelleRia.Base.PublicFuction.KeepFourDec(BelleRia.Base.PublicFuction.CNullToDec(row["StockPrice"]));
+                rowNew["总金额"] = BelleRia.Base.PublicFuction.KeepFourDec(BelleRia.Base.PublicFuction.CNullToDec(row["TotalMoney"]));
+                rowNew["用途"] = BelleRia.Base.PublicFuction.CNullToStr(row["UsedTo"]);
+                rowNew["使用位置"] = BelleRia.Base.PublicFuction.CNullToStr(row["UsePlace"]);
+                rowNew["备注"] = BelleRia.Base.PublicFuction.CNullToStr(row["Remark"]);
                 dtNew.Rows.Add(rowNew);
             }
             string fileName = "资产领用单据内资产列表清单(" + DateTime.Now.ToString("yyyy-MM-dd") + ")";
 
-            Details = new WebRoot.BelleRia.Tools.Excel().FormatData(dtNew);
-            new WebRoot.BelleRia.Tools.Excel().ToExcelFast((System.Web.UI.HtmlControls.HtmlForm)null, Details, fileName);
+            Details = new BelleRia.Tools.Excel().FormatData(dtNew);
+            new BelleRia.Tools.Excel().ToExcelFast((System.Web.UI.HtmlControls.HtmlForm)null, Details, fileName);
         }
     }
 }

@@ -666,7 +666,7 @@ namespace WebRoot.StoreHouseManagement
         public int GetStoreHouseTypeID(long ID)
         {
             int reid = 0;
-            DataTable house = new StoreHouse().QueryStoreHouseInfoById(ID, null);
+            DataTable house = new WyglClass.StoreHouseNew.StoreHouse().QueryStoreHouseInfoById(ID, null);
             if (house != null && house.Rows.Count > 0)
             {
                 reid = PublicFuction.CNullToInt(house.Rows[0]["StoreHouseTypeId"]);

@@ -13,7 +13,6 @@ using System.Web.UI;
 using System.Web.UI.HtmlControls;
 using System.Web.UI.WebControls;
 using System.Web.UI.WebControls.WebParts;
-using MJS;
 using BPM;
 using BPM.Client;
 using WyglClass.StoreHouseNew;

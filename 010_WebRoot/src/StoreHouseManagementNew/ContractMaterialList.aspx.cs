@@ -13,7 +13,6 @@ using BelleRia.Ado;
 using Microsoft.JScript;
 using WyglClass.StoreHouseNew;
 using WyglClass.StoreHouseNew.Entity;
-using WyglClass.StoreHouseNew.DTO;
 using Newtonsoft.Json;
 using BelleRia.Tools;
 

@@ -11,7 +11,6 @@ using System.Text;
 using System.IO;
 using System.Runtime.InteropServices;
 using Aspose.Cells;
-using Newsee.StoreHouseManagement;
 using BelleRia;
 using BelleRia.Base;
 using Newsee.Web.Control;

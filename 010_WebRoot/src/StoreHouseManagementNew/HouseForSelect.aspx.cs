@@ -8,7 +8,7 @@ using System.Web.UI.WebControls.WebParts;
 using System.Web.UI.HtmlControls;
 using BelleRia;
 using BelleRia.Base;
-using Newsee.Sales;
+using Obtelix.Sales;
 using System.Text;
 using Microsoft.JScript;
 

@@ -7,9 +7,6 @@ using System.Web.UI.WebControls;
 using System.Web.UI.WebControls.WebParts;
 using Aspose.Cells;
 using BelleRia.Base;
-using Newsee.StoreHouseManagement;
-using Newsee.StoreHouseManagement.BLL;
-using Newsee.StoreHouseManagement.Model;
 
 namespace WebRoot.StoreHouseManagementNew
 {

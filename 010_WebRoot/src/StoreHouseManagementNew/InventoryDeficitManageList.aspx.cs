@@ -4,7 +4,6 @@ namespace WebRoot.StoreHouseManagementNew
     using BelleRia;
     using BelleRia.Ado;
     using BelleRia.Base;
-    using BelleRia.Model;
     using BelleRia.Tools;
     using Microsoft.JScript;
     using System;

@@ -7,7 +7,6 @@ using System.Web;
 using System.Web.UI;
 using System.Web.UI.WebControls;
 using BelleRia.Base;
-using WyglClass.StoreHouseNew.Net;
 using System.Data;
 using BelleRia.Ado;
 using WyglClass.StoreHouseNew;

@@ -103,7 +103,7 @@ namespace WebRoot.StoreHouseManagementNew
                     strXML.Append("</z>");
 
                     strXML.Append("<z CLASS=\"ColL\">");
-                    strXML.Append("<![CDATA[\n " + System.Enum.GetName(typeof(Enums.InventoryStatus), PublicFuction.CNullToInt(dr["SchemeStatus"])) + "\n]]>");
+                    strXML.Append("<![CDATA[\n " + System.Enum.GetName(typeof(WyglClass.StoreHouseNew.Entity.Enums.InventoryStatus), PublicFuction.CNullToInt(dr["SchemeStatus"])) + "\n]]>");
                     strXML.Append("</z>");
 
                     strXML.Append("<z CLASS=\"ColL\">");

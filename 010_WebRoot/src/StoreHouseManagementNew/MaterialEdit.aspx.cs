@@ -11,10 +11,7 @@ using System.Web.UI.HtmlControls;
 using System.Text;
 using BelleRia;
 using BelleRia.Base;
-using WyglClass.STmpleUse.DAL;
 using WyglClass.StoreHouse;
-using WyglClass.Humen;
-using WyglClass.Common;
 using BelleRia.Ado;
 using WyglClass.StoreHouseNew;
 using Newtonsoft.Json;
@@ -291,7 +288,7 @@ namespace WebRoot.StoreHouseManagementNew
         {
 
             MaterialE materialE = Newtonsoft.Json.JsonConvert.DeserializeObject<MaterialE>(MaterialJson);
-            List<MaterialPurveyCompany> lstMaterialPurveyCompany = Newtonsoft.Json.JsonConvert.DeserializeObject<List<MaterialPurveyCompany>>(PurveyCompanyJson);
+            List<WyglClass.StoreHouse.Model.MaterialPurveyCompanyDto> lstMaterialPurveyCompany = Newtonsoft.Json.JsonConvert.DeserializeObject<List<WyglClass.StoreHouse.Model.MaterialPurveyCompanyDto>>(PurveyCompanyJson);
 
             #region 无附件时创建附件编号
             if (string.IsNullOrEmpty(materialE.FileID.ToString()) || materialE.FileID.ToString() == "0")

@@ -9,7 +9,6 @@ using WyglClass.StoreHouseNew;
 using BelleRia.Ado;
 using BelleRia.Base;
 using BelleRia.Tools;
-using NewsEdit.Components;
 using System.Data;
 
 namespace WebRoot.StoreHouseManagementNew

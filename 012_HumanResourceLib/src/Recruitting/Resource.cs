@@ -10,7 +10,7 @@ namespace HumanResourceLib.Recruitting
     /// <summary>
     /// 信息资源（新闻、公告、活动等，表 WEB_Resource）及其浏览权限（Office_RelateUser）
     /// </summary>
-    public class Resource : BusinessBase
+    public partial class Resource : BusinessBase
     {
         public Resource()
             : base("WEB_Resource")

@@ -34,12 +34,8 @@ namespace RegisterManagerLib.Training
             ht.Remove("ID");
             if (id > 0)
             {
-                ht["UpdateUserID"] = SystemUsers.UserID;
-                ht["UpdateDate"] = DateTime.Now;
                 return Update(ht, id);
             }
-            ht["CreateUserID"] = SystemUsers.UserID;
-            ht["CreateDate"] = DateTime.Now;
             return Insert(ht, out id);
         }
 

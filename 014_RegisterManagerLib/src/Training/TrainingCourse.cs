@@ -76,9 +76,8 @@ namespace RegisterManagerLib.Training
             ParameterList p = new ParameterList();
             p.addParameter("@TermID", SqlDbType.BigInt, 0, PublicFuction.CNullToInt64(termId));
             p.addParameter("@CurTermID", SqlDbType.BigInt, 0, PublicFuction.CNullToInt64(curTermId));
-            p.addParameter("@UserID", SqlDbType.BigInt, 0, SystemUsers.UserID);
-            string sql = "Insert Into Register_TrainingCourse(TermID,CourseID,CourseName,TeacherID,TeacherName,CourseDate,TimeName,OrderID,TrainingCourseUnit,CreateUserID,CreateDate) \n"
-                       + "Select @CurTermID,CourseID,CourseName,TeacherID,TeacherName,CourseDate,TimeName,OrderID,TrainingCourseUnit,@UserID,GetDate() \n"
+            string sql = "Insert Into Register_TrainingCourse(TermID,CourseID,CourseName,TeacherID,TeacherName,CourseDate,TimeName,OrderID,TrainingCourseUnit) \n"
+                       + "Select @CurTermID,CourseID,CourseName,TeacherID,TeacherName,CourseDate,TimeName,OrderID,TrainingCourseUnit \n"
                        + "From Register_TrainingCourse WITH(NOLOCK) Where TermID=@TermID";
             return DataSource.Execute(sql, p);
         }
@@ -105,9 +104,7 @@ namespace RegisterManagerLib.Training
             rc = RegisterMessage.Send(dt, "Mobile", msg);
             if (rc.Code >= 0)
             {
-                ParameterList p = new ParameterList();
-                p.addParameter("@UserID", SqlDbType.BigInt, 0, userID);
-                DataSource.Execute("Update Register_TrainingCourse Set MsgCount=IsNull(MsgCount,0)+1,UpdateUserID=@UserID,UpdateDate=GetDate() Where ID In(" + ids + ")", p);
+                DataSource.Execute("Update Register_TrainingCourse Set MsgCount=IsNull(MsgCount,0)+1 Where ID In(" + ids + ")", null);
             }
             return rc;
         }

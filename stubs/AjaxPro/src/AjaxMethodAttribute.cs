@@ -15,7 +15,9 @@ namespace AjaxPro
         /// <summary>Session needed (read and written).</summary>
         Required,
         /// <summary>No session.</summary>
-        NotSupported
+        NotSupported,
+        /// <summary>No session (same as NotSupported).</summary>
+        None
     }
 
     /// <summary>

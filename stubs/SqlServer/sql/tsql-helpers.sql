@@ -32,6 +32,9 @@ UPDATE pg_cast SET castcontext = 'a' WHERE castsource = 'integer'::regtype AND c
 
 -- ISNULL(a, b); ISNULL(bit, 0)
 CREATE OR REPLACE FUNCTION tsql_isnull(anycompatible, anycompatible) RETURNS anycompatible LANGUAGE sql IMMUTABLE AS $$ SELECT coalesce($1, $2) $$;
+-- ISNULL(int, '') gives 0 for the empty string, as T-SQL converts '' to the number 0
+CREATE OR REPLACE FUNCTION tsql_isnull(integer, text) RETURNS integer LANGUAGE sql IMMUTABLE AS $$ SELECT coalesce($1, CASE WHEN trim($2) = '' THEN 0 ELSE $2::integer END) $$;
+CREATE OR REPLACE FUNCTION tsql_isnull(bigint, text) RETURNS bigint LANGUAGE sql IMMUTABLE AS $$ SELECT coalesce($1, CASE WHEN trim($2) = '' THEN 0 ELSE $2::bigint END) $$;
 CREATE OR REPLACE FUNCTION tsql_isnull(boolean, integer) RETURNS boolean LANGUAGE sql IMMUTABLE AS $$ SELECT coalesce($1, $2 <> 0) $$;
 
 CREATE OR REPLACE FUNCTION getdate() RETURNS timestamp LANGUAGE sql STABLE AS $$ SELECT statement_timestamp()::timestamp $$;
@@ -166,3 +169,25 @@ CREATE OR REPLACE FUNCTION tsql_convert(d timestamp, style integer) RETURNS text
     ELSE 'YYYY-MM-DD HH24:MI:SS' END) $$;
 CREATE OR REPLACE FUNCTION tsql_convert(v text, style integer) RETURNS text LANGUAGE sql IMMUTABLE STRICT AS $$ SELECT v $$;
 CREATE OR REPLACE FUNCTION tsql_convert(v numeric, style integer) RETURNS text LANGUAGE sql IMMUTABLE STRICT AS $$ SELECT v::text $$;
+
+-- a string compared with a datetime or a number is converted, as T-SQL converts it implicitly
+-- (date strings built with + arrive as text; numbers are kept in varchar columns)
+DO $$
+DECLARE
+  op text; fn text; pair text[];
+  ops text[] := ARRAY['=', '<>', '<', '<=', '>', '>='];
+  names text[] := ARRAY['eq', 'ne', 'lt', 'le', 'gt', 'ge'];
+  pairs text[][] := ARRAY[ARRAY['timestamp', 'text', '$1', '$2::timestamp'], ARRAY['text', 'timestamp', '$1::timestamp', '$2'],
+                          ARRAY['integer', 'text', '$1::numeric', '$2::numeric'], ARRAY['text', 'integer', '$1::numeric', '$2::numeric'],
+                          ARRAY['bigint', 'text', '$1::numeric', '$2::numeric'], ARRAY['text', 'bigint', '$1::numeric', '$2::numeric']];
+BEGIN
+  FOR i IN 1 .. array_length(pairs, 1) LOOP
+    FOR j IN 1 .. array_length(ops, 1) LOOP
+      fn := format('tsql_%s_%s_%s', names[j], pairs[i][1], pairs[i][2]);
+      EXECUTE format('CREATE OR REPLACE FUNCTION %s(%s, %s) RETURNS boolean LANGUAGE sql IMMUTABLE STRICT AS %L',
+                     fn, pairs[i][1], pairs[i][2], format('SELECT %s %s %s', pairs[i][3], ops[j], pairs[i][4]));
+      EXECUTE format('DROP OPERATOR IF EXISTS %s (%s, %s)', ops[j], pairs[i][1], pairs[i][2]);
+      EXECUTE format('CREATE OPERATOR %s (LEFTARG = %s, RIGHTARG = %s, FUNCTION = %s)', ops[j], pairs[i][1], pairs[i][2], fn);
+    END LOOP;
+  END LOOP;
+END $$;

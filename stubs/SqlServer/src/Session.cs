@@ -6,8 +6,9 @@
 // Stored procedure convention (for the schema writers):
 //   * A call of procedure X (RPC or EXEC X) runs the PostgreSQL function or procedure named x in
 //     the search path (schema prefixes such as dbo. are dropped; names are case-insensitive, so
-//     create it unquoted). Its parameters are the T-SQL ones without the @ (@UserID -> userid),
-//     passed by name, so their order does not matter and a DEFAULT fills one the caller leaves out.
+//     create it unquoted; one routine per name). Its parameters are the T-SQL ones without the @
+//     (@UserID -> userid), passed by name, so their order does not matter and a DEFAULT fills one
+//     the caller leaves out; a parameter the caller passes must exist (as in SQL Server).
 //   * Result set: a function RETURNS TABLE (...) / SETOF ... gives its rows as the result set.
 //     Several result sets, or result sets together with output parameters: each value of type
 //     refcursor that the routine returns or gives in an OUT parameter is fetched, in order, as one
@@ -59,8 +60,9 @@ namespace SqlServer
     class TryStmt : Stmt { public List<Stmt> Body, Catch; }
     class IfStmt : Stmt { public List<Tok> Cond; public Stmt Then, Else; }
     class WhileStmt : Stmt { public List<Tok> Cond; public Stmt Body; }
+    class LabelStmt : Stmt { public string Name; }
 
-    enum Flow { Normal, Break, Continue, Return }
+    enum Flow { Normal, Break, Continue, Return, Goto }
 
     class BatchContext
     {
@@ -69,6 +71,7 @@ namespace SqlServer
         public int ReturnStatus;
         public bool InProc;
         public List<string> TableVars = new List<string>();
+        public string GotoLabel;
     }
 
     public class Session : IDisposable
@@ -76,6 +79,8 @@ namespace SqlServer
         readonly NpgsqlConnection pg;
         bool inTransaction;
         string lastStatement;   // the last statement handed on, for the log
+        bool noCount;           // SET NOCOUNT ON: no row counts in the DONE tokens
+        bool pendingRelease;    // a savepoint set by Open, released once the statement is read
         long transactionId;
         readonly Dictionary<string, ProcInfo> procs = new Dictionary<string, ProcInfo>(StringComparer.OrdinalIgnoreCase);
 
@@ -97,6 +102,7 @@ namespace SqlServer
             {
                 if (inTransaction) Exec("ROLLBACK");
                 inTransaction = false;
+                noCount = false;
                 Exec("DISCARD TEMP");
             }
             catch (Exception ex) { Console.Error.WriteLine("reset: " + ex.Message); }
@@ -229,7 +235,7 @@ namespace SqlServer
             int first = ps.Count > 1 && (string.IsNullOrEmpty(ps[1].Name) || ps[1].Name.Equals("@params", StringComparison.OrdinalIgnoreCase)) ? 2 : 1;
             for (int i = first; i < ps.Count; i++)
                 ctx.Vars[VarKey(ps[i].Name)] = new Variable { PgType = PgTypeOf(ps[i].Type), Value = ps[i].Value };
-            RunText(sql, ctx, w, false);
+            RunText(sql, ctx, w);
             for (int i = first; i < ps.Count; i++)
                 if (ps[i].IsOutput) ps[i].Value = ctx.Vars[VarKey(ps[i].Name)].Value;
         }
@@ -284,7 +290,7 @@ namespace SqlServer
 
         // ---------------- batches ----------------
 
-        void RunText(string sql, BatchContext ctx, TokenWriter w, bool dropTableVars = true)
+        void RunText(string sql, BatchContext ctx, TokenWriter w)
         {
             List<Stmt> stmts;
             try
@@ -306,21 +312,15 @@ namespace SqlServer
             }
             catch (Exception ex)
             {
-                if (!(ex is PostgresException) && !(ex is TSqlError)) Console.Error.WriteLine(ex);
                 WriteError(w, ex);
                 Done(w, ctx, TokenWriter.DoneError | TokenWriter.DoneMore, 0, 0);
             }
             finally
             {
                 foreach (string t in ctx.TableVars)
-                    try { if (!InFailedTransaction()) Exec("DROP TABLE IF EXISTS " + t); } catch (Exception) { }
+                    try { Exec("DROP TABLE IF EXISTS " + t); } catch (Exception) { }   // fails only in an aborted transaction
                 ctx.TableVars.Clear();
             }
-        }
-
-        bool InFailedTransaction()
-        {
-            return inTransaction && pg.FullState != ConnectionState.Open;
         }
 
         void Done(TokenWriter w, BatchContext ctx, ushort status, ushort cmd, long rows)
@@ -346,6 +346,11 @@ namespace SqlServer
             while (i < t.Count && t[i].IsSym(";")) i++;
             if (i >= t.Count) return new BlockStmt { Body = new List<Stmt>() };
             Tok k = t[i];
+            if (k.Kind == TK.Word && i + 1 < t.Count && t[i + 1].IsSym(":"))
+            {
+                i += 2;
+                return new LabelStmt { Name = k.Text };
+            }
             int at = i;
             bool nextIs(string w) { return at + 1 < t.Count && t[at + 1].Is(w); }
             if (k.Is("BEGIN") && !nextIs("TRAN") && !nextIs("TRANSACTION") && !nextIs("DISTRIBUTED"))
@@ -389,6 +394,7 @@ namespace SqlServer
             i = stop;
             TSql.RewriteTop(toks);
             TSql.RewriteAliasAssignments(toks);
+            TSql.RewriteUpdateFrom(toks);
             return new SimpleStmt { Toks = toks };
         }
 
@@ -408,9 +414,17 @@ namespace SqlServer
 
         Flow RunList(List<Stmt> list, BatchContext ctx, TokenWriter w)
         {
-            foreach (var s in list)
+            for (int i = 0; i < list.Count; i++)
             {
-                Flow f = Run(s, ctx, w);
+                Flow f = Run(list[i], ctx, w);
+                if (f == Flow.Goto)
+                {
+                    // GOTO label: go on after the label where this list holds it, else let the outer list look
+                    int at = list.FindIndex(x => x is LabelStmt && string.Equals(((LabelStmt)x).Name, ctx.GotoLabel, StringComparison.OrdinalIgnoreCase));
+                    if (at < 0) return f;
+                    i = at;
+                    continue;
+                }
                 if (f != Flow.Normal) return f;
             }
             return Flow.Normal;
@@ -432,10 +446,11 @@ namespace SqlServer
                 {
                     Flow f = Run(wh.Body, ctx, w);
                     if (f == Flow.Break) break;
-                    if (f == Flow.Return) return f;
+                    if (f == Flow.Return || f == Flow.Goto) return f;
                 }
                 return Flow.Normal;
             }
+            if (s is LabelStmt) return Flow.Normal;
             if (s is TryStmt)
             {
                 var ts = (TryStmt)s;
@@ -465,6 +480,7 @@ namespace SqlServer
             if (k.Is("DECLARE")) { Declare(t, ctx); return Flow.Normal; }
             if (k.Is("SET"))
             {
+                if (t.Count > 2 && t[1].Is("NOCOUNT")) noCount = t[2].Is("ON");
                 if (t.Count > 2 && t[1].Kind == TK.Var)
                 {
                     var expr = t.GetRange(3, t.Count - 3);
@@ -474,6 +490,7 @@ namespace SqlServer
             }
             if (k.Is("PRINT") || k.Is("USE") || k.Is("GO")) return Flow.Normal;
             if (k.Is("BREAK")) return Flow.Break;
+            if (k.Is("GOTO") && t.Count > 1) { ctx.GotoLabel = t[1].Text; return Flow.Goto; }
             if (k.Is("CONTINUE")) return Flow.Continue;
             if (k.Is("RETURN"))
             {
@@ -770,9 +787,37 @@ namespace SqlServer
 
         List<object[]> Rows(List<Tok> q, BatchContext ctx, out List<ResultColumn> cols)
         {
+            List<object[]> rows;
             using (var cmd = Command(q, ctx))
-            using (var reader = cmd.ExecuteReader())
-                return ReadRows(reader, null, out cols);
+            using (var reader = Open(cmd))
+                rows = ReadRows(reader, null, out cols);
+            Release();
+            return rows;
+        }
+
+        /// <summary>
+        /// Runs cmd. A string parameter goes as a literal of unknown type; where PostgreSQL can't tell
+        /// its type from the statement (SELECT @v, @v IS NULL) it is sent again as text.
+        /// </summary>
+        NpgsqlDataReader Open(NpgsqlCommand cmd)
+        {
+            var unknown = cmd.Parameters.Cast<NpgsqlParameter>().Where(p => p.NpgsqlDbType == NpgsqlDbType.Unknown).ToList();
+            if (unknown.Count == 0) return cmd.ExecuteReader();
+            bool savepoint = inTransaction;
+            if (savepoint) Exec("SAVEPOINT tsql_unknown");
+            pendingRelease = savepoint;
+            try
+            {
+                return cmd.ExecuteReader();
+            }
+            catch (PostgresException ex) when (ex.SqlState == "42P18")
+            {
+                if (savepoint) Exec("ROLLBACK TO SAVEPOINT tsql_unknown");
+                foreach (var p in unknown) p.NpgsqlDbType = NpgsqlDbType.Text;
+                try { return cmd.ExecuteReader(); }
+                catch (Exception) { pendingRelease = false; throw; }
+            }
+            catch (Exception) { pendingRelease = false; throw; }
         }
 
         static List<object[]> ReadRows(NpgsqlDataReader reader, Dictionary<string, string> names, out List<ResultColumn> cols)
@@ -813,7 +858,7 @@ namespace SqlServer
             foreach (var k in t) if (k.Kind == TK.Word) NameCase.AddAll(names, k.Text);
             if (t[0].Is("CREATE") || t[0].Is("ALTER")) NameCase.AddSchemaText(TSql.Join(t));
             using (var cmd = Command(t, ctx))
-            using (var reader = cmd.ExecuteReader())
+            using (var reader = Open(cmd))
             {
                 do
                 {
@@ -830,10 +875,18 @@ namespace SqlServer
                         ctx.RowCount = Math.Max(n, 0);
                         ushort cmdType = t[0].Is("INSERT") ? TokenWriter.CmdInsert : t[0].Is("UPDATE") ? TokenWriter.CmdUpdate
                             : t[0].Is("DELETE") ? TokenWriter.CmdDelete : (ushort)0;
-                        if (emit && n >= 0 && cmdType != 0) Done(w, ctx, TokenWriter.DoneMore | TokenWriter.DoneCount, cmdType, n);
+                        if (emit && n >= 0 && cmdType != 0) Done(w, ctx, (ushort)(TokenWriter.DoneMore | (noCount ? 0 : TokenWriter.DoneCount)), cmdType, n);
                     }
                 } while (reader.NextResult());
             }
+            Release();
+        }
+
+        void Release()
+        {
+            if (!pendingRelease) return;
+            pendingRelease = false;
+            Exec("RELEASE SAVEPOINT tsql_unknown");
         }
 
         // ---------------- procedures ----------------

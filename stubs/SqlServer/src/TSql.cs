@@ -18,6 +18,7 @@ namespace SqlServer
         public string Text;
         public bool Space;
         public bool IsType;    // part of a type name already mapped (not a function call)
+        public string Raw;     // a [bracketed] or "quoted" name as written
 
         public Tok(TK kind, string text, bool space) { Kind = kind; Text = text; Space = space; }
         public bool Is(string word) { return Kind == TK.Word && string.Equals(Text, word, StringComparison.OrdinalIgnoreCase); }
@@ -101,7 +102,7 @@ namespace SqlServer
                         if (sql[i] == close) { if (i + 1 < n && sql[i + 1] == close) { sb.Append(close); i += 2; } else { i++; break; } }
                         else sb.Append(sql[i++]);
                     }
-                    list.Add(new Tok(TK.Word, Ident(sb.ToString()), space));
+                    list.Add(new Tok(TK.Word, Ident(sb.ToString()), space) { Raw = sb.ToString() });
                 }
                 else if (c == '@')
                 {
@@ -237,6 +238,29 @@ namespace SqlServer
                     continue;
                 }
                 if (k.Kind != TK.Word || k.IsType) continue;
+                if (k.Is("FOR") && i + 5 < t.Count && t[i + 1].Is("XML") && t[i + 2].Is("PATH") && t[i + 3].IsSym("(") && t[i + 4].Kind == TK.Str && t[i + 5].IsSym(")"))
+                { i = RewriteForXmlPath(t, i); continue; }
+                if (k.Is("APPLY") && i > 0 && (t[i - 1].Is("CROSS") || t[i - 1].Is("OUTER")))
+                {
+                    bool outer = t[i - 1].Is("OUTER");
+                    t[i - 1].Text = outer ? "LEFT" : "CROSS";
+                    t[i] = W("JOIN"); t.Insert(i + 1, W("LATERAL"));
+                    if (outer)
+                    {
+                        int e = i + 2;
+                        while (e < t.Count && t[e].Kind == TK.Word && Next(t, e, ".")) e += 2;
+                        if (e < t.Count && t[e].Kind == TK.Word && Next(t, e, "(")) e++;
+                        if (e < t.Count && t[e].IsSym("(")) e = Close(t, e) + 1;
+                        if (e < t.Count && t[e].Is("AS")) e++;
+                        if (e < t.Count && t[e].Kind == TK.Word && !NotAlias.Contains(t[e].Text)) e++;
+                        t.InsertRange(e, new[] { W("ON"), W("true") });
+                    }
+                    continue;
+                }
+                if (k.Is("AS") && i + 1 < t.Count && t[i + 1].Raw != null && t[i + 1].Text.StartsWith("\""))
+                    t[i + 1].Text = "\"" + t[i + 1].Raw.Replace("\"", "\"\"") + "\"";   // AS [Total Amount]: an alias keeps its spelling
+                if (k.Is("AS") && i + 1 < t.Count && t[i + 1].Kind == TK.Str && !t[i + 1].Text.StartsWith("$") && !InCreate(t, i))
+                    t[i + 1] = new Tok(TK.Word, "\"" + StringValue(t[i + 1]).Replace("\"", "\"\"") + "\"", t[i + 1].Space);   // AS 'alias'
                 if (k.Is("DECLARE")) MapDeclareTypes(t, i);
                 else if (k.Is("ISNULL") && Next(t, i, "(")) k.Text = "tsql_isnull";
                 else if (k.Is("LIKE")) k.Text = "ILIKE";
@@ -293,11 +317,58 @@ namespace SqlServer
                     MapColumnTypes(t, i + 3);
                 else if (k.Is("INTO") && i + 1 < t.Count && t[i + 1].Text.StartsWith("\"#") && !(i > 0 && t[i - 1].Is("INSERT")))
                 { t.Insert(i + 1, W("TEMP")); i++; }
-                else if (k.Is("DELETE") && i + 1 < t.Count && !t[i + 1].Is("FROM") && t[i + 1].Kind == TK.Word && !t[i + 1].Is("TOP"))
+                else if (k.Is("DELETE") && i + 1 < t.Count && !t[i + 1].Is("FROM") && t[i + 1].Kind == TK.Word && !t[i + 1].Is("TOP")
+                    && !(i + 2 < t.Count && t[i + 2].Is("FROM")))
                 { t.Insert(i + 1, W("FROM")); i++; }
                 else if (k.Is("INSERT") && i + 1 < t.Count && !t[i + 1].Is("INTO") && t[i + 1].Kind == TK.Word)
                 { t.Insert(i + 1, W("INTO")); i++; }
             }
+        }
+
+        /// <summary>Whether t[i] belongs to a CREATE statement (AS 'body' of a function is no alias).</summary>
+        static bool InCreate(List<Tok> t, int i)
+        {
+            for (int j = i - 1; j >= 0; j--)
+                if (IsStarter(t, j) && !t[j].Is("SELECT")) return t[j].Is("CREATE");
+            return false;
+        }
+
+        /// <summary>
+        /// (SELECT expr FROM ... [ORDER BY o] FOR XML PATH('')) - the T-SQL string aggregation - becomes
+        /// (SELECT string_agg((expr)::text, '' [ORDER BY o]) FROM ...). Returns the index to go on from.
+        /// </summary>
+        static int RewriteForXmlPath(List<Tok> t, int i)
+        {
+            int depth = 0, open = -1;
+            for (int j = i - 1; j >= 0; j--)
+            {
+                if (t[j].IsSym(")")) depth++;
+                else if (t[j].IsSym("(")) { if (depth == 0) { open = j; break; } depth--; }
+            }
+            if (open < 0 || !t[open + 1].Is("SELECT")) return i;
+            int listStart = open + 2, listEnd = SelectListEnd(t, listStart);
+            var items = SplitCommas(t, listStart, listEnd);
+            if (items.Count != 1 || items[0].Count == 0) return i;
+            var expr = items[0];
+            if (expr.Count > 2 && expr[expr.Count - 2].Is("AS")) expr = expr.GetRange(0, expr.Count - 2);
+            int order = i;
+            depth = 0;
+            for (int j = listEnd; j < i; j++)
+            {
+                if (t[j].IsSym("(")) depth++;
+                else if (t[j].IsSym(")")) depth--;
+                else if (depth == 0 && t[j].Is("ORDER")) { order = j; break; }
+            }
+            var agg = new List<Tok> { W("string_agg"), S("("), S("(") };
+            agg.AddRange(expr);
+            agg.Add(S(")")); agg.Add(S("::")); agg.Add(new Tok(TK.Word, "text", false)); agg.Add(S(",")); agg.Add(new Tok(TK.Str, "''", true));
+            agg.AddRange(t.GetRange(order, i - order));
+            agg.Add(S(")"));
+            var from = t.GetRange(listEnd, order - listEnd);
+            t.RemoveRange(listStart, i + 6 - listStart);
+            agg.AddRange(from);
+            t.InsertRange(listStart, agg);
+            return listStart + agg.Count - 1;
         }
 
         /// <summary>Maps the types of DECLARE @a type [= v], @t TABLE (...) starting at t[i] (DECLARE).</summary>
@@ -414,7 +485,7 @@ namespace SqlServer
 
         static readonly HashSet<string> Starters = new HashSet<string>(StringComparer.OrdinalIgnoreCase) {
             "SELECT","INSERT","UPDATE","DELETE","DECLARE","SET","IF","ELSE","WHILE","BEGIN","END","RETURN","EXEC","EXECUTE","PRINT",
-            "CREATE","DROP","TRUNCATE","ALTER","MERGE","BREAK","CONTINUE","COMMIT","ROLLBACK","RAISERROR","WITH","USE" };
+            "CREATE","DROP","TRUNCATE","ALTER","MERGE","BREAK","CONTINUE","COMMIT","ROLLBACK","RAISERROR","WITH","USE","GOTO" };
 
         public static bool IsStarter(IList<Tok> t, int i)
         {
@@ -437,6 +508,7 @@ namespace SqlServer
                 if (k.IsSym(")")) { depth--; continue; }
                 if (depth > 0) continue;
                 if (k.IsSym(";")) break;
+                if (k.Kind == TK.Word && j + 1 < t.Count && t[j + 1].IsSym(":") && !t[j - 1].IsSym(":")) break;   // a label
                 if (k.Is("CASE")) { caseDepth++; continue; }
                 if (k.Is("END")) { if (caseDepth > 0) { caseDepth--; continue; } break; }
                 if (k.Is("VALUES") && k0.Is("INSERT")) { seenMain = true; continue; }
@@ -451,6 +523,7 @@ namespace SqlServer
                 else if (k.Is("SET") && k0.Is("UPDATE") && !seenSet) { seenSet = true; continue; }
                 else if ((k.Is("INSERT") || k.Is("UPDATE") || k.Is("DELETE")) && (k0.Is("MERGE") || (k0.Is("WITH") && !seenMain))) { seenMain = true; continue; }
                 else if (k.Is("DELETE") && prev.Is("ON")) continue;
+                else if (k.Is("IF") && prev.Kind == TK.Word && !IsStarter(t, j - 1)) continue;   // CREATE TABLE IF NOT EXISTS, DROP ... IF EXISTS
                 break;
             }
             return j;
@@ -466,6 +539,7 @@ namespace SqlServer
                 if (p < t.Count && (t[p].Is("DISTINCT") || t[p].Is("ALL"))) p++;
                 if (p >= t.Count || !t[p].Is("TOP")) continue;
                 int e = p + 1;
+                if (e >= t.Count) break;
                 List<Tok> limit;
                 if (e < t.Count && t[e].IsSym("(")) { int c = Close(t, e); limit = t.GetRange(e, c - e + 1); e = c + 1; }
                 else { limit = t.GetRange(e, 1); e++; }
@@ -486,6 +560,79 @@ namespace SqlServer
                 ins[1].Space = true;
                 t.InsertRange(end, ins);
             }
+        }
+
+        static readonly HashSet<string> NotAlias = new HashSet<string>(StringComparer.OrdinalIgnoreCase) {
+            "WHERE","INNER","LEFT","RIGHT","FULL","CROSS","JOIN","ON","OUTER","GROUP","ORDER","OPTION","UNION" };
+
+        /// <summary>
+        /// UPDATE a SET ... FROM t a JOIN ... / DELETE a FROM t a JOIN ...: the target table is the
+        /// first one of the FROM clause (T-SQL). PostgreSQL would join it a second time, so it becomes
+        /// UPDATE t AS a SET ... FROM t AS a__ JOIN ... WHERE a.ctid = a__.ctid AND (...), likewise
+        /// DELETE FROM t AS a USING t AS a__ ..., with the join conditions pointed at a__.
+        /// </summary>
+        public static void RewriteUpdateFrom(List<Tok> t)
+        {
+            if (t.Count < 4 || !(t[0].Is("UPDATE") || t[0].Is("DELETE"))) return;
+            bool update = t[0].Is("UPDATE");
+            int targetAt = 1;
+            if (!update && t[1].Is("FROM")) return;             // DELETE FROM t ... is already PostgreSQL's form
+            if (t[targetAt].Kind != TK.Word) return;
+            string target = t[targetAt].Text;
+            int from = -1, depth = 0, set = update ? -1 : 1;
+            for (int i = 2; i < t.Count; i++)
+            {
+                if (t[i].IsSym("(")) depth++;
+                else if (t[i].IsSym(")")) depth--;
+                else if (depth == 0 && update && set < 0 && t[i].Is("SET")) set = i;
+                else if (depth == 0 && set >= 0 && t[i].Is("FROM")) { from = i; break; }
+            }
+            if (from < 0 || from + 1 >= t.Count || t[from + 1].Kind != TK.Word) return;
+            string table = t[from + 1].Text;
+            int next = from + 2;
+            if (next < t.Count && t[next].Is("AS")) next++;
+            string alias = next < t.Count && t[next].Kind == TK.Word && !NotAlias.Contains(t[next].Text) ? t[next].Text : null;
+            if (!target.Equals(alias ?? table, StringComparison.OrdinalIgnoreCase) && !target.Equals(table, StringComparison.OrdinalIgnoreCase)) return;
+            string name = alias ?? table;
+            string twin = name.EndsWith("\"") ? name.Substring(0, name.Length - 1) + "__\"" : name + "__";
+            int afterTable = alias != null ? next + 1 : from + 2;
+            int where = t.Count;
+            depth = 0;
+            for (int i = afterTable; i < t.Count; i++)
+            {
+                if (t[i].IsSym("(")) depth++;
+                else if (t[i].IsSym(")")) depth--;
+                else if (depth == 0 && t[i].Is("WHERE")) { where = i; break; }
+            }
+            var joins = t.GetRange(afterTable, where - afterTable);
+            for (int i = 0; i + 1 < joins.Count; i++)
+                if (joins[i].Kind == TK.Word && joins[i].Text.Equals(name, StringComparison.OrdinalIgnoreCase) && joins[i + 1].IsSym("."))
+                    joins[i] = new Tok(TK.Word, twin, joins[i].Space);
+            var outp = new List<Tok>();
+            if (update)
+            {
+                outp.AddRange(new[] { W("UPDATE"), W(table), W("AS"), W(name), W("SET") });
+                foreach (var item in SplitCommas(t, set + 1, from))
+                {
+                    if (outp.Count > 5) outp.Add(S(","));
+                    int skip = item.Count > 3 && item[1].IsSym(".") && item[3].IsSym("=") ? 2 : 0;   // SET a.Col = ...
+                    outp.AddRange(item.Skip(skip));
+                }
+                outp.Add(W("FROM"));
+            }
+            else outp.AddRange(new[] { W("DELETE"), W("FROM"), W(table), W("AS"), W(name), W("USING") });
+            outp.AddRange(new[] { W(table), W("AS"), W(twin) });
+            outp.AddRange(joins);
+            outp.AddRange(new[] { W("WHERE"), W(name + ".ctid"), S("="), W(twin + ".ctid") });
+            if (where < t.Count)
+            {
+                outp.AddRange(new[] { W("AND"), S("(") });
+                outp.AddRange(t.Skip(where + 1));
+                outp.Add(S(")"));
+            }
+            outp[outp.Count - 1].Space = false;
+            t.Clear();
+            t.AddRange(outp);
         }
 
         /// <summary>Splits t[from..to) at depth-0 commas.</summary>

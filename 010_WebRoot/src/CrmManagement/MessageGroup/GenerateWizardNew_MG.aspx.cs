@@ -12,8 +12,6 @@ using Newtonsoft.Json;
 using Newtonsoft.Json.Converters;
 using BelleRia.Base;
 using BelleRia;
-using BelleRia.PublicFrame;
-using BelleRia.RSA;
 using AjaxPro;
 using ServiceLib.MessageGroupSend;
 

@@ -1,6 +1,5 @@
 using BelleRia;
 using BelleRia.Base;
-using BelleRia.WebCommon;
 using System;
 using System.Text;
 using System.Web.UI;

@@ -8,18 +8,12 @@ using System.Web.UI.HtmlControls;
 using System.Web.UI.WebControls;
 using System.Web.UI.WebControls.WebParts;
 using System.Text;
-using ServiceLib.PreSalesManagement.CheckHouse;
-using QuaraNo.WorkFlowLib;
 using ServiceLib;
 using ServiceLib.MessageGroupSend;
 using Newtonsoft.Json;
 using System.Web.Configuration;
-using ServiceLib.CustomerInfoManagement;
 using System.Security.Cryptography;
-using QuaraNo.LicenseLib.Support.Utils;
-using BelleRia.Resources;
 using BelleRia.Base;
-using ServiceLib.BaseSetting;
 using log4net;
 
 namespace WebRoot.CrmManagement.MessageGroup

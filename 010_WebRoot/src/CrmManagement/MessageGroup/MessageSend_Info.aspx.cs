@@ -8,21 +8,13 @@ using System.Web.UI.HtmlControls;
 using System.Web.UI.WebControls;
 using System.Web.UI.WebControls.WebParts;
 using System.Collections.Generic;
-using ServiceLib.CheckHouse;
-using QuaraNo.WorkFlowLib;
 using ServiceLib;
 using ServiceLib.MessageGroupSend;
 using Newtonsoft.Json;
 using System.Web.Configuration;
-using ServiceLib.CustomerInfoManagement;
 using System.Security.Cryptography;
-using QuaraNo.LicenseLib.Support.Utils;
-using BelleRia.Resources;
 using BelleRia.Base;
-using ServiceLib.BaseSetting;
 using log4net;
-using ServiceLib.StandardQuery;
-using Wuqi.Webdiyer;
 
 namespace WebRoot.CrmManagement.MessageGroup
 {

@@ -9,18 +9,14 @@ using System.Web.UI.HtmlControls;
 using Newtonsoft.Json;
 using System.Text;
 using ServiceLib.RepairManagement;
-using ServiceLib.House;
 using AjaxPro;
 using BelleRia;
-using BelleRia.ExCon;
 using BelleRia.Base;
 using BelleRia.Ado;
 using BelleRia.Tools;
 using DevExpress.Web.ASPxGridView;
 using DevExpress.Web.ASPxGridView.Export;
 using DevExpress.XtraPrinting;
-using DevExpress.Web.ASPxEditors;
-using DevExpress.Web.ASPxClasses;
 
 namespace WebRoot.CrmManagement.RepairManagement
 {

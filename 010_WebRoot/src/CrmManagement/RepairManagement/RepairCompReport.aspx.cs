@@ -11,11 +11,6 @@ using AjaxPro;
 using BelleRia;
 using BelleRia.Base;
 using BelleRia.Ado;
-using BelleRia.ExCon;
-using ServiceLib.Sales;
-using ServiceLib.ActivityManagement;
-using ServiceLib.Business.AuthorityManagement;
-using WebRoot.PublicPage;
 
 namespace WebRoot.CrmManagement.RepairManagement
 {

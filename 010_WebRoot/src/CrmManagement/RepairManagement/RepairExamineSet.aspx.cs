@@ -3,14 +3,11 @@ using System.Web.UI;
 using System.Web.UI.WebControls;
 using System.Web.UI.HtmlControls;
 using DevExpress.Web.ASPxGridView;
-using DevExpress.Web.ASPxClasses;
-using DevExpress.Web.ASPxClasses.Internal;
 using BelleRia.Base;
 using BelleRia.Tools;
 using ServiceLib.RepairManagement;
 using System.Data;
 using System.Data.SqlClient;
-using WebRoot.Engines;
 
 namespace WebRoot.CrmManagement.RepairManagement
 {

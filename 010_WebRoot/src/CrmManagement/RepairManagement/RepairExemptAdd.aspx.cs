@@ -4,10 +4,7 @@ using System.Web.UI.WebControls;
 using System.Web.UI.HtmlControls;
 using BelleRia.Base;
 using DevExpress.Web.ASPxGridView;
-using DevExpress.Web.ASPxClasses;
-using DevExpress.Web.ASPxClasses.Internal;
 using BelleRia.Tools;
-using WebRoot.Engines;
 using ServiceLib.RepairManagement;
 using System.Data.SqlClient;
 

@@ -15,11 +15,8 @@ using Newtonsoft.Json;
 using Microsoft.JScript;
 using WebRoot.SystemManagement.Report;
 using AjaxPro;
-using ServiceLib.PubSale;
 using BelleRia;
 using System.Data.SqlClient;
-using ServiceLib.VisitManagement;
-using ServiceLib.CustomerManagement; 
 
 namespace WebRoot.CrmManagement.RepairManagement
 {

@@ -8,6 +8,7 @@ using ServiceLib.RepairManagement;
 using BelleRia.Base;
 using Newtonsoft.Json;
 using AjaxPro;
+using Microsoft.JScript;
 
 namespace WebRoot.CrmManagement.RepairManagement
 {

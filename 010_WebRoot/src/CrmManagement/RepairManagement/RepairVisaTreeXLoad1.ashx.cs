@@ -10,7 +10,6 @@ using System.Web.SessionState;
 
 
 using BelleRia.Base;
-using BelleRia.Authorize;
 using BelleRia.Ado;
 
 namespace WebRoot.CrmManagement.RepairManagement

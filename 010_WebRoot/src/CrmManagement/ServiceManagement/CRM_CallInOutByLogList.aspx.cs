@@ -5,10 +5,8 @@ using System.Web.UI.WebControls;
 using System.Web.UI.HtmlControls;
 using System.Data;
 using BelleRia;
-using BelleRia.Base.TableStructDefine;
 using BelleRia.Ado;
 using BelleRia.Base;
-using ProjectLib.Project;
 using ServiceLib.CallCenter;
 using System.Data.SqlClient;
 

@@ -10,7 +10,6 @@ using System.Net;
 using BelleRia.Ado;
 using BelleRia.Base;
 using Newtonsoft.Json;
-using BelleRia.ProjectAuthorization;
 using ServiceLib.CallCenter;
 namespace WebRoot.CrmManagement.ServiceManagement
 {

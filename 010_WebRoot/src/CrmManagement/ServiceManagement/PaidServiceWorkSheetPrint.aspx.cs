@@ -3,7 +3,6 @@ using System.Web;
 using System.Web.UI;
 using System.Web.UI.WebControls;
 using BelleRia;
-using ServiceLib.CustomerService;
 using BelleRia.Base;
 
 namespace WebRoot.CrmManagement.ServiceManagement

@@ -32,7 +32,7 @@ namespace WebRoot.CrmManagement.ServiceManagement
                 RelationType.Value = Request.QueryString["RelationType"] == null ? "" : Request.QueryString["RelationType"].ToString();
                 if (Request.QueryString["action"] != null)
                 {
-                    action.Value = Request.QueryString["action"].ToString();
+                    this.action.Value = Request.QueryString["action"].ToString();
                 }
                 if (Request.QueryString["ID"] != null)
                 {

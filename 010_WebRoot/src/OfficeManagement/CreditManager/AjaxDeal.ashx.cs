@@ -15,7 +15,7 @@ namespace WebRoot.OfficeManagement.CreditManager
 {
     public class AjaxDeal : System.Web.UI.Page
     {
-        RegisterManager.Activity.CompanyDeveloperInfo developBll = new RegisterManager.Activity.CompanyDeveloperInfo();
+        global::RegisterManager.Activity.CompanyDeveloperInfo developBll = new global::RegisterManager.Activity.CompanyDeveloperInfo();
 
         protected void Page_Load(object sender, EventArgs e)
         {

@@ -6,7 +6,6 @@ using System.Web.UI;
 using System.Web.UI.WebControls;
 using System.Web.UI.WebControls.WebParts;
 using System.Web.UI.HtmlControls;
-using NetReusables;
 using System.Data.SqlClient;
 using BelleRia;
 using BelleRia.Base;

@@ -1,5 +1,4 @@
 using BelleRia.Base;
-using BelleRia.Data.Controls;
 using System;
 using System.Collections;
 using System.Data;

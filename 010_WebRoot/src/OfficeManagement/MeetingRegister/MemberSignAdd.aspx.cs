@@ -8,7 +8,6 @@ using System.Data;
 using RegisterManagerLib;
 using BelleRia;
 using BelleRia.Base;
-using BelleRia.DataSource;
 using System.Text;
 
 namespace WebRoot.OfficeManagement.MeetingRegister

@@ -8,7 +8,6 @@ using RegisterManagerLib;
 using BelleRia;
 using BelleRia.Tools;
 using BelleRia.Base;
-using BelleRia.DataSource;
 
 namespace WebRoot.OfficeManagement.MeetingRegister
 {

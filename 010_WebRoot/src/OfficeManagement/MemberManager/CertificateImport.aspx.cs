@@ -12,7 +12,6 @@ using Aspose.Cells;
 using BelleRia.Base;
 using System.IO;
 using BelleRia.Tools;
-using BelleRia.DataSource;
 using BelleRia.Ado;
 using ExamManagerLib;
 

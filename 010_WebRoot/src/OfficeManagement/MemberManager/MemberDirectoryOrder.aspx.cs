@@ -5,21 +5,16 @@ using System.Web.UI;
 using System.Web.UI.WebControls;
 using System.Web.UI.HtmlControls;
 
-using BPMClass;
-using BPMForm;
 using System.Collections;
 using System.Data.SqlClient;
 using BelleRia;
 using BelleRia.Ado;
-using BelleRia.Xml;
 using BelleRia.Base;
 
 using Newtonsoft;
 using WorkFlowLib;
 using Newtonsoft.Json;
-using WebRoot.OfficeManagement.Choice;
 using AjaxPro;
-using Obtelix.Server.Ado;
 using Microsoft.JScript;
 namespace WebRoot.OfficeManagement.MemberManager
 {

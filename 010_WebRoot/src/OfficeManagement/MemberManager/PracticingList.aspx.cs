@@ -10,7 +10,6 @@ using System.Text;
 using BelleRia;
 using BelleRia.Base;
 using BelleRia.Tools;
-using BelleRia.Collection;
 
 namespace WebRoot.OfficeManagement.MemberManager
 {

@@ -6,7 +6,6 @@ using System.Web.UI;
 using System.Web.UI.WebControls;
 using System.Web.UI.WebControls.WebParts;
 using System.Web.UI.HtmlControls;
-using NewSee.BI.DataTool;
 using System.Text;
 using BelleRia;
 using BelleRia.Base;

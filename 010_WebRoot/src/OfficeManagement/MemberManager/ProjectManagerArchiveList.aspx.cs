@@ -10,7 +10,6 @@ using System.Web.UI.WebControls;
 
 using AjaxPro;
 using BelleRia.Base;
-using UtilityLib.Tree;
 using RegisterManager.CompanyMember;
 #endregion
 

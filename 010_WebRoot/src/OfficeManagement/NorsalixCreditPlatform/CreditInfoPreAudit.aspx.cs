@@ -8,7 +8,6 @@ using System.Web.UI.HtmlControls;
 using System.Web.UI.WebControls;
 using System.Web.UI.WebControls.WebParts;
 using BelleRia;
-using HumanResourceLib.Attendance;
 using System.Data.SqlClient;
 using BelleRia.Base;
 using RegisterManager;

@@ -22,7 +22,7 @@ namespace WebRoot.OfficeManagement.PractitionersInfo
         public string Reject(string ids, long userID,string checkerReason)
         {
 
-            BelleRia.Base.ReturnCode returnCode = bllWebResourcePractitionersInfo.Audit(ids, (byte)RegisterManager.Activity.WebResourcePractitionersInfoEntity.EnumStatus.Back, userID, checkerReason);
+            BelleRia.Base.ReturnCode returnCode = bllWebResourcePractitionersInfo.Audit(ids, (byte)global::RegisterManager.Activity.WebResourcePractitionersInfoEntity.EnumStatus.Back, userID, checkerReason);
             return Microsoft.JScript.GlobalObject.escape(Newtonsoft.Json.JsonConvert.SerializeObject(returnCode));
         }
     }

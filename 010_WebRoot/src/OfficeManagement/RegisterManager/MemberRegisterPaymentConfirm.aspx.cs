@@ -7,7 +7,6 @@ using System.Web.UI.WebControls;
 using System.Web.UI.WebControls.WebParts;
 using BelleRia;
 
-using BudgetManageAdo;
 using BelleRia.Base;
 namespace WebRoot.OfficeManagement.RegisterManager
 {

@@ -13,7 +13,6 @@ using RegisterManagerLib;
 using BelleRia.Entities;
 using BelleRia.Ado;
 using BelleRia.Base;
-using BelleRia.Enumeration;
 using System.IO;
 using AjaxPro;
 using System.Text;

@@ -13,7 +13,7 @@ namespace WebRoot.OfficeManagement.WelfareManager
 {
     public partial class WelfareList : BasePage
     {
-        RegisterManager.Welfare.WelfareManage welfareBll = new RegisterManager.Welfare.WelfareManage();
+        global::RegisterManager.Welfare.WelfareManage welfareBll = new global::RegisterManager.Welfare.WelfareManage();
 
         protected void Page_Load(object sender, EventArgs e)
         {

@@ -120,7 +120,7 @@ namespace webroot.PropertyManagement.CallCenter
             ParameterList pl = new ParameterList();
             pl.addParameter("PrecinctName", SqlDbType.NVarChar, 100, precinctName);
             DataTable dt = new DataTable();
-            rc = DataSource.Query(sqlStr, pl, dt);
+            rc = BelleRia.DataSource.Query(sqlStr, pl, dt);
             if (rc.Code > 0 && dt.Rows.Count > 0)
             {
                 result = Convert.ToInt32(dt.Rows[0]["ID"]);

@@ -11,7 +11,6 @@ using BelleRia.Base;
 using BelleRia;
 using BelleRia.Ado;
 using BelleRia.Tools;
-using NewSee;
 using Microsoft.JScript;
 
 namespace WebRoot.PropertyManagement.Report

@@ -2,9 +2,7 @@ using System;
 using System.Data;
 using BelleRia;
 using BelleRia.Base;
-using WyglClass.Report;
 using BelleRia.Ado;
-using WyglClass.Project;
 
 namespace WebRoot.PropertyManagement.Report
 {

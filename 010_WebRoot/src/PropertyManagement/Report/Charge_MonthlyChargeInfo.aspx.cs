@@ -2,8 +2,6 @@ using System;
 using System.Data;
 using BelleRia;
 using BelleRia.Base;
-using GlobalControl;
-using WyglClass.Community;
 using WyglClass.Charge;
 using System.Web.UI;
 using BelleRia.Ado;

@@ -4,10 +4,7 @@ using System.Web.UI;
 using System.Web.UI.HtmlControls;
 using BelleRia;
 using BelleRia.Base;
-using WyglClass.Report;
-using BelleRia.HtmlTools;
 using WyglClass.House;
-using WyglClass.Project;
 
 namespace WebRoot.PropertyManagement.Report
 {

@@ -4,7 +4,6 @@ using System.Text;
 using System.Web;
 using System.Web.UI.WebControls;
 using System.Web.UI.HtmlControls;
-using BelleRia.Data.Framework;
 using BelleRia.Base;
 
 namespace WebRoot.StoreHouseManagement.Dialog

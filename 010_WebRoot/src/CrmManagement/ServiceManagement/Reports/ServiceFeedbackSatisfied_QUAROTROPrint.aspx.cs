@@ -7,7 +7,6 @@ using System.Web.UI.HtmlControls;
 using System.Web.UI.WebControls;
 using System.Web.UI.WebControls.WebParts;
 using BelleRia.Base;
-using BelleRia.ReportClass;
 using BPM.Client;
 using BelleRia;
 

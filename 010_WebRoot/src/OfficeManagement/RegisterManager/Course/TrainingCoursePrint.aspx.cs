@@ -33,7 +33,7 @@ namespace WebRoot.OfficeManagement.RegisterManager.Course
 
         string GetPrint(long termID)
         {
-            Report bll = new Report();
+            ReportManagerLib.Report bll = new ReportManagerLib.Report();
 
             DataTable dtReport = bll.findDefinitionByCondition(" where  MenuID='1060' and reportName='2013全国物业管理项目经理岗位技能培训班日程表'  \n");
 

@@ -5,8 +5,6 @@ using System.Web.UI;
 using System.Web.UI.WebControls;
 using System.Web.UI.HtmlControls;
 using BelleRia.Base;
-using ProjectManager;
-using RegisterManager.Student.Enum;
 using RegisterManagerLib;
 using RegisterManagerLib.Training;
 using System.Data.SqlClient;

@@ -7,7 +7,6 @@ using AjaxPro;
 using BelleRia.Base;
 using BelleRia.Tools;
 using RegisterManager.Training;
-using BelleRia.Logs;
 using System.Collections.Generic;
 using System.Linq;
 using Microsoft.JScript;

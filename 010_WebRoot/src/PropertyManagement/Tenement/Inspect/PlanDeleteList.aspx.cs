@@ -16,9 +16,7 @@ using BelleRia.Base;
 using AjaxPro;
 using BelleRia.Ado;
 using WyglClass.Tenement;
-using ExecuteProcess = WorkFlowLib.ExecuteProcess;
 using System.Data.Common;
-using WyglClass.Security;
 namespace webroot.PropertyManagement.Tenement.Inspect
 {
     public partial class PlanDeleteList : BelleRia.Base.BasePage

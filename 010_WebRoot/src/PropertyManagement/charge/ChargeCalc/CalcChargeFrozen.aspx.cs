@@ -3,7 +3,6 @@ using System.Web;
 using System.Web.UI;
 using System.Web.UI.WebControls;
 using System.Web.UI.HtmlControls;
-using WorkFlowLib.Base;
 using BelleRia.Base;
 
 namespace WebRoot.PropertyManagement.charge.ChargeCalc

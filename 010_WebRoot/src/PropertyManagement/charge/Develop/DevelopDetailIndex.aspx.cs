@@ -1,6 +1,4 @@
 using System;
-using WyglClass.ContractExpand;
-using PrideNex.Deploy.PackageDeploy;
 namespace WebRoot.PropertyManagement.charge.Develop
 {
     public class DevelopDetailIndex : System.Web.UI.Page

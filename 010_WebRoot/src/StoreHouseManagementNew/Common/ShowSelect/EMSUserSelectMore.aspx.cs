@@ -11,6 +11,8 @@ using Obtelix.Interface;
 
 namespace WebRoot.StoreHouseManagementNew.Common.ShowSelect
 {
+    using Output = Obtelix.Server.BLL.Output;
+    using WyglClass.ParingCloud;
     public partial class EMSUserSelectMore : BasePage
     {
         #region 初始化

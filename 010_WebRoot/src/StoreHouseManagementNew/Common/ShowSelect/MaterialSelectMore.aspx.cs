@@ -9,7 +9,6 @@ using System.Web.UI.HtmlControls;
 using BelleRia;
 using BelleRia.Ado;
 using BelleRia.Base;
-using BelleRia.Security;
 using System.Text;
 using AjaxPro;
 

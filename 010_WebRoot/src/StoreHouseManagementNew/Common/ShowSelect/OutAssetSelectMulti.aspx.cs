@@ -13,7 +13,6 @@ using System.Web.UI.HtmlControls;
 using BelleRia;
 using BelleRia.Ado;
 using BelleRia.Base;
-using BelleRia.Security;
 using AjaxPro;
 using WyglClass.StoreHouseNew;
 

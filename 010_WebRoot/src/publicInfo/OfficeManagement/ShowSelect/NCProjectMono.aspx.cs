@@ -4,7 +4,7 @@ using System.Data;
 using WyglClass.Tenement;
 using BelleRia.Base;
 using BelleRia.Ado;
-using Newsee.Interface;
+using Obtelix.Interface;
 using System.Xml;
 using Newtonsoft.Json;
 

@@ -1,0 +1,15 @@
+using System;
+using BelleRia.Base;
+
+namespace WyglClass.StoreHouseNew.Entity
+{
+    /// <summary>
+    /// 资产购置单（SH_AssetBuyBill）
+    /// </summary>
+    public class AssetBuyBillE : NSEntityBase
+    {
+        public string BillNo { get; set; }
+        public string HouseId { get; set; }
+        public int CheckStatus { get; set; }
+    }
+}

@@ -1,0 +1,39 @@
+using System;
+using System.Data;
+using BelleRia;
+using BelleRia.Base;
+using RegisterManagerLib;
+
+namespace RegisterManager.Training
+{
+    /// <summary>
+    /// 期次学员考勤（表 Register_TrainingStudentAttendance）
+    /// </summary>
+    public class StudentAttendance2 : RegisterBase
+    {
+        public StudentAttendance2()
+            : base("Register_TrainingStudentAttendance")
+        {
+        }
+
+        /// <summary>
+        /// 设置签到状态，ids 为考勤记录ID（逗号分隔）
+        /// </summary>
+        public ReturnCode UpdateSignInStatus(string ids, int signInStatus)
+        {
+            ParameterList p = new ParameterList();
+            p.addParameter("@SignInStatus", SqlDbType.Int, 0, signInStatus);
+            return DataSource.Execute("Update Register_TrainingStudentAttendance Set SignInStatus=@SignInStatus Where ID In(" + IdList(ids) + ")", p);
+        }
+
+        /// <summary>
+        /// 导入一次上传的考勤记录
+        /// </summary>
+        public ReturnCode Import(long importID)
+        {
+            ParameterList p = new ParameterList();
+            p.addParameter("@ImportID", SqlDbType.BigInt, 0, importID);
+            return DataSource.RunProc("Register_TrainingStudentAttendance_Import", p);
+        }
+    }
+}
