@@ -38,14 +38,6 @@ namespace ServiceLib
             SetRoot(setting.QueryByCondition(Condition));
         }
 
-        /// <summary>
-        /// 直接由结果表建树
-        /// </summary>
-        public ServersRspnTree(DataTable dt)
-        {
-            SetRoot(dt);
-        }
-
         public ServersRspnItem Root
         {
             get

@@ -29,7 +29,7 @@ namespace ServiceLib
         /// <param name="DoupCompanyName">重复客户编号公司</param>
         /// <param name="WyglEquipID">物业管理设备ID</param>
         /// <param name="InspectNumber">设备巡检工单</param>
-        public NSList<ServiceLib.Entity.ServiceE> SearchService(string CreateDateBegin, string CreateDateEnd, string ReceptionDateBegin, string ReceptionDateEnd, string AccomplishTimeBegin, string AccomplishTimeEnd, string PrecinctIDs, int IsFinishDelay, int IsBackDelay, int IsFollowDelay, int IsFeedBackDelay, string ServicesID, string CustomerName, string CustomerRoomName, string ServiceTypeName, string Title, string SourcesName, string SourcesNameType, int IsNeedFollow, int IsNeedFeedback, int CurrentStep, int ProgressStatus, int LastDispatchingPrintCount, string ServiceLevel, string OrderDepartment, long OrderUserID, string LastFollowProcessInfo, string LastFeedBackContent, string CreateUserName, string CreateDateTimeBegin, string OrderDepartmentName, string OrderUserName, int DispatchingType, string CustomerRoomIDs, string Content, int IsIncludeCancel, int IsIncludeComplete, int IsIncludeHandling, string ServiceTypeIDs, string Satisfaction, string ServiceState, long CurrHandleUserID, string StyleCatalog, string ReceptionUserID, int IsDispatchingDelay, int IsContactDelay, int IsSiteSurveyDelay, string ContactPhone, string ReceptionUserName, string ReceptionUserName2, string EquipNo, string EquipName, string DoupCompanyName, string WyglEquipID, int InspectNumber, int ServiceKindType, int PageIndex, int PageSize, string OrderBy, int QueryType, int FlowID, int ServiceTypeID, long PrecinctID, long SubID, int IsEquip, string IsAcceptance, string Site, string SubUserName, string IsChargePay, string ServiceKind)
+        public NSList<ServiceLib.Entity.ServiceE> SearchService(string CreateDateBegin, string CreateDateEnd, string ReceptionDateBegin, string ReceptionDateEnd, string AccomplishTimeBegin, string AccomplishTimeEnd, string PrecinctIDs, int IsFinishDelay, int IsBackDelay, int IsFollowDelay, int IsFeedBackDelay, string ServicesID, string CustomerName, string CustomerRoomName, string ServiceTypeName, string Title, string SourcesName, string SourcesNameType, int IsNeedFollow, int IsNeedFeedback, int CurrentStep, int ProgressStatus, int LastDispatchingPrintCount, string ServiceLevel, string OrderDepartment, long OrderUserID, string LastFollowProcessInfo, string LastFeedBackContent, string CreateUserName, string CreateDateTimeBegin, string OrderDepartmentName, string OrderUserName, int DispatchingType, string CustomerRoomIDs, string Content, int IsIncludeCancel, int IsIncludeComplete, int IsIncludeHandling, string ServiceTypeIDs, string Satisfaction, string ServiceState, long CurrHandleUserID, string StyleCatalog, string ReceptionUserID, int IsDispatchingDelay, int IsContactDelay, int IsSiteSurveyDelay, string ContactPhone, string ReceptionUserName, string ReceptionUserName2, string EquipNo, string EquipName, string DoupCompanyName, string WyglEquipID, int InspectNumber, int ServiceKindType, int PageIndex, int PageSize, string OrderBy, int QueryType, int FlowID, int ServiceTypeID, long PrecinctID, long SubID, int IsEquip, string IsAcceptance, string Site, string SubUserName, string IsChargePay, string ServiceKind, string ContactName = "")
         {
             int BeginIndex = PageSize * PageIndex + 1;
             int EndIndex = PageSize * (PageIndex + 1);
@@ -111,6 +111,8 @@ namespace ServiceLib
             PaList.addParameter("@SubUserName", SqlDbType.VarChar, 100, SubUserName);
             PaList.addParameter("@IsChargePay",SqlDbType.VarChar,50,IsChargePay);
             PaList.addParameter("@ServiceKind",SqlDbType.VarChar,50,ServiceKind);
+            if (!string.IsNullOrEmpty(ContactName))
+                PaList.addParameter("@ContactName", SqlDbType.VarChar, 100, ContactName);
             DataSet ds = new DataSet();
             DataSource.RunProc("Services_SearchServicePaging", PaList, ds);
             DataTable dt = ds.Tables[0];
@@ -124,7 +126,7 @@ namespace ServiceLib
         /// <param name="PageIndex">页码</param>
         /// <param name="PageSize">每页行数</param>
         /// <returns>服务单列表,记录总数在RecodeCount中</returns>
-        public NSList<ServiceLib.Entity.ServiceE> SearchServiceByServiceState(string ServiceState,int PageIndex, int PageSize)
+        public NSList<ServiceLib.Entity.ServiceE> SearchServiceByServiceState(string ServiceState,int PageIndex, int PageSize, string TableName = "")
         {
             int BeginIndex = PageSize * PageIndex + 1;
             int EndIndex = PageSize * (PageIndex + 1);
@@ -134,6 +136,8 @@ namespace ServiceLib
             PaList.addParameter("@ServiceState", SqlDbType.VarChar, 0, ServiceState);
             PaList.addParameter("@BeginIndex",SqlDbType.Int,50, BeginIndex);
             PaList.addParameter("@EndIndex",SqlDbType.Int,50, EndIndex);
+            if (!string.IsNullOrEmpty(TableName))
+                PaList.addParameter("@TableName", SqlDbType.VarChar, 50, TableName);
             DataSet ds = new DataSet();
             DataSource.RunProc("Services_SearchServicePaging", PaList, ds);
             DataTable dt = ds.Tables[0];

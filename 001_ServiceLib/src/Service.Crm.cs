@@ -124,6 +124,125 @@ namespace ServiceLib
             DataSource.RunProc("SR_GetPrecinctByUserAndDepartment", paramList, dt);
             return dt;
         }
+        /// <summary>
+        /// 来电报表明细（按日期、管理处、机构、客户、电话、客户关系）
+        /// </summary>
+        public DataSet GetTelephoneReportList(string beginDate, string endDate, string precinctID, string departmentID, string customerName, string phone, long filiation)
+        {
+            ParameterList paramList = new ParameterList();
+            paramList.addParameter("@BeginDate", SqlDbType.VarChar, 30, beginDate ?? "");
+            paramList.addParameter("@EndDate", SqlDbType.VarChar, 30, endDate ?? "");
+            paramList.addParameter("@PrecinctID", SqlDbType.BigInt, 8, PublicFuction.CNullToInt64(precinctID));
+            paramList.addParameter("@DepartmentID", SqlDbType.BigInt, 8, PublicFuction.CNullToInt64(departmentID));
+            paramList.addParameter("@CustomerName", SqlDbType.NVarChar, 100, customerName ?? "");
+            paramList.addParameter("@Phone", SqlDbType.NVarChar, 100, phone ?? "");
+            paramList.addParameter("@Filiation", SqlDbType.BigInt, 8, filiation);
+            paramList.addParameter("@UserID", SqlDbType.BigInt, 8, SystemUsers.UserID);
+            DataSet ds = new DataSet();
+            DataSource.RunProc("SR_Services_GetTelephoneReportList", paramList, ds);
+            return ds;
+        }
+        #endregion
+
+        #region 退单工单
+        /// <summary>
+        /// 当前用户可见的退单工单（行号 pStart 至 pEnd，total 为全部条数）
+        /// </summary>
+        public NSList<ServiceRollbackList> GetMyBackList(string precinctID, long customerRoomID, int isChargePay, string serviceID, string phone, string contactName,
+            long serviceTypeID, string createDateBegin, string createDateEnd, int sources, int pStart, int pEnd, out int total)
+        {
+            ParameterList paramList = new ParameterList();
+            paramList.addParameter("@PrecinctID", SqlDbType.NVarChar, -1, precinctID ?? "");
+            paramList.addParameter("@CustomerRoomID", SqlDbType.BigInt, 8, customerRoomID);
+            paramList.addParameter("@IsChargePay", SqlDbType.Int, 4, isChargePay);
+            paramList.addParameter("@ServiceID", SqlDbType.NVarChar, 100, serviceID ?? "");
+            paramList.addParameter("@Phone", SqlDbType.NVarChar, 100, phone ?? "");
+            paramList.addParameter("@ContactName", SqlDbType.NVarChar, 100, contactName ?? "");
+            paramList.addParameter("@ServiceTypeID", SqlDbType.BigInt, 8, serviceTypeID);
+            paramList.addParameter("@CreateDateBegin", SqlDbType.VarChar, 30, createDateBegin ?? "");
+            paramList.addParameter("@CreateDateEnd", SqlDbType.VarChar, 30, createDateEnd ?? "");
+            paramList.addParameter("@Sources", SqlDbType.Int, 4, sources);
+            paramList.addParameter("@PStart", SqlDbType.Int, 4, pStart);
+            paramList.addParameter("@PEnd", SqlDbType.Int, 4, pEnd);
+            paramList.addParameter("@UserID", SqlDbType.BigInt, 8, SystemUsers.UserID);
+            DataSet ds = new DataSet();
+            DataSource.RunProc("SR_Services_GetMyBackList", paramList, ds);
+            total = ds.Tables.Count > 1 && ds.Tables[1].Rows.Count > 0 ? PublicFuction.CNullToInt(ds.Tables[1].Rows[0][0]) : 0;
+            NSList<ServiceRollbackList> list = new NSList<ServiceRollbackList>(ds.Tables.Count > 0 ? ds.Tables[0] : null);
+            list.RecodeCount = total;
+            return list;
+        }
+        #endregion
+
+        #region 服务中心（简版）列表
+        /// <summary>
+        /// 服务中心简版列表：按页面的查询条件分页取服务单，记录总数在 RecodeCount 中
+        /// </summary>
+        public NSList<ServiceE> GetServiceList(string CreateDateBegin, string CreateDateEnd, string ReceptionDateBegin, string ReceptionDateEnd, string AccomplishTimeBegin, string AccomplishTimeEnd, int IsFinishDelay, int IsBackDelay, int IsFollowDelay, int IsFeedBackDelay, string ServicesID, string CustomerName, string CustomerRoomName, string ServiceTypeName, string Title, string SourcesName, int DiffTime, int LastDispatchingPrintCount, string ServiceLevel, string OrderDepartment, long OrderUserID, string LastFollowProcessInfo, string LastFeedBackContent, string CreateUserName, string CreateDateTimeBegin, string OrderDepartmentName, string OrderUserName, int DispatchingType, string CustomerRoomIDs, string Content, int IsIncludeCancel, int IsIncludeComplete, int IsSubmitSatisfaction, string ServiceTypeIDs, string Satisfaction, string ServiceState, long CompanyID, string StyleCatalog, string ReceptionUserID, int IsDispatchingDelay, int IsContactDelay, int IsSiteSurveyDelay, string ContactPhone, string ReceptionUserName, int PageIndex, int PageSize, string OrderBy, string PrecinctIDs, string Site, string SubUserName, string ServiceKind, string ContactName, string IsChargePay)
+        {
+            int BeginIndex = PageSize * PageIndex + 1;
+            int EndIndex = PageSize * (PageIndex + 1);
+            ParameterList PaList = new ParameterList();
+            PaList.addParameter("@UserID", SqlDbType.BigInt, 0, SystemUsers.UserID);
+            PaList.addParameter("@CreateDateBegin", SqlDbType.VarChar, 200, CreateDateBegin ?? "");
+            PaList.addParameter("@CreateDateEnd", SqlDbType.VarChar, 200, CreateDateEnd ?? "");
+            PaList.addParameter("@ReceptionDateBegin", SqlDbType.VarChar, 200, ReceptionDateBegin ?? "");
+            PaList.addParameter("@ReceptionDateEnd", SqlDbType.VarChar, 200, ReceptionDateEnd ?? "");
+            PaList.addParameter("@AccomplishTimeBegin", SqlDbType.VarChar, 200, AccomplishTimeBegin ?? "");
+            PaList.addParameter("@AccomplishTimeEnd", SqlDbType.VarChar, 200, AccomplishTimeEnd ?? "");
+            PaList.addParameter("@IsFinishDelay", SqlDbType.Int, 0, IsFinishDelay);
+            PaList.addParameter("@IsBackDelay", SqlDbType.Int, 0, IsBackDelay);
+            PaList.addParameter("@IsFollowDelay", SqlDbType.Int, 0, IsFollowDelay);
+            PaList.addParameter("@IsFeedBackDelay", SqlDbType.Int, 0, IsFeedBackDelay);
+            PaList.addParameter("@ServicesID", SqlDbType.VarChar, 200, ServicesID ?? "");
+            PaList.addParameter("@CustomerName", SqlDbType.VarChar, 200, CustomerName ?? "");
+            PaList.addParameter("@CustomerRoomName", SqlDbType.VarChar, 200, CustomerRoomName ?? "");
+            PaList.addParameter("@ServiceTypeName", SqlDbType.VarChar, 200, ServiceTypeName ?? "");
+            PaList.addParameter("@Title", SqlDbType.VarChar, 200, Title ?? "");
+            PaList.addParameter("@SourcesName", SqlDbType.VarChar, 200, SourcesName ?? "");
+            PaList.addParameter("@DiffTime", SqlDbType.Int, 0, DiffTime);
+            PaList.addParameter("@LastDispatchingPrintCount", SqlDbType.Int, 0, LastDispatchingPrintCount);
+            PaList.addParameter("@ServiceLevel", SqlDbType.VarChar, 200, ServiceLevel ?? "");
+            PaList.addParameter("@OrderDepartment", SqlDbType.VarChar, 200, OrderDepartment ?? "");
+            PaList.addParameter("@OrderUserID", SqlDbType.BigInt, 0, OrderUserID);
+            PaList.addParameter("@LastFollowProcessInfo", SqlDbType.VarChar, 200, LastFollowProcessInfo ?? "");
+            PaList.addParameter("@LastFeedBackContent", SqlDbType.VarChar, 200, LastFeedBackContent ?? "");
+            PaList.addParameter("@CreateUserName", SqlDbType.VarChar, 200, CreateUserName ?? "");
+            PaList.addParameter("@CreateDateTimeBegin", SqlDbType.VarChar, 200, CreateDateTimeBegin ?? "");
+            PaList.addParameter("@OrderDepartmentName", SqlDbType.VarChar, 200, OrderDepartmentName ?? "");
+            PaList.addParameter("@OrderUserName", SqlDbType.VarChar, 200, OrderUserName ?? "");
+            PaList.addParameter("@DispatchingType", SqlDbType.Int, 0, DispatchingType);
+            PaList.addParameter("@CustomerRoomIDs", SqlDbType.VarChar, 8000, CustomerRoomIDs ?? "");
+            PaList.addParameter("@Content", SqlDbType.VarChar, 8000, Content ?? "");
+            PaList.addParameter("@IsIncludeCancel", SqlDbType.Int, 0, IsIncludeCancel);
+            PaList.addParameter("@IsIncludeComplete", SqlDbType.Int, 0, IsIncludeComplete);
+            PaList.addParameter("@IsSubmitSatisfaction", SqlDbType.Int, 0, IsSubmitSatisfaction);
+            PaList.addParameter("@ServiceTypeIDs", SqlDbType.VarChar, 8000, ServiceTypeIDs ?? "");
+            PaList.addParameter("@Satisfaction", SqlDbType.VarChar, 200, Satisfaction ?? "");
+            PaList.addParameter("@ServiceState", SqlDbType.VarChar, 200, ServiceState ?? "");
+            PaList.addParameter("@CompanyID", SqlDbType.BigInt, 0, CompanyID);
+            PaList.addParameter("@StyleCatalog", SqlDbType.VarChar, 200, StyleCatalog ?? "");
+            PaList.addParameter("@ReceptionUserID", SqlDbType.VarChar, 200, ReceptionUserID ?? "");
+            PaList.addParameter("@IsDispatchingDelay", SqlDbType.Int, 0, IsDispatchingDelay);
+            PaList.addParameter("@IsContactDelay", SqlDbType.Int, 0, IsContactDelay);
+            PaList.addParameter("@IsSiteSurveyDelay", SqlDbType.Int, 0, IsSiteSurveyDelay);
+            PaList.addParameter("@ContactPhone", SqlDbType.VarChar, 200, ContactPhone ?? "");
+            PaList.addParameter("@ReceptionUserName", SqlDbType.VarChar, 200, ReceptionUserName ?? "");
+            PaList.addParameter("@OrderBy", SqlDbType.VarChar, 200, OrderBy ?? "");
+            PaList.addParameter("@PrecinctIDs", SqlDbType.VarChar, 8000, PrecinctIDs ?? "");
+            PaList.addParameter("@Site", SqlDbType.VarChar, 200, Site ?? "");
+            PaList.addParameter("@SubUserName", SqlDbType.VarChar, 200, SubUserName ?? "");
+            PaList.addParameter("@ServiceKind", SqlDbType.VarChar, 200, ServiceKind ?? "");
+            PaList.addParameter("@ContactName", SqlDbType.VarChar, 200, ContactName ?? "");
+            PaList.addParameter("@IsChargePay", SqlDbType.VarChar, 200, IsChargePay ?? "");
+            PaList.addParameter("@BeginIndex", SqlDbType.Int, 0, BeginIndex);
+            PaList.addParameter("@EndIndex", SqlDbType.Int, 0, EndIndex);
+            DataSet ds = new DataSet();
+            DataSource.RunProc("Services_GetServiceListPaging", PaList, ds);
+            DataTable dt = ds.Tables.Count > 0 ? ds.Tables[0] : null;
+            int TotalRecords = ds.Tables.Count > 1 && ds.Tables[1].Rows.Count > 0 ? PublicFuction.CNullToInt(ds.Tables[1].Rows[0][0]) : 0;
+            return new NSList<ServiceE>(dt) { RecodeCount = TotalRecords };
+        }
         #endregion
 
         #region 回访问卷

@@ -11,7 +11,7 @@ using BelleRia.Log;
 
 namespace BelleRia
 {
-    public class DataSource
+    public partial class DataSource
     {
         private static ILogger dbLog = new DBLogger();
 

@@ -6,7 +6,7 @@ namespace Obtelix.Interface
     /// 调用外部系统（如NC）的 SOAP WebService：把完整的 SOAP 报文 POST 到接口地址，返回应答报文。
     /// 外部系统不在此重建，地址取自系统参数。
     /// </summary>
-    public class WebServiceSoap
+    public partial class WebServiceSoap
     {
         /// <summary>
         /// 发送 SOAP 报文，返回应答（出错时为错误信息，已记日志）

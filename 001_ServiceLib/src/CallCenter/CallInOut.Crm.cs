@@ -26,5 +26,21 @@ namespace ServiceLib.CallCenter
             if (returnCode.Code == -100) returnCode.Summary = "录音id为空";
             return returnCode;
         }
+
+        /// <summary>
+        /// 来去电分页查询（condition 中 A 为 CRM_CallInOut）；存储过程返回两张表，第二张第一格为总条数
+        /// </summary>
+        public DataTable GetByQuery(int pageSize, int currentPage, string condition, string orderby, out int totalCount)
+        {
+            ParameterList cmdParams = new ParameterList();
+            cmdParams.addParameter("@PageIndex", SqlDbType.Int, 4, currentPage);
+            cmdParams.addParameter("@PageSize", SqlDbType.Int, 4, pageSize);
+            cmdParams.addParameter("@Condition", SqlDbType.NVarChar, -1, condition ?? "");
+            cmdParams.addParameter("@OrderBy", SqlDbType.NVarChar, 250, orderby ?? "");
+            DataSet ds = new DataSet();
+            DataSource.RunProc("CRM_CallInOut_GetByQuery", cmdParams, ds);
+            totalCount = ds.Tables.Count > 1 && ds.Tables[1].Rows.Count > 0 ? PublicFuction.CNullToInt(ds.Tables[1].Rows[0][0]) : 0;
+            return ds.Tables.Count > 0 ? ds.Tables[0] : new DataTable();
+        }
     }
 }

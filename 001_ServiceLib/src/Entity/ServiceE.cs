@@ -413,5 +413,18 @@ namespace ServiceLib.Entity
         public string ProblemReason { get; set; }
         public string Solution { get; set; }
 
+        /// <summary>
+        /// 事由手机图片（附件ID）
+        /// </summary>
+        public long ReportPhoto { get; set; }
+        /// <summary>
+        /// 创建人姓名
+        /// </summary>
+        public string CreateUserName { get; set; }
+        /// <summary>
+        /// 列表中的序号
+        /// </summary>
+        public int RowNumber { get; set; }
+
     }
 }

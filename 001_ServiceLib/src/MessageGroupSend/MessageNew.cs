@@ -279,10 +279,22 @@ namespace ServiceLib.MessageGroupSend
         /// </summary>
         public DataTable GetOpRoleList()
         {
+            return GetOpRoleList("");
+        }
+
+        /// <summary>
+        /// 当前用户有权限的群发类别菜单（指定数据库）
+        /// </summary>
+        public DataTable GetOpRoleList(string dbAccessID)
+        {
             ParameterList paramList = new ParameterList();
             paramList.addParameter("@UserID", SqlDbType.BigInt, 8, SystemUsers.UserID);
             DataTable dt = new DataTable();
-            DataSource.Query("SELECT DISTINCT m.MenuID,m.MenuName FROM System_RoleUser ru WITH(NOLOCK) INNER JOIN System_RoleRight rr WITH(NOLOCK) ON ru.RoleID=rr.RoleID INNER JOIN System_Menu m WITH(NOLOCK) ON m.MenuID=rr.MenuID WHERE ru.UserID=@UserID AND CHARINDEX('1',rr.MenuRight,1)>0", paramList, dt);
+            string sql = "SELECT DISTINCT m.MenuID,m.MenuName FROM System_RoleUser ru WITH(NOLOCK) INNER JOIN System_RoleRight rr WITH(NOLOCK) ON ru.RoleID=rr.RoleID INNER JOIN System_Menu m WITH(NOLOCK) ON m.MenuID=rr.MenuID WHERE ru.UserID=@UserID AND CHARINDEX('1',rr.MenuRight,1)>0";
+            if (string.IsNullOrEmpty(dbAccessID))
+                DataSource.Query(sql, paramList, dt);
+            else
+                DataSource.Query(sql, paramList, dt, dbAccessID);
             return dt;
         }
         #endregion
@@ -293,12 +305,27 @@ namespace ServiceLib.MessageGroupSend
         /// </summary>
         public DataTable GetMessageDataList(int pageSize, int currentPage, Hashtable condition, out int totalCount)
         {
-            ParameterList paramList = PageParameters(pageSize, currentPage, "", "");
-            foreach (string key in new string[] { "DQCompany", "PrecinctID", "MessageGroupType", "BeginDate", "EndDate", "SendStatus" })
-            {
-                paramList.addParameter("@" + key, SqlDbType.NVarChar, 200, condition == null ? "" : PublicFuction.CNullToStr(condition[key]));
-            }
+            // 页面条件的键值整体以 JSON 交给存储过程
+            ParameterList paramList = PageParameters(pageSize, currentPage, Newtonsoft.Json.JsonConvert.SerializeObject(condition ?? new Hashtable()), "");
             return PageQuery("CRM_MessageSend_GetStatistics", paramList, null, out totalCount);
+        }
+
+        /// <summary>
+        /// 短信发送汇总（按房屋、管理处、群发类型、发送日期、操作人；groupKind 为汇总方式）
+        /// </summary>
+        public DataTable GetMessageDataList_Post(string houseIDs, string precincts, string messageGroupKinds, string beginSendDate, string endSendDate, string operatorID, int groupKind)
+        {
+            ParameterList paramList = new ParameterList();
+            paramList.addParameter("@HouseIDs", SqlDbType.NVarChar, -1, ToIdList(houseIDs));
+            paramList.addParameter("@Precincts", SqlDbType.NVarChar, -1, ToIdList(precincts));
+            paramList.addParameter("@MessageGroupKinds", SqlDbType.NVarChar, 200, messageGroupKinds ?? "");
+            paramList.addParameter("@BeginSendDate", SqlDbType.VarChar, 30, beginSendDate ?? "");
+            paramList.addParameter("@EndSendDate", SqlDbType.VarChar, 30, endSendDate ?? "");
+            paramList.addParameter("@OperatorID", SqlDbType.BigInt, 8, PublicFuction.CNullToInt64(operatorID));
+            paramList.addParameter("@GroupKind", SqlDbType.Int, 4, groupKind);
+            DataTable dt = new DataTable();
+            DataSource.RunProc("CRM_MessageSend_GetCollect", paramList, dt);
+            return dt;
         }
 
         /// <summary>

@@ -23,7 +23,7 @@ namespace BelleRia.Ado
     /// SystemFile 的摘要说明
     /// 系统附件管理类
     /// </summary>
-    public class SystemFile : BusinessBase
+    public partial class SystemFile : BusinessBase
     {
         public SystemFile()
             : base("System_File")
@@ -783,6 +783,21 @@ namespace BelleRia.Ado
             DataTable dt = new DataTable();
             DataSource.Query(sql, null, dt);
 
+            return dt;
+        }
+        /// <summary>
+        /// 按条件查询附件信息（指定数据库，strDbIds 为空时查当前库）
+        /// </summary>
+        public DataTable QueryDesc(string Condition, string strDbIds)
+        {
+            if (string.IsNullOrEmpty(strDbIds))
+                return QueryDesc(Condition);
+            string sql = "Select * from System_File With(NOLOCK) Where 1=1 ";
+            if (null != Condition)
+                sql += Condition;
+            sql += " Order By ID Desc";
+            DataTable dt = new DataTable();
+            DataSource.Query(sql, null, dt, strDbIds);
             return dt;
         }
         /// <summary>

@@ -416,6 +416,14 @@ LEFT JOIN CRM_HouseInfo C  WITH(NOLOCK) ON C.ParentID=0 and C.ResKind='1' and C.
         /// <param name="ParamTypeID"></param>
         /// <returns></returns>
         /// <summary>
+        /// 查询结果（SystemParamType.getValues 查到的参数值在 Tables[0]）
+        /// </summary>
+        public DataSet Data
+        {
+            get { return dataSet; }
+        }
+
+        /// <summary>
         /// 文件保存目录：参数类别下启用的参数值（第一列 ParamValue 为绝对路径），按 OrderID、ParamValueID 排序
         /// </summary>
         /// <param name="ParamTypeID">参数类别编号（如 2010）</param>

@@ -26,5 +26,13 @@ namespace BelleRia.Base
         {
             return PublicFuction.CStrToSqlStr(value);
         }
+
+        /// <summary>
+        /// 字符串转日期（同 PublicFuction.CStrToDate）
+        /// </summary>
+        public static DateTime CStrToDate(this string value)
+        {
+            return PublicFuction.CStrToDate(value);
+        }
     }
 }

@@ -16,7 +16,7 @@ using BelleRia.Ado;
 using System.Text;
 namespace BelleRia.Tools
 {
-    public class Excel
+    public partial class Excel
     {
 
         private const int BufferSize = 4096;

@@ -16,7 +16,7 @@ namespace WyglClass.Charge
     /// Most methods wrap one stored procedure or one query. Several read the current user from the
     /// session or from BelleRia.Ado.SystemUsers, so they need a request context.
     /// </summary>
-    public class PaymentInfo
+    public partial class PaymentInfo
     {
         public PaymentInfo()
         {

@@ -12,7 +12,7 @@ namespace WyglClass.Charge
     /// Reads and prepares receivable adjustment workflows. It mirrors ShouldChargeDiscount but uses
     /// the Modify tables and procedures.
     /// </summary>
-    public  class ShouldChargeModify
+    public partial class ShouldChargeModify
     {
         /// <summary>
         /// 绑定调整数据

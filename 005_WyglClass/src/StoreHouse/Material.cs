@@ -7,7 +7,7 @@ using BelleRia.Tools;
 using System.IO;
 namespace WyglClass.StoreHouse
 {
-    public class Material : BusinessBase
+    public partial class Material : BusinessBase
     {
         public Material()
             : base("SH_Material")

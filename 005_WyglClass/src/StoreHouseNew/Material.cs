@@ -196,9 +196,12 @@ namespace WyglClass.StoreHouseNew
             return StoreHouseNewData.Proc("SH_ContractMaterial_GetByContractIDAndName", pl);
         }
 
-        public ReturnCode Save(List<ContractMaterialE> list)
+        /// <summary>
+        /// 保存合同及其物料
+        /// </summary>
+        public ReturnCode Save(ContractInfo contract, List<ContractMaterialE> list)
         {
-            ParameterList pl = new ParameterList();
+            ParameterList pl = StoreHouseNewData.EntityParameters(contract);
             pl.addParameter("@DetailXml", SqlDbType.NVarChar, 0, StoreHouseNewData.ToXml(list));
             pl.addParameter("@UserID", SqlDbType.BigInt, 8, SystemUsers.UserID);
             return StoreHouseNewData.Run("SH_ContractMaterial_Save", pl);

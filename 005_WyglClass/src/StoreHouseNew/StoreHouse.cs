@@ -45,7 +45,10 @@ namespace WyglClass.StoreHouseNew
         /// </summary>
         public DataTable QueryStoreHouseListByUser(Hashtable ht, out long totalCount, SqlConnection conn)
         {
-            return StoreHouseNewData.QueryPage("SH_AssetStoreHouse_QueryListByUser", ht, out totalCount);
+            ParameterList pl = ht == null ? new ParameterList() : PublicFunction.Hashtable2PlNoTrans(ht);
+            if (ht == null || !ht.ContainsKey("@UserID"))
+                pl.addParameter("@UserID", SqlDbType.BigInt, 8, SystemUsers.UserID);
+            return StoreHouseNewData.QueryPage("SH_AssetStoreHouse_QueryListByUser", pl, conn, out totalCount);
         }
 
         /// <summary>

@@ -51,11 +51,19 @@ namespace WyglClass.StoreHouseNew
         /// </summary>
         public static DataTable QueryPage(string procName, Hashtable ht, out long totalCount)
         {
-            ParameterList pl = ht == null ? new ParameterList() : PublicFunction.Hashtable2PlNoTrans(ht);
-            if (ht == null || !ht.ContainsKey("@UserID"))
-                pl.addParameter("@UserID", SqlDbType.BigInt, 8, SystemUsers.UserID);
+            return QueryPage(procName, ht == null ? new ParameterList() : PublicFunction.Hashtable2PlNoTrans(ht), null, out totalCount);
+        }
+
+        /// <summary>
+        /// 分页查询（参数已组好），conn 不为空时在该连接（分库）上执行
+        /// </summary>
+        public static DataTable QueryPage(string procName, ParameterList pl, SqlConnection conn, out long totalCount)
+        {
             DataSet ds = new DataSet();
-            DataSource.RunProc(procName, pl, ds);
+            if (conn != null)
+                DataSource.RunProc(conn, procName, pl, ds);
+            else
+                DataSource.RunProc(procName, pl, ds);
             totalCount = 0;
             if (ds.Tables.Count == 0) return new DataTable();
             if (ds.Tables.Count > 1 && ds.Tables[1].Rows.Count > 0)

@@ -14,7 +14,7 @@ namespace WyglClass.Tenement
 {
 
     //客户管理
-	public class CustomerInfo
+	public partial class CustomerInfo
 	{
         private string[] params1 = new string[] { "sCustomerKind","sCustomerID","iCustomerStatus","sCustomerName","sLogName","sLogPwd",
                                                   "sNickName","sWhoInput","sDepartmentID","sCardNumber","sCustomerType","sSomethingCareOf","sOwnershipType",

@@ -60,7 +60,7 @@ namespace WebRoot.StoreHouseManagement
             AjaxPro.Utility.RegisterTypeForAjax(typeof(WebRoot.BPMSite.WorkFlow.Business2BPMList));
 
             //是否有新加的权限
-            Authorization org = new Authorization("30502030");
+            BelleRia.Base.Authorization org = new BelleRia.Base.Authorization("30502030");
             if (!org.Add)
             {
                 btnAdd.Visible = false;

@@ -35,5 +35,25 @@ namespace RegisterManager.Training
             p.addParameter("@ImportID", SqlDbType.BigInt, 0, importID);
             return DataSource.RunProc("Register_TrainingStudentAttendance_Import", p);
         }
+    
+        /// <summary>
+        /// 考勤统计（按学员汇总各状态次数）
+        /// </summary>
+        public DataTable StudentAttendanceStat(string condition)
+        {
+            ParameterList p = new ParameterList();
+            p.addParameter("@Condition", SqlDbType.NVarChar, 4000, condition ?? "");
+            DataTable dt = new DataTable();
+            DataSource.RunProc("Register_TrainingStudentAttendance_Stat", p, dt);
+            return dt;
+        }
+
+        /// <summary>
+        /// 考勤明细分页查询（按学员、日期展开）
+        /// </summary>
+        public DataTable GetByQuery2(int pageSize, int currentPage, string condition, string orderby, out int totalCount)
+        {
+            return TermStudent.PageProc("Register_TrainingStudentAttendance_GetByQuery2", pageSize, currentPage, condition, orderby, out totalCount);
+        }
     }
 }

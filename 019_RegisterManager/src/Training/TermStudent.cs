@@ -174,5 +174,26 @@ namespace RegisterManager.Training
             totalCount = ds.Tables.Count > 1 && ds.Tables[1].Rows.Count > 0 ? PublicFuction.CNullToInt(ds.Tables[1].Rows[0][0]) : 0;
             return ds.Tables.Count > 0 ? ds.Tables[0] : new DataTable();
         }
+    
+        /// <summary>
+        /// 删除期次学员（已有成绩、证书的由存储过程拒绝）
+        /// </summary>
+        public ReturnCode TermStudentDelete(string id)
+        {
+            ParameterList p = new ParameterList();
+            p.addParameter("@ID", SqlDbType.BigInt, 0, PublicFuction.CNullToInt64(id));
+            return DataSource.RunProc("Register_TrainingTermStudent_Delete", p);
+        }
+
+        /// <summary>
+        /// 登记期次学员调班（记入 Register_TrainingTermStudentAlter，待转入新期次）
+        /// </summary>
+        public ReturnCode StudentAlter_Save(string ids, long userID)
+        {
+            ParameterList p = new ParameterList();
+            p.addParameter("@IDs", SqlDbType.NVarChar, 0, IdList(ids));
+            p.addParameter("@UserID", SqlDbType.BigInt, 0, userID);
+            return DataSource.RunProc("Register_TrainingTermStudentAlter_Save", p);
+        }
     }
 }

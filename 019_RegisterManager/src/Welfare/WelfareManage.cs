@@ -1,6 +1,4 @@
 using System;
-using System.Collections;
-using System.Collections.Generic;
 using System.Data;
 using BelleRia;
 using BelleRia.Base;
@@ -9,13 +7,21 @@ using RegisterManagerLib;
 namespace RegisterManager.Welfare
 {
     /// <summary>
-    /// (Register_Welfare)
+    /// 会员福利（表 Register_Welfare）
     /// </summary>
     public class WelfareManage : RegisterBase
     {
         public WelfareManage()
             : base("Register_Welfare")
         {
+        }
+
+        /// <summary>
+        /// 删除福利，id 可为逗号分隔的多个编号
+        /// </summary>
+        public ReturnCode deleteWelfare(string id)
+        {
+            return Delete(id);
         }
     }
 }

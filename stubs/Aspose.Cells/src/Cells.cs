@@ -6,7 +6,7 @@ using System.Text.RegularExpressions;
 
 namespace Aspose.Cells
 {
-    public class Cell
+    public partial class Cell
     {
         private Style style;
 
@@ -54,7 +54,7 @@ namespace Aspose.Cells
         public bool ExportAsString { get; set; }
     }
 
-    public class Cells
+    public partial class Cells
     {
         private readonly SortedDictionary<long, Cell> cells = new SortedDictionary<long, Cell>();
         private readonly List<int[]> merged = new List<int[]>();

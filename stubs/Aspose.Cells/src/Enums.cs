@@ -13,7 +13,8 @@ namespace Aspose.Cells
     public enum BackgroundType
     {
         None = 0,
-        Solid = 1
+        Solid = 1,
+        HorizontalStripe = 2
     }
 
     /// <summary>Horizontal text alignment.</summary>

@@ -16,7 +16,7 @@ namespace Aspose.Cells
         }
     }
 
-    public class Style
+    public partial class Style
     {
         public Style()
         {
@@ -34,6 +34,7 @@ namespace Aspose.Cells
         {
             Style copy = (Style)MemberwiseClone();
             copy.Font = Font.Clone();
+            CloneMore(copy);
             return copy;
         }
     }

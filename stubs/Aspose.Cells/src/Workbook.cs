@@ -10,7 +10,7 @@ using NPOI.XSSF.UserModel;
 
 namespace Aspose.Cells
 {
-    public class Worksheet
+    public partial class Worksheet
     {
         internal Worksheet(string name)
         {
@@ -56,15 +56,19 @@ namespace Aspose.Cells
         }
 
         /// <summary>Adds a sheet and returns its index.</summary>
+        /// <summary>Adds a sheet; returns its index.</summary>
         public int Add()
         {
-            return Add("Sheet" + (sheets.Count + 1));
+            Add("Sheet" + (sheets.Count + 1));
+            return sheets.Count - 1;
         }
 
-        public int Add(string name)
+        /// <summary>Adds a sheet of the given name and returns it.</summary>
+        public Worksheet Add(string name)
         {
-            sheets.Add(new Worksheet(name));
-            return sheets.Count - 1;
+            Worksheet sheet = new Worksheet(name);
+            sheets.Add(sheet);
+            return sheet;
         }
 
         public IEnumerator<Worksheet> GetEnumerator()
@@ -78,7 +82,7 @@ namespace Aspose.Cells
         }
     }
 
-    public class Workbook
+    public partial class Workbook
     {
         /// <summary>A new workbook with one empty sheet.</summary>
         public Workbook()
@@ -102,6 +106,11 @@ namespace Aspose.Cells
 
         private Workbook(Stream stream, bool close)
         {
+            Load(stream, close);
+        }
+
+        private void Load(Stream stream, bool close)
+        {
             Worksheets = new WorksheetCollection();
             Styles = new StyleCollection();
             try
@@ -111,7 +120,7 @@ namespace Aspose.Cells
                 for (int s = 0; s < book.NumberOfSheets; s++)
                 {
                     ISheet sheet = book.GetSheetAt(s);
-                    Worksheet worksheet = Worksheets[Worksheets.Add(sheet.SheetName)];
+                    Worksheet worksheet = Worksheets.Add(sheet.SheetName);
                     for (int r = sheet.FirstRowNum; r <= sheet.LastRowNum; r++)
                     {
                         IRow row = sheet.GetRow(r);
@@ -155,6 +164,7 @@ namespace Aspose.Cells
                     if (cell.CurrentStyle != null)
                         target.CellStyle = CellStyle(book, cell.CurrentStyle);
                 }
+                ApplyLayout(book, sheet, worksheet);
                 foreach (int[] area in worksheet.Cells.MergedAreas)
                     sheet.AddMergedRegion(new CellRangeAddress(area[0], area[0] + area[2] - 1, area[1], area[1] + area[3] - 1));
                 if (worksheet.AutoFitColumnsOnSave)
@@ -214,9 +224,9 @@ namespace Aspose.Cells
             }
             if (style.IsJustifyDistributed && style.HorizontalAlignment == TextAlignmentType.General)
                 cellStyle.Alignment = HorizontalAlignment.Distributed;
-            if (style.Pattern == BackgroundType.Solid)
+            if (style.Pattern == BackgroundType.Solid || style.Pattern == BackgroundType.HorizontalStripe)
             {
-                cellStyle.FillPattern = FillPattern.SolidForeground;
+                cellStyle.FillPattern = style.Pattern == BackgroundType.Solid ? FillPattern.SolidForeground : FillPattern.ThickHorizontalBands;
                 cellStyle.FillForegroundColor = ColorIndex(style.ForegroundColor);
             }
             IFont font = book.CreateFont();
@@ -225,6 +235,7 @@ namespace Aspose.Cells
             if (!style.Font.Color.IsEmpty) font.Color = ColorIndex(style.Font.Color);
             font.IsBold = style.Font.IsBold;
             cellStyle.SetFont(font);
+            ApplyStyle(cellStyle, style);
             return cellStyle;
         }
 

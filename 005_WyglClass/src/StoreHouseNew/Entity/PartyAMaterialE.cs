@@ -18,7 +18,7 @@ namespace WyglClass.StoreHouseNew.Entity
         public string Model { get; set; }
         public string ColorNo { get; set; }
         public string Unit { get; set; }
-        public string Price { get; set; }
+        public decimal Price { get; set; }
         public string UnitConvertRate { get; set; }
         public string SupplierCode { get; set; }
         public string Supplier { get; set; }

@@ -18,10 +18,10 @@ namespace WebRoot.CrmManagement.ServiceManagement
         protected void Page_Load(object sender, EventArgs e)
         {
 
-            Authorization auth;
+            BelleRia.Base.Authorization auth;
             if (!IsPostBack)
             {
-                auth = new Authorization("602060");
+                auth = new BelleRia.Base.Authorization("602060");
             }
 
             string type = "";

@@ -12,6 +12,7 @@ using Aspose.Cells;
 using BelleRia.Base;
 using System.IO;
 using BelleRia.Tools;
+using BelleRia;
 using BelleRia.Ado;
 using ExamManagerLib;
 

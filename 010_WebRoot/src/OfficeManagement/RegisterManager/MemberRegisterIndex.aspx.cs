@@ -15,7 +15,6 @@ using BelleRia.Ado;
 using System.Web.Configuration;
 using RegisterManager.Training;
 using RegisterManagerLib;
-using BelleRia.Communication;
 
 namespace WebRoot.OfficeManagement.RegisterManager
 {

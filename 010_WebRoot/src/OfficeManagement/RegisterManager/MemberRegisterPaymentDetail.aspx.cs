@@ -10,7 +10,6 @@ using System.Web.UI.WebControls.WebParts;
 using BelleRia;
 using RegisterManagerLib;
 using BelleRia.Base;
-using Exceed.Web.UI.HttpControls;
 using System.Text;
 using Microsoft.JScript;
 

@@ -6,7 +6,6 @@ using BelleRia.Base;
 using System.Data;
 using RegisterManagerLib;
 using System.Text;
-using Exceed.Web.UI.HttpControls;
 using System.Web.UI.WebControls;
 using Microsoft.JScript;
 

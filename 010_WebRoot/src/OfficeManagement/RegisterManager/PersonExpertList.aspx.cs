@@ -1,9 +1,7 @@
 using System;
 using System.Linq;
 using System.Text;
-using BelleRia.Authority;
 using BelleRia.Base;
-using BelleRia.DataAccess;
 using BelleRia.Ado;
 using RegisterManagerLib;
 using System.Data;

@@ -18,9 +18,9 @@ namespace WebRoot.OfficeManagement.StarRating
         protected HtmlForm form1;
         protected HtmlInputButton btnSave;
         protected DataTable CityInfo = null;
-        private RegisterManager.CompanyMember.CompanyMember bllMember = new RegisterManager.CompanyMember.CompanyMember();
+        private global::RegisterManager.CompanyMember.CompanyMember bllMember = new global::RegisterManager.CompanyMember.CompanyMember();
         protected string CityAuditInfo = "[]";
-        private RegisterManager.Activity.WebResourceStarRating bllStarRating = new RegisterManager.Activity.WebResourceStarRating("Register_WebResourceActivity_StarRating_NonResidential");
+        private global::RegisterManager.Activity.WebResourceStarRating bllStarRating = new global::RegisterManager.Activity.WebResourceStarRating("Register_WebResourceActivity_StarRating_NonResidential");
 
         protected void Page_Load(object sender, EventArgs e)
         {

@@ -19,8 +19,8 @@ namespace WebRoot.OfficeManagement.StarRating
         protected HtmlInputButton btnSearch;
         protected HtmlInputButton btnAdd;
         protected HtmlInputButton btnDelete;
-        private RegisterManager.CompanyMember.CompanyMember bllMember = new RegisterManager.CompanyMember.CompanyMember();
-        private RegisterManager.Activity.WebResourceStarRating bllStarRating = new RegisterManager.Activity.WebResourceStarRating("Register_WebResourceActivity_StarRating_NonResidential");
+        private global::RegisterManager.CompanyMember.CompanyMember bllMember = new global::RegisterManager.CompanyMember.CompanyMember();
+        private global::RegisterManager.Activity.WebResourceStarRating bllStarRating = new global::RegisterManager.Activity.WebResourceStarRating("Register_WebResourceActivity_StarRating_NonResidential");
         protected DataTable CityInfo = null;
 
         protected void Page_Load(object sender, EventArgs e)

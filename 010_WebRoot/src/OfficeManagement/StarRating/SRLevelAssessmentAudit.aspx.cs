@@ -8,7 +8,6 @@ using System.Web.UI;
 using System.Web.UI.WebControls;
 using System.Data;
 using global::RegisterManager.Activity;
-using global::RegisterManager.RegisterV1;
 using BelleRia.Tools;
 using BelleRia.Base;
 using BelleRia.Ado;

@@ -28,7 +28,7 @@ namespace WebRoot.OfficeManagement.StarRating
         /// <summary>
         /// 星级备案（非住宅）审核类
         /// </summary>
-        private RegisterManager.Activity.WebResourceStarRating bllStarRating = new RegisterManager.Activity.WebResourceStarRating("Register_WebResourceActivity_StarRating_NonResidential");
+        private global::RegisterManager.Activity.WebResourceStarRating bllStarRating = new global::RegisterManager.Activity.WebResourceStarRating("Register_WebResourceActivity_StarRating_NonResidential");
 
         protected string ID = "";
        

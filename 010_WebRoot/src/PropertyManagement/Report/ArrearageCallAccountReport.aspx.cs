@@ -9,7 +9,6 @@ using System.Web.UI.WebControls.WebParts;
 using System.Data.SqlClient;
 using System.Web.UI.HtmlControls;
 using WebRoot.ExtendControl;
-using DevExpress.Web.ASPxEditors;
 using BelleRia;
 using BelleRia.Tools;
 using BelleRia.Base;

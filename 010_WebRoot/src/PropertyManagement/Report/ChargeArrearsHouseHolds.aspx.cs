@@ -14,10 +14,7 @@ using Microsoft.JScript;
 using WebRoot.ExtendControl;
 using WebRoot.PropertyManagement.charge.Report;
 using WebRoot.SystemManagement.Report;
-using DevExpress.Web.ASPxEditors;
-using BelleRia.QueryInterface;
 using AjaxPro;
-using DevExpress.Web.ASPxPivotGrid;
 using System.Data.SqlClient;
 using DevExpress.XtraPrinting;
 

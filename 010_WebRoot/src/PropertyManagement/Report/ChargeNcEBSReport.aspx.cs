@@ -43,10 +43,10 @@ namespace WebRoot.PropertyManagement.Report
             DataTable dt = new DataTable();
             ReturnCode rc = new ReturnCode();
 
-            // The report procedure runs against every database returned by GetDBAccessAllELRALOR
+            // The report procedure runs against every database returned by GetDBAccessAll
             // except the one whose decrypted connection string equals this application's own, and
             // each run is given the same table dt.
-            DBAccess[] val = new DBAccessPageUrl().GetDBAccessAllELRALOR();
+            DBAccess[] val = new DBAccessPageUrl().GetDBAccessAll();
             string Connection = string.Empty;
             string DefaultConn = PublicFuction.Decrypt(System.Configuration.ConfigurationSettings.AppSettings["ConnectionString"].ToString());
             foreach (DBAccess item in val)

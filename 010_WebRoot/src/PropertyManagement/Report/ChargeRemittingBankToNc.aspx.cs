@@ -130,7 +130,7 @@ namespace WebRoot.PropertyManagement.Report
             }
             strSql = string.Format(strSql, inList);
             BelleRia.Base.DBAccessPageUrl dbacce = new BelleRia.Base.DBAccessPageUrl();
-            BelleRia.Base.DBAccess[] dbaccessList = dbacce.GetDBAccessAllELRALOR();
+            BelleRia.Base.DBAccess[] dbaccessList = dbacce.GetDBAccessAll();
             string Connection = string.Empty;
             string DefaultConn = BelleRia.Base.PublicFuction.Decrypt(System.Configuration.ConfigurationSettings.AppSettings["ConnectionString"].ToString());
             // The same statement and parameters run on every database except the default one.

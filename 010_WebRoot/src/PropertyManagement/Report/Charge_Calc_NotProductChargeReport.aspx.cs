@@ -11,7 +11,6 @@ using System.Collections.Generic;
 using BelleRia;
 using BelleRia.Ado;
 using BelleRia.Tools;
-using NewSee;
 
 namespace WebRoot.PropertyManagement.Report
 {

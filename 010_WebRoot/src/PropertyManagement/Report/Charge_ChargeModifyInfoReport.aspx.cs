@@ -1,14 +1,12 @@
 using System;
 using System.Data;
 using BelleRia.Base;
-using WyglClass.Report;
 using BelleRia.Ado;
 using BelleRia.Tools;
 using System.Web.UI;
 using BelleRia;
 using System.Collections.Generic;
 using System.Data.SqlClient;
-using BelleRia.HtmlTools;
 
 namespace WebRoot.PropertyManagement.Report
 {

@@ -1,8 +1,6 @@
 using System;
 using System.Data;
 using BelleRia.Base;
-using WyglClass.Community;
-using WyglClass.Project;
 using WyglClass.House;
 using Microsoft.JScript;
 using Microsoft.CSharp;

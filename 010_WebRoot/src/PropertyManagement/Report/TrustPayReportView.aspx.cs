@@ -120,9 +120,9 @@ namespace WebRoot.PropertyManagement.Report
  WHERE  hi.ResKind = 1  AND ISNULL(hi.IsDelete,0) = 0";
                 sql = string.Format(sql, ToSqlInList(DepartmentIDs));
 
-                // The database list comes from GetDBAccessAllELRALOR. A connection whose decrypted
+                // The database list comes from GetDBAccessAll. A connection whose decrypted
                 // string matches the main ConnectionString is skipped.
-                DBAccess[] lst = new DBAccessPageUrl().GetDBAccessAllELRALOR();
+                DBAccess[] lst = new DBAccessPageUrl().GetDBAccessAll();
                 string uri = string.Empty;
                 string hisconn = PublicFuction.Decrypt(System.Configuration.ConfigurationSettings.AppSettings["ConnectionString"].ToString());
                 SqlConnection conn;

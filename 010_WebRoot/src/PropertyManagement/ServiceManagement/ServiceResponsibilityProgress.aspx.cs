@@ -124,7 +124,7 @@ namespace WebRoot.PropertyManagement.ServiceManagement
         public int InitData(DataTable dt)
         {
             int ret = 0;
-            long typeID = SystemUsers.UserID;
+            long typeID = BelleRia.Ado.SystemUsers.UserID;
             string tableName = "事务定责数据样表";
 
             //获取一个空数据表的结构

@@ -1,5 +1,3 @@
-using BelleRia.Base.Controls;
-using BelleRia.Data.Controls;
 using System;
 using System.Data;
 using System.Web.UI.WebControls;
@@ -20,7 +18,7 @@ namespace WebRoot.OfficeManagement.MeetingRegister.Report
 
         protected void Page_Load(object sender, EventArgs e)
         {
-            AjaxPro.Utility.RegisterTypeForAjax(typeof(MemberRegisterReport));
+            AjaxPro.Utility.RegisterTypeForAjax(typeof(WebRoot.OfficeManagement.RegisterManager.Report.MemberRegisterReport));
             try
             {
                 string Action = BelleRia.Base.PublicFuction.CNullToStr(Request["Action"]);

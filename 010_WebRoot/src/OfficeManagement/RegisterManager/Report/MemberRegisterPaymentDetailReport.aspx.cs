@@ -151,7 +151,7 @@ namespace WebRoot.OfficeManagement.RegisterManager.Report
             }
 
 
-            DataTable dt = new MemberRegisterPayment().Query(Condition);
+            DataTable dt = new RegisterManagerLib.MemberRegisterPayment().Query(Condition);
             if (dt != null && dt.Rows.Count > 0)
                 total = dt.Rows.Count;
             //初始化webGrid.
@@ -222,7 +222,7 @@ namespace WebRoot.OfficeManagement.RegisterManager.Report
         [AjaxPro.AjaxMethod(AjaxPro.HttpSessionStateRequirement.Read)]
         public string Cancel(string Condition)
         {
-            return Microsoft.JScript.GlobalObject.escape(new MemberRegisterPayment().Cancel(Condition));
+            return Microsoft.JScript.GlobalObject.escape(new RegisterManagerLib.MemberRegisterPayment().Cancel(Condition));
         }
     }
 }

@@ -111,10 +111,10 @@ namespace WebRoot.OfficeManagement.RegisterManager.Report
                         Condition += "  and m.ViewDept=" + Session["DepartmentID"];
                     }
 
-                    dt = new MemberRegisterPayment().Query(Condition);
+                    dt = new RegisterManagerLib.MemberRegisterPayment().Query(Condition);
                     if (BasePage.RegType == 0)
                     {
-                        dt = new MemberRegisterPayment().QueryForshenzhen(Condition);
+                        dt = new RegisterManagerLib.MemberRegisterPayment().QueryForshenzhen(Condition);
                         ReportViewerControl1.ReportPath = AdminPath + "OfficeManagement/RegisterManager/Report/MemberRegisterPaymentDetailReport0.rdlc";
                     }
                     else
@@ -133,7 +133,7 @@ namespace WebRoot.OfficeManagement.RegisterManager.Report
                         Condition += "  and m.ViewDept=" + Session["DepartmentID"];
                     }
 
-                    dt = new MemberRegisterPayment().Query(Condition);
+                    dt = new RegisterManagerLib.MemberRegisterPayment().Query(Condition);
                     ReportViewerControl1.ReportPath = AdminPath + "OfficeManagement/RegisterManager/Report/MemberRegisterPaymentSumReport.rdlc";
                     if (dt != null && dt.Rows.Count > 0)
                     {

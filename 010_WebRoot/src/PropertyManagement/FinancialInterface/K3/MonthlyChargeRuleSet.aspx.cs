@@ -32,7 +32,7 @@ namespace WebRoot.PropertyManagement.FinancialInterface.K3
             Utility.RegisterTypeForAjax(typeof(WebRoot.PropertyManagement.charge.Report.ChargeDetail));
 
             //账单滞纳金滞纳上限
-            int UserID = SystemUsers.UserID;
+            long UserID = SystemUsers.UserID;
             SystemMenu menu = new SystemMenu();
             if (menu.IsMenuRightByUserID(UserID, "3035459801"))
             {

@@ -9,7 +9,6 @@ using System.Web.UI.HtmlControls;
 using BelleRia;
 using BelleRia.Tools;
 using BelleRia.Base;
-using System.Web.UI.DataVisualization.Charting;
 using System.CodeDom;
 using System.Drawing.Imaging;
 using Aspose.Cells;

@@ -48,11 +48,11 @@ namespace WebRoot.PropertyManagement.Tenement.Reports
             }
             if (string.IsNullOrEmpty(PrecinctArray))
             {
-                objReturnCode = DataSource.RunProc(strProcName, objPL, objDT);
+                objReturnCode = BelleRia.DataSource.RunProc(strProcName, objPL, objDT);
             }
             else
             {
-                objReturnCode = DataSource.RunProc(strProcName, objPL, ds, PrecinctArray, 0);
+                objReturnCode = BelleRia.DataSource.RunProc(strProcName, objPL, ds, PrecinctArray, 0);
                 if (ds.Tables[0].Rows.Count > 0)
                 {
                     objDT = ds.Tables[0];

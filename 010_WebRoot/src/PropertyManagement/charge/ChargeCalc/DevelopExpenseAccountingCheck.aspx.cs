@@ -9,10 +9,8 @@ using System.Web.UI.WebControls;
 using System.Web.UI.HtmlControls;
 using AjaxPro;
 using BelleRia.Base;
-using BelleRia.Security;
-using BelleRia.UserOper;
 using Microsoft.JScript;
-using BelleRia.DataSource;
+using BelleRia;
 using System.Data.SqlClient;
 
 namespace WebRoot.PropertyManagement.charge.ChargeCalc

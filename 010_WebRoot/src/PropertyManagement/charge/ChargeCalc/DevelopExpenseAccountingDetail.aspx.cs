@@ -9,12 +9,9 @@ using System.Web.UI.HtmlControls;
 using AjaxPro;
 using System.Collections;
 using System.Data.SqlClient;
-using BelleRia.DataSource;
+using BelleRia;
 using BelleRia.Base;
 using Microsoft.JScript;
-using BelleRia.SBO;
-using BelleRia.Security;
-using BelleRia.UserOper;
 using BelleRia.Tools;
 using WebRoot.MemberCS;
 

@@ -9,7 +9,7 @@ using System.Web.UI.HtmlControls;
 using AjaxPro;
 using Microsoft.JScript;
 using BelleRia.Base;
-using BelleRia.DataSource;
+using BelleRia;
 using System.Data.SqlClient;
 using BelleRia.Tools;
 using WebRoot.MemberCS;

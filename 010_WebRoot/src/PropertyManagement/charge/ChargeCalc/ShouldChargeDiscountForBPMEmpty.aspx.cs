@@ -15,7 +15,6 @@ using WyglClass;
 using BelleRia;
 using AjaxPro;
 using BelleRia.Ado;
-using BelleRia.Authority;
 using Microsoft.JScript;
 namespace WebRoot.PropertyManagement.charge.ChargeCalc
 {

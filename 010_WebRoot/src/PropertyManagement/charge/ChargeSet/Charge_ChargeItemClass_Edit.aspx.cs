@@ -7,7 +7,6 @@ using System.Data;
 using WyglClass.Charge;
 using BelleRia;
 using BelleRia.Base;
-using BelleRia.Helper;
 
 namespace WebRoot.PropertyManagement.charge.ChargeSet
 {

@@ -13,7 +13,6 @@ using System.Data.OleDb;
 using BelleRia;
 using BelleRia.Base;
 using ReportManagerLib;
-using OfficeManagement.Examination;
 using RegisterManager.Training;
 using RegisterManagerLib;
 

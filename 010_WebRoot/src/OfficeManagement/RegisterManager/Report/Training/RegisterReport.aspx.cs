@@ -15,7 +15,6 @@ using System.Data.OleDb;
 using BelleRia;
 using BelleRia.Base;
 using ReportManagerLib;
-using OfficeManagement.Examination;
 using RegisterManager.Training;
 using RegisterManagerLib;
 using System.Collections.Specialized;

@@ -1,0 +1,1 @@
+<%@ WebHandler Language="C#" CodeBehind="SetFormDataLog.ashx.cs" Class="WebRoot.BPMSite.Globalization.SetFormDataLog" %>

@@ -1,0 +1,17 @@
+<%@ Page Language="C#" AutoEventWireup="true" CodeBehind="MessageSend_Detail.aspx.cs" Inherits="WebRoot.CrmManagement.MessageGroup.MessageSend_Detail" %>
+<!DOCTYPE html>
+<html>
+<head runat="server">
+    <meta charset="utf-8" />
+    <title></title>
+</head>
+<body>
+    <form id="paramForm" runat="server">
+        <input type="button" id="btnGenerate" runat="server" />
+        <textarea id="txtHouseName" runat="server"></textarea>
+        <input type="hidden" id="hidHouseID" runat="server" />
+        <input type="text" id="txtBeginSendDate" runat="server" />
+        <input type="text" id="txtEndSendDate" runat="server" />
+    </form>
+</body>
+</html>

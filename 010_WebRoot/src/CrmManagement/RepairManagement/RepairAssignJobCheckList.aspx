@@ -1,0 +1,21 @@
+<%@ Page Language="C#" AutoEventWireup="true" CodeBehind="RepairAssignJobCheckList.aspx.cs" Inherits="WebRoot.CrmManagement.RepairManagement.RepairAssignJobCheckList" %>
+<!DOCTYPE html>
+<html>
+<head runat="server">
+    <meta charset="utf-8" />
+    <title></title>
+</head>
+<body>
+    <form id="form1" runat="server">
+        <input type="button" id="btnSearch" runat="server" />
+        <input type="button" id="btnCheck" runat="server" />
+        <input type="button" id="btnCancel" runat="server" />
+        <input type="hidden" id="PrecinctFlag" runat="server" />
+        <asp:TextBox ID="hdnPrecinctNames" runat="server" />
+        <asp:TextBox ID="ResName" runat="server" />
+        <input type="hidden" id="HouseID" runat="server" />
+        <input type="hidden" id="Flag" runat="server" />
+        <input type="text" id="txtQuestionName" runat="server" />
+    </form>
+</body>
+</html>

@@ -1,0 +1,1 @@
+<%@ WebHandler Language="C#" CodeBehind="RepairConstructionTreeXLoad.ashx.cs" Class="WebRoot.CrmManagement.RepairManagement.RepairConstructionTreeXLoad1" %>

@@ -1,0 +1,1 @@
+<%@ WebHandler Language="C#" CodeBehind="RepairQuestionTreeXLoad.ashx.cs" Class="WebRoot.CrmManagement.RepairManagement.RepairQuestionTreeXLoad1" %>

@@ -1,0 +1,18 @@
+<%@ Page Language="C#" AutoEventWireup="true" CodeBehind="SR_ServiceCustomerList.aspx.cs" Inherits="WebRoot.CrmManagement.ServiceManagement.SR_ServiceCustomerList" %>
+<!DOCTYPE html>
+<html>
+<head runat="server">
+    <meta charset="utf-8" />
+    <title></title>
+</head>
+<body>
+    <form id="form1" runat="server">
+        <input type="button" id="btnSearch" runat="server" />
+        <input type="button" id="btnExecl" runat="server" />
+        <input type="text" id="hdnPrecinctNames" runat="server" />
+        <input type="hidden" id="PrecinctFlag" runat="server" />
+        <input type="text" id="txtCustomerRoomName" runat="server" />
+        <input type="hidden" id="hdnCustomerRoomID" runat="server" />
+    </form>
+</body>
+</html>

@@ -1,0 +1,18 @@
+<%@ Page Language="C#" AutoEventWireup="true" CodeBehind="InvoicePushAdd.aspx.cs" Inherits="WebRoot.OfficeManagement.MeetingRegister.InvoicePushAdd" %>
+<!DOCTYPE html>
+<html>
+<head runat="server">
+    <meta charset="utf-8" />
+    <title></title>
+</head>
+<body>
+    <form id="form1" runat="server">
+        <input type="submit" id="btnSave1" runat="server" />
+        <input type="hidden" id="hidKind" runat="server" />
+        <input type="hidden" id="hidTId" runat="server" />
+        <input type="hidden" id="hidId" runat="server" />
+        <input type="hidden" id="hidImageFileID" runat="server" />
+        <asp:FileUpload ID="ImageFile" runat="server" />
+    </form>
+</body>
+</html>

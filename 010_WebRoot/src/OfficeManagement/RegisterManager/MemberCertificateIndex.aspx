@@ -1,0 +1,17 @@
+<%@ Page Language="C#" AutoEventWireup="true" CodeBehind="MemberCertificateIndex.aspx.cs" Inherits="WebRoot.OfficeManagement.RegisterManager.MemberCertificateIndex" %>
+<!DOCTYPE html>
+<html>
+<head runat="server">
+    <meta charset="utf-8" />
+    <title></title>
+</head>
+<body>
+    <form id="form1" runat="server">
+        <input type="button" id="btnAdd" runat="server" />
+        <input type="button" id="btnQuery" runat="server" />
+        <input type="button" id="btnDelete" runat="server" />
+        <input type="button" id="Button1" runat="server" />
+        <asp:Literal ID="litCertType" runat="server" />
+    </form>
+</body>
+</html>

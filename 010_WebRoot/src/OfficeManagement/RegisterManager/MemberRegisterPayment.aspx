@@ -1,0 +1,21 @@
+<%@ Page Language="C#" AutoEventWireup="true" CodeBehind="MemberRegisterPayment.aspx.cs" Inherits="WebRoot.OfficeManagement.RegisterManager.MemberRegisterPayment" %>
+<!DOCTYPE html>
+<html>
+<head runat="server">
+    <meta charset="utf-8" />
+    <title></title>
+</head>
+<body>
+    <form id="Form1" runat="server">
+        <input type="button" id="btnQuery" runat="server" />
+        <input type="button" id="btnClose" runat="server" />
+        <asp:FormView ID="fvMemberC" runat="server" />
+        <asp:PlaceHolder ID="SquareTypeHolder" runat="server" />
+        <input type="text" id="BillNo" runat="server" />
+        <input type="text" id="OccurDate" runat="server" />
+        <input type="text" id="UserName" runat="server" />
+        <input type="text" id="BookBalance" runat="server" />
+        <input type="text" id="Remark" runat="server" />
+    </form>
+</body>
+</html>

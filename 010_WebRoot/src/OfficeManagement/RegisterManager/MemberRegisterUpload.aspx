@@ -1,0 +1,13 @@
+<%@ Page Language="C#" AutoEventWireup="true" CodeBehind="MemberRegisterUpload.aspx.cs" Inherits="WebRoot.OfficeManagement.RegisterManager.MemberRegisterUpload" %>
+<!DOCTYPE html>
+<html>
+<head runat="server">
+    <meta charset="utf-8" />
+    <title></title>
+</head>
+<body>
+    <form id="Form1" runat="server">
+        <asp:PlaceHolder ID="dataHolder" runat="server" />
+    </form>
+</body>
+</html>

@@ -1,0 +1,14 @@
+<%@ Page Language="C#" AutoEventWireup="true" CodeBehind="ExamScoreIndex.aspx.cs" Inherits="WebRoot.OfficeManagement.RegisterManager.Training.ExamScoreIndex" %>
+<%@ Register Src="~/OfficeManagement/RegisterManager/UserControl/CategoryTermStu.ascx" TagPrefix="uc1" TagName="CategoryTermStu" %>
+<!DOCTYPE html>
+<html>
+<head runat="server">
+    <meta charset="utf-8" />
+    <title></title>
+</head>
+<body>
+    <form id="form1" runat="server">
+        <uc1:CategoryTermStu ID="CT1" runat="server" />
+    </form>
+</body>
+</html>

@@ -1,0 +1,16 @@
+<%@ Page Language="C#" AutoEventWireup="true" CodeBehind="StudentListSendMsg.aspx.cs" Inherits="WebRoot.OfficeManagement.RegisterManager.Training.StudentListSendMsg" %>
+<!DOCTYPE html>
+<html>
+<head runat="server">
+    <meta charset="utf-8" />
+    <title></title>
+</head>
+<body>
+    <form id="form1" runat="server">
+        <input type="button" id="btnSave" runat="server" />
+        <asp:Label ID="lblMemberName" runat="server" />
+        <textarea id="txtPhones" runat="server"></textarea>
+        <textarea id="txtMsg" runat="server"></textarea>
+    </form>
+</body>
+</html>

@@ -1,0 +1,1 @@
+<%@ Control Language="C#" AutoEventWireup="true" CodeBehind="CategoryTermSelStuSel.ascx.cs" Inherits="WebRoot.OfficeManagement.RegisterManager.UserControl.CategoryTermSelStuSel" %>

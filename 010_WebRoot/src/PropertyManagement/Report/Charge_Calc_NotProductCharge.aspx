@@ -1,0 +1,21 @@
+<%@ Page Language="C#" AutoEventWireup="true" CodeBehind="Charge_Calc_NotProductCharge.aspx.cs" Inherits="WebRoot.PropertyManagement.Report.Charge_Calc_NotProductCharge" %>
+<%@ Register TagPrefix="cc1" Namespace="Newsee.Web.Control" Assembly="Newsee.Web.Control" %>
+<!DOCTYPE html>
+<html>
+<head runat="server">
+    <meta charset="utf-8" />
+    <title></title>
+</head>
+<body>
+    <form id="paramForm" runat="server">
+        <cc1:NewseeComboBox ID="Precincts" runat="server" />
+        <input type="text" id="ShouldBeginDate" runat="server" />
+        <input type="text" id="ShouldEndDate" runat="server" />
+        <cc1:NewseeComboBox ID="HouseKind" runat="server" />
+        <input type="text" id="BeginDate" runat="server" />
+        <input type="text" id="EndDate" runat="server" />
+        <cc1:NewseeComboBox ID="HouseType" runat="server" />
+        <select id="IsVirsual" runat="server"></select>
+    </form>
+</body>
+</html>

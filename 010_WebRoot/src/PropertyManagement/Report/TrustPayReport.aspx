@@ -1,0 +1,14 @@
+<%@ Page Language="C#" AutoEventWireup="true" CodeBehind="TrustPayReport.aspx.cs" Inherits="WebRoot.PropertyManagement.Report.TrustPayReport" %>
+<!DOCTYPE html>
+<html>
+<head runat="server">
+    <meta charset="utf-8" />
+    <title></title>
+</head>
+<body>
+    <form id="paramForm" runat="server">
+        <input type="text" id="txtDepartMentName" runat="server" />
+        <input type="hidden" id="sDepartMentID" runat="server" />
+    </form>
+</body>
+</html>

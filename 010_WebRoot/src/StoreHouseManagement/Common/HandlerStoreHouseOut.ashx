@@ -1,0 +1,1 @@
+<%@ WebHandler Language="C#" CodeBehind="HandlerStoreHouseOut.ashx.cs" Class="WebRoot.StoreHouseManagement.Common.SaveOutStoreHouseBill" %>

@@ -1,0 +1,36 @@
+<%@ Page Language="C#" AutoEventWireup="true" CodeBehind="CrossGroupMoveStoreHouseList.aspx.cs" Inherits="WebRoot.StoreHouseManagement.CrossGroupMoveStoreHouseList" %>
+<!DOCTYPE html>
+<html>
+<head runat="server">
+    <meta charset="utf-8" />
+    <title></title>
+</head>
+<body>
+    <form id="Form1" runat="server">
+        <input type="button" id="btnAdd" runat="server" />
+        <input type="button" id="btnDel" runat="server" />
+        <input type="button" id="btnExcelBillOut" runat="server" />
+        <input type="button" id="btnExcelOut" runat="server" />
+        <div id="Excel" runat="server"></div>
+        <asp:Label ID="lbl_BillNo" runat="server" />
+        <asp:Label ID="lbl_DepartmentID" runat="server" />
+        <input type="text" id="CompanyName" runat="server" />
+        <input type="hidden" id="hidCompanyId" runat="server" />
+        <asp:Label ID="lbl_House" runat="server" />
+        <input type="text" id="PrecinctName" runat="server" />
+        <input type="hidden" id="hidHouseId" runat="server" />
+        <asp:Label ID="Label2" runat="server" />
+        <asp:Label ID="lbl_CheckStatus" runat="server" />
+        <asp:Label ID="Label8" runat="server" />
+        <asp:Label ID="Label1" runat="server" />
+        <asp:Label ID="lbl_ApplyBuyDate" runat="server" />
+        <asp:Label ID="Label5" runat="server" />
+        <asp:Label ID="Label6" runat="server" />
+        <asp:Label ID="Label7" runat="server" />
+        <asp:Label ID="Label9" runat="server" />
+        <asp:Label ID="Label10" runat="server" />
+        <input type="text" id="ApplyUserName" runat="server" />
+        <input type="hidden" id="ApplyUserID" runat="server" />
+    </form>
+</body>
+</html>

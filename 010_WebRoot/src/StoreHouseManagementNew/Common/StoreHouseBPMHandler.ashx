@@ -1,0 +1,1 @@
+<%@ WebHandler Language="C#" CodeBehind="StoreHouseBPMHandler.ashx.cs" Class="WebRoot.StoreHouseManagementNew.Common.StoreHouseBPMHandler" %>

@@ -1,0 +1,1 @@
+<%@ WebHandler Language="C#" CodeBehind="StoreHouseLanLingBPMHandler.ashx.cs" Class="WebRoot.StoreHouseManagementNew.Common.StoreHouseLanLingBPMHandler" %>

@@ -1,0 +1,28 @@
+<%@ Page Language="C#" AutoEventWireup="true" CodeBehind="ContractMaterialList.aspx.cs" Inherits="WebRoot.StoreHouseManagementNew.ContractMaterialList" %>
+<!DOCTYPE html>
+<html>
+<head id="Head1" runat="server">
+    <meta charset="utf-8" />
+    <title></title>
+</head>
+<body>
+    <form id="Form1" runat="server">
+        <input type="button" id="btnAdd" runat="server" />
+        <input type="button" id="btnDel" runat="server" />
+        <input type="button" id="btnExcelOut" runat="server" />
+        <div id="Excel" runat="server"></div>
+        <asp:Label ID="lbl_ContractCode" runat="server" />
+        <asp:Label ID="Label2" runat="server" />
+        <asp:Label ID="Label4" runat="server" />
+        <asp:Label ID="Label3" runat="server" />
+        <asp:Label ID="Label8" runat="server" />
+        <asp:Label ID="Label1" runat="server" />
+        <asp:Label ID="lbl_DepartmentID" runat="server" />
+        <input type="text" id="DepartmentName" runat="server" />
+        <input type="hidden" id="hidDepartmentID" runat="server" />
+        <asp:Label ID="lbl_House" runat="server" />
+        <input type="text" id="PrecinctName" runat="server" />
+        <input type="hidden" id="hidHouseId" runat="server" />
+    </form>
+</body>
+</html>
