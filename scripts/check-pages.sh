@@ -1,8 +1,10 @@
 #!/bin/bash
 # Issue 9 check: with the site started (010_WebRoot/start.sh), signs in through Login.aspx (curl, cookie jar),
 # GETs every .aspx / .ashx under 010_WebRoot/src and classifies each answer:
-#   OK           the page was built by ASP.NET and answered (2xx/3xx, or a handler's own answer)
-#   DB           the database's error (the SQL Server stand-in's SqlException text), e.g. a procedure not written yet
+#   OK           the page was built by ASP.NET and answered (2xx/3xx, or a handler's own answer); a page that
+#                refuses the user for want of a menu right (BelleRia.Base.Authorization) is OK too, counted apart
+#   DB           the database's error (the SQL Server stand-in's SqlException text, also when the page shows it
+#                as its message), e.g. a stored procedure not written yet
 #   PARSE        a parser or compile error of the page (markup, directive, control attributes)
 #   MISSING      a missing control (e.g. a ControlToValidate that names nothing) or a missing type
 #                (Inherits/Class/Register that names no type, unknown server tag)
@@ -56,7 +58,7 @@ classify() {
     res="$(curl -s -b "$jar" -o "$f" -m "$CHECK_TIMEOUT" -w '%{http_code} %{redirect_url}' "$BASE/$path")" || res="000 "
     code="${res%% *}"; redir="${res#* }"
     local text first
-    text="$(tr -d '\r' < "$f" 2>/dev/null | sed 's/<[^>]*>/ /g' | tr -s ' \t' ' ')"
+    text="$(tr -d '\r\000' < "$f" 2>/dev/null | sed 's/<[^>]*>/ /g' | tr -s ' \t' ' ')"
     # the first line of the error page that names the exception
     first="$(printf '%s\n' "$text" | grep -m1 -oE '(System|Mono|Npgsql)[A-Za-z.]*(Exception|Error)[^<]{0,200}' | head -1)"
     if [ "$code" = "000" ]; then
@@ -77,12 +79,21 @@ classify() {
         printf 'MISSING\t%s\t%s\n' "$path" "$(printf '%s\n' "$text" | grep -m1 -oiE '(Unable to find control id|Could not load type|TypeLoadException|Unknown server tag)[^<]{0,200}')"
         return
     fi
-    if printf '%s' "$text" | grep -qE 'SqlException'; then
-        printf 'DB\t%s\t%s\n' "$path" "$(printf '%s\n' "$text" | grep -m1 -oE 'SqlException[^<]{0,200}')"
+    # the stand-in's SqlException text (also when the page shows it as its message)
+    local dbre='SqlException[^<]{0,200}|Could not find stored procedure [^<]{0,120}|(relation|column|function|procedure) "[^"]*" does not exist[^<]{0,80}|syntax error at or near [^<]{0,80}'
+    if printf '%s' "$text" | grep -qE "$dbre"; then
+        printf 'DB\t%s\t%s\n' "$path" "$(printf '%s\n' "$text" | grep -m1 -oE "$dbre" | head -1)"
         return
     fi
     if [ "${code:0:1}" = 5 ] || printf '%s' "$text" | grep -qE "Server Error in '/' Application"; then
-        printf 'OTHER\t%s\t%s\n' "$path" "HTTP $code ${first:-}"
+        # where it was thrown (file:line, when the site runs with MONO_ENV_OPTIONS=--debug)
+        local at
+        at="$(printf '%s\n' "$text" | grep -m1 -oE ' in /[^ ]+\.cs:[0-9]+' | head -1 | sed -E 's#^ in .*/([0-9]{3}_[^/]+/)#\1#; s#^ in #at #')"
+        printf 'OTHER\t%s\t%s\n' "$path" "HTTP $code ${first:-}${at:+ at $at}"
+        return
+    fi
+    if printf '%s' "$text" | grep -q '您没有访问该页面的权限'; then
+        printf 'OK\t%s\tHTTP %s, refused: the user has no right to the menu (BelleRia.Base.Authorization)\n' "$path" "$code"
         return
     fi
     printf 'OK\t%s\tHTTP %s\n' "$path" "$code"
@@ -116,6 +127,7 @@ echo "---- summary ($(wc -l < "$OUT/urls.txt") URLs, $BASE)"
 for c in OK DB PARSE MISSING OTHER; do
     printf '%-8s %d\n' "$c" "$(grep -c "^$c	" "$OUT/results.tsv")"
 done
+printf '(OK refused for want of a menu right: %d)\n' "$(grep -c '^OK	.*refused:' "$OUT/results.tsv")"
 bad=$(grep -cE '^(PARSE|MISSING)	' "$OUT/results.tsv")
 [ "$KEEP" = 0 ] && rm -rf "$OUT" || echo "answers kept in $OUT"
 [ "$bad" -eq 0 ]

@@ -75,5 +75,24 @@ namespace RegisterManagerLib
             DataSource.RunProc("Register_Meeting_MemberRegisterPrint", p, ds);
             return ds;
         }
+
+        /// <summary>
+        /// 会议报名学员及其签到信息（A 学员 Register_Meeting_TrainingClassStudent、B 会员、C 报名培训班、D 报名、E 职务、f 会议培训班、w 会议资源）
+        /// </summary>
+        public DataTable GetRegister(string Condition)
+        {
+            string sql = "Select A.*,B.MemberName,B.Mobile,E.ParamValueName As JobTitleName,D.RegisterID,f.ID As TrainingClassID,w.ID As ResourceID \n"
+                       + "From Register_Meeting_TrainingClassStudent A WITH(NOLOCK) \n"
+                       + "Left Join Register_Member B WITH(NOLOCK) On B.ID=A.MemberID \n"
+                       + "Left Join Register_Meeting_MemberRegisterTrainingClass C WITH(NOLOCK) On C.ID=A.MemberRegisterTrainingClassID \n"
+                       + "Left Join Register_Meeting_MemberRegister D WITH(NOLOCK) On D.ID=C.MemberRegisterID \n"
+                       + "Left Join System_ParamValue E WITH(NOLOCK) On E.ParamValueID=B.JobTitle And E.ParamTypeID=10400501 \n"
+                       + "Left Join Register_Meeting_TrainingClass f WITH(NOLOCK) On f.ID=C.TrainingClassID \n"
+                       + "Left Join WEB_Resource w WITH(NOLOCK) On w.ID=f.ResourceID \n"
+                       + "Where 1=1 " + Condition;
+            DataTable dt = new DataTable();
+            DataSource.Query(sql, null, dt);
+            return dt;
+        }
     }
 }

@@ -93,3 +93,27 @@ namespace WebRoot.OfficeManagement
         public T2 Item2 { get; set; }
     }
 }
+
+namespace WebRoot.OfficeManagement
+{
+    /// <summary>
+    /// 页面以 JSON 回写的处理结果：代码及说明
+    /// </summary>
+    [Serializable]
+    public class GlobalMessage<T1, T2>
+    {
+        public GlobalMessage(T1 item1, T2 item2) { Item1 = item1; Item2 = item2; }
+        public T1 Item1 { get; set; }
+        public T2 Item2 { get; set; }
+    }
+
+    /// <summary>
+    /// 页面以 JSON 回写的一个值
+    /// </summary>
+    [Serializable]
+    public class GlobalType<T1>
+    {
+        public GlobalType(T1 item1) { Item1 = item1; }
+        public T1 Item1 { get; set; }
+    }
+}

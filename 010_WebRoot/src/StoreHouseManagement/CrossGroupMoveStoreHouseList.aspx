@@ -1,7 +1,7 @@
 <%@ Page Language="C#" AutoEventWireup="true" CodeBehind="CrossGroupMoveStoreHouseList.aspx.cs" Inherits="WebRoot.StoreHouseManagement.CrossGroupMoveStoreHouseList" %>
 <!DOCTYPE html>
 <html>
-<head runat="server">
+<head id="Head1" runat="server">
     <meta charset="utf-8" />
     <title></title>
 </head>

@@ -135,13 +135,87 @@ namespace RegisterManager.Activity
             totalCount = ds.Tables.Count > 1 && ds.Tables[1].Rows.Count > 0 ? PublicFuction.CNullToInt(ds.Tables[1].Rows[0][0]) : 0;
             return ds.Tables.Count > 0 ? ds.Tables[0] : new DataTable();
         }
-    
+
         /// <summary>
         /// 预填报审核通过
         /// </summary>
         public ReturnCode PrePass(string id, string userID)
         {
             return Audit("Register_CreditInfoPre_Pass", id, userID, "");
+        }
+
+        /// <summary>
+        /// 填报审核通过：form 为页面提交的各项审核结果（交给存储过程 Register_CreditInfoProject_Pass 的 @FormData，键=值&amp;…）
+        /// </summary>
+        public ReturnCode ActityPass(System.Collections.Specialized.NameValueCollection form, string id, string userID)
+        {
+            System.Text.StringBuilder data = new System.Text.StringBuilder();
+            if (form != null)
+            {
+                foreach (string key in form.AllKeys)
+                {
+                    if (string.IsNullOrEmpty(key) || key.StartsWith("__"))
+                    {
+                        continue;
+                    }
+                    data.Append(data.Length > 0 ? "&" : "").Append(System.Web.HttpUtility.UrlEncode(key)).Append("=").Append(System.Web.HttpUtility.UrlEncode(form[key]));
+                }
+            }
+            ParameterList p = new ParameterList();
+            p.addParameter("@ID", SqlDbType.BigInt, 0, PublicFuction.CNullToInt64(id));
+            p.addParameter("@UserID", SqlDbType.BigInt, 0, PublicFuction.CNullToInt64(userID));
+            p.addParameter("@Remark", SqlDbType.NVarChar, 0, "");
+            p.addParameter("@FormData", SqlDbType.NVarChar, 0, data.ToString());
+            return DataSource.RunProc("Register_CreditInfoProject_Pass", p);
+        }
+
+        /// <summary>
+        /// 会员的预填报
+        /// </summary>
+        public DataTable GetCreditInfoPreByMemberId(string memberID)
+        {
+            return ByKey("Register_CreditInfoPre", "MemberID", memberID);
+        }
+
+        /// <summary>
+        /// 按ID取填报信息
+        /// </summary>
+        public DataTable GetCreditInfoReportingInfoById(string id)
+        {
+            return ByKey("Register_CreditInfoProject", "ID", id);
+        }
+
+        /// <summary>
+        /// 填报的从业经历
+        /// </summary>
+        public DataTable GetCreditInfoWorkByMainId(string mainID)
+        {
+            return ByKey("Register_CreditInfoWork", "MainID", mainID);
+        }
+
+        /// <summary>
+        /// 填报的获奖情况
+        /// </summary>
+        public DataTable GetCreditInfoAwardByMainId(string mainID)
+        {
+            return ByKey("Register_CreditInfoAward", "MainID", mainID);
+        }
+
+        /// <summary>
+        /// 填报的不良信用记录
+        /// </summary>
+        public DataTable GetBadCreditByMainId(string mainID)
+        {
+            return ByKey("Register_CreditInfoBad", "MainID", mainID);
+        }
+
+        private static DataTable ByKey(string table, string keyField, string value)
+        {
+            ParameterList p = new ParameterList();
+            p.addParameter("@Key", SqlDbType.BigInt, 0, PublicFuction.CNullToInt64(value));
+            DataTable dt = new DataTable();
+            DataSource.Query("Select A.* From " + table + " A WITH(NOLOCK) Where A." + keyField + "=@Key Order By A.ID", p, dt);
+            return dt;
         }
     }
 }

@@ -9,7 +9,7 @@ using RegisterManagerLib;
 namespace RegisterManager.Activity
 {
     /// <summary>
-    /// (Register_WebResourceActivity)
+    /// 活动申报（表 Register_WebResourceActivity）
     /// </summary>
     public class WebResourceActivity : RegisterBase
     {

@@ -9,6 +9,13 @@ namespace RegisterManager.Activity
     [Serializable]
     public class WebResourcePractitionersInfoEntity : NSEntityBase
     {
+        public long ResourceID { get; set; }
+        public long TypeId { get; set; }
+        public string ResourceTitle { get; set; }
+        public string MemberName { get; set; }
+        public byte status { get; set; }
+        public DateTime? CreateDate { get; set; }
+
         /// <summary>
         /// 申报状态
         /// </summary>

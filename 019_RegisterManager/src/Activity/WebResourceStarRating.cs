@@ -90,5 +90,73 @@ namespace RegisterManager.Activity
         {
             return new ActivityBase("Register_StarRating_CityAudit").Delete(ids);
         }
+
+        /// <summary>
+        /// 审核申报（status 为新的状态，remark 为审核意见）
+        /// </summary>
+        public ReturnCode Audit(string id, int status, string remark, string userID)
+        {
+            ParameterList p = new ParameterList();
+            p.addParameter("@ID", SqlDbType.BigInt, 0, PublicFuction.CNullToInt64(id));
+            p.addParameter("@Status", SqlDbType.Int, 0, status);
+            p.addParameter("@AuditRemark", SqlDbType.NVarChar, 0, remark ?? "");
+            p.addParameter("@CheckerUserID", SqlDbType.BigInt, 0, PublicFuction.CNullToInt64(userID));
+            return DataSource.Execute("Update " + TableName + " Set Status=@Status,AuditRemark=@AuditRemark,CheckerUserID=@CheckerUserID,CheckerDate=getdate() Where ID=@ID", p);
+        }
+
+        /// <summary>
+        /// 按申报ID取申报信息（本表）
+        /// </summary>
+        public DataTable GetInfoByResourceActivityIDNew(string id)
+        {
+            return Get(PublicFuction.CNullToInt64(id));
+        }
+
+        /// <summary>
+        /// 按申报ID及类别取申报信息（本表，类别 TypeID）
+        /// </summary>
+        public DataTable GetInfoByTypeID(string id, string typeID)
+        {
+            ParameterList p = new ParameterList();
+            p.addParameter("@ID", SqlDbType.BigInt, 0, PublicFuction.CNullToInt64(id));
+            p.addParameter("@TypeID", SqlDbType.NVarChar, 0, typeID ?? "");
+            DataTable dt = new DataTable();
+            DataSource.Query("Select A.* From " + TableName + " A WITH(NOLOCK) Where A.ID=@ID And A.TypeID=@TypeID", p, dt);
+            return dt;
+        }
+
+        /// <summary>
+        /// 等级评定申报的荣誉（kind 1 项目荣誉、2 企业荣誉）
+        /// </summary>
+        public DataTable GetStarRating_HonorByLevelAssessmentID(string levelAssessmentID, int kind)
+        {
+            return Honor("Register_StarRating_Honor", "LevelAssessmentID", levelAssessmentID, kind);
+        }
+
+        /// <summary>
+        /// 住宅项目申报的荣誉（kind 1 项目荣誉、2 企业荣誉）
+        /// </summary>
+        public DataTable GetStarRating_ResidentialHonorByResidentialID(string residentialID, int kind)
+        {
+            return Honor("Register_StarRating_ResidentialHonor", "ResidentialID", residentialID, kind);
+        }
+
+        /// <summary>
+        /// 非住宅项目申报的荣誉（kind 1 项目荣誉、2 企业荣誉）
+        /// </summary>
+        public DataTable GetStarRating_NonResidentialHonorByResidentialID(string residentialID, int kind)
+        {
+            return Honor("Register_StarRating_NonResidentialHonor", "ResidentialID", residentialID, kind);
+        }
+
+        private static DataTable Honor(string table, string keyField, string id, int kind)
+        {
+            ParameterList p = new ParameterList();
+            p.addParameter("@ID", SqlDbType.BigInt, 0, PublicFuction.CNullToInt64(id));
+            p.addParameter("@Kind", SqlDbType.Int, 0, kind);
+            DataTable dt = new DataTable();
+            DataSource.Query("Select A.* From " + table + " A WITH(NOLOCK) Where A." + keyField + "=@ID And A.Kind=@Kind Order By A.ID", p, dt);
+            return dt;
+        }
     }
 }

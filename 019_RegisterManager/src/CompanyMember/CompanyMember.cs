@@ -1,5 +1,6 @@
 using System;
 using System.Collections;
+using System.Collections.Generic;
 using System.Data;
 using BelleRia;
 using BelleRia.Base;
@@ -96,7 +97,7 @@ namespace RegisterManager.CompanyMember
             DataSource.RunProc(procName, p, dt);
             return dt;
         }
-    
+
         /// <summary>
         /// 城市下的区县（城市名）
         /// </summary>
@@ -107,6 +108,67 @@ namespace RegisterManager.CompanyMember
             DataTable dt = new DataTable();
             DataSource.RunProc("Register_CompanyMember_GetCitys", p, dt);
             return dt;
+        }
+
+        /// <summary>
+        /// 按ID取单位会员
+        /// </summary>
+        public DataTable GetCompanyMember(string memberID)
+        {
+            return Get(PublicFuction.CNullToInt64(memberID));
+        }
+
+        /// <summary>
+        /// 省份下的城市（省份名）
+        /// </summary>
+        public DataTable GetCitys(string provinceName)
+        {
+            ParameterList p = new ParameterList();
+            p.addParameter("@ProvinceName", SqlDbType.NVarChar, 0, provinceName ?? "");
+            DataTable dt = new DataTable();
+            DataSource.RunProc("Register_CompanyMember_GetProvinceCitys", p, dt);
+            return dt;
+        }
+
+        /// <summary>
+        /// 保存会员新接管项目（表 Register_CompanyMemberProject）：dic 中 id 为空时新增，否则修改；id 返回项目ID
+        /// </summary>
+        public ReturnCode SaveNewProjectItems(Dictionary<string, string> dic, ref string id)
+        {
+            Hashtable ht = new Hashtable();
+            long projectID = 0;
+            foreach (KeyValuePair<string, string> item in dic)
+            {
+                if (item.Key.Equals("id", StringComparison.OrdinalIgnoreCase))
+                {
+                    projectID = PublicFuction.CNullToInt64(item.Value);
+                    continue;
+                }
+                ht[item.Key] = item.Value;
+            }
+            RegisterBase project = new ActivityTable("Register_CompanyMemberProject");
+            ReturnCode rc = projectID > 0 ? project.Update(ht, projectID) : project.Insert(ht, out projectID);
+            id = projectID.ToString();
+            return rc;
+        }
+
+        /// <summary>
+        /// 删除会员新接管项目，pid 可为逗号分隔的多个编号
+        /// </summary>
+        public ReturnCode DelNewProject(string pid)
+        {
+            return new ActivityTable("Register_CompanyMemberProject").Delete(pid);
+        }
+
+        /// <summary>
+        /// 按表名增删改的辅助类
+        /// </summary>
+        private class ActivityTable : RegisterBase
+        {
+            public ActivityTable(string tableName)
+                : base(tableName)
+            {
+            }
         }
     }
 }

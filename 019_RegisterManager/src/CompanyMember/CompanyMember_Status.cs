@@ -9,7 +9,7 @@ using RegisterManagerLib;
 namespace RegisterManager.CompanyMember
 {
     /// <summary>
-    /// (Register_CompanyMember_Status)
+    /// 单位会员状态（表 Register_CompanyMember_Status：会员代表审核 IsRepresent 等）
     /// </summary>
     public class CompanyMember_Status : RegisterBase
     {

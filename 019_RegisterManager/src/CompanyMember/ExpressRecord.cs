@@ -9,7 +9,7 @@ using RegisterManagerLib;
 namespace RegisterManager.CompanyMember
 {
     /// <summary>
-    /// (Register_ExpressRecord)
+    /// 快递寄送记录（表 Register_ExpressRecord）
     /// </summary>
     public class ExpressRecord : RegisterBase
     {

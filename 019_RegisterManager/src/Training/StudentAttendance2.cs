@@ -35,7 +35,7 @@ namespace RegisterManager.Training
             p.addParameter("@ImportID", SqlDbType.BigInt, 0, importID);
             return DataSource.RunProc("Register_TrainingStudentAttendance_Import", p);
         }
-    
+
         /// <summary>
         /// 考勤统计（按学员汇总各状态次数）
         /// </summary>

@@ -174,7 +174,7 @@ namespace RegisterManager.Training
             totalCount = ds.Tables.Count > 1 && ds.Tables[1].Rows.Count > 0 ? PublicFuction.CNullToInt(ds.Tables[1].Rows[0][0]) : 0;
             return ds.Tables.Count > 0 ? ds.Tables[0] : new DataTable();
         }
-    
+
         /// <summary>
         /// 删除期次学员（已有成绩、证书的由存储过程拒绝）
         /// </summary>

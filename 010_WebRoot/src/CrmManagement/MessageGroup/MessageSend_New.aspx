@@ -21,7 +21,10 @@
         <input type="hidden" id="hidTempletType" runat="server" />
         <textarea id="txtContent" runat="server"></textarea>
         <input type="text" id="txtMessageGroupSendTime" runat="server" />
-        <asp:CheckBoxList ID="chkCustomerType" runat="server" />
+        <asp:CheckBoxList ID="chkCustomerType" runat="server">
+            <asp:ListItem Value="2" />
+            <asp:ListItem Value="8" />
+        </asp:CheckBoxList>
         <asp:CheckBoxList ID="chkCustomerTag" runat="server" />
         <input type="text" id="txtParkChargeDateBegin" runat="server" />
         <input type="text" id="txtParkChargeDateEnd" runat="server" />
@@ -37,7 +40,10 @@
         <asp:RadioButtonList ID="rdoDelaySum" runat="server" />
         <textarea id="txtHouseName" runat="server"></textarea>
         <input type="hidden" id="hidHouseID" runat="server" />
-        <asp:RadioButtonList ID="rdoControlNum" runat="server" />
+        <asp:RadioButtonList ID="rdoControlNum" runat="server">
+            <asp:ListItem Value="0" />
+            <asp:ListItem Value="1" />
+        </asp:RadioButtonList>
         <input type="text" id="remark" runat="server" />
     </form>
 </body>

@@ -87,7 +87,7 @@ namespace WebRoot.OfficeManagement.NorsalixCreditPlatform
                     Response.Write(JsonConvert.SerializeObject(new gm<int, string>(r.Code, r.Summary)));
                     Response.End();
                 }
-                creditInfoBll.AddDevelopOperateLogs(myID, id, RegisterManager.Activity.ProjectLogType.EdituReportingStatus, "主审核-状态：" + status);
+                creditInfoBll.AddDevelopOperateLogs(myID, id, global::RegisterManager.Activity.ProjectLogType.EdituReportingStatus, "主审核-状态：" + status);
                 Response.Write(JsonConvert.SerializeObject(new gt<int>(200)));
                 Response.End();
             }

@@ -6,7 +6,7 @@
     <title></title>
 </head>
 <body>
-    <form id="form1" runat="server">
+    <form id="Form1" runat="server">
         <asp:PlaceHolder ID="jsPc" runat="server" />
     </form>
 </body>

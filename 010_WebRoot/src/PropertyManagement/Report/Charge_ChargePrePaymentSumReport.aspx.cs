@@ -3,7 +3,6 @@ using System.Data;
 using System.Web;
 using BelleRia;
 using BelleRia.Base;
-using WyglClass.Report;
 using BelleRia.Ado;
 using Aspose.Cells;
 using System.Drawing;

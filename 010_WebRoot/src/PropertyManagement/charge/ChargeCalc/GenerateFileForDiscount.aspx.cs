@@ -184,7 +184,7 @@ namespace WebRoot.PropertyManagement.charge.ChargeCalc
 
             workbook.Worksheets[0].AutoFitColumns();
 
-            Tools.Excel.Export(workbook, "ChargeDiscountTemplateFile.xlsx");
+            BelleRia.Tools.Excel.Export(workbook, "ChargeDiscountTemplateFile.xlsx");
         }
 
         /// <summary>

@@ -272,7 +272,7 @@ namespace WebRoot.PropertyManagement.charge.ChargePay
             WyglClass.Charge.ChargeNcBankWaterBill ChargeBankWaterBill = new WyglClass.Charge.ChargeNcBankWaterBill();
 
             int count = 0;
-            DataTable ChargeBankWaterBillTable = ChargeBankWaterBill.BindDataNewGB2(Condition, PageSize, CurrentPage, out count, 1);
+            DataTable ChargeBankWaterBillTable = ChargeBankWaterBill.BindDataNewGB2(Condition, PageSize, CurrentPage, out count);
             //拼接XML
 
 

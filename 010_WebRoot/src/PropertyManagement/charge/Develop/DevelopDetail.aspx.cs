@@ -4,11 +4,6 @@ using System.Data;
 using AjaxPro;
 
 using BelleRia.Ado;
-using BPMLib.BPM;
-using PrideNex.Publish.PublishWorkFlow;
-using BPMPub = PrideNex.Publish;
-using WyglClass.ContractExpand;
-using PrideNex.Deploy.PackageDeploy;
 using BelleRia.Base;
 namespace WebRoot.PropertyManagement.charge.Develop
 {

@@ -3,10 +3,7 @@ using System.Text;
 using System.Data;
 using AjaxPro;
 using BelleRia.Ado;
-using BPMLib.BPM;
-using PrideNex.Publish.PublishWorkFlow;
 using BelleRia.Base;
-using BPMPub = PrideNex.Publish;
 
 namespace WebRoot.PropertyManagement.charge.Develop
 {

@@ -1,0 +1,13 @@
+<%@ Page Language="C#" AutoEventWireup="true" CodeBehind="CertificateImport.aspx.cs" Inherits="WebRoot.OfficeManagement.MemberManager.CertificateImport" %>
+<!DOCTYPE html>
+<html>
+<head runat="server">
+    <meta charset="utf-8" />
+    <title></title>
+</head>
+<body>
+    <form id="form1" runat="server">
+        <asp:PlaceHolder ID="dataHolder" runat="server" />
+    </form>
+</body>
+</html>

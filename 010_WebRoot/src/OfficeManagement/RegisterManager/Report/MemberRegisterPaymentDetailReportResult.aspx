@@ -1,0 +1,14 @@
+<%@ Page Language="C#" AutoEventWireup="true" CodeBehind="MemberRegisterPaymentDetailReportResult.aspx.cs" Inherits="WebRoot.OfficeManagement.RegisterManager.Report.MemberRegisterPaymentDetailReportResult" %>
+<%@ Register TagPrefix="cc1" Namespace="WebRoot.ExtendControl" Assembly="WebRoot" %>
+<!DOCTYPE html>
+<html>
+<head runat="server">
+    <meta charset="utf-8" />
+    <title></title>
+</head>
+<body>
+    <form id="form1" runat="server">
+        <cc1:ReportViewerControl ID="ReportViewerControl1" runat="server" />
+    </form>
+</body>
+</html>

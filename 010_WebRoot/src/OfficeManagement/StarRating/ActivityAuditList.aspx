@@ -1,0 +1,15 @@
+<%@ Page Language="C#" AutoEventWireup="true" CodeBehind="ActivityAuditList.aspx.cs" Inherits="WebRoot.OfficeManagement.StarRating.ActivityAuditList" %>
+<!DOCTYPE html>
+<html>
+<head runat="server">
+    <meta charset="utf-8" />
+    <title></title>
+</head>
+<body>
+    <form id="form1" runat="server">
+        <input type="button" id="btnSearch" runat="server" />
+        <input type="text" id="txtStartDate" runat="server" />
+        <input type="text" id="txtEndDate" runat="server" />
+    </form>
+</body>
+</html>

@@ -1,0 +1,12 @@
+<%@ Page Language="C#" AutoEventWireup="true" CodeBehind="ShouldChargeRoomDiscountForBPM.aspx.cs" Inherits="WebRoot.PropertyManagement.charge.ChargeCalc.ShouldChargeRoomDiscountForBPM" %>
+<!DOCTYPE html>
+<html>
+<head runat="server">
+    <meta charset="utf-8" />
+    <title></title>
+</head>
+<body>
+    <form id="paramForm" runat="server">
+    </form>
+</body>
+</html>
