@@ -58,7 +58,7 @@ classify() {
     res="$(curl -s -b "$jar" -o "$f" -m "$CHECK_TIMEOUT" -w '%{http_code} %{redirect_url}' "$BASE/$path")" || res="000 "
     code="${res%% *}"; redir="${res#* }"
     local text first
-    text="$(tr -d '\r\000' < "$f" 2>/dev/null | sed 's/<[^>]*>/ /g' | tr -s ' \t' ' ')"
+    text="$(tr -d '\r\000' < "$f" 2>/dev/null | sed -e ':a;N;$!ba' -e 's#<style[^>]*>.*</style>##' | sed 's/<[^>]*>/ /g; s/&#39;/'"'"'/g; s/&quot;/"/g' | tr -s ' \t' ' ')"
     # the first line of the error page that names the exception
     first="$(printf '%s\n' "$text" | grep -m1 -oE '(System|Mono|Npgsql)[A-Za-z.]*(Exception|Error)[^<]{0,200}' | head -1)"
     if [ "$code" = "000" ]; then
@@ -71,12 +71,18 @@ classify() {
         if printf '%s' "$text" | grep -qiE 'Unknown server tag|Could not load type|Cannot find type|error CS0246|error CS0234|TypeLoadException|does not extend|is not a valid type|Unknown tag prefix|Unable to find control'; then
             printf 'MISSING\t%s\t%s\n' "$path" "$(printf '%s\n' "$text" | grep -m1 -oiE '(Unknown server tag|Could not load type|Cannot find type|error CS0246|error CS0234|TypeLoadException|does not extend|is not a valid type|Unknown tag prefix|Unable to find control)[^<]{0,200}')"
         else
-            printf 'PARSE\t%s\t%s\n' "$path" "$(printf '%s\n' "$text" | grep -m1 -oiE '(error CS[0-9]{4}|Parser Error Message|Description|Details)[^<]{0,220}')"
+            local why
+            why="$(printf '%s\n' "$text" | grep -m1 -oE 'CS[0-9]{4}:[^<]{0,220}' | head -1)"
+            [ -n "$why" ] || why="$(printf '%s\n' "$text" | grep -m1 -oE 'Details: [^<]{0,220}' | head -1)"
+            printf 'PARSE\t%s\t%s\n' "$path" "$why"
         fi
         return
     fi
-    if printf '%s' "$text" | grep -qiE 'Unable to find control id|Could not load type|TypeLoadException|Unknown server tag'; then
-        printf 'MISSING\t%s\t%s\n' "$path" "$(printf '%s\n' "$text" | grep -m1 -oiE '(Unable to find control id|Could not load type|TypeLoadException|Unknown server tag)[^<]{0,200}')"
+    # a control id that names nothing; a type or assembly that cannot be had (Mono answers an unknown
+    # server tag by looking through every assembly and failing on one it cannot load)
+    local missre='(Unable to find control id|Could not load type|TypeLoadException|Unknown server tag|Could not load the file|Could not load file or assembly)[^<]{0,200}'
+    if printf '%s' "$text" | grep -qiE "$missre"; then
+        printf 'MISSING\t%s\t%s\n' "$path" "$(printf '%s\n' "$text" | grep -m1 -oiE "$missre" | head -1)"
         return
     fi
     # the stand-in's SqlException text (also when the page shows it as its message)

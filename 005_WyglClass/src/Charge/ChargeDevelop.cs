@@ -95,6 +95,37 @@ namespace WyglClass.Charge
             }
             return ids;
         }
+
+        /// <summary>
+        /// 生成新的导入批次名称：项目名称 + 当天日期(yyyyMMdd) + 当天该项目的批次序号(三位)
+        /// </summary>
+        /// <param name="DataFlag">导入数据类型</param>
+        /// <param name="ProjectName">项目名称</param>
+        /// <param name="dBAccessID">数据库ID</param>
+        public string GetBatchIDNew(string DataFlag, string ProjectName, string dBAccessID)
+        {
+            string prefix = ProjectName + DateTime.Now.ToString("yyyyMMdd");
+            string strSql = "select count(1) from System_DataImportBatch with(nolock) where DataFlag=@DataFlag and BatchName like @Prefix";
+            ParameterList pl = new ParameterList();
+            pl.addParameter("@DataFlag", SqlDbType.Int, 0, PublicFuction.CNullToInt(DataFlag));
+            pl.addParameter("@Prefix", SqlDbType.VarChar, 300, prefix.Replace("[", "[[]").Replace("%", "[%]").Replace("_", "[_]") + "%");
+            DataTable dt = new DataTable();
+            int dbID = PublicFuction.CNullToInt(dBAccessID);
+            if (dbID > 0)
+            {
+                string serverDB = new DBAccessPageUrl().GetServerConnStringByDBID(dbID);
+                using (System.Data.SqlClient.SqlConnection conn = new System.Data.SqlClient.SqlConnection(PublicFuction.Decrypt(serverDB)))
+                {
+                    DataSource.Query(conn, strSql, pl, dt);
+                }
+            }
+            else
+            {
+                DataSource.Query(strSql, pl, dt);
+            }
+            int seq = (dt.Rows.Count > 0 ? PublicFuction.CNullToInt(dt.Rows[0][0]) : 0) + 1;
+            return prefix + seq.ToString("000");
+        }
         #endregion
 
         #region 删除、日结、冲红

@@ -89,6 +89,19 @@ namespace WyglClass.Charge
             return dt.Rows.Count > 0 && PublicFuction.CNullToInt(dt.Rows[0][0]) > 0;
         }
 
+        /// <summary>
+        /// 得到某分类的下级分类（树的子节点，按排序号）
+        /// </summary>
+        public DataTable GetByParentID(int parentID)
+        {
+            string strSql = "select * from Wygl_Charge_ChargeItem_Class with(nolock) where ParentClassID=@ParentClassID order by OrderID,ID";
+            ParameterList pl = new ParameterList();
+            pl.addParameter("@ParentClassID", SqlDbType.Int, 0, parentID);
+            DataTable dt = new DataTable();
+            DataSource.Query(strSql, pl, dt);
+            return dt;
+        }
+
         private static Result ToResult(ReturnCode rc)
         {
             Result r = new Result();

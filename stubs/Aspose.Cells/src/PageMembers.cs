@@ -263,6 +263,12 @@ namespace Aspose.Cells
             Save(fileName, saveType, format, response);
         }
 
+        /// <summary>Writes the workbook to a file; .xlsx gives the 2007 format, any other name 97-2003.</summary>
+        public void Save(string file)
+        {
+            Save(file, (file ?? string.Empty).EndsWith(".xlsx", StringComparison.OrdinalIgnoreCase) ? SaveFormat.Xlsx : SaveFormat.Excel97To2003);
+        }
+
         private static bool IsAscii(string text)
         {
             foreach (char ch in text ?? string.Empty)

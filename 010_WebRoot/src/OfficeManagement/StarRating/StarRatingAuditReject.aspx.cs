@@ -4,13 +4,8 @@ using System.Web.UI;
 using System.Web.UI.WebControls;
 using System.Web.UI.HtmlControls;
 using BelleRia;
-using BelleRia.Const;
 using BelleRia.Ado;
-using BelleRia.OperateSection;
-using BelleRia.RecordSection;
-using BelleRia.FileSection;
 using BelleRia.Tools;
-using BelleRia.PageGrid;
 using BelleRia.Base;
 using Newtonsoft.Json;
 namespace WebRoot.OfficeManagement.StarRating

@@ -15,11 +15,6 @@ using RegisterManager;
 using RegisterManager.CompanyMember;
 using BelleRia.Base;
 using BelleRia.Ado;
-using BelleRia.OperateSection;
-using BelleRia.Const;
-using BelleRia.PageGrid;
-using BelleRia.RecordSection;
-using BelleRia.FileSection;
 using BelleRia.Tools;
 using Newtonsoft.Json;
 

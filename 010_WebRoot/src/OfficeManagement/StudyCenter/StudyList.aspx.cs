@@ -10,7 +10,6 @@ using System.Web.UI.WebControls.WebParts;
 using BelleRia;
 using BelleRia.Base;
 using RegisterManager;
-using BelleRia.FileSection;
 
 namespace WebRoot.OfficeManagement.StudyCenter
 {

@@ -7,7 +7,6 @@ using System.Web.UI.HtmlControls;
 using System.Web.UI.WebControls;
 using BelleRia;
 using RegisterManager.CompanyMember;
-using BelleRia.Const;
 using BelleRia.Base;
 using System.Data;
 

@@ -5,7 +5,6 @@ using System.Web.UI.WebControls;
 using System.Web.UI.HtmlControls;
 using BelleRia;
 using RegisterManager.CompanyMember;
-using BelleRia.Const;
 using BelleRia.Base;
 namespace WebRoot.OfficeManagement.ThirdParty
 {

@@ -1,0 +1,13 @@
+<%@ Page Language="C#" AutoEventWireup="true" CodeBehind="IDMDeptTree.aspx.cs" Inherits="WebRoot.OfficeManagement.SystemManager.system.IDMDeptTree" %>
+<!DOCTYPE html>
+<html>
+<head runat="server">
+    <meta charset="utf-8" />
+    <title></title>
+</head>
+<body>
+    <form id="Form1" runat="server">
+        <asp:PlaceHolder ID="jsPc" runat="server" />
+    </form>
+</body>
+</html>
