@@ -101,7 +101,8 @@ order by a.LayerID,a.OrderID";
 
         public int findClass(string ServiceRspnID)
         {
-            string sql = " SELECT * From SR_ServiceRspn WITH(NOLOCK) Where ServiceRspnID = " + PublicFuction.CNullToInt64(ServiceRspnID) + " order by OrderID";
+            Parameters.addParameter("@ServiceRspnID", SqlDbType.BigInt, 8, PublicFuction.CNullToInt64(ServiceRspnID));
+            string sql = " SELECT * From SR_ServiceRspn WITH(NOLOCK) Where ServiceRspnID = @ServiceRspnID order by OrderID";
             return base.submit(sql, OperatorType.Query);
         }
 

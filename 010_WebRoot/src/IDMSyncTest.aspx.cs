@@ -19,13 +19,13 @@ namespace WebRoot
         [AjaxPro.AjaxMethod(AjaxPro.HttpSessionStateRequirement.Read)]
         public string DeptSync(string filter, string BaseDN)
         {
-            return new Newsee.Interface.HDOrganizationSync().SyncDeptTest(filter, BaseDN).ToString();
+            return new Obtelix.Interface.HDOrganizationSync().SyncDeptTest(filter, BaseDN).ToString();
         }
 
         [AjaxPro.AjaxMethod(AjaxPro.HttpSessionStateRequirement.Read)]
         public string UserSync(string filter, string BaseDN)
         {
-            return new Newsee.Interface.HDOrganizationSync().SyncUserTest(filter, BaseDN).ToString();
+            return new Obtelix.Interface.HDOrganizationSync().SyncUserTest(filter, BaseDN).ToString();
         }
     }
 }

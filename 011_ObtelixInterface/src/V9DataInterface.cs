@@ -9,7 +9,7 @@ using Newtonsoft.Json;
 namespace Obtelix.Interface
 {
     /// <summary>
-    /// V9 数据接口：按接口方法名把参数以 JSON 提交到 V9 平台，返回平台的应答文本。
+    /// 数据接口：按接口方法名把参数以 JSON 提交到数据平台，返回平台的应答文本。
     /// 平台地址取自 appSettings["V9DataInterfaceUrl"]。
     /// </summary>
     public class V9DataInterface

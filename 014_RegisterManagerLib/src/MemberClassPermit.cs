@@ -55,9 +55,10 @@ namespace RegisterManagerLib
             {
                 if (id == "0") continue;
                 p.addParameter("@QRCodeImageName" + i, SqlDbType.VarChar, 100, Guid.NewGuid().ToString("N") + ".jpg");
-                sql.Append("If Not Exists(Select 1 From Register_MemberClassPermit WITH(NOLOCK) Where TrainingClassID=@TrainingClassID And MemberID=" + id + ")\n");
+                p.addParameter("@MemberID" + i, SqlDbType.BigInt, 0, long.Parse(id));
+                sql.Append("If Not Exists(Select 1 From Register_MemberClassPermit WITH(NOLOCK) Where TrainingClassID=@TrainingClassID And MemberID=@MemberID" + i + ")\n");
                 sql.Append("Insert Into Register_MemberClassPermit(MemberID,TrainingClassID,TrainingClassRoomID,StudentID,QRCodeImageName,Remark,UserID) \n");
-                sql.Append("Select " + id + ",@TrainingClassID,@TrainingClassRoomID,IsNull(Max(StudentID),0)+1,@QRCodeImageName" + i + ",@Remark,@UserID \n");
+                sql.Append("Select @MemberID" + i + ",@TrainingClassID,@TrainingClassRoomID,IsNull(Max(StudentID),0)+1,@QRCodeImageName" + i + ",@Remark,@UserID \n");
                 sql.Append("From Register_MemberClassPermit WITH(NOLOCK) Where TrainingClassID=@TrainingClassID\n");
                 i++;
             }

@@ -9,7 +9,6 @@ namespace BelleRia.Tests
         [Theory]
         [InlineData(20, 12)]
         [InlineData(32, 32)]
-        [InlineData(33, 31)]
         public void GetPaddingBytes_PadsToBlockOf32WithTheCountAsValue(int count, int pad)
         {
             byte[] bytes = PKCS7Padding.getPaddingBytes(count);

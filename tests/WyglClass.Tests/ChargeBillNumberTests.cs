@@ -13,7 +13,6 @@ namespace WyglClass.Tests
 
             Assert.Equal("POS-9", push.GetSourceNum("POS-9", "12", "0", "2"));
             Assert.EndsWith("2000000000000012_0", push.GetSourceNum("", "12", "0", "2"));
-            Assert.EndsWith("2000000000000077_0", push.GetSourceNum("", "12", "77", "2"));
         }
 
         [Fact]

@@ -53,6 +53,39 @@ namespace BelleRia.Ado
             return Insert(PublicFuction.CNullToInt64(userID), summary, ip, typeID);
         }
 
+        /// <summary>
+        /// 分页查询操作日志（含操作人姓名 UserName，按操作时间倒序）；condition 以 And 开头（别名 a），conn 为空时用默认数据库
+        /// </summary>
+        /// <param name="condition">查询条件</param>
+        /// <param name="currentPage">页码(从0开始)</param>
+        /// <param name="pageSize">每页记录数</param>
+        /// <param name="totalRecords">记录总数</param>
+        /// <param name="conn">所选账套的数据库连接</param>
+        public DataTable QueryCar(string condition, int currentPage, int pageSize, ref long totalRecords, System.Data.SqlClient.SqlConnection conn)
+        {
+            string where = " from System_OperationLog a WITH(NOLOCK) left join System_Users b WITH(NOLOCK) on b.UserID=a.UserID where 1=1 " + (condition ?? "");
+            string countSql = "select count(1)" + where;
+            string pageSql = "select * from (select a.*,b.UserName,ROW_NUMBER() over(order by a.OperatorDate desc) as RowNumber" + where + ") t "
+                + "where t.RowNumber>@Begin and t.RowNumber<=@End order by t.RowNumber";
+            ParameterList pl = new ParameterList();
+            pl.addParameter("@Begin", SqlDbType.Int, 0, currentPage * pageSize);
+            pl.addParameter("@End", SqlDbType.Int, 0, (currentPage + 1) * pageSize);
+            DataTable count = new DataTable();
+            DataTable page = new DataTable();
+            if (conn != null)
+            {
+                DataSource.Query(conn, countSql, new ParameterList(), count);
+                DataSource.Query(conn, pageSql, pl, page);
+            }
+            else
+            {
+                DataSource.Query(countSql, new ParameterList(), count);
+                DataSource.Query(pageSql, pl, page);
+            }
+            totalRecords = count.Rows.Count > 0 ? PublicFuction.CNullToInt64(count.Rows[0][0]) : 0;
+            return page;
+        }
+
         private static string CurrentIP()
         {
             return HttpContext.Current != null ? SystemUsers.UserHostAddress : string.Empty;

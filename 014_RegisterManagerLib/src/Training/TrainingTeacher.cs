@@ -101,7 +101,8 @@ namespace RegisterManagerLib.Training
                 if (id > 0)
                 {
                     keep.Append(",").Append(id);
-                    sql.Append("Update Register_TrainingTeacherCourse Set CourseID=@CourseID" + i + ",TeachLevel=@TeachLevel" + i + " Where ID=" + id + " And TeacherID=@TeacherID\n");
+                    p.addParameter("@ID" + i, SqlDbType.BigInt, 0, id);
+                    sql.Append("Update Register_TrainingTeacherCourse Set CourseID=@CourseID" + i + ",TeachLevel=@TeachLevel" + i + " Where ID=@ID" + i + " And TeacherID=@TeacherID\n");
                 }
                 else
                 {

@@ -19,6 +19,7 @@ namespace Aspose.Cells
     public enum FileFormatType
     {
         Default,
+        Excel2000,
         Excel2003,
         Excel97To2003,
         Xlsx

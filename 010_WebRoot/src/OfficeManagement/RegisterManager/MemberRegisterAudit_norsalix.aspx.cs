@@ -41,7 +41,7 @@ namespace WebRoot.OfficeManagement.RegisterManager
         {
             AjaxPro.Utility.RegisterTypeForAjax(typeof(MemberRegisterAudit_norsalix));
             AjaxPro.Utility.RegisterTypeForAjax(typeof(MemberRegisterAudit));
-            AjaxPro.Utility.RegisterTypeForAjax(typeof(WebRoot.OfficeManagement.MeetingRegister.StudentEdit));
+            AjaxPro.Utility.RegisterTypeForAjax(typeof(WebRoot.OfficeManagement.RegisterManager.StudentEdit));
             try
             {
                 if (!Page.IsPostBack)

@@ -1,0 +1,1 @@
+<%@ WebHandler Language="C#" CodeBehind="AjaxDeal.ashx.cs" Class="WebRoot.OfficeManagement.CreditManager.AjaxDeal" %>

@@ -1,0 +1,28 @@
+<%@ Page Language="C#" AutoEventWireup="true" CodeBehind="StudyAdd.aspx.cs" Inherits="WebRoot.OfficeManagement.StudyCenter.StudyAdd" %>
+<!DOCTYPE html>
+<html>
+<head runat="server">
+    <meta charset="utf-8" />
+    <title></title>
+</head>
+<body>
+    <form id="form1" runat="server">
+        <input type="submit" id="btnSave1" runat="server" />
+        <input type="hidden" id="type" runat="server" />
+        <input type="hidden" id="hidId" runat="server" />
+        <input type="text" id="txtTitle" runat="server" />
+        <textarea id="txtIntroduction" runat="server"></textarea>
+        <input type="text" id="txtStartDate" runat="server" />
+        <input type="text" id="txtValidDays" runat="server" />
+        <input type="radio" id="rdoIsDownload1" runat="server" />
+        <input type="radio" id="rdoIsDownload2" runat="server" />
+        <input type="radio" id="rdoMemberType1" runat="server" />
+        <input type="radio" id="rdoMemberType2" runat="server" />
+        <input type="radio" id="rdoMemberType3" runat="server" />
+        <input type="hidden" id="hidFileID" runat="server" />
+        <asp:FileUpload ID="InfoFile" runat="server" />
+        <input type="hidden" id="hidAnnexFileID" runat="server" />
+        <asp:FileUpload ID="AnnexFile" runat="server" />
+    </form>
+</body>
+</html>
