@@ -696,12 +696,12 @@ namespace SqlServer
             switch (name.ToUpperInvariant())
             {
                 case "@@ROWCOUNT": return ctx.RowCount.ToString(CultureInfo.InvariantCulture);
+                // an error ends the batch, so a statement that still runs follows one that succeeded
                 case "@@ERROR": return "0";
                 case "@@TRANCOUNT": return inTransaction ? "1" : "0";
                 case "@@SPID": return pg.ProcessID.ToString(CultureInfo.InvariantCulture);
                 case "@@VERSION": return "'Microsoft SQL Server stand-in (PostgreSQL)'";
                 case "@@SERVERNAME": return "'localhost'";
-                case "@@FETCH_STATUS": return "-1";
                 default: throw new TSqlError("The system variable " + name + " is not supported by the stand-in.");
             }
         }
