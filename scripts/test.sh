@@ -17,11 +17,13 @@ dotnet build PropertyManagement.slnx -nologo -v q || exit 1
 passed=0; failed=0; rc=0
 for proj in $(find tests -name '*.csproj' | sort); do
   out=$(dotnet test "$proj" -nologo 2>&1); r=$?
-  # Mono's test host now and then dies in native code before any test fails: run that project once more
-  if [ $r -ne 0 ] && echo "$out" | grep -q "Test Run Aborted" && ! echo "$out" | grep -qE "Failed: +[1-9]"; then
-    echo "$proj: test host aborted, running it again"
-    out=$(dotnet test "$proj" -nologo 2>&1); r=$?
-  fi
+  # Mono's test host now and then dies in native code before any test fails: run that project again (twice at most)
+  for again in 1 2; do
+    if [ $r -ne 0 ] && echo "$out" | grep -q "Test Run Aborted" && ! echo "$out" | grep -qE "Failed: +[1-9]"; then
+      echo "$proj: test host aborted, running it again"
+      out=$(dotnet test "$proj" -nologo 2>&1); r=$?
+    fi
+  done
   echo "$out" | grep -E "error|Failed |Passed!|Failed!|Total tests" 
   p=$(echo "$out" | grep -oE "Passed: +[0-9]+" | grep -oE "[0-9]+" | awk '{s+=$1} END{print s+0}')
   f=$(echo "$out" | grep -oE "Failed: +[0-9]+" | grep -oE "[0-9]+" | awk '{s+=$1} END{print s+0}')

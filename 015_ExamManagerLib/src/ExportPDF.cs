@@ -17,7 +17,6 @@ namespace ExamManagerLib
     public static class ExportPDF
     {
         private const string FontFamily = "ExamFont";
-        private static readonly object fontLock = new object();
 
         /// <summary>
         /// 导出一份答卷，返回 PDF 文件路径；答卷不存在时返回空串
@@ -106,13 +105,7 @@ namespace ExamManagerLib
 
         private static void EnsureFont()
         {
-            lock (fontLock)
-            {
-                if (GlobalFontSettings.FontResolver == null)
-                {
-                    GlobalFontSettings.FontResolver = new FileFontResolver(ConfigurationManager.AppSettings["PdfFontFile"]);
-                }
-            }
+            BelleRia.Tools.PdfFont.Ensure();
         }
 
         /// <summary>
@@ -166,45 +159,6 @@ namespace ExamManagerLib
                 page = document.AddPage();
                 graphics = XGraphics.FromPdfPage(page);
                 top = Margin;
-            }
-        }
-
-        /// <summary>
-        /// 所有字样都用同一字体文件
-        /// </summary>
-        private class FileFontResolver : IFontResolver
-        {
-            private static readonly string[] Candidates =
-            {
-                "/usr/share/fonts/opentype/noto/NotoSansCJK-Regular.ttc",
-                "/usr/share/fonts/truetype/wqy/wqy-microhei.ttc",
-                "/usr/share/fonts/truetype/dejavu/DejaVuSans.ttf",
-                @"C:\Windows\Fonts\simsun.ttc"
-            };
-
-            private readonly string fontFile;
-
-            public FileFontResolver(string configured)
-            {
-                fontFile = configured;
-                if (string.IsNullOrEmpty(fontFile) || !File.Exists(fontFile))
-                {
-                    fontFile = Array.Find(Candidates, File.Exists);
-                }
-            }
-
-            public FontResolverInfo ResolveTypeface(string familyName, bool isBold, bool isItalic)
-            {
-                return new FontResolverInfo(FontFamily);
-            }
-
-            public byte[] GetFont(string faceName)
-            {
-                if (fontFile == null)
-                {
-                    throw new FileNotFoundException("没有可用的字体文件，请在 appSettings 的 PdfFontFile 中指定");
-                }
-                return File.ReadAllBytes(fontFile);
             }
         }
     }

@@ -8,7 +8,7 @@ namespace BelleRia.Ado
     ///  类名：SystemRoleUser.cs
     ///  功能：用户角色（System_RoleUser）
     /// </summary>
-    public class SystemRoleUser : BusinessBase
+    public partial class SystemRoleUser : BusinessBase
     {
         public SystemRoleUser()
             : base("System_RoleUser")

@@ -99,12 +99,19 @@ namespace BelleRia.Base
 
         private void Load(long userID, string menuID)
         {
-            string sql = "Select rr.MenuRight From System_RoleUser ru WITH(NOLOCK) \n" +
-                "Inner Join System_RoleRight rr WITH(NOLOCK) ON ru.RoleID = rr.RoleID \n" +
-                "Where ru.UserID = @UserID And rr.MenuID = @MenuID ";
+            // 菜单编号也可为单引号括起、逗号分隔的多个菜单（'101000','101009'），权限按各菜单合并
             ParameterList pl = new ParameterList();
             pl.addParameter("@UserID", SqlDbType.BigInt, 0, userID);
-            pl.addParameter("@MenuID", SqlDbType.VarChar, 1000, menuID ?? string.Empty);
+            string[] menuIDs = (menuID ?? string.Empty).Replace("'", "").Split(',');
+            string inList = "";
+            for (int i = 0; i < menuIDs.Length; i++)
+            {
+                inList += (i > 0 ? "," : "") + "@MenuID" + i;
+                pl.addParameter("@MenuID" + i, SqlDbType.VarChar, 1000, menuIDs[i].Trim());
+            }
+            string sql = "Select rr.MenuRight From System_RoleUser ru WITH(NOLOCK) \n" +
+                "Inner Join System_RoleRight rr WITH(NOLOCK) ON ru.RoleID = rr.RoleID \n" +
+                "Where ru.UserID = @UserID And rr.MenuID In (" + inList + ") ";
 
             DataTable dt = new DataTable();
             DataSource.Query(sql, pl, dt);

@@ -10,7 +10,7 @@ namespace WyglClass.Charge
     /// 开发商代缴费用（批次 System_DataImportBatch，汇总 Wygl_Charge_DevelpCharge，明细 Wygl_Charge_DevelpChargeDetail），
     /// 页面 charge/Develop/* 与 charge/Ajax/DevelopAjax 调用。查询、删除、日结等由同名存储过程 Charge_Develop_* 完成。
     /// </summary>
-    public class ChargeDevelop
+    public partial class ChargeDevelop
     {
         #region 查询
         /// <summary>

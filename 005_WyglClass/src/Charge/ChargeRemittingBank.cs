@@ -9,7 +9,7 @@ namespace WyglClass.Charge
     /// <summary>
     /// 物业管理—银行托收-银行设置管理
     /// </summary>
-    public class ChargeRemittingBank : BelleRia.PaginationQuery
+    public partial class ChargeRemittingBank : BelleRia.PaginationQuery
     {
         /// <summary>
         /// 查询使用

@@ -21,7 +21,7 @@ namespace WyglClass.ParingCloud
     /// platforms, whose signed requests are built from system parameter groups "30250002" and
     /// "30250003".
     /// </summary>
-    public class ParkingCloud
+    public partial class ParkingCloud
     {
         /// <summary>
         /// The loggers are static, so every instance shares them. The systemParamValue field below

@@ -8,7 +8,7 @@ namespace WyglClass.StoreHouse
     /// <summary>
     /// 单据同步NC：NC退单日志（页面 NcReturnLogList 调用）
     /// </summary>
-    public class StoreHouseNCSync
+    public partial class StoreHouseNCSync
     {
         /// <summary>
         /// 得到单据的NC退单日志

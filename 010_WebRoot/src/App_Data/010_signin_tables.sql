@@ -96,7 +96,8 @@ CREATE TABLE IF NOT EXISTS System_ParamValue (
     OrderID int DEFAULT 0,
     CompanyID varchar(50),
     GroupID varchar(50),
-    PrecinctID varchar(50)
+    PrecinctID varchar(50),
+    Status int DEFAULT 1
 );
 
 CREATE TABLE IF NOT EXISTS System_Online (

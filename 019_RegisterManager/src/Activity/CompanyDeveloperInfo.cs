@@ -11,7 +11,7 @@ namespace RegisterManager.Activity
     /// <summary>
     /// 开发商（企业）信用信息（表 Register_CompanyDeveloperInfo）
     /// </summary>
-    public class CompanyDeveloperInfo : RegisterBase
+    public partial class CompanyDeveloperInfo : RegisterBase
     {
         public CompanyDeveloperInfo()
             : base("Register_CompanyDeveloperInfo")

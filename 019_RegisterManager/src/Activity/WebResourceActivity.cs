@@ -11,7 +11,7 @@ namespace RegisterManager.Activity
     /// <summary>
     /// 活动申报（表 Register_WebResourceActivity）
     /// </summary>
-    public class WebResourceActivity : RegisterBase
+    public partial class WebResourceActivity : RegisterBase
     {
         public WebResourceActivity()
             : base("Register_WebResourceActivity")

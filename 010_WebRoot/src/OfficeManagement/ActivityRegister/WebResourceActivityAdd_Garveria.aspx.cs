@@ -24,7 +24,7 @@ namespace WebRoot.OfficeManagement.ActivityRegister
         protected int TypeID = 0;
         protected void Page_Load(object sender, EventArgs e)
         {
-            AjaxPro.Utility.RegisterTypeForAjax(typeof(WebResourceActivityAdd));
+            AjaxPro.Utility.RegisterTypeForAjax(typeof(WebResourceActivityAdd_Garveria));
 
             if (!IsPostBack)
             {
@@ -80,7 +80,7 @@ namespace WebRoot.OfficeManagement.ActivityRegister
 
             this.lblMemberName.Text = entity.MemberName;
             this.lblTitle.Text = entity.ResourceTitle;
-            this.lblStatus.Text = WebResourceActivityList.GetStatusName(entity.status);
+            this.lblStatus.Text = WebResourceActivityList_Garveria.GetStatusName(entity.status);
             TypeID = entity.TypeID;
 
 

@@ -988,10 +988,10 @@ namespace WebRoot.OfficeManagement.ActivityRegister
                     cells[rowNum, 10].PutValue(
                         contractCloseDate == "undefined" ? "" : contractCloseDate);
                     //服务方案类型
-                    cells[rowNum, 11].PutValue(ServiceArray[Base.PublicFuction.CNullToInt(row["ServiceType"])]);
+                    cells[rowNum, 11].PutValue(ServiceArray[BelleRia.Base.PublicFuction.CNullToInt(row["ServiceType"])]);
 
                     //项目所有员工（人）（包括外包人员
-                    cells[rowNum, 14].PutValue(Base.PublicFuction.CNullToInt(row["EmployerNumber"]));
+                    cells[rowNum, 14].PutValue(BelleRia.Base.PublicFuction.CNullToInt(row["EmployerNumber"]));
 
                     XElement xmlTree1 = XElement.Parse(BelleRia.Base.PublicFuction.CNullToStr(row["SonProperty"]));
                     var q = from node in xmlTree1.Elements()

@@ -22,7 +22,7 @@ namespace WebRoot.OfficeManagement.CreditManager
         public static string jumptype = "";
         public static string userID = "";
 
-        private CompanyDeveloperInfo developBll = new RegisterManager.Activity.CompanyDeveloperInfo();//资源数据(原活动)Bll
+        private CompanyDeveloperInfo developBll = new global::RegisterManager.Activity.CompanyDeveloperInfo();//资源数据(原活动)Bll
         public DataTable proTable = null;//省份表
         protected DataRow row;
         public StringBuilder itemsBuilder = new StringBuilder();//动态行内容
@@ -226,7 +226,7 @@ namespace WebRoot.OfficeManagement.CreditManager
                         }
                     }
                     webResourceActivityID = PublicFuction.CNullToStr(row["WebResourceActivityID"]);
-                    DataTable dtActivity = new RegisterManager.Activity.WebResourceActivity().Get(PublicFuction.CNullToInt64(webResourceActivityID));
+                    DataTable dtActivity = new global::RegisterManager.Activity.WebResourceActivity().Get(PublicFuction.CNullToInt64(webResourceActivityID));
                     if (dtActivity != null && dtActivity.Rows != null && dtActivity.Rows.Count > 0)
                     {
                         resourceID = PublicFuction.CNullToStr(dtActivity.Rows[0]["ResourceID"]);

@@ -28,7 +28,7 @@ namespace WebRoot.OfficeManagement.MemberManager
         protected void Page_Load(object sender, EventArgs e)
         {
             AjaxPro.Utility.RegisterTypeForAjax(typeof(CertificateAdd));
-            AjaxPro.Utility.RegisterTypeForAjax(typeof(SystemManager.system.PublishAdd));
+            AjaxPro.Utility.RegisterTypeForAjax(typeof(WebRoot.OfficeManagement.RoutinelyManager.News.PublishAdd));
 
             DataTable dt=cc.GetCertificateTypeList();
             certificateTypeRepeater.DataSource = dt;

@@ -21,7 +21,7 @@ namespace WebRoot.OfficeManagement.MemberManager
         protected void Page_Load(object sender, EventArgs e)
         {
             Utility.RegisterTypeForAjax(GetType());
-            Utility.RegisterTypeForAjax(typeof(PublishAdd));
+            Utility.RegisterTypeForAjax(typeof(WebRoot.OfficeManagement.RoutinelyManager.News.PublishAdd));
             long id = PublicFuction.CNullToInt64(Request["ID"]);
             if (id > 0)
             {

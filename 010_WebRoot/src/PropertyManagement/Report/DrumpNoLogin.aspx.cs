@@ -9,7 +9,6 @@ using BelleRia.Ado;
 using BelleRia.Base;
 using System.Web.Services;
 using AjaxPro;
-using Newsee.Server;
 using NPOI.HSSF.Util;
 using NPOI.HSSF.UserModel;
 using NPOI.SS.UserModel;
@@ -25,7 +24,7 @@ namespace WebRoot.PropertyManagement.Report
             
             SystemParamValue sp = new SystemParamValue();
             string URL=sp.getParamValue("30150778","1");
-            string TimeStamp=HttpUtility.UrlEncode(new Newsee.Server.Common().Encrypt(timestamp.ToString(), "YOUR_24_CHAR_ENCRYPT_KEY"));
+            string TimeStamp=HttpUtility.UrlEncode(BelleRia.AES.Encrypt(timestamp.ToString(), "YOUR_24_CHAR_ENCRYPT_KEY"));
             if (flag == "1")
             {
                 //产业集团 运管基本信息明细（租户）

@@ -40,7 +40,7 @@ namespace WebRoot.PropertyManagement.Tenement
         public string QueryErrorMsg(int editId)
         {
             ParkingCloud PC = new ParkingCloud();           
-            return Microsoft.JScript.GlobalObject.escape(JsonConvert.SerializeObject(new ia<DataTable>(PC.QueryErrorMsg(editId))));
+            return Microsoft.JScript.GlobalObject.escape(JsonConvert.SerializeObject(new Tuple<DataTable>(PC.QueryErrorMsg(editId))));
         }
     }
 }

@@ -297,7 +297,7 @@ namespace WebRoot.StoreHouseManagement.Common
 
                                     if (Output.SuccessCode == "1")
                                     {
-                                        CommonHandler commonHandler = new CommonHandler();
+                                        WyglClass.StoreHouse.CommonHandler commonHandler = new WyglClass.StoreHouse.CommonHandler();
                                         // Uploads attachments for all requested IDs with type 1,
                                         // but only if the last submission returned '1'.
                                         commonHandler.UploadFileToFinanceShare(BillIDs, 1);
@@ -358,7 +358,7 @@ namespace WebRoot.StoreHouseManagement.Common
 
                                     if (Output.SuccessCode == "1")
                                     {
-                                        CommonHandler commonHandler = new CommonHandler();
+                                        WyglClass.StoreHouse.CommonHandler commonHandler = new WyglClass.StoreHouse.CommonHandler();
                                         commonHandler.UploadFileToFinanceShare(BillIDs, 3);
                                     }
                                 }
@@ -417,7 +417,7 @@ namespace WebRoot.StoreHouseManagement.Common
                                             // returned for this bill.
                                             if (Output.SuccessCode == "1")
                                             {
-                                                CommonHandler commonHandler = new CommonHandler();
+                                                WyglClass.StoreHouse.CommonHandler commonHandler = new WyglClass.StoreHouse.CommonHandler();
                                                 // Uploads only this bill's attachments, identified
                                                 // by its own ID.
                                                 commonHandler.UploadFileToFinanceShare(PublicFuction.CNullToStr(drm[0]), 1);
@@ -471,7 +471,7 @@ namespace WebRoot.StoreHouseManagement.Common
                                             }
                                             if (Output.SuccessCode == "1")
                                             {
-                                                CommonHandler commonHandler = new CommonHandler();
+                                                WyglClass.StoreHouse.CommonHandler commonHandler = new WyglClass.StoreHouse.CommonHandler();
                                                 commonHandler.UploadFileToFinanceShare(PublicFuction.CNullToStr(drm[0]), 3);
                                             }
                                         }
@@ -534,7 +534,7 @@ namespace WebRoot.StoreHouseManagement.Common
                                 // submission returns '1'.
                                 if (Output.SuccessCode == "1")
                                 {
-                                    CommonHandler commonHandler = new CommonHandler();
+                                    WyglClass.StoreHouse.CommonHandler commonHandler = new WyglClass.StoreHouse.CommonHandler();
                                     commonHandler.UploadFileToFinanceShare(BillIDs, 2);
                                 }
                             }
@@ -575,7 +575,7 @@ namespace WebRoot.StoreHouseManagement.Common
                                             }
                                             if (Output.SuccessCode == "1")
                                             {
-                                                CommonHandler commonHandler = new CommonHandler();
+                                                WyglClass.StoreHouse.CommonHandler commonHandler = new WyglClass.StoreHouse.CommonHandler();
                                                 commonHandler.UploadFileToFinanceShare(PublicFuction.CNullToStr(drm[0]), 2);
                                             }
                                         }
@@ -620,7 +620,7 @@ namespace WebRoot.StoreHouseManagement.Common
                             }
                             if (Output.SuccessCode == "1")
                             {
-                                CommonHandler commonHandler = new CommonHandler();
+                                WyglClass.StoreHouse.CommonHandler commonHandler = new WyglClass.StoreHouse.CommonHandler();
                                 commonHandler.UploadFileToFinanceShare(PublicFuction.CNullToStr(dr["ID"]), 2);
                             }
                         }
@@ -672,7 +672,7 @@ namespace WebRoot.StoreHouseManagement.Common
                                     }
                                     if (Output.SuccessCode == "1")
                                     {
-                                        CommonHandler commonHandler = new CommonHandler();
+                                        WyglClass.StoreHouse.CommonHandler commonHandler = new WyglClass.StoreHouse.CommonHandler();
                                         commonHandler.UploadFileToFinanceShare(BillIDs, 4);
                                     }
                                 }
@@ -716,7 +716,7 @@ namespace WebRoot.StoreHouseManagement.Common
                                             }
                                             if (Output.SuccessCode == "1")
                                             {
-                                                CommonHandler commonHandler = new CommonHandler();
+                                                WyglClass.StoreHouse.CommonHandler commonHandler = new WyglClass.StoreHouse.CommonHandler();
                                                 commonHandler.UploadFileToFinanceShare(PublicFuction.CNullToStr(drm[0]), 4);
                                             }
                                         }
@@ -756,7 +756,7 @@ namespace WebRoot.StoreHouseManagement.Common
                             }
                             if (Output.SuccessCode == "1")
                             {
-                                CommonHandler commonHandler = new CommonHandler();
+                                WyglClass.StoreHouse.CommonHandler commonHandler = new WyglClass.StoreHouse.CommonHandler();
                                 commonHandler.UploadFileToFinanceShare(PublicFuction.CNullToStr(dr["ID"]), 4);
                             }
                         }
@@ -805,7 +805,7 @@ namespace WebRoot.StoreHouseManagement.Common
                                     }
                                     if (Output.SuccessCode == "1")
                                     {
-                                        CommonHandler commonHandler = new CommonHandler();
+                                        WyglClass.StoreHouse.CommonHandler commonHandler = new WyglClass.StoreHouse.CommonHandler();
                                         commonHandler.UploadFileToFinanceShare(BillIDs, 5);
                                     }
                                 }
@@ -848,7 +848,7 @@ namespace WebRoot.StoreHouseManagement.Common
                                     }
                                     if (Output.SuccessCode == "1")
                                     {
-                                        CommonHandler commonHandler = new CommonHandler();
+                                        WyglClass.StoreHouse.CommonHandler commonHandler = new WyglClass.StoreHouse.CommonHandler();
                                         commonHandler.UploadFileToFinanceShare(BillIDs, 6);
                                     }
                                 }
@@ -888,7 +888,7 @@ namespace WebRoot.StoreHouseManagement.Common
                                             }
                                             if (Output.SuccessCode == "1")
                                             {
-                                                CommonHandler commonHandler = new CommonHandler();
+                                                WyglClass.StoreHouse.CommonHandler commonHandler = new WyglClass.StoreHouse.CommonHandler();
                                                 commonHandler.UploadFileToFinanceShare(PublicFuction.CNullToStr(drm[0]), 5);
                                             }
                                         }
@@ -931,7 +931,7 @@ namespace WebRoot.StoreHouseManagement.Common
                                             }
                                             if (Output.SuccessCode == "1")
                                             {
-                                                CommonHandler commonHandler = new CommonHandler();
+                                                WyglClass.StoreHouse.CommonHandler commonHandler = new WyglClass.StoreHouse.CommonHandler();
                                                 commonHandler.UploadFileToFinanceShare(PublicFuction.CNullToStr(drm[0]), 6);
                                             }
                                         }

@@ -499,7 +499,7 @@ namespace WebRoot.OfficeManagement.RoutinelyManager.News
                         // that it never blocks the save.
                         if (CacheManage.isCacheEnabled)
                         {
-                            CacheManage.DeleteLike(new System.Collections.Generic.List<string>() { CacheKey.KeyRule.GenKey(CacheKey.SystemCacheKey.News) });
+                            CacheManage.DeleteLike(new System.Collections.Generic.List<string>() { BelleRia.Tools.NSCache.CacheKey.KeyRule.GenKey(BelleRia.Tools.NSCache.CacheKey.SystemCacheKey.News) });
                         }
                     }
                     catch { }

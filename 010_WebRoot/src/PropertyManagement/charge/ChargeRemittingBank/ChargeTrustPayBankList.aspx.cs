@@ -5,11 +5,8 @@ using System.Web;
 using System.Web.UI;
 using System.Web.UI.WebControls;
 using BelleRia.Ado;
-using BelleRia.Info;
 using BelleRia.Base;
 using System.Text;
-using WyglClass.Report;
-using BelleRia.View.Charge;
 
 namespace WebRoot.PropertyManagement.charge.ChargeRemittingBank
 {

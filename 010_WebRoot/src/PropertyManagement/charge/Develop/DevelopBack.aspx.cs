@@ -4,10 +4,7 @@ using System.Data;
 using AjaxPro;
 
 using BelleRia.Ado;
-using BPMLib.BPM;
-using PrideNex.Publish.PublishWorkFlow;
 using BelleRia.Base;
-using BPMPub = PrideNex.Publish;
 namespace WebRoot.PropertyManagement.charge.Develop
 {
     public class DevelopBack : BasePage

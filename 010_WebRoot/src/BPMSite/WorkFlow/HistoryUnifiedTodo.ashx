@@ -1,0 +1,1 @@
+<%@ WebHandler Language="C#" CodeBehind="HistoryUnifiedTodo.cs" Class="WebRoot.BPMSite.WorkFlow.HistoryUnifiedTodo" %>

@@ -1,0 +1,16 @@
+<%@ Page Language="C#" AutoEventWireup="true" CodeBehind="ProjectManagerArchiveList.aspx.cs" Inherits="WebRoot.OfficeManagement.MemberManager.ProjectManagerArchiveList" %>
+<!DOCTYPE html>
+<html>
+<head runat="server">
+    <meta charset="utf-8" />
+    <title></title>
+</head>
+<body>
+    <form id="form1" runat="server">
+        <input type="button" id="btnSearch" runat="server" />
+        <input type="button" id="btnAdd" runat="server" />
+        <input type="button" id="btnImport" runat="server" />
+        <asp:Repeater ID="certificateTypeRepeater" runat="server" />
+    </form>
+</body>
+</html>

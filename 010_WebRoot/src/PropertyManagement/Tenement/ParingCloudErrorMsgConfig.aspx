@@ -1,0 +1,13 @@
+<%@ Page Language="C#" AutoEventWireup="true" CodeBehind="ParingCloudErrorMsgConfig.aspx.cs" Inherits="WebRoot.PropertyManagement.Tenement.ParingCloudErrorMsgConfig" %>
+<!DOCTYPE html>
+<html>
+<head runat="server">
+    <meta charset="utf-8" />
+    <title></title>
+</head>
+<body>
+    <form id="form1" runat="server">
+        <asp:DropDownList ID="SyncType" runat="server" />
+    </form>
+</body>
+</html>

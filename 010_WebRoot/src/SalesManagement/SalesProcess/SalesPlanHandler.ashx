@@ -1,0 +1,1 @@
+<%@ WebHandler Language="C#" CodeBehind="SalesPlanHandler.cs" Class="webroot.SalesManagement.SalesProcess.SalesPlanHandler" %>

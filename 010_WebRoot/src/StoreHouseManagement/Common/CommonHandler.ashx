@@ -1,0 +1,1 @@
+<%@ WebHandler Language="C#" CodeBehind="CommonHandler.ashx.cs" Class="WebRoot.StoreHouseManagement.Common.CommonHandler" %>

@@ -1,0 +1,1 @@
+<%@ WebHandler Language="C#" CodeBehind="StoreHouseNCHandler.ashx.cs" Class="WebRoot.StoreHouseManagement.Common.StoreHouseNCHandler" %>

@@ -1,0 +1,109 @@
+using System;
+using System.Data;
+using System.Data.SqlClient;
+using System.Diagnostics;
+using System.IO;
+using System.Net;
+using System.Text;
+using System.Threading;
+using BelleRia.Base;
+using WyglClass.StoreHouse;
+using WyglClass.StoreHouse.Model;
+using Xunit;
+
+namespace WyglClass.Tests
+{
+    // Bills pushed to NC: each SH_NCSyncQuery row is posted to the NC address (App.config NCStoreHouseSyncUrl,
+    // answered here by an HttpListener), logged in SH_InterfaceLog, and the bill's NCSyncStatus set to 1 or 5.
+    public class StoreHouseNCSyncTests
+    {
+        [Fact]
+        public void BillSubmitPostsEachRowLogsItAndSetsTheBillStatus()
+        {
+            string connectionString = StartDatabase();
+            using (SqlConnection c = new SqlConnection(connectionString))
+            {
+                c.Open();
+                new SqlCommand(@"DROP TABLE IF EXISTS SH_StoreHouseBill
+DROP TABLE IF EXISTS SH_InterfaceLog
+CREATE TABLE SH_StoreHouseBill (ID bigint PRIMARY KEY, BillNo varchar(50), NCSyncStatus int)
+CREATE TABLE SH_InterfaceLog (ID bigint IDENTITY(1,1) PRIMARY KEY, BillID bigint, BillNo varchar(100), BillType int, InterfaceType int,
+  RequestURL varchar(500), RequestMsg nvarchar(max), ResponseMsg nvarchar(max), IsSuccess int, CreateUserID bigint, CreateTime datetime)
+INSERT INTO SH_StoreHouseBill (ID, BillNo, NCSyncStatus) VALUES (1, 'RK001', 0)
+INSERT INTO SH_StoreHouseBill (ID, BillNo, NCSyncStatus) VALUES (2, 'RK002', 0)", c).ExecuteNonQuery();
+            }
+
+            DataTable rows = new DataTable();
+            rows.Columns.Add("BillID", typeof(long));
+            rows.Columns.Add("StoreHouseID", typeof(long));
+            rows.Columns.Add("PushBillNo", typeof(string));
+            rows.Columns.Add("Amount", typeof(decimal));
+            rows.Rows.Add(1L, 7L, "P-RK001", 3m);
+            rows.Rows.Add(2L, 7L, "P-RK002", 4m);
+
+            NCOutput output;
+            using (HttpListener listener = new HttpListener())
+            {
+                listener.Prefixes.Add("http://127.0.0.1:18765/nc/storehouse/");
+                listener.Start();
+                Thread nc = new Thread(() =>
+                {
+                    for (int i = 0; i < 2; i++)
+                    {
+                        HttpListenerContext ctx = listener.GetContext();
+                        string body = new StreamReader(ctx.Request.InputStream, Encoding.UTF8).ReadToEnd();
+                        string reply = body.Contains("P-RK002") && body.Contains("\"BillType\":1")
+                            ? "{\"SuccessCode\":\"0\",\"ErrCode\":\"E01\",\"Message\":\"物料未对照\"}"
+                            : "{\"SuccessCode\":\"1\",\"ErrCode\":\"\",\"Message\":\"\"}";
+                        byte[] bytes = Encoding.UTF8.GetBytes(reply);
+                        ctx.Response.ContentType = "application/json; charset=utf-8";
+                        ctx.Response.OutputStream.Write(bytes, 0, bytes.Length);
+                        ctx.Response.Close();
+                    }
+                });
+                nc.Start();
+                output = new StoreHouseNCSync().BillSubmit(rows.Select(), 1, true);
+                nc.Join(30000);
+            }
+
+            Assert.Equal("0", output.SuccessCode);
+            Assert.Equal("E01", output.ErrCode);
+            Assert.Contains("【P-RK002】物料未对照", output.Message);
+            Assert.DoesNotContain("P-RK001", output.Message);
+            using (SqlConnection c = new SqlConnection(connectionString))
+            {
+                c.Open();
+                DataTable bills = new DataTable();
+                new SqlDataAdapter("SELECT ID, NCSyncStatus FROM SH_StoreHouseBill ORDER BY ID", c).Fill(bills);
+                Assert.Equal(1, Convert.ToInt32(bills.Rows[0]["NCSyncStatus"]));
+                Assert.Equal(5, Convert.ToInt32(bills.Rows[1]["NCSyncStatus"]));
+                DataTable log = new DataTable();
+                new SqlDataAdapter("SELECT BillID, BillNo, BillType, InterfaceType, IsSuccess, RequestMsg FROM SH_InterfaceLog ORDER BY ID", c).Fill(log);
+                Assert.Equal(2, log.Rows.Count);
+                Assert.Equal("P-RK001", Convert.ToString(log.Rows[0]["BillNo"]));
+                Assert.Equal(1, Convert.ToInt32(log.Rows[0]["IsSuccess"]));
+                Assert.Equal(0, Convert.ToInt32(log.Rows[1]["IsSuccess"]));
+                Assert.Equal(1, Convert.ToInt32(log.Rows[1]["InterfaceType"]));
+                Assert.Contains("\"Amount\":4.0", Convert.ToString(log.Rows[1]["RequestMsg"]));
+            }
+        }
+
+        // the SQL Server stand-in (stubs/SqlServer/start-db.sh ensure) and SysConfig read from this project's App.config
+        private static string StartDatabase()
+        {
+            string dir = AppDomain.CurrentDomain.BaseDirectory;
+            while (dir != null && !File.Exists(Path.Combine(dir, "stubs/SqlServer/start-db.sh"))) dir = Path.GetDirectoryName(dir);
+            if (dir == null) throw new InvalidOperationException("stubs/SqlServer/start-db.sh not found");
+            ProcessStartInfo psi = new ProcessStartInfo("bash", "\"" + Path.Combine(dir, "stubs/SqlServer/start-db.sh") + "\" ensure")
+            { UseShellExecute = false, RedirectStandardOutput = true, RedirectStandardError = true };
+            using (Process p = Process.Start(psi))
+            {
+                string outputText = p.StandardOutput.ReadToEnd() + p.StandardError.ReadToEnd();
+                p.WaitForExit();
+                if (p.ExitCode != 0) throw new InvalidOperationException("start-db.sh failed: " + outputText);
+            }
+            SysConfig.OnApplicationStart(AppDomain.CurrentDomain.BaseDirectory);
+            return SysConfig.ConnectionString;
+        }
+    }
+}
