@@ -178,7 +178,7 @@ namespace ServiceLib
 
         #region LS 同步
         /// <summary>
-        /// 把服务单推送到 LS 系统（地址 appSettings["LSSyncInfoUrl"]），sCode 返回 LS 的工单号（应答 JSON 的 WorkCode）
+        /// 把服务单推送到 LS 系统（DoHttpPost.DoPostJsonForLS 签名发送，地址 appSettings["LSSyncInfoUrl"] 接在系统参数 60204041 第1项之后），sCode 返回 LS 的工单号（应答 JSON 的 WorkCode）
         /// </summary>
         public ReturnCode PostToLSForSyncInfo(Hashtable param, ref string sCode)
         {
@@ -201,7 +201,7 @@ namespace ServiceLib
             info.location = PublicFuction.CNullToStr(dr["CustomerRoomName"]);
             info.reportTime = PublicFuction.CNullToDate(dr["ReceptionDate"], "yyyy-MM-dd HH:mm:ss");
             info.recordState = PublicFuction.CNullToStr(dr["ServiceState"]);
-            string result = BelleRia.Service.DoPostHttps.DoHttpPost(JsonConvert.SerializeObject(info), url);
+            string result = DoHttpPost.DoPostJsonForLS(JsonConvert.SerializeObject(info), url);
             JObject json = string.IsNullOrEmpty(result) ? null : JObject.Parse(result);
             JToken code = json == null ? null : (json["WorkCode"] ?? json["workCode"]);
             sCode = code == null ? string.Empty : code.ToString();
@@ -211,7 +211,7 @@ namespace ServiceLib
         }
 
         /// <summary>
-        /// 把服务单状态推送到 LS 系统（地址 appSettings["LSSyncStateUrl"]）
+        /// 把服务单状态推送到 LS 系统（DoHttpPost.DoPostJsonForLS 签名发送，地址 appSettings["LSSyncStateUrl"] 接在系统参数 60204041 第1项之后）
         /// </summary>
         public ReturnCode PostToLSForSyncServiceState(Hashtable param)
         {
@@ -228,7 +228,7 @@ namespace ServiceLib
             info.outWorkId = PublicFuction.CNullToStr(dt.Rows[0]["ID"]);
             info.WorkCode = PublicFuction.CNullToStr(dt.Rows[0]["FServicecode"]);
             info.recordState = PublicFuction.CNullToStr(dt.Rows[0]["ServiceState"]);
-            rc.Summary = BelleRia.Service.DoPostHttps.DoHttpPost(JsonConvert.SerializeObject(info), url);
+            rc.Summary = DoHttpPost.DoPostJsonForLS(JsonConvert.SerializeObject(info), url);
             rc.Code = 100;
             return rc;
         }

@@ -705,7 +705,7 @@ values (@ServiceIDs,@Number,@Remark,@CreateUserID,@CreateTime) ";
         /// </summary>
         /// <param name="ids"></param>
         /// <returns></returns>
-        private static string ToIdList(string ids)
+        internal static string ToIdList(string ids)
         {
             System.Collections.Generic.List<string> list = new System.Collections.Generic.List<string>();
             foreach (string part in (ids ?? "").Split(','))

@@ -48,14 +48,7 @@ namespace ServiceLib
         /// </summary>
         public ReturnCode Delete(string ids)
         {
-            List<string> idList = new List<string>();
-            foreach (string part in (ids ?? "").Split(','))
-            {
-                long id;
-                if (long.TryParse(part.Trim().Trim('\''), out id)) idList.Add(id.ToString());
-            }
-            if (idList.Count == 0) idList.Add("0");
-            return DataSource.Execute("DELETE FROM SR_ServiceContent WHERE ID IN(" + string.Join(",", idList.ToArray()) + ")", null);
+            return DataSource.Execute("DELETE FROM SR_ServiceContent WHERE ID IN(" + Service.ToIdList(ids) + ")", null);
         }
 
         /// <summary>

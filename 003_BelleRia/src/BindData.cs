@@ -46,7 +46,6 @@ namespace BelleRia
         /// </summary>
         public BindData(string ParamTypeID, object control, int kind, string selectedValue)
         {
-            Kind = kind;
             DataTable dt = new SystemParamValue().queryParam(PublicFuction.CNullToInt64(ParamTypeID));
             Bind(control, dt, "ParamValueName", "ParamValue", selectedValue);
         }
@@ -57,7 +56,6 @@ namespace BelleRia
         public BindData(string ParamTypeID, object control, BindDataType type, string selectedValue)
             : this(ParamTypeID, control, (int)type, selectedValue)
         {
-            DataType = type;
         }
 
         /// <summary>
@@ -67,12 +65,6 @@ namespace BelleRia
         {
             Bind(control, dt, textField, valueField, selectedValue);
         }
-
-        /// <summary>绑定方式</summary>
-        public int Kind { get; private set; }
-
-        /// <summary>数据类别</summary>
-        public BindDataType DataType { get; private set; }
 
         /// <summary>
         /// 用 SQL 查询结果绑定控件

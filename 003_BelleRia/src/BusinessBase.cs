@@ -227,11 +227,7 @@ namespace BelleRia
             HttpContext context = HttpContext.Current;
             string userID = context != null && context.Session != null && context.Session["UserID"] != null ? context.Session["UserID"].ToString() : "0";
             string ip = context != null ? context.Request.UserHostAddress : string.Empty;
-            ParameterList pl = new ParameterList();
-            pl.addParameter("@UserID", SqlDbType.BigInt, 0, PublicFuction.CNullToInt64(userID));
-            pl.addParameter("@Summary", SqlDbType.NVarChar, 0, TableName + " " + type + " " + code);
-            pl.addParameter("@IP", SqlDbType.VarChar, 50, ip);
-            DataSource.Execute("INSERT INTO System_OperationLog(UserID,Summary,OperatorDate,IP) VALUES(@UserID,@Summary,GETDATE(),@IP)", pl);
+            new BelleRia.Ado.SystemOperationLog().add(userID, TableName + " " + type + " " + code, ip);
         }
         #endregion
 

@@ -15,22 +15,17 @@ namespace WorkFlowLib
         }
 
         /// <summary>
-        /// 步骤的作用角色：该步骤按“特定职位”（WF_StepUser.UserType=1，职位取参数10400501）设置的职位值，逗号分隔
+        /// 步骤的作用界面（WF_FlowStep.InterfaceID：逗号分隔的界面编号，如 9 回访、21 先锋式流程），没有时为空串
         /// </summary>
         public string findPanel(string flowID, string stepID)
         {
-            string strSQL = "Select UserID From WF_StepUser WITH(NOLOCK) Where FlowID=@FlowID And StepID=@StepID And UserType=1 Order By UserID";
+            string strSQL = "Select InterfaceID From WF_FlowStep WITH(NOLOCK) Where FlowID=@FlowID And StepID=@StepID";
             ParameterList pm = new ParameterList();
             pm.addParameter("@FlowID", SqlDbType.BigInt, 0, PublicFuction.CNullToInt64(flowID));
             pm.addParameter("@StepID", SqlDbType.BigInt, 0, PublicFuction.CNullToInt64(stepID));
             DataTable dt = new DataTable();
             DataSource.Query(strSQL, pm, dt);
-            string roles = string.Empty;
-            foreach (DataRow dr in dt.Rows)
-            {
-                roles += (roles.Length > 0 ? "," : "") + PublicFuction.CNullToStr(dr["UserID"]);
-            }
-            return roles;
+            return dt.Rows.Count > 0 ? PublicFuction.CNullToStr(dt.Rows[0]["InterfaceID"]) : string.Empty;
         }
     }
 }

@@ -1,9 +1,6 @@
 using System;
 using System.Collections;
 using System.Configuration;
-using System.IO;
-using System.Net;
-using System.Text;
 using Newtonsoft.Json;
 
 namespace Obtelix.Interface
@@ -42,20 +39,7 @@ namespace Obtelix.Interface
             Hashtable body = new Hashtable();
             body.Add("method", method);
             body.Add("data", param ?? new Hashtable());
-            byte[] data = Encoding.UTF8.GetBytes(JsonConvert.SerializeObject(body));
-            HttpWebRequest request = (HttpWebRequest)WebRequest.Create(url);
-            request.Method = "POST";
-            request.ContentType = "application/json;charset=utf-8";
-            request.ContentLength = data.Length;
-            using (Stream stream = request.GetRequestStream())
-            {
-                stream.Write(data, 0, data.Length);
-            }
-            using (HttpWebResponse response = (HttpWebResponse)request.GetResponse())
-            using (StreamReader reader = new StreamReader(response.GetResponseStream(), Encoding.UTF8))
-            {
-                return reader.ReadToEnd();
-            }
+            return new CloudCustomerPlatform.InterfaceHelper().PostHttp(url, JsonConvert.SerializeObject(body), "application/json;charset=utf-8");
         }
     }
 }

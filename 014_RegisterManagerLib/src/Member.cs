@@ -315,15 +315,7 @@ namespace RegisterManagerLib
         /// </summary>
         public DataTable GetExpertList(int PageIndex, int PageSize, string Condition, string OrderBy, ref int RecordCount)
         {
-            ParameterList p = new ParameterList();
-            p.addParameter("@PageIndex", SqlDbType.Int, 4, PageIndex);
-            p.addParameter("@PageSize", SqlDbType.Int, 4, PageSize);
-            p.addParameter("@Condition", SqlDbType.NVarChar, 4000, Condition ?? "");
-            p.addParameter("@OrderBy", SqlDbType.NVarChar, 250, OrderBy ?? "");
-            DataSet ds = new DataSet();
-            DataSource.RunProc("Register_Expert_GetByQuery", p, ds);
-            RecordCount = ds.Tables.Count > 1 && ds.Tables[1].Rows.Count > 0 ? PublicFuction.CNullToInt(ds.Tables[1].Rows[0][0]) : 0;
-            return ds.Tables.Count > 0 ? ds.Tables[0] : new DataTable();
+            return PageProc("Register_Expert_GetByQuery", PageSize, PageIndex, Condition, OrderBy, out RecordCount);
         }
 
         /// <summary>

@@ -28,13 +28,21 @@ namespace RegisterManagerLib
         /// <param name="totalCount">记录总数</param>
         public DataTable GetByQuery(int pageSize, int currentPage, string condition, string orderby, out int totalCount)
         {
+            return PageProc(TableName + "_GetByQuery", pageSize, currentPage, condition, orderby, out totalCount);
+        }
+
+        /// <summary>
+        /// 分页存储过程：第一张表为数据，第二张表为记录总数
+        /// </summary>
+        protected static DataTable PageProc(string procName, int pageSize, int currentPage, string condition, string orderby, out int totalCount)
+        {
             ParameterList p = new ParameterList();
             p.addParameter("@PageIndex", SqlDbType.Int, 4, currentPage);
             p.addParameter("@PageSize", SqlDbType.Int, 4, pageSize);
             p.addParameter("@Condition", SqlDbType.NVarChar, 4000, condition ?? "");
             p.addParameter("@OrderBy", SqlDbType.NVarChar, 250, orderby ?? "");
             DataSet ds = new DataSet();
-            DataSource.RunProc(TableName + "_GetByQuery", p, ds);
+            DataSource.RunProc(procName, p, ds);
             totalCount = ds.Tables.Count > 1 && ds.Tables[1].Rows.Count > 0 ? PublicFuction.CNullToInt(ds.Tables[1].Rows[0][0]) : 0;
             return ds.Tables.Count > 0 ? ds.Tables[0] : new DataTable();
         }

@@ -47,11 +47,7 @@ namespace RegisterManagerLib
         /// </summary>
         public DataTable GetCertificate()
         {
-            ParameterList p = new ParameterList();
-            p.addParameter("@ParamTypeID", SqlDbType.BigInt, 0, CertificateParamTypeID);
-            DataTable dt = new DataTable();
-            DataSource.Query("Select ParamValueID,ParamValue,ParamValueName From System_ParamValue WITH(NOLOCK) Where ParamTypeID=@ParamTypeID Order By ParamValueID", p, dt);
-            return dt;
+            return new SystemParamValue().queryParam(CertificateParamTypeID);
         }
 
         /// <summary>

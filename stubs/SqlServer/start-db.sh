@@ -109,5 +109,5 @@ case "${1:-start}" in
   start) start_all ;;
   ensure) running || start_all ;;
   stop) stop_all ;;
-  *) echo "usage: $0 [start|stop]" >&2; exit 2 ;;
+  *) echo "usage: $0 [start|ensure|stop]" >&2; exit 2 ;;
 esac

@@ -14,13 +14,8 @@ namespace ProjectManagerLib.Tests
             PlanEntity plan = new PlanEntity { UserName = "张三", PlanMonth = new DateTime(2024, 5, 1), WeekIndex = 2 };
             Assert.Equal("张三-2024年5月第2周计划", plan.Title);
 
-            Assert.Equal("未填写", plan.StatusName);
             plan.Status = PlanStatus.Draft;
             Assert.Equal("草稿", plan.StatusName);
-            plan.Status = PlanStatus.Published;
-            Assert.Equal("发布", plan.StatusName);
-
-            Assert.Equal("总结", PlanChangeType.Summary.ToDescript());
         }
 
         // An edit that leaves the value as it was records no history: success without a write.

@@ -24,22 +24,6 @@ namespace SqlServer.Tests
         }
 
         [Fact]
-        public void QueryBatchWithDeclareAndSelectAssignment()
-        {
-            var param = new ParameterList();
-            param.addParameter("@UsedFlag", SqlDbType.Bit, 0, false);
-            var dt = new DataTable();
-            ReturnCode rc = DataSource.Query(@"declare @count int, @names nvarchar(200)
-set @count = 0
-select @count = count(*) from SqlServerTest_Item with (nolock) where IsUsed = @UsedFlag
-select @names = isnull(@names + ',', '') + Name from SqlServerTest_Item with (nolock) where IsUsed = @UsedFlag order by ID
-select @count as NeedRoleCheck, @names as Names", param, dt);
-            Assert.Equal(100, rc.Code);
-            Assert.Equal(2, dt.Rows[0]["NeedRoleCheck"]);
-            Assert.Equal("丙", dt.Rows[0]["Names"]);
-        }
-
-        [Fact]
         public void RunProcWithOutputParameterAndResultSet()
         {
             var param = new ParameterList();

@@ -34,10 +34,10 @@ namespace SqlServer.Tests
             {
                 c.Open();
                 new SqlCommand(@"IF OBJECT_ID('SqlServerTest_Item') IS NOT NULL DROP TABLE SqlServerTest_Item
-CREATE TABLE SqlServerTest_Item (ID int IDENTITY(1,1) PRIMARY KEY, Name nvarchar(50), Amount decimal(18,2), IsUsed bit, Created datetime)
-INSERT INTO SqlServerTest_Item (Name, Amount, IsUsed, Created) VALUES (N'甲', 10.5, 1, GETDATE())
-INSERT INTO SqlServerTest_Item (Name, Amount, IsUsed, Created) VALUES (N'乙', 20, 0, GETDATE())
-INSERT INTO SqlServerTest_Item (Name, Amount, IsUsed, Created) VALUES (N'丙', 30.25, 0, GETDATE())
+CREATE TABLE SqlServerTest_Item (ID int IDENTITY(1,1) PRIMARY KEY, Name nvarchar(50), Amount decimal(18,2))
+INSERT INTO SqlServerTest_Item (Name, Amount) VALUES (N'甲', 10.5)
+INSERT INTO SqlServerTest_Item (Name, Amount) VALUES (N'乙', 20)
+INSERT INTO SqlServerTest_Item (Name, Amount) VALUES (N'丙', 30.25)
 CREATE OR REPLACE FUNCTION SqlServerTest_GetItems(MinAmount numeric, OUT Total integer, OUT Items refcursor, OUT ReturnValue integer) AS $$
 BEGIN
   SELECT count(*) INTO Total FROM SqlServerTest_Item WHERE Amount >= MinAmount;

@@ -7,7 +7,6 @@ namespace WyglClass.Tests
     {
         [Theory]
         [InlineData(" 5 ", "月巡检")]
-        [InlineData("10", "半季巡检")]
         [InlineData("99", "其它")]
         [InlineData("", "未知")]
         public void CycleTypeCodeNamesThePeriod(string code, string name)

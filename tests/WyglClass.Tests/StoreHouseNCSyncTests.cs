@@ -1,12 +1,10 @@
 using System;
 using System.Data;
 using System.Data.SqlClient;
-using System.Diagnostics;
 using System.IO;
 using System.Net;
 using System.Text;
 using System.Threading;
-using BelleRia.Base;
 using WyglClass.StoreHouse;
 using WyglClass.StoreHouse.Model;
 using Xunit;
@@ -20,7 +18,7 @@ namespace WyglClass.Tests
         [Fact]
         public void BillSubmitPostsEachRowLogsItAndSetsTheBillStatus()
         {
-            string connectionString = StartDatabase();
+            string connectionString = ParkingCloudTrustPayTests.StartDatabase();
             using (SqlConnection c = new SqlConnection(connectionString))
             {
                 c.Open();
@@ -86,24 +84,6 @@ INSERT INTO SH_StoreHouseBill (ID, BillNo, NCSyncStatus) VALUES (2, 'RK002', 0)"
                 Assert.Equal(1, Convert.ToInt32(log.Rows[1]["InterfaceType"]));
                 Assert.Contains("\"Amount\":4.0", Convert.ToString(log.Rows[1]["RequestMsg"]));
             }
-        }
-
-        // the SQL Server stand-in (stubs/SqlServer/start-db.sh ensure) and SysConfig read from this project's App.config
-        private static string StartDatabase()
-        {
-            string dir = AppDomain.CurrentDomain.BaseDirectory;
-            while (dir != null && !File.Exists(Path.Combine(dir, "stubs/SqlServer/start-db.sh"))) dir = Path.GetDirectoryName(dir);
-            if (dir == null) throw new InvalidOperationException("stubs/SqlServer/start-db.sh not found");
-            ProcessStartInfo psi = new ProcessStartInfo("bash", "\"" + Path.Combine(dir, "stubs/SqlServer/start-db.sh") + "\" ensure")
-            { UseShellExecute = false, RedirectStandardOutput = true, RedirectStandardError = true };
-            using (Process p = Process.Start(psi))
-            {
-                string outputText = p.StandardOutput.ReadToEnd() + p.StandardError.ReadToEnd();
-                p.WaitForExit();
-                if (p.ExitCode != 0) throw new InvalidOperationException("start-db.sh failed: " + outputText);
-            }
-            SysConfig.OnApplicationStart(AppDomain.CurrentDomain.BaseDirectory);
-            return SysConfig.ConnectionString;
         }
     }
 }

@@ -174,7 +174,7 @@ namespace ServiceLib.MessageGroupSend
         {
             ParameterList paramList = new ParameterList();
             paramList.addParameter("@MessageGroupID", SqlDbType.BigInt, 8, PublicFuction.CNullToInt64(messageGroupID));
-            return DataSource.Execute("DELETE FROM CRM_MessageGroupDetailPre WHERE MessageGroupID=@MessageGroupID AND ID IN(" + ToIdList(id) + ")", paramList);
+            return DataSource.Execute("DELETE FROM CRM_MessageGroupDetailPre WHERE MessageGroupID=@MessageGroupID AND ID IN(" + Service.ToIdList(id) + ")", paramList);
         }
         #endregion
 
@@ -290,7 +290,7 @@ namespace ServiceLib.MessageGroupSend
             ParameterList paramList = new ParameterList();
             paramList.addParameter("@UserID", SqlDbType.BigInt, 8, SystemUsers.UserID);
             DataTable dt = new DataTable();
-            string sql = "SELECT DISTINCT m.MenuID,m.MenuName FROM System_RoleUser ru WITH(NOLOCK) INNER JOIN System_RoleRight rr WITH(NOLOCK) ON ru.RoleID=rr.RoleID INNER JOIN System_Menu m WITH(NOLOCK) ON m.MenuID=rr.MenuID WHERE ru.UserID=@UserID AND CHARINDEX('1',rr.MenuRight,1)>0";
+            string sql = "SELECT DISTINCT m.MenuID,m.MenuName FROM System_RoleUser ru WITH(NOLOCK) INNER JOIN System_RoleRight rr WITH(NOLOCK) ON ru.RoleID=rr.RoleID INNER JOIN System_Menu m WITH(NOLOCK) ON m.MenuID=rr.MenuID WHERE ru.UserID=@UserID AND CHARINDEX('1',rr.MenuRight,1)=1";
             if (string.IsNullOrEmpty(dbAccessID))
                 DataSource.Query(sql, paramList, dt);
             else
@@ -316,8 +316,8 @@ namespace ServiceLib.MessageGroupSend
         public DataTable GetMessageDataList_Post(string houseIDs, string precincts, string messageGroupKinds, string beginSendDate, string endSendDate, string operatorID, int groupKind)
         {
             ParameterList paramList = new ParameterList();
-            paramList.addParameter("@HouseIDs", SqlDbType.NVarChar, -1, ToIdList(houseIDs));
-            paramList.addParameter("@Precincts", SqlDbType.NVarChar, -1, ToIdList(precincts));
+            paramList.addParameter("@HouseIDs", SqlDbType.NVarChar, -1, Service.ToIdList(houseIDs));
+            paramList.addParameter("@Precincts", SqlDbType.NVarChar, -1, Service.ToIdList(precincts));
             paramList.addParameter("@MessageGroupKinds", SqlDbType.NVarChar, 200, messageGroupKinds ?? "");
             paramList.addParameter("@BeginSendDate", SqlDbType.VarChar, 30, beginSendDate ?? "");
             paramList.addParameter("@EndSendDate", SqlDbType.VarChar, 30, endSendDate ?? "");
@@ -371,17 +371,6 @@ namespace ServiceLib.MessageGroupSend
             }
             totalCount = ds.Tables.Count > 1 && ds.Tables[1].Rows.Count > 0 ? PublicFuction.CNullToInt(ds.Tables[1].Rows[0][0]) : 0;
             return ds.Tables.Count > 0 ? ds.Tables[0] : new DataTable();
-        }
-
-        private static string ToIdList(string ids)
-        {
-            System.Collections.Generic.List<string> idList = new System.Collections.Generic.List<string>();
-            foreach (string part in (ids ?? "").Split(','))
-            {
-                long id;
-                if (long.TryParse(part.Trim().Trim('\''), out id)) idList.Add(id.ToString());
-            }
-            return idList.Count == 0 ? "0" : string.Join(",", idList.ToArray());
         }
         #endregion
     }

@@ -51,7 +51,7 @@ namespace ServiceLib.RepairManagement
         public ReturnCode Discard(string ids)
         {
             ParameterList paramList = new ParameterList();
-            paramList.addParameter("@IDs", SqlDbType.NVarChar, -1, RepairHelper.ToIdList(ids));
+            paramList.addParameter("@IDs", SqlDbType.NVarChar, -1, Service.ToIdList(ids));
             paramList.addParameter("@UserID", SqlDbType.BigInt, 8, SystemUsers.UserID);
             return DataSource.RunProc("SR_Repair_Discard", paramList);
         }
@@ -144,7 +144,7 @@ namespace ServiceLib.RepairManagement
         /// </summary>
         public DataTable GetConstructionList(string ids)
         {
-            return RepairHelper.Query("SELECT DISTINCT ParentID FROM SR_RepairConstruction WITH(NOLOCK) WHERE ID IN(" + RepairHelper.ToIdList(ids) + ")", null);
+            return RepairHelper.Query("SELECT DISTINCT ParentID FROM SR_RepairConstruction WITH(NOLOCK) WHERE ID IN(" + Service.ToIdList(ids) + ")", null);
         }
 
         /// <summary>
@@ -230,13 +230,11 @@ namespace ServiceLib.RepairManagement
         }
 
         /// <summary>
-        /// 管理处下的房屋ID（页面判断是否只有一套）
+        /// 按ID取房屋（与 IsExistsHouseRoom 相同；页面按是否正好一行判断）
         /// </summary>
         public DataTable GetHouseID(string id)
         {
-            ParameterList paramList = new ParameterList();
-            paramList.addParameter("@ID", SqlDbType.BigInt, 8, PublicFuction.CNullToInt64(id));
-            return RepairHelper.Query("SELECT ID FROM House WITH(NOLOCK) WHERE ID=@ID", paramList);
+            return IsExistsHouseRoom(id);
         }
 
         /// <summary>
@@ -321,7 +319,7 @@ namespace ServiceLib.RepairManagement
         {
             ParameterList paramList = new ParameterList();
             paramList.addParameter("@RepairID", SqlDbType.BigInt, 8, PublicFuction.CNullToInt64(repairID));
-            paramList.addParameter("@RepairDetailIDs", SqlDbType.NVarChar, -1, string.IsNullOrEmpty(repairDetailID) ? "" : RepairHelper.ToIdList(repairDetailID));
+            paramList.addParameter("@RepairDetailIDs", SqlDbType.NVarChar, -1, string.IsNullOrEmpty(repairDetailID) ? "" : Service.ToIdList(repairDetailID));
             return paramList;
         }
         #endregion

@@ -101,7 +101,7 @@ namespace ServiceLib.RepairManagement
         private ReturnCode SetState(string ids, string procName)
         {
             ParameterList paramList = new ParameterList();
-            paramList.addParameter("@IDs", SqlDbType.NVarChar, -1, RepairHelper.ToIdList(ids));
+            paramList.addParameter("@IDs", SqlDbType.NVarChar, -1, Service.ToIdList(ids));
             paramList.addParameter("@UserID", SqlDbType.BigInt, 8, SystemUsers.UserID);
             return DataSource.RunProc(procName, paramList);
         }

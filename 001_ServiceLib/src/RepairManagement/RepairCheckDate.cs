@@ -26,9 +26,7 @@ namespace ServiceLib.RepairManagement
         /// </summary>
         public DataTable GetHouseName(string houseID)
         {
-            ParameterList paramList = new ParameterList();
-            paramList.addParameter("@HouseID", SqlDbType.BigInt, 8, PublicFuction.CNullToInt64(houseID));
-            return RepairHelper.Query("SELECT ID,HouseName FROM House WHERE ID=@HouseID", paramList);
+            return new Repair().GetHouseName(houseID);
         }
 
         /// <summary>
@@ -41,7 +39,7 @@ namespace ServiceLib.RepairManagement
         public ReturnCode SaveCheckDate(string houseIDs, string checkDate, long userID, int isChecked)
         {
             ParameterList paramList = new ParameterList();
-            paramList.addParameter("@HouseIDs", SqlDbType.NVarChar, -1, RepairHelper.ToIdList(houseIDs));
+            paramList.addParameter("@HouseIDs", SqlDbType.NVarChar, -1, Service.ToIdList(houseIDs));
             paramList.addParameter("@CheckDate", SqlDbType.VarChar, 30, checkDate);
             paramList.addParameter("@UserID", SqlDbType.BigInt, 8, userID);
             paramList.addParameter("@IsChecked", SqlDbType.Int, 4, isChecked);
@@ -59,7 +57,7 @@ namespace ServiceLib.RepairManagement
             ParameterList paramList = new ParameterList();
             paramList.addParameter("@UserID", SqlDbType.BigInt, 8, userID);
             paramList.addParameter("@IsChecked", SqlDbType.Int, 4, isChecked);
-            return DataSource.Execute("UPDATE SR_RepairCheckDate SET CheckDate=NULL,IsChecked=@IsChecked,UpdateUserID=@UserID,UpdateDate=getdate() WHERE HouseID IN(" + RepairHelper.ToIdList(houseIDs) + ")", paramList);
+            return DataSource.Execute("UPDATE SR_RepairCheckDate SET CheckDate=NULL,IsChecked=@IsChecked,UpdateUserID=@UserID,UpdateDate=getdate() WHERE HouseID IN(" + Service.ToIdList(houseIDs) + ")", paramList);
         }
 
         /// <summary>

@@ -53,7 +53,7 @@ namespace ServiceLib.RepairManagement
         /// </summary>
         public ReturnCode Delete(string ids)
         {
-            return DataSource.Execute("DELETE FROM SR_RepairCoefficient WHERE ID IN(" + RepairHelper.ToIdList(ids) + ")", null);
+            return DataSource.Execute("DELETE FROM SR_RepairCoefficient WHERE ID IN(" + Service.ToIdList(ids) + ")", null);
         }
         #endregion
 

@@ -70,7 +70,7 @@ namespace ServiceLib.RepairManagement
         /// </summary>
         public DataTable GetConstructionTable(string ids)
         {
-            return RepairHelper.Query("SELECT ID,Code,ConstructionName FROM SR_RepairConstruction WITH(NOLOCK) WHERE LayerID=1 AND ID IN(" + RepairHelper.ToIdList(ids) + ")", null);
+            return RepairHelper.Query("SELECT ID,Code,ConstructionName FROM SR_RepairConstruction WITH(NOLOCK) WHERE LayerID=1 AND ID IN(" + Service.ToIdList(ids) + ")", null);
         }
 
         /// <summary>
@@ -165,7 +165,7 @@ namespace ServiceLib.RepairManagement
         public ReturnCode DeleteNoValidate(string ids)
         {
             ParameterList paramList = new ParameterList();
-            paramList.addParameter("@IDs", SqlDbType.NVarChar, -1, RepairHelper.ToIdList(ids));
+            paramList.addParameter("@IDs", SqlDbType.NVarChar, -1, Service.ToIdList(ids));
             return DataSource.RunProc("SR_RepairConstruction_DeleteByIDs", paramList);
         }
 

@@ -23,7 +23,7 @@ namespace ServiceLib.RepairManagement
         public ReturnCode Save(string houseIDs, int houseType, out long id)
         {
             ParameterList paramList = new ParameterList();
-            paramList.addParameter("@HouseIDs", SqlDbType.NVarChar, -1, RepairHelper.ToIdList(houseIDs));
+            paramList.addParameter("@HouseIDs", SqlDbType.NVarChar, -1, Service.ToIdList(houseIDs));
             paramList.addParameter("@HouseType", SqlDbType.Int, 4, houseType);
             paramList.addParameter("@UserID", SqlDbType.BigInt, 8, SystemUsers.UserID);
             paramList.addParameter("@ID", SqlDbType.BigInt, 8);
@@ -39,7 +39,7 @@ namespace ServiceLib.RepairManagement
         /// </summary>
         public ReturnCode Delete(string ids)
         {
-            return DataSource.Execute("DELETE FROM SR_RepairExempt WHERE ID IN(" + RepairHelper.ToIdList(ids) + ")", null);
+            return DataSource.Execute("DELETE FROM SR_RepairExempt WHERE ID IN(" + Service.ToIdList(ids) + ")", null);
         }
         #endregion
 
@@ -77,7 +77,7 @@ namespace ServiceLib.RepairManagement
         {
             if (!string.IsNullOrEmpty(houseIDs))
             {
-                condition = condition + " and a.HouseID in(" + RepairHelper.ToIdList(houseIDs) + ")";
+                condition = condition + " and a.HouseID in(" + Service.ToIdList(houseIDs) + ")";
             }
             return GetListByQuery(pageSize, currentPage, condition, orderby, out totalCount);
         }

@@ -8,7 +8,7 @@ namespace ServiceLib.RepairManagement
 {
     #region 维保修模块 — 公共数据访问
     /// <summary>
-    /// 维保修模块各业务类共用的分页查询、ID 列表整理与实体转换
+    /// 维保修模块各业务类共用的分页查询与实体转换（ID 列表整理用 Service.ToIdList）
     /// </summary>
     internal static class RepairHelper
     {
@@ -46,26 +46,6 @@ namespace ServiceLib.RepairManagement
             DataTable dt = new DataTable();
             DataSource.RunProc(procName, paramList, dt);
             return dt;
-        }
-
-        /// <summary>
-        /// 把逗号分隔的 ID 串整理成只含数字的 IN 列表（去掉空格与单引号，非数字的项丢弃）
-        /// </summary>
-        public static string ToIdList(string ids)
-        {
-            List<string> idList = new List<string>();
-            if (ids != null)
-            {
-                foreach (string part in ids.Split(','))
-                {
-                    long id;
-                    if (long.TryParse(part.Trim().Trim('\''), out id))
-                    {
-                        idList.Add(id.ToString());
-                    }
-                }
-            }
-            return idList.Count == 0 ? "0" : string.Join(",", idList.ToArray());
         }
 
         /// <summary>

@@ -52,7 +52,7 @@ namespace ServiceLib.RepairManagement
         /// </summary>
         public ReturnCode DeletePerson(string ids)
         {
-            return DataSource.Execute("DELETE FROM SR_RepairPerson WHERE ID IN(" + RepairHelper.ToIdList(ids) + ")", null);
+            return DataSource.Execute("DELETE FROM SR_RepairPerson WHERE ID IN(" + Service.ToIdList(ids) + ")", null);
         }
 
         /// <summary>

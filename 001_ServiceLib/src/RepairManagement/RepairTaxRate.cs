@@ -57,7 +57,7 @@ namespace ServiceLib.RepairManagement
         /// </summary>
         public ReturnCode Delete(string ids)
         {
-            return DataSource.Execute("DELETE FROM SR_RepairTaxRate WHERE ID IN(" + RepairHelper.ToIdList(ids) + ")", null);
+            return DataSource.Execute("DELETE FROM SR_RepairTaxRate WHERE ID IN(" + Service.ToIdList(ids) + ")", null);
         }
         #endregion
 

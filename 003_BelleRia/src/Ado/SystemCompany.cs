@@ -58,15 +58,6 @@ namespace BelleRia.Ado
             get { return PublicFuction.CNullToStr(Field("Logo")); }
         }
 
-        /// <summary>
-        /// 重新读取单位信息
-        /// </summary>
-        public static void Reload()
-        {
-            lock (locker)
-                company = null;
-        }
-
         private static object Field(string name)
         {
             DataRow row;

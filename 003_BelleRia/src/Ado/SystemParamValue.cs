@@ -411,11 +411,6 @@ LEFT JOIN CRM_HouseInfo C  WITH(NOLOCK) ON C.ParentID=0 and C.ResKind='1' and C.
         }
 
         /// <summary>
-        /// 根据ParamTypeID获取参数类型名称ParamFlagName
-        /// </summary>
-        /// <param name="ParamTypeID"></param>
-        /// <returns></returns>
-        /// <summary>
         /// 查询结果（SystemParamType.getValues 查到的参数值在 Tables[0]）
         /// </summary>
         public DataSet Data
@@ -438,6 +433,11 @@ LEFT JOIN CRM_HouseInfo C  WITH(NOLOCK) ON C.ParentID=0 and C.ResKind='1' and C.
             return dt;
         }
 
+        /// <summary>
+        /// 根据ParamTypeID获取参数类型名称ParamFlagName
+        /// </summary>
+        /// <param name="ParamTypeID"></param>
+        /// <returns></returns>
         public DataTable GetParamValueName(string ParamTypeID)
         {
             string str = string.Format(@"Select * From System_ParamValue  WITH(NOLOCK) Where ParamTypeID='{0}' ", PublicFuction.CStrToSqlStr(ParamTypeID));

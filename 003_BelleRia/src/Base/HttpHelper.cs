@@ -1,7 +1,4 @@
 using System.Collections.Generic;
-using System.IO;
-using System.Net;
-using System.Text;
 using BelleRia.Service;
 
 namespace BelleRia.Base
@@ -29,25 +26,11 @@ namespace BelleRia.Base
         }
 
         /// <summary>
-        /// 带请求头的 GET 请求，返回应答正文（queryString 非空时以 ? 接在地址后）
+        /// 带请求头的 GET 请求，返回应答正文（queryString 非空时以 ? 接在地址后；交给 PublicFunction.GetWebRequest）
         /// </summary>
         public static string GetHeader(string url, string queryString, Dictionary<string, string> headers)
         {
-            string address = string.IsNullOrEmpty(queryString) ? url : url + "?" + queryString;
-            HttpWebRequest request = (HttpWebRequest)WebRequest.Create(address);
-            request.Method = "GET";
-            if (headers != null)
-            {
-                foreach (KeyValuePair<string, string> header in headers)
-                {
-                    request.Headers.Add(header.Key, header.Value);
-                }
-            }
-            using (HttpWebResponse response = (HttpWebResponse)request.GetResponse())
-            using (StreamReader reader = new StreamReader(response.GetResponseStream(), Encoding.UTF8))
-            {
-                return reader.ReadToEnd();
-            }
+            return PublicFunction.GetWebRequest(string.IsNullOrEmpty(queryString) ? url : url + "?" + queryString, headers);
         }
     }
 }

@@ -197,14 +197,6 @@ namespace BelleRia.Base
         }
 
         /// <summary>
-        /// 加入排序字段
-        /// </summary>
-        public void addOrderBys(string orderBy)
-        {
-            orderBys.Add(orderBy);
-        }
-
-        /// <summary>
         /// 清除参数、条件和排序
         /// </summary>
         public void clareParameters()

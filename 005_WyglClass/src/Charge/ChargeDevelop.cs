@@ -18,8 +18,7 @@ namespace WyglClass.Charge
         /// </summary>
         public int GetTotalDevelopByBatchName(string Condition, string UserID)
         {
-            DataSet ds = Run("Charge_Develop_DevelopChargeList", 0, 0, Condition, UserID);
-            return ds.Tables.Count > 1 ? PublicFuction.CNullToInt(ds.Tables[1].Rows[0][0]) : 0;
+            return TotalOf(Run("Charge_Develop_DevelopChargeList", 0, 0, Condition, UserID));
         }
 
         /// <summary>

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Data;
-using System.Web;
 using BelleRia.Base;
 using BelleRia.Log;
 using Newtonsoft.Json;
@@ -65,7 +64,7 @@ namespace WyglClass.Charge
             pl.addParameter("@ID", SqlDbType.BigInt, 0, ID);
             pl.addParameter("@KStatus", SqlDbType.Int, 0, accepted ? 1 : 4);
             pl.addParameter("@Remark", SqlDbType.NVarChar, 500, PublicFuction.CNullToStr(rsp.msg));
-            pl.addParameter("@UserID", SqlDbType.BigInt, 0, CurrentUserID());
+            pl.addParameter("@UserID", SqlDbType.BigInt, 0, BelleRia.Ado.SystemUsers.UserID);
             string sql = "update Wygl_Charge_KftRemittingBank set KStatus=@KStatus,SubDate=getdate(),Remark=@Remark,UpdateUserID=@UserID where ID=@ID \r\n";
             if (accepted)
             {
@@ -122,12 +121,12 @@ namespace WyglClass.Charge
             {
                 ParameterList pl = new ParameterList();
                 pl.addParameter("@ID", SqlDbType.BigInt, 0, ID);
-                pl.addParameter("@UserID", SqlDbType.BigInt, 0, CurrentUserID());
+                pl.addParameter("@UserID", SqlDbType.BigInt, 0, BelleRia.Ado.SystemUsers.UserID);
                 BelleRia.DataSource.Execute("update Wygl_Charge_KftRemittingBank set KStatus=2,UpdateTime=getdate(),UpdateUserID=@UserID where ID=@ID", pl);
                 pl = new ParameterList();
                 pl.addParameter("@KftID", SqlDbType.BigInt, 0, ID);
                 pl.addParameter("@BankType", SqlDbType.Int, 0, BankType);
-                pl.addParameter("@UserID", SqlDbType.BigInt, 0, CurrentUserID());
+                pl.addParameter("@UserID", SqlDbType.BigInt, 0, BelleRia.Ado.SystemUsers.UserID);
                 ReturnCode rc = BelleRia.DataSource.RunProc("Charge_TrustPayBack", pl);
                 if (rc.Code < 0)
                 {
@@ -152,7 +151,7 @@ namespace WyglClass.Charge
             }
             ParameterList pl = new ParameterList();
             pl.addParameter("@SettleDate", SqlDbType.VarChar, 10, SettleDate);
-            pl.addParameter("@UserID", SqlDbType.BigInt, 0, CurrentUserID());
+            pl.addParameter("@UserID", SqlDbType.BigInt, 0, BelleRia.Ado.SystemUsers.UserID);
             ReturnCode rc = BelleRia.DataSource.RunProc("Charge_TrustPaySettle", pl);
             return rc.Code < 0 ? "支付入账失败：" + rc.Summary : "支付入账成功";
         }
@@ -164,7 +163,7 @@ namespace WyglClass.Charge
         {
             ParameterList pl = new ParameterList();
             pl.addParameter("@ID", SqlDbType.BigInt, 0, ID);
-            pl.addParameter("@UserID", SqlDbType.BigInt, 0, CurrentUserID());
+            pl.addParameter("@UserID", SqlDbType.BigInt, 0, BelleRia.Ado.SystemUsers.UserID);
             ReturnCode rc = BelleRia.DataSource.Execute("update Wygl_Charge_KftRemittingBank set KStatus=-1,UpdateTime=getdate(),UpdateUserID=@UserID where ID=@ID and KStatus in(0,4)", pl);
             return rc.Code < 0 ? rc.Summary : "删除成功";
         }
@@ -236,16 +235,6 @@ namespace WyglClass.Charge
             string result = DoHttpPost.DoPostJson(json, url);
             trustPayLog.LogMessage("银行托收[" + BankType + "]返回:" + result);
             return TrustPayResponse.Parse(result);
-        }
-
-        private static long CurrentUserID()
-        {
-            HttpContext context = HttpContext.Current;
-            if (context != null && context.Session != null && context.Session["UserID"] != null)
-            {
-                return PublicFuction.CNullToInt64(context.Session["UserID"]);
-            }
-            return 0;
         }
         #endregion
     }

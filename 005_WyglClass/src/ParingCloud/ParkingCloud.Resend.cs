@@ -4,7 +4,6 @@ using System;
 using System.Collections.Generic;
 using System.Data;
 using System.Data.SqlClient;
-using System.Web;
 using Newtonsoft.Json;
 
 namespace WyglClass.ParingCloud
@@ -78,16 +77,6 @@ namespace WyglClass.ParingCloud
             {
                 return DataSource.Execute(conn, sql, plist);
             }
-        }
-
-        private static long CurrentUserID()
-        {
-            HttpContext context = HttpContext.Current;
-            if (context != null && context.Session != null && context.Session["UserID"] != null)
-            {
-                return PublicFuction.CNullToInt64(context.Session["UserID"]);
-            }
-            return 0;
         }
         #endregion
 
@@ -217,7 +206,7 @@ values(@PrecinctID,@ParkingSpaceID,@AutoID,@SyncType,@ErrorJson,@ErrorCode,@Erro
             plist.addParameter("@CalcStartDate", SqlDbType.VarChar, 20, PublicFuction.CNullToStr(calcStartDate));
             plist.addParameter("@CalcEndDate", SqlDbType.VarChar, 20, PublicFuction.CNullToStr(calcEndDate));
             plist.addParameter("@DelayType", SqlDbType.VarChar, 20, PublicFuction.CNullToStr(delayType));
-            plist.addParameter("@UserID", SqlDbType.BigInt, 0, CurrentUserID());
+            plist.addParameter("@UserID", SqlDbType.BigInt, 0, BelleRia.Ado.SystemUsers.UserID);
             ReturnCode rc = ExecuteSql(sql, plist);
             if (rc.Code < 0)
             {
@@ -439,7 +428,7 @@ where 1=1 " + sqlWhere + @" ) t where t.RowNum between @RowBegin and @RowEnd ord
             plist.addParameter("@SyncType", SqlDbType.VarChar, 20, PublicFuction.CNullToStr(syncType));
             plist.addParameter("@ErrorCode", SqlDbType.VarChar, 50, PublicFuction.CNullToStr(errorCode));
             plist.addParameter("@ErrorMsg", SqlDbType.NVarChar, 500, PublicFuction.CNullToStr(errorMsg));
-            plist.addParameter("@UserID", SqlDbType.BigInt, 0, CurrentUserID());
+            plist.addParameter("@UserID", SqlDbType.BigInt, 0, BelleRia.Ado.SystemUsers.UserID);
             string sql = editId > 0
                 ? " update Wygl_Charge_ParkingCloudErrorMsg set SyncType=@SyncType,ErrorCode=@ErrorCode,ErrorMsg=@ErrorMsg,UpdateUserID=@UserID,UpdateTime=getdate() where ID=@ID "
                 : " insert into Wygl_Charge_ParkingCloudErrorMsg(SyncType,ErrorCode,ErrorMsg,CreateUserID,CreateTime) values(@SyncType,@ErrorCode,@ErrorMsg,@UserID,getdate()) ";

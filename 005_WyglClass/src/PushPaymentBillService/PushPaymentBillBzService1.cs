@@ -321,11 +321,6 @@ namespace WyglClass.PushPaymentBillService
         public PushPaymentBillBzRequest()
         {
         }
-
-        public PushPaymentBillBzRequest(PushPaymentBillBz PushPaymentBillBz)
-        {
-            this.PushPaymentBillBz = PushPaymentBillBz;
-        }
     }
 
     [DebuggerStepThrough]

@@ -419,11 +419,6 @@ namespace WyglClass.PushReceivableBillService
         public PushReceivableBillBzRequest()
         {
         }
-
-        public PushReceivableBillBzRequest(PushReceivableBillBz PushReceivableBillBz)
-        {
-            this.PushReceivableBillBz = PushReceivableBillBz;
-        }
     }
 
     [DebuggerStepThrough]

@@ -18,11 +18,6 @@ namespace WyglClass.StoreHouseNew
         /// <summary>
         /// 购置单分页列表
         /// </summary>
-        public DataTable QueryGZGLList(Hashtable ht, out int totalCount)
-        {
-            return StoreHouseNewData.QueryPage("SH_AssetBuyBill_QueryList", ht, out totalCount);
-        }
-
         public DataTable QueryGZGLList(Hashtable ht, out long totalCount)
         {
             return StoreHouseNewData.QueryPage("SH_AssetBuyBill_QueryList", ht, out totalCount);

@@ -13,19 +13,9 @@ namespace WyglClass.StoreHouseNew
     /// </summary>
     public class AssetManage
     {
-        public DataTable Query(Hashtable ht, out int totalCount)
-        {
-            return StoreHouseNewData.QueryPage("SH_Assets_QueryList", ht, out totalCount);
-        }
-
         public DataTable Query(Hashtable ht, out long totalCount)
         {
             return StoreHouseNewData.QueryPage("SH_Assets_QueryList", ht, out totalCount);
-        }
-
-        public DataTable StockQuery(Hashtable ht, out int totalCount)
-        {
-            return StoreHouseNewData.QueryPage("SH_AssetStock_QueryList", ht, out totalCount);
         }
 
         public DataTable StockQuery(Hashtable ht, out long totalCount)

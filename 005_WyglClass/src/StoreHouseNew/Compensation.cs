@@ -15,11 +15,6 @@ namespace WyglClass.StoreHouseNew
     /// </summary>
     public class Compensation
     {
-        public DataTable QueryCompensationList(Hashtable ht, out int totalCount)
-        {
-            return StoreHouseNewData.QueryPage("SH_AssetCompensationBill_QueryList", ht, out totalCount);
-        }
-
         public DataTable QueryCompensationList(Hashtable ht, out long totalCount)
         {
             return StoreHouseNewData.QueryPage("SH_AssetCompensationBill_QueryList", ht, out totalCount);

@@ -19,11 +19,6 @@ namespace WyglClass.StoreHouseNew
         /// <summary>
         /// 出入库单分页列表（条件及 @PageIndex/@PageSize 由 Hashtable 传入）
         /// </summary>
-        public DataTable QueryInOutBillList(Hashtable ht, out int totalCount)
-        {
-            return StoreHouseNewData.QueryPage("SH_AssetInOutStockBill_QueryList", ht, out totalCount);
-        }
-
         public DataTable QueryInOutBillList(Hashtable ht, out long totalCount)
         {
             return StoreHouseNewData.QueryPage("SH_AssetInOutStockBill_QueryList", ht, out totalCount);

@@ -31,11 +31,6 @@ namespace WyglClass.StoreHouseNew
         /// <summary>
         /// 盘点明细（分页）
         /// </summary>
-        public DataTable QueryInventoryDetail(Hashtable ht, out int totalCount)
-        {
-            return StoreHouseNewData.QueryPage("SH_AssetInventory_QueryDetail", ht, out totalCount);
-        }
-
         public DataTable QueryInventoryDetail(Hashtable ht, out long totalCount)
         {
             return StoreHouseNewData.QueryPage("SH_AssetInventory_QueryDetail", ht, out totalCount);
@@ -52,11 +47,6 @@ namespace WyglClass.StoreHouseNew
         public DataTable QueryPanYiAsset(long planDetailID, SqlConnection conn)
         {
             return StoreHouseNewData.ProcByID("SH_AssetInventory_GetProfitAsset", "@PlanDetailID", planDetailID, conn);
-        }
-
-        public DataTable QueryInventoryDeficitList(Hashtable ht, out int totalCount)
-        {
-            return StoreHouseNewData.QueryPage("SH_AssetInventory_QueryDeficitList", ht, out totalCount);
         }
 
         public DataTable QueryInventoryDeficitList(Hashtable ht, out long totalCount)

@@ -16,11 +16,6 @@ namespace WyglClass.StoreHouseNew
     public class Material
     {
         #region 物料档案
-        public DataTable QueryMaterialList(Hashtable ht, out int totalCount)
-        {
-            return StoreHouseNewData.QueryPage("SH_AssetMaterial_QueryList", ht, out totalCount);
-        }
-
         public DataTable QueryMaterialList(Hashtable ht, out long totalCount)
         {
             return StoreHouseNewData.QueryPage("SH_AssetMaterial_QueryList", ht, out totalCount);
@@ -75,11 +70,6 @@ namespace WyglClass.StoreHouseNew
         #endregion
 
         #region 甲供物料
-        public DataTable QueryPartyAMaterialList(Hashtable ht, out int totalCount)
-        {
-            return StoreHouseNewData.QueryPage("SH_PartyAMaterial_QueryList", ht, out totalCount);
-        }
-
         public DataTable QueryPartyAMaterialList(Hashtable ht, out long totalCount)
         {
             return StoreHouseNewData.QueryPage("SH_PartyAMaterial_QueryList", ht, out totalCount);
@@ -160,11 +150,6 @@ namespace WyglClass.StoreHouseNew
         #endregion
 
         #region 合同物料
-        public DataTable QueryContractMaterialList(Hashtable ht, out int totalCount)
-        {
-            return StoreHouseNewData.QueryPage("SH_ContractMaterial_QueryList", ht, out totalCount);
-        }
-
         public DataTable QueryContractMaterialList(Hashtable ht, out long totalCount)
         {
             return StoreHouseNewData.QueryPage("SH_ContractMaterial_QueryList", ht, out totalCount);

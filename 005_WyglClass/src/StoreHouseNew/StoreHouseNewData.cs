@@ -73,14 +73,6 @@ namespace WyglClass.StoreHouseNew
             return ds.Tables[0];
         }
 
-        public static DataTable QueryPage(string procName, Hashtable ht, out int totalCount)
-        {
-            long total;
-            DataTable dt = QueryPage(procName, ht, out total);
-            totalCount = (int)total;
-            return dt;
-        }
-
         /// <summary>
         /// 批量删除（ids 以逗号分隔），返回未能删除的单据及原因
         /// </summary>

@@ -68,10 +68,6 @@ namespace WyglClass.brabeZa
         [System.Runtime.Serialization.DataMemberAttribute(Order=5)]
         public string meterInfo;
 
-        public openAccountRequestBody()
-        {
-        }
-
         public openAccountRequestBody(string userId, string userName, string mobile, string email, string type, string meterInfo)
         {
             this.userId = userId;

@@ -59,12 +59,6 @@ namespace WebRoot.ExtendControl
             }
         }
 
-        /// <summary>提示信息（无数据或异常时）</summary>
-        public string Message
-        {
-            get { return _message.Text; }
-        }
-
         /// <summary>设置报表数据源：表名作为报表数据集名称，未命名的表用 "DataSet1"</summary>
         public void SetReportData(DataTable dt)
         {

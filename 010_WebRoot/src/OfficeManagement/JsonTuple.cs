@@ -43,10 +43,7 @@ namespace WebRoot.OfficeManagement
         public gr(T1 item1) { Item1 = item1; }
         public T1 Item1 { get; set; }
     }
-}
 
-namespace WebRoot.OfficeManagement
-{
     /// <summary>
     /// 页面以 JSON 回写的两个值：代码及说明
     /// </summary>
@@ -68,10 +65,7 @@ namespace WebRoot.OfficeManagement
         public T1 Item1 { get; set; }
         public T2 Item2 { get; set; }
     }
-}
 
-namespace WebRoot.OfficeManagement
-{
     /// <summary>
     /// 页面以 JSON 回写的成功结果
     /// </summary>
@@ -92,10 +86,7 @@ namespace WebRoot.OfficeManagement
         public T1 Item1 { get; set; }
         public T2 Item2 { get; set; }
     }
-}
 
-namespace WebRoot.OfficeManagement
-{
     /// <summary>
     /// 页面以 JSON 回写的处理结果：代码及说明
     /// </summary>

@@ -64,15 +64,7 @@ namespace RegisterManagerLib.Training
         /// </summary>
         public DataTable GetByQueryStudent(int pageSize, int currentPage, string condition, string orderby, out int totalCount)
         {
-            ParameterList p = new ParameterList();
-            p.addParameter("@PageIndex", SqlDbType.Int, 4, currentPage);
-            p.addParameter("@PageSize", SqlDbType.Int, 4, pageSize);
-            p.addParameter("@Condition", SqlDbType.NVarChar, 4000, condition ?? "");
-            p.addParameter("@OrderBy", SqlDbType.NVarChar, 250, orderby ?? "");
-            DataSet ds = new DataSet();
-            DataSource.RunProc("Register_TrainingGroupStudent_GetByQuery", p, ds);
-            totalCount = ds.Tables.Count > 1 && ds.Tables[1].Rows.Count > 0 ? PublicFuction.CNullToInt(ds.Tables[1].Rows[0][0]) : 0;
-            return ds.Tables.Count > 0 ? ds.Tables[0] : new DataTable();
+            return PageProc("Register_TrainingGroupStudent_GetByQuery", pageSize, currentPage, condition, orderby, out totalCount);
         }
 
         /// <summary>
@@ -164,7 +156,6 @@ namespace RegisterManagerLib.Training
         public string TermName { get; set; }
         public string TrainingCode { get; set; }
         public string GroupName { get; set; }
-        public int OrderID { get; set; }
         public int StudentCount { get; set; }
         public int MaleCount { get; set; }
         public int FemaleCount { get; set; }

@@ -218,7 +218,7 @@ namespace RegisterManager.Activity
         /// 按项目清单（SonProperty 物业类型明细）统计各类物业的项目个数和建筑面积（万m2）：
         /// 一个项目含某类物业即计该类一个项目；住宅 = 多层+高层+独立式，其它类型 = 学校+医院+商业+场馆+其它，总数为全部项目
         /// </summary>
-        public static Dictionary<string, decimal> ComputeNumArea(DataTable projects)
+        private static Dictionary<string, decimal> ComputeNumArea(DataTable projects)
         {
             Dictionary<string, decimal> result = new Dictionary<string, decimal>();
             for (int i = 1; i < PropertyNumAreaFields.Length; i++)

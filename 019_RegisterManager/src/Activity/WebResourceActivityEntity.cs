@@ -9,10 +9,6 @@ namespace RegisterManager.Activity
     [Serializable]
     public class WebResourceActivityEntity : NSEntityBase
     {
-        /// <summary>申报资源（活动）ID</summary>
-        public long ResourceID { get; set; }
-        /// <summary>申报会员ID</summary>
-        public long MemberID { get; set; }
         /// <summary>申报类型（1 企业信用信息、2 先进社区、3 先进小区……）</summary>
         public int TypeID { get; set; }
         /// <summary>申报资源标题</summary>

@@ -56,15 +56,7 @@ namespace RegisterManager.Activity
         /// </summary>
         public DataTable GetCityAuditByQuery(int pageSize, int currentPage, string condition, string orderby, out int totalCount)
         {
-            ParameterList p = new ParameterList();
-            p.addParameter("@PageIndex", SqlDbType.Int, 4, currentPage);
-            p.addParameter("@PageSize", SqlDbType.Int, 4, pageSize);
-            p.addParameter("@Condition", SqlDbType.NVarChar, 4000, condition ?? "");
-            p.addParameter("@OrderBy", SqlDbType.NVarChar, 250, orderby ?? "");
-            DataSet ds = new DataSet();
-            DataSource.RunProc("Register_StarRating_CityAudit_GetByQuery", p, ds);
-            totalCount = ds.Tables.Count > 1 && ds.Tables[1].Rows.Count > 0 ? PublicFuction.CNullToInt(ds.Tables[1].Rows[0][0]) : 0;
-            return ds.Tables.Count > 0 ? ds.Tables[0] : new DataTable();
+            return PageProc("Register_StarRating_CityAudit_GetByQuery", pageSize, currentPage, condition, orderby, out totalCount);
         }
 
         /// <summary>

@@ -5,6 +5,7 @@ using BelleRia;
 using BelleRia.Ado;
 using BelleRia.Base;
 using RegisterManagerLib;
+using RegisterManager.Activity;
 
 namespace RegisterManager.CompanyMember
 {
@@ -36,7 +37,7 @@ namespace RegisterManager.CompanyMember
         /// </summary>
         public const long PoliticalParamID = 1055400515;
 
-        private readonly ProjectManagerArchiveTable archive = new ProjectManagerArchiveTable();
+        private readonly RegisterBase archive = new ActivityBase("Register_ProjectManagerArchive");
 
         public CompanyCertificate()
             : base("Register_Certificate")
@@ -190,17 +191,6 @@ namespace RegisterManager.CompanyMember
         private static string ToJson(ReturnCode rc)
         {
             return Newtonsoft.Json.JsonConvert.SerializeObject(new Tuple<int, string>(rc.Code, rc.ToString()));
-        }
-
-        /// <summary>
-        /// 项目经理档案表
-        /// </summary>
-        private class ProjectManagerArchiveTable : RegisterBase
-        {
-            public ProjectManagerArchiveTable()
-                : base("Register_ProjectManagerArchive")
-            {
-            }
         }
     }
 }

@@ -5,6 +5,7 @@ using System.Data;
 using BelleRia;
 using BelleRia.Base;
 using RegisterManagerLib;
+using RegisterManager.Activity;
 
 namespace RegisterManager.CompanyMember
 {
@@ -23,15 +24,7 @@ namespace RegisterManager.CompanyMember
         /// </summary>
         public DataTable GetDirectoryByQuery(int pageSize, int currentPage, string condition, string order, ref int totalCount)
         {
-            ParameterList p = new ParameterList();
-            p.addParameter("@PageIndex", SqlDbType.Int, 4, currentPage);
-            p.addParameter("@PageSize", SqlDbType.Int, 4, pageSize);
-            p.addParameter("@Condition", SqlDbType.NVarChar, 4000, condition ?? "");
-            p.addParameter("@OrderBy", SqlDbType.NVarChar, 250, order ?? "");
-            DataSet ds = new DataSet();
-            DataSource.RunProc("Register_CompanyMemberDirectory_GetByQuery", p, ds);
-            totalCount = ds.Tables.Count > 1 && ds.Tables[1].Rows.Count > 0 ? PublicFuction.CNullToInt(ds.Tables[1].Rows[0][0]) : 0;
-            return ds.Tables.Count > 0 ? ds.Tables[0] : new DataTable();
+            return PageProc("Register_CompanyMemberDirectory_GetByQuery", pageSize, currentPage, condition, order, out totalCount);
         }
 
         /// <summary>
@@ -39,11 +32,7 @@ namespace RegisterManager.CompanyMember
         /// </summary>
         public DataTable GetDirectoryByID(long id)
         {
-            ParameterList p = new ParameterList();
-            p.addParameter("@ID", SqlDbType.BigInt, 0, id);
-            DataTable dt = new DataTable();
-            DataSource.Query("Select a.* From Register_CompanyMemberDirectory a WITH(NOLOCK) Where a.ID=@ID", p, dt);
-            return dt;
+            return new ActivityBase("Register_CompanyMemberDirectory").Get(id);
         }
 
         /// <summary>
@@ -51,17 +40,8 @@ namespace RegisterManager.CompanyMember
         /// </summary>
         public ReturnCode UpdateDirectory(Hashtable ht, long id)
         {
-            ParameterList p = new ParameterList();
-            System.Text.StringBuilder sets = new System.Text.StringBuilder("UpdateDate=getdate()");
-            int i = 0;
-            foreach (DictionaryEntry entry in ht)
-            {
-                string name = "@F" + i++;
-                sets.Append(",").Append(FieldName(entry.Key)).Append("=").Append(name);
-                p.addParameter(name, FieldValue(entry.Value));
-            }
-            p.addParameter("@ID", SqlDbType.BigInt, 0, id);
-            return DataSource.Execute("Update Register_CompanyMemberDirectory Set " + sets + " Where ID=@ID", p);
+            ht["UpdateDate"] = DateTime.Now;
+            return new ActivityBase("Register_CompanyMemberDirectory").Update(ht, id);
         }
 
         /// <summary>
@@ -69,7 +49,7 @@ namespace RegisterManager.CompanyMember
         /// </summary>
         public ReturnCode DeleteDirectory(string ids)
         {
-            return DataSource.Execute("Delete From Register_CompanyMemberDirectory Where ID In(" + IdList(ids) + ")", null);
+            return new ActivityBase("Register_CompanyMemberDirectory").Delete(ids);
         }
 
         /// <summary>
@@ -146,7 +126,7 @@ namespace RegisterManager.CompanyMember
                 }
                 ht[item.Key] = item.Value;
             }
-            RegisterBase project = new ActivityTable("Register_CompanyMemberProject");
+            RegisterBase project = new ActivityBase("Register_CompanyMemberProject");
             ReturnCode rc = projectID > 0 ? project.Update(ht, projectID) : project.Insert(ht, out projectID);
             id = projectID.ToString();
             return rc;
@@ -157,18 +137,7 @@ namespace RegisterManager.CompanyMember
         /// </summary>
         public ReturnCode DelNewProject(string pid)
         {
-            return new ActivityTable("Register_CompanyMemberProject").Delete(pid);
-        }
-
-        /// <summary>
-        /// 按表名增删改的辅助类
-        /// </summary>
-        private class ActivityTable : RegisterBase
-        {
-            public ActivityTable(string tableName)
-                : base(tableName)
-            {
-            }
+            return new ActivityBase("Register_CompanyMemberProject").Delete(pid);
         }
     }
 }

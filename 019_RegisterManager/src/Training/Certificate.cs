@@ -21,7 +21,7 @@ namespace RegisterManager.Training
         /// </summary>
         public DataTable GetByQuery_Proc(int pageSize, int currentPage, string condition, string orderby, out int totalCount)
         {
-            return TermStudent.PageProc("Register_TrainingCertificate_GetByQuery_Proc", pageSize, currentPage, condition, orderby, out totalCount);
+            return PageProc("Register_TrainingCertificate_GetByQuery_Proc", pageSize, currentPage, condition, orderby, out totalCount);
         }
 
         /// <summary>

@@ -53,7 +53,7 @@ namespace RegisterManager.Training
         /// </summary>
         public DataTable GetByQuery2(int pageSize, int currentPage, string condition, string orderby, out int totalCount)
         {
-            return TermStudent.PageProc("Register_TrainingStudentAttendance_GetByQuery2", pageSize, currentPage, condition, orderby, out totalCount);
+            return PageProc("Register_TrainingStudentAttendance_GetByQuery2", pageSize, currentPage, condition, orderby, out totalCount);
         }
     }
 }

@@ -160,22 +160,6 @@ namespace RegisterManager.Training
         }
 
         /// <summary>
-        /// 分页存储过程：第一张表为数据，第二张表为记录总数
-        /// </summary>
-        internal static DataTable PageProc(string procName, int pageSize, int currentPage, string condition, string orderby, out int totalCount)
-        {
-            ParameterList p = new ParameterList();
-            p.addParameter("@PageIndex", SqlDbType.Int, 4, currentPage);
-            p.addParameter("@PageSize", SqlDbType.Int, 4, pageSize);
-            p.addParameter("@Condition", SqlDbType.NVarChar, 4000, condition ?? "");
-            p.addParameter("@OrderBy", SqlDbType.NVarChar, 250, orderby ?? "");
-            DataSet ds = new DataSet();
-            DataSource.RunProc(procName, p, ds);
-            totalCount = ds.Tables.Count > 1 && ds.Tables[1].Rows.Count > 0 ? PublicFuction.CNullToInt(ds.Tables[1].Rows[0][0]) : 0;
-            return ds.Tables.Count > 0 ? ds.Tables[0] : new DataTable();
-        }
-
-        /// <summary>
         /// 删除期次学员（已有成绩、证书的由存储过程拒绝）
         /// </summary>
         public ReturnCode TermStudentDelete(string id)

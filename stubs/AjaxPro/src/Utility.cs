@@ -22,7 +22,7 @@ namespace AjaxPro
         /// <summary>
         /// Adds to page the script tags of ajaxpro/core.ashx and of the proxies of type's [AjaxMethod] methods.
         /// </summary>
-        public static void RegisterTypeForAjax(Type type, Page page)
+        private static void RegisterTypeForAjax(Type type, Page page)
         {
             if (type == null) throw new ArgumentNullException("type");
             if (page == null) return;

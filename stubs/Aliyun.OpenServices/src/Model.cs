@@ -7,20 +7,16 @@ namespace Aliyun.OpenServices.OpenStorageService
 {
     public class PutObjectResult
     {
-        public string ETag { get; internal set; }
     }
 
     public class ObjectMetadata
     {
         public long ContentLength { get; internal set; }
-        public DateTime LastModified { get; internal set; }
     }
 
     /// <summary>An object read from the store; Dispose closes its content stream.</summary>
     public class OssObject : IDisposable
     {
-        public string BucketName { get; internal set; }
-        public string Key { get; internal set; }
         public Stream Content { get; internal set; }
         public ObjectMetadata Metadata { get; internal set; }
 
@@ -48,8 +44,6 @@ namespace Aliyun.OpenServices.OpenStorageService
 
     public class InitiateMultipartUploadResult
     {
-        public string BucketName { get; internal set; }
-        public string Key { get; internal set; }
         public string UploadId { get; internal set; }
     }
 
@@ -105,8 +99,6 @@ namespace Aliyun.OpenServices.OpenStorageService
 
     public class CompleteMultipartUploadResult
     {
-        public string BucketName { get; internal set; }
-        public string Key { get; internal set; }
         public string ETag { get; internal set; }
     }
 }

@@ -1,4 +1,4 @@
-// Stand-in for the Aliyun OSS client: the bucket is a folder under the local root named by the appSettings value "OssLocalRoot" (default: the system temp folder's "oss"); the endpoint and keys are kept but not contacted.
+// Stand-in for the Aliyun OSS client: the bucket is a folder under the local root named by the appSettings value "OssLocalRoot" (default: the system temp folder's "oss"); the endpoint and keys are not used.
 using System;
 using System.Collections.Generic;
 using System.Configuration;
@@ -12,17 +12,10 @@ namespace Aliyun.OpenServices.OpenStorageService
     {
         public OssClient(string endpoint, string accessId, string accessKey)
         {
-            Endpoint = endpoint;
-            AccessId = accessId;
-            AccessKey = accessKey;
         }
 
-        public string Endpoint { get; private set; }
-        public string AccessId { get; private set; }
-        public string AccessKey { get; private set; }
-
         /// <summary>Folder that holds the buckets.</summary>
-        public static string LocalRoot
+        private static string LocalRoot
         {
             get
             {
@@ -37,7 +30,7 @@ namespace Aliyun.OpenServices.OpenStorageService
             Directory.CreateDirectory(Path.GetDirectoryName(file));
             using (FileStream target = File.Create(file))
                 content.CopyTo(target);
-            return new PutObjectResult { ETag = ETagOf(file) };
+            return new PutObjectResult();
         }
 
         /// <summary>Opens a stored object; a missing one throws FileNotFoundException.</summary>
@@ -49,10 +42,8 @@ namespace Aliyun.OpenServices.OpenStorageService
                 throw new FileNotFoundException("No such object: " + bucketName + "/" + key, file);
             return new OssObject
             {
-                BucketName = bucketName,
-                Key = key,
                 Content = info.OpenRead(),
-                Metadata = new ObjectMetadata { ContentLength = info.Length, LastModified = info.LastWriteTime }
+                Metadata = new ObjectMetadata { ContentLength = info.Length }
             };
         }
 
@@ -60,7 +51,7 @@ namespace Aliyun.OpenServices.OpenStorageService
         {
             string uploadId = Guid.NewGuid().ToString("N");
             Directory.CreateDirectory(UploadFolder(request.BucketName, uploadId));
-            return new InitiateMultipartUploadResult { BucketName = request.BucketName, Key = request.Key, UploadId = uploadId };
+            return new InitiateMultipartUploadResult { UploadId = uploadId };
         }
 
         /// <summary>Stores PartSize bytes (or the rest) of the input stream from its current position as the numbered part.</summary>
@@ -101,7 +92,7 @@ namespace Aliyun.OpenServices.OpenStorageService
                 }
             }
             Directory.Delete(folder, true);
-            return new CompleteMultipartUploadResult { BucketName = request.BucketName, Key = request.Key, ETag = ETagOf(file) };
+            return new CompleteMultipartUploadResult { ETag = ETagOf(file) };
         }
 
         public Uri GeneratePresignedUri(string bucketName, string key)

@@ -55,7 +55,6 @@ namespace Aspose.Cells
             get { return sheets.Count; }
         }
 
-        /// <summary>Adds a sheet and returns its index.</summary>
         /// <summary>Adds a sheet; returns its index.</summary>
         public int Add()
         {

@@ -23,8 +23,6 @@ namespace Aspose.Words
             _document = doc;
         }
 
-        public Document Document { get { return _document; } }
-
         /// <summary>Format of the current and following table cells.</summary>
         public CellFormat CellFormat { get { return _cellFormat; } }
 

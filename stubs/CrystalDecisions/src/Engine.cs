@@ -21,8 +21,6 @@ namespace CrystalDecisions.CrystalReports.Engine
         /// <summary>The data set or table last handed to the report.</summary>
         public object DataSource { get; private set; }
 
-        public bool IsLoaded { get { return !string.IsNullOrEmpty(FileName); } }
-
         public void Load(string filename)
         {
             if (!System.IO.File.Exists(filename))
@@ -109,7 +107,6 @@ namespace CrystalDecisions.CrystalReports.Engine
 
     public class Section
     {
-        public bool SuppressSection { get; set; }
     }
 
     public class DataDefinition

@@ -17,10 +17,6 @@ namespace FredCK.FCKeditorV2
             set { ViewState["Value"] = value; }
         }
 
-        public string BasePath { get; set; }
-
-        public string ToolbarSet { get; set; }
-
         public Unit Width { get; set; }
 
         public Unit Height { get; set; }

@@ -13,13 +13,10 @@ namespace Grove.ORM
     {
         private readonly string connectionString;
 
-        private static string defaultConnectionString;
-
-        /// <summary>Connection string of factories made without one; by default the appSettings value "ConnectionString".</summary>
-        public static string DefaultConnectionString
+        /// <summary>Connection string of factories made without one: the appSettings value "ConnectionString".</summary>
+        private static string DefaultConnectionString
         {
-            get { return defaultConnectionString ?? System.Configuration.ConfigurationManager.AppSettings["ConnectionString"]; }
-            set { defaultConnectionString = value; }
+            get { return System.Configuration.ConfigurationManager.AppSettings["ConnectionString"]; }
         }
 
         /// <summary>Uses DefaultConnectionString.</summary>

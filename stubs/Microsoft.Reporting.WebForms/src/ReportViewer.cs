@@ -10,16 +10,10 @@ namespace Microsoft.Reporting.WebForms
     /// <summary>A named value handed to the report.</summary>
     public class ReportParameter
     {
-        public ReportParameter()
-        {
-            Values = new List<string>();
-        }
-
         public ReportParameter(string name, string value)
-            : this()
         {
             Name = name;
-            Values.Add(value);
+            Values = new List<string> { value };
         }
 
         public string Name { get; set; }
@@ -30,10 +24,6 @@ namespace Microsoft.Reporting.WebForms
     /// <summary>A data set of the report: its name in the .rdlc and the rows (a DataTable, a list ...).</summary>
     public class ReportDataSource
     {
-        public ReportDataSource()
-        {
-        }
-
         public ReportDataSource(string name, object dataSourceValue)
         {
             Name = name;
@@ -57,8 +47,6 @@ namespace Microsoft.Reporting.WebForms
 
         public string ReportPath { get; set; }
 
-        public string DisplayName { get; set; }
-
         public bool EnableHyperlinks { get; set; }
 
         public bool EnableExternalImages { get; set; }
@@ -72,26 +60,6 @@ namespace Microsoft.Reporting.WebForms
                 _parameters[p.Name] = p;
         }
 
-        public void SetParameters(ReportParameter parameter)
-        {
-            SetParameters(new[] { parameter });
-        }
-
-        /// <summary>The parameters set so far.</summary>
-        public IList<ReportParameter> GetParameters()
-        {
-            return new List<ReportParameter>(_parameters.Values);
-        }
-
-        public void Refresh()
-        {
-        }
-    }
-
-    public enum ProcessingMode
-    {
-        Local,
-        Remote
     }
 
     /// <summary>The viewer control; with no report engine it writes only a note naming the report.</summary>
@@ -99,18 +67,9 @@ namespace Microsoft.Reporting.WebForms
     {
         private readonly LocalReport _localReport = new LocalReport();
 
-        public ReportViewer()
-        {
-            ProcessingMode = ProcessingMode.Local;
-        }
-
         public LocalReport LocalReport { get { return _localReport; } }
 
-        public ProcessingMode ProcessingMode { get; set; }
-
         public string HyperlinkTarget { get; set; }
-
-        public bool ShowToolBar { get; set; }
 
         protected override void RenderContents(HtmlTextWriter writer)
         {

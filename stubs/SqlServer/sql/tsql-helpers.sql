@@ -38,8 +38,6 @@ CREATE OR REPLACE FUNCTION tsql_isnull(bigint, text) RETURNS bigint LANGUAGE sql
 CREATE OR REPLACE FUNCTION tsql_isnull(boolean, integer) RETURNS boolean LANGUAGE sql IMMUTABLE AS $$ SELECT coalesce($1, $2 <> 0) $$;
 
 CREATE OR REPLACE FUNCTION getdate() RETURNS timestamp LANGUAGE sql STABLE AS $$ SELECT statement_timestamp()::timestamp $$;
-CREATE OR REPLACE FUNCTION sysdatetime() RETURNS timestamp LANGUAGE sql STABLE AS $$ SELECT statement_timestamp()::timestamp $$;
-CREATE OR REPLACE FUNCTION getutcdate() RETURNS timestamp LANGUAGE sql STABLE AS $$ SELECT statement_timestamp() AT TIME ZONE 'UTC' $$;
 CREATE OR REPLACE FUNCTION newid() RETURNS uuid LANGUAGE sql VOLATILE AS $$ SELECT gen_random_uuid() $$;
 
 -- SCOPE_IDENTITY() / @@IDENTITY: the last identity (sequence) value made in this session
@@ -51,15 +49,11 @@ EXCEPTION WHEN object_not_in_prerequisite_state THEN
 END $$;
 
 CREATE OR REPLACE FUNCTION len(text) RETURNS integer LANGUAGE sql IMMUTABLE STRICT AS $$ SELECT length(rtrim($1)) $$;
-CREATE OR REPLACE FUNCTION datalength(text) RETURNS integer LANGUAGE sql IMMUTABLE STRICT AS $$ SELECT octet_length($1) $$;
-CREATE OR REPLACE FUNCTION datalength(bytea) RETURNS integer LANGUAGE sql IMMUTABLE STRICT AS $$ SELECT octet_length($1) $$;
 CREATE OR REPLACE FUNCTION charindex(text, text) RETURNS integer LANGUAGE sql IMMUTABLE STRICT AS $$ SELECT position(lower($1) in lower($2)) $$;
 CREATE OR REPLACE FUNCTION charindex(text, text, integer) RETURNS integer LANGUAGE sql IMMUTABLE STRICT AS $$
   SELECT CASE WHEN $3 <= 1 THEN position(lower($1) in lower($2))
               WHEN position(lower($1) in lower(substr($2, $3))) = 0 THEN 0
               ELSE position(lower($1) in lower(substr($2, $3))) + $3 - 1 END $$;
-CREATE OR REPLACE FUNCTION replicate(text, integer) RETURNS text LANGUAGE sql IMMUTABLE STRICT AS $$ SELECT repeat($1, $2) $$;
-CREATE OR REPLACE FUNCTION space(integer) RETURNS text LANGUAGE sql IMMUTABLE STRICT AS $$ SELECT repeat(' ', $1) $$;
 CREATE OR REPLACE FUNCTION stuff(text, integer, integer, text) RETURNS text LANGUAGE sql IMMUTABLE AS $$ SELECT overlay($1 placing coalesce($4, '') from $2 for $3) $$;
 CREATE OR REPLACE FUNCTION isnumeric(text) RETURNS integer LANGUAGE sql IMMUTABLE AS $$
   SELECT CASE WHEN $1 ~ '^\s*[-+]?([0-9]+\.?[0-9]*|\.[0-9]+)([eE][-+]?[0-9]+)?\s*$' THEN 1 ELSE 0 END $$;
@@ -71,13 +65,11 @@ EXCEPTION WHEN others THEN
   RETURN 0;
 END $$;
 CREATE OR REPLACE FUNCTION round(double precision, integer) RETURNS double precision LANGUAGE sql IMMUTABLE STRICT AS $$ SELECT round($1::numeric, $2)::double precision $$;
-CREATE OR REPLACE FUNCTION iif(boolean, anycompatible, anycompatible) RETURNS anycompatible LANGUAGE sql IMMUTABLE AS $$ SELECT CASE WHEN $1 THEN $2 ELSE $3 END $$;
 
 -- OBJECT_ID('name') / OBJECT_ID('tempdb..#t'): the relation's oid, or NULL
 CREATE OR REPLACE FUNCTION object_id(text) RETURNS integer LANGUAGE sql STABLE STRICT AS $$
   SELECT to_regclass(CASE WHEN n LIKE '#%' THEN quote_ident(lower(n)) ELSE lower(n) END)::oid::integer
   FROM (SELECT regexp_replace(regexp_replace($1, '^.*\.\.', ''), '^(\[?dbo\]?\.)', '', 'i') AS n) x $$;
-CREATE OR REPLACE FUNCTION object_id(text, text) RETURNS integer LANGUAGE sql STABLE STRICT AS $$ SELECT object_id($1) $$;
 
 -- a T-SQL integer where a datetime is expected counts days from 1900-01-01
 CREATE OR REPLACE FUNCTION tsql_datetime(integer) RETURNS timestamp LANGUAGE sql IMMUTABLE STRICT AS $$ SELECT timestamp '1900-01-01' + $1 * interval '1 day' $$;
@@ -140,11 +132,6 @@ CREATE OR REPLACE FUNCTION datepart(part text, d timestamp) RETURNS integer LANG
     WHEN 'millisecond' THEN floor(extract(milliseconds from d))::integer % 1000 WHEN 'ms' THEN floor(extract(milliseconds from d))::integer % 1000
     ELSE extract(day from d) END)::integer $$;
 CREATE OR REPLACE FUNCTION datepart(part text, d text) RETURNS integer LANGUAGE sql IMMUTABLE STRICT AS $$ SELECT datepart(part, d::timestamp) $$;
-CREATE OR REPLACE FUNCTION datename(part text, d timestamp) RETURNS text LANGUAGE sql IMMUTABLE STRICT AS $$
-  SELECT CASE lower(part)
-    WHEN 'month' THEN to_char(d, 'FMMonth') WHEN 'mm' THEN to_char(d, 'FMMonth') WHEN 'm' THEN to_char(d, 'FMMonth')
-    WHEN 'weekday' THEN to_char(d, 'FMDay') WHEN 'dw' THEN to_char(d, 'FMDay')
-    ELSE datepart(part, d)::text END $$;
 CREATE OR REPLACE FUNCTION year(timestamp) RETURNS integer LANGUAGE sql IMMUTABLE STRICT AS $$ SELECT extract(year from $1)::integer $$;
 CREATE OR REPLACE FUNCTION month(timestamp) RETURNS integer LANGUAGE sql IMMUTABLE STRICT AS $$ SELECT extract(month from $1)::integer $$;
 CREATE OR REPLACE FUNCTION day(timestamp) RETURNS integer LANGUAGE sql IMMUTABLE STRICT AS $$ SELECT extract(day from $1)::integer $$;

@@ -699,9 +699,6 @@ namespace SqlServer
                 // an error ends the batch, so a statement that still runs follows one that succeeded
                 case "@@ERROR": return "0";
                 case "@@TRANCOUNT": return inTransaction ? "1" : "0";
-                case "@@SPID": return pg.ProcessID.ToString(CultureInfo.InvariantCulture);
-                case "@@VERSION": return "'Microsoft SQL Server stand-in (PostgreSQL)'";
-                case "@@SERVERNAME": return "'localhost'";
                 default: throw new TSqlError("The system variable " + name + " is not supported by the stand-in.");
             }
         }

@@ -43,7 +43,7 @@ namespace SqlServer
             "FORCESEEK","FORCESCAN","SERIALIZABLE","REPEATABLEREAD","READCOMMITTED","READCOMMITTEDLOCK","NOEXPAND","SNAPSHOT","INDEX" };
 
         static readonly HashSet<string> DateFunctions = new HashSet<string>(StringComparer.OrdinalIgnoreCase) {
-            "DATEADD","DATEDIFF","DATEPART","DATENAME","DATEDIFF_BIG" };
+            "DATEADD","DATEDIFF","DATEPART" };
 
         // ---------------- tokens ----------------
 

@@ -25,10 +25,6 @@ namespace ThoughtWorks.QRCode.Codec
         /// <summary>Symbol version 1..40; 0 lets the size follow the content.</summary>
         public int QRCodeVersion { get; set; } = 7;
 
-        public Color QRCodeForegroundColor { get; set; } = Color.Black;
-
-        public Color QRCodeBackgroundColor { get; set; } = Color.White;
-
         public Bitmap Encode(string content)
         {
             return Encode(content, Encoding.UTF8);
@@ -50,7 +46,7 @@ namespace ThoughtWorks.QRCode.Codec
             using (QRCodeData data = generator.CreateQrCode(content ?? string.Empty, level, utf8, false, QRCodeGenerator.EciMode.Default, version))
             using (QRCoder.QRCode code = new QRCoder.QRCode(data))
             {
-                return code.GetGraphic(Math.Max(1, QRCodeScale), QRCodeForegroundColor, QRCodeBackgroundColor, false);
+                return code.GetGraphic(Math.Max(1, QRCodeScale), Color.Black, Color.White, false);
             }
         }
     }

@@ -23,18 +23,19 @@ using System.Web.UI.HtmlControls;
 using Aspose.Words;
 namespace WebRoot.OfficeManagement.ActivityRegister
 {
+    using RegisterManager = global::RegisterManager;
     public partial class WebResourceActivityList_bellato : BasePage
     {
         
         private string MenuID = "107515";
-        global::RegisterManager.Activity.CompanyDeveloperInfo developBll = new global::RegisterManager.Activity.CompanyDeveloperInfo();
-        private global::RegisterManager.Activity.WebResourceActivity bllWebResourceActivity = new global::RegisterManager.Activity.WebResourceActivity();
+        RegisterManager.Activity.CompanyDeveloperInfo developBll = new RegisterManager.Activity.CompanyDeveloperInfo();
+        private RegisterManager.Activity.WebResourceActivity bllWebResourceActivity = new RegisterManager.Activity.WebResourceActivity();
         public string[][] List = new string[10][];
         public string[] cList = new string[5];
         public DataTable Curdt = null;
         public DataTable dt1 = null; public DataTable dt2 = null;
         protected static String Hurl = "";
-        private global::RegisterManager.Activity.CompanyDeveloperInfo cdiBll = new global::RegisterManager.Activity.CompanyDeveloperInfo();
+        private RegisterManager.Activity.CompanyDeveloperInfo cdiBll = new RegisterManager.Activity.CompanyDeveloperInfo();
         
         protected void Page_Load(object sender, EventArgs e)
         {
@@ -59,8 +60,8 @@ namespace WebRoot.OfficeManagement.ActivityRegister
                     if (!string.IsNullOrEmpty(condition))
                     {
                         StringBuilder sb1 = new StringBuilder();
-                        List<global::RegisterManager.Activity.WebResourceActivityEntity> list = GetListByQuery(10000, 0, condition, out totalRecord);
-                        foreach (global::RegisterManager.Activity.WebResourceActivityEntity item in list)
+                        List<RegisterManager.Activity.WebResourceActivityEntity> list = GetListByQuery(10000, 0, condition, out totalRecord);
+                        foreach (RegisterManager.Activity.WebResourceActivityEntity item in list)
                         {
                             sb1.Append(item.ID.ToString() + ",");
                         }
@@ -500,8 +501,8 @@ namespace WebRoot.OfficeManagement.ActivityRegister
                     if (!string.IsNullOrEmpty(condition))
                     {
                         StringBuilder sb1 = new StringBuilder();
-                        List<global::RegisterManager.Activity.WebResourceActivityEntity> list = GetListByQuery(10000, 0, condition, out totalRecord);
-                        foreach (global::RegisterManager.Activity.WebResourceActivityEntity item in list)
+                        List<RegisterManager.Activity.WebResourceActivityEntity> list = GetListByQuery(10000, 0, condition, out totalRecord);
+                        foreach (RegisterManager.Activity.WebResourceActivityEntity item in list)
                         {
                             sb1.Append(item.ID.ToString() + ",");
                         }
@@ -549,8 +550,8 @@ namespace WebRoot.OfficeManagement.ActivityRegister
             {
 
                 StringBuilder sb2 = new StringBuilder();
-                List<global::RegisterManager.Activity.WebResourceActivityEntity> list = GetListByQuery(10000, 0, condition, out totalRecord);
-                foreach (global::RegisterManager.Activity.WebResourceActivityEntity item in list)
+                List<RegisterManager.Activity.WebResourceActivityEntity> list = GetListByQuery(10000, 0, condition, out totalRecord);
+                foreach (RegisterManager.Activity.WebResourceActivityEntity item in list)
                 {
                     sb2.Append(item.ID.ToString() + ",");
                 }
@@ -720,8 +721,8 @@ namespace WebRoot.OfficeManagement.ActivityRegister
             {
 
                 StringBuilder sb2 = new StringBuilder();
-                List<global::RegisterManager.Activity.WebResourceActivityEntity> list = GetListByQuery(10000, 0, condition, out totalRecord);
-                foreach (global::RegisterManager.Activity.WebResourceActivityEntity item in list)
+                List<RegisterManager.Activity.WebResourceActivityEntity> list = GetListByQuery(10000, 0, condition, out totalRecord);
+                foreach (RegisterManager.Activity.WebResourceActivityEntity item in list)
                 {
                     sb2.Append(item.ID.ToString() + ",");
                 }
@@ -1502,14 +1503,14 @@ namespace WebRoot.OfficeManagement.ActivityRegister
             {
                 condition+=" and typeid=1";
             }
-            List<global::RegisterManager.Activity.WebResourceActivityEntity> source = GetListByQuery(pageSize, currentPage, condition, out totalRecord);
+            List<RegisterManager.Activity.WebResourceActivityEntity> source = GetListByQuery(pageSize, currentPage, condition, out totalRecord);
             StringBuilder returnString = new StringBuilder();
             returnString.AppendLine("<TABLE>");
             returnString.AppendLine("     <Count>" + totalRecord + "</Count>");
             returnString.AppendLine("     <PageSize>" + pageSize + "</PageSize>");
             returnString.AppendLine("     <CurrentPage>" + currentPage + "</CurrentPage>");
             int rowIndex = 0;
-            foreach (global::RegisterManager.Activity.WebResourceActivityEntity sr in source)
+            foreach (RegisterManager.Activity.WebResourceActivityEntity sr in source)
             {
                 rowIndex++;
                 if (sr.status > 1 && sr.status < 5)
@@ -1627,29 +1628,29 @@ namespace WebRoot.OfficeManagement.ActivityRegister
                 switch (kvp.Key)
                 {
                     case "1":
-                        returnValue = new global::RegisterManager.Activity.CompanyDeveloperInfo().del(ids2);
+                        returnValue = new RegisterManager.Activity.CompanyDeveloperInfo().del(ids2);
                         break;
                     case "2":
-                        returnValue = new global::RegisterManager.Activity.ActivityBase("Register_AdvancedCommunity").Delete(ids2);
+                        returnValue = new RegisterManager.Activity.ActivityBase("Register_AdvancedCommunity").Delete(ids2);
                         break;
                     case "3":
-                        returnValue = new global::RegisterManager.Activity.ActivityBase("Register_AdvancedGarden").Delete(ids2);
+                        returnValue = new RegisterManager.Activity.ActivityBase("Register_AdvancedGarden").Delete(ids2);
                         break;
 
                     case "4":
-                        returnValue = new global::RegisterManager.Activity.ActivityBase("Register_AdvancedManager").Delete(ids2);
+                        returnValue = new RegisterManager.Activity.ActivityBase("Register_AdvancedManager").Delete(ids2);
                         break;
                     case "5":
-                        returnValue = new global::RegisterManager.Activity.ActivityBase("Register_AdvancedServicer").Delete(ids2);
+                        returnValue = new RegisterManager.Activity.ActivityBase("Register_AdvancedServicer").Delete(ids2);
                         break;
                     case "6":
-                        returnValue = new global::RegisterManager.Activity.IntegrityActivity("Register_IntegrityActivity").Delete(ids2);
+                        returnValue = new RegisterManager.Activity.IntegrityActivity("Register_IntegrityActivity").Delete(ids2);
                         break;
                     case "7":
-                        returnValue = new global::RegisterManager.Activity.ThemeActivity("Register_ThemeActivity").Delete(ids2);
+                        returnValue = new RegisterManager.Activity.ThemeActivity("Register_ThemeActivity").Delete(ids2);
                         break;
                     default:
-                        returnValue = new global::RegisterManager.Activity.ThemeActivity("Register_ThemeActivity").DeleteAll(ids2);
+                        returnValue = new RegisterManager.Activity.ThemeActivity("Register_ThemeActivity").DeleteAll(ids2);
                         break;
                 }
             }
@@ -1671,9 +1672,9 @@ namespace WebRoot.OfficeManagement.ActivityRegister
         }
 
         #endregion
-        public List<global::RegisterManager.Activity.WebResourceActivityEntity> GetListByQuery(int pageSize, int currentPage, string condition, out int totalCount)
+        public List<RegisterManager.Activity.WebResourceActivityEntity> GetListByQuery(int pageSize, int currentPage, string condition, out int totalCount)
         {
-            List<global::RegisterManager.Activity.WebResourceActivityEntity> list = bllWebResourceActivity.GetListByQuery( pageSize, currentPage, condition, " A.ID desc", out totalCount);
+            List<RegisterManager.Activity.WebResourceActivityEntity> list = bllWebResourceActivity.GetListByQuery( pageSize, currentPage, condition, " A.ID desc", out totalCount);
             return list;
         }
         public static string GetStatusName(byte status)

@@ -10,6 +10,7 @@ using BelleRia.Base;
 
 namespace WebRoot.OfficeManagement.PractitionersInfo
 {
+    using RegisterManager = global::RegisterManager;
     /// <summary>
     /// 列表页面
     /// </summary>
@@ -18,15 +19,15 @@ namespace WebRoot.OfficeManagement.PractitionersInfo
         private string MenuID = "107515";
         protected static string Hurl = "";
 
-        global::RegisterManager.Activity.CompanyDeveloperInfo developBll = new global::RegisterManager.Activity.CompanyDeveloperInfo();
-        global::RegisterManager.Activity.WebResourceActivity bllWebResourceActivity = new global::RegisterManager.Activity.WebResourceActivity();
-        global::RegisterManager.Activity.WebResourcePractitionersInfo bllWebResourcePractitionersInfo = new global::RegisterManager.Activity.WebResourcePractitionersInfo();
+        RegisterManager.Activity.CompanyDeveloperInfo developBll = new RegisterManager.Activity.CompanyDeveloperInfo();
+        RegisterManager.Activity.WebResourceActivity bllWebResourceActivity = new RegisterManager.Activity.WebResourceActivity();
+        RegisterManager.Activity.WebResourcePractitionersInfo bllWebResourcePractitionersInfo = new RegisterManager.Activity.WebResourcePractitionersInfo();
         public string[][] List = new string[10][];
         public string[] cList = new string[5];
         public System.Data.DataTable Curdt = null;
         public System.Data.DataTable dt1 = null;
         public System.Data.DataTable dt2 = null;
-        global::RegisterManager.Activity.CompanyDeveloperInfo cdiBll = new global::RegisterManager.Activity.CompanyDeveloperInfo();
+        RegisterManager.Activity.CompanyDeveloperInfo cdiBll = new RegisterManager.Activity.CompanyDeveloperInfo();
         protected void Page_Load(object sender, EventArgs e)
         {
             AjaxPro.Utility.RegisterTypeForAjax(typeof(WebResourcePractitionersInfoList));
@@ -284,7 +285,7 @@ namespace WebRoot.OfficeManagement.PractitionersInfo
                 condition += " and typeid=1";//用户是物业公司，只改加载同类型的数据
             }
 
-            List<global::RegisterManager.Activity.WebResourcePractitionersInfoEntity> modelList = GetListByQuery(pageSize, currentPage, condition, out totalCount);
+            List<RegisterManager.Activity.WebResourcePractitionersInfoEntity> modelList = GetListByQuery(pageSize, currentPage, condition, out totalCount);
 
             StringBuilder sb = new StringBuilder();
             sb.AppendLine("<TABLE>");
@@ -292,7 +293,7 @@ namespace WebRoot.OfficeManagement.PractitionersInfo
             sb.AppendLine("     <PageSize>" + pageSize + "</PageSize>");
             sb.AppendLine("     <CurrentPage>" + currentPage + "</CurrentPage>");
             int counter = 0;
-            foreach (global::RegisterManager.Activity.WebResourcePractitionersInfoEntity model in modelList)
+            foreach (RegisterManager.Activity.WebResourcePractitionersInfoEntity model in modelList)
             {
                 counter++;
                 if (model.status > 1 && model.status < 5)
@@ -300,7 +301,7 @@ namespace WebRoot.OfficeManagement.PractitionersInfo
                     //已驳回状态，双击修改打开
                     sb.AppendLine("     <Item ONDBLCLICK=\"WebResourcePractitionersInfoList.Grid.RowDBLClick('" + model.ID + "',1)\">");
                 }
-                else if (model.status >= (byte)global::RegisterManager.Activity.WebResourcePractitionersInfoEntity.EnumStatus.Agree)
+                else if (model.status >= (byte)RegisterManager.Activity.WebResourcePractitionersInfoEntity.EnumStatus.Agree)
                 {
                     //所有信息审批完成后，双击查看办理状态
                     sb.AppendLine("     <Item ONDBLCLICK=\"WebResourcePractitionersInfoList.Grid.RowDBLClick('" + model.ID + "',2)\">");
@@ -340,9 +341,9 @@ namespace WebRoot.OfficeManagement.PractitionersInfo
             return Microsoft.JScript.GlobalObject.escape(sb.ToString());
         }
 
-        public List<global::RegisterManager.Activity.WebResourcePractitionersInfoEntity> GetListByQuery(int pageSize, int currentPage, string condition, out int totalCount)
+        public List<RegisterManager.Activity.WebResourcePractitionersInfoEntity> GetListByQuery(int pageSize, int currentPage, string condition, out int totalCount)
         {
-            List<global::RegisterManager.Activity.WebResourcePractitionersInfoEntity> modelList = bllWebResourcePractitionersInfo.GetListByQuery(pageSize, currentPage, condition, " A.ID desc", out totalCount);
+            List<RegisterManager.Activity.WebResourcePractitionersInfoEntity> modelList = bllWebResourcePractitionersInfo.GetListByQuery(pageSize, currentPage, condition, " A.ID desc", out totalCount);
             return modelList;
         }
 
@@ -385,11 +386,11 @@ namespace WebRoot.OfficeManagement.PractitionersInfo
         {
             switch (status)
             {
-                case (byte)global::RegisterManager.Activity.WebResourcePractitionersInfoEntity.EnumStatus.InPut:
+                case (byte)RegisterManager.Activity.WebResourcePractitionersInfoEntity.EnumStatus.InPut:
                     return "未上报";
-                case (byte)global::RegisterManager.Activity.WebResourcePractitionersInfoEntity.EnumStatus.Submit:
+                case (byte)RegisterManager.Activity.WebResourcePractitionersInfoEntity.EnumStatus.Submit:
                     return "已上报";
-                case (byte)global::RegisterManager.Activity.WebResourcePractitionersInfoEntity.EnumStatus.Back://没有接口，只有驳回
+                case (byte)RegisterManager.Activity.WebResourcePractitionersInfoEntity.EnumStatus.Back://没有接口，只有驳回
                     return "已驳回";
                 default:
                     return "未上报";

@@ -7,6 +7,7 @@ using System.Web.UI.WebControls;
 using System.Web.UI.WebControls.WebParts;
 using System.Data.SqlClient;
 using System.Web.UI.HtmlControls;
+using WebRoot.ExtendControl;
 using BelleRia;
 using BelleRia.Tools;
 using BelleRia.Base;

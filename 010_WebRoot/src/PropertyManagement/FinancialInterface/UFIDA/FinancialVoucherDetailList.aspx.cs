@@ -4,6 +4,7 @@ using System.Data;
 using System.Text;
 using System.Web.UI.HtmlControls;
 using System.Web.UI.WebControls;
+using WebRoot.ExtendControl;
 
 using BelleRia;
 using BelleRia.Base;

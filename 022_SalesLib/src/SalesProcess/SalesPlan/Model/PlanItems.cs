@@ -45,10 +45,6 @@ namespace ObteLix.Sales.SalesProcess.SalesPlan.Model
     /// </summary>
     public class ValueItem<T>
     {
-        public ValueItem()
-        {
-        }
-
         public ValueItem(T value)
         {
             this.value = value;

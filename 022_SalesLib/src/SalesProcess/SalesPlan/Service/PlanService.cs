@@ -21,10 +21,7 @@ namespace ObteLix.Sales.SalesProcess.SalesPlan.Service
         /// </summary>
         public bool ChecUser(String userid)
         {
-            ParameterList pl = new ParameterList();
-            pl.addParameter("@UserID", SqlDbType.BigInt, 8, SystemUsers.UserID);
-            DataTable dt = new DataTable();
-            DataSource.Query("select UnderLings from System_Users with(nolock) where UserID=@UserID", pl, dt);
+            DataTable dt = new SystemUsers().FindUnderLingById((int)SystemUsers.UserID);
             if (dt.Rows.Count == 0 || String.IsNullOrEmpty(userid))
             {
                 return false;
