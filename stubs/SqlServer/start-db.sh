@@ -1,8 +1,9 @@
 #!/usr/bin/env bash
 # Stand-in for SQL Server (not the real product): starts Debian's PostgreSQL 15 in a private
-# cluster, (re)creates the database and its role, loads sql/tsql-helpers.sql and every schema file
-# of the project (010_WebRoot/src/App_Data/*.sql, in name order), then starts the TDS stand-in
-# (bin/Debug/SqlServer.exe under Mono) in the background and waits until it accepts connections.
+# cluster, (re)creates the database and its role, loads sql/tsql-helpers.sql, starts the TDS stand-in
+# (bin/Debug/SqlServer.exe under Mono) in the background, waits until it accepts connections, then
+# loads the project's T-SQL schema files (010_WebRoot/src/App_Data/*.sql, in name order) through it,
+# batch by batch at the GO lines, as sqlcmd would load them into SQL Server.
 #
 #   start-db.sh [start]   start (a running stand-in is restarted; the database is made anew)
 #   start-db.sh ensure    start only if the stand-in is not running yet (used by the tests)
@@ -67,7 +68,7 @@ start_all() {
       -o "-p $PG_PORT -c listen_addresses=127.0.0.1 -k $DIR -c max_connections=300" start >/dev/null 9>&-
   fi
 
-  local exists
+  local exists fresh=""
   exists="$(psql_su -d postgres -tAc "SELECT 1 FROM pg_database WHERE datname = '$DB'")"
   if [ -z "${SQLSERVER_KEEP_DATA:-}" ] || [ -z "$exists" ]; then
     psql_su -d postgres -c "DROP DATABASE IF EXISTS \"$DB\" WITH (FORCE)"
@@ -75,12 +76,7 @@ start_all() {
     psql_su -d postgres -c "ALTER ROLE \"$DB_USER\" LOGIN PASSWORD '$DB_PASSWORD'"
     psql_su -d postgres -c "CREATE DATABASE \"$DB\" OWNER \"$DB_USER\" ENCODING 'UTF8' TEMPLATE template0"
     psql_su -d "$DB" -f "$HERE/sql/tsql-helpers.sql"
-    if [ -d "$SCHEMA_DIR" ]; then
-      while IFS= read -r f; do
-        echo "loading $f"
-        PGOPTIONS="-c client_min_messages=warning" as_pg psql -X -q -v ON_ERROR_STOP=1 -h "$DIR" -p "$PG_PORT" -U "$DB_USER" -d "$DB" -f "$f" >/dev/null
-      done < <(find "$SCHEMA_DIR" -maxdepth 1 -name '*.sql' | LC_ALL=C sort)
-    fi
+    fresh=1
   fi
 
   if [ ! -f "$EXE" ]; then dotnet build "$HERE/SqlServer.csproj" -v q -nologo >/dev/null; fi
@@ -89,6 +85,14 @@ start_all() {
   echo $! > "$DIR/sqlserver.pid"
   for _ in $(seq 1 100); do
     if (exec 3<>"/dev/tcp/127.0.0.1/$PORT") 2>/dev/null; then
+      if [ -n "$fresh" ] && [ -d "$SCHEMA_DIR" ]; then
+        local files=()
+        while IFS= read -r f; do files+=("$f"); done < <(find "$SCHEMA_DIR" -maxdepth 1 -name '*.sql' | LC_ALL=C sort)
+        if [ ${#files[@]} -gt 0 ]; then
+          echo "loading ${#files[@]} schema files from $SCHEMA_DIR"
+          mono "$EXE" load "Data Source=127.0.0.1,$PORT;Initial Catalog=$DB;User ID=$DB_USER;Password=$DB_PASSWORD;Pooling=false" "${files[@]}" || exit 1
+        fi
+      fi
       echo "SQL Server stand-in on 127.0.0.1,$PORT (PostgreSQL on $PG_PORT, database $DB; logs in $DIR)"
       return 0
     fi

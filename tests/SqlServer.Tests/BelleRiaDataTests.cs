@@ -38,6 +38,52 @@ namespace SqlServer.Tests
         }
 
         [Fact]
+        public void PagedProcedureRunsTheCallersConditionAndGivesTheTotal()
+        {
+            var param = new ParameterList();
+            param.addParameter("@Condition", SqlDbType.NVarChar, 2000, "isnull(Amount, 0) > 15 and datediff(day, getdate(), getdate()) = 0");
+            param.addParameter("@OrderBy", SqlDbType.NVarChar, 200, "Amount desc");
+            param.addParameter("@PageIndex", SqlDbType.Int, 4, 2);
+            param.addParameter("@PageSize", SqlDbType.Int, 4, 1);
+            param.addParameter("@RecordCount", SqlDbType.Int, 4);
+            var dt = new DataTable();
+            DataSource.RunProc("SqlServerTest_PageItems", param, dt);
+            Assert.Equal(2, param.getParameter(4).Value);
+            Assert.Single(dt.Rows);
+            Assert.Equal("乙", dt.Rows[0]["Name"]);
+        }
+
+        [Fact]
+        public void ProcedureGivesTwoResultSetsAndItsReturnValue()
+        {
+            var param = new ParameterList();
+            param.addParameter("@Name", SqlDbType.NVarChar, 50, "丙");
+            var ds = new DataSet();
+            ReturnCode rc = DataSource.RunProc("SqlServerTest_Summary", param, ds);
+            Assert.Equal(2, rc.Code);
+            Assert.Equal(2, ds.Tables.Count);
+            Assert.Equal(30.25m, ds.Tables[0].Rows[0]["Amount"]);
+            Assert.Equal(3, ds.Tables[1].Rows[0]["Items"]);
+            Assert.Equal(60.75m, ds.Tables[1].Rows[0]["Total"]);
+
+            param = new ParameterList();
+            param.addParameter("@Name", SqlDbType.NVarChar, 50, "丁");
+            ds = new DataSet();
+            Assert.Equal(-1, DataSource.RunProc("SqlServerTest_Summary", param, ds).Code);
+            Assert.Empty(ds.Tables);
+        }
+
+        [Fact]
+        public void DatetimeWithMillisecondsAfterAColonReadsAsSqlServerReadsIt()
+        {
+            // ModifyPassword writes DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss:fff") into its SQL
+            var dt = new DataTable();
+            DataSource.Query("SELECT DATEPART(ms, CAST('2026-12-13 10:20:30:123' AS datetime)) AS Ms, DATEDIFF(day, '2026/12/01', '20261213') AS Days", new ParameterList(), dt);
+            Assert.Equal(123, dt.Rows[0]["Ms"]);
+            Assert.Equal(12, dt.Rows[0]["Days"]);
+        }
+
+        [Fact]
         public void BadStatementGivesTheErrorCodeAndMessage()
         {
             var dt = new DataTable();

@@ -66,9 +66,11 @@ EXCEPTION WHEN others THEN
 END $$;
 CREATE OR REPLACE FUNCTION round(double precision, integer) RETURNS double precision LANGUAGE sql IMMUTABLE STRICT AS $$ SELECT round($1::numeric, $2)::double precision $$;
 
--- OBJECT_ID('name') / OBJECT_ID('tempdb..#t'): the relation's oid, or NULL
+-- OBJECT_ID('name') / OBJECT_ID('tempdb..#t'): the relation's oid, a T-SQL procedure's number, or NULL
+CREATE TABLE IF NOT EXISTS tsql_module (name text PRIMARY KEY, kind char(1) NOT NULL, definition text NOT NULL);
 CREATE OR REPLACE FUNCTION object_id(text) RETURNS integer LANGUAGE sql STABLE STRICT AS $$
-  SELECT to_regclass(CASE WHEN n LIKE '#%' THEN quote_ident(lower(n)) ELSE lower(n) END)::oid::integer
+  SELECT coalesce(to_regclass(CASE WHEN n LIKE '#%' THEN quote_ident(lower(n)) ELSE lower(n) END)::oid::integer,
+                  (SELECT -abs(hashtext(m.name)) FROM tsql_module m WHERE m.name = lower(trim(both '[]' from n))))
   FROM (SELECT regexp_replace(regexp_replace($1, '^.*\.\.', ''), '^(\[?dbo\]?\.)', '', 'i') AS n) x $$;
 
 -- a T-SQL integer where a datetime is expected counts days from 1900-01-01
@@ -178,3 +180,6 @@ BEGIN
     END LOOP;
   END LOOP;
 END $$;
+
+-- tsql_module holds the T-SQL stored procedures' text, as CREATE PROCEDURE gave it (src/Modules.cs runs them)
+GRANT ALL ON tsql_module TO PUBLIC;

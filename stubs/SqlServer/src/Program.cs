@@ -8,8 +8,16 @@
 //                       passed on as the PostgreSQL role and password; Initial Catalog is ignored.
 //   --names DIR         folder of *.sql schema files whose identifiers give result column names
 //                       their spelling (PostgreSQL folds unquoted names to lower case)
+//
+// SqlServer.exe load CONNSTR FILE...  loads T-SQL script files through a running endpoint as sqlcmd
+// would: each file in turn, split into batches at lines holding only GO, each batch sent as one
+// SQL batch with System.Data.SqlClient. The first failing batch is reported with its file and line.
 using System;
 using System.Configuration;
+using System.Data.SqlClient;
+using System.IO;
+using System.Text;
+using System.Text.RegularExpressions;
 
 namespace SqlServer
 {
@@ -17,6 +25,7 @@ namespace SqlServer
     {
         public static int Main(string[] args)
         {
+            if (args.Length > 1 && args[0] == "load") return Load(args[1], args, 2);
             AppContext.SetSwitch("Npgsql.EnableLegacyTimestampBehavior", true);
             int port = ParseInt(ConfigurationManager.AppSettings["Port"], 14330);
             string pg = ConfigurationManager.AppSettings["PgConnectionString"] ?? "Host=127.0.0.1;Port=55432;Database=wygl";
@@ -34,6 +43,41 @@ namespace SqlServer
             if (!string.IsNullOrEmpty(names)) NameCase.LoadFolder(names);
             var server = new TdsServer(port, pg);
             server.Run();
+            return 0;
+        }
+
+        static readonly Regex go = new Regex(@"^\s*GO\s*$", RegexOptions.IgnoreCase);
+
+        static int Load(string connectionString, string[] files, int first)
+        {
+            using (var c = new SqlConnection(connectionString))
+            {
+                c.Open();
+                for (int f = first; f < files.Length; f++)
+                {
+                    string[] lines = File.ReadAllLines(files[f], Encoding.UTF8);
+                    var batch = new StringBuilder();
+                    int start = 1;
+                    for (int i = 0; i <= lines.Length; i++)
+                    {
+                        if (i < lines.Length && !go.IsMatch(lines[i])) { batch.AppendLine(lines[i]); continue; }
+                        if (batch.ToString().Trim().Length > 0)
+                        {
+                            try
+                            {
+                                using (var cmd = new SqlCommand(batch.ToString(), c) { CommandTimeout = 0 }) cmd.ExecuteNonQuery();
+                            }
+                            catch (SqlException ex)
+                            {
+                                Console.Error.WriteLine(files[f] + ": the batch at line " + start + " failed: " + ex.Message);
+                                return 1;
+                            }
+                        }
+                        batch.Clear();
+                        start = i + 2;
+                    }
+                }
+            }
             return 0;
         }
 

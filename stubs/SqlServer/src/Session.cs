@@ -3,24 +3,30 @@
 // the batch's variables (DECLARE @v, SET @v =, SELECT @v = ...) itself and passing them to
 // PostgreSQL as parameters; IF / ELSE / WHILE / BEGIN..END / TRY..CATCH are followed here.
 //
-// Stored procedure convention (for the schema writers):
-//   * A call of procedure X (RPC or EXEC X) runs the PostgreSQL function or procedure named x in
-//     the search path (schema prefixes such as dbo. are dropped; names are case-insensitive, so
-//     create it unquoted; one routine per name). Its parameters are the T-SQL ones without the @
-//     (@UserID -> userid), passed by name, so their order does not matter and a DEFAULT fills one
-//     the caller leaves out; a parameter the caller passes must exist (as in SQL Server).
-//   * Result set: a function RETURNS TABLE (...) / SETOF ... gives its rows as the result set.
-//     Several result sets, or result sets together with output parameters: each value of type
-//     refcursor that the routine returns or gives in an OUT parameter is fetched, in order, as one
-//     result set (the call then runs inside a transaction).
-//   * Output parameters: an OUT / INOUT parameter of the routine comes back as the T-SQL output
-//     parameter of the same name; an output parameter the routine doesn't give keeps its value.
-//   * Return value (RETURN n): a function returning integer gives it; otherwise an OUT parameter
-//     named returnvalue does; otherwise 0.
+// Stored procedures (for the schema writers): the project's procedures are T-SQL, in the schema
+// files (010_WebRoot/src/App_Data/*.sql, batches separated by GO, loaded in name order through this
+// endpoint by start-db.sh as sqlcmd would load them into SQL Server).
+//   * CREATE PROCEDURE / ALTER PROCEDURE / CREATE OR ALTER PROCEDURE, as the whole batch, keeps the
+//     procedure's text (src/Modules.cs); DROP PROCEDURE [IF EXISTS] removes it.
+//   * A call (RPC from SqlClient with CommandType.StoredProcedure, or EXEC [@rc =] name args) runs the
+//     body here, statement by statement like a batch, with the parameters bound as variables: by name
+//     or by place; a parameter left out takes its default (an error 201 without one); a name the
+//     procedure doesn't have is error 8145. OUTPUT parameters go back to the caller, RETURN n is the
+//     return status (0 without RETURN), every SELECT that returns rows is one result set, in order.
+//   * Inside: DECLARE / SET / SELECT @v =, IF / ELSE / WHILE / BEGIN..END / GOTO, TRY..CATCH (with
+//     ERROR_MESSAGE() / ERROR_NUMBER(); inside a transaction the TRY block runs under a savepoint),
+//     BEGIN TRAN / COMMIT / ROLLBACK (nested, @@TRANCOUNT), RAISERROR, #temp tables and table
+//     variables (dropped when the procedure ends), EXEC of other procedures, and EXEC (@sql) /
+//     sp_executesql on text built from the parameters (its errors go to the caller's TRY).
+//   * An error ends the request; a transaction a statement began is then rolled back.
+//   * Cursors are not supported. A PostgreSQL function of the procedure's name (no T-SQL one) is
+//     still called as before: parameters by name without the @, RETURNS TABLE / refcursors as result
+//     sets, OUT parameters as output parameters, an integer result or OUT returnvalue as the return
+//     status (used by the stand-in's own helpers only).
 //   * Types: bit -> boolean (0/1 compare and assign with it, see sql/tsql-helpers.sql), datetime ->
 //     timestamp, money -> numeric(19,4), nvarchar -> varchar / text, uniqueidentifier -> uuid.
-//     A name that is a PostgreSQL reserved word (User, Order, ...) is created quoted in lower
-//     case ("user"); other names unquoted.
+//     A name that is a PostgreSQL reserved word (User, Order, ...) is kept quoted in lower case.
+//   * Datetime strings are read as SQL Server reads them, 'yyyy-MM-dd HH:mm:ss:fff' included.
 using System;
 using System.Collections.Generic;
 using System.Data;
@@ -72,12 +78,17 @@ namespace SqlServer
         public bool InProc;
         public List<string> TableVars = new List<string>();
         public string GotoLabel;
+        public bool Top;                                   // the client's own batch: its temp tables stay for the session
+        public List<string> TempTables = new List<string>();
+        public Tuple<int, string> Error;                   // the error a CATCH block handles (ERROR_NUMBER(), ERROR_MESSAGE())
     }
 
-    public class Session : IDisposable
+    public partial class Session : IDisposable
     {
         readonly NpgsqlConnection pg;
-        bool inTransaction;
+        int tranCount;          // @@TRANCOUNT: nested BEGIN TRAN count; PostgreSQL's transaction is open while > 0
+        bool tranFromClient;    // begun by the client (SqlTransaction), not by a statement
+        bool inTransaction { get { return tranCount > 0; } }
         string lastStatement;   // the last statement handed on, for the log
         bool noCount;           // SET NOCOUNT ON: no row counts in the DONE tokens
         bool pendingRelease;    // a savepoint set by Open, released once the statement is read
@@ -101,7 +112,7 @@ namespace SqlServer
             try
             {
                 if (inTransaction) Exec("ROLLBACK");
-                inTransaction = false;
+                tranCount = 0;
                 noCount = false;
                 Exec("DISCARD TEMP");
             }
@@ -119,8 +130,8 @@ namespace SqlServer
         {
             string sql = r.Rest();
             var w = new TokenWriter();
-            var ctx = new BatchContext();
-            RunText(sql, ctx, w);
+            var ctx = new BatchContext { Top = true };
+            if (!CreateModule(sql, ctx, w)) RunText(sql, ctx, w);
             if (w.Empty) w.Done(TokenWriter.DoneFinal, 0, 0);
             w.ClearLastMore();
             return w.ToArray();
@@ -135,18 +146,18 @@ namespace SqlServer
                 switch (type)
                 {
                     case 5:   // TM_BEGIN_XACT
-                        if (!inTransaction) { Exec("BEGIN"); inTransaction = true; }
+                        if (!inTransaction) { Exec("BEGIN"); tranCount = 1; tranFromClient = true; }
                         w.EnvChangeTransaction(8, ++transactionId);
                         break;
                     case 7:   // TM_COMMIT_XACT
                     case 8:   // TM_ROLLBACK_XACT
                         if (inTransaction) Exec(type == 7 ? "COMMIT" : "ROLLBACK");
-                        inTransaction = false;
+                        tranCount = 0;
                         w.EnvChangeTransaction(type == 7 ? (byte)9 : (byte)10, transactionId);
                         r.BVarchar();
                         if (!r.AtEnd && r.Byte() != 0)
                         {
-                            Exec("BEGIN"); inTransaction = true;
+                            Exec("BEGIN"); tranCount = 1; tranFromClient = true;
                             w.EnvChangeTransaction(8, ++transactionId);
                         }
                         break;
@@ -217,6 +228,7 @@ namespace SqlServer
                 catch (Exception ex)
                 {
                     WriteError(w, ex);
+                    EndFailedTransaction();
                     failed = true;
                 }
                 w.ReturnStatus(ctx.ReturnStatus);
@@ -265,43 +277,50 @@ namespace SqlServer
         {
             var pe = ex as PostgresException;
             var te = ex as TSqlError;
-            int number = te != null ? te.Number : 50000;
+            int number = te != null ? te.Number : pe != null ? ErrorNumber(pe) : 50000;
             string message = pe != null ? pe.MessageText : ex.Message;
-            if (pe != null)
-            {
-                switch (pe.SqlState)
-                {
-                    case "42P01": number = 208; break;
-                    case "42703": number = 207; break;
-                    case "23505": number = 2627; break;
-                    case "23502": number = 515; break;
-                    case "23503": number = 547; break;
-                    case "42883": number = 2812; break;
-                    case "42601": number = 102; break;
-                    case "22P02": number = 245; break;
-                    case "22012": number = 8134; break;
-                    case "40P01": number = 1205; break;
-                }
-            }
             if (pe == null && te == null) Console.Error.WriteLine(ex);
             else Console.Error.WriteLine("error " + number + ": " + message + (pe != null ? "\n  in: " + lastStatement : ""));
             w.Error(number, message, te != null ? te.Class : (byte)16);
         }
 
+        static int ErrorNumber(PostgresException pe)
+        {
+            switch (pe.SqlState)
+            {
+                case "42P01": return 208;
+                case "42703": return 207;
+                case "23505": return 2627;
+                case "23502": return 515;
+                case "23503": return 547;
+                case "42883": return 2812;
+                case "42601": return 102;
+                case "22P02": return 245;
+                case "22012": return 8134;
+                case "40P01": return 1205;
+                default: return 50000;
+            }
+        }
+
         // ---------------- batches ----------------
 
+        /// <summary>
+        /// Runs a batch. The client's own batch (ctx.Top) reports an error and ends there; dynamic SQL
+        /// (EXEC (@sql), sp_executesql) hands its error on to the statement that ran it.
+        /// </summary>
         void RunText(string sql, BatchContext ctx, TokenWriter w)
         {
             List<Stmt> stmts;
             try
             {
-                var toks = TSql.Tokenize(sql);
+                var toks = TSql.Tokenize(NormalizeDateLiterals(sql));
                 TSql.Rewrite(toks);
                 int i = 0;
                 stmts = ParseList(toks, ref i, false);
             }
             catch (Exception ex)
             {
+                if (!ctx.Top) throw;
                 WriteError(w, ex);
                 Done(w, ctx, TokenWriter.DoneError | TokenWriter.DoneMore, 0, 0);
                 return;
@@ -312,14 +331,14 @@ namespace SqlServer
             }
             catch (Exception ex)
             {
+                if (!ctx.Top) throw;
                 WriteError(w, ex);
+                EndFailedTransaction();
                 Done(w, ctx, TokenWriter.DoneError | TokenWriter.DoneMore, 0, 0);
             }
             finally
             {
-                foreach (string t in ctx.TableVars)
-                    try { Exec("DROP TABLE IF EXISTS " + t); } catch (Exception) { }   // fails only in an aborted transaction
-                ctx.TableVars.Clear();
+                DropScoped(ctx);
             }
         }
 
@@ -454,10 +473,16 @@ namespace SqlServer
             if (s is TryStmt)
             {
                 var ts = (TryStmt)s;
+                string savepoint = inTransaction ? "tsql_try_" + (++tryCount) : null;
+                if (savepoint != null) Exec("SAVEPOINT " + savepoint);
                 try { return RunList(ts.Body, ctx, w); }
                 catch (Exception ex) when (ex is PostgresException || ex is TSqlError)
                 {
                     Console.Error.WriteLine("caught in TRY: " + ex.Message);
+                    pendingRelease = false;
+                    if (savepoint != null && inTransaction) Exec("ROLLBACK TO SAVEPOINT " + savepoint);
+                    var pe = ex as PostgresException;
+                    ctx.Error = Tuple.Create(pe != null ? ErrorNumber(pe) : ((TSqlError)ex).Number, pe != null ? pe.MessageText : ex.Message);
                     return RunList(ts.Catch, ctx, w);
                 }
             }
@@ -489,6 +514,7 @@ namespace SqlServer
                 return Flow.Normal;   // SET NOCOUNT ON and the other options
             }
             if (k.Is("PRINT") || k.Is("USE") || k.Is("GO")) return Flow.Normal;
+            if (k.Is("DROP") && t.Count > 2 && (t[1].Is("PROCEDURE") || t[1].Is("PROC"))) { DropModule(t); return Flow.Normal; }
             if (k.Is("BREAK")) return Flow.Break;
             if (k.Is("GOTO") && t.Count > 1) { ctx.GotoLabel = t[1].Text; return Flow.Goto; }
             if (k.Is("CONTINUE")) return Flow.Continue;
@@ -499,8 +525,9 @@ namespace SqlServer
             }
             if (k.Is("BEGIN") || k.Is("COMMIT") || k.Is("ROLLBACK"))
             {
-                if (k.Is("BEGIN") && !inTransaction) { Exec("BEGIN"); inTransaction = true; }
-                else if (!k.Is("BEGIN") && inTransaction) { Exec(k.Is("COMMIT") ? "COMMIT" : "ROLLBACK"); inTransaction = false; }
+                if (k.Is("BEGIN")) { if (tranCount++ == 0) { Exec("BEGIN"); tranFromClient = false; } }
+                else if (k.Is("COMMIT")) { if (tranCount > 0 && --tranCount == 0) Exec("COMMIT"); }
+                else if (inTransaction) { Exec("ROLLBACK"); tranCount = 0; }
                 return Flow.Normal;
             }
             if (k.Is("RAISERROR"))
@@ -525,6 +552,9 @@ namespace SqlServer
                     return Flow.Normal;
                 }
             }
+            if (!ctx.Top)
+                for (int j = 0; j + 1 < t.Count; j++)
+                    if (t[j].Is("TEMP") && t[j + 1].Text.StartsWith("\"#")) ctx.TempTables.Add(t[j + 1].Text);
             Query(t, ctx, w, true);
             return Flow.Normal;
         }
@@ -545,7 +575,7 @@ namespace SqlServer
                 if (k < item.Count && item[k].Is("AS")) k++;
                 if (k < item.Count && item[k].Is("TABLE"))
                 {
-                    string table = "\"tv_" + item[0].Text.Substring(1).ToLowerInvariant() + "\"";
+                    string table = "\"tv_" + item[0].Text.Substring(1).ToLowerInvariant() + "_" + (++tableVarCount) + "\"";
                     Exec("DROP TABLE IF EXISTS " + table);
                     Exec("CREATE TEMP TABLE " + table + " " + TSql.Join(item.GetRange(k + 1, item.Count - k - 1)));
                     ctx.Vars[item[0].Text] = new Variable { TableName = table };
@@ -667,8 +697,28 @@ namespace SqlServer
             var cmd = new NpgsqlCommand { Connection = pg, CommandTimeout = 0 };
             var names = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);
             var outp = new List<Tok>();
-            foreach (var k in t)
+            for (int ti = 0; ti < t.Count; ti++)
             {
+                var k = t[ti];
+                if (k.Kind == TK.Word && k.Text.StartsWith("ERROR_", StringComparison.OrdinalIgnoreCase) && ti + 2 < t.Count && t[ti + 1].IsSym("(") && t[ti + 2].IsSym(")"))
+                {
+                    // ERROR_MESSAGE(), ERROR_NUMBER(), ... in a CATCH block: the error it handles
+                    object value = DBNull.Value;
+                    if (ctx.Error != null)
+                        switch (k.Text.ToUpperInvariant())
+                        {
+                            case "ERROR_MESSAGE": value = ctx.Error.Item2; break;
+                            case "ERROR_NUMBER": value = ctx.Error.Item1; break;
+                            case "ERROR_SEVERITY": value = 16; break;
+                            case "ERROR_STATE": case "ERROR_LINE": value = 1; break;
+                        }
+                    string ename = "p" + names.Count;
+                    names[k.Text + ti] = ename;
+                    cmd.Parameters.Add(Parameter(ename, new Variable { PgType = value is int ? "integer" : "text", Value = value }));
+                    outp.Add(new Tok(TK.Word, "@" + ename, k.Space));
+                    ti += 2;
+                    continue;
+                }
                 if (k.Kind == TK.Var)
                 {
                     Variable v;
@@ -698,7 +748,7 @@ namespace SqlServer
                 case "@@ROWCOUNT": return ctx.RowCount.ToString(CultureInfo.InvariantCulture);
                 // an error ends the batch, so a statement that still runs follows one that succeeded
                 case "@@ERROR": return "0";
-                case "@@TRANCOUNT": return inTransaction ? "1" : "0";
+                case "@@TRANCOUNT": return tranCount.ToString(CultureInfo.InvariantCulture);
                 default: throw new TSqlError("The system variable " + name + " is not supported by the stand-in.");
             }
         }
@@ -713,7 +763,7 @@ namespace SqlServer
                 // strings go as literals of unknown type, so PostgreSQL converts them where the
                 // statement needs another type, as SQL Server converts a string implicitly
                 p.NpgsqlDbType = NpgsqlDbType.Unknown;
-                p.Value = value is DBNull ? value : (object)value.ToString();
+                p.Value = value is DBNull ? value : (object)NormalizeDate(value.ToString());
                 return p;
             }
             p.Value = value;
@@ -761,7 +811,7 @@ namespace SqlServer
                         if (value is bool) return value;
                         if (value is string) { string s = ((string)value).Trim().ToLowerInvariant(); return s == "1" || s == "true" || s == "t"; }
                         return Convert.ToInt64(value, CultureInfo.InvariantCulture) != 0;
-                    case "timestamp": case "date": return value is DateTime ? value : DateTime.Parse(TdsType.ToText(value), CultureInfo.InvariantCulture);
+                    case "timestamp": case "date": return value is DateTime ? value : DateTime.Parse(NormalizeDate(TdsType.ToText(value)), CultureInfo.InvariantCulture);
                     case "uuid": return value is Guid ? value : new Guid(TdsType.ToText(value));
                     case "varchar": case "char": case "text":
                         {
@@ -946,12 +996,17 @@ namespace SqlServer
             if (name.Equals("sp_executesql", StringComparison.OrdinalIgnoreCase))
             {
                 var inner = new BatchContext { InProc = ctx.InProc };
+                var declared = args.Count > 1 ? DeclaredNames(TdsType.ToText(args[1].Value)) : new List<string>();
                 for (int j = 2; j < args.Count; j++)
+                {
+                    // a positional value goes to the parameter declared at its place
+                    if (string.IsNullOrEmpty(args[j].Name) && j - 2 < declared.Count) args[j].Name = declared[j - 2];
                     inner.Vars[VarKey(args[j].Name ?? "")] = new Variable { Value = args[j].Value };
+                }
                 if (args.Count > 1) DeclareTypes(TdsType.ToText(args[1].Value), inner);
                 RunText(TdsType.ToText(args[0].Value), inner, w);
                 for (int j = 2; j < args.Count; j++)
-                    if (targets[j] != null) ctx.Vars[targets[j].Text].Value = inner.Vars[VarKey(args[j].Name)].Value;
+                    if (targets[j] != null) ctx.Vars[targets[j].Text].Value = Coerce(inner.Vars[VarKey(args[j].Name)].Value, ctx.Vars[targets[j].Text].PgType);
                 return;
             }
             var sub = new BatchContext { InProc = true };
@@ -959,6 +1014,12 @@ namespace SqlServer
             if (status != null) ctx.Vars[status.Text].Value = Coerce(sub.ReturnStatus, ctx.Vars[status.Text].PgType);
             for (int j = 0; j < args.Count; j++)
                 if (targets[j] != null) ctx.Vars[targets[j].Text].Value = Coerce(args[j].Value, ctx.Vars[targets[j].Text].PgType);
+        }
+
+        static List<string> DeclaredNames(string declaration)
+        {
+            var toks = TSql.Tokenize("DECLARE " + declaration);
+            return TSql.SplitCommas(toks, 1, toks.Count).Where(x => x.Count > 0 && x[0].Kind == TK.Var).Select(x => x[0].Text).ToList();
         }
 
         static void DeclareTypes(string declaration, BatchContext ctx)
@@ -1016,6 +1077,7 @@ ORDER BY array_position(current_schemas(false), n.nspname::text), p.oid LIMIT 1"
         /// <summary>Runs procedure name by the convention at the top of this file.</summary>
         void CallProcedure(string name, List<ProcArg> args, BatchContext ctx, TokenWriter w)
         {
+            if (RunModule(name, args, ctx, w)) return;
             ProcInfo p = LookUp(name);
             bool isProc = p.Kind == "p";
             var cmd = new NpgsqlCommand { Connection = pg, CommandTimeout = 0 };

@@ -494,6 +494,9 @@ namespace SqlServer
             return true;
         }
 
+        static readonly HashSet<string> IfExistsAfter = new HashSet<string>(StringComparer.OrdinalIgnoreCase) {
+            "TABLE","VIEW","INDEX","PROC","PROCEDURE","FUNCTION","SCHEMA","SEQUENCE","TRIGGER","TYPE","DATABASE","ROLE" };
+
         /// <summary>End (exclusive) of the simple statement starting at i: the next statement's first token.</summary>
         public static int StatementEnd(IList<Tok> t, int i)
         {
@@ -523,7 +526,7 @@ namespace SqlServer
                 else if (k.Is("SET") && k0.Is("UPDATE") && !seenSet) { seenSet = true; continue; }
                 else if ((k.Is("INSERT") || k.Is("UPDATE") || k.Is("DELETE")) && (k0.Is("MERGE") || (k0.Is("WITH") && !seenMain))) { seenMain = true; continue; }
                 else if (k.Is("DELETE") && prev.Is("ON")) continue;
-                else if (k.Is("IF") && prev.Kind == TK.Word && !IsStarter(t, j - 1)) continue;   // CREATE TABLE IF NOT EXISTS, DROP ... IF EXISTS
+                else if (k.Is("IF") && IfExistsAfter.Contains(prev.Text) && prev.Kind == TK.Word) continue;   // CREATE TABLE IF NOT EXISTS, DROP ... IF EXISTS
                 break;
             }
             return j;
