@@ -203,7 +203,7 @@ namespace WyglClass.Tenement
             tempSql.AppendLine("select @CustomerID=ID,@CustomerCode=CustomerID,@CustomerFamilyID=CustomerFamilyID from Wygl_Tenement_CustomerInfo with(nolock) where ID= " + customerID);
             tempSql.AppendLine("select a.ID,a.CustomerID,a.AnotherCustomerID,a.BetweenRelation, b.ID as RealID,b.CustomerName, b.CustomerKind,c.RelationName ,");
             tempSql.AppendLine("     IsNull(d.MobilePhone,'')+' '+IsNull(d.WorkPhone,'')+' '+IsNull(d.HomePhone,'') as LinkPhone,");
-            tempSql.AppendLine("     CONVERT(varchar(10), d.Birthday ,120) as Birthday,d.WorkUnit,d.LivingCity,d.Address,");
+            tempSql.AppendLine("     CONVERT(varchar(10), d.Birthday ,120) as Birthday,d.Gender,d.WorkUnit,d.LivingCity,d.Address,");
             tempSql.AppendLine("     e.DutyID,f.ParamValueName as DutyName ");
             tempSql.AppendLine("from CRM_CustomerRelation a with(nolock)");
             tempSql.AppendLine("	    left join Wygl_Tenement_CustomerInfo b with(nolock) on a.AnotherCustomerID = b.CustomerID");
@@ -217,7 +217,7 @@ namespace WyglClass.Tenement
             tempSql.AppendLine("");
             tempSql.AppendLine("select 0,null,null,null,b.ID,b.CustomerName, b.CustomerKind,  '户主本人' RelationName ,");
             tempSql.AppendLine("     IsNull(d.MobilePhone,'')+' '+IsNull(d.WorkPhone,'')+' '+IsNull(d.HomePhone,'') as LinkPhone,");
-            tempSql.AppendLine("     CONVERT(varchar(10), d.Birthday ,120) as Birthday,d.WorkUnit,d.LivingCity,d.Address,e.DutyID,f.ParamValueName as DutyName ");
+            tempSql.AppendLine("     CONVERT(varchar(10), d.Birthday ,120) as Birthday,d.Gender,d.WorkUnit,d.LivingCity,d.Address,e.DutyID,f.ParamValueName as DutyName ");
             tempSql.AppendLine("from Wygl_Tenement_CustomerInfo b with(nolock)");
             tempSql.AppendLine("     left join Wygl_Tenement_IndividualInfo d with(nolock) on b.id = d.customerid ");
             tempSql.AppendLine("     left join CRM_CustomerInvestigate e with(nolock) on b.CustomerID= e.CustomerID ");

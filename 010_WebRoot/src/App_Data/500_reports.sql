@@ -6,11 +6,11 @@
 -- 部门的财务公司（CompanyName 页、凭证报表）
 ALTER TABLE System_Department ADD CW_CompanyCode varchar(50)
 GO
-ALTER TABLE System_Department ADD CW_CompanyName nvarchar(200)
+ALTER TABLE System_Department ADD CW_CompanyName varchar(200)
 GO
 ALTER TABLE System_Department ADD CW_CompanyCode2 varchar(50)
 GO
-ALTER TABLE System_Department ADD CW_CompanyName2 nvarchar(200)
+ALTER TABLE System_Department ADD CW_CompanyName2 varchar(200)
 GO
 
 -- 预收款设置（预收款项目）
@@ -156,13 +156,13 @@ CREATE PROCEDURE Charge_Calc_ArrearageCallAccount
 AS
 BEGIN
     SET NOCOUNT ON
-    IF ISNULL(@ChargeItemID, '') = '' SET @ChargeItemID = ''
-    IF ISNULL(@HouseArray, '') = '' SET @HouseArray = ''
-    IF ISNULL(@StartDate, '') = '' SET @StartDate = '1900-01-01'
-    IF ISNULL(@EndDate, '') = '' SET @EndDate = '9999-12-31'
-    IF ISNULL(@BeginChargeDate, '') = '' SET @BeginChargeDate = '1900-01-01'
-    IF ISNULL(@EndChargeDate, '') = '' SET @EndChargeDate = '9999-12-31'
-    IF ISNULL(@PaidEndDate, '') = '' SET @PaidEndDate = '9999-12-31'
+    IF ISNULL(CONVERT(varchar(8000), @ChargeItemID), '') = '' SET @ChargeItemID = ''
+    IF ISNULL(CONVERT(varchar(8000), @HouseArray), '') = '' SET @HouseArray = ''
+    IF ISNULL(CONVERT(varchar(8000), @StartDate), '') = '' SET @StartDate = '1900-01-01'
+    IF ISNULL(CONVERT(varchar(8000), @EndDate), '') = '' SET @EndDate = '9999-12-31'
+    IF ISNULL(CONVERT(varchar(8000), @BeginChargeDate), '') = '' SET @BeginChargeDate = '1900-01-01'
+    IF ISNULL(CONVERT(varchar(8000), @EndChargeDate), '') = '' SET @EndChargeDate = '9999-12-31'
+    IF ISNULL(CONVERT(varchar(8000), @PaidEndDate), '') = '' SET @PaidEndDate = '9999-12-31'
     SELECT p.HouseName AS [项目], h.HouseName AS [房产], cu.CustomerName AS [客户], i.ChargeItemName AS [收费项目],
            SUM(c.ChargeSum) AS [应收金额], SUM(c.DiscountSum) AS [减免金额],
            SUM(CASE WHEN ISNULL(c.PaidDate, c.CreateDate) < DATEADD(day, 1, CONVERT(datetime, @PaidEndDate)) THEN c.ChargePaid ELSE 0 END) AS [已收金额],
@@ -199,12 +199,12 @@ CREATE PROCEDURE Charge_Calc_ChargeArrearsHouseHoldsReport
 AS
 BEGIN
     SET NOCOUNT ON
-    IF ISNULL(@HouseKind, '') = '' SET @HouseKind = ''
-    IF ISNULL(@HouseID, '') = '' SET @HouseID = ''
-    IF ISNULL(@ChargeItems, '') = '' SET @ChargeItems = ''
-    IF ISNULL(@ShouldChargeStartDate, '') = '' SET @ShouldChargeStartDate = '1900-01-01'
-    IF ISNULL(@ShouldChargeEndDate, '') = '' SET @ShouldChargeEndDate = '9999-12-31'
-    IF ISNULL(@PaidEndDate, '') = '' SET @PaidEndDate = '9999-12-31'
+    IF ISNULL(CONVERT(varchar(8000), @HouseKind), '') = '' SET @HouseKind = ''
+    IF ISNULL(CONVERT(varchar(8000), @HouseID), '') = '' SET @HouseID = ''
+    IF ISNULL(CONVERT(varchar(8000), @ChargeItems), '') = '' SET @ChargeItems = ''
+    IF ISNULL(CONVERT(varchar(8000), @ShouldChargeStartDate), '') = '' SET @ShouldChargeStartDate = '1900-01-01'
+    IF ISNULL(CONVERT(varchar(8000), @ShouldChargeEndDate), '') = '' SET @ShouldChargeEndDate = '9999-12-31'
+    IF ISNULL(CONVERT(varchar(8000), @PaidEndDate), '') = '' SET @PaidEndDate = '9999-12-31'
     SELECT p.HouseName AS [项目],
            CASE WHEN @GroupType = 1 THEN i.ChargeItemName ELSE '全部' END AS [收费项目],
            COUNT(DISTINCT c.HouseID) AS [欠费户数],
@@ -239,11 +239,11 @@ CREATE PROCEDURE Charge_Develop_Report
 AS
 BEGIN
     SET NOCOUNT ON
-    IF ISNULL(@EndDate, '') = '' SET @EndDate = '9999-12-31'
-    IF ISNULL(@PreSettingIDs, '') = '' SET @PreSettingIDs = ''
-    IF ISNULL(@GiveType, '') = '' SET @GiveType = ''
-    IF ISNULL(@CustomerName, '') = '' SET @CustomerName = ''
-    IF ISNULL(@HouseID, '') = '' SET @HouseID = ''
+    IF ISNULL(CONVERT(varchar(8000), @EndDate), '') = '' SET @EndDate = '9999-12-31'
+    IF ISNULL(CONVERT(varchar(8000), @PreSettingIDs), '') = '' SET @PreSettingIDs = ''
+    IF ISNULL(CONVERT(varchar(8000), @GiveType), '') = '' SET @GiveType = ''
+    IF ISNULL(CONVERT(varchar(8000), @CustomerName), '') = '' SET @CustomerName = ''
+    IF ISNULL(CONVERT(varchar(8000), @HouseID), '') = '' SET @HouseID = ''
     SELECT p.HouseName AS [项目],
            CASE WHEN @Type = 1 THEN h.HouseName ELSE '' END AS [房产],
            CASE WHEN @Type = 1 THEN cu.CustomerName ELSE '' END AS [客户],
@@ -277,8 +277,8 @@ CREATE PROCEDURE Wygl_Charge_NcEBSReportView
 AS
 BEGIN
     SET NOCOUNT ON
-    IF ISNULL(@BeginDate, '') = '' SET @BeginDate = '1900-01-01'
-    IF ISNULL(@EndDate, '') = '' SET @EndDate = '9999-12-31'
+    IF ISNULL(CONVERT(varchar(8000), @BeginDate), '') = '' SET @BeginDate = '1900-01-01'
+    IF ISNULL(CONVERT(varchar(8000), @EndDate), '') = '' SET @EndDate = '9999-12-31'
     SELECT m.CompanyCode AS [公司编码], p.HouseName AS [项目], m.VoucherType AS [凭证类型],
            COUNT(DISTINCT m.VoucherBatchGuid) AS [凭证数], ISNULL(SUM(d.Amount), 0) AS [金额]
     FROM Wygl_Charge_CW_Interface_Main m
@@ -300,9 +300,9 @@ CREATE PROCEDURE Charge_Report_ChargePreAging
 AS
 BEGIN
     SET NOCOUNT ON
-    IF ISNULL(@HouseList, '') = '' SET @HouseList = ''
-    IF ISNULL(@ChargeItemList, '') = '' SET @ChargeItemList = ''
-    IF ISNULL(@OperatorDate, '') = '' SET @OperatorDate = CONVERT(varchar(10), GETDATE(), 120)
+    IF ISNULL(CONVERT(varchar(8000), @HouseList), '') = '' SET @HouseList = ''
+    IF ISNULL(CONVERT(varchar(8000), @ChargeItemList), '') = '' SET @ChargeItemList = ''
+    IF ISNULL(CONVERT(varchar(8000), @OperatorDate), '') = '' SET @OperatorDate = CONVERT(varchar(10), GETDATE(), 120)
     SELECT p.HouseName AS PrecinctName, h.HouseName, cu.CustomerName, i.ChargeItemName,
            SUM(CASE WHEN DATEDIFF(day, a.OperatorDate, CONVERT(datetime, @OperatorDate)) <= 30 THEN a.Amount ELSE 0 END) AS Within30,
            SUM(CASE WHEN DATEDIFF(day, a.OperatorDate, CONVERT(datetime, @OperatorDate)) BETWEEN 31 AND 90 THEN a.Amount ELSE 0 END) AS Within90,
@@ -335,10 +335,10 @@ CREATE PROCEDURE Wygl_Charge_TrustPayToNcReport
 AS
 BEGIN
     SET NOCOUNT ON
-    IF ISNULL(@BankType, '') = '' SET @BankType = ''
-    IF ISNULL(@HouseID, '') = '' SET @HouseID = ''
-    IF ISNULL(@BeginMonth, '') = '' SET @BeginMonth = '1900-01'
-    IF ISNULL(@EndMonth, '') = '' SET @EndMonth = '9999-12'
+    IF ISNULL(CONVERT(varchar(8000), @BankType), '') = '' SET @BankType = ''
+    IF ISNULL(CONVERT(varchar(8000), @HouseID), '') = '' SET @HouseID = ''
+    IF ISNULL(CONVERT(varchar(8000), @BeginMonth), '') = '' SET @BeginMonth = '1900-01'
+    IF ISNULL(CONVERT(varchar(8000), @EndMonth), '') = '' SET @EndMonth = '9999-12'
     SELECT p.HouseName AS [项目], t.BankType AS [银行], t.ChargeMonth AS [月份],
            COUNT(1) AS [笔数], SUM(t.Amount) AS [托收金额], SUM(t.SuccessAmount) AS [成功金额]
     FROM Wygl_Charge_TrustPay t
@@ -365,11 +365,11 @@ CREATE PROCEDURE Wygl_Charge_TrustPayReport
 AS
 BEGIN
     SET NOCOUNT ON
-    IF ISNULL(@BankType, '') = '' SET @BankType = ''
-    IF ISNULL(@HouseID, '') = '' SET @HouseID = ''
-    IF ISNULL(@DeptName, '') = '' SET @DeptName = ''
-    IF ISNULL(@BeginMonth, '') = '' SET @BeginMonth = '1900-01'
-    IF ISNULL(@EndMonth, '') = '' SET @EndMonth = '9999-12'
+    IF ISNULL(CONVERT(varchar(8000), @BankType), '') = '' SET @BankType = ''
+    IF ISNULL(CONVERT(varchar(8000), @HouseID), '') = '' SET @HouseID = ''
+    IF ISNULL(CONVERT(varchar(8000), @DeptName), '') = '' SET @DeptName = ''
+    IF ISNULL(CONVERT(varchar(8000), @BeginMonth), '') = '' SET @BeginMonth = '1900-01'
+    IF ISNULL(CONVERT(varchar(8000), @EndMonth), '') = '' SET @EndMonth = '9999-12'
     SELECT ISNULL(d.DepartmentName, '') AS DeptName, p.HouseName AS PrecinctName, t.BankType, t.ChargeMonth,
            COUNT(1) AS TrustCount, SUM(t.Amount) AS TrustAmount, SUM(t.SuccessAmount) AS SuccessAmount,
            SUM(CASE WHEN t.SuccessAmount > 0 THEN 1 ELSE 0 END) AS SuccessCount
@@ -398,10 +398,10 @@ CREATE PROCEDURE Charge_Calc_ChargeStandardDiscount
 AS
 BEGIN
     SET NOCOUNT ON
-    IF ISNULL(@ChargeItemID, '') = '' SET @ChargeItemID = ''
-    IF ISNULL(@HouseArray, '') = '' SET @HouseArray = ''
-    IF ISNULL(@StartDate, '') = '' SET @StartDate = '1900-01-01'
-    IF ISNULL(@EndDate, '') = '' SET @EndDate = '9999-12-31'
+    IF ISNULL(CONVERT(varchar(8000), @ChargeItemID), '') = '' SET @ChargeItemID = ''
+    IF ISNULL(CONVERT(varchar(8000), @HouseArray), '') = '' SET @HouseArray = ''
+    IF ISNULL(CONVERT(varchar(8000), @StartDate), '') = '' SET @StartDate = '1900-01-01'
+    IF ISNULL(CONVERT(varchar(8000), @EndDate), '') = '' SET @EndDate = '9999-12-31'
     SELECT p.HouseName AS [项目], i.ChargeItemName AS [收费项目],
            COUNT(DISTINCT c.HouseID) AS [户数], SUM(c.ChargeSum) AS [应收金额], SUM(c.DiscountSum) AS [减免金额]
     FROM Wygl_Charge_CustomerChargeDetail c
@@ -430,10 +430,10 @@ CREATE PROCEDURE Charge_Calc_ChargeTempReport
 AS
 BEGIN
     SET NOCOUNT ON
-    IF ISNULL(@ChargeArray, '') = '' SET @ChargeArray = ''
-    IF ISNULL(@HouseID, '') = '' SET @HouseID = ''
-    IF ISNULL(@PaidStartDate, '') = '' SET @PaidStartDate = '1900-01-01'
-    IF ISNULL(@PaidEndDate, '') = '' SET @PaidEndDate = '9999-12-31'
+    IF ISNULL(CONVERT(varchar(8000), @ChargeArray), '') = '' SET @ChargeArray = ''
+    IF ISNULL(CONVERT(varchar(8000), @HouseID), '') = '' SET @HouseID = ''
+    IF ISNULL(CONVERT(varchar(8000), @PaidStartDate), '') = '' SET @PaidStartDate = '1900-01-01'
+    IF ISNULL(CONVERT(varchar(8000), @PaidEndDate), '') = '' SET @PaidEndDate = '9999-12-31'
     SELECT p.HouseName AS [项目], i.ChargeItemName AS [收费项目], COUNT(1) AS [笔数], SUM(c.ChargePaid) AS [实收金额]
     FROM Wygl_Charge_CustomerChargeDetail c
     INNER JOIN CRM_HouseInfo h ON h.ID = c.HouseID
@@ -462,10 +462,10 @@ CREATE PROCEDURE Charge_Calc_BindRealEstate
 AS
 BEGIN
     SET NOCOUNT ON
-    IF ISNULL(@CustomerName, '') = '' SET @CustomerName = ''
-    IF ISNULL(@HouseArray, '') = '' SET @HouseArray = ''
-    IF ISNULL(@StartDate, '') = '' SET @StartDate = '1900-01-01'
-    IF ISNULL(@EndDate, '') = '' SET @EndDate = '9999-12-31'
+    IF ISNULL(CONVERT(varchar(8000), @CustomerName), '') = '' SET @CustomerName = ''
+    IF ISNULL(CONVERT(varchar(8000), @HouseArray), '') = '' SET @HouseArray = ''
+    IF ISNULL(CONVERT(varchar(8000), @StartDate), '') = '' SET @StartDate = '1900-01-01'
+    IF ISNULL(CONVERT(varchar(8000), @EndDate), '') = '' SET @EndDate = '9999-12-31'
     SELECT p.HouseName AS [项目], h.HouseName AS [房产], cu.CustomerName AS [客户], h.BuildArea AS [建筑面积],
            CONVERT(varchar(10), cu.ReceiveDate, 120) AS [收房日期]
     FROM Wygl_Tenement_Sales s
@@ -498,13 +498,13 @@ CREATE PROCEDURE Charge_Calc_BindNoChargeHouseList
 AS
 BEGIN
     SET NOCOUNT ON
-    IF ISNULL(@ChargeItemID, '') = '' SET @ChargeItemID = ''
-    IF ISNULL(@HouseArray, '') = '' SET @HouseArray = ''
-    IF ISNULL(@HouseKind, '') = '' SET @HouseKind = ''
-    IF ISNULL(@HouseType, '') = '' SET @HouseType = ''
-    IF ISNULL(@IsVirsual, '') = '' SET @IsVirsual = ''
-    IF ISNULL(@StartDate, '') = '' SET @StartDate = '1900-01-01'
-    IF ISNULL(@EndDate, '') = '' SET @EndDate = '9999-12-31'
+    IF ISNULL(CONVERT(varchar(8000), @ChargeItemID), '') = '' SET @ChargeItemID = ''
+    IF ISNULL(CONVERT(varchar(8000), @HouseArray), '') = '' SET @HouseArray = ''
+    IF ISNULL(CONVERT(varchar(8000), @HouseKind), '') = '' SET @HouseKind = ''
+    IF ISNULL(CONVERT(varchar(8000), @HouseType), '') = '' SET @HouseType = ''
+    IF ISNULL(CONVERT(varchar(8000), @IsVirsual), '') = '' SET @IsVirsual = ''
+    IF ISNULL(CONVERT(varchar(8000), @StartDate), '') = '' SET @StartDate = '1900-01-01'
+    IF ISNULL(CONVERT(varchar(8000), @EndDate), '') = '' SET @EndDate = '9999-12-31'
     SELECT p.HouseName AS [项目], h.HouseName AS [房产], h.BuildArea AS [建筑面积], h.HouseKind AS [房间用途], h.HouseType AS [户型]
     FROM CRM_HouseInfo h
     LEFT JOIN CRM_HouseInfo p ON p.ID = h.PrecinctID
@@ -536,10 +536,10 @@ CREATE PROCEDURE Charge_Charge_ChargeCheckReport_HD
 AS
 BEGIN
     SET NOCOUNT ON
-    IF ISNULL(@ChargeItemID, '') = '' SET @ChargeItemID = ''
-    IF ISNULL(@HouseArray, '') = '' SET @HouseArray = ''
-    IF ISNULL(@OperatorStartDate, '') = '' SET @OperatorStartDate = '1900-01-01'
-    IF ISNULL(@OperatorEndDate, '') = '' SET @OperatorEndDate = '9999-12-31'
+    IF ISNULL(CONVERT(varchar(8000), @ChargeItemID), '') = '' SET @ChargeItemID = ''
+    IF ISNULL(CONVERT(varchar(8000), @HouseArray), '') = '' SET @HouseArray = ''
+    IF ISNULL(CONVERT(varchar(8000), @OperatorStartDate), '') = '' SET @OperatorStartDate = '1900-01-01'
+    IF ISNULL(CONVERT(varchar(8000), @OperatorEndDate), '') = '' SET @OperatorEndDate = '9999-12-31'
     SELECT c.ID, c.HouseID, c.PrecinctID INTO #ChargeCheck
     FROM Wygl_Charge_CustomerChargeDetail c
     INNER JOIN CRM_HouseInfo h ON h.ID = c.HouseID
@@ -598,17 +598,17 @@ CREATE PROCEDURE Charge_ShouldGet_HD
 AS
 BEGIN
     SET NOCOUNT ON
-    IF ISNULL(@ChargeItemID, '') = '' SET @ChargeItemID = ''
-    IF ISNULL(@HouseArray, '') = '' SET @HouseArray = ''
-    IF ISNULL(@Source, '') = '' SET @Source = ''
-    IF ISNULL(@OperatorUsers, '') = '' SET @OperatorUsers = ''
-    IF ISNULL(@ModifyType, '') = '' SET @ModifyType = ''
-    IF ISNULL(@StartDate, '') = '' SET @StartDate = '1900-01-01'
-    IF ISNULL(@EndDate, '') = '' SET @EndDate = '9999-12-31'
-    IF ISNULL(@BeginChargeDate, '') = '' SET @BeginChargeDate = '1900-01-01'
-    IF ISNULL(@EndChargeDate, '') = '' SET @EndChargeDate = '9999-12-31'
-    IF ISNULL(@OperatorStartDate, '') = '' SET @OperatorStartDate = '1900-01-01'
-    IF ISNULL(@OperatorEndDate, '') = '' SET @OperatorEndDate = '9999-12-31'
+    IF ISNULL(CONVERT(varchar(8000), @ChargeItemID), '') = '' SET @ChargeItemID = ''
+    IF ISNULL(CONVERT(varchar(8000), @HouseArray), '') = '' SET @HouseArray = ''
+    IF ISNULL(CONVERT(varchar(8000), @Source), '') = '' SET @Source = ''
+    IF ISNULL(CONVERT(varchar(8000), @OperatorUsers), '') = '' SET @OperatorUsers = ''
+    IF ISNULL(CONVERT(varchar(8000), @ModifyType), '') = '' SET @ModifyType = ''
+    IF ISNULL(CONVERT(varchar(8000), @StartDate), '') = '' SET @StartDate = '1900-01-01'
+    IF ISNULL(CONVERT(varchar(8000), @EndDate), '') = '' SET @EndDate = '9999-12-31'
+    IF ISNULL(CONVERT(varchar(8000), @BeginChargeDate), '') = '' SET @BeginChargeDate = '1900-01-01'
+    IF ISNULL(CONVERT(varchar(8000), @EndChargeDate), '') = '' SET @EndChargeDate = '9999-12-31'
+    IF ISNULL(CONVERT(varchar(8000), @OperatorStartDate), '') = '' SET @OperatorStartDate = '1900-01-01'
+    IF ISNULL(CONVERT(varchar(8000), @OperatorEndDate), '') = '' SET @OperatorEndDate = '9999-12-31'
     SELECT c.ID INTO #ShouldGet
     FROM Wygl_Charge_CustomerChargeDetail c
     INNER JOIN CRM_HouseInfo h ON h.ID = c.HouseID
@@ -677,10 +677,10 @@ CREATE PROCEDURE Charge_PrePaymentReport
 AS
 BEGIN
     SET NOCOUNT ON
-    IF ISNULL(@ChargeItemID, '') = '' SET @ChargeItemID = ''
-    IF ISNULL(@PreSettingID, '') = '' SET @PreSettingID = ''
-    IF ISNULL(@HouseID, '') = '' SET @HouseID = ''
-    IF ISNULL(@EndDate, '') = '' SET @EndDate = '9999-12-31'
+    IF ISNULL(CONVERT(varchar(8000), @ChargeItemID), '') = '' SET @ChargeItemID = ''
+    IF ISNULL(CONVERT(varchar(8000), @PreSettingID), '') = '' SET @PreSettingID = ''
+    IF ISNULL(CONVERT(varchar(8000), @HouseID), '') = '' SET @HouseID = ''
+    IF ISNULL(CONVERT(varchar(8000), @EndDate), '') = '' SET @EndDate = '9999-12-31'
     SELECT p.HouseName AS [项目], ISNULL(s.PreSettingName, i.ChargeItemName) AS [预收款项目],
            COUNT(DISTINCT a.HouseID) AS [户数],
            SUM(CASE WHEN a.Amount > 0 THEN a.Amount ELSE 0 END) AS [预收金额],
@@ -723,16 +723,16 @@ CREATE PROCEDURE Charge_Charge_MonthlyChargeInfoGet_HD
 AS
 BEGIN
     SET NOCOUNT ON
-    IF ISNULL(@ChargeItemID, '') = '' SET @ChargeItemID = ''
-    IF ISNULL(@HouseArray, '') = '' SET @HouseArray = ''
-    IF ISNULL(@CustomerName, '') = '' SET @CustomerName = ''
-    IF ISNULL(@IsVirtual, '') = '' SET @IsVirtual = ''
-    IF ISNULL(@IsDiscount, '') = '' SET @IsDiscount = ''
-    IF ISNULL(@IsOverZero, '') = '' SET @IsOverZero = ''
-    IF ISNULL(@OperatorStartDate, '') = '' SET @OperatorStartDate = '1900-01-01'
-    IF ISNULL(@OperatorEndDate, '') = '' SET @OperatorEndDate = '9999-12-31'
-    IF ISNULL(@ShouldChargeStartDate, '') = '' SET @ShouldChargeStartDate = '1900-01-01'
-    IF ISNULL(@ShouldChargeEndDate, '') = '' SET @ShouldChargeEndDate = '9999-12-31'
+    IF ISNULL(CONVERT(varchar(8000), @ChargeItemID), '') = '' SET @ChargeItemID = ''
+    IF ISNULL(CONVERT(varchar(8000), @HouseArray), '') = '' SET @HouseArray = ''
+    IF ISNULL(CONVERT(varchar(8000), @CustomerName), '') = '' SET @CustomerName = ''
+    IF ISNULL(CONVERT(varchar(8000), @IsVirtual), '') = '' SET @IsVirtual = ''
+    IF ISNULL(CONVERT(varchar(8000), @IsDiscount), '') = '' SET @IsDiscount = ''
+    IF ISNULL(CONVERT(varchar(8000), @IsOverZero), '') = '' SET @IsOverZero = ''
+    IF ISNULL(CONVERT(varchar(8000), @OperatorStartDate), '') = '' SET @OperatorStartDate = '1900-01-01'
+    IF ISNULL(CONVERT(varchar(8000), @OperatorEndDate), '') = '' SET @OperatorEndDate = '9999-12-31'
+    IF ISNULL(CONVERT(varchar(8000), @ShouldChargeStartDate), '') = '' SET @ShouldChargeStartDate = '1900-01-01'
+    IF ISNULL(CONVERT(varchar(8000), @ShouldChargeEndDate), '') = '' SET @ShouldChargeEndDate = '9999-12-31'
     SELECT p.HouseName AS PrecinctName, i.ChargeItemName, CONVERT(varchar(7), c.ShouldChargeDate, 120) AS ChargeMonth,
            COUNT(DISTINCT c.HouseID) AS HouseCount,
            SUM(c.ChargeSum) AS ChargeSum, SUM(c.DiscountSum) AS DiscountSum, SUM(c.ChargePaid) AS ChargePaid,
@@ -789,13 +789,13 @@ CREATE PROCEDURE Charge_Permanent_Residence_Detail
 AS
 BEGIN
     SET NOCOUNT ON
-    IF ISNULL(@HouseKind, '') = '' SET @HouseKind = ''
-    IF ISNULL(@DepartmentID, '') = '' SET @DepartmentID = ''
-    IF ISNULL(@HouseID, '') = '' SET @HouseID = ''
-    IF ISNULL(@HouseType, '') = '' SET @HouseType = ''
-    IF ISNULL(@CustomerType, '') = '' SET @CustomerType = ''
-    IF ISNULL(@RentCustomerType, '') = '' SET @RentCustomerType = ''
-    IF ISNULL(@IsRent, '') = '' SET @IsRent = ''
+    IF ISNULL(CONVERT(varchar(8000), @HouseKind), '') = '' SET @HouseKind = ''
+    IF ISNULL(CONVERT(varchar(8000), @DepartmentID), '') = '' SET @DepartmentID = ''
+    IF ISNULL(CONVERT(varchar(8000), @HouseID), '') = '' SET @HouseID = ''
+    IF ISNULL(CONVERT(varchar(8000), @HouseType), '') = '' SET @HouseType = ''
+    IF ISNULL(CONVERT(varchar(8000), @CustomerType), '') = '' SET @CustomerType = ''
+    IF ISNULL(CONVERT(varchar(8000), @RentCustomerType), '') = '' SET @RentCustomerType = ''
+    IF ISNULL(CONVERT(varchar(8000), @IsRent), '') = '' SET @IsRent = ''
     SELECT ISNULL(d.DepartmentName, '') AS DepartmentName, p.HouseName AS PrecinctName, h.HouseName, h.HouseKind, h.HouseType,
            cu.ID AS FirstCustomerID, cu.CustomerName,
            CASE cu.CustomerKind WHEN 1 THEN '个人' ELSE '单位' END AS CustomerKind,
@@ -841,10 +841,10 @@ CREATE PROCEDURE Charge_Permanent_ResidenceFamilyMember
 AS
 BEGIN
     SET NOCOUNT ON
-    IF ISNULL(@IsCz, '') = '' SET @IsCz = ''
-    IF ISNULL(@HouseType, '') = '' SET @HouseType = ''
-    IF ISNULL(@HouseKind, '') = '' SET @HouseKind = ''
-    IF ISNULL(@HouseID, '') = '' SET @HouseID = ''
+    IF ISNULL(CONVERT(varchar(8000), @IsCz), '') = '' SET @IsCz = ''
+    IF ISNULL(CONVERT(varchar(8000), @HouseType), '') = '' SET @HouseType = ''
+    IF ISNULL(CONVERT(varchar(8000), @HouseKind), '') = '' SET @HouseKind = ''
+    IF ISNULL(CONVERT(varchar(8000), @HouseID), '') = '' SET @HouseID = ''
     SELECT p.HouseName AS [项目], h.HouseName AS [房号], cu.CustomerName AS [业主], m.MemberName AS [家庭成员], m.Relation AS [关系],
            CASE WHEN @IsHideInfo = 1 THEN LEFT(ISNULL(m.MobilePhone, ''), 3) + '****' ELSE m.MobilePhone END AS [联系电话],
            CASE m.IsCz WHEN 1 THEN '是' ELSE '否' END AS [是否常住]
@@ -882,18 +882,20 @@ CREATE PROCEDURE Charge_API_GetESBReceiptList
 AS
 BEGIN
     SET NOCOUNT ON
-    IF ISNULL(@PrecinctList, '') = '' SET @PrecinctList = ''
-    IF ISNULL(@VoucherTypeList, '') = '' SET @VoucherTypeList = ''
-    IF ISNULL(@ChargeItemList, '') = '' SET @ChargeItemList = ''
-    IF ISNULL(@BatchGuid, '') = '' SET @BatchGuid = ''
-    IF ISNULL(@VoucherNo, '') = '' SET @VoucherNo = ''
-    IF ISNULL(@CompanyList, '') = '' SET @CompanyList = ''
-    IF ISNULL(@SquareTypeLsit, '') = '' SET @SquareTypeLsit = ''
-    IF ISNULL(@ReturnUserName, '') = '' SET @ReturnUserName = ''
-    IF ISNULL(@ReturnReason, '') = '' SET @ReturnReason = ''
-    IF ISNULL(@State, '') = '' SET @State = ''
-    IF ISNULL(@BeginDate, '') = '' SET @BeginDate = '1900-01-01'
-    IF ISNULL(@EndDate, '') = '' SET @EndDate = '9999-12-31'
+    IF ISNULL(CONVERT(varchar(8000), @PrecinctList), '') = '' SET @PrecinctList = ''
+    IF ISNULL(CONVERT(varchar(8000), @VoucherTypeList), '') = '' SET @VoucherTypeList = ''
+    IF ISNULL(CONVERT(varchar(8000), @ChargeItemList), '') = '' SET @ChargeItemList = ''
+    IF ISNULL(CONVERT(varchar(8000), @BatchGuid), '') = '' SET @BatchGuid = ''
+    IF ISNULL(CONVERT(varchar(8000), @VoucherNo), '') = '' SET @VoucherNo = ''
+    IF ISNULL(CONVERT(varchar(8000), @CompanyList), '') = '' SET @CompanyList = ''
+    IF ISNULL(CONVERT(varchar(8000), @SquareTypeLsit), '') = '' SET @SquareTypeLsit = ''
+    IF ISNULL(CONVERT(varchar(8000), @ReturnUserName), '') = '' SET @ReturnUserName = ''
+    IF ISNULL(CONVERT(varchar(8000), @ReturnReason), '') = '' SET @ReturnReason = ''
+    IF ISNULL(CONVERT(varchar(8000), @State), '') = '' SET @State = ''
+    IF CONVERT(varchar(8000), @ReturnBeginDate) IS NULL SET @ReturnBeginDate = ''
+    IF CONVERT(varchar(8000), @ReturnEndDate) IS NULL SET @ReturnEndDate = ''
+    IF ISNULL(CONVERT(varchar(8000), @BeginDate), '') = '' SET @BeginDate = '1900-01-01'
+    IF ISNULL(CONVERT(varchar(8000), @EndDate), '') = '' SET @EndDate = '9999-12-31'
     SELECT p.HouseName AS [项目], m.CompanyCode AS [公司], m.VoucherType AS [凭证类型], m.VoucherNo AS [凭证号], m.VoucherBatchGuid AS [批次],
            CONVERT(varchar(10), m.VoucherDate, 120) AS [凭证日期],
            ISNULL((SELECT SUM(d.Amount) FROM Wygl_Charge_CW_Interface_Detail d WHERE d.VoucherBatchGuid = m.VoucherBatchGuid
@@ -912,8 +914,8 @@ BEGIN
       AND (@State = '' OR CHARINDEX(',' + CONVERT(varchar(20), m.NcState) + ',', ',' + @State + ',') > 0)
       AND (@ReturnUserName = '' OR ISNULL(m.ReturnUserName, '') LIKE '%' + @ReturnUserName + '%')
       AND (@ReturnReason = '' OR ISNULL(m.ReturnReason, '') LIKE '%' + @ReturnReason + '%')
-      AND (ISNULL(@ReturnBeginDate, '') = '' OR m.ReturnDate >= CONVERT(datetime, ISNULL(NULLIF(@ReturnBeginDate, ''), '1900-01-01')))
-      AND (ISNULL(@ReturnEndDate, '') = '' OR m.ReturnDate < DATEADD(day, 1, CONVERT(datetime, ISNULL(NULLIF(@ReturnEndDate, ''), '9999-12-30'))))
+      AND (@ReturnBeginDate = '' OR m.ReturnDate >= CONVERT(datetime, @ReturnBeginDate))
+      AND (@ReturnEndDate = '' OR m.ReturnDate < DATEADD(day, 1, CONVERT(datetime, @ReturnEndDate)))
     ORDER BY m.VoucherDate, m.ID
     RETURN 100
 END
@@ -929,10 +931,10 @@ CREATE PROCEDURE Charge_Calc_PreChargeDetail
 AS
 BEGIN
     SET NOCOUNT ON
-    IF ISNULL(@ChargeItemID, '') = '' SET @ChargeItemID = ''
-    IF ISNULL(@HouseID, '') = '' SET @HouseID = ''
-    IF ISNULL(@BeginChargeDate, '') = '' SET @BeginChargeDate = '1900-01-01'
-    IF ISNULL(@EndChargeDate, '') = '' SET @EndChargeDate = '9999-12-31'
+    IF ISNULL(CONVERT(varchar(8000), @ChargeItemID), '') = '' SET @ChargeItemID = ''
+    IF ISNULL(CONVERT(varchar(8000), @HouseID), '') = '' SET @HouseID = ''
+    IF ISNULL(CONVERT(varchar(8000), @BeginChargeDate), '') = '' SET @BeginChargeDate = '1900-01-01'
+    IF ISNULL(CONVERT(varchar(8000), @EndChargeDate), '') = '' SET @EndChargeDate = '9999-12-31'
     SELECT p.HouseName AS [项目], h.HouseName AS [房产], cu.CustomerName AS [客户], i.ChargeItemName AS [收费项目],
            CONVERT(varchar(10), a.OperatorDate, 120) AS [日期],
            CASE WHEN a.Amount > 0 THEN a.Amount ELSE 0 END AS [预收金额],
@@ -962,10 +964,10 @@ CREATE PROCEDURE Charge_Calc_PrePreSettingDetail
 AS
 BEGIN
     SET NOCOUNT ON
-    IF ISNULL(@PreSettingID, '') = '' SET @PreSettingID = ''
-    IF ISNULL(@HouseID, '') = '' SET @HouseID = ''
-    IF ISNULL(@BeginChargeDate, '') = '' SET @BeginChargeDate = '1900-01-01'
-    IF ISNULL(@EndChargeDate, '') = '' SET @EndChargeDate = '9999-12-31'
+    IF ISNULL(CONVERT(varchar(8000), @PreSettingID), '') = '' SET @PreSettingID = ''
+    IF ISNULL(CONVERT(varchar(8000), @HouseID), '') = '' SET @HouseID = ''
+    IF ISNULL(CONVERT(varchar(8000), @BeginChargeDate), '') = '' SET @BeginChargeDate = '1900-01-01'
+    IF ISNULL(CONVERT(varchar(8000), @EndChargeDate), '') = '' SET @EndChargeDate = '9999-12-31'
     SELECT p.HouseName AS [项目], h.HouseName AS [房产], cu.CustomerName AS [客户], s.PreSettingName AS [预收款项目],
            CONVERT(varchar(10), a.OperatorDate, 120) AS [日期],
            CASE WHEN a.Amount > 0 THEN a.Amount ELSE 0 END AS [预收金额],
@@ -1004,15 +1006,15 @@ CREATE PROCEDURE Charge_Calc_ShouldChargeDetailSum_elralor
 AS
 BEGIN
     SET NOCOUNT ON
-    IF ISNULL(@ChargeList, '') = '' SET @ChargeList = ''
-    IF ISNULL(@HouseID, '') = '' SET @HouseID = ''
-    IF ISNULL(@ChargeMonth, '') = '' SET @ChargeMonth = ''
-    IF ISNULL(@BeginDate, '') = '' SET @BeginDate = '1900-01-01'
-    IF ISNULL(@EndDate, '') = '' SET @EndDate = '9999-12-31'
-    IF ISNULL(@BeginTime, '') = '' SET @BeginTime = '1900-01-01'
-    IF ISNULL(@EndTime, '') = '' SET @EndTime = '9999-12-31'
-    IF ISNULL(@OperateBeginDate, '') = '' SET @OperateBeginDate = '1900-01-01'
-    IF ISNULL(@OperateEndDate, '') = '' SET @OperateEndDate = '9999-12-31'
+    IF ISNULL(CONVERT(varchar(8000), @ChargeList), '') = '' SET @ChargeList = ''
+    IF ISNULL(CONVERT(varchar(8000), @HouseID), '') = '' SET @HouseID = ''
+    IF ISNULL(CONVERT(varchar(8000), @ChargeMonth), '') = '' SET @ChargeMonth = ''
+    IF ISNULL(CONVERT(varchar(8000), @BeginDate), '') = '' SET @BeginDate = '1900-01-01'
+    IF ISNULL(CONVERT(varchar(8000), @EndDate), '') = '' SET @EndDate = '9999-12-31'
+    IF ISNULL(CONVERT(varchar(8000), @BeginTime), '') = '' SET @BeginTime = '1900-01-01'
+    IF ISNULL(CONVERT(varchar(8000), @EndTime), '') = '' SET @EndTime = '9999-12-31'
+    IF ISNULL(CONVERT(varchar(8000), @OperateBeginDate), '') = '' SET @OperateBeginDate = '1900-01-01'
+    IF ISNULL(CONVERT(varchar(8000), @OperateEndDate), '') = '' SET @OperateEndDate = '9999-12-31'
     SELECT c.ID INTO #ShouldSum
     FROM Wygl_Charge_CustomerChargeDetail c
     INNER JOIN CRM_HouseInfo h ON h.ID = c.HouseID
@@ -1066,10 +1068,10 @@ CREATE PROCEDURE Charge_API_GetReceiptProcessList
 AS
 BEGIN
     SET NOCOUNT ON
-    IF ISNULL(@PrecinctName, '') = '' SET @PrecinctName = ''
-    IF ISNULL(@SerialNum, '') = '' SET @SerialNum = ''
-    IF ISNULL(@StartDate, '') = '' SET @StartDate = '1900-01-01'
-    IF ISNULL(@EndDate, '') = '' SET @EndDate = '9999-12-31'
+    IF ISNULL(CONVERT(varchar(8000), @PrecinctName), '') = '' SET @PrecinctName = ''
+    IF ISNULL(CONVERT(varchar(8000), @SerialNum), '') = '' SET @SerialNum = ''
+    IF ISNULL(CONVERT(varchar(8000), @StartDate), '') = '' SET @StartDate = '1900-01-01'
+    IF ISNULL(CONVERT(varchar(8000), @EndDate), '') = '' SET @EndDate = '9999-12-31'
     SELECT p.HouseName AS PrecinctName, h.HouseName, cu.CustomerName, r.SerialNum, r.Amount,
            CONVERT(varchar(10), r.ReceiptDate, 120) AS ReceiptDate, r.State, r.ProcessName, r.IsShare
     FROM Wygl_Charge_Receipt r
@@ -1079,7 +1081,7 @@ BEGIN
     WHERE r.ReceiptDate >= CONVERT(datetime, @StartDate) AND r.ReceiptDate < DATEADD(day, 1, CONVERT(datetime, @EndDate))
       AND (@PrecinctName = '' OR ISNULL(p.HouseName, '') LIKE '%' + @PrecinctName + '%')
       AND (@SerialNum = '' OR r.SerialNum LIKE '%' + @SerialNum + '%')
-      AND (ISNULL(@IsShare, -1) = -1 OR r.IsShare = @IsShare)
+      AND (@IsShare IS NULL OR @IsShare = -1 OR r.IsShare = @IsShare)
     ORDER BY r.ReceiptDate, r.ID
     RETURN 100
 END
@@ -1093,8 +1095,8 @@ CREATE PROCEDURE Wygl_Tenement_CountryCarSum
 AS
 BEGIN
     SET NOCOUNT ON
-    IF ISNULL(@HouseID, '') = '' SET @HouseID = ''
-    IF ISNULL(@HappenDate, '') = '' SET @HappenDate = CONVERT(varchar(10), GETDATE(), 120)
+    IF ISNULL(CONVERT(varchar(8000), @HouseID), '') = '' SET @HouseID = ''
+    IF ISNULL(CONVERT(varchar(8000), @HappenDate), '') = '' SET @HappenDate = CONVERT(varchar(10), GETDATE(), 120)
     SELECT p.HouseName AS [项目],
            COUNT(DISTINCT h.ID) AS [车位数],
            COUNT(DISTINCT CASE WHEN a.ID IS NOT NULL THEN h.ID END) AS [已用车位数],
@@ -1121,8 +1123,8 @@ CREATE PROCEDURE Wygl_Tenement_CountryCarSumAuto
 AS
 BEGIN
     SET NOCOUNT ON
-    IF ISNULL(@HouseID, '') = '' SET @HouseID = ''
-    IF ISNULL(@HappenDate, '') = '' SET @HappenDate = CONVERT(varchar(10), GETDATE(), 120)
+    IF ISNULL(CONVERT(varchar(8000), @HouseID), '') = '' SET @HouseID = ''
+    IF ISNULL(CONVERT(varchar(8000), @HappenDate), '') = '' SET @HappenDate = CONVERT(varchar(10), GETDATE(), 120)
     SELECT p.HouseName AS [项目], h.HouseName AS [车位], a.AutoID AS [车牌], a.CarOwnerCustomerName AS [车主],
            CONVERT(varchar(10), a.ParkingExpiryBeginDate, 120) AS [有效期开始], CONVERT(varchar(10), a.ParkingExpiryEndDate, 120) AS [有效期结束]
     FROM Wygl_Tenement_AutoRecord a
@@ -1147,9 +1149,9 @@ CREATE PROCEDURE Wygl_Tenement_ImportInfo
 AS
 BEGIN
     SET NOCOUNT ON
-    IF ISNULL(@HouseKind, '') = '' SET @HouseKind = ''
-    IF ISNULL(@HouseType, '') = '' SET @HouseType = ''
-    IF ISNULL(@HouseID, '') = '' SET @HouseID = ''
+    IF ISNULL(CONVERT(varchar(8000), @HouseKind), '') = '' SET @HouseKind = ''
+    IF ISNULL(CONVERT(varchar(8000), @HouseType), '') = '' SET @HouseType = ''
+    IF ISNULL(CONVERT(varchar(8000), @HouseID), '') = '' SET @HouseID = ''
     SELECT p.HouseName AS [项目],
            CASE WHEN @CalcType = 1 THEN ISNULL(b.HouseName, '') ELSE '' END AS [楼栋],
            COUNT(h.ID) AS [房屋数],
@@ -1179,7 +1181,7 @@ CREATE PROCEDURE Tenement_UserCheckReport_HD
 AS
 BEGIN
     SET NOCOUNT ON
-    IF ISNULL(@HouseArray, '') = '' SET @HouseArray = ''
+    IF ISNULL(CONVERT(varchar(8000), @HouseArray), '') = '' SET @HouseArray = ''
     SELECT p.HouseName AS PrecinctName, h.HouseName, cu.CustomerName, ind.IDNumber, ind.MobilePhone,
            CONVERT(varchar(10), cu.ReceiveDate, 120) AS ReceiveDate,
            CASE WHEN EXISTS(SELECT 1 FROM Wygl_Tenement_ResidentMaster m WHERE m.HouseID = h.ID AND m.IsMoveOut = 0) THEN '已入住' ELSE '未入住' END AS ResidentStatus
@@ -1205,10 +1207,10 @@ CREATE PROCEDURE Tenement_BindTransforList
 AS
 BEGIN
     SET NOCOUNT ON
-    IF ISNULL(@HouseKind, '') = '' SET @HouseKind = ''
-    IF ISNULL(@HouseArray, '') = '' SET @HouseArray = ''
-    IF ISNULL(@TransforBeginDate, '') = '' SET @TransforBeginDate = '1900-01-01'
-    IF ISNULL(@TransforEndDate, '') = '' SET @TransforEndDate = '9999-12-31'
+    IF ISNULL(CONVERT(varchar(8000), @HouseKind), '') = '' SET @HouseKind = ''
+    IF ISNULL(CONVERT(varchar(8000), @HouseArray), '') = '' SET @HouseArray = ''
+    IF ISNULL(CONVERT(varchar(8000), @TransforBeginDate), '') = '' SET @TransforBeginDate = '1900-01-01'
+    IF ISNULL(CONVERT(varchar(8000), @TransforEndDate), '') = '' SET @TransforEndDate = '9999-12-31'
     SELECT p.HouseName AS [项目], h.HouseName AS [房产], o.CustomerName AS [原业主], n.CustomerName AS [新业主],
            CONVERT(varchar(10), t.TransforDate, 120) AS [过户日期], t.Remark AS [备注]
     FROM Wygl_Tenement_Transfor t

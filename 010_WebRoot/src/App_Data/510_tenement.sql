@@ -157,7 +157,7 @@ BEGIN
     INNER JOIN CRM_HouseInfo p ON p.ID = h.PrecinctID
     WHERE h.ID <> h.PrecinctID
       AND NOT EXISTS(SELECT 1 FROM CRM_HouseInfo c WHERE c.ParentID = h.ID)
-      AND (ISNULL(@PrecinctIDs, '') = ''
+      AND ((ISNULL(CONVERT(varchar(8000), @PrecinctIDs), '') = '')
            OR CHARINDEX(',' + CONVERT(varchar(20), h.ID) + ',', ',' + @PrecinctIDs + ',') > 0
            OR CHARINDEX(',' + CONVERT(varchar(20), h.PrecinctID) + ',', ',' + @PrecinctIDs + ',') > 0
            OR CHARINDEX(',' + CONVERT(varchar(20), h.ParentID) + ',', ',' + @PrecinctIDs + ',') > 0)
@@ -230,7 +230,7 @@ BEGIN
     WHERE (@buildClassID = 0 OR a.BuildClassID = @buildClassID
            OR CHARINDEX('|' + CONVERT(varchar(20), @buildClassID) + '|', ISNULL(c.AncestorID, '')) > 0)
       AND (@houseID = 0 OR a.HouseID = 0 OR a.HouseID = @houseID)
-      AND (ISNULL(@ItemStatus, '') = '' OR CONVERT(varchar(20), a.ItemStatus) = @ItemStatus)
+      AND ((ISNULL(CONVERT(varchar(8000), @ItemStatus), '') = '') OR CONVERT(varchar(20), a.ItemStatus) = @ItemStatus)
     ORDER BY a.OrderID, a.ID
     RETURN 100
 END
@@ -296,11 +296,11 @@ BEGIN
     FROM Budget_ExpenseReport r
     INNER JOIN Budget_ExpenseReportDetail e ON e.ExpenseReportID = r.ID
     LEFT JOIN System_Department d ON d.DepartmentID = r.DepartmentID
-    WHERE (ISNULL(@BeginDate, '') = '' OR r.MakeDate >= CONVERT(datetime, @BeginDate))
-      AND (ISNULL(@EndDate, '') = '' OR r.MakeDate < DATEADD(day, 1, CONVERT(datetime, @EndDate)))
-      AND (ISNULL(@DepartmentID, '') = '' OR CHARINDEX(',' + CONVERT(varchar(20), r.DepartmentID) + ',', ',' + @DepartmentID + ',') > 0)
-      AND (ISNULL(@SubjectCode, '') = '' OR e.SubjectCode LIKE @SubjectCode + '%')
-      AND (ISNULL(@ProcessStatusList, '') = '' OR CHARINDEX(',' + CONVERT(varchar(20), r.ProcessStatus) + ',', ',' + @ProcessStatusList + ',') > 0)
+    WHERE ((ISNULL(CONVERT(varchar(8000), @BeginDate), '') = '') OR r.MakeDate >= CONVERT(datetime, @BeginDate))
+      AND ((ISNULL(CONVERT(varchar(8000), @EndDate), '') = '') OR r.MakeDate < DATEADD(day, 1, CONVERT(datetime, @EndDate)))
+      AND ((ISNULL(CONVERT(varchar(8000), @DepartmentID), '') = '') OR CHARINDEX(',' + CONVERT(varchar(20), r.DepartmentID) + ',', ',' + @DepartmentID + ',') > 0)
+      AND ((ISNULL(CONVERT(varchar(8000), @SubjectCode), '') = '') OR e.SubjectCode LIKE @SubjectCode + '%')
+      AND ((ISNULL(CONVERT(varchar(8000), @ProcessStatusList), '') = '') OR CHARINDEX(',' + CONVERT(varchar(20), r.ProcessStatus) + ',', ',' + @ProcessStatusList + ',') > 0)
     GROUP BY d.DepartmentName, e.SubjectCode, e.SubjectName
     ORDER BY d.DepartmentName, e.SubjectCode
     RETURN 100
@@ -451,4 +451,8 @@ GO
 INSERT INTO CRM_CustomerRelationSet (RelationName, OrderID) VALUES ('配偶', 1)
 INSERT INTO CRM_CustomerRelationSet (RelationName, OrderID) VALUES ('子女', 2)
 INSERT INTO CRM_CustomerRelationSet (RelationName, OrderID) VALUES ('父母', 3)
+GO
+
+-- 下属姓名（销售计划审核权限读 System_Users.UnderLings / UnderLingName）
+ALTER TABLE System_Users ADD UnderLingName varchar(4000)
 GO
