@@ -1,0 +1,54 @@
+using System;
+using System.Diagnostics;
+using System.IO;
+using BelleRia.Base;
+using ObteLix.Sales.SalesProcess.SalesPlan.Model;
+using ObteLix.Sales.SalesProcess.SalesPlan.Service;
+using Xunit;
+
+namespace SalesLib.Tests
+{
+    // SalesPlanHandler.ashx daysave / day / audit: a day plan is saved, read back for its day only, is the previous
+    // plan of the next day, and is edited and audited in place.
+    public class PlanDayJobTests
+    {
+        public PlanDayJobTests()
+        {
+            string dir = AppDomain.CurrentDomain.BaseDirectory;
+            while (dir != null && !File.Exists(Path.Combine(dir, "stubs/SqlServer/start-db.sh"))) dir = Path.GetDirectoryName(dir);
+            var psi = new ProcessStartInfo("bash", "\"" + Path.Combine(dir, "stubs/SqlServer/start-db.sh") + "\" ensure")
+            { UseShellExecute = false, RedirectStandardOutput = true, RedirectStandardError = true };
+            using (var p = Process.Start(psi))
+            {
+                string output = p.StandardOutput.ReadToEnd() + p.StandardError.ReadToEnd();
+                p.WaitForExit();
+                if (p.ExitCode != 0) throw new InvalidOperationException("start-db.sh failed: " + output);
+            }
+            SysConfig.OnApplicationStart(AppDomain.CurrentDomain.BaseDirectory);
+        }
+
+        [Fact]
+        public void DayPlanIsSavedReadBackForItsDayEditedAndAudited()
+        {
+            var service = new PlanDayService();
+            var plan = new PlanDay { UserID = 18, PrecinctID = 8, PlanDate = new DateTime(2025, 6, 3), CallPlan = 8, VisitPlan = 3,
+                PlanResultJson = "[]", NextCall = 6, NextCustomer = 2, NextVisitJson = "[{\"nextplan\":\"拜访王先生\"}]", Sta = 0 };
+            int id = service.Save(plan);
+            Assert.True(id > 0);
+
+            PlanDay read = service.Get("18", "8", new DateTime(2025, 6, 3, 15, 0, 0), true);
+            Assert.Equal(id, read.ID);
+            Assert.Equal(8, read.CallPlan);
+            Assert.Null(service.Get("18", "8", new DateTime(2025, 6, 4), true));
+            Assert.Equal(6, service.GetPrev("18", "8", new DateTime(2025, 6, 4)).NextCall);
+
+            read.CallPlan = 9;
+            Assert.Equal(id, service.Save(read));
+            service.Audit("admin", "同意", id, 1);
+            PlanDay audited = service.Get("18", "", new DateTime(2025, 6, 3), false);
+            Assert.Equal(9, audited.CallPlan);
+            Assert.Equal(1, audited.Sta);
+            Assert.Equal("同意", audited.Opinion);
+        }
+    }
+}

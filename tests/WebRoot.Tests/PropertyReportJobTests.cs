@@ -1,0 +1,68 @@
+using System.Data;
+using BelleRia;
+using BelleRia.Base;
+using Xunit;
+
+namespace WebRoot.Tests
+{
+    /// <summary>
+    /// PropertyManagement/Report on the database stand-in: the report procedures the report pages run, with the
+    /// parameters the pages pass, sum the charge details entered for the chosen houses.
+    /// </summary>
+    [Collection("site database")]
+    public class PropertyReportJobTests
+    {
+        static long Insert(string sql)
+        {
+            DataTable dt = new DataTable();
+            DataSource.Query(sql + "\nSELECT SCOPE_IDENTITY()", null, dt);
+            return PublicFuction.CNullToInt64(dt.Rows[0][0]);
+        }
+
+        [Fact]
+        public void ArrearsAndChargeCheckReportsSumTheChargesOfTheChosenHouses()
+        {
+            Assert.NotNull(SiteContext.Site);
+            long precinct = Insert("INSERT INTO CRM_HouseInfo (HouseName, ParentID, PrecinctID) VALUES (N'T18报表项目', 0, 0)");
+            DataSource.Execute("UPDATE CRM_HouseInfo SET PrecinctID = ID WHERE ID = " + precinct, null);
+            long room = Insert("INSERT INTO CRM_HouseInfo (HouseName, ParentID, PrecinctID) VALUES (N'T18报表-101', " + precinct + ", " + precinct + ")");
+            long customer = Insert("INSERT INTO Wygl_Tenement_CustomerInfo (CustomerName, CustomerKind) VALUES (N'T18客户', 1)");
+            long item = Insert("INSERT INTO Wygl_Charge_ChargeItem (ChargeItemName) VALUES (N'T18物业费')");
+            string values = "(" + room + ", " + customer + ", " + item + ", " + precinct + ", ";
+            DataSource.Execute("INSERT INTO Wygl_Charge_CustomerChargeDetail (HouseID, CustomerID, ChargeItemID, PrecinctID, CalcStartDate, CalcEndDate, ShouldChargeDate, ChargeSum, ShouldCharge, DiscountSum, ChargePaid, PaidDate, CreateDate) VALUES " +
+                values + "'2025-01-01', '2025-01-31', '2025-01-31', 300, 300, 20, 100, '2025-02-10', '2025-01-05'),\n" +
+                values + "'2025-02-01', '2025-02-28', '2025-02-28', 300, 300, 0, 300, '2025-03-20', '2025-02-05')", null);
+
+            ParameterList pl = new ParameterList();
+            pl.addParameter("@ChargeItemID", SqlDbType.VarChar, 0, item.ToString());
+            pl.addParameter("@StartDate", SqlDbType.VarChar, 0, "2025-01-01");
+            pl.addParameter("@EndDate", SqlDbType.VarChar, 0, "2025-12-31");
+            pl.addParameter("@UserID", SqlDbType.Int, 0, "1");
+            pl.addParameter("@BeginChargeDate", SqlDbType.VarChar, 0, "");
+            pl.addParameter("@EndChargeDate", SqlDbType.VarChar, 0, "");
+            pl.addParameter("@PaidEndDate", SqlDbType.VarChar, 0, "2025-02-28");
+            pl.addParameter("@HouseArray", SqlDbType.VarChar, 0, precinct.ToString());
+            DataTable arrears = new DataTable();
+            Assert.Equal(100, DataSource.RunProc("Charge_Calc_ArrearageCallAccount", pl, arrears).Code);
+            Assert.Equal(1, arrears.Rows.Count);
+            Assert.Equal(600m, PublicFuction.CNullToDec(arrears.Rows[0]["应收金额"]));
+            Assert.Equal(100m, PublicFuction.CNullToDec(arrears.Rows[0]["已收金额"]));
+            Assert.Equal(480m, PublicFuction.CNullToDec(arrears.Rows[0]["欠费金额"]));
+
+            ParameterList check = new ParameterList();
+            check.addParameter("@HouseArray", SqlDbType.VarChar, 2000, room.ToString());
+            check.addParameter("@ChargeItemID", SqlDbType.VarChar, 2000, "");
+            check.addParameter("@OperatorStartDate", SqlDbType.VarChar, 100, "2025-01-01");
+            check.addParameter("@OperatorEndDate", SqlDbType.VarChar, 100, "2025-01-31");
+            check.addParameter("@ReportType", SqlDbType.Int, 0, 0);
+            check.addParameter("@Type", SqlDbType.Int, 0, 0);
+            check.addParameter("@UserID", SqlDbType.Int, 0, "1");
+            DataTable sum = new DataTable();
+            Assert.Equal(100, DataSource.RunProc("Charge_Charge_ChargeCheckReport_HD", check, sum).Code);
+            Assert.Equal(1, sum.Rows.Count);
+            Assert.Equal(300m, PublicFuction.CNullToDec(sum.Rows[0]["NewCharge"]));
+            Assert.Equal(20m, PublicFuction.CNullToDec(sum.Rows[0]["Discount"]));
+            Assert.Equal(100m, PublicFuction.CNullToDec(sum.Rows[0]["ChargePaid"]));
+        }
+    }
+}
