@@ -27,7 +27,7 @@ CREATE TABLE CRM_HouseInfo (
     Telephone nvarchar(100),
     HouseKind varchar(50),
     HouseType varchar(50),
-    DepartmentID varchar(50),
+    DepartmentID bigint,
     IsVirtual int DEFAULT 0
 )
 GO

@@ -376,7 +376,7 @@ BEGIN
     FROM Wygl_Charge_TrustPay t
     INNER JOIN CRM_HouseInfo h ON h.ID = t.HouseID
     LEFT JOIN CRM_HouseInfo p ON p.ID = h.PrecinctID
-    LEFT JOIN System_Department d ON CONVERT(varchar(50), d.ID) = p.DepartmentID
+    LEFT JOIN System_Department d ON d.ID = p.DepartmentID
     WHERE t.ChargeMonth >= @BeginMonth AND t.ChargeMonth <= @EndMonth
       AND (@BankType = '' OR CHARINDEX(',' + ISNULL(t.BankType, '') + ',', ',' + @BankType + ',') > 0)
       AND (@DeptName = '' OR ISNULL(d.DepartmentName, '') LIKE '%' + @DeptName + '%')
@@ -558,7 +558,7 @@ BEGIN
         INNER JOIN Wygl_Charge_CustomerChargeDetail c ON c.ID = t.ID
         INNER JOIN CRM_HouseInfo h ON h.ID = c.HouseID
         LEFT JOIN CRM_HouseInfo p ON p.ID = h.PrecinctID
-        LEFT JOIN System_Department d ON CONVERT(varchar(50), d.ID) = p.DepartmentID
+        LEFT JOIN System_Department d ON d.ID = p.DepartmentID
         LEFT JOIN Wygl_Tenement_CustomerInfo cu ON cu.ID = c.CustomerID
         LEFT JOIN Wygl_Charge_ChargeItem i ON i.ID = c.ChargeItemID
         GROUP BY ISNULL(d.DepartmentName, ''), p.HouseName, i.ChargeItemName, CASE cu.CustomerKind WHEN 1 THEN '个人' ELSE '单位' END, CONVERT(varchar(7), c.ShouldChargeDate, 120)
@@ -808,7 +808,7 @@ BEGIN
            CONVERT(varchar(10), cu.ReceiveDate, 120) AS MoveInDate
     FROM CRM_HouseInfo h
     LEFT JOIN CRM_HouseInfo p ON p.ID = h.PrecinctID
-    LEFT JOIN System_Department d ON CONVERT(varchar(50), d.ID) = p.DepartmentID
+    LEFT JOIN System_Department d ON d.ID = p.DepartmentID
     LEFT JOIN Wygl_Tenement_Sales s ON s.HouseID = h.ID AND s.TenementStatus = '1'
     LEFT JOIN Wygl_Tenement_CustomerInfo cu ON cu.ID = s.CustomerID
     LEFT JOIN Wygl_Tenement_IndividualInfo ind ON ind.CustomerID = cu.ID
@@ -822,7 +822,7 @@ BEGIN
       AND (@CustomerType = '' OR CHARINDEX(',' + CONVERT(varchar(20), cu.CustomerKind) + ',', ',' + @CustomerType + ',') > 0)
       AND (@RentCustomerType = '' OR CHARINDEX(',' + CONVERT(varchar(20), rc.CustomerKind) + ',', ',' + @RentCustomerType + ',') > 0)
       AND (@IsRent = '' OR (@IsRent = '1' AND r.ID IS NOT NULL) OR (@IsRent = '0' AND r.ID IS NULL))
-      AND (@DepartmentID = '' OR CHARINDEX(',' + ISNULL(p.DepartmentID, '') + ',', ',' + @DepartmentID + ',') > 0)
+      AND (@DepartmentID = '' OR CHARINDEX(',' + ISNULL(CONVERT(varchar(20), p.DepartmentID), '') + ',', ',' + @DepartmentID + ',') > 0)
       AND (@HouseID = '' OR CHARINDEX(',' + CONVERT(varchar(20), h.ID) + ',', ',' + @HouseID + ',') > 0
            OR CHARINDEX(',' + CONVERT(varchar(20), h.PrecinctID) + ',', ',' + @HouseID + ',') > 0
            OR CHARINDEX(',' + CONVERT(varchar(20), h.ParentID) + ',', ',' + @HouseID + ',') > 0)
