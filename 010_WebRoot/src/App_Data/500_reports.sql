@@ -1227,3 +1227,7 @@ BEGIN
     RETURN 100
 END
 GO
+
+-- 产业集团租赁系统地址（DrumpNoLogin 跳转；外部系统，指向本机）
+INSERT INTO System_ParamValue (ParamTypeID, ParamValueID, ParamValue, ParamValueName) VALUES (30150778, 1, 'http://127.0.0.1:6889', '租赁系统地址')
+GO
