@@ -31,6 +31,7 @@ namespace CheckHouseLib.Tests
         public void ProblemRecordAndItsNoteAreAddedListedEditedAndDeletedTogether()
         {
             var recode = new CCheckResultDetailRecode();
+            recode.Delete("where CheckResultDetailID=18018");
             var problem = new CCheckResultDetailRecodeBase
             {
                 CheckResultDetailID = "18018", Type = "4", Content = "窗框变形", Remark = "主卧", AssistName = "需更换",

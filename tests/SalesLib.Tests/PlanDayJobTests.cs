@@ -25,6 +25,7 @@ namespace SalesLib.Tests
                 if (p.ExitCode != 0) throw new InvalidOperationException("start-db.sh failed: " + output);
             }
             SysConfig.OnApplicationStart(AppDomain.CurrentDomain.BaseDirectory);
+            BelleRia.DataSource.Execute("DELETE FROM Sales_PlanDay WHERE UserID = 18", null);
         }
 
         [Fact]

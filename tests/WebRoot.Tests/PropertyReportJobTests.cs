@@ -23,6 +23,8 @@ namespace WebRoot.Tests
         public void ArrearsAndChargeCheckReportsSumTheChargesOfTheChosenHouses()
         {
             Assert.NotNull(SiteContext.Site);
+            DataSource.Execute("DELETE FROM Wygl_Charge_CustomerChargeDetail WHERE HouseID IN (SELECT ID FROM CRM_HouseInfo WHERE HouseName LIKE N'T18报表%')\n" +
+                "DELETE FROM CRM_HouseInfo WHERE HouseName LIKE N'T18报表%'", null);
             long precinct = Insert("INSERT INTO CRM_HouseInfo (HouseName, ParentID, PrecinctID) VALUES (N'T18报表项目', 0, 0)");
             DataSource.Execute("UPDATE CRM_HouseInfo SET PrecinctID = ID WHERE ID = " + precinct, null);
             long room = Insert("INSERT INTO CRM_HouseInfo (HouseName, ParentID, PrecinctID) VALUES (N'T18报表-101', " + precinct + ", " + precinct + ")");

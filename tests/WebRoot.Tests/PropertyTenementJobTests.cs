@@ -35,6 +35,11 @@ namespace WebRoot.Tests
         /// <summary>A project with one room, the room's owner (with a family member) and a tenant; returns the room's ID.</summary>
         static long Room(string name, out long owner)
         {
+            DataSource.Execute("DELETE FROM CRM_CustomerRelation WHERE CustomerID = '" + name + "-O'\n" +
+                "DELETE FROM Wygl_Tenement_Sales WHERE HouseID IN (SELECT ID FROM CRM_HouseInfo WHERE HouseName LIKE N'" + name + "%')\n" +
+                "DELETE FROM Wygl_Tenement_RentMaster WHERE HouseID IN (SELECT ID FROM CRM_HouseInfo WHERE HouseName LIKE N'" + name + "%')\n" +
+                "DELETE FROM Wygl_Tenement_CustomerInfo WHERE CustomerID LIKE '" + name + "-%'\n" +
+                "DELETE FROM CRM_HouseInfo WHERE HouseName LIKE N'" + name + "%'", null);
             long precinct = Insert("INSERT INTO CRM_HouseInfo (HouseName, ParentID, PrecinctID, BuildArea) VALUES (N'" + name + "', 0, 0, 0)");
             DataSource.Execute("UPDATE CRM_HouseInfo SET PrecinctID = ID WHERE ID = " + precinct, null);
             long room = Insert("INSERT INTO CRM_HouseInfo (HouseName, ParentID, PrecinctID, BuildArea) VALUES (N'" + name + "-101', " + precinct + ", " + precinct + ", 90.5)");
@@ -73,6 +78,7 @@ namespace WebRoot.Tests
         public void ParkingCloudErrorMessagesAreAddedSearchedEditedAndDeleted()
         {
             SignedIn();
+            DataSource.Execute("DELETE FROM Wygl_Charge_ParkingCloudErrorMsg WHERE ErrorCode LIKE 'T18-%'", null);
             PropertyManagement.Tenement.ParingCloudErrorMsgAdd add = new PropertyManagement.Tenement.ParingCloudErrorMsgAdd();
             Assert.Equal("1", GlobalObject.unescape(add.AddEditErrorMsg(0, "4", "T18-E1", "临时车牌变更失败")));
             Assert.Equal("1", GlobalObject.unescape(add.AddEditErrorMsg(0, "5", "T18-E2", "车辆资料下发失败")));
@@ -97,6 +103,7 @@ namespace WebRoot.Tests
             SignedIn();
             long owner;
             long room = Room("T18乙", out owner);
+            DataSource.Execute("DELETE FROM Wygl_Tenement_SchedulePlan_DeleteInfo WHERE ScheduleID = 18001", null);
             long plan = Insert("INSERT INTO Wygl_Tenement_EmptyHouseItemInspectPlan (ScheduleID, HouseID, PlanDate, CycleTypeID, CycErrBeginDate, CycErrEndDate) " +
                 "VALUES (18001, " + room + ", '2026-12-01', 5, '2026-12-01', '2026-12-05')");
             Assert.True(new EmptyHouseItemInspectPlan().Delete(plan.ToString(), "业主入住").Code >= 0);
@@ -131,6 +138,7 @@ namespace WebRoot.Tests
         public void BuildCheckItemIsListedForItsClassAndProjectAndNotDeletedOnceInspected()
         {
             SignedIn();
+            DataSource.Execute("DELETE FROM Wygl_Build_BuildCheckItem WHERE ItemName LIKE N'T18%'", null);
             BuildCheckItem item = new BuildCheckItem();
             Assert.Equal(100, item.add("T18外墙", "裂缝", "2", "1", "0", "2", "0", "0", "1.5", "mm", "5"));
             Assert.Equal(100, item.add("T18屋面", "渗漏", "2", "2", "0", "1", "0", null, null, null, "6"));
@@ -154,6 +162,8 @@ namespace WebRoot.Tests
         public void ExpenseSummarySumsTheBillsOfThePeriodBySubject()
         {
             SignedIn();
+            DataSource.Execute("DELETE FROM Budget_ExpenseReportDetail WHERE ExpenseReportID IN (SELECT ID FROM Budget_ExpenseReport WHERE BillNo LIKE 'T18-%')\n" +
+                "DELETE FROM Budget_ExpenseReport WHERE BillNo LIKE 'T18-%'", null);
             long bill1 = Insert("INSERT INTO Budget_ExpenseReport (BillNo, DepartmentID, MakeDate, ProcessStatus) VALUES ('T18-1', 18, '2025-03-02', 2)");
             long bill2 = Insert("INSERT INTO Budget_ExpenseReport (BillNo, DepartmentID, MakeDate, ProcessStatus) VALUES ('T18-2', 18, '2025-03-20', 1)");
             long bill3 = Insert("INSERT INTO Budget_ExpenseReport (BillNo, DepartmentID, MakeDate, ProcessStatus) VALUES ('T18-3', 18, '2025-04-02', 2)");
