@@ -541,6 +541,11 @@ namespace SqlServer
                 return Flow.Normal;
             }
             if (k.Is("EXEC") || k.Is("EXECUTE")) { ExecStatement(t, ctx, w); return Flow.Normal; }
+            if (k.Is("INSERT"))
+            {
+                int exec = t.FindIndex(x => x.Is("EXEC") || x.Is("EXECUTE"));
+                if (exec > 0 && !t.Take(exec).Any(x => x.Is("SELECT") || x.Is("VALUES"))) { InsertExec(t, exec, ctx, w); return Flow.Normal; }
+            }
             if (k.Is("UPDATE") && (t = UpdateAssign(t, ctx)) == null) return Flow.Normal;
             if (k.Is("SELECT"))
             {
@@ -557,6 +562,46 @@ namespace SqlServer
                     if (t[j].Is("TEMP") && t[j + 1].Text.StartsWith("\"#")) ctx.TempTables.Add(t[j + 1].Text);
             Query(t, ctx, w, true);
             return Flow.Normal;
+        }
+
+        List<object[]> capture;
+
+        /// <summary>INSERT [INTO] t [(cols)] EXEC ...: the rows of the result sets the EXEC gives go into t.</summary>
+        void InsertExec(List<Tok> t, int exec, BatchContext ctx, TokenWriter w)
+        {
+            var outer = capture;
+            var rows = capture = new List<object[]>();
+            try { ExecStatement(t.GetRange(exec, t.Count - exec), ctx, w); }
+            finally { capture = outer; }
+            var head = t.GetRange(0, exec);
+            foreach (var row in rows)
+            {
+                var q = new List<Tok>(head) { new Tok(TK.Word, "VALUES", true), new Tok(TK.Sym, "(", true) };
+                var vars = new BatchContext { InProc = ctx.InProc };
+                for (int i = 0; i < row.Length; i++)
+                {
+                    if (i > 0) q.Add(new Tok(TK.Sym, ",", false));
+                    string name = "@__v" + i;
+                    vars.Vars[name] = new Variable { Value = row[i], PgType = PgTypeOfValue(row[i]) };
+                    q.Add(new Tok(TK.Var, name, false));
+                }
+                q.Add(new Tok(TK.Sym, ")", false));
+                Query(q, vars, w, false);
+            }
+            ctx.RowCount = rows.Count;
+        }
+
+        static string PgTypeOfValue(object v)
+        {
+            if (v is int || v is short || v is byte) return "integer";
+            if (v is long) return "bigint";
+            if (v is decimal) return "numeric";
+            if (v is double || v is float) return "double precision";
+            if (v is bool) return "boolean";
+            if (v is DateTime) return "timestamp";
+            if (v is Guid) return "uuid";
+            if (v is byte[]) return "bytea";
+            return null;
         }
 
         static List<Tok> Select(IEnumerable<Tok> expr)
@@ -893,6 +938,7 @@ namespace SqlServer
 
         void WriteResult(TokenWriter w, BatchContext ctx, List<ResultColumn> cols, List<object[]> rows)
         {
+            if (capture != null) { capture.AddRange(rows); return; }   // INSERT ... EXEC takes the rows
             w.ColMetadata(cols);
             foreach (var row in rows) w.Row(cols, row);
             Done(w, ctx, TokenWriter.DoneMore | TokenWriter.DoneCount, TokenWriter.CmdSelect, rows.Count);

@@ -520,7 +520,7 @@ namespace SqlServer
                 if (k.Is("SELECT"))
                 {
                     if (prev.Is("UNION") || prev.Is("ALL") || prev.Is("EXCEPT") || prev.Is("INTERSECT")) continue;
-                    if ((k0.Is("INSERT") || k0.Is("WITH")) && !seenMain) { seenMain = true; continue; }
+                    if ((k0.Is("INSERT") || k0.Is("WITH") || k0.Is("CREATE") || k0.Is("ALTER")) && !seenMain) { seenMain = true; continue; }   // CREATE VIEW v AS SELECT
                 }
                 else if ((k.Is("EXEC") || k.Is("EXECUTE")) && k0.Is("INSERT") && !seenMain) { seenMain = true; continue; }
                 else if (k.Is("SET") && k0.Is("UPDATE") && !seenSet) { seenSet = true; continue; }
