@@ -84,6 +84,18 @@ namespace SqlServer.Tests
         }
 
         [Fact]
+        public void ProjectFunctionsRunInsideTheStatementsThatCallThem()
+        {
+            // App_Data/040_functions.sql: T-SQL table and scalar functions, called from the code's SQL as dbo.x(...)
+            var param = new ParameterList();
+            param.addParameter("@IDs", SqlDbType.VarChar, 100, "1,3,");
+            var dt = new DataTable();
+            DataSource.Query("SELECT count(*) AS N, dbo.Get_StrArrayStrOfIndex('|1|22|333|', '|', 3) AS Third FROM SqlServerTest_Item WHERE ID IN (SELECT F1 FROM dbo.f_splitstr(@IDs, ','))", param, dt);
+            Assert.Equal(2, dt.Rows[0]["N"]);
+            Assert.Equal("22", dt.Rows[0]["Third"]);
+        }
+
+        [Fact]
         public void BadStatementGivesTheErrorCodeAndMessage()
         {
             var dt = new DataTable();

@@ -54,6 +54,7 @@ namespace SqlServer
             if (t.Count > 2 && t[0].Is("CREATE") && t[1].Is("OR") && t[2].Is("ALTER")) { create = alter = true; i = 3; }
             else if (t.Count > 1 && t[0].Is("CREATE")) { create = true; i = 1; }
             else if (t.Count > 1 && t[0].Is("ALTER")) { alter = true; i = 1; }
+            if (i < t.Count && t[i].Is("FUNCTION")) return CreateFunction(sql, t, i, ctx, w);
             if (i >= t.Count || !(t[i].Is("PROC") || t[i].Is("PROCEDURE"))) return false;
             try
             {

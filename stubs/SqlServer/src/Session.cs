@@ -18,6 +18,9 @@
 //     BEGIN TRAN / COMMIT / ROLLBACK (nested, @@TRANCOUNT), RAISERROR, #temp tables and table
 //     variables (dropped when the procedure ends), EXEC of other procedures, and EXEC (@sql) /
 //     sp_executesql on text built from the parameters (its errors go to the caller's TRY).
+//   * INSERT [INTO] t [(cols)] EXEC ... puts the rows of the result sets into t. CREATE VIEW v AS SELECT
+//     is handed on. CREATE / ALTER FUNCTION (scalar, or RETURNS @t TABLE (...)) becomes a PL/pgSQL
+//     function of the same name, so statements can call it (src/Functions.cs says what its body holds).
 //   * An error ends the request; a transaction a statement began is then rolled back.
 //   * Cursors are not supported. A PostgreSQL function of the procedure's name (no T-SQL one) is
 //     still called as before: parameters by name without the @, RETURNS TABLE / refcursors as result

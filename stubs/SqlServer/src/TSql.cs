@@ -261,6 +261,8 @@ namespace SqlServer
                     t[i + 1].Text = "\"" + t[i + 1].Raw.Replace("\"", "\"\"") + "\"";   // AS [Total Amount]: an alias keeps its spelling
                 if (k.Is("AS") && i + 1 < t.Count && t[i + 1].Kind == TK.Str && !t[i + 1].Text.StartsWith("$") && !InCreate(t, i))
                     t[i + 1] = new Tok(TK.Word, "\"" + StringValue(t[i + 1]).Replace("\"", "\"\"") + "\"", t[i + 1].Space);   // AS 'alias'
+                if (k.Is("WITH") && i + 2 < t.Count && t[i + 1].Kind == TK.Word && !t[i + 1].Is("RECURSIVE") && (t[i + 2].Is("AS") || t[i + 2].IsSym("(")) && SelfReferencing(t, i))
+                    t.Insert(i + 1, W("RECURSIVE"));   // a common table expression that reads itself
                 if (k.Is("DECLARE")) MapDeclareTypes(t, i);
                 else if (k.Is("ISNULL") && Next(t, i, "(")) k.Text = "tsql_isnull";
                 else if (k.Is("LIKE")) k.Text = "ILIKE";
@@ -323,6 +325,24 @@ namespace SqlServer
                 else if (k.Is("INSERT") && i + 1 < t.Count && !t[i + 1].Is("INTO") && t[i + 1].Kind == TK.Word)
                 { t.Insert(i + 1, W("INTO")); i++; }
             }
+        }
+
+        /// <summary>Whether one of the common table expressions of WITH at t[i] names itself in its own query.</summary>
+        static bool SelfReferencing(List<Tok> t, int i)
+        {
+            int j = i + 1;
+            while (j + 1 < t.Count && t[j].Kind == TK.Word)
+            {
+                string name = t[j].Text;
+                int k = j + 1;
+                if (t[k].IsSym("(")) k = Close(t, k) + 1;      // column list
+                if (k >= t.Count || !t[k].Is("AS") || k + 1 >= t.Count || !t[k + 1].IsSym("(")) return false;
+                int close = Close(t, k + 1);
+                for (int m = k + 2; m < close; m++) if (t[m].Kind == TK.Word && t[m].Text.Equals(name, StringComparison.OrdinalIgnoreCase)) return true;
+                if (close + 1 >= t.Count || !t[close + 1].IsSym(",")) return false;
+                j = close + 2;
+            }
+            return false;
         }
 
         /// <summary>Whether t[i] belongs to a CREATE statement (AS 'body' of a function is no alias).</summary>
@@ -502,7 +522,7 @@ namespace SqlServer
         {
             Tok k0 = t[i];
             int depth = 0, caseDepth = 0;
-            bool seenMain = false, seenSet = false;
+            bool seenMain = false, seenSet = false, insertAfterWith = false;
             int j = i + 1;
             for (; j < t.Count; j++)
             {
@@ -521,10 +541,11 @@ namespace SqlServer
                 {
                     if (prev.Is("UNION") || prev.Is("ALL") || prev.Is("EXCEPT") || prev.Is("INTERSECT")) continue;
                     if ((k0.Is("INSERT") || k0.Is("WITH") || k0.Is("CREATE") || k0.Is("ALTER")) && !seenMain) { seenMain = true; continue; }   // CREATE VIEW v AS SELECT
+                    if (insertAfterWith) { insertAfterWith = false; continue; }   // WITH ... INSERT INTO t SELECT
                 }
                 else if ((k.Is("EXEC") || k.Is("EXECUTE")) && k0.Is("INSERT") && !seenMain) { seenMain = true; continue; }
                 else if (k.Is("SET") && k0.Is("UPDATE") && !seenSet) { seenSet = true; continue; }
-                else if ((k.Is("INSERT") || k.Is("UPDATE") || k.Is("DELETE")) && (k0.Is("MERGE") || (k0.Is("WITH") && !seenMain))) { seenMain = true; continue; }
+                else if ((k.Is("INSERT") || k.Is("UPDATE") || k.Is("DELETE")) && (k0.Is("MERGE") || (k0.Is("WITH") && !seenMain))) { seenMain = true; insertAfterWith = k.Is("INSERT") && k0.Is("WITH"); continue; }
                 else if (k.Is("DELETE") && prev.Is("ON")) continue;
                 else if (k.Is("IF") && IfExistsAfter.Contains(prev.Text) && prev.Kind == TK.Word) continue;   // CREATE TABLE IF NOT EXISTS, DROP ... IF EXISTS
                 break;
