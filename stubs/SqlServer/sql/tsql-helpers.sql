@@ -36,6 +36,8 @@ CREATE OR REPLACE FUNCTION tsql_isnull(anycompatible, anycompatible) RETURNS any
 CREATE OR REPLACE FUNCTION tsql_isnull(integer, text) RETURNS integer LANGUAGE sql IMMUTABLE AS $$ SELECT coalesce($1, CASE WHEN trim($2) = '' THEN 0 ELSE $2::integer END) $$;
 CREATE OR REPLACE FUNCTION tsql_isnull(bigint, text) RETURNS bigint LANGUAGE sql IMMUTABLE AS $$ SELECT coalesce($1, CASE WHEN trim($2) = '' THEN 0 ELSE $2::bigint END) $$;
 CREATE OR REPLACE FUNCTION tsql_isnull(boolean, integer) RETURNS boolean LANGUAGE sql IMMUTABLE AS $$ SELECT coalesce($1, $2 <> 0) $$;
+-- ISNULL(@s, '') of two strings (a string variable goes to PostgreSQL as a literal of unknown type)
+CREATE OR REPLACE FUNCTION tsql_isnull(text, text) RETURNS text LANGUAGE sql IMMUTABLE AS $$ SELECT coalesce($1, $2) $$;
 
 CREATE OR REPLACE FUNCTION getdate() RETURNS timestamp LANGUAGE sql STABLE AS $$ SELECT statement_timestamp()::timestamp $$;
 CREATE OR REPLACE FUNCTION newid() RETURNS uuid LANGUAGE sql VOLATILE AS $$ SELECT gen_random_uuid() $$;

@@ -905,7 +905,7 @@ namespace SqlServer
             {
                 return cmd.ExecuteReader();
             }
-            catch (PostgresException ex) when (ex.SqlState == "42P18")
+            catch (PostgresException ex) when (ex.SqlState == "42P18" || ex.SqlState == "42P08")
             {
                 if (savepoint) Exec("ROLLBACK TO SAVEPOINT tsql_unknown");
                 foreach (var p in unknown) p.NpgsqlDbType = NpgsqlDbType.Text;
