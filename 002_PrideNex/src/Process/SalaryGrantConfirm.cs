@@ -94,7 +94,8 @@ namespace PrideNex.Process
             return DataSource.Execute(sql, pl);
         }
         /// <summary>
-        /// Abort and Reject run the same statement twice; it only sets a value, so the second run
+        /// Abort and Reject run the same statement twice with the same parameter list (the data access
+        /// releases the list's parameters after each run); it only sets a value, so the second run
         /// gives the same result, and only the second run's outcome is reported.
         /// </summary>
         public override string Abort(bool fromBPM)

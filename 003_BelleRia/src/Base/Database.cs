@@ -202,6 +202,7 @@ namespace BelleRia.Base
                     // catch.
                     conStr = con.ConnectionString;
                     adapter.Fill(ds);
+                    adapter.SelectCommand.Parameters.Clear();
                 }
                 ExceEnd = DateTime.Now;
                 // 100 is the success code for text commands; stored procedures instead return
@@ -254,6 +255,7 @@ namespace BelleRia.Base
                     // here; the Fill call still fails.
                     conStr = con != null ? con.ConnectionString : "空";
                     adapter.Fill(dt);
+                    adapter.SelectCommand.Parameters.Clear();
                 }
                 ExceEnd = DateTime.Now;
                 rc.Code = 100;

@@ -49,13 +49,25 @@ namespace BPMEngineExample
 
         /// <summary>
         /// Calls the hooks of one action in the engine's order and gives each call with its result; a Before* check
-        /// that returns false stops the action there.
+        /// that returns false, or a hook that throws, stops the action there.
         /// </summary>
         public static List<HookCall> Run(CustomBPMHandler h, string action, string method = "Post", bool finished = false,
             bool saved = true, XmlDocument form = null, int[] toSteps = null, string jumpTo = "")
         {
             var calls = new List<HookCall>();
             Func<string, object, object> call = (hook, result) => { calls.Add(new HookCall { Hook = hook, Result = result }); return result; };
+            try { Hooks(h, action, method, finished, saved, form, toSteps, jumpTo, call); }
+            catch (Exception ex)
+            {
+                // a hook that throws (NSBPMException with its message) stops the action there, as the engine stops it
+                calls.Add(new HookCall { Hook = "error", Result = (ex.InnerException ?? ex).Message });
+            }
+            return calls;
+        }
+
+        static void Hooks(CustomBPMHandler h, string action, string method, bool finished, bool saved, XmlDocument form, int[] toSteps,
+            string jumpTo, Func<string, object, object> call)
+        {
             form = form ?? new XmlDocument();
             toSteps = toSteps ?? new int[0];
             string task = h.TaskID.ToString(), step = h.StepID.ToString(), fin = finished ? "1" : "0";
@@ -100,7 +112,6 @@ namespace BPMEngineExample
                 default:
                     throw new ArgumentException("unknown action " + action);
             }
-            return calls;
         }
     }
 
