@@ -801,6 +801,7 @@ BEGIN
            CASE cu.CustomerKind WHEN 1 THEN '个人' ELSE '单位' END AS CustomerKind,
            CASE ind.Gender WHEN 1 THEN '男' WHEN 2 THEN '女' ELSE '' END AS Sex,
            ind.IDNumber AS IDCardNumber, ind.MobilePhone,
+           cu2.ID AS SecondCustomerID, cu2.CustomerName AS CustomerName2, ind2.MobilePhone AS MobilePhone2,
            rc.ID AS RentCustomerID, rc.CustomerName AS RentCustomerName, rind.MobilePhone AS RentMobilePhone,
            (SELECT TOP 1 m.MemberName FROM Wygl_Tenement_ResidentMember m WHERE m.HouseID = h.ID ORDER BY m.ID) AS FamilyCustomerName,
            (SELECT TOP 1 m.MobilePhone FROM Wygl_Tenement_ResidentMember m WHERE m.HouseID = h.ID ORDER BY m.ID) AS FamilyMobilePhone,
@@ -809,10 +810,13 @@ BEGIN
     FROM CRM_HouseInfo h
     LEFT JOIN CRM_HouseInfo p ON p.ID = h.PrecinctID
     LEFT JOIN System_Department d ON d.ID = p.DepartmentID
-    LEFT JOIN Wygl_Tenement_Sales s ON s.HouseID = h.ID AND s.TenementStatus = '1'
+    LEFT JOIN Wygl_Tenement_Sales s ON s.ID = (SELECT MIN(x.ID) FROM Wygl_Tenement_Sales x WHERE x.HouseID = h.ID AND x.TenementStatus = '1')
     LEFT JOIN Wygl_Tenement_CustomerInfo cu ON cu.ID = s.CustomerID
     LEFT JOIN Wygl_Tenement_IndividualInfo ind ON ind.CustomerID = cu.ID
-    LEFT JOIN Wygl_Tenement_RentMaster r ON r.HouseID = h.ID AND r.IsCeased = 1
+    LEFT JOIN Wygl_Tenement_Sales s2 ON s2.ID = (SELECT MIN(x.ID) FROM Wygl_Tenement_Sales x WHERE x.HouseID = h.ID AND x.TenementStatus = '1' AND x.ID > s.ID)
+    LEFT JOIN Wygl_Tenement_CustomerInfo cu2 ON cu2.ID = s2.CustomerID
+    LEFT JOIN Wygl_Tenement_IndividualInfo ind2 ON ind2.CustomerID = cu2.ID
+    LEFT JOIN Wygl_Tenement_RentMaster r ON r.ID = (SELECT MAX(x.ID) FROM Wygl_Tenement_RentMaster x WHERE x.HouseID = h.ID AND x.IsCeased = 1)
     LEFT JOIN Wygl_Tenement_CustomerInfo rc ON rc.ID = r.RentCustomerID
     LEFT JOIN Wygl_Tenement_IndividualInfo rind ON rind.CustomerID = rc.ID
     WHERE h.ID <> h.PrecinctID AND h.PrecinctID > 0
