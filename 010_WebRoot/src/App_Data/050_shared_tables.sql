@@ -259,3 +259,50 @@ CREATE TABLE System_RoleChargeItem (
     ChargeItemID bigint
 )
 GO
+
+-- 房间资料（按房间取的补充信息）
+CREATE TABLE CRM_RoomInfo (
+    ID bigint IDENTITY(1,1) PRIMARY KEY,
+    HouseID bigint,
+    PrecinctID bigint,
+    RoomCode varchar(100),
+    RoomStatus int DEFAULT 0,
+    ChargeArea money DEFAULT 0
+)
+GO
+
+-- 预收款设置（预收款项目）
+CREATE TABLE Wygl_Charge_PrePaymentSetting (
+    ID bigint IDENTITY(1,1) PRIMARY KEY,
+    PreSettingName nvarchar(200),
+    ChargeItemID varchar(2000),
+    IsUse int DEFAULT 1,
+    CreateDate datetime DEFAULT getdate(),
+    PreSettingCode varchar(50),
+    TaxRate decimal(18,4) DEFAULT 0,
+    GoodsTaxNo varchar(50),
+    IsDevelopCharge int DEFAULT 0,
+    DevelopDebitCode varchar(50),
+    YSSubjectCode varchar(50),
+    YSSubjectName nvarchar(200),
+    DevelopDebitName nvarchar(200),
+    YSSZSubjectCode varchar(50),
+    YSSZSubjectName nvarchar(200)
+)
+GO
+
+-- 预收款（Amount 收入为正、冲抵为负；GiveType 赠送类型 参数 30353600；IsDevelop 1 开发商）
+CREATE TABLE Wygl_Charge_PrePayment (
+    ID bigint IDENTITY(1,1) PRIMARY KEY,
+    HouseID bigint,
+    CustomerID bigint,
+    ChargeItemID bigint,
+    PreSettingID bigint,
+    Amount money DEFAULT 0,
+    GiveType varchar(20),
+    IsDevelop int DEFAULT 0,
+    OperatorDate datetime DEFAULT getdate(),
+    OperatorUserID bigint,
+    Remark nvarchar(500)
+)
+GO

@@ -13,32 +13,6 @@ GO
 ALTER TABLE System_Department ADD CW_CompanyName2 varchar(200)
 GO
 
--- 预收款设置（预收款项目）
-CREATE TABLE Wygl_Charge_PrePaymentSetting (
-    ID bigint IDENTITY(1,1) PRIMARY KEY,
-    PreSettingName nvarchar(200),
-    ChargeItemID bigint,
-    IsUse int DEFAULT 1,
-    CreateDate datetime DEFAULT getdate()
-)
-GO
-
--- 预收款（Amount 收入为正、冲抵为负；GiveType 赠送类型 参数 30353600；IsDevelop 1 开发商）
-CREATE TABLE Wygl_Charge_PrePayment (
-    ID bigint IDENTITY(1,1) PRIMARY KEY,
-    HouseID bigint,
-    CustomerID bigint,
-    ChargeItemID bigint,
-    PreSettingID bigint,
-    Amount money DEFAULT 0,
-    GiveType varchar(20),
-    IsDevelop int DEFAULT 0,
-    OperatorDate datetime DEFAULT getdate(),
-    OperatorUserID bigint,
-    Remark nvarchar(500)
-)
-GO
-
 -- 应收变动记录（ModifyType 1 调整 2 减免；Source 应收来源）
 CREATE TABLE Wygl_Charge_ChargeModifyLog (
     ID bigint IDENTITY(1,1) PRIMARY KEY,
@@ -78,15 +52,6 @@ CREATE TABLE Wygl_Charge_CW_Interface_Detail (
     ChargeItemID bigint,
     Amount money DEFAULT 0,
     Remark nvarchar(500)
-)
-GO
-
--- 房间资料（按房间取的补充信息）
-CREATE TABLE CRM_RoomInfo (
-    ID bigint IDENTITY(1,1) PRIMARY KEY,
-    HouseID bigint,
-    PrecinctID bigint,
-    RoomCode varchar(100)
 )
 GO
 

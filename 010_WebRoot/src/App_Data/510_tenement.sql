@@ -15,6 +15,7 @@ GO
 
 CREATE TABLE CRM_CustomerRelationSet (
     ID bigint IDENTITY(1,1) PRIMARY KEY,
+    RelationID varchar(50),
     RelationName nvarchar(50),
     OrderID int DEFAULT 0
 )
@@ -445,12 +446,6 @@ GO
 INSERT INTO CheckHouse_CheckClass (ClassName, Type) VALUES ('墙面', 0)
 INSERT INTO CheckHouse_CheckClass (ClassName, Type) VALUES ('门窗', 0)
 INSERT INTO CheckHouse_CheckClass (ClassName, Type) VALUES ('其它说明', 1)
-GO
-
--- 客户关系名称（家庭成员关系）
-INSERT INTO CRM_CustomerRelationSet (RelationName, OrderID) VALUES ('配偶', 1)
-INSERT INTO CRM_CustomerRelationSet (RelationName, OrderID) VALUES ('子女', 2)
-INSERT INTO CRM_CustomerRelationSet (RelationName, OrderID) VALUES ('父母', 3)
 GO
 
 -- 下属姓名（销售计划审核权限读 System_Users.UnderLings / UnderLingName）
