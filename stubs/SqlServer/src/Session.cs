@@ -45,6 +45,7 @@ namespace SqlServer
     {
         public int Number;
         public byte Class = 16;
+        public bool Raised;     // RAISERROR of the T-SQL code: the code's own message, not a fault
         public TSqlError(string message, int number = 50000) : base(message) { Number = number; }
     }
 
@@ -282,8 +283,9 @@ namespace SqlServer
             var te = ex as TSqlError;
             int number = te != null ? te.Number : pe != null ? ErrorNumber(pe) : 50000;
             string message = pe != null ? pe.MessageText : ex.Message;
-            if (pe == null && te == null) Console.Error.WriteLine(ex);
-            else Console.Error.WriteLine("error " + number + ": " + message + (pe != null ? "\n  in: " + lastStatement : ""));
+            if (te != null && te.Raised) Console.Error.WriteLine("raiserror (the code's message): " + message);
+            else if (pe == null && te == null) Console.Error.WriteLine(ex);
+            else if (te == null || !te.Raised) Console.Error.WriteLine("error " + number + ": " + message + (pe != null ? "\n  in: " + lastStatement : ""));
             w.Error(number, message, te != null ? te.Class : (byte)16);
         }
 
@@ -539,7 +541,7 @@ namespace SqlServer
                 var args = TSql.SplitCommas(t, 2, close);
                 string msg = TdsType.ToText(Scalar(Select(args[0]), ctx));
                 int severity = args.Count > 1 ? Convert.ToInt32(Scalar(Select(args[1]), ctx), CultureInfo.InvariantCulture) : 16;
-                if (severity > 10) throw new TSqlError(msg) { Class = (byte)Math.Min(severity, 18) };
+                if (severity > 10) throw new TSqlError(msg) { Class = (byte)Math.Min(severity, 18), Raised = true };
                 w.Info(msg);
                 return Flow.Normal;
             }
@@ -915,7 +917,10 @@ namespace SqlServer
             catch (Exception) { pendingRelease = false; throw; }
         }
 
-        static List<object[]> ReadRows(NpgsqlDataReader reader, Dictionary<string, string> names, out List<ResultColumn> cols)
+        // spellings of the names the session's statements wrote (a #temp table's columns read back with SELECT *)
+        readonly Dictionary<string, string> sessionNames = new Dictionary<string, string>();
+
+        List<object[]> ReadRows(NpgsqlDataReader reader, Dictionary<string, string> names, out List<ResultColumn> cols)
         {
             var rows = new List<object[]>();
             cols = new List<ResultColumn>();
@@ -934,7 +939,10 @@ namespace SqlServer
             {
                 Type type;
                 try { type = reader.GetFieldType(i); } catch (Exception) { type = typeof(string); }
-                cols.Add(new ResultColumn { Name = NameCase.Spell(reader.GetName(i), names), Type = TdsType.ForColumn(type, rows, i, -1) });
+                string name = reader.GetName(i);
+                string spelled = NameCase.Spell(name, names);
+                if (spelled == name && sessionNames.ContainsKey(name)) spelled = sessionNames[name];
+                cols.Add(new ResultColumn { Name = spelled, Type = TdsType.ForColumn(type, rows, i, -1) });
             }
             return rows;
         }
@@ -951,7 +959,7 @@ namespace SqlServer
         void Query(List<Tok> t, BatchContext ctx, TokenWriter w, bool emit)
         {
             var names = new Dictionary<string, string>();
-            foreach (var k in t) if (k.Kind == TK.Word) NameCase.AddAll(names, k.Text);
+            foreach (var k in t) if (k.Kind == TK.Word) { NameCase.AddAll(names, k.Text); NameCase.AddAll(sessionNames, k.Text); }
             if (t[0].Is("CREATE") || t[0].Is("ALTER")) NameCase.AddSchemaText(TSql.Join(t));
             using (var cmd = Command(t, ctx))
             using (var reader = Open(cmd))

@@ -263,6 +263,7 @@ namespace SqlServer
                     t[i + 1] = new Tok(TK.Word, "\"" + StringValue(t[i + 1]).Replace("\"", "\"\"") + "\"", t[i + 1].Space);   // AS 'alias'
                 if (k.Is("WITH") && i + 2 < t.Count && t[i + 1].Kind == TK.Word && !t[i + 1].Is("RECURSIVE") && (t[i + 2].Is("AS") || t[i + 2].IsSym("(")) && SelfReferencing(t, i))
                     t.Insert(i + 1, W("RECURSIVE"));   // a common table expression that reads itself
+                if (k.Is("ALTER") && i + 3 < t.Count && t[i + 1].Is("TABLE")) RewriteAlterTable(t, i);
                 if (k.Is("DECLARE")) MapDeclareTypes(t, i);
                 else if (k.Is("ISNULL") && Next(t, i, "(")) k.Text = "tsql_isnull";
                 else if (k.Is("LIKE")) k.Text = "ILIKE";
@@ -324,6 +325,39 @@ namespace SqlServer
                 { t.Insert(i + 1, W("FROM")); i++; }
                 else if (k.Is("INSERT") && i + 1 < t.Count && !t[i + 1].Is("INTO") && t[i + 1].Kind == TK.Word)
                 { t.Insert(i + 1, W("INTO")); i++; }
+            }
+        }
+
+        /// <summary>
+        /// ALTER TABLE t ADD a type [, b type ...] maps the types and gives each column its ADD (PostgreSQL's form);
+        /// ALTER TABLE t ALTER COLUMN a type becomes ALTER COLUMN a TYPE type.
+        /// </summary>
+        static void RewriteAlterTable(List<Tok> t, int i)
+        {
+            int end = StatementEnd(t, i);
+            int at = i + 3;
+            while (at < end && (t[at].IsSym(".") || (t[at - 1].IsSym(".") && t[at].Kind == TK.Word))) at++;
+            if (at >= end) return;
+            if (t[at].Is("ADD") && at + 2 < end && !t[at + 1].Is("CONSTRAINT") && !t[at + 1].Is("PRIMARY") && !t[at + 1].Is("UNIQUE") && !t[at + 1].Is("FOREIGN") && !t[at + 1].Is("CHECK"))
+            {
+                int j = at + 1, depth = 0;
+                MapType(t, j + 1);
+                for (j = at + 1; j < StatementEnd(t, i); j++)
+                {
+                    if (t[j].IsSym("(")) depth++;
+                    else if (t[j].IsSym(")")) depth--;
+                    else if (depth == 0 && t[j].IsSym(",") && j + 2 < t.Count)
+                    {
+                        t.Insert(j + 1, W("ADD"));
+                        MapType(t, j + 3);
+                        j++;
+                    }
+                }
+            }
+            else if (t[at].Is("ALTER") && at + 3 < end && t[at + 1].Is("COLUMN"))
+            {
+                t.Insert(at + 3, W("TYPE"));
+                MapType(t, at + 4);
             }
         }
 
@@ -547,6 +581,7 @@ namespace SqlServer
                 else if (k.Is("SET") && k0.Is("UPDATE") && !seenSet) { seenSet = true; continue; }
                 else if ((k.Is("INSERT") || k.Is("UPDATE") || k.Is("DELETE")) && (k0.Is("MERGE") || (k0.Is("WITH") && !seenMain))) { seenMain = true; insertAfterWith = k.Is("INSERT") && k0.Is("WITH"); continue; }
                 else if (k.Is("DELETE") && prev.Is("ON")) continue;
+                else if (k.Is("ALTER") && k0.Is("ALTER") && j + 1 < t.Count && t[j + 1].Is("COLUMN")) continue;   // ALTER TABLE t ALTER COLUMN
                 else if (k.Is("IF") && IfExistsAfter.Contains(prev.Text) && prev.Kind == TK.Word) continue;   // CREATE TABLE IF NOT EXISTS, DROP ... IF EXISTS
                 break;
             }
@@ -694,8 +729,19 @@ namespace SqlServer
         /// <summary>SELECT name = expr (T-SQL alias form) becomes SELECT expr AS name, in the statement's own select list.</summary>
         public static void RewriteAliasAssignments(List<Tok> t)
         {
-            if (t.Count == 0 || !t[0].Is("SELECT")) return;
-            int start = 1;
+            int sel = 0;
+            if (t.Count > 0 && t[0].Is("WITH"))   // WITH cte AS (...) SELECT name = expr ...: the main SELECT's list
+            {
+                int depth = 0;
+                for (sel = 1; sel < t.Count; sel++)
+                {
+                    if (t[sel].IsSym("(")) depth++;
+                    else if (t[sel].IsSym(")")) depth--;
+                    else if (depth == 0 && t[sel].Is("SELECT")) break;
+                }
+            }
+            if (sel >= t.Count || !t[sel].Is("SELECT")) return;
+            int start = sel + 1;
             if (start < t.Count && (t[start].Is("DISTINCT") || t[start].Is("ALL"))) start++;
             int end = SelectListEnd(t, start);
             var items = SplitCommas(t, start, end);
