@@ -295,10 +295,10 @@ AS
 BEGIN
     SET NOCOUNT ON
     DECLARE @From nvarchar(max), @sql nvarchar(max)
-    IF LTRIM(ISNULL(@OrderBy, '')) = '' SET @OrderBy = 'a.ID DESC'
+    IF LTRIM(COALESCE(@OrderBy, '')) = '' SET @OrderBy = 'a.ID DESC'
     SET @From = N' FROM (SELECT p.*, cu.UserName AS CreateUserName, uu.UserName AS UpdateUserName,'
         + N' ISNULL(SUBSTRING((SELECT '','' + h.HouseName FROM House h WHERE CHARINDEX('','' + CAST(h.ID AS varchar(20)) + '','', '','' + ISNULL(p.PrecinctID, '''') + '','') > 0 ORDER BY h.ID FOR XML PATH('''')), 2, 4000), '''') AS PrecinctName'
-        + N' FROM SR_RepairPerson p LEFT JOIN System_Users cu ON cu.UserID = p.CreateUserID LEFT JOIN System_Users uu ON uu.UserID = p.UpdateUserID) a WHERE 1=1 ' + ISNULL(@Condition, '')
+        + N' FROM SR_RepairPerson p LEFT JOIN System_Users cu ON cu.UserID = p.CreateUserID LEFT JOIN System_Users uu ON uu.UserID = p.UpdateUserID) a WHERE 1=1 ' + COALESCE(@Condition, '')
     SET @sql = N'SELECT * FROM (SELECT ROW_NUMBER() OVER (ORDER BY ' + @OrderBy + N') AS IndexID, a.*' + @From + N') t WHERE t.IndexID > '
         + CAST(@PageIndex * @PageSize AS nvarchar(20)) + N' AND t.IndexID <= ' + CAST((@PageIndex + 1) * @PageSize AS nvarchar(20)) + N' ORDER BY t.IndexID'
     EXEC(@sql)
@@ -391,8 +391,8 @@ AS
 BEGIN
     SET NOCOUNT ON
     DECLARE @From nvarchar(max), @sql nvarchar(max)
-    IF LTRIM(ISNULL(@OrderBy, '')) = '' SET @OrderBy = 'a.OrderID, a.ID'
-    SET @From = N' FROM SR_RepairQuestion a LEFT JOIN SR_RepairQuestion parent ON parent.ID = a.ParentID WHERE 1=1 ' + ISNULL(@Condition, '')
+    IF LTRIM(COALESCE(@OrderBy, '')) = '' SET @OrderBy = 'a.OrderID, a.ID'
+    SET @From = N' FROM SR_RepairQuestion a LEFT JOIN SR_RepairQuestion parent ON parent.ID = a.ParentID WHERE 1=1 ' + COALESCE(@Condition, '')
     SET @sql = N'SELECT * FROM (SELECT ROW_NUMBER() OVER (ORDER BY ' + @OrderBy + N') AS IndexID, a.*, parent.QuestionName AS ParentName' + @From
         + N') t WHERE t.IndexID > ' + CAST(@PageIndex * @PageSize AS nvarchar(20)) + N' AND t.IndexID <= ' + CAST((@PageIndex + 1) * @PageSize AS nvarchar(20)) + N' ORDER BY t.IndexID'
     EXEC(@sql)
@@ -407,8 +407,8 @@ AS
 BEGIN
     SET NOCOUNT ON
     DECLARE @From nvarchar(max), @sql nvarchar(max)
-    IF LTRIM(ISNULL(@OrderBy, '')) = '' SET @OrderBy = 'a.ID'
-    SET @From = N' FROM SR_RepairDetail a JOIN SR_RepairQuestion b ON b.ID = a.QuestionID WHERE 1=1 ' + ISNULL(@Condition, '')
+    IF LTRIM(COALESCE(@OrderBy, '')) = '' SET @OrderBy = 'a.ID'
+    SET @From = N' FROM SR_RepairDetail a JOIN SR_RepairQuestion b ON b.ID = a.QuestionID WHERE 1=1 ' + COALESCE(@Condition, '')
     SET @sql = N'SELECT * FROM (SELECT ROW_NUMBER() OVER (ORDER BY ' + @OrderBy + N') AS IndexID, b.*, a.ID AS RepairDetailID, a.RepairID, a.Content' + @From
         + N') t WHERE t.IndexID > ' + CAST(@PageIndex * @PageSize AS nvarchar(20)) + N' AND t.IndexID <= ' + CAST((@PageIndex + 1) * @PageSize AS nvarchar(20)) + N' ORDER BY t.IndexID'
     EXEC(@sql)
@@ -509,7 +509,7 @@ CREATE PROCEDURE SR_RepairConstruction_Judge @AncestorName nvarchar(max) = ''
 AS
 BEGIN
     SET NOCOUNT ON
-    IF ISNULL(@AncestorName, '') = '' RETURN 1
+    IF COALESCE(@AncestorName, '') = '' RETURN 1
     IF EXISTS (SELECT 1 FROM SR_RepairConstruction t JOIN SR_RepairConstruction c ON c.ParentID = t.ID JOIN SR_RepairDetail d ON d.ConstructionID = c.ID
                WHERE t.ParentID = 0 AND CHARINDEX(',' + t.ConstructionName + ',', ',' + @AncestorName + ',') > 0)
     BEGIN
@@ -540,7 +540,7 @@ CREATE PROCEDURE SR_RepairConstruction_DeleteByName @AncestorName nvarchar(max) 
 AS
 BEGIN
     SET NOCOUNT ON
-    IF ISNULL(@AncestorName, '') = '' RETURN 1
+    IF COALESCE(@AncestorName, '') = '' RETURN 1
     DELETE FROM SR_RepairConstruction WHERE ParentID IN (SELECT ID FROM SR_RepairConstruction WHERE ParentID = 0 AND CHARINDEX(',' + ConstructionName + ',', ',' + @AncestorName + ',') > 0)
     DELETE FROM SR_RepairConstruction WHERE ParentID = 0 AND CHARINDEX(',' + ConstructionName + ',', ',' + @AncestorName + ',') > 0
     RETURN 1
@@ -552,9 +552,9 @@ AS
 BEGIN
     SET NOCOUNT ON
     DECLARE @From nvarchar(max), @sql nvarchar(max)
-    IF LTRIM(ISNULL(@OrderBy, '')) = '' SET @OrderBy = 'a.AncestorName, a.ID'
+    IF LTRIM(COALESCE(@OrderBy, '')) = '' SET @OrderBy = 'a.AncestorName, a.ID'
     SET @From = N' FROM SR_RepairConstruction a LEFT JOIN SR_RepairConstruction parent ON parent.ID = a.ParentID LEFT JOIN House h ON h.ID = a.PrecinctID'
-        + N' LEFT JOIN System_Users cu ON cu.UserID = a.CreateUserID LEFT JOIN System_Users uu ON uu.UserID = a.UpdateUserID WHERE 1=1 ' + ISNULL(@Condition, '')
+        + N' LEFT JOIN System_Users cu ON cu.UserID = a.CreateUserID LEFT JOIN System_Users uu ON uu.UserID = a.UpdateUserID WHERE 1=1 ' + COALESCE(@Condition, '')
     SET @sql = N'SELECT * FROM (SELECT ROW_NUMBER() OVER (ORDER BY ' + @OrderBy + N') AS IndexID, a.*, parent.ConstructionName AS ParentName, h.HouseName AS PrecinctName,'
         + N' cu.UserName AS CreateUserName, uu.UserName AS UpdateUserName' + @From
         + N') t WHERE t.IndexID > ' + CAST(@PageIndex * @PageSize AS nvarchar(20)) + N' AND t.IndexID <= ' + CAST((@PageIndex + 1) * @PageSize AS nvarchar(20)) + N' ORDER BY t.IndexID'
@@ -576,7 +576,7 @@ BEGIN
     WHERE a.ParentID = @ParentID
       AND (@ShowOpen <> 1 OR ISNULL(a.IsClose, 0) = 0)
       AND (a.LayerID = 1 OR @ShowAll = 1 OR @PrecinctID = 0 OR ISNULL(a.PrecinctID, 0) IN (0, @PrecinctID))
-      AND (a.LayerID = 1 OR ISNULL(@KeyMessage, '') = '' OR a.ConstructionName LIKE '%' + @KeyMessage + '%' OR a.Code LIKE '%' + @KeyMessage + '%')
+      AND (a.LayerID = 1 OR COALESCE(@KeyMessage, '') = '' OR a.ConstructionName LIKE '%' + @KeyMessage + '%' OR a.Code LIKE '%' + @KeyMessage + '%')
     ORDER BY a.OrderID, a.ID
 END
 GO
@@ -617,7 +617,7 @@ AS
 BEGIN
     SET NOCOUNT ON
     DECLARE @LayerID int, @ParentName nvarchar(1000), @OldName nvarchar(1000), @NewName nvarchar(1000)
-    IF ISNULL(@VisaNo, '') <> '' AND EXISTS (SELECT 1 FROM SR_RepairVisa WHERE ISNULL(PrecinctID, 0) = ISNULL(@PrecinctID, 0) AND VisaNo = @VisaNo AND ID <> @ID)
+    IF COALESCE(@VisaNo, '') <> '' AND EXISTS (SELECT 1 FROM SR_RepairVisa WHERE ISNULL(PrecinctID, 0) = ISNULL(@PrecinctID, 0) AND VisaNo = @VisaNo AND ID <> @ID)
         RETURN -1
     IF EXISTS (SELECT 1 FROM SR_RepairVisa WHERE ParentID = @ParentID AND VisaName = @VisaName AND ISNULL(PrecinctID, 0) = ISNULL(@PrecinctID, 0) AND ID <> @ID)
         RETURN -2
@@ -665,8 +665,8 @@ AS
 BEGIN
     SET NOCOUNT ON
     DECLARE @From nvarchar(max), @sql nvarchar(max)
-    IF LTRIM(ISNULL(@OrderBy, '')) = '' SET @OrderBy = 'a.OrderID, a.ID'
-    SET @From = N' FROM SR_RepairVisa a LEFT JOIN SR_RepairVisa parent ON parent.ID = a.ParentID LEFT JOIN House h ON h.ID = a.PrecinctID WHERE 1=1 ' + ISNULL(@Condition, '')
+    IF LTRIM(COALESCE(@OrderBy, '')) = '' SET @OrderBy = 'a.OrderID, a.ID'
+    SET @From = N' FROM SR_RepairVisa a LEFT JOIN SR_RepairVisa parent ON parent.ID = a.ParentID LEFT JOIN House h ON h.ID = a.PrecinctID WHERE 1=1 ' + COALESCE(@Condition, '')
     SET @sql = N'SELECT * FROM (SELECT ROW_NUMBER() OVER (ORDER BY ' + @OrderBy + N') AS IndexID, a.*, parent.Code AS ParentCode, parent.VisaName AS ParentName,'
         + N' h.HouseName AS PrecinctName' + @From
         + N') t WHERE t.IndexID > ' + CAST(@PageIndex * @PageSize AS nvarchar(20)) + N' AND t.IndexID <= ' + CAST((@PageIndex + 1) * @PageSize AS nvarchar(20)) + N' ORDER BY t.IndexID'
@@ -699,9 +699,9 @@ AS
 BEGIN
     SET NOCOUNT ON
     DECLARE @From nvarchar(max), @sql nvarchar(max)
-    IF LTRIM(ISNULL(@OrderBy, '')) = '' SET @OrderBy = 'a.ID DESC'
+    IF LTRIM(COALESCE(@OrderBy, '')) = '' SET @OrderBy = 'a.ID DESC'
     SET @From = N' FROM SR_RepairRegion b JOIN House a ON a.ID = b.PrecinctID LEFT JOIN System_Users cu ON cu.UserID = b.CreateUserID'
-        + N' LEFT JOIN System_Users uu ON uu.UserID = b.UpdateUserID WHERE 1=1 ' + ISNULL(@Condition, '')
+        + N' LEFT JOIN System_Users uu ON uu.UserID = b.UpdateUserID WHERE 1=1 ' + COALESCE(@Condition, '')
     SET @sql = N'SELECT * FROM (SELECT ROW_NUMBER() OVER (ORDER BY ' + @OrderBy + N') AS IndexID, b.ID, b.PrecinctID, a.HouseName, b.RegionName, b.WYName,'
         + N' b.CreateDate, b.UpdateDate, cu.UserName AS CreateUserName, uu.UserName AS UpdateUserName' + @From
         + N') t WHERE t.IndexID > ' + CAST(@PageIndex * @PageSize AS nvarchar(20)) + N' AND t.IndexID <= ' + CAST((@PageIndex + 1) * @PageSize AS nvarchar(20)) + N' ORDER BY t.IndexID'
@@ -717,8 +717,8 @@ AS
 BEGIN
     SET NOCOUNT ON
     DECLARE @From nvarchar(max), @sql nvarchar(max)
-    IF LTRIM(ISNULL(@OrderBy, '')) = '' SET @OrderBy = 'a.ID'
-    SET @From = N' FROM SR_RepairRegion b JOIN House a ON a.ID = b.PrecinctID WHERE 1=1 ' + ISNULL(@Condition, '')
+    IF LTRIM(COALESCE(@OrderBy, '')) = '' SET @OrderBy = 'a.ID'
+    SET @From = N' FROM SR_RepairRegion b JOIN House a ON a.ID = b.PrecinctID WHERE 1=1 ' + COALESCE(@Condition, '')
     SET @sql = N'SELECT * FROM (SELECT ROW_NUMBER() OVER (ORDER BY ' + @OrderBy + N') AS IndexID, b.ID, b.PrecinctID, a.HouseName AS PrecinctName, b.RegionName, b.WYName' + @From
         + N') t WHERE t.IndexID > ' + CAST(@PageIndex * @PageSize AS nvarchar(20)) + N' AND t.IndexID <= ' + CAST((@PageIndex + 1) * @PageSize AS nvarchar(20)) + N' ORDER BY t.IndexID'
     EXEC(@sql)
@@ -746,8 +746,8 @@ AS
 BEGIN
     SET NOCOUNT ON
     DECLARE @From nvarchar(max), @sql nvarchar(max)
-    IF LTRIM(ISNULL(@OrderBy, '')) = '' SET @OrderBy = 'a.DaysFromContract, a.ID'
-    SET @From = N' FROM SR_RepairCoefficient a LEFT JOIN System_Users cu ON cu.UserID = a.CreateUserID WHERE 1=1 ' + ISNULL(@Condition, '')
+    IF LTRIM(COALESCE(@OrderBy, '')) = '' SET @OrderBy = 'a.DaysFromContract, a.ID'
+    SET @From = N' FROM SR_RepairCoefficient a LEFT JOIN System_Users cu ON cu.UserID = a.CreateUserID WHERE 1=1 ' + COALESCE(@Condition, '')
     SET @sql = N'SELECT * FROM (SELECT ROW_NUMBER() OVER (ORDER BY ' + @OrderBy + N') AS IndexID, a.*, cu.UserName AS CreateUserName' + @From
         + N') t WHERE t.IndexID > ' + CAST(@PageIndex * @PageSize AS nvarchar(20)) + N' AND t.IndexID <= ' + CAST((@PageIndex + 1) * @PageSize AS nvarchar(20)) + N' ORDER BY t.IndexID'
     EXEC(@sql)
@@ -761,9 +761,9 @@ AS
 BEGIN
     SET NOCOUNT ON
     DECLARE @From nvarchar(max), @sql nvarchar(max)
-    IF LTRIM(ISNULL(@OrderBy, '')) = '' SET @OrderBy = 'a.ID DESC'
+    IF LTRIM(COALESCE(@OrderBy, '')) = '' SET @OrderBy = 'a.ID DESC'
     SET @From = N' FROM SR_RepairTaxRate a LEFT JOIN House b ON b.ID = a.PrecinctID LEFT JOIN System_Users cu ON cu.UserID = a.CreateUserID'
-        + N' LEFT JOIN System_Users uu ON uu.UserID = a.UpdateUserID WHERE 1=1 ' + ISNULL(@Condition, '')
+        + N' LEFT JOIN System_Users uu ON uu.UserID = a.UpdateUserID WHERE 1=1 ' + COALESCE(@Condition, '')
     SET @sql = N'SELECT * FROM (SELECT ROW_NUMBER() OVER (ORDER BY ' + @OrderBy + N') AS IndexID, a.*, b.HouseName AS PrecinctName,'
         + N' cu.UserName AS CreateUserName, uu.UserName AS UpdateUserName' + @From
         + N') t WHERE t.IndexID > ' + CAST(@PageIndex * @PageSize AS nvarchar(20)) + N' AND t.IndexID <= ' + CAST((@PageIndex + 1) * @PageSize AS nvarchar(20)) + N' ORDER BY t.IndexID'
@@ -801,9 +801,9 @@ AS
 BEGIN
     SET NOCOUNT ON
     DECLARE @From nvarchar(max), @sql nvarchar(max)
-    IF LTRIM(ISNULL(@OrderBy, '')) = '' SET @OrderBy = 'b.AncestorID, b.ID'
+    IF LTRIM(COALESCE(@OrderBy, '')) = '' SET @OrderBy = 'b.AncestorID, b.ID'
     SET @From = N' FROM SR_RepairCheckDate a JOIN House b ON b.ID = a.HouseID LEFT JOIN System_Users cu ON cu.UserID = a.CreateUserID'
-        + N' LEFT JOIN System_Users uu ON uu.UserID = a.UpdateUserID WHERE 1=1 ' + ISNULL(@Condition, '')
+        + N' LEFT JOIN System_Users uu ON uu.UserID = a.UpdateUserID WHERE 1=1 ' + COALESCE(@Condition, '')
     SET @sql = N'SELECT * FROM (SELECT ROW_NUMBER() OVER (ORDER BY ' + @OrderBy + N') AS IndexID, b.ID, a.HouseID, b.HouseName, a.CheckDate, b.ContractGetHouseDate,'
         + N' a.IsChecked, CASE WHEN ISNULL(a.CheckDate, '''') <> '''' THEN ''是'' ELSE ''否'' END AS IsCheck, a.CreateDate, a.UpdateDate,'
         + N' cu.UserName AS CreateUserName, uu.UserName AS UpdateUserName' + @From
@@ -854,9 +854,9 @@ AS
 BEGIN
     SET NOCOUNT ON
     DECLARE @From nvarchar(max), @sql nvarchar(max)
-    IF LTRIM(ISNULL(@OrderBy, '')) = '' SET @OrderBy = 'a.ID DESC'
+    IF LTRIM(COALESCE(@OrderBy, '')) = '' SET @OrderBy = 'a.ID DESC'
     SET @From = N' FROM SR_RepairExempt a LEFT JOIN House p ON p.ID = a.PrecinctID LEFT JOIN House b ON b.ID = a.HouseID'
-        + N' LEFT JOIN System_Users cu ON cu.UserID = a.CreateUserID LEFT JOIN System_Users uu ON uu.UserID = a.UpdateUserID WHERE 1=1 ' + ISNULL(@Condition, '')
+        + N' LEFT JOIN System_Users cu ON cu.UserID = a.CreateUserID LEFT JOIN System_Users uu ON uu.UserID = a.UpdateUserID WHERE 1=1 ' + COALESCE(@Condition, '')
     SET @sql = N'SELECT * FROM (SELECT ROW_NUMBER() OVER (ORDER BY ' + @OrderBy + N') AS IndexID, a.*, p.HouseName AS PrecinctName,'
         + N' CASE WHEN a.HouseID = a.PrecinctID THEN '''' ELSE b.HouseName END AS HouseRoomName, CASE WHEN a.HouseID = a.PrecinctID THEN '''' ELSE b.HouseName END AS HouseName,'
         + N' cu.UserName AS CreateUserName, uu.UserName AS UpdateUserName' + @From

@@ -37,7 +37,7 @@ AS
 BEGIN
     SET NOCOUNT ON
     DECLARE @sql nvarchar(max)
-    SET @sql = N'SELECT ID, HouseName FROM House WHERE Level = 1 ' + ISNULL(@Condition, '') + N' ORDER BY ID'
+    SET @sql = N'SELECT ID, HouseName FROM House WHERE Level = 1 ' + COALESCE(@Condition, '') + N' ORDER BY ID'
     EXEC(@sql)
 END
 GO
@@ -51,7 +51,7 @@ BEGIN
     SET @sql = N'SELECT TOP 50 A.ID AS HouseID, A.HouseName FROM House A WHERE ISNULL(A.Level, 0) <> 1'
         + N' AND NOT EXISTS (SELECT 1 FROM House c WHERE c.ParentID = A.ID)'
         + N' AND (A.HouseName LIKE ''%'' + @HelpInput + ''%'' OR ISNULL(A.HouseCode, '''') LIKE ''%'' + @HelpInput + ''%'') '
-        + ISNULL(@Condition, '') + N' ORDER BY A.ID'
+        + COALESCE(@Condition, '') + N' ORDER BY A.ID'
     EXEC sp_executesql @sql, N'@HelpInput nvarchar(100)', @HelpInput
 END
 GO
@@ -118,7 +118,7 @@ BEGIN
             BackDate = @BackDate, State = @State, UpdateUserID = @UserID, UpdateDate = GETDATE()
         WHERE ID = @ID
 
-    SET @rest = ISNULL(@DetailStr, '')
+    SET @rest = COALESCE(@DetailStr, '')
     SET @order = 0
     WHILE LEN(@rest) > 0
     BEGIN
@@ -252,12 +252,12 @@ AS
 BEGIN
     SET NOCOUNT ON
     DECLARE @From nvarchar(max), @sql nvarchar(max)
-    IF LTRIM(ISNULL(@OrderBy, '')) = '' SET @OrderBy = 'ID DESC'
+    IF LTRIM(COALESCE(@OrderBy, '')) = '' SET @OrderBy = 'ID DESC'
     SET @From = N' FROM (SELECT r.*, p.HouseName AS PrecinctName, rm.HouseName AS CustomerRoomName, c.CustomerName, ru.UserName AS ReceptionUserName,'
         + N' uu.UserName AS UpdateUserName, CASE WHEN r.ServiceKind = 1 THEN ''地产'' ELSE ''物业'' END AS ServiceStateName'
         + N' FROM SR_Repair r LEFT JOIN House p ON p.ID = r.PrecinctID LEFT JOIN House rm ON rm.ID = r.CustomerRoomID'
         + N' LEFT JOIN Wygl_Tenement_CustomerInfo c ON c.ID = r.CustomerID LEFT JOIN System_Users ru ON ru.UserID = r.ReceptionUserID'
-        + N' LEFT JOIN System_Users uu ON uu.UserID = r.UpdateUserID WHERE r.IsDiscard = 0) B WHERE 1=1 ' + ISNULL(@Condition, '')
+        + N' LEFT JOIN System_Users uu ON uu.UserID = r.UpdateUserID WHERE r.IsDiscard = 0) B WHERE 1=1 ' + COALESCE(@Condition, '')
     SET @sql = N'SELECT * FROM (SELECT ROW_NUMBER() OVER (ORDER BY ' + @OrderBy + N') AS IndexID, B.*' + @From
         + N') t WHERE t.IndexID > ' + CAST(@PageIndex * @PageSize AS nvarchar(20)) + N' AND t.IndexID <= ' + CAST((@PageIndex + 1) * @PageSize AS nvarchar(20)) + N' ORDER BY t.IndexID'
     EXEC(@sql)
@@ -273,7 +273,7 @@ BEGIN
     SET NOCOUNT ON
     DECLARE @n int
     UPDATE SR_Repair SET IsDiscard = 1, DiscardUserID = @UserID, DiscardDate = GETDATE(), UpdateUserID = @UserID, UpdateDate = GETDATE()
-    WHERE IsDiscard = 0 AND CHARINDEX(',' + CAST(ID AS varchar(20)) + ',', ',' + ISNULL(@IDs, '') + ',') > 0
+    WHERE IsDiscard = 0 AND CHARINDEX(',' + CAST(ID AS varchar(20)) + ',', ',' + COALESCE(@IDs, '') + ',') > 0
     SET @n = @@ROWCOUNT
     IF @n = 0 RETURN -1
     RETURN @n
@@ -322,7 +322,7 @@ BEGIN
         CONVERT(varchar(10), r.ReceptionDate, 120) AS ReceptionDate, CONVERT(varchar(10), r.AccomplishTime, 120) AS AccomplishTime,
         CONVERT(varchar(10), GETDATE(), 120) AS PrintDate,
         ISNULL((SELECT SUM(dv.Subtotal) FROM SR_RepairDetailVisa dv WHERE dv.RepairID = r.ID
-            AND (ISNULL(@RepairDetailIDs, '') = '' OR CHARINDEX(',' + CAST(dv.RepairDetailID AS varchar(20)) + ',', ',' + @RepairDetailIDs + ',') > 0)), 0) AS Total
+            AND (COALESCE(@RepairDetailIDs, '') = '' OR CHARINDEX(',' + CAST(dv.RepairDetailID AS varchar(20)) + ',', ',' + @RepairDetailIDs + ',') > 0)), 0) AS Total
     FROM SR_Repair r
     LEFT JOIN House p ON p.ID = r.PrecinctID
     LEFT JOIN House rm ON rm.ID = r.CustomerRoomID
@@ -340,13 +340,13 @@ BEGIN
     SELECT d.ID, CASE WHEN ISNULL(d.Content, '') = '' THEN ISNULL(q.QuestionName, '') ELSE d.Content END AS Content
     FROM SR_RepairDetail d LEFT JOIN SR_RepairQuestion q ON q.ID = d.QuestionID
     WHERE d.RepairID = @RepairID
-      AND (ISNULL(@RepairDetailIDs, '') = '' OR CHARINDEX(',' + CAST(d.ID AS varchar(20)) + ',', ',' + @RepairDetailIDs + ',') > 0)
+      AND (COALESCE(@RepairDetailIDs, '') = '' OR CHARINDEX(',' + CAST(d.ID AS varchar(20)) + ',', ',' + @RepairDetailIDs + ',') > 0)
     ORDER BY d.OrderID, d.ID
     SELECT dv.RepairDetailID AS ID, v.VisaName, dv.ProjectCount, v.Unit, dv.CalcPrice, dv.Subtotal,
         (SELECT SUM(x.Subtotal) FROM SR_RepairDetailVisa x WHERE x.RepairDetailID = dv.RepairDetailID) AS Total
     FROM SR_RepairDetailVisa dv JOIN SR_RepairVisa v ON v.ID = dv.VisaID
     WHERE dv.RepairID = @RepairID
-      AND (ISNULL(@RepairDetailIDs, '') = '' OR CHARINDEX(',' + CAST(dv.RepairDetailID AS varchar(20)) + ',', ',' + @RepairDetailIDs + ',') > 0)
+      AND (COALESCE(@RepairDetailIDs, '') = '' OR CHARINDEX(',' + CAST(dv.RepairDetailID AS varchar(20)) + ',', ',' + @RepairDetailIDs + ',') > 0)
     ORDER BY dv.RepairDetailID, dv.ID
 END
 GO
@@ -362,7 +362,7 @@ BEGIN
     SET @Units = N'分角元拾佰仟万拾佰仟亿拾佰仟'
     SELECT @Total = ISNULL(SUM(Subtotal), 0) FROM SR_RepairDetailVisa
     WHERE RepairID = @RepairID
-      AND (ISNULL(@RepairDetailIDs, '') = '' OR CHARINDEX(',' + CAST(RepairDetailID AS varchar(20)) + ',', ',' + @RepairDetailIDs + ',') > 0)
+      AND (COALESCE(@RepairDetailIDs, '') = '' OR CHARINDEX(',' + CAST(RepairDetailID AS varchar(20)) + ',', ',' + @RepairDetailIDs + ',') > 0)
     SET @n = CAST(ROUND(@Total, 2) * 100 AS bigint)
     SET @s = CAST(@n AS varchar(30))
     SET @len = LEN(@s)
@@ -401,7 +401,7 @@ BEGIN
     DECLARE @ID bigint, @RepairID bigint, @DetailID bigint, @Type int, @PersonID bigint, @Hours decimal(18,2), @Cost decimal(18,2), @Date nvarchar(30), @Remark nvarchar(500)
     DECLARE @Rows TABLE (ID bigint, RepairID bigint, RepairDetailID bigint, AssignJobType int, PersonID bigint, StandardWorkHours decimal(18,2),
         RepairTimeCost decimal(18,2), AssignDate nvarchar(30), Remark nvarchar(500))
-    SET @rest = ISNULL(@SaveStr, '')
+    SET @rest = COALESCE(@SaveStr, '')
     WHILE LEN(@rest) > 0
     BEGIN
         SET @p = CHARINDEX('|', @rest)
@@ -478,7 +478,7 @@ BEGIN
     DECLARE @PrecinctID bigint, @Type int, @PersonID bigint, @Hours decimal(18,2), @Cost decimal(18,2), @Date nvarchar(30), @Remark nvarchar(500)
     DECLARE @Rows TABLE (PrecinctID bigint, AssignJobType int, PersonID bigint, StandardWorkHours decimal(18,2), RepairTimeCost decimal(18,2),
         AssignDate nvarchar(30), Remark nvarchar(500))
-    SET @rest = ISNULL(@SaveStr, '')
+    SET @rest = COALESCE(@SaveStr, '')
     WHILE LEN(@rest) > 0
     BEGIN
         SET @p = CHARINDEX('|', @rest)
@@ -565,14 +565,14 @@ AS
 BEGIN
     SET NOCOUNT ON
     DECLARE @From nvarchar(max), @sql nvarchar(max)
-    IF LTRIM(ISNULL(@OrderBy, '')) = '' SET @OrderBy = 'a.ID DESC'
+    IF LTRIM(COALESCE(@OrderBy, '')) = '' SET @OrderBy = 'a.ID DESC'
     SET @From = N' FROM (SELECT j.*, h.HouseName, p.Name AS PersonName, r.ServicesID, r.CustomerRoomID, q.QuestionName,'
         + N' ISNULL(SUBSTRING((SELECT '','' + v.VisaName FROM SR_RepairDetailVisa dv JOIN SR_RepairVisa v ON v.ID = dv.VisaID'
         + N' WHERE dv.RepairDetailID = j.RepairDetailID AND j.RepairDetailID > 0 ORDER BY dv.ID FOR XML PATH('''')), 2, 4000), '''') AS VisaName,'
         + N' cu.UserName AS CreateUserName, uu.UserName AS UpdateUserName'
         + N' FROM SR_RepairAssignJob j LEFT JOIN House h ON h.ID = j.PrecinctID LEFT JOIN SR_RepairPerson p ON p.ID = j.PersonID'
         + N' LEFT JOIN SR_Repair r ON r.ID = j.RepairID LEFT JOIN SR_RepairDetail d ON d.ID = j.RepairDetailID LEFT JOIN SR_RepairQuestion q ON q.ID = d.QuestionID'
-        + N' LEFT JOIN System_Users cu ON cu.UserID = j.CreateUserID LEFT JOIN System_Users uu ON uu.UserID = j.UpdateUserID) a WHERE 1=1 ' + ISNULL(@Condition, '')
+        + N' LEFT JOIN System_Users cu ON cu.UserID = j.CreateUserID LEFT JOIN System_Users uu ON uu.UserID = j.UpdateUserID) a WHERE 1=1 ' + COALESCE(@Condition, '')
     SET @sql = N'SELECT * FROM (SELECT ROW_NUMBER() OVER (ORDER BY ' + @OrderBy + N') AS IndexID, a.*' + @From
         + N') t WHERE t.IndexID > ' + CAST(@PageIndex * @PageSize AS nvarchar(20)) + N' AND t.IndexID <= ' + CAST((@PageIndex + 1) * @PageSize AS nvarchar(20)) + N' ORDER BY t.IndexID'
     EXEC(@sql)
@@ -588,7 +588,7 @@ BEGIN
     SET NOCOUNT ON
     DECLARE @n int
     UPDATE SR_RepairAssignJob SET Status = 3, CheckUserID = @UserID, CheckDate = GETDATE(), UpdateUserID = @UserID, UpdateDate = GETDATE()
-    WHERE Status IN (1, 2) AND CHARINDEX(',' + CAST(ID AS varchar(20)) + ',', ',' + ISNULL(@IDs, '') + ',') > 0
+    WHERE Status IN (1, 2) AND CHARINDEX(',' + CAST(ID AS varchar(20)) + ',', ',' + COALESCE(@IDs, '') + ',') > 0
     SET @n = @@ROWCOUNT
     IF @n = 0 RETURN -1
     RETURN @n
@@ -602,7 +602,7 @@ BEGIN
     SET NOCOUNT ON
     DECLARE @n int
     UPDATE SR_RepairAssignJob SET Status = 5, ReviewUserID = @UserID, ReviewDate = GETDATE(), UpdateUserID = @UserID, UpdateDate = GETDATE()
-    WHERE Status IN (3, 4) AND CHARINDEX(',' + CAST(ID AS varchar(20)) + ',', ',' + ISNULL(@IDs, '') + ',') > 0
+    WHERE Status IN (3, 4) AND CHARINDEX(',' + CAST(ID AS varchar(20)) + ',', ',' + COALESCE(@IDs, '') + ',') > 0
     SET @n = @@ROWCOUNT
     IF @n = 0 RETURN -1
     RETURN @n
@@ -622,7 +622,7 @@ BEGIN
         CheckUserID = CASE WHEN Status = 5 THEN CheckUserID ELSE NULL END,
         CheckDate = CASE WHEN Status = 5 THEN CheckDate ELSE NULL END,
         UpdateUserID = @UserID, UpdateDate = GETDATE()
-    WHERE Status IN (3, 4, 5) AND CHARINDEX(',' + CAST(ID AS varchar(20)) + ',', ',' + ISNULL(@IDs, '') + ',') > 0
+    WHERE Status IN (3, 4, 5) AND CHARINDEX(',' + CAST(ID AS varchar(20)) + ',', ',' + COALESCE(@IDs, '') + ',') > 0
     SET @n = @@ROWCOUNT
     IF @n = 0 RETURN -1
     RETURN @n
@@ -674,17 +674,17 @@ BEGIN
     SET NOCOUNT ON
     SELECT h.ID, h.PrecinctID INTO #h FROM House h
     WHERE ISNULL(h.Level, 0) <> 1 AND NOT EXISTS (SELECT 1 FROM House c WHERE c.ParentID = h.ID)
-      AND (ISNULL(@PrecinctIDs, '') = '' OR CHARINDEX(',' + CAST(h.PrecinctID AS varchar(20)) + ',', ',' + @PrecinctIDs + ',') > 0)
-      AND (ISNULL(@ContractGetHouseStart, '') = '' OR h.ContractGetHouseDate >= CAST(@ContractGetHouseStart AS datetime))
-      AND (ISNULL(@ContractGetHouseEnd, '') = '' OR h.ContractGetHouseDate < DATEADD(day, 1, CAST(@ContractGetHouseEnd AS datetime)))
-      AND (ISNULL(@RefuseGetHouseStart, '') = '' OR h.RefuseGetHouseDate >= CAST(@RefuseGetHouseStart AS datetime))
-      AND (ISNULL(@RefuseGetHouseEnd, '') = '' OR h.RefuseGetHouseDate < DATEADD(day, 1, CAST(@RefuseGetHouseEnd AS datetime)))
-      AND (ISNULL(@MoveInHouseStart, '') = '' OR h.DeliverDate >= CAST(@MoveInHouseStart AS datetime))
-      AND (ISNULL(@MoveInHouseEnd, '') = '' OR h.DeliverDate < DATEADD(day, 1, CAST(@MoveInHouseEnd AS datetime)))
+      AND (COALESCE(@PrecinctIDs, '') = '' OR CHARINDEX(',' + CAST(h.PrecinctID AS varchar(20)) + ',', ',' + @PrecinctIDs + ',') > 0)
+      AND (COALESCE(@ContractGetHouseStart, '') = '' OR h.ContractGetHouseDate >= CAST(@ContractGetHouseStart AS datetime))
+      AND (COALESCE(@ContractGetHouseEnd, '') = '' OR h.ContractGetHouseDate < DATEADD(day, 1, CAST(@ContractGetHouseEnd AS datetime)))
+      AND (COALESCE(@RefuseGetHouseStart, '') = '' OR h.RefuseGetHouseDate >= CAST(@RefuseGetHouseStart AS datetime))
+      AND (COALESCE(@RefuseGetHouseEnd, '') = '' OR h.RefuseGetHouseDate < DATEADD(day, 1, CAST(@RefuseGetHouseEnd AS datetime)))
+      AND (COALESCE(@MoveInHouseStart, '') = '' OR h.DeliverDate >= CAST(@MoveInHouseStart AS datetime))
+      AND (COALESCE(@MoveInHouseEnd, '') = '' OR h.DeliverDate < DATEADD(day, 1, CAST(@MoveInHouseEnd AS datetime)))
     SELECT r.ID, r.CustomerRoomID, r.State INTO #r FROM SR_Repair r
     WHERE r.IsDiscard = 0 AND r.CustomerRoomID IN (SELECT ID FROM #h)
-      AND (ISNULL(@RepairStart, '') = '' OR r.ReceptionDate >= CAST(@RepairStart AS datetime))
-      AND (ISNULL(@RepairEnd, '') = '' OR r.ReceptionDate < DATEADD(day, 1, CAST(@RepairEnd AS datetime)))
+      AND (COALESCE(@RepairStart, '') = '' OR r.ReceptionDate >= CAST(@RepairStart AS datetime))
+      AND (COALESCE(@RepairEnd, '') = '' OR r.ReceptionDate < DATEADD(day, 1, CAST(@RepairEnd AS datetime)))
     SELECT x.PrecinctID, p.HouseName AS PrecinctName, COUNT(1) AS HouseCount,
         SUM(CASE WHEN EXISTS (SELECT 1 FROM #r r WHERE r.CustomerRoomID = x.ID) THEN 1 ELSE 0 END) AS RepairHouseCount,
         ISNULL((SELECT COUNT(1) FROM #r r JOIN #h y ON y.ID = r.CustomerRoomID WHERE y.PrecinctID = x.PrecinctID), 0) AS RepairCount,
@@ -706,13 +706,13 @@ BEGIN
     SELECT d.ID, r.PrecinctID, r.State INTO #d
     FROM SR_RepairDetail d JOIN SR_Repair r ON r.ID = d.RepairID LEFT JOIN House h ON h.ID = r.CustomerRoomID
     WHERE r.IsDiscard = 0
-      AND (ISNULL(@PrecinctIDs, '') = '' OR CHARINDEX(',' + CAST(r.PrecinctID AS varchar(20)) + ',', ',' + @PrecinctIDs + ',') > 0)
-      AND (ISNULL(@StatDateF, '') = '' OR r.ReceptionDate >= CAST(@StatDateF AS datetime))
-      AND (ISNULL(@StatDateT, '') = '' OR r.ReceptionDate < DATEADD(day, 1, CAST(@StatDateT AS datetime)))
-      AND (ISNULL(@BatchYearMonthF, '') = '' OR CONVERT(varchar(7), h.DeliverDate, 120) >= LEFT(@BatchYearMonthF, 7))
-      AND (ISNULL(@BatchYearMonthT, '') = '' OR CONVERT(varchar(7), h.DeliverDate, 120) <= LEFT(@BatchYearMonthT, 7))
-      AND (ISNULL(@BatchMonthF, '') = '' OR DATEPART(month, h.DeliverDate) >= CAST(@BatchMonthF AS int))
-      AND (ISNULL(@BatchMonthT, '') = '' OR DATEPART(month, h.DeliverDate) <= CAST(@BatchMonthT AS int))
+      AND (COALESCE(@PrecinctIDs, '') = '' OR CHARINDEX(',' + CAST(r.PrecinctID AS varchar(20)) + ',', ',' + @PrecinctIDs + ',') > 0)
+      AND (COALESCE(@StatDateF, '') = '' OR r.ReceptionDate >= CAST(@StatDateF AS datetime))
+      AND (COALESCE(@StatDateT, '') = '' OR r.ReceptionDate < DATEADD(day, 1, CAST(@StatDateT AS datetime)))
+      AND (COALESCE(@BatchYearMonthF, '') = '' OR CONVERT(varchar(7), h.DeliverDate, 120) >= LEFT(@BatchYearMonthF, 7))
+      AND (COALESCE(@BatchYearMonthT, '') = '' OR CONVERT(varchar(7), h.DeliverDate, 120) <= LEFT(@BatchYearMonthT, 7))
+      AND (COALESCE(@BatchMonthF, '') = '' OR DATEPART(month, h.DeliverDate) >= CAST(@BatchMonthF AS int))
+      AND (COALESCE(@BatchMonthT, '') = '' OR DATEPART(month, h.DeliverDate) <= CAST(@BatchMonthT AS int))
     SELECT x.PrecinctID, p.HouseName AS PrecinctName, COUNT(1) AS DetailCount,
         SUM(CASE WHEN x.State IN (1, 2) THEN 1 ELSE 0 END) AS CompleteCount,
         SUM(CASE WHEN x.State IN (1, 2) THEN 0 ELSE 1 END) AS LeaveCount,
