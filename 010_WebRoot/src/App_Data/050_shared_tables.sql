@@ -57,6 +57,40 @@ CREATE TABLE System_ReportDefinition (
     SqlText nvarchar(max),
     ReportContent nvarchar(max),
     PageSize int DEFAULT 0,
+    CompanyID int DEFAULT 0,
+    IsDefault int DEFAULT 0,
+    IsSys int DEFAULT 0,
+    ReportServerUrl nvarchar(500),
+    FineReportURL nvarchar(500),
+    CreateDateTime datetime DEFAULT getdate()
+)
+GO
+
+-- 页面控件（功能）权限：System_PageControlItems 的 PageID 为菜单编号、ControlName 为功能名称；
+-- System_PageControlRoleRights 为角色对各项的权限（SystemRoleRight.VerifyFunctionIDRight 读 ReadRight = '1'）
+CREATE TABLE System_PageControlItems (
+    ID bigint IDENTITY(1,1) PRIMARY KEY,
+    PageID nvarchar(50),
+    PageName nvarchar(200),
+    ControlName nvarchar(200),
     CreateDate datetime DEFAULT getdate()
+)
+GO
+
+CREATE TABLE System_PageControlRoleRights (
+    ID bigint IDENTITY(1,1) PRIMARY KEY,
+    RoleID bigint,
+    PageControlItemsID bigint,
+    ReadRight nvarchar(10) DEFAULT '0'
+)
+GO
+
+-- 用户可管的部门（SystemDepartment / SystemUsers 的部门权限）
+CREATE TABLE System_UserDepartmentRight (
+    ID bigint IDENTITY(1,1) PRIMARY KEY,
+    UserID bigint,
+    DepartmentID bigint,
+    CreateUserID bigint,
+    CreateTime datetime DEFAULT getdate()
 )
 GO
