@@ -723,3 +723,17 @@ BEGIN
     DROP TABLE #d
 END
 GO
+
+-- ============================================================ 登记时带出的客户
+
+-- 房屋的客户（维保修登记选房后带出客户、电话）：CustomerID、CustomerName、LinkPhone
+CREATE PROCEDURE Tenement_Customer_FindByHouse @SelfID int
+AS
+BEGIN
+    SET NOCOUNT ON
+    SELECT c.ID AS CustomerID, c.CustomerName, ISNULL(c.LinkPhone, c.Mobile) AS LinkPhone
+    FROM Wygl_Tenement_CustomerInfo c
+    WHERE c.HouseID = @SelfID
+    ORDER BY c.ID
+END
+GO
