@@ -27,11 +27,10 @@ CREATE TABLE CRM_HouseInfo (
 GO
 
 -- House: the house tree under the name the service libraries read it by (ID, HouseName, Level, PrecinctID ...)
--- (the query in parentheses: the stand-in would take a bare SELECT after AS for a statement of its own)
-CREATE VIEW House AS (
+CREATE VIEW House AS
 SELECT ID, HouseName, HouseCode, ParentID, AncestorID, LayerID, Level, ResKind, PrecinctID, CustomerID,
        ContractMoveInDate, NoticeMoveInDate, DeliverDate, ContractGetHouseDate, RefuseGetHouseDate
-FROM CRM_HouseInfo)
+FROM CRM_HouseInfo
 GO
 
 -- 客户 (as issue 17 writes it; added: HouseID, LinkPhone)
