@@ -6,8 +6,9 @@
 
 -- ============================================================ tables
 
--- 部门排序串（SystemDepartment 的部门列表按 A.OrderStr 排序；打印页取用户部门时读它）。varchar：the stand-in maps no types in ALTER TABLE ADD
-ALTER TABLE System_Department ADD OrderStr varchar(200)
+-- 部门排序串（SystemDepartment 的部门列表按 A.OrderStr 排序；打印页取用户部门时读它；另一文件已加时不再加）。varchar：the stand-in maps no types in ALTER TABLE ADD
+IF NOT EXISTS (SELECT 1 FROM INFORMATION_SCHEMA.COLUMNS WHERE LOWER(TABLE_NAME) = 'system_department' AND LOWER(COLUMN_NAME) = 'orderstr')
+    ALTER TABLE System_Department ADD OrderStr varchar(200)
 GO
 
 -- 维修人员：PrecinctID 为所属管理处ID串（逗号分隔）；RepairJob 1 维修技工、2 维修技师、3 维修监理
