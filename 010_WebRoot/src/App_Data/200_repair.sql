@@ -517,10 +517,7 @@ BEGIN
     IF COALESCE(@AncestorName, '') = '' RETURN 1
     IF EXISTS (SELECT 1 FROM SR_RepairConstruction t JOIN SR_RepairConstruction c ON c.ParentID = t.ID JOIN SR_RepairDetail d ON d.ConstructionID = c.ID
                WHERE t.ParentID = 0 AND CHARINDEX(',' + t.ConstructionName + ',', ',' + @AncestorName + ',') > 0)
-    BEGIN
-        RAISERROR('施工单位已被维保修单选择', 16, 1)
         RETURN -1
-    END
     RETURN 1
 END
 GO
@@ -531,10 +528,7 @@ AS
 BEGIN
     SET NOCOUNT ON
     IF EXISTS (SELECT 1 FROM SR_RepairDetail d WHERE CHARINDEX(',' + CAST(d.ConstructionID AS varchar(20)) + ',', ',' + @IDs + ',') > 0)
-    BEGIN
-        RAISERROR('施工班组已被维保修单选择', 16, 1)
         RETURN -1
-    END
     DELETE FROM SR_RepairConstruction WHERE CHARINDEX(',' + CAST(ID AS varchar(20)) + ',', ',' + @IDs + ',') > 0
     RETURN @@ROWCOUNT + 1
 END
