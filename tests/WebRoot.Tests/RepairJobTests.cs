@@ -91,6 +91,10 @@ namespace WebRoot.Tests
             string grid = GlobalObject.unescape(new RepairList().Grid(20, 1, "1№0№B_ContactName_S_LIKE_" + tag + "§"));
             Assert.Contains("联系人" + tag, grid);
             Assert.Contains("房" + tag, grid);
+            // 非管理员只看所管管理处（CRM_OperatorHouse）的单
+            Assert.DoesNotContain("联系人" + tag, GlobalObject.unescape(new RepairList().Grid(20, 1, "90015№0№B_ContactName_S_LIKE_" + tag + "§")));
+            DataSource.Execute("INSERT INTO CRM_OperatorHouse (OperatorCode, HouseID) VALUES (90015, " + precinctID + ")", null);
+            Assert.Contains("联系人" + tag, GlobalObject.unescape(new RepairList().Grid(20, 1, "90015№0№B_ContactName_S_LIKE_" + tag + "§")));
 
             // 单价 = 20 × (1 + 10%) + 5 = 27，小计 27 × 2
             DataTable total = new ServiceLib.RepairManagement.Repair().GetSpecialTotal(id.ToString(), "");

@@ -33,6 +33,15 @@ SELECT ID, HouseName, HouseCode, ParentID, AncestorID, LayerID, Level, ResKind, 
 FROM CRM_HouseInfo
 GO
 
+-- 操作员可管的房产 (as issue 17 writes it)
+CREATE TABLE CRM_OperatorHouse (
+    ID bigint IDENTITY(1,1) PRIMARY KEY,
+    OperatorCode bigint,
+    HouseID bigint,
+    AncestorID varchar(1000)
+)
+GO
+
 -- 客户 (as issue 17 writes it; added: HouseID, LinkPhone)
 CREATE TABLE Wygl_Tenement_CustomerInfo (
     ID bigint IDENTITY(1,1) PRIMARY KEY,

@@ -3,12 +3,14 @@
 
 -- ============================================================ 登记用数据
 
--- 用户所管的管理处（项目，House.Level = 1）
+-- 用户所管的管理处（项目，House.Level = 1；CRM_OperatorHouse 所列，系统管理员 UserID 1 为全部）
 CREATE PROCEDURE SR_Repair_GetOperatorHouse @UserID bigint
 AS
 BEGIN
     SET NOCOUNT ON
-    SELECT h.ID AS HouseID, h.HouseName FROM House h WHERE h.Level = 1 ORDER BY h.ID
+    SELECT h.ID AS HouseID, h.HouseName FROM House h
+    WHERE h.Level = 1 AND (@UserID = 1 OR h.ID IN (SELECT o.HouseID FROM CRM_OperatorHouse o WHERE o.OperatorCode = @UserID))
+    ORDER BY h.ID
 END
 GO
 
@@ -17,7 +19,9 @@ CREATE PROCEDURE SR_Repair_GetInitData @UserID bigint
 AS
 BEGIN
     SET NOCOUNT ON
-    SELECT h.ID AS HouseID, h.HouseName FROM House h WHERE h.Level = 1 ORDER BY h.ID
+    SELECT h.ID AS HouseID, h.HouseName FROM House h
+    WHERE h.Level = 1 AND (@UserID = 1 OR h.ID IN (SELECT o.HouseID FROM CRM_OperatorHouse o WHERE o.OperatorCode = @UserID))
+    ORDER BY h.ID
     SELECT u.UserID, u.UserName FROM System_Users u WHERE u.UserID = @UserID
 END
 GO
@@ -31,14 +35,16 @@ BEGIN
 END
 GO
 
--- 可选管理处：@Condition 为调用方追加的条件（不带别名的 House 列）
+-- 可选管理处（用户所管的，同上）：@Condition 为调用方追加的条件（不带别名的 House 列）
 CREATE PROCEDURE SR_Repair_SelectPrecinct @UserID bigint, @Condition nvarchar(max) = ''
 AS
 BEGIN
     SET NOCOUNT ON
     DECLARE @sql nvarchar(max)
-    SET @sql = N'SELECT ID, HouseName FROM House WHERE Level = 1 ' + COALESCE(@Condition, '') + N' ORDER BY ID'
-    EXEC(@sql)
+    SET @sql = N'SELECT ID, HouseName FROM House WHERE Level = 1'
+        + N' AND (@UserID = 1 OR ID IN (SELECT o.HouseID FROM CRM_OperatorHouse o WHERE o.OperatorCode = @UserID)) '
+        + COALESCE(@Condition, '') + N' ORDER BY ID'
+    EXEC sp_executesql @sql, N'@UserID bigint', @UserID
 END
 GO
 
@@ -246,7 +252,7 @@ BEGIN
 END
 GO
 
--- 分页查询（B 为维保修单及其名称列；不含作废的单）
+-- 分页查询（B 为维保修单及其名称列；不含作废的单；给了用户时只取其所管管理处的单，系统管理员与 0 为全部）
 CREATE PROCEDURE SR_Repair_GetByQuery @PageIndex int, @PageSize int, @Condition nvarchar(max) = '', @OrderBy nvarchar(250) = '', @UserID bigint = 0
 AS
 BEGIN
@@ -257,7 +263,10 @@ BEGIN
         + N' uu.UserName AS UpdateUserName, CASE WHEN r.ServiceKind = 1 THEN ''地产'' ELSE ''物业'' END AS ServiceStateName'
         + N' FROM SR_Repair r LEFT JOIN House p ON p.ID = r.PrecinctID LEFT JOIN House rm ON rm.ID = r.CustomerRoomID'
         + N' LEFT JOIN Wygl_Tenement_CustomerInfo c ON c.ID = r.CustomerID LEFT JOIN System_Users ru ON ru.UserID = r.ReceptionUserID'
-        + N' LEFT JOIN System_Users uu ON uu.UserID = r.UpdateUserID WHERE r.IsDiscard = 0) B WHERE 1=1 ' + COALESCE(@Condition, '')
+        + N' LEFT JOIN System_Users uu ON uu.UserID = r.UpdateUserID WHERE r.IsDiscard = 0'
+        + CASE WHEN @UserID IN (0, 1) THEN N'' ELSE N' AND r.PrecinctID IN (SELECT o.HouseID FROM CRM_OperatorHouse o WHERE o.OperatorCode = '
+            + CAST(@UserID AS nvarchar(20)) + N')' END
+        + N') B WHERE 1=1 ' + COALESCE(@Condition, '')
     SET @sql = N'SELECT * FROM (SELECT ROW_NUMBER() OVER (ORDER BY ' + @OrderBy + N') AS IndexID, B.*' + @From
         + N') t WHERE t.IndexID > ' + CAST(@PageIndex * @PageSize AS nvarchar(20)) + N' AND t.IndexID <= ' + CAST((@PageIndex + 1) * @PageSize AS nvarchar(20)) + N' ORDER BY t.IndexID'
     EXEC(@sql)
