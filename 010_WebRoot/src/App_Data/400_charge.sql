@@ -1,0 +1,251 @@
+-- Charges: set-up tables and procedures (issue 17). T-SQL, batches separated by GO.
+-- Charge item classes, parking discount programmes, bank quotas, per-house charge item pre-settings,
+-- the house charge-standard change log, and the K3 prepayment settings / monthly charge rules.
+
+-- 收费项目分类（ChargeItemClassDB；AncestorID 形如 '|0' 或 '|父ID|...|ID|'）
+CREATE TABLE Wygl_Charge_ChargeItem_Class (
+    ID int IDENTITY(1,1) PRIMARY KEY,
+    ClassCode varchar(50),
+    ClassName nvarchar(100),
+    ParentClassID int DEFAULT 0,
+    LayerID int DEFAULT 0,
+    OrderID int DEFAULT 0,
+    AncestorID varchar(500),
+    Remark nvarchar(500),
+    CreateUserID int,
+    CreateDate datetime DEFAULT getdate()
+)
+GO
+
+-- 车位优惠方案（ChargeDiscountProgram / Add / Edit）：IsWork 1 有效 0 无效；UseTimes 已用次数
+CREATE TABLE ChargeDiscountProgram (
+    ID int IDENTITY(1,1) PRIMARY KEY,
+    Name nvarchar(200),
+    HouseID bigint,
+    UserID bigint,
+    CreateTime datetime DEFAULT getdate(),
+    UpdateTime datetime DEFAULT getdate(),
+    IsWork int DEFAULT 1,
+    ActivityTimes int DEFAULT 0,
+    UseTimes int DEFAULT 0,
+    ActivityStartDate datetime,
+    ActivityEndDate datetime,
+    ChargeID bigint,
+    ChargeObj nvarchar(500),
+    ActivityRemark nvarchar(4000),
+    ChargeIDLists varchar(500)
+)
+GO
+
+-- 优惠方案的优惠政策：ActivityType '月数|折扣' 或 '月数|赠送月数'
+CREATE TABLE ActivityTypes (
+    ID int IDENTITY(1,1) PRIMARY KEY,
+    DiscountProgramID int,
+    ActivityType varchar(50),
+    ActivityRemark nvarchar(1000),
+    UserID bigint,
+    CreateTime datetime DEFAULT getdate(),
+    UpdateTime datetime DEFAULT getdate()
+)
+GO
+
+-- 银行卡单笔限额（ChargeAllinpayBank）：银行 参数 30250025，卡类型 参数 30250020
+CREATE TABLE Wygl_Charge_BankQuota (
+    ID bigint IDENTITY(1,1) PRIMARY KEY,
+    BankID varchar(50),
+    BankCode varchar(50),
+    BankCardType int DEFAULT 0,
+    Quota money DEFAULT 0,
+    Remark nvarchar(500),
+    CreateUserID bigint,
+    CreateDate datetime DEFAULT getdate(),
+    UpdateUserID bigint,
+    UpdateDate datetime DEFAULT getdate()
+)
+GO
+
+-- 房间个性收费项目预设置（GoodsTax.Pre）：IsWork 1 启用；PreMonth 预设月份 yyyy-MM
+CREATE TABLE Wygl_ChargeItem_Pre_House (
+    ID bigint IDENTITY(1,1) PRIMARY KEY,
+    HouseID bigint,
+    ChargeItemID bigint,
+    IsWork int DEFAULT 0,
+    PreMonth varchar(7),
+    UserID bigint,
+    UpdateDate datetime DEFAULT getdate()
+)
+GO
+
+-- 房间收费对象设置变动日志（ChargeStandardCustomerLog 列表；HouseKind 参数 1035）
+CREATE TABLE Wygl_Charge_HouseChargeStandardLog (
+    ID bigint IDENTITY(1,1) PRIMARY KEY,
+    AreaLandCompany nvarchar(200),
+    PrecinctID bigint,
+    HouseID bigint,
+    HouseKind varchar(50),
+    CustomerID bigint,
+    ChargeStandardID bigint,
+    OldCustomerName nvarchar(200),
+    NewCustomerName nvarchar(200),
+    AddDate datetime DEFAULT getdate(),
+    ContractGetHouseDate datetime,
+    MoveInDate datetime,
+    UserID bigint
+)
+GO
+
+-- 批量保存房间个性收费项目预设置。@SaveList：每行 'HouseID,ChargeItemID,IsWork,PreMonth'，行间以 '|' 分隔
+-- （表格每行的 HouseID / ChargeItemID 与其“启用”勾选、预设月份）；已有 (HouseID, ChargeItemID) 的行更新，否则新增。
+-- 返回保存的行数（>0 成功），-1 列表为空，-2 某行格式有误。
+CREATE PROCEDURE Charge_ChargeItemPreHouse_Save
+    @SaveList varchar(8000),
+    @UserID bigint
+AS
+BEGIN
+    SET NOCOUNT ON
+    DECLARE @List varchar(8000), @Row varchar(500), @Pos int, @Count int
+    DECLARE @HouseID varchar(50), @ChargeItemID varchar(50), @IsWork varchar(10), @PreMonth varchar(20), @p int
+    SET @List = ISNULL(@SaveList, '')
+    SET @Count = 0
+    IF LEN(@List) = 0
+        RETURN -1
+    SET @List = @List + '|'
+    BEGIN TRAN
+    WHILE LEN(@List) > 0
+    BEGIN
+        SET @Pos = CHARINDEX('|', @List)
+        SET @Row = LEFT(@List, @Pos - 1)
+        SET @List = SUBSTRING(@List, @Pos + 1, 8000)
+        IF LEN(@Row) > 0
+        BEGIN
+            SET @Row = @Row + ',,,,'
+            SET @p = CHARINDEX(',', @Row)
+            SET @HouseID = LEFT(@Row, @p - 1)
+            SET @Row = SUBSTRING(@Row, @p + 1, 500)
+            SET @p = CHARINDEX(',', @Row)
+            SET @ChargeItemID = LEFT(@Row, @p - 1)
+            SET @Row = SUBSTRING(@Row, @p + 1, 500)
+            SET @p = CHARINDEX(',', @Row)
+            SET @IsWork = LEFT(@Row, @p - 1)
+            SET @Row = SUBSTRING(@Row, @p + 1, 500)
+            SET @p = CHARINDEX(',', @Row)
+            SET @PreMonth = LEFT(@Row, @p - 1)
+            IF ISNUMERIC(@HouseID) = 0 OR ISNUMERIC(@ChargeItemID) = 0
+            BEGIN
+                ROLLBACK
+                RETURN -2
+            END
+            IF EXISTS (SELECT 1 FROM Wygl_ChargeItem_Pre_House WHERE HouseID = CAST(@HouseID AS bigint) AND ChargeItemID = CAST(@ChargeItemID AS bigint))
+                UPDATE Wygl_ChargeItem_Pre_House
+                SET IsWork = CASE WHEN @IsWork IN ('1', 'true') THEN 1 ELSE 0 END, PreMonth = @PreMonth, UserID = @UserID, UpdateDate = GETDATE()
+                WHERE HouseID = CAST(@HouseID AS bigint) AND ChargeItemID = CAST(@ChargeItemID AS bigint)
+            ELSE
+                INSERT INTO Wygl_ChargeItem_Pre_House (HouseID, ChargeItemID, IsWork, PreMonth, UserID, UpdateDate)
+                VALUES (CAST(@HouseID AS bigint), CAST(@ChargeItemID AS bigint), CASE WHEN @IsWork IN ('1', 'true') THEN 1 ELSE 0 END, @PreMonth, @UserID, GETDATE())
+            SET @Count = @Count + 1
+        END
+    END
+    COMMIT
+    RETURN @Count
+END
+GO
+
+-- K3 预交方案（FinancialInterface/K3 ChargeSetting / ChargeSettingAdd）：ChargeItemID 为收费项目ID列表（逗号分隔，空为全部项目）
+CREATE TABLE Wygl_Charge_PrePaymentSetting (
+    ID int IDENTITY(1,1) PRIMARY KEY,
+    PreSettingCode varchar(50),
+    PreSettingName nvarchar(200),
+    ChargeItemID varchar(2000),
+    TaxRate decimal(18,4) DEFAULT 0,
+    GoodsTaxNo varchar(50),
+    IsDevelopCharge int DEFAULT 0,
+    DevelopDebitCode varchar(50),
+    YSSubjectCode varchar(50),
+    YSSubjectName nvarchar(200),
+    DevelopDebitName nvarchar(200),
+    YSSZSubjectCode varchar(50),
+    YSSZSubjectName nvarchar(200)
+)
+GO
+
+-- 预收款（按预交方案）
+CREATE TABLE Wygl_Charge_PrePayment (
+    ID bigint IDENTITY(1,1) PRIMARY KEY,
+    HouseID bigint,
+    CustomerID bigint,
+    ChargeItemID bigint,
+    PreSettingID int DEFAULT 0,
+    PrePayment money DEFAULT 0,
+    CreateDate datetime DEFAULT getdate()
+)
+GO
+
+-- 月度账单规则（MonthlyChargeRule，一房间一行；其余列为页面提交的规则项）：IsNatural 1 按自然月出账单
+CREATE TABLE Wygl_Charge_MonthlyChargeRule (
+    ID bigint IDENTITY(1,1) PRIMARY KEY,
+    HouseID bigint,
+    IsNatural int DEFAULT 0,
+    BillDay int DEFAULT 1,
+    ChargeItemIDs varchar(2000),
+    MaxBillFines money DEFAULT 0,
+    BillFinesFreeMode int DEFAULT 0,
+    IsWaterFee int DEFAULT 0,
+    BindChargeID varchar(2000),
+    Remark nvarchar(500),
+    UpdateUserID bigint,
+    UpdateDate datetime
+)
+GO
+
+-- 月度账单规则的收费项目
+CREATE TABLE Wygl_Charge_MonthlyChargeRuleItem (
+    ID bigint IDENTITY(1,1) PRIMARY KEY,
+    HouseID bigint,
+    ChargeItemID bigint
+)
+GO
+
+-- 月度账单规则的按月配置（MonthNum 1..12）
+CREATE TABLE Wygl_Charge_MonthlyChargeRuleMonthConfig (
+    ID bigint IDENTITY(1,1) PRIMARY KEY,
+    HouseID bigint,
+    MonthNum int,
+    BillDay int
+)
+GO
+
+-- POS 银行对账单（K3 PosBankStatement：已入账的与导入失败的日志）
+CREATE TABLE Wygl_Charge_PosBankStatement (
+    ID bigint IDENTITY(1,1) PRIMARY KEY,
+    MerchantNo varchar(50),
+    MerchantName nvarchar(200),
+    TradeDate varchar(10),
+    TradeTime varchar(8),
+    TerminalNo varchar(50),
+    PosType varchar(20),
+    ChargePaid money DEFAULT 0,
+    SetBalance money DEFAULT 0,
+    ServiceCharge money DEFAULT 0,
+    PayType nvarchar(50),
+    ExcelFileName nvarchar(200),
+    CreateTime datetime DEFAULT getdate()
+)
+GO
+
+CREATE TABLE Wygl_Charge_PosBankStatement_Log (
+    ID bigint IDENTITY(1,1) PRIMARY KEY,
+    MerchantNo varchar(50),
+    MerchantName nvarchar(200),
+    TradeDate varchar(10),
+    TradeTime varchar(8),
+    TerminalNo varchar(50),
+    PosType varchar(20),
+    ChargePaid money DEFAULT 0,
+    SetBalance money DEFAULT 0,
+    ServiceCharge money DEFAULT 0,
+    PayType nvarchar(50),
+    ExcelFileName nvarchar(200),
+    FailReason nvarchar(500),
+    CreateTime datetime DEFAULT getdate()
+)
+GO
