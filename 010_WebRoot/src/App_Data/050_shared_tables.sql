@@ -1,8 +1,9 @@
 -- issue 17
--- Tables that the charge pages share with other modules (houses, customers, charge items, charge standards, the
--- operator's houses, role charge items, charge details). Column names are spelled as the code names them.
+-- Tables the charge and financial-interface pages share with other modules. Where another issue already writes a
+-- table here, its definition is copied exactly and only the columns the charge pages need are added at its end.
 
 -- 房产树（项目 / 楼栋 / 房间 / 车位）：ParentID 上级，AncestorID '|祖先ID|...|'，ResKind 房产类型（1 住宅，9 车位）
+-- (as issue 18 writes it; added: FirstNotice / SecordNotice / NoticeCount, the arrears-reminder dates and count of ChargeReminderAppDialog)
 CREATE TABLE CRM_HouseInfo (
     ID bigint IDENTITY(1,1) PRIMARY KEY,
     HouseName nvarchar(200),
@@ -16,14 +17,31 @@ CREATE TABLE CRM_HouseInfo (
     CustomerID bigint DEFAULT 0,
     RoomStatus int DEFAULT 0,
     BuildArea money DEFAULT 0,
+    CreateTime datetime DEFAULT getdate(),
+    ResName nvarchar(200),
+    OrderID int DEFAULT 0,
+    RelationHouseID bigint DEFAULT 0,
+    ERPProjectID nvarchar(100),
+    Telephone nvarchar(100),
+    HouseKind varchar(50),
+    HouseType varchar(50),
+    DepartmentID varchar(50),
+    IsVirtual int DEFAULT 0,
     FirstNotice varchar(20),
     SecordNotice varchar(20),
-    NoticeCount int DEFAULT 0,
-    CreateTime datetime DEFAULT getdate()
+    NoticeCount int DEFAULT 0
 )
 GO
 
--- 操作员可管的房产
+-- 房间（楼盘房间的所属项目）
+CREATE TABLE CRM_RoomInfo (
+    ID bigint IDENTITY(1,1) PRIMARY KEY,
+    HouseID bigint,
+    PrecinctID bigint
+)
+GO
+
+-- 操作员可管的房产 (as issues 14 / 16 write it)
 CREATE TABLE CRM_OperatorHouse (
     ID bigint IDENTITY(1,1) PRIMARY KEY,
     OperatorCode bigint,
@@ -32,34 +50,75 @@ CREATE TABLE CRM_OperatorHouse (
 )
 GO
 
--- 客户
+-- 客户 (as issue 18 writes it; added: DepartmentID, the customer's department that ChargeTemplate matches with the project's)
 CREATE TABLE Wygl_Tenement_CustomerInfo (
     ID bigint IDENTITY(1,1) PRIMARY KEY,
     CustomerName nvarchar(200),
     CustomerCode nvarchar(100),
     CustomerType int DEFAULT 0,
     Mobile varchar(50),
-    CreateTime datetime DEFAULT getdate()
+    CreateTime datetime DEFAULT getdate(),
+    CustomerID varchar(50),
+    CustomerKind int DEFAULT 1,
+    CustomerFamilyID bigint,
+    ReceiveDate datetime,
+    TransferDate datetime,
+    DepartmentID varchar(50)
 )
 GO
 
--- 个人客户（证件号码）与单位客户（营业执照号）
+-- 个人客户资料 (as issue 18 writes it)
 CREATE TABLE Wygl_Tenement_IndividualInfo (
     ID bigint IDENTITY(1,1) PRIMARY KEY,
     CustomerID bigint,
+    Gender int,
     IDNumber varchar(50),
-    MobilePhone varchar(50)
+    Birthday datetime,
+    MobilePhone varchar(200),
+    WorkPhone varchar(200),
+    HomePhone varchar(200),
+    WorkUnit nvarchar(200),
+    LivingCity nvarchar(100),
+    Address nvarchar(500)
 )
 GO
 
+-- 单位客户资料 (as issue 18 writes it; added: Licence, the licence number shown as the customer's ID number)
 CREATE TABLE Wygl_Tenement_GroupInfo (
     ID bigint IDENTITY(1,1) PRIMARY KEY,
     CustomerID bigint,
+    LinkMan nvarchar(100),
+    LinkPhone varchar(200),
+    LinkFax varchar(100),
     Licence varchar(100)
 )
 GO
 
--- 收费项目（类型 参数 30350000，收入类型 30350020，仪表类型 30350001，项目类别 30350019）
+-- 房屋业主 (as issue 18 writes it)
+CREATE TABLE Wygl_Tenement_Sales (
+    ID bigint IDENTITY(1,1) PRIMARY KEY,
+    HouseID bigint,
+    CustomerID bigint,
+    TenementStatus varchar(10) DEFAULT '1',
+    IsMainHouse int DEFAULT 1,
+    SalesDate datetime,
+    CreateDate datetime DEFAULT getdate()
+)
+GO
+
+-- 房屋租户 (as issue 18 writes it)
+CREATE TABLE Wygl_Tenement_RentMaster (
+    ID bigint IDENTITY(1,1) PRIMARY KEY,
+    HouseID bigint,
+    RentCustomerID bigint,
+    BeginDate datetime,
+    EndDate datetime,
+    IsCeased int DEFAULT 1,
+    CreateDate datetime DEFAULT getdate()
+)
+GO
+
+-- 收费项目 (as issue 18 writes it)
 CREATE TABLE Wygl_Charge_ChargeItem (
     ID bigint IDENTITY(1,1) PRIMARY KEY,
     ChargeItem varchar(50),
@@ -73,6 +132,21 @@ CREATE TABLE Wygl_Charge_ChargeItem (
     TaxRate decimal(18,4) DEFAULT 0,
     GoodsTaxNo varchar(50),
     OperatorUserID bigint,
+    CreateDate datetime DEFAULT getdate()
+)
+GO
+
+-- 收费项目分类 (as issue 14 writes it)
+CREATE TABLE Wygl_Charge_ChargeItem_Class (
+    ID int IDENTITY(1,1) PRIMARY KEY,
+    ClassCode varchar(50),
+    ClassName nvarchar(100),
+    ParentClassID int DEFAULT 0,
+    LayerID int DEFAULT 0,
+    OrderID int DEFAULT 0,
+    AncestorID varchar(500),
+    Remark nvarchar(500),
+    CreateUserID int,
     CreateDate datetime DEFAULT getdate()
 )
 GO
@@ -94,6 +168,22 @@ CREATE TABLE Wygl_Charge_ChargeStandard (
 )
 GO
 
+-- 房间收费标准与其收费对象
+CREATE TABLE Wygl_Charge_HouseChargeStandard (
+    ID bigint IDENTITY(1,1) PRIMARY KEY,
+    HouseID bigint,
+    ChargeStandardID bigint,
+    CreateDate datetime DEFAULT getdate()
+)
+GO
+
+CREATE TABLE Wygl_Charge_HouseChargeStandardCustomer (
+    ID bigint IDENTITY(1,1) PRIMARY KEY,
+    HouseChargeID bigint,
+    CustomerID bigint
+)
+GO
+
 -- 角色可管的收费项目
 CREATE TABLE System_RoleChargeItem (
     ID bigint IDENTITY(1,1) PRIMARY KEY,
@@ -102,7 +192,7 @@ CREATE TABLE System_RoleChargeItem (
 )
 GO
 
--- 客户应收明细
+-- 客户应收明细 (as issue 18 writes it)
 CREATE TABLE Wygl_Charge_CustomerChargeDetail (
     ID bigint IDENTITY(1,1) PRIMARY KEY,
     HouseID bigint,
@@ -120,26 +210,36 @@ CREATE TABLE Wygl_Charge_CustomerChargeDetail (
     LackChargeSum money DEFAULT 0,
     DiscountSum money DEFAULT 0,
     IsDevelopCharge int DEFAULT 0,
-    CreateDate datetime DEFAULT getdate()
+    CreateDate datetime DEFAULT getdate(),
+    PrecinctID bigint DEFAULT 0,
+    ChargeSum money DEFAULT 0,
+    NotTaxAmount money DEFAULT 0,
+    TaxAmount money DEFAULT 0,
+    IsCheck int DEFAULT 0,
+    VoucherBatchGuid varchar(50),
+    IsCarPush int DEFAULT 0,
+    DelaySum money DEFAULT 0,
+    PaidDate datetime
 )
 GO
 
--- 附件（SystemFile；FileID 为一组附件的编号）
+-- 附件 (as issues 14 / 18 write it)
 CREATE TABLE System_File (
     ID bigint IDENTITY(1,1) PRIMARY KEY,
     FileID bigint DEFAULT 0,
-    FileName nvarchar(500),
-    URL varchar(2000),
-    DateTime datetime DEFAULT getdate(),
-    CreateUserID bigint,
-    FileSize varchar(50),
-    Hits int DEFAULT 0,
-    SavePath varchar(2000),
-    FilePoint varchar(200),
     OrderNO int DEFAULT 0,
+    [FileName] nvarchar(500),
+    URL nvarchar(1000),
+    PreviewURL nvarchar(1000),
+    [DateTime] datetime DEFAULT getdate(),
+    CreateUserID bigint DEFAULT 0,
+    FileSize bigint DEFAULT 0,
+    Hits int DEFAULT 0,
+    SavePath nvarchar(500),
+    FilePoint bigint DEFAULT -2,
     OSS int DEFAULT 0,
-    Endpoint varchar(200),
-    BucketName varchar(200)
+    Endpoint nvarchar(200),
+    BucketName nvarchar(200)
 )
 GO
 
@@ -178,5 +278,22 @@ CREATE TABLE SH_NCReturnLog (
     ReNature nvarchar(100),
     StepReason varchar(50),
     ReDetails nvarchar(2000)
+)
+GO
+
+-- 工作流业务（BusinessCode 业务编号，Status 1 启用流程；DevelopImport 以 303518590 判断是否走审批）
+CREATE TABLE WF_Business (
+    ID bigint IDENTITY(1,1) PRIMARY KEY,
+    BusinessCode bigint,
+    BusinessName nvarchar(200),
+    Status int DEFAULT 0
+)
+GO
+
+-- 分账套的数据库连接（ChargeItemInfoXml 按 DBID 取）
+CREATE TABLE Wygl_System_SubConnConfig (
+    ID bigint IDENTITY(1,1) PRIMARY KEY,
+    DBID bigint,
+    ConnString varchar(1000)
 )
 GO

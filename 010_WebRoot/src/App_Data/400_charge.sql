@@ -2,21 +2,6 @@
 -- Charge item classes, parking discount programmes, bank quotas, per-house charge item pre-settings,
 -- the house charge-standard change log, and the K3 prepayment settings / monthly charge rules.
 
--- 收费项目分类（ChargeItemClassDB；AncestorID 形如 '|0' 或 '|父ID|...|ID|'）
-CREATE TABLE Wygl_Charge_ChargeItem_Class (
-    ID int IDENTITY(1,1) PRIMARY KEY,
-    ClassCode varchar(50),
-    ClassName nvarchar(100),
-    ParentClassID int DEFAULT 0,
-    LayerID int DEFAULT 0,
-    OrderID int DEFAULT 0,
-    AncestorID varchar(500),
-    Remark nvarchar(500),
-    CreateUserID int,
-    CreateDate datetime DEFAULT getdate()
-)
-GO
-
 -- 车位优惠方案（ChargeDiscountProgram / Add / Edit）：IsWork 1 有效 0 无效；UseTimes 已用次数
 CREATE TABLE ChargeDiscountProgram (
     ID int IDENTITY(1,1) PRIMARY KEY,
@@ -105,7 +90,7 @@ BEGIN
     SET NOCOUNT ON
     DECLARE @List varchar(8000), @Row varchar(500), @Pos int, @Count int
     DECLARE @HouseID varchar(50), @ChargeItemID varchar(50), @IsWork varchar(10), @PreMonth varchar(20), @p int
-    SET @List = ISNULL(@SaveList, '')
+    SET @List = COALESCE(@SaveList, '')
     SET @Count = 0
     IF LEN(@List) = 0
         RETURN -1
@@ -248,4 +233,11 @@ CREATE TABLE Wygl_Charge_PosBankStatement_Log (
     FailReason nvarchar(500),
     CreateTime datetime DEFAULT getdate()
 )
+GO
+
+-- 参数值的文本与上级参数类型（收款银行账号 参数 25051530：ParamText 账号，fatherParamTypeID 所属付款方式）
+ALTER TABLE System_ParamValue ADD ParamText varchar(4000)
+GO
+
+ALTER TABLE System_ParamValue ADD fatherParamTypeID varchar(50)
 GO

@@ -168,7 +168,7 @@ BEGIN
         FROM Wygl_Charge_DevelpCharge a
         LEFT JOIN CRM_HouseInfo h ON h.ID = a.PrecinctID
         LEFT JOIN System_DataImportBatch b ON b.ID = a.BatchID
-        WHERE 1 = 1 ' + ISNULL(@Condition, '') + '
+        WHERE 1 = 1 ' + COALESCE(@Condition, '') + '
         SELECT ID, HouseName, DevelopBatchName, CreateDate, FileID, ActualShouldCharge, ActualChargePaid, ActualPreChargePaid
         FROM #DevelopList WHERE RowID BETWEEN ' + CAST(@Begin AS varchar(20)) + ' AND ' + CAST(@End AS varchar(20)) + ' ORDER BY RowID
         SELECT COUNT(1) AS TotalCount FROM #DevelopList'
@@ -187,7 +187,7 @@ AS
 BEGIN
     SET NOCOUNT ON
     DECLARE @DevelopChargeID bigint, @Name nvarchar(200), @rest varchar(8000), @p int
-    SET @rest = ISNULL(@Condition, '') + '||'
+    SET @rest = COALESCE(@Condition, '') + '||'
     SET @p = CHARINDEX('|', @rest)
     SET @DevelopChargeID = CASE WHEN ISNUMERIC(LEFT(@rest, @p - 1)) = 1 THEN CAST(LEFT(@rest, @p - 1) AS bigint) ELSE 0 END
     SET @rest = SUBSTRING(@rest, @p + 1, 8000)
@@ -207,7 +207,7 @@ BEGIN
     LEFT JOIN Wygl_Charge_PrePaymentSetting s ON s.ID = d.PreSettingID
     LEFT JOIN System_ParamValue pv ON pv.ParamTypeID = 30353600 AND pv.ParamValue = d.DevelopType
     WHERE ISNULL(d.IsCanceled, 0) = 0 AND (@DevelopChargeID = 0 OR d.DevelopChargeID = @DevelopChargeID)
-      AND (ISNULL(@Name, '') = '' OR h.HouseName LIKE '%' + @Name + '%' OR c.CustomerName LIKE '%' + @Name + '%')
+      AND (COALESCE(@Name, '') = '' OR h.HouseName LIKE '%' + @Name + '%' OR c.CustomerName LIKE '%' + @Name + '%')
 
     SELECT ID, PrecinctName, HouseName, CustomerName, IDNumber, ParamValueName, PreSettingName, ShouldCharge, HasChargePaid,
         HasPreChargePaid, IsFrozen, OperatorDate
@@ -227,14 +227,14 @@ BEGIN
     SET NOCOUNT ON
     DECLARE @rest varchar(8000), @p int, @HouseID varchar(50), @CustomerID varchar(50), @PreSettingID varchar(50),
         @Name nvarchar(200), @Types varchar(500), @DevelopChargeID varchar(50)
-    SET @rest = ISNULL(@Condition, '') + '||||||'
+    SET @rest = COALESCE(@Condition, '') + '||||||'
     SET @p = CHARINDEX('|', @rest)  SET @HouseID = LEFT(@rest, @p - 1)  SET @rest = SUBSTRING(@rest, @p + 1, 8000)
     SET @p = CHARINDEX('|', @rest)  SET @CustomerID = LEFT(@rest, @p - 1)  SET @rest = SUBSTRING(@rest, @p + 1, 8000)
     SET @p = CHARINDEX('|', @rest)  SET @PreSettingID = LEFT(@rest, @p - 1)  SET @rest = SUBSTRING(@rest, @p + 1, 8000)
     SET @p = CHARINDEX('|', @rest)  SET @Name = LEFT(@rest, @p - 1)  SET @rest = SUBSTRING(@rest, @p + 1, 8000)
     SET @p = CHARINDEX('|', @rest)  SET @Types = LEFT(@rest, @p - 1)  SET @rest = SUBSTRING(@rest, @p + 1, 8000)
     SET @p = CHARINDEX('|', @rest)  SET @DevelopChargeID = LEFT(@rest, @p - 1)
-    SET @Types = ',' + ISNULL(@Types, '') + ','
+    SET @Types = ',' + COALESCE(@Types, '') + ','
 
     SELECT d.ID, d.HouseID, d.CustomerID, d.PreSettingID, d.ShouldDevelopID, p.HouseName AS PrecinctName, h.HouseName,
         c.CustomerName, ISNULL(g.Licence, i.IDNumber) AS IDNumber, pv.ParamValueName, s.PreSettingName, d.ShouldCharge,
@@ -253,7 +253,7 @@ BEGIN
       AND (ISNUMERIC(@HouseID) = 0 OR h.ID = CAST(@HouseID AS bigint) OR h.AncestorID LIKE '%|' + @HouseID + '|%')
       AND (ISNUMERIC(@CustomerID) = 0 OR d.CustomerID = CAST(@CustomerID AS bigint))
       AND (ISNUMERIC(@PreSettingID) = 0 OR d.PreSettingID = CAST(@PreSettingID AS int))
-      AND (ISNULL(@Name, '') = '' OR h.HouseName LIKE '%' + @Name + '%' OR c.CustomerName LIKE '%' + @Name + '%')
+      AND (COALESCE(@Name, '') = '' OR h.HouseName LIKE '%' + @Name + '%' OR c.CustomerName LIKE '%' + @Name + '%')
       AND (@Types = ',,' OR CHARINDEX(',' + d.DevelopType + ',', @Types) > 0)
       AND (ISNUMERIC(@DevelopChargeID) = 0 OR CAST(@DevelopChargeID AS bigint) = 0 OR d.DevelopChargeID = CAST(@DevelopChargeID AS bigint))
 
@@ -274,7 +274,7 @@ AS
 BEGIN
     SET NOCOUNT ON
     DECLARE @rest varchar(8000), @p int, @HouseID varchar(50), @Name nvarchar(200)
-    SET @rest = ISNULL(@Condition, '') + '||||||'
+    SET @rest = COALESCE(@Condition, '') + '||||||'
     SET @p = CHARINDEX('|', @rest)  SET @HouseID = LEFT(@rest, @p - 1)  SET @rest = SUBSTRING(@rest, @p + 1, 8000)
     SET @p = CHARINDEX('|', @rest)  SET @rest = SUBSTRING(@rest, @p + 1, 8000)
     SET @p = CHARINDEX('|', @rest)  SET @rest = SUBSTRING(@rest, @p + 1, 8000)
@@ -289,7 +289,7 @@ BEGIN
     LEFT JOIN Wygl_Tenement_CustomerInfo c ON c.ID = d.CustomerID
     WHERE ISNULL(d.IsCanceled, 0) = 0
       AND (ISNUMERIC(@HouseID) = 0 OR h.ID = CAST(@HouseID AS bigint) OR h.AncestorID LIKE '%|' + @HouseID + '|%')
-      AND (ISNULL(@Name, '') = '' OR h.HouseName LIKE '%' + @Name + '%' OR c.CustomerName LIKE '%' + @Name + '%')
+      AND (COALESCE(@Name, '') = '' OR h.HouseName LIKE '%' + @Name + '%' OR c.CustomerName LIKE '%' + @Name + '%')
     GROUP BY d.PrecinctID, d.HouseID, d.CustomerID, d.PreSettingID, d.DevelopType
 
     SELECT s.MinID, p.HouseName AS PrecinctName, h.HouseName, c.CustomerName, ISNULL(g.Licence, i.IDNumber) AS IDNumber,
@@ -396,7 +396,7 @@ AS
 BEGIN
     SET NOCOUNT ON
     DECLARE @List varchar(8000)
-    SET @List = ',' + REPLACE(ISNULL(@IDs, ''), ' ', '') + ','
+    SET @List = ',' + REPLACE(COALESCE(@IDs, ''), ' ', '') + ','
     IF EXISTS (SELECT 1 FROM Wygl_Charge_DevelpChargeDetail WHERE CHARINDEX(',' + CAST(DevelopChargeID AS varchar(20)) + ',', @List) > 0
                AND ISNULL(IsCanceled, 0) = 0 AND (ChargePaid <> 0 OR PreChargePaid <> 0))
     BEGIN
@@ -419,7 +419,7 @@ BEGIN
     DECLARE @sql varchar(8000)
     CREATE TABLE #DelIDs (ID bigint)
     SET @sql = 'INSERT INTO #DelIDs (ID) SELECT a.ID FROM Wygl_Charge_DevelpCharge a LEFT JOIN CRM_HouseInfo h ON h.ID = a.PrecinctID WHERE 1 = 1 '
-        + ISNULL(@Condition, '') + ' AND NOT EXISTS (SELECT 1 FROM Wygl_Charge_DevelpChargeDetail d WHERE d.DevelopChargeID = a.ID
+        + COALESCE(@Condition, '') + ' AND NOT EXISTS (SELECT 1 FROM Wygl_Charge_DevelpChargeDetail d WHERE d.DevelopChargeID = a.ID
         AND ISNULL(d.IsCanceled, 0) = 0 AND (d.ChargePaid <> 0 OR d.PreChargePaid <> 0))'
     EXEC(@sql)
     DELETE FROM Wygl_Charge_DevelpChargeDetail WHERE DevelopChargeID IN (SELECT ID FROM #DelIDs)
@@ -438,7 +438,7 @@ AS
 BEGIN
     SET NOCOUNT ON
     DECLARE @List varchar(8000)
-    SET @List = ',' + REPLACE(ISNULL(@IDs, ''), ' ', '') + ','
+    SET @List = ',' + REPLACE(COALESCE(@IDs, ''), ' ', '') + ','
     UPDATE Wygl_Charge_DevelpChargeDetail
     SET IsDayClosing = @IsClosing, ClosingDate = CASE WHEN @IsClosing = 1 THEN CAST(CASE WHEN ISDATE(@ClosingDate) = 1 THEN @ClosingDate ELSE CONVERT(varchar(10), GETDATE(), 120) END AS datetime) ELSE NULL END
     WHERE CHARINDEX(',' + CAST(ID AS varchar(20)) + ',', @List) > 0
@@ -467,9 +467,9 @@ BEGIN
     LEFT JOIN Wygl_Tenement_CustomerInfo c ON c.ID = d.CustomerID
     WHERE ISNULL(d.IsCanceled, 0) = 0
       AND (ISNUMERIC(@BatchID) = 0 OR d.BatchID = CAST(@BatchID AS bigint) OR d.ChargeBatchID = CAST(@BatchID AS bigint))
-      AND (ISNULL(@HouseName, '') = '' OR h.HouseName LIKE '%' + @HouseName + '%')
-      AND (ISNULL(@Name, '') = '' OR c.CustomerName LIKE '%' + @Name + '%')
-      AND (ISNULL(@HouseID, '') = '' OR CHARINDEX(',' + CAST(d.HouseID AS varchar(20)) + ',', ',' + @HouseID + ',') > 0
+      AND (COALESCE(@HouseName, '') = '' OR h.HouseName LIKE '%' + @HouseName + '%')
+      AND (COALESCE(@Name, '') = '' OR c.CustomerName LIKE '%' + @Name + '%')
+      AND (COALESCE(@HouseID, '') = '' OR CHARINDEX(',' + CAST(d.HouseID AS varchar(20)) + ',', ',' + @HouseID + ',') > 0
            OR CHARINDEX(',' + CAST(d.PrecinctID AS varchar(20)) + ',', ',' + @HouseID + ',') > 0)
     RETURN 0
 END
@@ -501,7 +501,7 @@ BEGIN
     SET NOCOUNT ON
     DECLARE @Amount money
     SELECT @Amount = PreChargePaid FROM Wygl_Charge_DevelpChargeDetail WHERE ID = @ID
-    IF ISNULL(@Amount, 0) = 0
+    IF COALESCE(@Amount, 0) = 0
         RETURN -1
     INSERT INTO Wygl_Charge_DevelopReturnMoney (DevelopChargeDetailID, Type, Amount, SubjectName, UserID, CreateTime)
     VALUES (@ID, 2, -@Amount, '红冲', @UserID, GETDATE())
@@ -602,7 +602,7 @@ BEGIN
     SET NOCOUNT ON
     DECLARE @BatchID bigint, @Left money, @DetailID bigint, @Rest money, @Pay money
     SET @BatchID = CASE WHEN ISNUMERIC(@BatchName) = 1 THEN CAST(@BatchName AS bigint) ELSE 0 END
-    IF ISNULL(@PaidMoney, 0) <= 0
+    IF COALESCE(@PaidMoney, 0) <= 0
         RETURN -1
     IF @PaidMoney > (SELECT ISNULL(SUM(ShouldCharge - ChargePaid), 0) FROM Wygl_Charge_DevelpChargeDetail
                      WHERE ChargeBatchID = @BatchID AND ISNULL(IsCanceled, 0) = 0 AND ISNULL(IsFrozen, 0) = 0)
@@ -652,18 +652,18 @@ BEGIN
     FROM 开发商赠送导入中间表 WHERE ID = @ID
     SET @Err = ''
     SELECT TOP 1 @PrecinctID = ID FROM CRM_HouseInfo WHERE HouseName = @PrecinctName AND ISNULL(ParentID, 0) = 0
-    SELECT TOP 1 @HouseID = ID FROM CRM_HouseInfo WHERE HouseName = @HouseName AND AncestorID LIKE '%|' + CAST(ISNULL(@PrecinctID, 0) AS varchar(20)) + '|%'
+    SELECT TOP 1 @HouseID = ID FROM CRM_HouseInfo WHERE HouseName = @HouseName AND AncestorID LIKE '%|' + CAST(COALESCE(@PrecinctID, 0) AS varchar(20)) + '|%'
     SELECT TOP 1 @CustomerID = ID FROM Wygl_Tenement_CustomerInfo WHERE CustomerName = @CustomerName
     SELECT TOP 1 @DevelopType = ParamValue FROM System_ParamValue WHERE ParamTypeID = 30353600 AND ParamValueName = @TypeName
     SELECT TOP 1 @PreSettingID = ID FROM Wygl_Charge_PrePaymentSetting WHERE PreSettingName = @SettingName
     SET @BatchID = CASE WHEN ISNUMERIC(@BatchName) = 1 THEN CAST(@BatchName AS bigint) ELSE 0 END
-    IF @PrecinctID IS NULL SET @Err = '项目[' + ISNULL(@PrecinctName, '') + ']不存在'
-    ELSE IF @HouseID IS NULL SET @Err = '房产[' + ISNULL(@HouseName, '') + ']不存在'
-    ELSE IF @CustomerID IS NULL SET @Err = '客户[' + ISNULL(@CustomerName, '') + ']不存在'
-    ELSE IF @DataFlag = '1000' AND @DevelopType IS NULL SET @Err = '赠送类型[' + ISNULL(@TypeName, '') + ']不存在'
-    ELSE IF @DataFlag = '1000' AND @PreSettingID IS NULL SET @Err = '预交方案[' + ISNULL(@SettingName, '') + ']不存在'
-    ELSE IF @DataFlag = '1000' AND ISNULL(@Should, 0) <= 0 SET @Err = '开发商赠送应付金额须大于0'
-    ELSE IF @DataFlag = '1001' AND ISNULL(@Paid, 0) <= 0 SET @Err = '已付金额须大于0'
+    IF @PrecinctID IS NULL SET @Err = '项目[' + COALESCE(@PrecinctName, '') + ']不存在'
+    ELSE IF @HouseID IS NULL SET @Err = '房产[' + COALESCE(@HouseName, '') + ']不存在'
+    ELSE IF @CustomerID IS NULL SET @Err = '客户[' + COALESCE(@CustomerName, '') + ']不存在'
+    ELSE IF @DataFlag = '1000' AND @DevelopType IS NULL SET @Err = '赠送类型[' + COALESCE(@TypeName, '') + ']不存在'
+    ELSE IF @DataFlag = '1000' AND @PreSettingID IS NULL SET @Err = '预交方案[' + COALESCE(@SettingName, '') + ']不存在'
+    ELSE IF @DataFlag = '1000' AND COALESCE(@Should, 0) <= 0 SET @Err = '开发商赠送应付金额须大于0'
+    ELSE IF @DataFlag = '1001' AND COALESCE(@Paid, 0) <= 0 SET @Err = '已付金额须大于0'
     ELSE IF @DataFlag = '1001' AND NOT EXISTS (SELECT 1 FROM Wygl_Charge_DevelpChargeDetail WHERE ID = @DevelopID AND ISNULL(IsCanceled, 0) = 0)
         SET @Err = '应付数据不存在'
     IF @Err <> ''
@@ -728,8 +728,8 @@ BEGIN
     INNER JOIN CRM_HouseInfo h ON h.ID = d.HouseID
     LEFT JOIN Wygl_Charge_PrePaymentSetting s ON s.ID = d.PreSettingID
     WHERE ISNULL(d.IsCanceled, 0) = 0 AND ISNULL(d.IsFrozen, 0) = 0
-      AND (ISNULL(@HouseID, '') = '' OR CAST(d.HouseID AS varchar(20)) = @HouseID OR CAST(d.PrecinctID AS varchar(20)) = @HouseID)
-      AND (ISNULL(@CustomerID, '') = '' OR CAST(d.CustomerID AS varchar(20)) = @CustomerID)
+      AND (COALESCE(@HouseID, '') = '' OR CAST(d.HouseID AS varchar(20)) = @HouseID OR CAST(d.PrecinctID AS varchar(20)) = @HouseID)
+      AND (COALESCE(@CustomerID, '') = '' OR CAST(d.CustomerID AS varchar(20)) = @CustomerID)
 END
 GO
 
@@ -750,7 +750,7 @@ BEGIN
     SET @b = CASE WHEN ISDATE(@BeginDate) = 1 THEN CAST(@BeginDate AS datetime) ELSE CAST('1900-01-01' AS datetime) END
     SET @e = CASE WHEN ISDATE(@EndDate) = 1 THEN CAST(@EndDate AS datetime) ELSE CAST('2099-12-31' AS datetime) END
     SET @CalcMonth = CONVERT(varchar(7), @b, 120) + '~' + CONVERT(varchar(7), @e, 120)
-    SET @List = ',' + REPLACE(ISNULL(@HouseID, ''), ' ', '') + ','
+    SET @List = ',' + REPLACE(COALESCE(@HouseID, ''), ' ', '') + ','
 
     SELECT d.PrecinctID, d.HouseID, d.CustomerID, SUM(d.ShouldCharge) AS OldChargeSum, SUM(d.PreChargePaid) AS Discount,
         SUM(d.ShouldCharge - d.PreChargePaid) AS restCharge, SUM(d.ChargePaid) AS HasPay
@@ -808,8 +808,8 @@ AS
 BEGIN
     SET NOCOUNT ON
     DECLARE @List varchar(2002), @Users varchar(8002)
-    SET @List = ',' + REPLACE(ISNULL(NULLIF(@HouseID, ''), ISNULL(@HouseIDs, '')), ' ', '') + ','
-    SET @Users = ',' + REPLACE(ISNULL(@UserArray, ''), ' ', '') + ','
+    SET @List = ',' + REPLACE(COALESCE(NULLIF(@HouseID, ''), @HouseIDs, ''), ' ', '') + ','
+    SET @Users = ',' + REPLACE(COALESCE(@UserArray, ''), ' ', '') + ','
     SELECT a.ID, p.HouseName AS PrecinctName, a.CalcMonth, a.DevelopShouldPay, a.DevelopHasPay, u.UserName,
         CONVERT(varchar(19), a.OperateDate, 120) AS OperateDate, ROW_NUMBER() OVER (ORDER BY a.ID DESC) AS RowID
     INTO #AccList
