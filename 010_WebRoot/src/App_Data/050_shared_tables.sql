@@ -293,7 +293,7 @@ GO
 -- 分账套的数据库连接（ChargeItemInfoXml 按 DBID 取）
 CREATE TABLE Wygl_System_SubConnConfig (
     ID bigint IDENTITY(1,1) PRIMARY KEY,
-    DBID bigint,
+    DBID varchar(50),
     ConnString varchar(1000)
 )
 GO

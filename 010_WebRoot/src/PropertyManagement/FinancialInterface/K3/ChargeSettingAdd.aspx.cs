@@ -364,7 +364,7 @@ namespace WebRoot.PropertyManagement.FinancialInterface.K3
                     {
                         html = html + "<input type='checkbox' onclick='checktt(this)' name='chkCharge' id=charge_'" + dataTable.Rows[i]["ID"].ToString() + "' checked value='" + dataTable.Rows[i]["ID"].ToString() + "'>";
                     }
-                    html = html + "<label for=charge_'" + dataTable.Rows[i]["ID"].ToString() + "'>" + HttpUtility.HtmlEncode(dataTable.Rows[i]["ChargeItemName4"].ToString()) + "</label><br>";
+                    html = html + "<label for=charge_'" + dataTable.Rows[i]["ID"].ToString() + "'>" + HttpUtility.HtmlEncode(dataTable.Rows[i]["ChargeItemName2"].ToString()) + "</label><br>";
                 }
                 return GlobalObject.escape(html);
             }
