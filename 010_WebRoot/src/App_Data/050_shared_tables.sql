@@ -297,3 +297,22 @@ CREATE TABLE Wygl_System_SubConnConfig (
     ConnString varchar(1000)
 )
 GO
+
+-- 导入错误提示（ChargeItemTypeID 为导入类型；地产支付导入为 '9999'）(as issues 16 / 20 write it)
+CREATE TABLE Wygl_Charge_CalcError (
+    ID bigint IDENTITY(1,1) PRIMARY KEY,
+    UserID bigint,
+    ChargeItemTypeID nvarchar(50),
+    Content nvarchar(2000),
+    OpDate datetime DEFAULT getdate()
+)
+GO
+
+-- 角色的特殊权限（SystemRoles.SpecialRole：TypeID 权限类型，TypeValue 其值，如 80 业务减免查看）
+CREATE TABLE System_RoleSpecialValue (
+    ID bigint IDENTITY(1,1) PRIMARY KEY,
+    RoleID bigint,
+    TypeID varchar(50),
+    TypeValue varchar(200)
+)
+GO

@@ -241,3 +241,26 @@ GO
 
 ALTER TABLE System_ParamValue ADD fatherParamTypeID varchar(50)
 GO
+
+-- 参数值：收费各页下拉框所列的选项（付款方式 30350002，赠送类型 30353600，减免类型 30350016，银行 30250025，银行卡类型 30250020）
+INSERT INTO System_ParamType (ParamTypeID, ParamTypeName, ManageLevel) VALUES (30350002, N'付款方式', 0)
+INSERT INTO System_ParamType (ParamTypeID, ParamTypeName, ManageLevel) VALUES (30353600, N'开发商赠送类型', 0)
+INSERT INTO System_ParamType (ParamTypeID, ParamTypeName, ManageLevel) VALUES (30350016, N'减免类型', 0)
+INSERT INTO System_ParamType (ParamTypeID, ParamTypeName, ManageLevel) VALUES (30250025, N'代扣银行', 0)
+INSERT INTO System_ParamType (ParamTypeID, ParamTypeName, ManageLevel) VALUES (30250020, N'银行卡类型', 0)
+INSERT INTO System_ParamValue (ParamTypeID, ParamValueID, ParamValue, ParamValueName, OrderID) VALUES (30350002, 1, '1', N'现金', 1)
+INSERT INTO System_ParamValue (ParamTypeID, ParamValueID, ParamValue, ParamValueName, OrderID) VALUES (30350002, 2, '2', N'银行转账', 2)
+INSERT INTO System_ParamValue (ParamTypeID, ParamValueID, ParamValue, ParamValueName, OrderID) VALUES (30353600, 1, '1', N'物业费赠送', 1)
+INSERT INTO System_ParamValue (ParamTypeID, ParamValueID, ParamValue, ParamValueName, OrderID) VALUES (30353600, 2, '2', N'车位费赠送', 2)
+INSERT INTO System_ParamValue (ParamTypeID, ParamValueID, ParamValue, ParamValueName, OrderID) VALUES (30350016, 1, '1', N'政策减免', 1)
+INSERT INTO System_ParamValue (ParamTypeID, ParamValueID, ParamValue, ParamValueName, OrderID) VALUES (30350016, 2, '2', N'特殊减免', 2)
+INSERT INTO System_ParamValue (ParamTypeID, ParamValueID, ParamValue, ParamValueName, OrderID) VALUES (30250025, 1, '102', N'工商银行', 1)
+INSERT INTO System_ParamValue (ParamTypeID, ParamValueID, ParamValue, ParamValueName, OrderID) VALUES (30250025, 2, '105', N'建设银行', 2)
+INSERT INTO System_ParamValue (ParamTypeID, ParamValueID, ParamValue, ParamValueName, OrderID) VALUES (30250020, 1, '1', N'借记卡', 1)
+INSERT INTO System_ParamValue (ParamTypeID, ParamValueID, ParamValue, ParamValueName, OrderID) VALUES (30250020, 2, '2', N'信用卡', 2)
+GO
+
+-- 分账套连接（ChargeItemInfoXml 按 DbID 取）：分区 1、2 都是本库（同 030 的数据库分区）
+INSERT INTO Wygl_System_SubConnConfig (DBID, ConnString) VALUES ('1', 'Data Source=127.0.0.1,14330;Initial Catalog=wygl;User ID=wygl;Password=wygl')
+INSERT INTO Wygl_System_SubConnConfig (DBID, ConnString) VALUES ('2', 'Data Source=127.0.0.1,14330;Initial Catalog=wygl;User ID=wygl;Password=wygl')
+GO

@@ -2,8 +2,9 @@
 -- (charge/ChargeCalc/DevelopExpenseAccounting*). Issue 17. T-SQL, batches separated by GO.
 --
 -- 开发商赠送：导入批次（System_DataImportBatch，DataFlag 1000 地产支付/应付数据，1001 地产已付数据）写入
--- Wygl_Charge_DevelpCharge（一批次一项目一行）与 Wygl_Charge_DevelpChargeDetail（每房间客户一行：ShouldCharge 开发商应付，
--- ChargePaid 已付，PreChargePaid 已冲抵业主应收）；退款与冲销记在 Wygl_Charge_DevelopReturnMoney，付款记在
+-- Wygl_Charge_DevelpCharge（一批次一项目一行）与 Wygl_Charge_DevelpChargeDetail：应付行（ShouldDevelopID 0，每房间客户一行，
+-- ShouldCharge 开发商应付）与其已付行（ShouldDevelopID 为应付行ID，ChargePaid 已付，PreChargePaid 已冲抵业主应收）；
+-- 退款与红冲记在 Wygl_Charge_DevelopReturnMoney（SubjectCode 30100302 应付退款，30100301 已付退款，300125 红冲），付款记在
 -- Wygl_Charge_DevelopPayment。Wygl_Charge_OperatorLock 为退款时的操作锁（LockType 2）。
 
 CREATE TABLE Wygl_Charge_OperatorLock (
@@ -82,6 +83,8 @@ CREATE TABLE Wygl_Charge_DevelopReturnMoney (
     SquareTypeID varchar(20),
     PayBank varchar(200),
     IsDayClosing int DEFAULT 0,
+    DayClosingUserID bigint DEFAULT 0,
+    ClosingDate varchar(20),
     IsFrozen int DEFAULT 0,
     IsCanceled int DEFAULT 0,
     UserID bigint,
@@ -236,7 +239,8 @@ BEGIN
     SET @p = CHARINDEX('|', @rest)  SET @DevelopChargeID = LEFT(@rest, @p - 1)
     SET @Types = ',' + COALESCE(@Types, '') + ','
 
-    SELECT d.ID, d.HouseID, d.CustomerID, d.PreSettingID, d.ShouldDevelopID, p.HouseName AS PrecinctName, h.HouseName,
+    SELECT d.ID, d.HouseID, d.CustomerID, d.PreSettingID, CASE WHEN ISNULL(d.ShouldDevelopID, 0) = 0 THEN d.ID ELSE d.ShouldDevelopID END AS ShouldDevelopID,
+        p.HouseName AS PrecinctName, h.HouseName,
         c.CustomerName, ISNULL(g.Licence, i.IDNumber) AS IDNumber, pv.ParamValueName, s.PreSettingName, d.ShouldCharge,
         d.ChargePaid AS HasChargePaid, d.PreChargePaid AS HasPreChargePaid, d.IsDayClosing, d.IsFrozen, d.OperatorDate,
         ROW_NUMBER() OVER (ORDER BY d.ID) AS RowID
@@ -503,8 +507,8 @@ BEGIN
     SELECT @Amount = PreChargePaid FROM Wygl_Charge_DevelpChargeDetail WHERE ID = @ID
     IF COALESCE(@Amount, 0) = 0
         RETURN -1
-    INSERT INTO Wygl_Charge_DevelopReturnMoney (DevelopChargeDetailID, Type, Amount, SubjectName, UserID, CreateTime)
-    VALUES (@ID, 2, -@Amount, '红冲', @UserID, GETDATE())
+    INSERT INTO Wygl_Charge_DevelopReturnMoney (DevelopChargeDetailID, Type, Amount, SubjectCode, SubjectName, UserID, CreateTime)
+    VALUES (@ID, 2, -@Amount, '300125', '红冲', @UserID, GETDATE())
     UPDATE Wygl_Charge_DevelpChargeDetail SET PreChargePaid = 0, OperatorDate = GETDATE(), UserID = @UserID WHERE ID = @ID
     RETURN 0
 END
@@ -516,10 +520,12 @@ CREATE PROCEDURE Charge_Develop_DetailLinkMoney
 AS
 BEGIN
     SET NOCOUNT ON
-    SELECT d.ShouldCharge AS ActualShouldCharge, d.ChargePaid AS ActualChargePaid,
-        ISNULL((SELECT SUM(x.ChargePaid) FROM Wygl_Charge_DevelpChargeDetail x WHERE (x.ID = d.ID OR x.ShouldDevelopID = d.ID) AND ISNULL(x.IsCanceled, 0) = 0), 0) AS ActualSumChargePaid,
+    SELECT ISNULL(s.ShouldCharge, d.ShouldCharge) AS ActualShouldCharge, d.ChargePaid AS ActualChargePaid,
+        ISNULL((SELECT SUM(x.ChargePaid) FROM Wygl_Charge_DevelpChargeDetail x WHERE (x.ID = ISNULL(s.ID, d.ID) OR x.ShouldDevelopID = ISNULL(s.ID, d.ID)) AND ISNULL(x.IsCanceled, 0) = 0), 0) AS ActualSumChargePaid,
         d.PreChargePaid AS ActualHasChargePaid
-    FROM Wygl_Charge_DevelpChargeDetail d WHERE d.ID = @DevelopDetailID
+    FROM Wygl_Charge_DevelpChargeDetail d
+    LEFT JOIN Wygl_Charge_DevelpChargeDetail s ON s.ID = d.ShouldDevelopID
+    WHERE d.ID = @DevelopDetailID
 END
 GO
 
@@ -556,11 +562,15 @@ BEGIN
     SELECT @Should = ShouldCharge, @Paid = ChargePaid, @Pre = PreChargePaid FROM Wygl_Charge_DevelpChargeDetail WHERE ID = @DevelopDetailID
     IF @Should IS NULL
         RETURN -1
+    IF @Type = 0
+        SELECT @Paid = ISNULL(SUM(ChargePaid), 0) FROM Wygl_Charge_DevelpChargeDetail
+        WHERE (ID = @DevelopDetailID OR ShouldDevelopID = @DevelopDetailID) AND ISNULL(IsCanceled, 0) = 0
     IF (@Type = 0 AND @Amount > @Should - @Paid) OR (@Type <> 0 AND @Amount > @Paid - @Pre)
         RETURN -2
     BEGIN TRAN
-    INSERT INTO Wygl_Charge_DevelopReturnMoney (DevelopChargeDetailID, Type, Amount, SquareTypeID, PayBank, SubjectName, UserID, CreateTime)
-    VALUES (@DevelopDetailID, @Type, -@Amount, @SquareTypeID, @sPayBank, CASE WHEN @Type = 0 THEN '应付退款' ELSE '已付退款' END, @UserID, GETDATE())
+    INSERT INTO Wygl_Charge_DevelopReturnMoney (DevelopChargeDetailID, Type, Amount, SquareTypeID, PayBank, SubjectCode, SubjectName, UserID, CreateTime)
+    VALUES (@DevelopDetailID, @Type, -@Amount, @SquareTypeID, @sPayBank, CASE WHEN @Type = 0 THEN '30100302' ELSE '30100301' END,
+        CASE WHEN @Type = 0 THEN '应付退款' ELSE '已付退款' END, @UserID, GETDATE())
     IF @Type = 0
         UPDATE Wygl_Charge_DevelpChargeDetail SET ShouldCharge = ShouldCharge - @Amount, OperatorDate = GETDATE() WHERE ID = @DevelopDetailID
     ELSE
@@ -587,8 +597,8 @@ BEGIN
 END
 GO
 
--- 批量付款（BatchPaidMoney）：按明细顺序把 @PaidMoney 分摊到批次 @BatchName（原导入批次ID）未付足的应付上，
--- 记在已付批次 @ID 下。返回 100 成功；-1 金额无效；-2 超过未付金额
+-- 批量付款（BatchPaidMoney）：按明细顺序把 @PaidMoney 分摊到批次 @BatchName（原导入批次ID）未付足的应付行上，每笔记一条
+-- 已付行（ShouldDevelopID 为应付行）与一条付款记录（已付批次 @ID）。返回 100 成功；-1 金额无效；-2 超过未付金额
 CREATE PROCEDURE Wygl_System_TransDataForDevelopPaidCharge
     @ID bigint,
     @UserID int,
@@ -604,23 +614,29 @@ BEGIN
     SET @BatchID = CASE WHEN ISNUMERIC(@BatchName) = 1 THEN CAST(@BatchName AS bigint) ELSE 0 END
     IF COALESCE(@PaidMoney, 0) <= 0
         RETURN -1
-    IF @PaidMoney > (SELECT ISNULL(SUM(ShouldCharge - ChargePaid), 0) FROM Wygl_Charge_DevelpChargeDetail
-                     WHERE ChargeBatchID = @BatchID AND ISNULL(IsCanceled, 0) = 0 AND ISNULL(IsFrozen, 0) = 0)
+    SELECT s.ID, s.ShouldCharge - ISNULL((SELECT SUM(x.ChargePaid) FROM Wygl_Charge_DevelpChargeDetail x
+        WHERE (x.ID = s.ID OR x.ShouldDevelopID = s.ID) AND ISNULL(x.IsCanceled, 0) = 0), 0) AS Rest
+    INTO #Rest
+    FROM Wygl_Charge_DevelpChargeDetail s
+    WHERE s.ChargeBatchID = @BatchID AND ISNULL(s.ShouldDevelopID, 0) = 0 AND ISNULL(s.IsCanceled, 0) = 0 AND ISNULL(s.IsFrozen, 0) = 0
+    IF @PaidMoney > (SELECT ISNULL(SUM(Rest), 0) FROM #Rest WHERE Rest > 0)
         RETURN -2
     SET @Left = @PaidMoney
     BEGIN TRAN
     WHILE @Left > 0
     BEGIN
         SET @DetailID = NULL
-        SELECT TOP 1 @DetailID = ID, @Rest = ShouldCharge - ChargePaid FROM Wygl_Charge_DevelpChargeDetail
-        WHERE ChargeBatchID = @BatchID AND ISNULL(IsCanceled, 0) = 0 AND ISNULL(IsFrozen, 0) = 0 AND ShouldCharge > ChargePaid
-        ORDER BY ID
+        SELECT TOP 1 @DetailID = ID, @Rest = Rest FROM #Rest WHERE Rest > 0 ORDER BY ID
         IF @DetailID IS NULL
             BREAK
         SET @Pay = CASE WHEN @Rest < @Left THEN @Rest ELSE @Left END
-        UPDATE Wygl_Charge_DevelpChargeDetail SET ChargePaid = ChargePaid + @Pay, BatchID = @BatchID, OperatorDate = GETDATE() WHERE ID = @DetailID
+        INSERT INTO Wygl_Charge_DevelpChargeDetail (DevelopChargeID, BatchID, ChargeBatchID, PrecinctID, HouseID, CustomerID, PreSettingID,
+            DevelopType, ShouldCharge, ChargePaid, PreChargePaid, ShouldDevelopID, UserID, OperatorDate)
+        SELECT DevelopChargeID, @BatchID, @BatchID, PrecinctID, HouseID, CustomerID, PreSettingID, DevelopType, 0, @Pay, 0, ID, @UserID, GETDATE()
+        FROM Wygl_Charge_DevelpChargeDetail WHERE ID = @DetailID
         INSERT INTO Wygl_Charge_DevelopPayment (DevelopChargeDetailID, BatchID, Amount, PaidDate, SquareTypeID, PayBankNo, SubjectName, UserID, CreateTime)
-        VALUES (@DetailID, @ID, @Pay, CASE WHEN ISDATE(@PaidDate) = 1 THEN CAST(@PaidDate AS datetime) ELSE GETDATE() END, @SquareTypeID, @PayBankNo, '开发商付款', @UserID, GETDATE())
+        VALUES (SCOPE_IDENTITY(), @ID, @Pay, CASE WHEN ISDATE(@PaidDate) = 1 THEN CAST(@PaidDate AS datetime) ELSE GETDATE() END, @SquareTypeID, @PayBankNo, '开发商付款', @UserID, GETDATE())
+        UPDATE #Rest SET Rest = Rest - @Pay WHERE ID = @DetailID
         SET @Left = @Left - @Pay
     END
     COMMIT
@@ -629,7 +645,7 @@ END
 GO
 
 -- 中间表一行的检查或导入（DevelopImport：@IsCheck '检查' 只检查，'导入' 写入；@DataFlag 1000 应付，1001 已付；
--- @BatchName 为批次ID）。返回 1 成功，负数失败（错误记在 开发商赠送导入中间表_TaskDetail）
+-- @BatchName 为批次ID）。返回 1 成功，负数失败（错误记在 开发商赠送导入中间表_TaskDetail 与导入错误提示 Wygl_Charge_CalcError 类型 9999）
 CREATE PROCEDURE Wygl_System_TransDataForDevelopCharge
     @ID bigint,
     @UserID int,
@@ -670,6 +686,8 @@ BEGIN
     BEGIN
         INSERT INTO 开发商赠送导入中间表_TaskDetail (TaskID, ImportID, IsSuccess, ErrorMsg, OpDate)
         VALUES (@BatchName, @ID, 0, '行' + CAST(@DoIndex AS varchar(10)) + '：' + @Err, GETDATE())
+        INSERT INTO Wygl_Charge_CalcError (UserID, ChargeItemTypeID, Content, OpDate)
+        VALUES (@UserID, '9999', '行' + CAST(@DoIndex AS varchar(10)) + '：' + @Err, GETDATE())
         RETURN -1
     END
     IF @IsCheck <> '导入'
@@ -677,9 +695,12 @@ BEGIN
     BEGIN TRAN
     IF @DataFlag = '1001'
     BEGIN
-        UPDATE Wygl_Charge_DevelpChargeDetail SET ChargePaid = ChargePaid + @Paid, BatchID = @BatchID, OperatorDate = GETDATE() WHERE ID = @DevelopID
+        INSERT INTO Wygl_Charge_DevelpChargeDetail (DevelopChargeID, BatchID, ChargeBatchID, PrecinctID, HouseID, CustomerID, PreSettingID,
+            DevelopType, ShouldCharge, ChargePaid, PreChargePaid, ShouldDevelopID, UserID, OperatorDate)
+        SELECT DevelopChargeID, BatchID, ChargeBatchID, PrecinctID, HouseID, CustomerID, PreSettingID, DevelopType, 0, @Paid, 0, ID, @UserID, GETDATE()
+        FROM Wygl_Charge_DevelpChargeDetail WHERE ID = @DevelopID
         INSERT INTO Wygl_Charge_DevelopPayment (DevelopChargeDetailID, BatchID, Amount, PaidDate, SquareTypeID, PayBankNo, SubjectName, UserID, CreateTime)
-        VALUES (@DevelopID, @BatchID, @Paid, GETDATE(), @SquareTypeID, @PayBankNo, '开发商已付导入', @UserID, GETDATE())
+        VALUES (SCOPE_IDENTITY(), @BatchID, @Paid, GETDATE(), @SquareTypeID, @PayBankNo, '开发商已付导入', @UserID, GETDATE())
     END
     ELSE
     BEGIN

@@ -161,6 +161,7 @@ GO
 -- 银行流水（ChargeBankWaterBill2 认领）：IsClaim 0 未认领 1 已认领；ClaimGuid 认领批次；WaterType 1 收款流水
 CREATE TABLE Wygl_Charge_BankWaterBill (
     ID bigint IDENTITY(1,1) PRIMARY KEY,
+    BillNo varchar(50),
     AccountNo varchar(50),
     AccountBank nvarchar(200),
     Name nvarchar(200),
@@ -228,8 +229,9 @@ CREATE PROCEDURE Wygl_Charge_ChargeBankWaterBillList
 AS
 BEGIN
     SET NOCOUNT ON
-    SELECT a.ID, a.AccountNo, a.AccountBank, a.Name, a.PartyAccountNo, a.PartyName, a.TradeDate, a.DfAmount, a.Purpose, a.Remark,
-        a.IsClaim, a.ClaimGuid, a.Guid, u.UserName AS ClaimUserName, ROW_NUMBER() OVER (ORDER BY a.TradeDate DESC, a.ID DESC) AS RowID
+    SELECT a.ID, a.BillNo, a.AccountNo, a.AccountBank, a.Name, a.PartyAccountNo, a.PartyName, a.TradeDate, a.DfAmount, a.DfAmount AS Amount,
+        a.Purpose, a.Remark, a.IsClaim, CASE WHEN a.IsClaim = 1 THEN '已认领' ELSE '未认领' END AS ClaimStatus, a.ClaimGuid, a.Guid,
+        u.UserName AS ClaimUserName, ROW_NUMBER() OVER (ORDER BY a.TradeDate DESC, a.ID DESC) AS RowID
     INTO #Water
     FROM Wygl_Charge_BankWaterBill a
     LEFT JOIN System_Users u ON u.UserID = a.ClaimUserID
@@ -245,7 +247,8 @@ BEGIN
       AND (CAST(a.IsDelete AS varchar(10)) = CASE WHEN COALESCE(@IsDelete, '') = '' THEN '0' ELSE @IsDelete END)
       AND (COALESCE(@Remark, '') = '' OR a.Remark LIKE '%' + @Remark + '%' OR a.Purpose LIKE '%' + @Remark + '%')
       AND (COALESCE(@PayBankNo, '') = '' OR CHARINDEX(',' + a.AccountNo + ',', ',' + @PayBankNo + ',') > 0)
-    SELECT ID, AccountNo, AccountBank, Name, PartyAccountNo, PartyName, TradeDate, DfAmount, Purpose, Remark, IsClaim, ClaimGuid, Guid, ClaimUserName
+    SELECT ID, BillNo, AccountNo, AccountBank, Name, PartyAccountNo, PartyName, TradeDate, DfAmount, Amount, Purpose, Remark, IsClaim,
+        ClaimStatus, ClaimGuid, Guid, ClaimUserName
     FROM #Water WHERE RowID BETWEEN @PageSize * @CurPage + 1 AND @PageSize * (@CurPage + 1) ORDER BY RowID
     SELECT COUNT(1) AS TotalCount FROM #Water
 END
@@ -271,7 +274,7 @@ AS
 BEGIN
     SET NOCOUNT ON
     SELECT b.ID, b.BillNum, b.BillTitle, b.HouseList, b.ChargeItemName, b.CalcDate, b.BillFund, b.Amount, b.SquareTypeName, b.UsedDate,
-        u.UserName, b.ClaimGuid, b.ClaimStatus, c.CustomerName, ROW_NUMBER() OVER (ORDER BY b.ID DESC) AS RowID
+        u.UserName, b.ClaimGuid, b.ClaimStatus, b.IsBillClaim AS IsClaim, c.CustomerName, ROW_NUMBER() OVER (ORDER BY b.ID DESC) AS RowID
     INTO #Bills
     FROM Wygl_Charge_BankWaterClaimBill b
     LEFT JOIN Wygl_Tenement_CustomerInfo c ON c.ID = b.CustomerID
@@ -289,7 +292,7 @@ BEGIN
       AND (@EndAmount IS NULL OR @EndAmount = 0 OR b.Amount <= @EndAmount)
       AND (COALESCE(@BillType, 0) = 0 OR b.BillType = @BillType)
     SELECT ID, BillNum, BillTitle, HouseList, ChargeItemName, CalcDate, BillFund, Amount, SquareTypeName, UsedDate, UserName, ClaimGuid,
-        ClaimStatus, CustomerName
+        ClaimStatus, IsClaim, CustomerName
     FROM #Bills WHERE RowID BETWEEN @PageSize * @CurPage + 1 AND @PageSize * (@CurPage + 1) ORDER BY RowID
     SELECT COUNT(1) AS TotalCount FROM #Bills
 END
