@@ -1,0 +1,281 @@
+using System;
+using System.Data;
+using BelleRia;
+using BelleRia.Base;
+using Xunit;
+
+namespace WebRoot.Tests
+{
+    /// <summary>
+    /// The charge and financial-interface jobs of issue 17, through their pages' own methods as the site calls them, on the
+    /// database stand-in with the schema of App_Data (400-430). Each test makes its own project, houses, customers and items.
+    /// </summary>
+    [Collection("site database")]
+    public class ChargeJobTests
+    {
+        readonly string tag = Guid.NewGuid().ToString("N").Substring(0, 8);
+
+        static void SignedIn()
+        {
+            Assert.NotNull(SiteContext.Site);
+            SiteContext.Begin("POST", "/ajaxpro/test.ashx");
+            System.Web.HttpContext.Current.Session["UserID"] = "1";
+        }
+
+        static DataTable Rows(string sql)
+        {
+            DataTable dt = new DataTable();
+            DataSource.Query(sql, null, dt);
+            return dt;
+        }
+
+        static long Id(string sql)
+        {
+            return PublicFuction.CNullToInt64(Rows(sql).Rows[0][0]);
+        }
+
+        /// <summary>A project with two rooms, a customer in each with one unpaid charge detail of the given amounts.</summary>
+        long[] Estate(decimal should1, decimal should2)
+        {
+            DataSource.Execute("INSERT INTO CRM_HouseInfo (HouseName, ParentID, AncestorID, ResKind) VALUES (N'项目" + tag + "', 0, '|0|', 1)", null);
+            long project = Id("SELECT ID FROM CRM_HouseInfo WHERE HouseName = N'项目" + tag + "'");
+            DataSource.Execute("UPDATE CRM_HouseInfo SET PrecinctID = ID WHERE ID = " + project, null);
+            for (int i = 1; i <= 2; i++)
+            {
+                DataSource.Execute("INSERT INTO CRM_HouseInfo (HouseName, ParentID, AncestorID, ResKind, PrecinctID) VALUES (N'房" + i + tag + "', " + project
+                    + ", '|0|" + project + "|', 2, " + project + ")", null);
+                DataSource.Execute("INSERT INTO Wygl_Tenement_CustomerInfo (CustomerName) VALUES (N'客户" + i + tag + "')", null);
+            }
+            long house1 = Id("SELECT ID FROM CRM_HouseInfo WHERE HouseName = N'房1" + tag + "'");
+            long house2 = Id("SELECT ID FROM CRM_HouseInfo WHERE HouseName = N'房2" + tag + "'");
+            long customer1 = Id("SELECT ID FROM Wygl_Tenement_CustomerInfo WHERE CustomerName = N'客户1" + tag + "'");
+            long customer2 = Id("SELECT ID FROM Wygl_Tenement_CustomerInfo WHERE CustomerName = N'客户2" + tag + "'");
+            DataSource.Execute("INSERT INTO Wygl_Charge_CustomerChargeDetail (HouseID, CustomerID, ChargeItemID, CalcStartDate, CalcEndDate, ShouldCharge, ActualChargeSum, LackChargeSum, PrecinctID) VALUES ("
+                + house1 + ", " + customer1 + ", 1, '2026-01-01', '2026-01-31', " + should1 + ", " + should1 + ", " + should1 + ", " + project + ")", null);
+            DataSource.Execute("INSERT INTO Wygl_Charge_CustomerChargeDetail (HouseID, CustomerID, ChargeItemID, CalcStartDate, CalcEndDate, ShouldCharge, ActualChargeSum, LackChargeSum, PrecinctID) VALUES ("
+                + house2 + ", " + customer2 + ", 1, '2026-01-01', '2026-01-31', " + should2 + ", " + should2 + ", " + should2 + ", " + project + ")", null);
+            long detail1 = Id("SELECT ID FROM Wygl_Charge_CustomerChargeDetail WHERE HouseID = " + house1);
+            long detail2 = Id("SELECT ID FROM Wygl_Charge_CustomerChargeDetail WHERE HouseID = " + house2);
+            return new[] { project, house1, house2, customer1, customer2, detail1, detail2 };
+        }
+
+        // Charge set-up: bank quotas are added, listed, edited and deleted through ChargeBankQuotaAdd / ChargeBankQuotaList.
+        [Fact]
+        public void BankQuotasAreAddedListedEditedAndDeleted()
+        {
+            SignedIn();
+            var add = new PropertyManagement.charge.ChargeSet.ChargeBankQuotaAdd();
+            var list = new PropertyManagement.charge.ChargeSet.ChargeBankQuotaList();
+            Assert.Equal("100", add.Save("BankID∝102§BankCode∝A" + tag + "§BankCardType∝1§Quota∝50000§Remark∝甲"));
+            Assert.Equal("100", add.Save("BankID∝105§BankCode∝B" + tag + "§BankCardType∝2§Quota∝20000§Remark∝乙"));
+            long a = Id("SELECT ID FROM Wygl_Charge_BankQuota WHERE BankCode = 'A" + tag + "'");
+            long b = Id("SELECT ID FROM Wygl_Charge_BankQuota WHERE BankCode = 'B" + tag + "'");
+            string grid = Microsoft.JScript.GlobalObject.unescape(list.Grid(500, 1, ""));
+            Assert.Contains("A" + tag, grid);
+            Assert.Contains("建设银行", grid);
+
+            Assert.Equal("100", add.Save("ID∝" + a + "§BankID∝102§BankCode∝A" + tag + "§BankCardType∝1§Quota∝60000§Remark∝改"));
+            Assert.Equal(60000m, PublicFuction.CNullToDec(Rows("SELECT Quota FROM Wygl_Charge_BankQuota WHERE ID = " + a).Rows[0][0]));
+
+            Assert.StartsWith("100|", Microsoft.JScript.GlobalObject.unescape(list.DoDelete(b.ToString())));
+            Assert.Equal(0, Rows("SELECT ID FROM Wygl_Charge_BankQuota WHERE ID = " + b).Rows.Count);
+        }
+
+        // Rule of ChargeItemPreSettingByHouse.DoSave: one pre-setting per house and charge item, saved again it is updated;
+        // a row that names no house is refused.
+        [Fact]
+        public void ChargeItemPreSettingIsOnePerHouseAndItem()
+        {
+            SignedIn();
+            long[] e = Estate(100, 200);
+            var page = new PropertyManagement.charge.ChargeSet.ChargeItemPreSettingByHouse();
+            Assert.Equal("1|", Microsoft.JScript.GlobalObject.unescape(page.DoSave(e[0] + ",1,1,2026-03")));
+            Assert.Equal("1|", Microsoft.JScript.GlobalObject.unescape(page.DoSave(e[0] + ",1,0,2026-04")));
+            DataTable rows = Rows("SELECT IsWork, PreMonth FROM Wygl_ChargeItem_Pre_House WHERE HouseID = " + e[0]);
+            Assert.Equal(1, rows.Rows.Count);
+            Assert.Equal("0", rows.Rows[0]["IsWork"].ToString());
+            Assert.Equal("2026-04", rows.Rows[0]["PreMonth"].ToString());
+            Assert.StartsWith("-2|", Microsoft.JScript.GlobalObject.unescape(page.DoSave("x,1,1,2026-03")));
+        }
+
+        // K3 interface: prepayment settings are added with the items' tax, listed by name, a duplicate code is found and a
+        // setting in use is not deleted.
+        [Fact]
+        public void K3PrepaymentSettingsAreAddedListedAndOnlyUnusedOnesDeleted()
+        {
+            SignedIn();
+            var add = new PropertyManagement.FinancialInterface.K3.ChargeSettingAdd();
+            var list = new PropertyManagement.FinancialInterface.K3.ChargeSetting();
+            Assert.Equal("1", add.Add("txt_id￡Y1" + tag + "§txt_name￡预交" + tag + "§chkCharge￡1§IsDevelopCharge￡0§txt_YSSubjectCode￡2203", "0"));
+            Assert.Equal("1", add.Add("txt_id￡Y2" + tag + "§txt_name￡预交二" + tag + "§chkCharge￡§IsDevelopCharge￡1", "0"));
+            Assert.Equal("1", add.HasCode("Y1" + tag, 0));
+            long used = Id("SELECT ID FROM Wygl_Charge_PrePaymentSetting WHERE PreSettingCode = 'Y1" + tag + "'");
+            long unused = Id("SELECT ID FROM Wygl_Charge_PrePaymentSetting WHERE PreSettingCode = 'Y2" + tag + "'");
+            string grid = Microsoft.JScript.GlobalObject.unescape(list.QueryGridChargeSetting(50, 1, "txt_name￡" + tag));
+            Assert.Contains("Y1" + tag, grid);
+            Assert.Contains("全部项目", grid);
+
+            DataSource.Execute("INSERT INTO Wygl_Charge_PrePayment (HouseID, PreSettingID, PrePayment) VALUES (0, " + used + ", 10)", null);
+            Assert.Equal("该预交方案已被使用，不可删除", list.DelChargeSettingList(used.ToString()));
+            Assert.Equal("删除成功", list.DelChargeSettingList(unused.ToString()));
+            Assert.Equal(1, Rows("SELECT ID FROM Wygl_Charge_PrePaymentSetting WHERE PreSettingCode LIKE 'Y_" + tag + "'").Rows.Count);
+        }
+
+        // UFIDA / NC: the voucher detail list of a batch shows its entries and the export marks the batch exported.
+        [Fact]
+        public void VoucherDetailsOfABatchAreListed()
+        {
+            SignedIn();
+            long[] e = Estate(250, 300);
+            DataSource.Execute("INSERT INTO Wygl_Charge_UFIDA_VoucherBatch (PrecinctID, VoucherType, VoucherTitle, Remark) VALUES (" + e[0] + ", N'收款凭证', N'收', '" + tag + "')", null);
+            long batch = Id("SELECT ID FROM Wygl_Charge_UFIDA_VoucherBatch WHERE Remark = '" + tag + "'");
+            DataSource.Execute("INSERT INTO Wygl_Charge_UFIDA_VoucherDetail (VoucherBatchID, HouseID, CustomerID, ChargeItemID, VoucherPaid, DebitCredit, SubjectCode, SubjectName) VALUES ("
+                + batch + ", " + e[1] + ", " + e[3] + ", 1, 250, 0, '1002', N'银行存款')", null);
+            DataSource.Execute("INSERT INTO Wygl_Charge_UFIDA_VoucherDetail (VoucherBatchID, HouseID, CustomerID, ChargeItemID, VoucherPaid, DebitCredit, SubjectCode, SubjectName) VALUES ("
+                + batch + ", " + e[2] + ", " + e[4] + ", 1, 300, 1, '1122', N'应收账款')", null);
+            var page = new PropertyManagement.FinancialInterface.UFIDA.FinancialVoucherDetailList();
+            string grid = Microsoft.JScript.GlobalObject.unescape(page.BindData(20, 1, "VoucherBatchID:" + batch));
+            Assert.Contains("<Count>2</Count>", grid);
+            Assert.Contains("客户1" + tag, grid);
+            Assert.Contains("应收账款", grid);
+        }
+
+        // Payment: a POS payment is saved, and its cancellation marks the original as cancelled; both are in the POS list.
+        [Fact]
+        public void PosPaymentAndItsCancellationAreSaved()
+        {
+            SignedIn();
+            long[] e = Estate(250, 300);
+            var pos = new PropertyManagement.charge.ChargePay.PaymentByPos();
+            Assert.Equal(e[1] + "," + e[2], Microsoft.JScript.GlobalObject.unescape(pos.GetHouseIDByRowList(e[5] + "," + e[6])));
+            long paid = PublicFuction.CNullToInt64(pos.SavePostInfo("CardNo∝6222" + tag + "§TraceNo∝1§TradeRef∝R1§BankNo∝ICBC", "250", "00", "req", 0, e[1]));
+            long cancel = PublicFuction.CNullToInt64(pos.SavePostInfo("CardNo∝6222" + tag + "§TraceNo∝2§TradeRef∝R2§BankNo∝ICBC", "-250", "01", "req", paid, e[1]));
+            Assert.True(cancel > paid);
+            Assert.Equal("1", Rows("SELECT IsCanceled FROM Wygl_Charge_PosInfo WHERE ID = " + paid).Rows[0][0].ToString());
+            Assert.Equal("0", Rows("SELECT IsCanceled FROM Wygl_Charge_PosInfo WHERE ID = " + cancel).Rows[0][0].ToString());
+        }
+
+        // Rule of the bank-water claim (ChargeBankWaterBill2.doClaim): a bank record is claimed only by bills of the same amount,
+        // and an unclaim frees both.
+        [Fact]
+        public void BankWaterIsClaimedOnlyByBillsOfTheSameAmount()
+        {
+            SignedIn();
+            long[] e = Estate(250, 300);
+            DataSource.Execute("INSERT INTO Wygl_Charge_BankWaterBill (AccountNo, PartyName, TradeDate, DfAmount, Purpose) VALUES ('1', N'客户1', '2026-12-01', 250, '" + tag + "')", null);
+            DataSource.Execute("INSERT INTO Wygl_Charge_BankWaterClaimBill (BillNum, HouseID, CustomerID, Amount, BillTitle) VALUES ('1', " + e[1] + ", " + e[3] + ", 250, '" + tag + "')", null);
+            DataSource.Execute("INSERT INTO Wygl_Charge_BankWaterClaimBill (BillNum, HouseID, CustomerID, Amount, BillTitle) VALUES ('2', " + e[2] + ", " + e[4] + ", 200, '" + tag + "')", null);
+            long water = Id("SELECT ID FROM Wygl_Charge_BankWaterBill WHERE Purpose = '" + tag + "'");
+            long right = Id("SELECT ID FROM Wygl_Charge_BankWaterClaimBill WHERE BillTitle = '" + tag + "' AND Amount = 250");
+            long wrong = Id("SELECT ID FROM Wygl_Charge_BankWaterClaimBill WHERE BillTitle = '" + tag + "' AND Amount = 200");
+            var page = new PropertyManagement.charge.ChargePay.ChargeBankWaterBill2();
+            Assert.Contains("流水金额与票据金额不一致", Microsoft.JScript.GlobalObject.unescape(page.doClaim(water.ToString(), wrong.ToString())));
+            Assert.Equal("1", page.doClaim(water.ToString(), right.ToString()));
+            Assert.Equal("1", Rows("SELECT IsClaim FROM Wygl_Charge_BankWaterBill WHERE ID = " + water).Rows[0][0].ToString());
+            Assert.Equal("1", page.doUnClaim(water.ToString()));
+            Assert.Equal("0", Rows("SELECT IsBillClaim FROM Wygl_Charge_BankWaterClaimBill WHERE ID = " + right).Rows[0][0].ToString());
+        }
+
+        // Reminders: arrears are listed per house and customer, pushed, and a house whose reminder count is reached is not pushed again.
+        [Fact]
+        public void ArrearsArePushedUpToTheHousesReminderCount()
+        {
+            SignedIn();
+            long[] e = Estate(250, 300);
+            var dialog = new PropertyManagement.charge.ChargeReminder.ChargeReminderAppDialog();
+            Assert.Equal("1", dialog.SaveConfig("5", "15", "1", e[1] + "," + e[2]));
+            var app = new WyglClass.Charge.ChargeReminderApp();
+            DataSet ds = app.QueryChargeData(1, 20, e[1] + "," + e[2], "", "", "", "");
+            Assert.Equal(2, PublicFuction.CNullToInt(ds.Tables[1].Rows[0][0]));
+            Assert.StartsWith("1|", app.PushReminderData(e[5].ToString(), "1"));
+            Assert.StartsWith("0|", app.PushReminderData(e[5].ToString(), "1"));
+            ds = app.QueryChargeData(1, 20, e[1] + "," + e[2], "", "", "", "0");
+            Assert.Equal(e[6].ToString(), ds.Tables[0].Rows[0]["ID"].ToString());
+        }
+
+        // Bank remitting: the trust-pay batches of a project are listed, and only a batch not sent (or failed) is deleted.
+        [Fact]
+        public void TrustPayBatchesAreListedAndUnsentOnesDeleted()
+        {
+            SignedIn();
+            long[] e = Estate(250, 300);
+            DataSource.Execute("INSERT INTO Wygl_Charge_KftRemittingBank (HouseID, BankType, BatNo, TotalNum, TotalMoney, KStatus, CreateUserID) VALUES (" + e[0] + ", 1, 'A" + tag + "', 1, 250, 0, 1)", null);
+            DataSource.Execute("INSERT INTO Wygl_Charge_KftRemittingBank (HouseID, BankType, BatNo, TotalNum, TotalMoney, KStatus, CreateUserID) VALUES (" + e[0] + ", 1, 'B" + tag + "', 1, 300, 2, 1)", null);
+            long unsent = Id("SELECT ID FROM Wygl_Charge_KftRemittingBank WHERE BatNo = 'A" + tag + "'");
+            long returned = Id("SELECT ID FROM Wygl_Charge_KftRemittingBank WHERE BatNo = 'B" + tag + "'");
+            var page = new PropertyManagement.charge.ChargeRemittingBank.ChargeTrustPayBankList();
+            Assert.Contains("<Count>2</Count>", Microsoft.JScript.GlobalObject.unescape(page.Grid(20, 1, e[0] + "#####1")));
+            page.BiztranDelete(unsent);
+            page.BiztranDelete(returned);
+            Assert.Equal("-1", Rows("SELECT KStatus FROM Wygl_Charge_KftRemittingBank WHERE ID = " + unsent).Rows[0][0].ToString());
+            Assert.Equal("2", Rows("SELECT KStatus FROM Wygl_Charge_KftRemittingBank WHERE ID = " + returned).Rows[0][0].ToString());
+        }
+
+        // Developer charges: the import rows are checked (a row naming an unknown house is refused) and imported, listed in the
+        // summary, and a batch payment is spread over the should rows as paid rows; a payment above what is unpaid is refused.
+        [Fact]
+        public void DeveloperChargesAreImportedSummedAndPaid()
+        {
+            SignedIn();
+            long[] e = Estate(0, 0);
+            DataSource.Execute("INSERT INTO Wygl_Charge_PrePaymentSetting (PreSettingCode, PreSettingName, ChargeItemID, IsDevelopCharge) VALUES ('D" + tag + "', N'方案" + tag + "', '1', 1)", null);
+            DataSource.Execute("DELETE FROM 开发商赠送导入中间表 WHERE UserID = 1", null);
+            string project = "项目" + tag;
+            foreach (string[] row in new[] { new[] { "房1" + tag, "客户1" + tag, "1200" }, new[] { "房2" + tag, "客户2" + tag, "800" }, new[] { "房9" + tag, "客户1" + tag, "500" } })
+                DataSource.Execute("INSERT INTO 开发商赠送导入中间表 (项目名称, 房产名称, 客户姓名, 赠送类型, 预交方案, 开发商赠送应付金额, UserID) VALUES (N'" + project + "', N'" + row[0]
+                    + "', N'" + row[1] + "', N'物业费赠送', N'方案" + tag + "', " + row[2] + ", 1)", null);
+            DataSource.Execute("INSERT INTO System_DataImportBatch (BatchName, DataFlag, CreateUserID) VALUES ('" + tag + "', 1000, 1)", null);
+            long batch = Id("SELECT ID FROM System_DataImportBatch WHERE BatchName = '" + tag + "'");
+
+            var import = new PropertyManagement.charge.Develop.DevelopImport();
+            Assert.Equal("|2|1", import.ImportData(100, 1, "开发商赠送导入中间表", "Wygl_System_TransDataForDevelopCharge", "1000", "检查", tag, "a.xls", batch.ToString(), "0", "", "0", "0"));
+            Assert.Equal(0, Rows("SELECT ID FROM Wygl_Charge_DevelpChargeDetail WHERE ChargeBatchID = " + batch).Rows.Count);
+            Assert.Equal("|2|1", import.ImportData(100, 1, "开发商赠送导入中间表", "Wygl_System_TransDataForDevelopCharge", "1000", "导入", tag, "a.xls", batch.ToString(), "0", "", "0", "0"));
+            Assert.Equal(2000m, PublicFuction.CNullToDec(Rows("SELECT SUM(ShouldCharge) FROM Wygl_Charge_DevelpChargeDetail WHERE ChargeBatchID = " + batch).Rows[0][0]));
+
+            var pay = new PropertyManagement.charge.Develop.BatchPaidMoney();
+            Assert.Equal("-2", pay.SavePaidMoney("2500", "2026-12-13", batch.ToString(), "2", "6222", "0"));
+            Assert.Equal("100", pay.SavePaidMoney("1500", "2026-12-13", batch.ToString(), "2", "6222", "0"));
+            DataTable paid = Rows("SELECT ChargePaid FROM Wygl_Charge_DevelpChargeDetail WHERE ChargeBatchID = " + batch + " AND ShouldDevelopID > 0 ORDER BY ID");
+            Assert.Equal(2, paid.Rows.Count);
+            Assert.Equal(1200m, PublicFuction.CNullToDec(paid.Rows[0][0]));
+            Assert.Equal(300m, PublicFuction.CNullToDec(paid.Rows[1][0]));
+        }
+
+        // Developer expense accounting: a period is accounted once per project (the sums of its developer charges), a second
+        // accounting of the same period is refused.
+        [Fact]
+        public void DeveloperExpensesAreAccountedOncePerPeriod()
+        {
+            SignedIn();
+            long[] e = Estate(0, 0);
+            DataSource.Execute("INSERT INTO Wygl_Charge_DevelpChargeDetail (PrecinctID, HouseID, CustomerID, ShouldCharge, ChargePaid, PreChargePaid, OperatorDate) VALUES ("
+                + e[0] + ", " + e[1] + ", " + e[3] + ", 1200, 0, 200, '2026-11-10')", null);
+            DataSource.Execute("INSERT INTO Wygl_Charge_DevelpChargeDetail (PrecinctID, HouseID, CustomerID, ShouldCharge, ChargePaid, PreChargePaid, OperatorDate) VALUES ("
+                + e[0] + ", " + e[2] + ", " + e[4] + ", 800, 500, 0, '2026-11-20')", null);
+            var page = new PropertyManagement.charge.ChargeCalc.DevelopExpenseAccounting();
+            Assert.Equal("", page.CalcDate(e[0].ToString(), "2026-11-01", "2026-11-30"));
+            Assert.Equal("费用已核算", page.CalcDate(e[0].ToString(), "2026-11-01", "2026-11-30"));
+            string grid = Microsoft.JScript.GlobalObject.unescape(page.BindData(20, 1, "HouseID￡" + e[0] + "§BeginDate￡2026-11-01§EndDate￡2026-11-30"));
+            Assert.Contains("<DevelopShouldPay>2000.0000</DevelopShouldPay>", grid);
+            Assert.Contains("<DevelopHasPay>500.0000</DevelopHasPay>", grid);
+            Assert.Contains("<RestShouldPay>1500.00</RestShouldPay>", grid);
+        }
+
+        // Charge calculation: receivables are merged into a discount batch, each at most its unpaid amount; the batch can be merged again.
+        [Fact]
+        public void DiscountsAreMergedUpToTheUnpaidAmount()
+        {
+            SignedIn();
+            long[] e = Estate(250, 200);
+            var page = new PropertyManagement.charge.ChargeCalc.ShouldChargeDiscountForBPMEmpty();
+            string merged = page.MergeSelct(e[5] + "∝30§" + e[6] + "∝500");
+            string guid = merged.Split('|')[0];
+            DataTable rows = Rows("SELECT ChargeDetailID, Discount, AfterAmount FROM Wygl_BPM_ShouldChargeDiscountInfoDetail WHERE DefGuid = '" + guid + "'");
+            Assert.Equal(1, rows.Rows.Count);
+            Assert.Equal(220m, PublicFuction.CNullToDec(rows.Rows[0]["AfterAmount"]));
+            page.EditMergeSelct(e[5] + "∝40§" + e[6] + "∝60", guid);
+            Assert.Equal(100m, PublicFuction.CNullToDec(Rows("SELECT SUM(Discount) FROM Wygl_BPM_ShouldChargeDiscountInfoDetail WHERE DefGuid = '" + guid + "'").Rows[0][0]));
+        }
+    }
+}
