@@ -190,3 +190,6 @@ GRANT ALL ON tsql_module TO PUBLIC;
 CREATE OR REPLACE FUNCTION len(bigint) RETURNS integer LANGUAGE sql IMMUTABLE STRICT AS $$ SELECT length($1::text) $$;
 CREATE OR REPLACE FUNCTION len(integer) RETURNS integer LANGUAGE sql IMMUTABLE STRICT AS $$ SELECT length($1::text) $$;
 CREATE OR REPLACE FUNCTION len(numeric) RETURNS integer LANGUAGE sql IMMUTABLE STRICT AS $$ SELECT length($1::text) $$;
+-- ISNULL of a datetime with '': SQL Server converts '' to 1900-01-01 (ChargeStandardCustomerLog: ISNULL(ContractGetHouseDate,''))
+CREATE OR REPLACE FUNCTION tsql_isnull(timestamp, text) RETURNS timestamp LANGUAGE sql IMMUTABLE AS $$
+  SELECT coalesce($1, CASE WHEN trim($2) = '' THEN timestamp '1900-01-01' ELSE $2::timestamp END) $$;
