@@ -3,7 +3,8 @@
 -- table here, its definition is copied exactly and only the columns the charge pages need are added at its end.
 
 -- 房产树（项目 / 楼栋 / 房间 / 车位）：ParentID 上级，AncestorID '|祖先ID|...|'，ResKind 房产类型（1 住宅，9 车位）
--- (as issue 18 writes it; added: FirstNotice / SecordNotice / NoticeCount, the arrears-reminder dates and count of ChargeReminderAppDialog)
+-- (as issue 18 writes it; added: FirstNotice / SecordNotice / NoticeCount, the arrears-reminder dates and count of ChargeReminderAppDialog,
+-- and PreSaleNo, the pre-sale licence number the bank remitting file heads with)
 CREATE TABLE CRM_HouseInfo (
     ID bigint IDENTITY(1,1) PRIMARY KEY,
     HouseName nvarchar(200),
@@ -29,7 +30,8 @@ CREATE TABLE CRM_HouseInfo (
     IsVirtual int DEFAULT 0,
     FirstNotice varchar(20),
     SecordNotice varchar(20),
-    NoticeCount int DEFAULT 0
+    NoticeCount int DEFAULT 0,
+    PreSaleNo varchar(100)
 )
 GO
 
@@ -67,7 +69,7 @@ CREATE TABLE Wygl_Tenement_CustomerInfo (
 )
 GO
 
--- 个人客户资料 (as issue 18 writes it)
+-- 个人客户资料 (as issue 18 writes it; added: the bank-collection account of the customer that the bank remitting files read)
 CREATE TABLE Wygl_Tenement_IndividualInfo (
     ID bigint IDENTITY(1,1) PRIMARY KEY,
     CustomerID bigint,
@@ -79,7 +81,15 @@ CREATE TABLE Wygl_Tenement_IndividualInfo (
     HomePhone varchar(200),
     WorkUnit nvarchar(200),
     LivingCity nvarchar(100),
-    Address nvarchar(500)
+    Address nvarchar(500),
+    BankCardName nvarchar(100),
+    BankCode varchar(50),
+    BankAddress nvarchar(200),
+    AgreementNo varchar(100),
+    BankAccountKind varchar(50),
+    WithholdingUnitID bigint DEFAULT 0,
+    CardTypeID bigint DEFAULT 0,
+    CollectionNo varchar(100)
 )
 GO
 
