@@ -104,16 +104,20 @@ namespace WebRoot.Tests
         public void K3PrepaymentSettingsAreAddedListedAndOnlyUnusedOnesDeleted()
         {
             SignedIn();
+            DataSource.Execute("INSERT INTO Wygl_Charge_ChargeItem (ChargeItemName, TaxRate, GoodsTaxNo) VALUES (N'物业费" + tag + "', 0.06, '304080101')", null);
+            long item = Id("SELECT ID FROM Wygl_Charge_ChargeItem WHERE ChargeItemName = N'物业费" + tag + "'");
             var add = new PropertyManagement.FinancialInterface.K3.ChargeSettingAdd();
             var list = new PropertyManagement.FinancialInterface.K3.ChargeSetting();
-            Assert.Equal("1", add.Add("txt_id￡Y1" + tag + "§txt_name￡预交" + tag + "§chkCharge￡1§IsDevelopCharge￡0§txt_YSSubjectCode￡2203", "0"));
+            Assert.Equal("1", add.Add("txt_id￡Y1" + tag + "§txt_name￡预交" + tag + "§chkCharge￡" + item + "§IsDevelopCharge￡0§txt_YSSubjectCode￡2203", "0"));
             Assert.Equal("1", add.Add("txt_id￡Y2" + tag + "§txt_name￡预交二" + tag + "§chkCharge￡§IsDevelopCharge￡1", "0"));
             Assert.Equal("1", add.HasCode("Y1" + tag, 0));
             long used = Id("SELECT ID FROM Wygl_Charge_PrePaymentSetting WHERE PreSettingCode = 'Y1" + tag + "'");
             long unused = Id("SELECT ID FROM Wygl_Charge_PrePaymentSetting WHERE PreSettingCode = 'Y2" + tag + "'");
             string grid = Microsoft.JScript.GlobalObject.unescape(list.QueryGridChargeSetting(50, 1, "txt_name￡" + tag));
             Assert.Contains("Y1" + tag, grid);
+            Assert.Contains("物业费" + tag, grid);
             Assert.Contains("全部项目", grid);
+            Assert.Equal("0.0600", Rows("SELECT TaxRate FROM Wygl_Charge_PrePaymentSetting WHERE PreSettingCode = 'Y1" + tag + "'").Rows[0][0].ToString());
 
             DataSource.Execute("INSERT INTO Wygl_Charge_PrePayment (HouseID, PreSettingID, PrePayment) VALUES (0, " + used + ", 10)", null);
             Assert.Equal("该预交方案已被使用，不可删除", list.DelChargeSettingList(used.ToString()));
