@@ -119,7 +119,7 @@ namespace WebRoot.Tests
             Assert.Contains("全部项目", grid);
             Assert.Equal("0.0600", Rows("SELECT TaxRate FROM Wygl_Charge_PrePaymentSetting WHERE PreSettingCode = 'Y1" + tag + "'").Rows[0][0].ToString());
 
-            DataSource.Execute("INSERT INTO Wygl_Charge_PrePayment (HouseID, PreSettingID, PrePayment) VALUES (0, " + used + ", 10)", null);
+            DataSource.Execute("INSERT INTO Wygl_Charge_PrePayment (HouseID, PreSettingID, Amount) VALUES (0, " + used + ", 10)", null);
             Assert.Equal("该预交方案已被使用，不可删除", list.DelChargeSettingList(used.ToString()));
             Assert.Equal("删除成功", list.DelChargeSettingList(unused.ToString()));
             Assert.Equal(1, Rows("SELECT ID FROM Wygl_Charge_PrePaymentSetting WHERE PreSettingCode LIKE 'Y_" + tag + "'").Rows.Count);

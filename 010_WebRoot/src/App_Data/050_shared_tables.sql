@@ -35,11 +35,15 @@ CREATE TABLE CRM_HouseInfo (
 )
 GO
 
--- 房间（楼盘房间的所属项目）
+-- 房间资料（所属项目）(as issue 18 writes it in 500_reports; added: RoomStatus 房间状态, ChargeArea 计费面积, read by
+-- ShouldChargeRoomDiscountForBPM; here because the charge and report pages both read it)
 CREATE TABLE CRM_RoomInfo (
     ID bigint IDENTITY(1,1) PRIMARY KEY,
     HouseID bigint,
-    PrecinctID bigint
+    PrecinctID bigint,
+    RoomCode varchar(100),
+    RoomStatus int DEFAULT 0,
+    ChargeArea money DEFAULT 0
 )
 GO
 
@@ -324,5 +328,42 @@ CREATE TABLE System_RoleSpecialValue (
     RoleID bigint,
     TypeID varchar(50),
     TypeValue varchar(200)
+)
+GO
+
+-- 预交方案 (as issue 18 writes it in 500_reports, here because the K3 and developer-charge pages read it too; added the K3 columns.
+-- ChargeItemID holds the setting's charge item IDs as a comma list (ChargeSettingAdd writes '1,2'), so it is varchar here)
+CREATE TABLE Wygl_Charge_PrePaymentSetting (
+    ID bigint IDENTITY(1,1) PRIMARY KEY,
+    PreSettingName nvarchar(200),
+    ChargeItemID varchar(2000),
+    IsUse int DEFAULT 1,
+    CreateDate datetime DEFAULT getdate(),
+    PreSettingCode varchar(50),
+    TaxRate decimal(18,4) DEFAULT 0,
+    GoodsTaxNo varchar(50),
+    IsDevelopCharge int DEFAULT 0,
+    DevelopDebitCode varchar(50),
+    YSSubjectCode varchar(50),
+    YSSubjectName nvarchar(200),
+    DevelopDebitName nvarchar(200),
+    YSSZSubjectCode varchar(50),
+    YSSZSubjectName nvarchar(200)
+)
+GO
+
+-- 预收款 (as issue 18 writes it in 500_reports)
+CREATE TABLE Wygl_Charge_PrePayment (
+    ID bigint IDENTITY(1,1) PRIMARY KEY,
+    HouseID bigint,
+    CustomerID bigint,
+    ChargeItemID bigint,
+    PreSettingID bigint,
+    Amount money DEFAULT 0,
+    GiveType varchar(20),
+    IsDevelop int DEFAULT 0,
+    OperatorDate datetime DEFAULT getdate(),
+    OperatorUserID bigint,
+    Remark nvarchar(500)
 )
 GO

@@ -135,36 +135,6 @@ BEGIN
 END
 GO
 
--- K3 预交方案（FinancialInterface/K3 ChargeSetting / ChargeSettingAdd）：ChargeItemID 为收费项目ID列表（逗号分隔，空为全部项目）
-CREATE TABLE Wygl_Charge_PrePaymentSetting (
-    ID int IDENTITY(1,1) PRIMARY KEY,
-    PreSettingCode varchar(50),
-    PreSettingName nvarchar(200),
-    ChargeItemID varchar(2000),
-    TaxRate decimal(18,4) DEFAULT 0,
-    GoodsTaxNo varchar(50),
-    IsDevelopCharge int DEFAULT 0,
-    DevelopDebitCode varchar(50),
-    YSSubjectCode varchar(50),
-    YSSubjectName nvarchar(200),
-    DevelopDebitName nvarchar(200),
-    YSSZSubjectCode varchar(50),
-    YSSZSubjectName nvarchar(200)
-)
-GO
-
--- 预收款（按预交方案）
-CREATE TABLE Wygl_Charge_PrePayment (
-    ID bigint IDENTITY(1,1) PRIMARY KEY,
-    HouseID bigint,
-    CustomerID bigint,
-    ChargeItemID bigint,
-    PreSettingID int DEFAULT 0,
-    PrePayment money DEFAULT 0,
-    CreateDate datetime DEFAULT getdate()
-)
-GO
-
 -- 月度账单规则（MonthlyChargeRule，一房间一行；其余列为页面提交的规则项）：IsNatural 1 按自然月出账单
 CREATE TABLE Wygl_Charge_MonthlyChargeRule (
     ID bigint IDENTITY(1,1) PRIMARY KEY,
