@@ -81,6 +81,33 @@ namespace WebRoot.Tests
             Assert.Equal(0, Rows("SELECT ID FROM Wygl_Charge_BankQuota WHERE ID = " + b).Rows.Count);
         }
 
+        // Charge set-up: parking discount programmes are added with their policies, one per parking space, charge and period;
+        // a second one over the same period, one on a room that is no parking space and a policy that says nothing are refused.
+        [Fact]
+        public void ParkingDiscountProgramsAreAddedOncePerPeriod()
+        {
+            SignedIn();
+            long[] e = Estate(0, 0);
+            DataSource.Execute("INSERT INTO CRM_HouseInfo (HouseName, ParentID, AncestorID, ResKind, PrecinctID) VALUES (N'车位" + tag + "', " + e[0] + ", '|0|" + e[0] + "|', 9, " + e[0] + ")", null);
+            long parking = Id("SELECT ID FROM CRM_HouseInfo WHERE HouseName = N'车位" + tag + "'");
+            DataSource.Execute("INSERT INTO Wygl_Charge_ChargeItem (ChargeItemName) VALUES (N'车位费" + tag + "')", null);
+            long item = Id("SELECT ID FROM Wygl_Charge_ChargeItem WHERE ChargeItemName = N'车位费" + tag + "'");
+            DataSource.Execute("INSERT INTO Wygl_Charge_ChargeStandard (ChargeName, HouseID, ChargeItemID, Price, IsExecuting) VALUES (N'车位标准" + tag + "', " + e[0] + ", " + item + ", 300, 1)", null);
+            long standard = Id("SELECT ID FROM Wygl_Charge_ChargeStandard WHERE ChargeName = N'车位标准" + tag + "'");
+            var add = new PropertyManagement.charge.ChargeSet.ChargeDiscountProgramAdd();
+            Assert.Equal("0", add.Add(parking.ToString(), "年缴" + tag, "10", "1", "2026-01-01", "2026-06-30", standard.ToString(), "12_0.9|24_3", 0, "业主", "年缴"));
+            Assert.Equal("0", add.Add(parking.ToString(), "下半年" + tag, "10", "1", "2026-07-01", "2026-12-31", standard.ToString(), "6_0.95", 0, "业主", ""));
+            Assert.Equal("已存在此时间段的优惠方案", add.Add(parking.ToString(), "重复", "1", "1", "2026-03-01", "2026-03-31", standard.ToString(), "12_0.9", 0, "", ""));
+            Assert.Equal("只有车位允许添加活动", add.Add(e[1].ToString(), "房间", "1", "1", "2027-01-01", "2027-01-31", standard.ToString(), "12_0.9", 0, "", ""));
+            Assert.Equal("请输入正确的优惠政策", add.Add(parking.ToString(), "无", "1", "1", "2027-01-01", "2027-01-31", standard.ToString(), "x_y", 0, "", ""));
+            DataTable programs = Rows("SELECT ID FROM ChargeDiscountProgram WHERE HouseID = " + parking + " ORDER BY ID");
+            Assert.Equal(2, programs.Rows.Count);
+            Assert.Equal("一次性缴纳24个月车位费" + tag + ",赠送3个月车位费" + tag, Rows("SELECT ActivityRemark FROM ActivityTypes WHERE DiscountProgramID = "
+                + programs.Rows[0][0] + " AND ActivityType = '24|3'").Rows[0][0].ToString());
+            Assert.Equal("删除成功", new PropertyManagement.charge.ChargeSet.ChargeDiscountProgram().DeleteByIds(programs.Rows[1][0].ToString()));
+            Assert.Equal(1, Rows("SELECT ID FROM ChargeDiscountProgram WHERE HouseID = " + parking).Rows.Count);
+        }
+
         // Rule of ChargeItemPreSettingByHouse.DoSave: one pre-setting per house and charge item, saved again it is updated;
         // a row that names no house is refused.
         [Fact]

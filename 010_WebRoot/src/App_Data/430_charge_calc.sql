@@ -432,3 +432,14 @@ BEGIN
     WHERE ID = @VouchBatchID
 END
 GO
+
+-- 房间状态名（ShouldChargeRoomDiscountForBPM 的列表）：房间状态参数 90100635 的名称
+CREATE FUNCTION Get_RoomStatusName(@RoomStatus int)
+RETURNS nvarchar(100)
+AS
+BEGIN
+    DECLARE @Name nvarchar(100)
+    SELECT TOP 1 @Name = ParamValueName FROM System_ParamValue WHERE ParamTypeID = 90100635 AND ParamValue = CAST(@RoomStatus AS nvarchar(50))
+    RETURN ISNULL(@Name, '')
+END
+GO
