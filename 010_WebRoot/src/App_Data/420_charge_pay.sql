@@ -544,9 +544,8 @@ CREATE TABLE Wygl_Charge_ChargeRemittingBankDetail (
 )
 GO
 
--- 托收单视图：托收单加房产、客户、收费项目名称与托收状态名（IsPaidName 未托收 / 已托收）。查询写在括号里：
--- 替身把 CREATE VIEW ... AS 后面不在括号里的 SELECT 当作另一条语句
-CREATE VIEW Wygl_Charge_ChargeRemittingBank_View AS (
+-- 托收单视图：托收单加房产、客户、收费项目名称与托收状态名（IsPaidName 未托收 / 已托收）
+CREATE VIEW Wygl_Charge_ChargeRemittingBank_View AS
 SELECT a.ID, a.HouseID, h.HouseName, a.CustomerID, c.CustomerName, a.ChargeItemID, i.ChargeItemName, a.BankID, a.BankCardID,
     a.ShouldPaidBalance, a.PaidBalance, a.RemittingBankDate, a.CalcStartDate, a.CalcEndDate, a.IsPaid,
     CASE WHEN a.IsPaid = 1 THEN '已托收' ELSE '未托收' END AS IsPaidName, a.IsManualPaid, a.RemittingRemark, a.CreateUserID,
@@ -555,5 +554,4 @@ FROM Wygl_Charge_ChargeRemittingBank a
 LEFT JOIN CRM_HouseInfo h ON h.ID = a.HouseID
 LEFT JOIN Wygl_Tenement_CustomerInfo c ON c.ID = a.CustomerID
 LEFT JOIN Wygl_Charge_ChargeItem i ON i.ID = a.ChargeItemID
-)
 GO
