@@ -186,6 +186,12 @@ END $$;
 -- tsql_module holds the T-SQL stored procedures' text, as CREATE PROCEDURE gave it (src/Modules.cs runs them)
 GRANT ALL ON tsql_module TO PUBLIC;
 
--- issue 18
--- LEN of a number (SystemFile.getFileId: LEN(FileID) on a bigint column), as T-SQL converts it to its text first
+-- issue 17
+-- LEN of a number: SQL Server converts the number to its text first (System_File.FileID is bigint; SystemFile.getFileId
+-- takes LEN(FileID))
 CREATE OR REPLACE FUNCTION len(bigint) RETURNS integer LANGUAGE sql IMMUTABLE STRICT AS $$ SELECT length($1::text) $$;
+CREATE OR REPLACE FUNCTION len(integer) RETURNS integer LANGUAGE sql IMMUTABLE STRICT AS $$ SELECT length($1::text) $$;
+CREATE OR REPLACE FUNCTION len(numeric) RETURNS integer LANGUAGE sql IMMUTABLE STRICT AS $$ SELECT length($1::text) $$;
+-- ISNULL of a datetime with '': SQL Server converts '' to 1900-01-01 (ChargeStandardCustomerLog: ISNULL(ContractGetHouseDate,''))
+CREATE OR REPLACE FUNCTION tsql_isnull(timestamp, text) RETURNS timestamp LANGUAGE sql IMMUTABLE AS $$
+  SELECT coalesce($1, CASE WHEN trim($2) = '' THEN timestamp '1900-01-01' ELSE $2::timestamp END) $$;
