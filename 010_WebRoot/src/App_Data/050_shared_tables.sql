@@ -6,6 +6,13 @@
 -- Tables that several modules share, written once.
 -- issue 22
 -- the workflow engine's task tables (BPMInst*): tasks, their steps, the routing between steps, drafts
+
+-- Tables that several modules share, written once.
+-- issue 22
+-- the workflow engine's task tables (BPMInst*): tasks, their steps, the routing between steps, drafts
+-- Tables that several modules share, written once.
+-- issue 22
+-- the workflow engine's task tables (BPMInst*): tasks, their steps, the routing between steps, drafts
 CREATE TABLE BPMInstTasks (
     TaskID int IDENTITY(1,1) PRIMARY KEY,
     ProcessName nvarchar(200),
@@ -491,7 +498,6 @@ GO
 
 -- issue 18
 -- Shared tables the tenement pages and property reports read that the sections above do not hold.
-
 -- 入住 / 退房（IsMoveOut 1 已退房）
 CREATE TABLE Wygl_Tenement_ResidentMaster (
     ID bigint IDENTITY(1,1) PRIMARY KEY,
