@@ -77,6 +77,16 @@ namespace HumanResourceLib.Recruitting
         }
 
         /// <summary>
+        /// 按条件（以 and 开头，别名 a）查询活动列表，带开始日期 fStartData 与状态 Status（正常 / 过期：LimitDay 0 不限，-999 关闭，n 天）
+        /// </summary>
+        public override ReturnCode find(string Condition)
+        {
+            ReturnCode rc = new ReturnCode();
+            rc.Code = submit("SELECT a.*, a.StartDate AS fStartData, CASE WHEN a.LimitDay=0 OR (a.LimitDay>0 AND DATEADD(day,a.LimitDay,a.StartDate)>=GETDATE()) THEN '正常' ELSE '过期' END AS Status FROM " + TableName + " a WHERE 1=1 " + (Condition ?? ""));
+            return rc;
+        }
+
+        /// <summary>
         /// 新的排序编码：已有最大编码加一
         /// </summary>
         public string getMaxShedule()
