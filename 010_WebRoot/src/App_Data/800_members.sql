@@ -19,8 +19,8 @@ CREATE TABLE Register_Certificate (
     MobilePhone nvarchar(50),
     TrainName nvarchar(200),
     CertificateLevel nvarchar(50),
-    CertificateValidBeginDate nvarchar(20),
-    CertificateValidEndDate nvarchar(20),
+    CertificateValidBeginDate datetime,
+    CertificateValidEndDate datetime,
     HeadFileID bigint DEFAULT 0,
     CertFileID bigint DEFAULT 0,
     CertStatus int DEFAULT 1,
@@ -175,9 +175,9 @@ BEGIN
            (SELECT TOP 1 F.URL FROM System_File F WHERE F.FileID = A.HeadFileID AND A.HeadFileID <> 0 ORDER BY F.ID DESC) AS HeadURL
     FROM Register_Certificate A
     LEFT JOIN System_ParamValue P ON P.ParamTypeID = 1055400511 AND CAST(P.ParamValueID AS nvarchar(50)) = A.KindId
-    WHERE (ISNULL(@certificateType, '') = '' OR A.KindId = @certificateType)
-      AND (ISNULL(@ownerName, '') = '' OR A.OwnerName LIKE '%' + @ownerName + '%')
-      AND (ISNULL(@companyName, '') = '' OR A.CompanyName LIKE '%' + @companyName + '%')
+    WHERE (COALESCE(@certificateType, '') = '' OR A.KindId = @certificateType)
+      AND (COALESCE(@ownerName, '') = '' OR A.OwnerName LIKE '%' + @ownerName + '%')
+      AND (COALESCE(@companyName, '') = '' OR A.CompanyName LIKE '%' + @companyName + '%')
     ORDER BY A.ID DESC
 END
 GO
@@ -193,9 +193,9 @@ BEGIN
     SELECT A.*, P.ParamValueName AS KindName
     FROM Register_ProjectManagerArchive A
     LEFT JOIN System_ParamValue P ON P.ParamTypeID = 1055400512 AND CAST(P.ParamValueID AS nvarchar(50)) = A.KindId
-    WHERE (ISNULL(@certificateType, '') = '' OR A.KindId = @certificateType)
-      AND (ISNULL(@ProjectManagerName, '') = '' OR A.ProjectManagerName LIKE '%' + @ProjectManagerName + '%')
-      AND (ISNULL(@ProjectName, '') = '' OR A.ProjectName LIKE '%' + @ProjectName + '%')
+    WHERE (COALESCE(@certificateType, '') = '' OR A.KindId = @certificateType)
+      AND (COALESCE(@ProjectManagerName, '') = '' OR A.ProjectManagerName LIKE '%' + @ProjectManagerName + '%')
+      AND (COALESCE(@ProjectName, '') = '' OR A.ProjectName LIKE '%' + @ProjectName + '%')
     ORDER BY A.ID DESC
 END
 GO
@@ -215,7 +215,7 @@ AS
 BEGIN
     SET NOCOUNT ON
     DECLARE @MemberID bigint
-    IF ISNULL(@Account, '') = '' OR ISNULL(@Name, '') = ''
+    IF COALESCE(@Account, '') = '' OR COALESCE(@Name, '') = ''
         RETURN -201
     IF EXISTS (SELECT 1 FROM Register_Member WHERE Account = @Account)
         RETURN -1004
@@ -271,7 +271,7 @@ BEGIN
     DECLARE @D nvarchar(20), @N nvarchar(200), @C nvarchar(200)
     IF NOT EXISTS (SELECT 1 FROM Register_Practicing WHERE ID = @ID)
         RETURN -142
-    IF ISNULL(@Name, '') = ''
+    IF COALESCE(@Name, '') = ''
         RETURN -201
     UPDATE Register_Practicing SET HeadFileID = @HeadFileID, UserIdent = @UserIdent, Name = @Name, CompanyName = @CompanyName,
         Sex = @Sex, PostTitle = @PostTitle, EmployeeID = @EmployeeID, UpdateUserID = @UserID, UpdateDate = getdate()
@@ -281,7 +281,7 @@ BEGIN
     SET @Kind = 1
     WHILE @Kind <= 4
     BEGIN
-        SET @List = CASE @Kind WHEN 1 THEN ISNULL(@Train, '') WHEN 2 THEN ISNULL(@Contest, '') WHEN 3 THEN ISNULL(@Honor, '') ELSE ISNULL(@BadNews, '') END
+        SET @List = CASE @Kind WHEN 1 THEN COALESCE(@Train, '') WHEN 2 THEN COALESCE(@Contest, '') WHEN 3 THEN COALESCE(@Honor, '') ELSE COALESCE(@BadNews, '') END
         WHILE LEN(@List) > 0
         BEGIN
             SET @p = CHARINDEX('|', @List)
@@ -350,23 +350,23 @@ BEGIN
                CASE WHEN A.Status = 1 THEN '启用' ELSE '停用' END AS StatusName,
                ROW_NUMBER() OVER (ORDER BY A.ID DESC) AS RowNum
         FROM Register_Practicing A LEFT JOIN Register_Member M ON M.ID = A.MemberID
-        WHERE (ISNULL(@Name, '') = '' OR A.Name LIKE '%' + @Name + '%')
-          AND (ISNULL(@Account, '') = '' OR M.Account LIKE '%' + @Account + '%')
-          AND (ISNULL(@PostTitle, '') = '' OR A.PostTitle LIKE '%' + @PostTitle + '%')
-          AND (ISNULL(@UserIdent, '') = '' OR A.UserIdent LIKE '%' + @UserIdent + '%')
-          AND (ISNULL(@Status, '') = '' OR CAST(A.Status AS nvarchar(10)) = @Status)
-          AND (ISNULL(@CompanyName, '') = '' OR A.CompanyName LIKE '%' + @CompanyName + '%')
+        WHERE (COALESCE(@Name, '') = '' OR A.Name LIKE '%' + @Name + '%')
+          AND (COALESCE(@Account, '') = '' OR M.Account LIKE '%' + @Account + '%')
+          AND (COALESCE(@PostTitle, '') = '' OR A.PostTitle LIKE '%' + @PostTitle + '%')
+          AND (COALESCE(@UserIdent, '') = '' OR A.UserIdent LIKE '%' + @UserIdent + '%')
+          AND (COALESCE(@Status, '') = '' OR CAST(A.Status AS nvarchar(10)) = @Status)
+          AND (COALESCE(@CompanyName, '') = '' OR A.CompanyName LIKE '%' + @CompanyName + '%')
     ) T
     WHERE T.RowNum > @PageIndex * @PageSize AND T.RowNum <= (@PageIndex + 1) * @PageSize
     ORDER BY T.RowNum
     SELECT COUNT(1)
     FROM Register_Practicing A LEFT JOIN Register_Member M ON M.ID = A.MemberID
-    WHERE (ISNULL(@Name, '') = '' OR A.Name LIKE '%' + @Name + '%')
-      AND (ISNULL(@Account, '') = '' OR M.Account LIKE '%' + @Account + '%')
-      AND (ISNULL(@PostTitle, '') = '' OR A.PostTitle LIKE '%' + @PostTitle + '%')
-      AND (ISNULL(@UserIdent, '') = '' OR A.UserIdent LIKE '%' + @UserIdent + '%')
-      AND (ISNULL(@Status, '') = '' OR CAST(A.Status AS nvarchar(10)) = @Status)
-      AND (ISNULL(@CompanyName, '') = '' OR A.CompanyName LIKE '%' + @CompanyName + '%')
+    WHERE (COALESCE(@Name, '') = '' OR A.Name LIKE '%' + @Name + '%')
+      AND (COALESCE(@Account, '') = '' OR M.Account LIKE '%' + @Account + '%')
+      AND (COALESCE(@PostTitle, '') = '' OR A.PostTitle LIKE '%' + @PostTitle + '%')
+      AND (COALESCE(@UserIdent, '') = '' OR A.UserIdent LIKE '%' + @UserIdent + '%')
+      AND (COALESCE(@Status, '') = '' OR CAST(A.Status AS nvarchar(10)) = @Status)
+      AND (COALESCE(@CompanyName, '') = '' OR A.CompanyName LIKE '%' + @CompanyName + '%')
 END
 GO
 
@@ -387,19 +387,19 @@ BEGIN
                CASE A.Status WHEN 1 THEN '审核通过' WHEN 2 THEN '审核不通过' ELSE '待审核' END AS StatusName,
                ROW_NUMBER() OVER (ORDER BY A.ID DESC) AS RowNum
         FROM Register_Practicing_Audit A LEFT JOIN Register_Practicing P ON P.ID = A.PractID
-        WHERE (ISNULL(@Name, '') = '' OR P.Name LIKE '%' + @Name + '%')
-          AND (ISNULL(@InfoType, '') = '' OR A.InfoType = @InfoType)
-          AND (ISNULL(@InfoName, '') = '' OR A.InfoName LIKE '%' + @InfoName + '%')
-          AND (ISNULL(@Status, '') = '' OR CAST(A.Status AS nvarchar(10)) = @Status)
+        WHERE (COALESCE(@Name, '') = '' OR P.Name LIKE '%' + @Name + '%')
+          AND (COALESCE(@InfoType, '') = '' OR A.InfoType = @InfoType)
+          AND (COALESCE(@InfoName, '') = '' OR A.InfoName LIKE '%' + @InfoName + '%')
+          AND (COALESCE(@Status, '') = '' OR CAST(A.Status AS nvarchar(10)) = @Status)
     ) T
     WHERE T.RowNum > @PageIndex * @PageSize AND T.RowNum <= (@PageIndex + 1) * @PageSize
     ORDER BY T.RowNum
     SELECT COUNT(1)
     FROM Register_Practicing_Audit A LEFT JOIN Register_Practicing P ON P.ID = A.PractID
-    WHERE (ISNULL(@Name, '') = '' OR P.Name LIKE '%' + @Name + '%')
-      AND (ISNULL(@InfoType, '') = '' OR A.InfoType = @InfoType)
-      AND (ISNULL(@InfoName, '') = '' OR A.InfoName LIKE '%' + @InfoName + '%')
-      AND (ISNULL(@Status, '') = '' OR CAST(A.Status AS nvarchar(10)) = @Status)
+    WHERE (COALESCE(@Name, '') = '' OR P.Name LIKE '%' + @Name + '%')
+      AND (COALESCE(@InfoType, '') = '' OR A.InfoType = @InfoType)
+      AND (COALESCE(@InfoName, '') = '' OR A.InfoName LIKE '%' + @InfoName + '%')
+      AND (COALESCE(@Status, '') = '' OR CAST(A.Status AS nvarchar(10)) = @Status)
 END
 GO
 
@@ -414,12 +414,12 @@ AS
 BEGIN
     SET NOCOUNT ON
     DECLARE @from nvarchar(4000), @sql nvarchar(4000)
-    IF ISNULL(@OrderBy, '') = '' SET @OrderBy = ' a.ID DESC'
+    IF COALESCE(@OrderBy, '') = '' SET @OrderBy = ' a.ID DESC'
     SET @from = N' FROM Register_CompanyMember_Status a
  LEFT JOIN Register_CompanyMember a1 ON a1.StatusID = a.ID
  LEFT JOIN Register_Member b ON b.ID = a.MemberID
  LEFT JOIN System_Users u ON u.UserID = a.RepresentAuditor
- WHERE 1=1 ' + ISNULL(@Condition, '')
+ WHERE 1=1 ' + COALESCE(@Condition, '')
     SET @sql = N'SELECT * FROM (SELECT a.*, a1.ID AS CompanyMemberID, a1.MemberNo, ISNULL(a1.CompanyName, b.CompanyName) AS CompanyName,
  a1.RegisterType, a1.CompanyCity, b.Name AS MemberName, u.UserName AS RepresentAuditorName,
  ROW_NUMBER() OVER (ORDER BY ' + @OrderBy + ') AS RowNum' + @from + ') T WHERE T.RowNum > '
@@ -440,12 +440,12 @@ AS
 BEGIN
     SET NOCOUNT ON
     DECLARE @from nvarchar(4000), @sql nvarchar(4000)
-    SET @OrderBy = LTRIM(ISNULL(@OrderBy, ''))
+    SET @OrderBy = LTRIM(COALESCE(@OrderBy, ''))
     IF LEFT(@OrderBy, 8) = 'order by' SET @OrderBy = SUBSTRING(@OrderBy, 9, 250)
     IF LTRIM(@OrderBy) = '' SET @OrderBy = ' a.ID DESC'
     SET @from = N' FROM Register_CompanyMemberDirectory a
  LEFT JOIN System_Users u ON u.UserID = a.UpdateUserID
- WHERE 1=1 ' + ISNULL(@Condition, '')
+ WHERE 1=1 ' + COALESCE(@Condition, '')
     SET @sql = N'SELECT * FROM (SELECT a.*, u.UserName AS UpdateUserName, ROW_NUMBER() OVER (ORDER BY ' + @OrderBy + ') AS RowNum'
         + @from + ') T WHERE T.RowNum > ' + CAST(@PageIndex * @PageSize AS nvarchar(20))
         + ' AND T.RowNum <= ' + CAST((@PageIndex + 1) * @PageSize AS nvarchar(20)) + ' ORDER BY T.RowNum'

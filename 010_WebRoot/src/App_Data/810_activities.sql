@@ -12,7 +12,7 @@ BEGIN
     SET NOCOUNT ON
     DECLARE @sql nvarchar(4000), @n int
     SET @ErrMsg = ''
-    SET @IDs = REPLACE(REPLACE(ISNULL(@IDs, ''), '''', ''), ' ', '')
+    SET @IDs = REPLACE(REPLACE(COALESCE(@IDs, ''), '''', ''), ' ', '')
     IF LEN(@IDs) = 0
     BEGIN
         SET @ErrMsg = N'请选择要删除的活动'
@@ -62,11 +62,11 @@ AS
 BEGIN
     SET NOCOUNT ON
     DECLARE @from nvarchar(4000), @sql nvarchar(4000)
-    IF LTRIM(ISNULL(@OrderBy, '')) = '' SET @OrderBy = ' A.ID'
+    IF LTRIM(COALESCE(@OrderBy, '')) = '' SET @OrderBy = ' A.ID'
     SET @from = N' FROM Register_CompanyBasicSet A
  LEFT JOIN System_Users CU ON CU.UserID = A.CreateUserID
  LEFT JOIN System_Users UU ON UU.UserID = A.UpdateUserID
- WHERE 1=1 ' + ISNULL(@Condition, '')
+ WHERE 1=1 ' + COALESCE(@Condition, '')
     SET @sql = N'SELECT * FROM (SELECT A.*, CASE WHEN A.Status = 1 THEN N''启用'' ELSE N''停用'' END AS StatusName,
  CU.UserName AS CreateUserName, UU.UserName AS UpdateUserName, ROW_NUMBER() OVER (ORDER BY ' + @OrderBy + ') AS RowNum' + @from
         + ') T WHERE T.RowNum > ' + CAST(@PageIndex * @PageSize AS nvarchar(20)) + ' AND T.RowNum <= ' + CAST((@PageIndex + 1) * @PageSize AS nvarchar(20)) + ' ORDER BY T.RowNum'
@@ -126,7 +126,7 @@ BEGIN
  LEFT JOIN Register_CompanyThirdParty T ON T.ID = A.ThirdPartyID
  LEFT JOIN System_Users U ON U.UserID = A.AuditUserID
  LEFT JOIN System_ParamValue P ON P.ParamTypeID = 10551601 AND P.ParamValueID = A.EntrustType
- WHERE ISNULL(A.Status, 0) <> 0 ' + ISNULL(@Condition, '')
+ WHERE ISNULL(A.Status, 0) <> 0 ' + COALESCE(@Condition, '')
     SET @sql = N'SELECT * FROM (SELECT A.*, T.CompanyName, P.ParamValueName AS sEntrustType, U.UserName AS AuditUserName,
  ROW_NUMBER() OVER (ORDER BY A.ID DESC) AS RowNum' + @from + ') X WHERE X.RowNum > ' + CAST(@PageIndex * @PageSize AS nvarchar(20))
         + ' AND X.RowNum <= ' + CAST((@PageIndex + 1) * @PageSize AS nvarchar(20)) + ' ORDER BY X.RowNum'
@@ -187,13 +187,13 @@ AS
 BEGIN
     SET NOCOUNT ON
     DECLARE @from nvarchar(4000), @sql nvarchar(4000)
-    IF LTRIM(ISNULL(@OrderBy, '')) = '' SET @OrderBy = ' A.ID DESC'
+    IF LTRIM(COALESCE(@OrderBy, '')) = '' SET @OrderBy = ' A.ID DESC'
     SET @from = N' FROM Register_WebResourceActivity A
  LEFT JOIN WEB_Resource R ON R.ResourceID = A.ResourceID
  LEFT JOIN Register_Member M ON M.ID = A.MemberID
  LEFT JOIN System_Users CU ON CU.UserID = A.CheckerUserID
  LEFT JOIN System_Users EU ON EU.UserID = A.EndCheckerUserID
- WHERE 1=1 ' + ISNULL(@Condition, '')
+ WHERE 1=1 ' + COALESCE(@Condition, '')
     SET @sql = N'SELECT * FROM (SELECT A.*, R.Title AS ResourceTitle, R.KindId, ISNULL(M.CompanyName, M.Name) AS MemberName,
  CU.UserName AS CheckerUserName, EU.UserName AS EndCheckerUserName, ROW_NUMBER() OVER (ORDER BY ' + @OrderBy + ') AS RowNum' + @from
         + ') X WHERE X.RowNum > ' + CAST(@PageIndex * @PageSize AS nvarchar(20)) + ' AND X.RowNum <= ' + CAST((@PageIndex + 1) * @PageSize AS nvarchar(20)) + ' ORDER BY X.RowNum'
@@ -228,11 +228,11 @@ AS
 BEGIN
     SET NOCOUNT ON
     DECLARE @from nvarchar(4000), @sql nvarchar(4000)
-    IF LTRIM(ISNULL(@OrderBy, '')) = '' SET @OrderBy = ' A.ID DESC'
+    IF LTRIM(COALESCE(@OrderBy, '')) = '' SET @OrderBy = ' A.ID DESC'
     SET @from = N' FROM Register_WebResourcePractitionersInfo A
  LEFT JOIN WEB_Resource R ON R.ResourceID = A.ResourceID
  LEFT JOIN Register_Member M ON M.ID = A.MemberID
- WHERE 1=1 ' + ISNULL(@Condition, '')
+ WHERE 1=1 ' + COALESCE(@Condition, '')
     SET @sql = N'SELECT * FROM (SELECT A.*, R.Title AS ResourceTitle, ISNULL(M.CompanyName, M.Name) AS MemberName,
  ROW_NUMBER() OVER (ORDER BY ' + @OrderBy + ') AS RowNum' + @from + ') X WHERE X.RowNum > ' + CAST(@PageIndex * @PageSize AS nvarchar(20))
         + ' AND X.RowNum <= ' + CAST((@PageIndex + 1) * @PageSize AS nvarchar(20)) + ' ORDER BY X.RowNum'
@@ -310,7 +310,7 @@ BEGIN
  LEFT JOIN System_ParamValue P ON P.ParamTypeID = 105513 AND P.ParamValueID = M.MemberType
  LEFT JOIN System_Users FU ON FU.UserID = A.FirstAuditUserID
  LEFT JOIN System_Users LU ON LU.UserID = A.FinalAuditUserID
- WHERE 1=1 ' + ISNULL(@Condition, '')
+ WHERE 1=1 ' + COALESCE(@Condition, '')
     SET @sql = N'SELECT * FROM (SELECT A.*, R.Title, ISNULL(M.CompanyName, M.Name) AS MemberName, P.ParamValueName AS MemberTypeName,
  FU.UserName AS FirstAuditUserName, LU.UserName AS FinalAuditUserName, ROW_NUMBER() OVER (ORDER BY A.ID DESC) AS RowNum' + @from
         + ') X WHERE X.RowNum > ' + CAST(@PageIndex * @PageSize AS nvarchar(20)) + ' AND X.RowNum <= ' + CAST((@PageIndex + 1) * @PageSize AS nvarchar(20)) + ' ORDER BY X.RowNum'
@@ -429,10 +429,10 @@ AS
 BEGIN
     SET NOCOUNT ON
     DECLARE @from nvarchar(4000), @sql nvarchar(4000)
-    SET @OrderBy = LTRIM(ISNULL(@OrderBy, ''))
+    SET @OrderBy = LTRIM(COALESCE(@OrderBy, ''))
     IF LEFT(@OrderBy, 8) = 'order by' SET @OrderBy = SUBSTRING(@OrderBy, 9, 250)
     IF LTRIM(@OrderBy) = '' SET @OrderBy = ' a.ID'
-    SET @from = N' FROM Register_StarRating_CityAudit a WHERE 1=1 ' + ISNULL(@Condition, '')
+    SET @from = N' FROM Register_StarRating_CityAudit a WHERE 1=1 ' + COALESCE(@Condition, '')
     SET @sql = N'SELECT * FROM (SELECT a.*, ROW_NUMBER() OVER (ORDER BY ' + @OrderBy + ') AS RowNum' + @from + ') X WHERE X.RowNum > '
         + CAST(@PageIndex * @PageSize AS nvarchar(20)) + ' AND X.RowNum <= ' + CAST((@PageIndex + 1) * @PageSize AS nvarchar(20)) + ' ORDER BY X.RowNum'
     EXEC (@sql)

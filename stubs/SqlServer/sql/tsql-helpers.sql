@@ -183,3 +183,7 @@ END $$;
 
 -- tsql_module holds the T-SQL stored procedures' text, as CREATE PROCEDURE gave it (src/Modules.cs runs them)
 GRANT ALL ON tsql_module TO PUBLIC;
+
+-- issue 21
+-- LEN of a number: T-SQL converts it to its string first (SystemFile.getFileId: LEN(FileID) over a bigint column)
+CREATE OR REPLACE FUNCTION len(bigint) RETURNS integer LANGUAGE sql IMMUTABLE STRICT AS $$ SELECT length($1::text) $$;
