@@ -134,3 +134,24 @@ CREATE TABLE WEB_Resource (
     State int DEFAULT 1
 )
 GO
+
+-- provinces, cities and districts (BelleRia.Ado.SystemArea; a child's ParentAreaCode is its parent's AreaCode; status 1 in use)
+CREATE TABLE System_Area (
+    ID bigint IDENTITY(1,1) PRIMARY KEY,
+    AreaCode nvarchar(20),
+    AreaName nvarchar(50),
+    ParentAreaCode nvarchar(20),
+    status int DEFAULT 1
+)
+GO
+
+-- errors an import or a calculation leaves for its user (ChargeItemTypeID names the import)
+CREATE TABLE Wygl_Charge_CalcError (
+    ID bigint IDENTITY(1,1) PRIMARY KEY,
+    UserID bigint,
+    ChargeItemTypeID nvarchar(50),
+    Content nvarchar(4000),
+    OpDate datetime DEFAULT getdate(),
+    TypeID int DEFAULT 0
+)
+GO

@@ -136,8 +136,10 @@ BEGIN
 END
 GO
 
--- members' declarations for an activity (WEB_Resource.ResourceID); status 1 filled in, 2 reported, 3 first audit passed,
--- 4 refused, 5 final audit passed, 6 final refused, 7 returned; PublishState 1 published
+-- members' declarations for an activity (WEB_Resource.ResourceID); status 1 filled in (not reported), 2 reported,
+-- 3 passed (credit: by the district), 4 refused (by the district), 5 final passed (credit: by the city), 6 refused by the city,
+-- 7 refused by the province; InfoStatus / ProjectStatus: the first audits of the basic information (1 passed, -1 refused)
+-- and of the projects (1 all audited); PublishState 1 published
 CREATE TABLE Register_WebResourceActivity (
     ID bigint IDENTITY(1,1) PRIMARY KEY,
     ResourceID bigint,
@@ -162,6 +164,9 @@ CREATE TABLE Register_WebResourceActivity (
     EndAuditRemark nvarchar(2000),
     FinalRemark nvarchar(2000),
     FirstTotal decimal(18,2) DEFAULT 0,
+    BasicInfoFirstScore decimal(18,2) DEFAULT 0,
+    GoodNegativeFirstScore decimal(18,2) DEFAULT 0,
+    BadNegativeFirstScore decimal(18,2) DEFAULT 0,
     FinalTotal decimal(18,2) DEFAULT 0,
     BasicInfoAuditScore decimal(18,2) DEFAULT 0,
     BasicInfoFinalScore decimal(18,2) DEFAULT 0,
@@ -438,5 +443,41 @@ BEGIN
     EXEC (@sql)
     SET @sql = N'SELECT COUNT(1)' + @from
     EXEC (@sql)
+END
+GO
+
+-- the declarations' forms of the other activity types (deleted with their declarations from the declaration list)
+CREATE TABLE Register_AdvancedCommunity (ID bigint IDENTITY(1,1) PRIMARY KEY, WebResourceActivityID bigint, ProjectName nvarchar(200), CreateDate datetime DEFAULT getdate())
+GO
+CREATE TABLE Register_AdvancedGarden (ID bigint IDENTITY(1,1) PRIMARY KEY, WebResourceActivityID bigint, ProjectName nvarchar(200), CreateDate datetime DEFAULT getdate())
+GO
+CREATE TABLE Register_AdvancedManager (ID bigint IDENTITY(1,1) PRIMARY KEY, WebResourceActivityID bigint, ManagerName nvarchar(100), CreateDate datetime DEFAULT getdate())
+GO
+CREATE TABLE Register_AdvancedServicer (ID bigint IDENTITY(1,1) PRIMARY KEY, WebResourceActivityID bigint, ServicerName nvarchar(100), CreateDate datetime DEFAULT getdate())
+GO
+CREATE TABLE Register_IntegrityActivity (ID bigint IDENTITY(1,1) PRIMARY KEY, WebResourceActivityID bigint, Promise nvarchar(4000), CreateDate datetime DEFAULT getdate())
+GO
+CREATE TABLE Register_ThemeActivity (ID bigint IDENTITY(1,1) PRIMARY KEY, WebResourceActivityID bigint, Content nvarchar(4000), CreateDate datetime DEFAULT getdate())
+GO
+
+-- check a declaration's member information / its other information after the final audit (status 5): the member's
+-- account stays in use (Register_Member.Status 1)
+CREATE PROCEDURE Register_WebResourceActivity_AuditMemberInfo
+    @ID bigint
+AS
+BEGIN
+    SET NOCOUNT ON
+    UPDATE Register_Member SET Status = 1 WHERE ID = (SELECT MemberID FROM Register_WebResourceActivity WHERE ID = @ID AND status = 5)
+    RETURN 100
+END
+GO
+
+CREATE PROCEDURE Register_WebResourceActivity_AuditRalvarioInfo
+    @ID bigint
+AS
+BEGIN
+    SET NOCOUNT ON
+    UPDATE Register_WebResourceActivity SET PublishState = 1, PublishDate = getdate() WHERE ID = @ID AND status = 5
+    RETURN 100
 END
 GO

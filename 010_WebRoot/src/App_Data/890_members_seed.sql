@@ -47,3 +47,10 @@ INSERT INTO System_ParamValue (ParamTypeID, ParamValueID, ParamValue, ParamValue
 INSERT INTO System_ParamValue (ParamTypeID, ParamValueID, ParamValue, ParamValueName, OrderID) VALUES (10551601, 1, '1', N'保洁', 1)
 INSERT INTO System_ParamValue (ParamTypeID, ParamValueID, ParamValue, ParamValueName, OrderID) VALUES (10551601, 2, '2', N'秩序维护', 2)
 GO
+
+-- the administrator audits the credit platform (association, AuthCode 1) and checks the credit lists at every level
+INSERT INTO Register_CreditUserAuth (Kind, UserID, AuthCode) VALUES ('0', 1, '1')
+INSERT INTO Register_CreditChecker (UserID, CheckRoleID) VALUES (1, '1')
+INSERT INTO Register_CreditChecker (UserID, CheckRoleID) VALUES (1, '2')
+INSERT INTO Register_CreditChecker (UserID, CheckRoleID) VALUES (1, '3')
+GO
