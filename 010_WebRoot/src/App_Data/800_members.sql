@@ -516,3 +516,29 @@ BEGIN
     RETURN 100
 END
 GO
+
+-- the districts of a city, by the city's name (System_Area)
+CREATE PROCEDURE Register_CompanyMember_GetCitys
+    @CityName nvarchar(50) = ''
+AS
+BEGIN
+    SET NOCOUNT ON
+    SELECT A.AreaCode, A.AreaName
+    FROM System_Area A INNER JOIN System_Area C ON C.AreaCode = A.ParentAreaCode
+    WHERE (C.AreaName = @CityName OR C.AreaName = @CityName + N'市') AND A.status = 1
+    ORDER BY A.AreaCode
+END
+GO
+
+-- the cities of a province, by the province's name
+CREATE PROCEDURE Register_CompanyMember_GetProvinceCitys
+    @ProvinceName nvarchar(50) = ''
+AS
+BEGIN
+    SET NOCOUNT ON
+    SELECT A.AreaCode, A.AreaName
+    FROM System_Area A INNER JOIN System_Area P ON P.AreaCode = A.ParentAreaCode
+    WHERE (P.AreaName = @ProvinceName OR P.AreaName = @ProvinceName + N'省') AND A.status = 1
+    ORDER BY A.AreaCode
+END
+GO

@@ -276,7 +276,7 @@ END
 GO
 
 -- star rating: comprehensive reports (Status 0 draft, 1 done, 2 reported, 3 first audit passed, 4 refused, 5 final passed,
--- 6 final refused; PublishStatus 1 published), level assessments, residential / non-residential projects, their honours,
+-- 6 final refused; IsPublish 1 published; the total score is the comprehensive and the business scores), level assessments, residential / non-residential projects, their honours,
 -- and the city's audit list of projects
 CREATE TABLE Register_WebResourceActivity_StarRating_Comprehensive (
     ID bigint IDENTITY(1,1) PRIMARY KEY,
@@ -285,6 +285,8 @@ CREATE TABLE Register_WebResourceActivity_StarRating_Comprehensive (
     TypeID int DEFAULT 1,
     Status int DEFAULT 0,
     CreditRating nvarchar(20),
+    Score_Comprehensive decimal(18,2) DEFAULT 0,
+    Score_Business decimal(18,2) DEFAULT 0,
     ReportingDate datetime DEFAULT getdate(),
     ReportingFileID bigint,
     FirstAuditUserID bigint,
@@ -293,7 +295,6 @@ CREATE TABLE Register_WebResourceActivity_StarRating_Comprehensive (
     CheckerDate datetime,
     AuditRemark nvarchar(2000),
     IsPublish int DEFAULT 0,
-    PublishStatus int DEFAULT 0,
     PublishUserID bigint,
     PublishDate datetime,
     CertificateValidityDate datetime
@@ -317,6 +318,7 @@ BEGIN
  LEFT JOIN System_Users LU ON LU.UserID = A.FinalAuditUserID
  WHERE 1=1 ' + COALESCE(@Condition, '')
     SET @sql = N'SELECT * FROM (SELECT A.*, R.Title, ISNULL(M.CompanyName, M.Name) AS MemberName, P.ParamValueName AS MemberTypeName,
+ A.IsPublish AS PublishStatus, ISNULL(A.Score_Comprehensive, 0) + ISNULL(A.Score_Business, 0) AS Score_Total,
  FU.UserName AS FirstAuditUserName, LU.UserName AS FinalAuditUserName, ROW_NUMBER() OVER (ORDER BY A.ID DESC) AS RowNum' + @from
         + ') X WHERE X.RowNum > ' + CAST(@PageIndex * @PageSize AS nvarchar(20)) + ' AND X.RowNum <= ' + CAST((@PageIndex + 1) * @PageSize AS nvarchar(20)) + ' ORDER BY X.RowNum'
     EXEC (@sql)

@@ -141,10 +141,16 @@ CREATE PROCEDURE Credit_GetCheckList
     @pageSize int = 0,
     @areaString nvarchar(2000) = '',
     @userId nvarchar(20) = '',
-    @Title nvarchar(50) = NULL,
-    @CompanyName nvarchar(50) = NULL,
-    @TotalStatus nvarchar(50) = NULL,
-    @Year nvarchar(50) = NULL
+    @declareTitle nvarchar(50) = NULL,
+    @companyName nvarchar(50) = NULL,
+    @totalStatus nvarchar(50) = NULL,
+    @projectFirstStatus nvarchar(50) = NULL,
+    @declareYear nvarchar(50) = NULL,
+    @declareBeginTime nvarchar(50) = NULL,
+    @declareEndTime nvarchar(50) = NULL,
+    @publishState nvarchar(50) = NULL,
+    @projectName nvarchar(50) = NULL,
+    @developId nvarchar(50) = NULL
 AS
 BEGIN
     SET NOCOUNT ON
@@ -154,10 +160,16 @@ BEGIN
  LEFT JOIN WEB_Resource R ON R.ResourceID = A.ResourceID
  WHERE 1=1'
     IF COALESCE(@areaString, '') <> '' SET @from = @from + N' AND D.Area IN (' + @areaString + ')'
-    IF COALESCE(@Title, '') <> '' SET @from = @from + N' AND R.Title LIKE ''%' + REPLACE(@Title, '''', '''''') + '%'''
-    IF COALESCE(@CompanyName, '') <> '' SET @from = @from + N' AND D.CompanyName LIKE ''%' + REPLACE(@CompanyName, '''', '''''') + '%'''
-    IF COALESCE(@TotalStatus, '') <> '' SET @from = @from + N' AND CAST(A.status AS nvarchar(10)) = ''' + REPLACE(@TotalStatus, '''', '''''') + ''''
-    IF COALESCE(@Year, '') <> '' SET @from = @from + N' AND CAST(DATEPART(year, D.CreateDate) AS nvarchar(10)) = ''' + REPLACE(@Year, '''', '''''') + ''''
+    IF COALESCE(@declareTitle, '') <> '' SET @from = @from + N' AND R.Title LIKE ''%' + REPLACE(@declareTitle, '''', '''''') + '%'''
+    IF COALESCE(@companyName, '') <> '' SET @from = @from + N' AND D.CompanyName LIKE ''%' + REPLACE(@companyName, '''', '''''') + '%'''
+    IF COALESCE(@totalStatus, '') <> '' SET @from = @from + N' AND CAST(A.status AS nvarchar(10)) = ''' + REPLACE(@totalStatus, '''', '''''') + ''''
+    IF COALESCE(@projectFirstStatus, '') <> '' SET @from = @from + N' AND CAST(A.ProjectStatus AS nvarchar(10)) = ''' + REPLACE(@projectFirstStatus, '''', '''''') + ''''
+    IF COALESCE(@declareYear, '') <> '' SET @from = @from + N' AND CAST(DATEPART(year, D.CreateDate) AS nvarchar(10)) = ''' + REPLACE(@declareYear, '''', '''''') + ''''
+    IF COALESCE(@declareBeginTime, '') <> '' SET @from = @from + N' AND A.ReportDate >= ''' + REPLACE(@declareBeginTime, '''', '''''') + ''''
+    IF COALESCE(@declareEndTime, '') <> '' SET @from = @from + N' AND A.ReportDate < DATEADD(day, 1, ''' + REPLACE(@declareEndTime, '''', '''''') + ''')'
+    IF COALESCE(@publishState, '') <> '' SET @from = @from + N' AND CAST(A.PublishState AS nvarchar(10)) = ''' + REPLACE(@publishState, '''', '''''') + ''''
+    IF COALESCE(@projectName, '') <> '' SET @from = @from + N' AND EXISTS (SELECT 1 FROM Register_CompanyProject P WHERE P.developId = D.ID AND P.ProjectName LIKE ''%' + REPLACE(@projectName, '''', '''''') + '%'')'
+    IF COALESCE(@developId, '') <> '' SET @from = @from + N' AND CAST(D.ID AS nvarchar(20)) = ''' + REPLACE(@developId, '''', '''''') + ''''
     SET @first = CASE WHEN @pageSize > 0 THEN @pageIndex * @pageSize ELSE 0 END
     SET @last = CASE WHEN @pageSize > 0 THEN (@pageIndex + 1) * @pageSize ELSE 2000000000 END
     SET @sql = N'SELECT * FROM (SELECT D.ID, D.CompanyName, D.CompanyAddress, D.ProjectAddress, D.Area, D.CreateDate, R.Title,
@@ -254,10 +266,16 @@ GO
 -- the declarations of the checker's filter, for export
 CREATE PROCEDURE Credit_ExportMainInfo
     @userId varchar(20) = '',
-    @Title nvarchar(50) = NULL,
-    @CompanyName nvarchar(50) = NULL,
-    @TotalStatus nvarchar(50) = NULL,
-    @Year nvarchar(50) = NULL
+    @declareTitle nvarchar(50) = NULL,
+    @companyName nvarchar(50) = NULL,
+    @totalStatus nvarchar(50) = NULL,
+    @projectFirstStatus nvarchar(50) = NULL,
+    @declareYear nvarchar(50) = NULL,
+    @declareBeginTime nvarchar(50) = NULL,
+    @declareEndTime nvarchar(50) = NULL,
+    @publishState nvarchar(50) = NULL,
+    @projectName nvarchar(50) = NULL,
+    @developId nvarchar(50) = NULL
 AS
 BEGIN
     SET NOCOUNT ON
@@ -265,10 +283,16 @@ BEGIN
     FROM Register_CompanyDeveloperInfo D
     INNER JOIN Register_WebResourceActivity A ON A.ID = D.WebResourceActivityID
     LEFT JOIN WEB_Resource R ON R.ResourceID = A.ResourceID
-    WHERE (COALESCE(@Title, '') = '' OR R.Title LIKE '%' + @Title + '%')
-      AND (COALESCE(@CompanyName, '') = '' OR D.CompanyName LIKE '%' + @CompanyName + '%')
-      AND (COALESCE(@TotalStatus, '') = '' OR CAST(A.status AS nvarchar(10)) = @TotalStatus)
-      AND (COALESCE(@Year, '') = '' OR CAST(DATEPART(year, D.CreateDate) AS nvarchar(10)) = @Year)
+    WHERE (COALESCE(@declareTitle, '') = '' OR R.Title LIKE '%' + @declareTitle + '%')
+      AND (COALESCE(@companyName, '') = '' OR D.CompanyName LIKE '%' + @companyName + '%')
+      AND (COALESCE(@totalStatus, '') = '' OR CAST(A.status AS nvarchar(10)) = @totalStatus)
+      AND (COALESCE(@projectFirstStatus, '') = '' OR CAST(A.ProjectStatus AS nvarchar(10)) = @projectFirstStatus)
+      AND (COALESCE(@declareYear, '') = '' OR CAST(DATEPART(year, D.CreateDate) AS nvarchar(10)) = @declareYear)
+      AND (COALESCE(@declareBeginTime, '') = '' OR CONVERT(varchar(10), A.ReportDate, 120) >= @declareBeginTime)
+      AND (COALESCE(@declareEndTime, '') = '' OR CONVERT(varchar(10), A.ReportDate, 120) <= @declareEndTime)
+      AND (COALESCE(@publishState, '') = '' OR CAST(A.PublishState AS nvarchar(10)) = @publishState)
+      AND (COALESCE(@developId, '') = '' OR CAST(D.ID AS nvarchar(20)) = @developId)
+      AND (COALESCE(@projectName, '') = '' OR EXISTS (SELECT 1 FROM Register_CompanyProject P WHERE P.developId = D.ID AND P.ProjectName LIKE '%' + @projectName + '%'))
     ORDER BY D.ID DESC
 END
 GO
@@ -276,10 +300,16 @@ GO
 -- the projects of those declarations, for export
 CREATE PROCEDURE Credit_ExportProjectInfo
     @userId varchar(20) = '',
-    @Title nvarchar(50) = NULL,
-    @CompanyName nvarchar(50) = NULL,
-    @TotalStatus nvarchar(50) = NULL,
-    @Year nvarchar(50) = NULL
+    @declareTitle nvarchar(50) = NULL,
+    @companyName nvarchar(50) = NULL,
+    @totalStatus nvarchar(50) = NULL,
+    @projectFirstStatus nvarchar(50) = NULL,
+    @declareYear nvarchar(50) = NULL,
+    @declareBeginTime nvarchar(50) = NULL,
+    @declareEndTime nvarchar(50) = NULL,
+    @publishState nvarchar(50) = NULL,
+    @projectName nvarchar(50) = NULL,
+    @developId nvarchar(50) = NULL
 AS
 BEGIN
     SET NOCOUNT ON
@@ -288,10 +318,16 @@ BEGIN
     INNER JOIN Register_CompanyDeveloperInfo D ON D.ID = P.developId
     INNER JOIN Register_WebResourceActivity A ON A.ID = D.WebResourceActivityID
     LEFT JOIN WEB_Resource R ON R.ResourceID = A.ResourceID
-    WHERE (COALESCE(@Title, '') = '' OR R.Title LIKE '%' + @Title + '%')
-      AND (COALESCE(@CompanyName, '') = '' OR D.CompanyName LIKE '%' + @CompanyName + '%')
-      AND (COALESCE(@TotalStatus, '') = '' OR CAST(A.status AS nvarchar(10)) = @TotalStatus)
-      AND (COALESCE(@Year, '') = '' OR CAST(DATEPART(year, D.CreateDate) AS nvarchar(10)) = @Year)
+    WHERE (COALESCE(@declareTitle, '') = '' OR R.Title LIKE '%' + @declareTitle + '%')
+      AND (COALESCE(@companyName, '') = '' OR D.CompanyName LIKE '%' + @companyName + '%')
+      AND (COALESCE(@totalStatus, '') = '' OR CAST(A.status AS nvarchar(10)) = @totalStatus)
+      AND (COALESCE(@projectFirstStatus, '') = '' OR CAST(A.ProjectStatus AS nvarchar(10)) = @projectFirstStatus)
+      AND (COALESCE(@declareYear, '') = '' OR CAST(DATEPART(year, D.CreateDate) AS nvarchar(10)) = @declareYear)
+      AND (COALESCE(@declareBeginTime, '') = '' OR CONVERT(varchar(10), A.ReportDate, 120) >= @declareBeginTime)
+      AND (COALESCE(@declareEndTime, '') = '' OR CONVERT(varchar(10), A.ReportDate, 120) <= @declareEndTime)
+      AND (COALESCE(@publishState, '') = '' OR CAST(A.PublishState AS nvarchar(10)) = @publishState)
+      AND (COALESCE(@developId, '') = '' OR CAST(D.ID AS nvarchar(20)) = @developId)
+      AND (COALESCE(@projectName, '') = '' OR P.ProjectName LIKE '%' + @projectName + '%')
     ORDER BY D.ID DESC, P.ID
 END
 GO
@@ -635,8 +671,8 @@ BEGIN
     SELECT TOP 1 @auth = AuthCode FROM Register_CreditUserAuth WHERE Kind = '0' AND UserID = @UserID
     SELECT @status = ReportingStatus FROM Register_CreditInfoProject WHERE ID = @ID
     IF @status IS NULL RETURN -142
-    IF @auth IS NULL OR @status NOT IN (0, 1) OR (@auth = '2' AND @status <> 0) RETURN -201
-    SET @pass = CASE WHEN @FormData IS NULL THEN 0 ELSE 1 END
+    IF COALESCE(@auth, '') = '' OR @status NOT IN (0, 1) OR (@auth = '2' AND @status <> 0) RETURN -201
+    SET @pass = CASE WHEN COALESCE(@FormData, '') = '' THEN 0 ELSE 1 END
     SET @FormData = '&' + COALESCE(@FormData, '') + '&'
     SET @p = CHARINDEX('&Score=', @FormData)
     IF @p > 0
@@ -652,13 +688,13 @@ BEGIN
     END
     IF @auth = '2'
         UPDATE Register_CreditInfoProject SET ProvinceAuditStatus = CASE WHEN @pass = 1 THEN 2 ELSE 4 END, ProvinceAuditReamrk = @Remark,
-            ProvinceScore = CASE WHEN @score IS NULL OR @score = '' THEN ProvinceScore ELSE CAST(@score AS decimal(18,2)) END,
+            ProvinceScore = CASE WHEN COALESCE(@score, '') = '' THEN ProvinceScore ELSE CAST(@score AS decimal(18,2)) END,
             ReportingStatus = CASE WHEN @pass = 1 THEN 1 ELSE 4 END, AuditUserID = @UserID, AuditDate = getdate()
         WHERE ID = @ID
     ELSE
         UPDATE Register_CreditInfoProject SET NorsalixAuditStatus = CASE WHEN @pass = 1 THEN 2 ELSE 4 END, NorsalixAuditReamrk = @Remark,
-            NorsalixScore = CASE WHEN @score IS NULL OR @score = '' THEN NorsalixScore ELSE CAST(@score AS decimal(18,2)) END,
-            CreditRating = CASE WHEN @rating IS NULL OR @rating = '' THEN CreditRating ELSE @rating END,
+            NorsalixScore = CASE WHEN COALESCE(@score, '') = '' THEN NorsalixScore ELSE CAST(@score AS decimal(18,2)) END,
+            CreditRating = CASE WHEN COALESCE(@rating, '') = '' THEN CreditRating ELSE @rating END,
             ReportingStatus = CASE WHEN @pass = 1 THEN 2 ELSE 4 END, AuditUserID = @UserID, AuditDate = getdate()
         WHERE ID = @ID
     RETURN 100
@@ -675,7 +711,7 @@ BEGIN
     SET NOCOUNT ON
     DECLARE @auth nvarchar(20)
     SELECT TOP 1 @auth = AuthCode FROM Register_CreditUserAuth WHERE Kind = '0' AND UserID = @UserID
-    IF @auth IS NULL RETURN -201
+    IF COALESCE(@auth, '') = '' RETURN -201
     UPDATE Register_CreditInfoProject SET ReportingStatus = 3,
         ProvinceAuditStatus = CASE WHEN @auth = '2' THEN 3 ELSE ProvinceAuditStatus END,
         ProvinceAuditReamrk = CASE WHEN @auth = '2' THEN @Remark ELSE ProvinceAuditReamrk END,

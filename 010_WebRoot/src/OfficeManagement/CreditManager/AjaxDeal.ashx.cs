@@ -13,7 +13,7 @@ using System.Xml.Linq;
 
 namespace WebRoot.OfficeManagement.CreditManager
 {
-    public class AjaxDeal : System.Web.UI.Page
+    public class AjaxDeal : System.Web.UI.Page, System.Web.SessionState.IRequiresSessionState
     {
         global::RegisterManager.Activity.CompanyDeveloperInfo developBll = new global::RegisterManager.Activity.CompanyDeveloperInfo();
 
