@@ -6,29 +6,6 @@
 ALTER TABLE System_ParamValue ADD ParamFlag int DEFAULT 0
 GO
 
--- certificates (CompanyCertificate; KindId = parameter 1055400511; CertStatus 1 on shelf, 0 off)
-CREATE TABLE Register_Certificate (
-    ID bigint IDENTITY(1,1) PRIMARY KEY,
-    KindId nvarchar(50),
-    OwnerName nvarchar(100),
-    OwnerCertificateNO nvarchar(50),
-    CompanyName nvarchar(200),
-    CertificateName nvarchar(200),
-    CertificateNumber nvarchar(100),
-    PostTitle nvarchar(100),
-    MobilePhone nvarchar(50),
-    TrainName nvarchar(200),
-    CertificateLevel nvarchar(50),
-    CertificateValidBeginDate datetime,
-    CertificateValidEndDate datetime,
-    HeadFileID bigint DEFAULT 0,
-    CertFileID bigint DEFAULT 0,
-    CertStatus int DEFAULT 1,
-    UserID bigint,
-    CreateDate datetime DEFAULT getdate()
-)
-GO
-
 -- project managers' archives (KindId = parameter 1055400512, CommunityType 1055400514, Education 1055400513, Political 1055400515)
 CREATE TABLE Register_ProjectManagerArchive (
     ID bigint IDENTITY(1,1) PRIMARY KEY,
@@ -53,7 +30,7 @@ CREATE TABLE Register_ProjectManagerArchive (
 )
 GO
 
--- practitioners (MemberPracticing; MemberID = their Register_Member account; Status 1 in use, 0 stopped)
+-- practitioners (MemberPracticing; MemberID = their Register_Member account, RegisterID the account; Status 1 in use, 0 stopped)
 CREATE TABLE Register_Practicing (
     ID bigint IDENTITY(1,1) PRIMARY KEY,
     MemberID bigint,
@@ -163,22 +140,31 @@ CREATE TABLE Register_ExpressRecord (
 )
 GO
 
--- certificate list (all rows of the filter; the page pages them): certificate type, owner, company
+-- certificates: one by its ID (@CetID, HumanResource CertificateShow: its picture CertURL and the holder's photo HeadURL, as
+-- issue 14 writes it) or the list of a filter (MemberManager CertificateList, which pages it itself): type, owner, company
 CREATE PROCEDURE Certificate_GetList
+    @CetID bigint = 0,
     @certificateType nvarchar(50) = NULL,
     @ownerName nvarchar(50) = NULL,
     @companyName nvarchar(50) = NULL
 AS
 BEGIN
     SET NOCOUNT ON
-    SELECT A.*, P.ParamValueName AS KindName,
-           (SELECT TOP 1 F.URL FROM System_File F WHERE F.FileID = A.HeadFileID AND A.HeadFileID <> 0 ORDER BY F.ID DESC) AS HeadURL
-    FROM Register_Certificate A
-    LEFT JOIN System_ParamValue P ON P.ParamTypeID = 1055400511 AND CAST(P.ParamValueID AS nvarchar(50)) = A.KindId
-    WHERE (COALESCE(@certificateType, '') = '' OR A.KindId = @certificateType)
-      AND (COALESCE(@ownerName, '') = '' OR A.OwnerName LIKE '%' + @ownerName + '%')
-      AND (COALESCE(@companyName, '') = '' OR A.CompanyName LIKE '%' + @companyName + '%')
-    ORDER BY A.ID DESC
+    SELECT C.ID, C.KindId, K.ParamValueName AS KindName, C.OwnerName, C.CompanyName, C.CertificateName,
+        C.CertificateNumber, C.PostTitle, C.MobilePhone, C.TrainName, C.CertificateLevel,
+        CONVERT(varchar(10), C.CertificateValidBeginDate, 120) AS CertificateValidBeginDate,
+        CONVERT(varchar(10), C.CertificateValidEndDate, 120) AS CertificateValidEndDate,
+        C.OwnerCertificateNO, ISNULL(F.URL, '') AS CertURL, ISNULL(H.URL, '') AS HeadURL,
+        ISNULL(C.CertTemplateURL, '') AS CertTemplateURL, C.CertStatus, C.HeadFileID, C.CertFileID
+    FROM Register_Certificate C
+    LEFT JOIN System_ParamValue K ON K.ParamTypeID = 1055400511 AND K.ParamValue = C.KindId
+    OUTER APPLY (SELECT TOP 1 URL FROM System_File WHERE FileID = C.CertFileID AND ISNULL(C.CertFileID, 0) > 0 ORDER BY ID DESC) F
+    OUTER APPLY (SELECT TOP 1 URL FROM System_File WHERE FileID = C.HeadFileID AND ISNULL(C.HeadFileID, 0) > 0 ORDER BY ID DESC) H
+    WHERE (@CetID = 0 OR C.ID = @CetID)
+      AND (COALESCE(@certificateType, '') = '' OR C.KindId = @certificateType)
+      AND (COALESCE(@ownerName, '') = '' OR C.OwnerName LIKE '%' + @ownerName + '%')
+      AND (COALESCE(@companyName, '') = '' OR C.CompanyName LIKE '%' + @companyName + '%')
+    ORDER BY C.ID DESC
 END
 GO
 
@@ -217,11 +203,11 @@ BEGIN
     DECLARE @MemberID bigint
     IF COALESCE(@Account, '') = '' OR COALESCE(@Name, '') = ''
         RETURN -201
-    IF EXISTS (SELECT 1 FROM Register_Member WHERE Account = @Account)
+    IF EXISTS (SELECT 1 FROM Register_Member WHERE RegisterID = @Account)
         RETURN -1004
     BEGIN TRAN
-    INSERT INTO Register_Member (Account, UserName, [Password], Name, PostTitle, MobilePhone, CreateUserID)
-    VALUES (@Account, @UserName, @PassWord, @Name, @PostTitle, @MobilePhone, @UserID)
+    INSERT INTO Register_Member (RegisterID, LinkMan, [Password], MemberName, PostName, Mobile, MemberType)
+    VALUES (@Account, @UserName, @PassWord, @Name, @PostTitle, @MobilePhone, 2)
     SET @MemberID = SCOPE_IDENTITY()
     INSERT INTO Register_Practicing (MemberID, PracticingType, UserIdent, Name, PostTitle, MobilePhone, Status, CreateUserID)
     VALUES (@MemberID, @PracticingType, @UserIdent, @Name, @PostTitle, @MobilePhone, 1, @UserID)
@@ -236,7 +222,7 @@ CREATE PROCEDURE Register_Practicing_GetByID
 AS
 BEGIN
     SET NOCOUNT ON
-    SELECT A.*, M.Account, M.UserName
+    SELECT A.*, M.RegisterID AS Account, M.LinkMan AS UserName
     FROM Register_Practicing A LEFT JOIN Register_Member M ON M.ID = A.MemberID
     WHERE A.ID = @ID
     SELECT A.*, CASE A.InfoType WHEN '1' THEN '培训' WHEN '2' THEN '比赛' WHEN '3' THEN '荣誉' WHEN '4' THEN '不良信息' ELSE A.InfoType END AS InfoTypeName
@@ -276,7 +262,7 @@ BEGIN
     UPDATE Register_Practicing SET HeadFileID = @HeadFileID, UserIdent = @UserIdent, Name = @Name, CompanyName = @CompanyName,
         Sex = @Sex, PostTitle = @PostTitle, EmployeeID = @EmployeeID, UpdateUserID = @UserID, UpdateDate = getdate()
     WHERE ID = @ID
-    UPDATE Register_Member SET Name = @Name, CompanyName = @CompanyName, Sex = @Sex, PostTitle = @PostTitle
+    UPDATE Register_Member SET MemberName = @Name, CompanyName = @CompanyName, Sex = @Sex, PostName = @PostTitle
     WHERE ID = (SELECT MemberID FROM Register_Practicing WHERE ID = @ID)
     SET @Kind = 1
     WHILE @Kind <= 4
@@ -346,12 +332,12 @@ AS
 BEGIN
     SET NOCOUNT ON
     SELECT * FROM (
-        SELECT A.*, M.Account, M.UserName, A.UserIdent AS UserIdentName,
+        SELECT A.*, M.RegisterID AS Account, M.LinkMan AS UserName, A.UserIdent AS UserIdentName,
                CASE WHEN A.Status = 1 THEN '启用' ELSE '停用' END AS StatusName,
                ROW_NUMBER() OVER (ORDER BY A.ID DESC) AS RowNum
         FROM Register_Practicing A LEFT JOIN Register_Member M ON M.ID = A.MemberID
         WHERE (COALESCE(@Name, '') = '' OR A.Name LIKE '%' + @Name + '%')
-          AND (COALESCE(@Account, '') = '' OR M.Account LIKE '%' + @Account + '%')
+          AND (COALESCE(@Account, '') = '' OR M.RegisterID LIKE '%' + @Account + '%')
           AND (COALESCE(@PostTitle, '') = '' OR A.PostTitle LIKE '%' + @PostTitle + '%')
           AND (COALESCE(@UserIdent, '') = '' OR A.UserIdent LIKE '%' + @UserIdent + '%')
           AND (COALESCE(@Status, '') = '' OR CAST(A.Status AS nvarchar(10)) = @Status)
@@ -362,7 +348,7 @@ BEGIN
     SELECT COUNT(1)
     FROM Register_Practicing A LEFT JOIN Register_Member M ON M.ID = A.MemberID
     WHERE (COALESCE(@Name, '') = '' OR A.Name LIKE '%' + @Name + '%')
-      AND (COALESCE(@Account, '') = '' OR M.Account LIKE '%' + @Account + '%')
+      AND (COALESCE(@Account, '') = '' OR M.RegisterID LIKE '%' + @Account + '%')
       AND (COALESCE(@PostTitle, '') = '' OR A.PostTitle LIKE '%' + @PostTitle + '%')
       AND (COALESCE(@UserIdent, '') = '' OR A.UserIdent LIKE '%' + @UserIdent + '%')
       AND (COALESCE(@Status, '') = '' OR CAST(A.Status AS nvarchar(10)) = @Status)
@@ -421,7 +407,7 @@ BEGIN
  LEFT JOIN System_Users u ON u.UserID = a.RepresentAuditor
  WHERE 1=1 ' + COALESCE(@Condition, '')
     SET @sql = N'SELECT * FROM (SELECT a.*, a1.ID AS CompanyMemberID, a1.MemberNo, ISNULL(a1.CompanyName, b.CompanyName) AS CompanyName,
- a1.RegisterType, a1.CompanyCity, b.Name AS MemberName, u.UserName AS RepresentAuditorName,
+ a1.RegisterType, a1.CompanyCity, b.MemberName, u.UserName AS RepresentAuditorName,
  ROW_NUMBER() OVER (ORDER BY ' + @OrderBy + ') AS RowNum' + @from + ') T WHERE T.RowNum > '
         + CAST(@PageIndex * @PageSize AS nvarchar(20)) + ' AND T.RowNum <= ' + CAST((@PageIndex + 1) * @PageSize AS nvarchar(20)) + ' ORDER BY T.RowNum'
     EXEC (@sql)
@@ -526,19 +512,6 @@ BEGIN
     SELECT A.AreaCode, A.AreaName
     FROM System_Area A INNER JOIN System_Area C ON C.AreaCode = A.ParentAreaCode
     WHERE (C.AreaName = @CityName OR C.AreaName = @CityName + N'市') AND A.status = 1
-    ORDER BY A.AreaCode
-END
-GO
-
--- the cities of a province, by the province's name
-CREATE PROCEDURE Register_CompanyMember_GetProvinceCitys
-    @ProvinceName nvarchar(50) = ''
-AS
-BEGIN
-    SET NOCOUNT ON
-    SELECT A.AreaCode, A.AreaName
-    FROM System_Area A INNER JOIN System_Area P ON P.AreaCode = A.ParentAreaCode
-    WHERE (P.AreaName = @ProvinceName OR P.AreaName = @ProvinceName + N'省') AND A.status = 1
     ORDER BY A.AreaCode
 END
 GO

@@ -199,7 +199,7 @@ BEGIN
  LEFT JOIN System_Users CU ON CU.UserID = A.CheckerUserID
  LEFT JOIN System_Users EU ON EU.UserID = A.EndCheckerUserID
  WHERE 1=1 ' + COALESCE(@Condition, '')
-    SET @sql = N'SELECT * FROM (SELECT A.*, R.Title AS ResourceTitle, R.KindId, ISNULL(M.CompanyName, M.Name) AS MemberName,
+    SET @sql = N'SELECT * FROM (SELECT A.*, R.Title AS ResourceTitle, R.KindId, ISNULL(M.CompanyName, M.MemberName) AS MemberName,
  CU.UserName AS CheckerUserName, EU.UserName AS EndCheckerUserName, ROW_NUMBER() OVER (ORDER BY ' + @OrderBy + ') AS RowNum' + @from
         + ') X WHERE X.RowNum > ' + CAST(@PageIndex * @PageSize AS nvarchar(20)) + ' AND X.RowNum <= ' + CAST((@PageIndex + 1) * @PageSize AS nvarchar(20)) + ' ORDER BY X.RowNum'
     EXEC (@sql)
@@ -238,7 +238,7 @@ BEGIN
  LEFT JOIN WEB_Resource R ON R.ResourceID = A.ResourceID
  LEFT JOIN Register_Member M ON M.ID = A.MemberID
  WHERE 1=1 ' + COALESCE(@Condition, '')
-    SET @sql = N'SELECT * FROM (SELECT A.*, R.Title AS ResourceTitle, ISNULL(M.CompanyName, M.Name) AS MemberName,
+    SET @sql = N'SELECT * FROM (SELECT A.*, R.Title AS ResourceTitle, ISNULL(M.CompanyName, M.MemberName) AS MemberName,
  ROW_NUMBER() OVER (ORDER BY ' + @OrderBy + ') AS RowNum' + @from + ') X WHERE X.RowNum > ' + CAST(@PageIndex * @PageSize AS nvarchar(20))
         + ' AND X.RowNum <= ' + CAST((@PageIndex + 1) * @PageSize AS nvarchar(20)) + ' ORDER BY X.RowNum'
     EXEC (@sql)
@@ -252,7 +252,7 @@ CREATE PROCEDURE Register_WebResourcePractitionersInfo_GetNewList
 AS
 BEGIN
     SET NOCOUNT ON
-    SELECT A.*, R.Title AS ResourceTitle, ISNULL(M.CompanyName, M.Name) AS MemberName
+    SELECT A.*, R.Title AS ResourceTitle, ISNULL(M.CompanyName, M.MemberName) AS MemberName
     FROM Register_WebResourcePractitionersInfo A
     LEFT JOIN WEB_Resource R ON R.ResourceID = A.ResourceID
     LEFT JOIN Register_Member M ON M.ID = A.MemberID
@@ -317,7 +317,7 @@ BEGIN
  LEFT JOIN System_Users FU ON FU.UserID = A.FirstAuditUserID
  LEFT JOIN System_Users LU ON LU.UserID = A.FinalAuditUserID
  WHERE 1=1 ' + COALESCE(@Condition, '')
-    SET @sql = N'SELECT * FROM (SELECT A.*, R.Title, ISNULL(M.CompanyName, M.Name) AS MemberName, P.ParamValueName AS MemberTypeName,
+    SET @sql = N'SELECT * FROM (SELECT A.*, R.Title, ISNULL(M.CompanyName, M.MemberName) AS MemberName, P.ParamValueName AS MemberTypeName,
  A.IsPublish AS PublishStatus, ISNULL(A.Score_Comprehensive, 0) + ISNULL(A.Score_Business, 0) AS Score_Total,
  FU.UserName AS FirstAuditUserName, LU.UserName AS FinalAuditUserName, ROW_NUMBER() OVER (ORDER BY A.ID DESC) AS RowNum' + @from
         + ') X WHERE X.RowNum > ' + CAST(@PageIndex * @PageSize AS nvarchar(20)) + ' AND X.RowNum <= ' + CAST((@PageIndex + 1) * @PageSize AS nvarchar(20)) + ' ORDER BY X.RowNum'

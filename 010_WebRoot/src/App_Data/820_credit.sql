@@ -2,14 +2,6 @@
 -- declarations (Register_CompanyDeveloperInfo under a Register_WebResourceActivity), their projects, the checkers' roles and
 -- areas, the audits and their logs, the statistics of a year. T-SQL, batches separated by GO.
 
--- the areas (System_Area.AreaCode) a user checks
-CREATE TABLE System_UserAreaRelation (
-    ID bigint IDENTITY(1,1) PRIMARY KEY,
-    UserId bigint,
-    AreaCode nvarchar(20)
-)
-GO
-
 -- checkers of the credit lists (CheckRoleID 1 province, 2 city, 3 district) and the audit choices each role has
 CREATE TABLE Register_CreditChecker (
     ID bigint IDENTITY(1,1) PRIMARY KEY,
