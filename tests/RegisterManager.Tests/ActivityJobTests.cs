@@ -1,0 +1,131 @@
+using System.Collections;
+using System.Data;
+using BelleRia;
+using BelleRia.Base;
+using RegisterManager.Activity;
+using RegisterManager.CompanyMember;
+using Xunit;
+
+namespace RegisterManager.Tests
+{
+    // Activities (CreditManager / NorsalixCreditPlatform / StarRating / PractitionersInfo / ActivityRegister activity lists),
+    // members' declarations, star rating, practitioners' information, third parties, company score settings and meetings.
+    [Collection("register database")]
+    public class ActivityJobTests
+    {
+        static string Activity(string kindId, string title, int limitDay)
+        {
+            return Db.Value("INSERT INTO WEB_Resource (ResourceID, KindId, TypeId, Title, StartDate, PublicDate, LimitDay) SELECT ISNULL(MAX(ResourceID), 0) + 1, '" + kindId
+                + "', 1, N'" + title + "', DATEADD(day, -10, getdate()), getdate(), " + limitDay + " FROM WEB_Resource\nSELECT MAX(ResourceID) FROM WEB_Resource");
+        }
+
+        static string Declaration(string resourceID, int status)
+        {
+            return Db.Value("INSERT INTO Register_WebResourceActivity (ResourceID, MemberID, TypeID, status) VALUES (" + resourceID + ", 0, 1, " + status + ")\nSELECT SCOPE_IDENTITY()");
+        }
+
+        [Fact]
+        public void ActivityListShowsOpenAndClosedActivitiesAndKeepsOnesWithDeclarations()
+        {
+            string mark = Db.Mark();
+            string open = Activity("10600117", mark + "季报", 0), expired = Activity("10600117", mark + "年报", 5);
+            Declaration(open, 2);
+            WebRoot.OfficeManagement.PractitionersInfo.ActivityList page = new WebRoot.OfficeManagement.PractitionersInfo.ActivityList();
+            string grid = Microsoft.JScript.GlobalObject.unescape(page.Grid(20, 1, "a_Title_S_LIKE_" + mark + "§"));
+            Assert.Contains("<Count>2</Count>", grid);
+            Assert.Contains("ChangeStatus(" + open + ",'正常')", grid);
+            Assert.Contains("ChangeStatus(" + expired + ",'过期')", grid);
+
+            Assert.StartsWith("-9011#", page.Delete(open));
+            Assert.StartsWith("100#", page.Delete(expired));
+            Assert.Contains("<Count>1</Count>", Microsoft.JScript.GlobalObject.unescape(page.Grid(20, 1, "a_Title_S_LIKE_" + mark + "§")));
+        }
+
+        [Fact]
+        public void DeclarationIsPassedThenItsFinalAuditIsUndone()
+        {
+            string id = Declaration(Activity("10600115", Db.Mark(), 0), 2);
+            WebResourceActivity bll = new WebResourceActivity();
+            Assert.Equal(100, bll.Audit(id, 3, "通过", 1).Code);
+            Assert.Equal(100, bll.AuditEnd(id, 5, "终审通过", 1).Code);
+            WebResourceActivityEntity entity = bll.GetEntity(long.Parse(id));
+            Assert.Equal(5, (int)entity.status);
+            Assert.Equal("系统管理员", entity.EndCheckerUserName);
+            Assert.Equal(100, bll.CancelAudit(int.Parse(id), 5).Code);
+            Assert.Equal(3, (int)bll.GetEntity(long.Parse(id)).status);
+        }
+
+        [Fact]
+        public void StarRatingReportsShowTheirTotalScoreAndArePublished()
+        {
+            string mark = Db.Mark();
+            string resource = Activity("9907", mark, 0);
+            string id = Db.Value("INSERT INTO Register_WebResourceActivity_StarRating_Comprehensive (ResourceID, MemberID, Status, Score_Comprehensive, Score_Business) VALUES (" + resource + ", 0, 5, 60.5, 30)\nSELECT SCOPE_IDENTITY()");
+            WebResourceStarRating rating = new WebResourceStarRating("Register_WebResourceActivity_StarRating_Comprehensive");
+            Assert.Equal(100, rating.Publish(id, "1").Code);
+            int count = 0;
+            DataTable dt = rating.StarRatingLevelAssessmentByQuery(20, 0, " and A.ID=" + id, "1", ref count);
+            Assert.Equal(1, count);
+            Assert.Equal(90.5m, PublicFuction.CNullToDec(dt.Rows[0]["Score_Total"]));
+            Assert.Equal("1", dt.Rows[0]["PublishStatus"].ToString());
+            Assert.Equal(mark, dt.Rows[0]["Title"].ToString());
+        }
+
+        [Fact]
+        public void PractitionersReportsAreSentBackAndCountedPerQuarter()
+        {
+            string resource = Activity("10600117", Db.Mark(), 0);
+            string id = Db.Value("INSERT INTO Register_WebResourcePractitionersInfo (ResourceID, MemberID, status, PractitionersNum, ManagerNum, CreateDate) VALUES (" + resource + ", 0, 1, 120, 8, '2025-02-10')\nSELECT SCOPE_IDENTITY()");
+            Db.Value("INSERT INTO Register_WebResourcePractitionersInfo (ResourceID, MemberID, status, PractitionersNum, ManagerNum, CreateDate) VALUES (" + resource + ", 0, 1, 30, 2, '2025-03-10')\nSELECT 1");
+            WebResourcePractitionersInfo bll = new WebResourcePractitionersInfo();
+            Assert.Equal(100, bll.Audit(id, (byte)WebResourcePractitionersInfoEntity.EnumStatus.Back, 1, "人数有误").Code);
+            int count;
+            Assert.Equal(2, (int)bll.GetListByQuery(20, 0, " and A.ID=" + id, " A.ID desc", out count)[0].status);
+            DataRow[] quarter = bll.GetQuarterData().Select("Year=2025 AND Quarter=1");
+            Assert.Equal(1, quarter.Length);
+            Assert.True(PublicFuction.CNullToInt(quarter[0]["PractitionersNum"]) >= 30);
+        }
+
+        [Fact]
+        public void ThirdPartyBusinessIsAuditedPutOnShelfAndListedWithItsEntrustType()
+        {
+            string mark = Db.Mark();
+            string id = Db.Value("INSERT INTO Register_CompanyThirdPartyBusiness (ThirdPartyID, MemberID, ProjectName, EntrustType, Status) VALUES (0, 0, N'" + mark + "', 1, 1)\nSELECT SCOPE_IDENTITY()");
+            CompanyThirdParty bll = new CompanyThirdParty();
+            Assert.Equal(100, bll.ThirdPartyBusinessAudit(id, 2, "符合", "1").Code);
+            Assert.Equal(100, bll.ThirdPartyBusinessShelves(long.Parse(id), 1).Code);
+            int count = 0;
+            DataTable dt = bll.ThirdPartyBusinessGetByQuery(20, 0, " and A.ProjectName='" + mark + "'", "1", ref count);
+            Assert.Equal(1, count);
+            Assert.Equal("保洁", dt.Rows[0]["sEntrustType"].ToString());
+            Assert.Equal("系统管理员", dt.Rows[0]["AuditUserName"].ToString());
+            Assert.Equal("1", dt.Rows[0]["ShowStatus"].ToString());
+        }
+
+        [Fact]
+        public void ScoreSettingColumnIsSavedOnceAndListed()
+        {
+            string column = "C" + Db.Mark();
+            Db.SignedIn();
+            WebRoot.OfficeManagement.ActivityManagement.CompanyScoreSettingAdd add = new WebRoot.OfficeManagement.ActivityManagement.CompanyScoreSettingAdd();
+            Assert.Equal("100", add.IsExists(column, "1", ""));
+            Assert.Contains("Code:100", Microsoft.JScript.GlobalObject.unescape(add.Save("BasicInfoColumn∝" + column + "§BasicInfoColumnName∝年度营业收入§ScoreRule∝每千万1分§Status∝1§CreateUserID∝1")));
+            Assert.Equal("-100", add.IsExists(column, "1", ""));
+            string grid = Microsoft.JScript.GlobalObject.unescape(new WebRoot.OfficeManagement.ActivityManagement.CompanyScoreSettingList().Grid(20, 1, "A_BasicInfoColumn_S_=_" + column + "§"));
+            Assert.Contains("<Count>1</Count>", grid);
+            Assert.Contains("系统管理员", grid);
+        }
+
+        [Fact]
+        public void DeskGuestIsSignedInAndAMissingOneIsRefused()
+        {
+            string mark = Db.Mark();
+            string id = Db.Value("INSERT INTO Register_Meeting_TrainingClassAdditional (TrainingClassID, Name, MemberName) VALUES (0, N'孙七', N'" + mark + "')\nSELECT SCOPE_IDENTITY()");
+            Db.SignedIn();
+            WebRoot.OfficeManagement.MeetingRegister.MemberSignAdd page = new WebRoot.OfficeManagement.MeetingRegister.MemberSignAdd();
+            Assert.Equal("数据出错", page.Save("ID∝0§Name∝x"));
+            Assert.Equal("100", page.Save("ID∝" + id + "§Name∝孙七§Sex∝1§JobTitle∝2§SignDate∝2018-10-14 09:00:00§MemberName∝" + mark + "§RegisterDate∝2018-10-01 10:00:00§IsGuest∝1§IsSign∝1"));
+            Assert.Equal("1", Db.Value("SELECT IsSign FROM Register_Meeting_TrainingClassAdditional WHERE ID = " + id));
+        }
+    }
+}

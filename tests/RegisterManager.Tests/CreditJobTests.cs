@@ -1,0 +1,92 @@
+using System.Collections.Specialized;
+using System.Data;
+using BelleRia;
+using BelleRia.Base;
+using RegisterManager.Activity;
+using WebRoot.OfficeManagement.CreditManager;
+using Xunit;
+
+namespace RegisterManager.Tests
+{
+    // CreditManager (the checkers' audits of companies' credit declarations) and NorsalixCreditPlatform (pre-fills and
+    // credit reports), through the pages and CompanyDeveloperInfo / CreditInfoProject.
+    [Collection("register database")]
+    public class CreditJobTests
+    {
+        // CheckOperate keeps the signed-in user in a static field its Page_Load sets
+        class SignedIn : CheckOperate
+        {
+            public static void As(string userID) { UserID = userID; }
+        }
+
+        static string Declaration(string mark, int status)
+        {
+            string activity = Db.Value("INSERT INTO Register_WebResourceActivity (ResourceID, MemberID, TypeID, status, ReportDate) VALUES (0, 0, 1, " + status + ", getdate())\nSELECT SCOPE_IDENTITY()");
+            return Db.Value("INSERT INTO Register_CompanyDeveloperInfo (WebResourceActivityID, CompanyName, Area, YearCapital) VALUES (" + activity + ", N'" + mark + "', '330106', 5000)\nSELECT SCOPE_IDENTITY()");
+        }
+
+        static string Status(string developId)
+        {
+            return Db.Value("SELECT A.status FROM Register_WebResourceActivity A INNER JOIN Register_CompanyDeveloperInfo D ON D.WebResourceActivityID = A.ID WHERE D.ID = " + developId);
+        }
+
+        [Fact]
+        public void DistrictAuditPassesAReportedDeclarationAndTheCityCannotSkipIt()
+        {
+            string mark = Db.Mark();
+            string reported = Declaration(mark, 2), refused = Declaration(mark, 4);
+            SignedIn.As("1");
+            CheckOperate.developId = reported;
+            CheckOperate.type = "totalFirstCheck";
+            Assert.Contains("\"result\":true", Microsoft.JScript.GlobalObject.unescape(new CheckOperate().CheckSave("{\"status\":\"1\",\"AuditRemark\":\"区县通过\"}")));
+            Assert.Equal("3", Status(reported));
+
+            CheckOperate.developId = refused;
+            CheckOperate.type = "finalCheck";
+            Assert.Contains("\"result\":false", Microsoft.JScript.GlobalObject.unescape(new CheckOperate().CheckSave("{\"status\":\"1\",\"AuditRemark\":\"越级\"}")));
+            Assert.Equal("4", Status(refused));
+
+            DataTable list = new DataTable();
+            ParameterList p = new ParameterList();
+            p.addParameter("@companyName", SqlDbType.NVarChar, 50, mark);
+            p.addParameter("@userId", SqlDbType.VarChar, 20, "1");
+            DataSource.RunProc("Credit_GetCheckList", p, list);
+            Assert.Equal(2, list.Rows.Count);
+            Assert.Equal("区县级未通过", list.Rows[0]["TotalStatus"].ToString());
+            Assert.Equal("区县级通过", list.Rows[1]["TotalStatus"].ToString());
+        }
+
+        [Fact]
+        public void PublishingMarksTheDeclarationsActivityAndLogsIt()
+        {
+            string developId = Declaration(Db.Mark(), 5);
+            Assert.Equal(100, new CompanyDeveloperInfo().PublishInfo("1", developId, "1", "batch", "").Code);
+            Assert.Equal("1", Db.Value("SELECT A.PublishState FROM Register_WebResourceActivity A INNER JOIN Register_CompanyDeveloperInfo D ON D.WebResourceActivityID = A.ID WHERE D.ID = " + developId));
+            Assert.Equal("发布（批量）", Db.Value("SELECT Remark FROM Register_DevelopOperateLogs WHERE ProjectID = " + developId));
+        }
+
+        [Fact]
+        public void PreFillIsAuditedOnceAndTheAssociationScoresAReport()
+        {
+            string mark = Db.Mark();
+            string pre = Db.Value("INSERT INTO Register_CreditInfoPre (MemberID, CompanyName) VALUES (0, N'" + mark + "')\nSELECT SCOPE_IDENTITY()");
+            CreditInfoProject credit = new CreditInfoProject();
+            Assert.Equal(100, credit.PrePass(pre, "1").Code);
+            Assert.True(credit.PreNoPass(pre, "1", "重复审核").Code < 0);
+            Assert.Equal("2", credit.GetCreditInfoPreById(pre).Rows[0]["ReportingStatus"].ToString());
+
+            string report = Db.Value("INSERT INTO Register_CreditInfoProject (ResourceID, MemberID, CompanyName, ReportingStatus) VALUES (0, 0, N'" + mark + "', 0)\nSELECT SCOPE_IDENTITY()");
+            NameValueCollection form = new NameValueCollection();
+            form["status"] = "2";
+            form["Score"] = "92.5";
+            form["CreditRating"] = "AAA";
+            Assert.Equal(100, credit.ActityPass(form, report, "1").Code);
+            DataRow row = credit.GetCreditInfoReportingInfoById(report).Rows[0];
+            Assert.Equal("2", row["ReportingStatus"].ToString());
+            Assert.Equal(92.5m, PublicFuction.CNullToDec(row["NorsalixScore"]));
+            Assert.Equal("AAA", row["CreditRating"].ToString());
+            int count = 0;
+            Assert.Equal(1, credit.GetCreditScoreReleaseByQuery(20, 0, " and A.CompanyName='" + mark + "'", ref count).Rows.Count);
+        }
+    }
+}
