@@ -89,5 +89,23 @@ namespace RegisterManager.Tests
             string grid = Microsoft.JScript.GlobalObject.unescape(new ProjectManagerArchiveList().Grid(20, 1, "certificateType_1§ProjectManagerName_周一§ProjectName_" + project + "§"));
             Assert.Contains("<Count>1</Count>", grid);
         }
+        [Fact]
+        public void ImportedCertificatesOfAnUnknownTypeAreLoggedAndTheOthersListed()
+        {
+            string mark = Db.Mark();
+            // the rows CertificateImport writes from the uploaded sheet (import 10), for user 90021
+            Db.Value("DELETE FROM Register_Certificate_Temp WHERE UserID = 90021\n" +
+                "INSERT INTO Register_Certificate_Temp (证书类别, 持证人, 单位名称, 证书编号, UserID) VALUES (N'项目经理证', N'钱" + mark + "', N'甲物业', 'I1', 90021)\n" +
+                "INSERT INTO Register_Certificate_Temp (证书类别, 持证人, 单位名称, 证书编号, UserID) VALUES (N'2', N'孙" + mark + "', N'乙物业', 'I2', 90021)\n" +
+                "INSERT INTO Register_Certificate_Temp (证书类别, 持证人, 单位名称, 证书编号, UserID) VALUES (N'不存在的证', N'李" + mark + "', N'丙物业', 'I3', 90021)\nSELECT 1");
+            Assert.Equal("({ErrCode:100,ErrSummary:'',WarnCount:1})", new CertificateImport().Import("Register_Certificate_Import", 10, 0, 90021));
+            Assert.Contains("证书类别不存在", Db.Value("SELECT Content FROM Wygl_Charge_CalcError WHERE UserID = 90021 AND ChargeItemTypeID = 'CertificateImport'"));
+            DataTable dt = new DataTable();
+            ParameterList p = new ParameterList();
+            p.addParameter("@ownerName", SqlDbType.NVarChar, 50, mark);
+            DataSource.RunProc("Certificate_GetList", p, dt);
+            Assert.Equal(2, dt.Rows.Count);
+            Assert.Equal("物业管理员证", dt.Rows[0]["KindName"].ToString());
+        }
     }
 }

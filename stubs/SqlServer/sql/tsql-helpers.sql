@@ -187,3 +187,10 @@ GRANT ALL ON tsql_module TO PUBLIC;
 -- issue 21
 -- LEN of a number: T-SQL converts it to its string first (SystemFile.getFileId: LEN(FileID) over a bigint column)
 CREATE OR REPLACE FUNCTION len(bigint) RETURNS integer LANGUAGE sql IMMUTABLE STRICT AS $$ SELECT length($1::text) $$;
+-- OBJECT_SCHEMA_NAME / OBJECT_NAME of an OBJECT_ID, QUOTENAME of a name (MemberManager/ProjectManagerArchiveImport resolves its
+-- import table's full name with them)
+CREATE OR REPLACE FUNCTION object_schema_name(integer) RETURNS text LANGUAGE sql STABLE STRICT AS $$
+  SELECT CASE WHEN n.nspname = 'public' THEN 'dbo' ELSE n.nspname END FROM pg_class c JOIN pg_namespace n ON n.oid = c.relnamespace WHERE c.oid = $1::oid $$;
+CREATE OR REPLACE FUNCTION object_name(integer) RETURNS text LANGUAGE sql STABLE STRICT AS $$
+  SELECT coalesce((SELECT relname::text FROM pg_class WHERE oid = $1::oid), (SELECT m.name FROM tsql_module m WHERE -abs(hashtext(m.name)) = $1)) $$;
+CREATE OR REPLACE FUNCTION quotename(text) RETURNS text LANGUAGE sql IMMUTABLE STRICT AS $$ SELECT '[' || replace($1, ']', ']]') || ']' $$;
