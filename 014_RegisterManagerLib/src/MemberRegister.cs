@@ -57,7 +57,7 @@ namespace RegisterManagerLib
         /// </summary>
         public DataTable QueryTrainingClass(string Condition)
         {
-            string sql = "Select A.*,C.TrainingClassName,C.StudyDate,C.StudyPlace,C.RegisterEndDateContent,B.MemberName,R.RegisterID,R.Status \n"
+            string sql = "Select A.*,C.TrainingClassName,C.StudyDate,C.StudyPlace,C.RegisterEndDateContent,C.TrainingEndDateContent,C.ClassHour,C.TrainingBeginDate,C.TrainingEndDate,B.MemberName,R.RegisterID,R.Status \n"
                        + "From Register_MemberRegisterTrainingClass A WITH(NOLOCK) \n"
                        + "Left Join Register_MemberRegister R WITH(NOLOCK) On R.ID=A.MemberRegisterID \n"
                        + "Left Join Register_Member B WITH(NOLOCK) On B.ID=R.MemberID \n"
