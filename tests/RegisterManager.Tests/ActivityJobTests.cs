@@ -127,5 +127,22 @@ namespace RegisterManager.Tests
             Assert.Equal("100", page.Save("ID∝" + id + "§Name∝孙七§Sex∝1§JobTitle∝2§SignDate∝2018-10-14 09:00:00§MemberName∝" + mark + "§RegisterDate∝2018-10-01 10:00:00§IsGuest∝1§IsSign∝1"));
             Assert.Equal("1", Db.Value("SELECT IsSign FROM Register_Meeting_TrainingClassAdditional WHERE ID = " + id));
         }
+        [Fact]
+        public void HotelNightsAreSummedPerHotelCountingASharedDoubleTwice()
+        {
+            string hotel = "H" + Db.Mark();
+            string cls = Db.Value("INSERT INTO Register_Meeting_TrainingClass (ResourceID, TrainingClassName) VALUES (0, N'论坛')\nSELECT SCOPE_IDENTITY()");
+            foreach (string room in new[] { "标准单人间", "标准双人间(合)" })
+            {
+                string member = Db.Value("INSERT INTO Register_Member (RegisterID, MemberName) VALUES ('" + hotel + "', N'王五')\nSELECT SCOPE_IDENTITY()");
+                string reg = Db.Value("INSERT INTO Register_Meeting_MemberRegister (ResourceID, MemberID, RegisterID, Status, HotelName, HotelDation) VALUES (0, " + member + ", 'R', 3, '" + hotel + "', N'" + room + "')\nSELECT SCOPE_IDENTITY()");
+                string link = Db.Value("INSERT INTO Register_Meeting_MemberRegisterTrainingClass (MemberRegisterID, TrainingClassID) VALUES (" + reg + ", " + cls + ")\nSELECT SCOPE_IDENTITY()");
+                Db.Value("INSERT INTO Register_Meeting_TrainingClassStudent (MemberRegisterTrainingClassID, MemberID) VALUES (" + link + ", " + member + ")\n" +
+                    "INSERT INTO Register_Meeting_HotelList (MemberRegisterID, TrainingClassID, HotelID, HotelDate, type) VALUES (" + reg + ", " + cls + ", 1, '2018-10-14', 1)\nSELECT 1");
+            }
+            string grid = Microsoft.JScript.GlobalObject.unescape(new WebRoot.OfficeManagement.MeetingRegister.MeetingHotelNumber().Grid(20, 1, "a_hotelname_S_=_" + hotel + "§"));
+            Assert.Contains("'" + hotel + "','','2018-10-14' );\">3</a>", grid);
+            Assert.Contains("'" + hotel + "','','2018-10-15' );\">0</a>", grid);
+        }
     }
 }
