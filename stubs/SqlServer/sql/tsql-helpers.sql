@@ -36,6 +36,8 @@ CREATE OR REPLACE FUNCTION tsql_isnull(anycompatible, anycompatible) RETURNS any
 CREATE OR REPLACE FUNCTION tsql_isnull(integer, text) RETURNS integer LANGUAGE sql IMMUTABLE AS $$ SELECT coalesce($1, CASE WHEN trim($2) = '' THEN 0 ELSE $2::integer END) $$;
 CREATE OR REPLACE FUNCTION tsql_isnull(bigint, text) RETURNS bigint LANGUAGE sql IMMUTABLE AS $$ SELECT coalesce($1, CASE WHEN trim($2) = '' THEN 0 ELSE $2::bigint END) $$;
 CREATE OR REPLACE FUNCTION tsql_isnull(boolean, integer) RETURNS boolean LANGUAGE sql IMMUTABLE AS $$ SELECT coalesce($1, $2 <> 0) $$;
+-- ISNULL(@s, '') of two strings (a string variable goes to PostgreSQL as a literal of unknown type)
+CREATE OR REPLACE FUNCTION tsql_isnull(text, text) RETURNS text LANGUAGE sql IMMUTABLE AS $$ SELECT coalesce($1, $2) $$;
 
 CREATE OR REPLACE FUNCTION getdate() RETURNS timestamp LANGUAGE sql STABLE AS $$ SELECT statement_timestamp()::timestamp $$;
 CREATE OR REPLACE FUNCTION newid() RETURNS uuid LANGUAGE sql VOLATILE AS $$ SELECT gen_random_uuid() $$;
@@ -184,9 +186,17 @@ END $$;
 -- tsql_module holds the T-SQL stored procedures' text, as CREATE PROCEDURE gave it (src/Modules.cs runs them)
 GRANT ALL ON tsql_module TO PUBLIC;
 
--- issue 21
--- LEN of a number: T-SQL converts it to its string first (SystemFile.getFileId: LEN(FileID) over a bigint column)
+-- issue 17
+-- LEN of a number: SQL Server converts the number to its text first (System_File.FileID is bigint; SystemFile.getFileId
+-- takes LEN(FileID))
 CREATE OR REPLACE FUNCTION len(bigint) RETURNS integer LANGUAGE sql IMMUTABLE STRICT AS $$ SELECT length($1::text) $$;
+CREATE OR REPLACE FUNCTION len(integer) RETURNS integer LANGUAGE sql IMMUTABLE STRICT AS $$ SELECT length($1::text) $$;
+CREATE OR REPLACE FUNCTION len(numeric) RETURNS integer LANGUAGE sql IMMUTABLE STRICT AS $$ SELECT length($1::text) $$;
+-- ISNULL of a datetime with '': SQL Server converts '' to 1900-01-01 (ChargeStandardCustomerLog: ISNULL(ContractGetHouseDate,''))
+CREATE OR REPLACE FUNCTION tsql_isnull(timestamp, text) RETURNS timestamp LANGUAGE sql IMMUTABLE AS $$
+  SELECT coalesce($1, CASE WHEN trim($2) = '' THEN timestamp '1900-01-01' ELSE $2::timestamp END) $$;
+
+-- issue 21
 -- OBJECT_SCHEMA_NAME / OBJECT_NAME of an OBJECT_ID, QUOTENAME of a name (MemberManager/ProjectManagerArchiveImport resolves its
 -- import table's full name with them)
 CREATE OR REPLACE FUNCTION object_schema_name(integer) RETURNS text LANGUAGE sql STABLE STRICT AS $$

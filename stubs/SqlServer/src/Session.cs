@@ -18,6 +18,9 @@
 //     BEGIN TRAN / COMMIT / ROLLBACK (nested, @@TRANCOUNT), RAISERROR, #temp tables and table
 //     variables (dropped when the procedure ends), EXEC of other procedures, and EXEC (@sql) /
 //     sp_executesql on text built from the parameters (its errors go to the caller's TRY).
+//   * INSERT [INTO] t [(cols)] EXEC ... puts the rows of the result sets into t. CREATE VIEW v AS SELECT
+//     is handed on. CREATE / ALTER FUNCTION (scalar, or RETURNS @t TABLE (...)) becomes a PL/pgSQL
+//     function of the same name, so statements can call it (src/Functions.cs says what its body holds).
 //   * An error ends the request; a transaction a statement began is then rolled back.
 //   * Cursors are not supported. A PostgreSQL function of the procedure's name (no T-SQL one) is
 //     still called as before: parameters by name without the @, RETURNS TABLE / refcursors as result
@@ -42,6 +45,7 @@ namespace SqlServer
     {
         public int Number;
         public byte Class = 16;
+        public bool Raised;     // RAISERROR of the T-SQL code: the code's own message, not a fault
         public TSqlError(string message, int number = 50000) : base(message) { Number = number; }
     }
 
@@ -279,8 +283,9 @@ namespace SqlServer
             var te = ex as TSqlError;
             int number = te != null ? te.Number : pe != null ? ErrorNumber(pe) : 50000;
             string message = pe != null ? pe.MessageText : ex.Message;
-            if (pe == null && te == null) Console.Error.WriteLine(ex);
-            else Console.Error.WriteLine("error " + number + ": " + message + (pe != null ? "\n  in: " + lastStatement : ""));
+            if (te != null && te.Raised) Console.Error.WriteLine("raiserror (the code's message): " + message);
+            else if (pe == null && te == null) Console.Error.WriteLine(ex);
+            else if (te == null || !te.Raised) Console.Error.WriteLine("error " + number + ": " + message + (pe != null ? "\n  in: " + lastStatement : ""));
             w.Error(number, message, te != null ? te.Class : (byte)16);
         }
 
@@ -536,11 +541,16 @@ namespace SqlServer
                 var args = TSql.SplitCommas(t, 2, close);
                 string msg = TdsType.ToText(Scalar(Select(args[0]), ctx));
                 int severity = args.Count > 1 ? Convert.ToInt32(Scalar(Select(args[1]), ctx), CultureInfo.InvariantCulture) : 16;
-                if (severity > 10) throw new TSqlError(msg) { Class = (byte)Math.Min(severity, 18) };
+                if (severity > 10) throw new TSqlError(msg) { Class = (byte)Math.Min(severity, 18), Raised = true };
                 w.Info(msg);
                 return Flow.Normal;
             }
             if (k.Is("EXEC") || k.Is("EXECUTE")) { ExecStatement(t, ctx, w); return Flow.Normal; }
+            if (k.Is("INSERT"))
+            {
+                int exec = t.FindIndex(x => x.Is("EXEC") || x.Is("EXECUTE"));
+                if (exec > 0 && !t.Take(exec).Any(x => x.Is("SELECT") || x.Is("VALUES"))) { InsertExec(t, exec, ctx, w); return Flow.Normal; }
+            }
             if (k.Is("UPDATE") && (t = UpdateAssign(t, ctx)) == null) return Flow.Normal;
             if (k.Is("SELECT"))
             {
@@ -557,6 +567,46 @@ namespace SqlServer
                     if (t[j].Is("TEMP") && t[j + 1].Text.StartsWith("\"#")) ctx.TempTables.Add(t[j + 1].Text);
             Query(t, ctx, w, true);
             return Flow.Normal;
+        }
+
+        List<object[]> capture;
+
+        /// <summary>INSERT [INTO] t [(cols)] EXEC ...: the rows of the result sets the EXEC gives go into t.</summary>
+        void InsertExec(List<Tok> t, int exec, BatchContext ctx, TokenWriter w)
+        {
+            var outer = capture;
+            var rows = capture = new List<object[]>();
+            try { ExecStatement(t.GetRange(exec, t.Count - exec), ctx, w); }
+            finally { capture = outer; }
+            var head = t.GetRange(0, exec);
+            foreach (var row in rows)
+            {
+                var q = new List<Tok>(head) { new Tok(TK.Word, "VALUES", true), new Tok(TK.Sym, "(", true) };
+                var vars = new BatchContext { InProc = ctx.InProc };
+                for (int i = 0; i < row.Length; i++)
+                {
+                    if (i > 0) q.Add(new Tok(TK.Sym, ",", false));
+                    string name = "@__v" + i;
+                    vars.Vars[name] = new Variable { Value = row[i], PgType = PgTypeOfValue(row[i]) };
+                    q.Add(new Tok(TK.Var, name, false));
+                }
+                q.Add(new Tok(TK.Sym, ")", false));
+                Query(q, vars, w, false);
+            }
+            ctx.RowCount = rows.Count;
+        }
+
+        static string PgTypeOfValue(object v)
+        {
+            if (v is int || v is short || v is byte) return "integer";
+            if (v is long) return "bigint";
+            if (v is decimal) return "numeric";
+            if (v is double || v is float) return "double precision";
+            if (v is bool) return "boolean";
+            if (v is DateTime) return "timestamp";
+            if (v is Guid) return "uuid";
+            if (v is byte[]) return "bytea";
+            return null;
         }
 
         static List<Tok> Select(IEnumerable<Tok> expr)
@@ -857,7 +907,7 @@ namespace SqlServer
             {
                 return cmd.ExecuteReader();
             }
-            catch (PostgresException ex) when (ex.SqlState == "42P18")
+            catch (PostgresException ex) when (ex.SqlState == "42P18" || ex.SqlState == "42P08")
             {
                 if (savepoint) Exec("ROLLBACK TO SAVEPOINT tsql_unknown");
                 foreach (var p in unknown) p.NpgsqlDbType = NpgsqlDbType.Text;
@@ -867,7 +917,10 @@ namespace SqlServer
             catch (Exception) { pendingRelease = false; throw; }
         }
 
-        static List<object[]> ReadRows(NpgsqlDataReader reader, Dictionary<string, string> names, out List<ResultColumn> cols)
+        // spellings of the names the session's statements wrote (a #temp table's columns read back with SELECT *)
+        readonly Dictionary<string, string> sessionNames = new Dictionary<string, string>();
+
+        List<object[]> ReadRows(NpgsqlDataReader reader, Dictionary<string, string> names, out List<ResultColumn> cols)
         {
             var rows = new List<object[]>();
             cols = new List<ResultColumn>();
@@ -886,13 +939,17 @@ namespace SqlServer
             {
                 Type type;
                 try { type = reader.GetFieldType(i); } catch (Exception) { type = typeof(string); }
-                cols.Add(new ResultColumn { Name = NameCase.Spell(reader.GetName(i), names), Type = TdsType.ForColumn(type, rows, i, -1) });
+                string name = reader.GetName(i);
+                string spelled = NameCase.Spell(name, names);
+                if (spelled == name && sessionNames.ContainsKey(name)) spelled = sessionNames[name];
+                cols.Add(new ResultColumn { Name = spelled, Type = TdsType.ForColumn(type, rows, i, -1) });
             }
             return rows;
         }
 
         void WriteResult(TokenWriter w, BatchContext ctx, List<ResultColumn> cols, List<object[]> rows)
         {
+            if (capture != null) { capture.AddRange(rows); return; }   // INSERT ... EXEC takes the rows
             w.ColMetadata(cols);
             foreach (var row in rows) w.Row(cols, row);
             Done(w, ctx, TokenWriter.DoneMore | TokenWriter.DoneCount, TokenWriter.CmdSelect, rows.Count);
@@ -902,7 +959,7 @@ namespace SqlServer
         void Query(List<Tok> t, BatchContext ctx, TokenWriter w, bool emit)
         {
             var names = new Dictionary<string, string>();
-            foreach (var k in t) if (k.Kind == TK.Word) NameCase.AddAll(names, k.Text);
+            foreach (var k in t) if (k.Kind == TK.Word) { NameCase.AddAll(names, k.Text); NameCase.AddAll(sessionNames, k.Text); }
             if (t[0].Is("CREATE") || t[0].Is("ALTER")) NameCase.AddSchemaText(TSql.Join(t));
             using (var cmd = Command(t, ctx))
             using (var reader = Open(cmd))
