@@ -195,3 +195,12 @@ CREATE OR REPLACE FUNCTION len(numeric) RETURNS integer LANGUAGE sql IMMUTABLE S
 -- ISNULL of a datetime with '': SQL Server converts '' to 1900-01-01 (ChargeStandardCustomerLog: ISNULL(ContractGetHouseDate,''))
 CREATE OR REPLACE FUNCTION tsql_isnull(timestamp, text) RETURNS timestamp LANGUAGE sql IMMUTABLE AS $$
   SELECT coalesce($1, CASE WHEN trim($2) = '' THEN timestamp '1900-01-01' ELSE $2::timestamp END) $$;
+
+-- issue 21
+-- OBJECT_SCHEMA_NAME / OBJECT_NAME of an OBJECT_ID, QUOTENAME of a name (MemberManager/ProjectManagerArchiveImport resolves its
+-- import table's full name with them)
+CREATE OR REPLACE FUNCTION object_schema_name(integer) RETURNS text LANGUAGE sql STABLE STRICT AS $$
+  SELECT CASE WHEN n.nspname = 'public' THEN 'dbo' ELSE n.nspname END FROM pg_class c JOIN pg_namespace n ON n.oid = c.relnamespace WHERE c.oid = $1::oid $$;
+CREATE OR REPLACE FUNCTION object_name(integer) RETURNS text LANGUAGE sql STABLE STRICT AS $$
+  SELECT coalesce((SELECT relname::text FROM pg_class WHERE oid = $1::oid), (SELECT m.name FROM tsql_module m WHERE -abs(hashtext(m.name)) = $1)) $$;
+CREATE OR REPLACE FUNCTION quotename(text) RETURNS text LANGUAGE sql IMMUTABLE STRICT AS $$ SELECT '[' || replace($1, ']', ']]') || ']' $$;
