@@ -5,6 +5,13 @@
 -- 房产树（项目 / 楼栋 / 房间 / 车位）：ParentID 上级，AncestorID '|祖先ID|...|'，ResKind 房产类型（1 住宅，9 车位）
 -- (as issue 18 writes it; added: FirstNotice / SecordNotice / NoticeCount, the arrears-reminder dates and count of ChargeReminderAppDialog,
 -- and PreSaleNo, the pre-sale licence number the bank remitting file heads with)
+
+-- issue 17
+-- Tables the charge and financial-interface pages share with other modules. Where another issue already writes a
+-- table here, its definition is copied exactly and only the columns the charge pages need are added at its end.
+-- 房产树（项目 / 楼栋 / 房间 / 车位）：ParentID 上级，AncestorID '|祖先ID|...|'，ResKind 房产类型（1 住宅，9 车位）
+-- (as issue 18 writes it; added: FirstNotice / SecordNotice / NoticeCount, the arrears-reminder dates and count of ChargeReminderAppDialog,
+-- and PreSaleNo, the pre-sale licence number the bank remitting file heads with)
 CREATE TABLE CRM_HouseInfo (
     ID bigint IDENTITY(1,1) PRIMARY KEY,
     HouseName nvarchar(200),
@@ -365,5 +372,61 @@ CREATE TABLE Wygl_Charge_PrePayment (
     OperatorDate datetime DEFAULT getdate(),
     OperatorUserID bigint,
     Remark nvarchar(500)
+)
+GO
+
+-- Tables that several modules share, written once.
+-- issue 22
+-- the workflow engine's task tables (BPMInst*): tasks, their steps, the routing between steps, drafts
+CREATE TABLE BPMInstTasks (
+    TaskID int IDENTITY(1,1) PRIMARY KEY,
+    ProcessName nvarchar(200),
+    SerialNum varchar(100),
+    OwnerAccount varchar(100),
+    AgentAccount varchar(100),
+    Description nvarchar(1000),
+    State varchar(50),
+    UrgentLevel int DEFAULT 0,
+    CreateAt datetime DEFAULT getdate(),
+    FinishAt datetime,
+    UpdateDateTime datetime
+)
+GO
+
+CREATE TABLE BPMInstProcSteps (
+    StepID int IDENTITY(1,1) PRIMARY KEY,
+    TaskID int NOT NULL,
+    ProcessName nvarchar(200),
+    NodeName nvarchar(200),
+    OwnerPositionID nvarchar(100),
+    OwnerAccount varchar(100),
+    AgentAccount varchar(100),
+    HandlerAccount varchar(100),
+    HumanStep int DEFAULT 1,
+    SelAction nvarchar(100),
+    Comments nvarchar(2000),
+    Memo nvarchar(2000),
+    Share int DEFAULT 0,
+    RisedConsignID int DEFAULT -1,
+    AgreeActionType int DEFAULT 0,
+    ReceiveAt datetime DEFAULT getdate(),
+    FinishAt datetime
+)
+GO
+
+CREATE TABLE BPMInstRouting (
+    ID int IDENTITY(1,1) PRIMARY KEY,
+    TaskID int,
+    FromStepID int,
+    ToStepID int
+)
+GO
+
+CREATE TABLE BPMInstDrafts (
+    DraftID nvarchar(50) PRIMARY KEY,
+    ProcessName nvarchar(200),
+    Account varchar(100),
+    CreateDate datetime DEFAULT getdate(),
+    ModifyDate datetime
 )
 GO
