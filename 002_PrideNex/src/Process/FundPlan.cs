@@ -61,8 +61,8 @@ namespace PrideNex.Process
             }
             catch (Exception exp)
             {
-                rc.Summary = new BelleRia.PublicFrame().GetReplacedMessage(exp.Message);
                 rc.Code = -999;
+                rc.Summary = new BelleRia.PublicFrame().GetReplacedMessage(exp.Message);
             }
 
             // Code 100 means success and returns an empty string; any other code returns the
@@ -114,8 +114,8 @@ namespace PrideNex.Process
             }
             catch (Exception exp)
             {
-                rc.Summary = new BelleRia.PublicFrame().GetReplacedMessage(exp.Message);
                 rc.Code = -999;
+                rc.Summary = new BelleRia.PublicFrame().GetReplacedMessage(exp.Message);
             }
 
             // Always returns an empty string, so errors caught above never reach the caller.
@@ -152,8 +152,8 @@ namespace PrideNex.Process
             }
             catch (Exception exp)
             {
-                rc.Summary = new BelleRia.PublicFrame().GetReplacedMessage(exp.Message);
                 rc.Code = -999;
+                rc.Summary = new BelleRia.PublicFrame().GetReplacedMessage(exp.Message);
             }
 
             // Unlike the string handlers, a failure here throws, and that blocks the delete.
@@ -196,8 +196,8 @@ namespace PrideNex.Process
             }
             catch (Exception exp)
             {
-                rc.Summary = new BelleRia.PublicFrame().GetReplacedMessage(exp.Message);
                 rc.Code = -999;
+                rc.Summary = new BelleRia.PublicFrame().GetReplacedMessage(exp.Message);
             }
 
             if (rc.Code == 100)
@@ -242,8 +242,8 @@ namespace PrideNex.Process
             }
             catch (Exception exp)
             {
-                rc.Summary = new BelleRia.PublicFrame().GetReplacedMessage(exp.Message);
                 rc.Code = -999;
+                rc.Summary = new BelleRia.PublicFrame().GetReplacedMessage(exp.Message);
             }
 
             if (rc.Code == 100)
@@ -296,8 +296,8 @@ namespace PrideNex.Process
             }
             catch (Exception exp)
             {
-                rc.Summary = new BelleRia.PublicFrame().GetReplacedMessage(exp.Message);
                 rc.Code = -999;
+                rc.Summary = new BelleRia.PublicFrame().GetReplacedMessage(exp.Message);
             }
 
             // Always returns an empty string, whatever the procedure or the exception reported.
@@ -343,8 +343,8 @@ namespace PrideNex.Process
             }
             catch (Exception exp)
             {
-                rc.Summary = new BelleRia.PublicFrame().GetReplacedMessage(exp.Message);
                 rc.Code = -999;
+                rc.Summary = new BelleRia.PublicFrame().GetReplacedMessage(exp.Message);
             }
         
             // Always returns an empty string, so the parsed code and message are never used.

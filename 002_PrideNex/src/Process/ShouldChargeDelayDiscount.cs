@@ -127,8 +127,8 @@ namespace PrideNex.Process
             {
                 // -999 marks an exception caught here. Because it is never 100, the message is
                 // returned to the caller.
-                rc.Summary = new PublicFrame().GetReplacedMessage(exp.Message);
                 rc.Code = -999;
+                rc.Summary = new PublicFrame().GetReplacedMessage(exp.Message);
             }
 
             if (rc.Code == 100)
@@ -202,8 +202,8 @@ namespace PrideNex.Process
             }
             catch (Exception exp)
             {
-                rc.Summary = new PublicFrame().GetReplacedMessage(exp.Message);
                 rc.Code = -999;
+                rc.Summary = new PublicFrame().GetReplacedMessage(exp.Message);
             }
 
             if (rc.Code == 100)
@@ -651,8 +651,8 @@ namespace PrideNex.Process
             }
             catch (Exception exp)
             {
-                rc.Summary = new PublicFrame().GetReplacedMessage(exp.Message);
                 rc.Code = -999;
+                rc.Summary = new PublicFrame().GetReplacedMessage(exp.Message);
                 logMsg = string.Format("违约金减免流程TaskID={0} DoCustomBusiness异常[{1}]", TaskID, rc.Summary);
                 AddLog(logMsg);
             }
@@ -748,8 +748,8 @@ namespace PrideNex.Process
             }
             catch (Exception exp)
             {
-                rc.Summary = new PublicFrame().GetReplacedMessage(exp.Message);
                 rc.Code = -999;
+                rc.Summary = new PublicFrame().GetReplacedMessage(exp.Message);
             }
 
             if (rc.Code == 100)
@@ -791,8 +791,8 @@ namespace PrideNex.Process
             }
             catch (Exception exp)
             {
-                rc.Summary = new PublicFrame().GetReplacedMessage(exp.Message);
                 rc.Code = -999;
+                rc.Summary = new PublicFrame().GetReplacedMessage(exp.Message);
             }
             // Any code other than 100, including an exception caught above, throws NSBPMException,
             // and that cancels the delete.
@@ -836,8 +836,8 @@ namespace PrideNex.Process
             }
             catch (Exception exp)
             {
-                rc.Summary = new PublicFrame().GetReplacedMessage(exp.Message);
                 rc.Code = -999;
+                rc.Summary = new PublicFrame().GetReplacedMessage(exp.Message);
             }
             if (rc.Code == 100)
                 return true;
@@ -910,8 +910,8 @@ namespace PrideNex.Process
             }
             catch (Exception exp)
             {
-                rc.Summary = new PublicFrame().GetReplacedMessage(exp.Message);
                 rc.Code = -999;
+                rc.Summary = new PublicFrame().GetReplacedMessage(exp.Message);
             }
 
             if (rc.Code == 100)
@@ -958,8 +958,8 @@ namespace PrideNex.Process
             }
             catch (Exception exp)
             {
-                rc.Summary = new PublicFrame().GetReplacedMessage(exp.Message);
                 rc.Code = -999;
+                rc.Summary = new PublicFrame().GetReplacedMessage(exp.Message);
             }
 
             if (rc.Code == 100)
@@ -1007,8 +1007,8 @@ namespace PrideNex.Process
             }
             catch (Exception exp)
             {
-                rc.Summary = new PublicFrame().GetReplacedMessage(exp.Message);
                 rc.Code = -999;
+                rc.Summary = new PublicFrame().GetReplacedMessage(exp.Message);
             }
             if (rc.Code == 100)
                 return true;
@@ -1075,8 +1075,8 @@ namespace PrideNex.Process
             }
             catch (Exception exp)
             {
-                rc.Summary = new PublicFrame().GetReplacedMessage(exp.Message);
                 rc.Code = -999;
+                rc.Summary = new PublicFrame().GetReplacedMessage(exp.Message);
             }
 
             if (rc.Code == 100)

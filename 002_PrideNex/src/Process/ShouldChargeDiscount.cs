@@ -99,8 +99,8 @@ namespace PrideNex.Process
             {
                 // Every failure is folded into code -999 so the caller gets a message instead of
                 // an exception.
-                rc.Summary = new PublicFrame().GetReplacedMessage(e.Message);
                 rc.Code = -999;
+                rc.Summary = new PublicFrame().GetReplacedMessage(e.Message);
             }
             // Code 100 means success and maps to an empty string; any other code returns the
             // summary as the error text shown to the caller.
@@ -173,8 +173,8 @@ namespace PrideNex.Process
             }
             catch (System.Exception e)
             {
-                rc.Summary = new PublicFrame().GetReplacedMessage(e.Message);
                 rc.Code = -999;
+                rc.Summary = new PublicFrame().GetReplacedMessage(e.Message);
             }
             if (rc.Code == 100)
             {
@@ -610,8 +610,8 @@ namespace PrideNex.Process
             }
             catch (System.Exception e)
             {
-                rc.Summary = new PublicFrame().GetReplacedMessage(e.Message);
                 rc.Code = -999;
+                rc.Summary = new PublicFrame().GetReplacedMessage(e.Message);
                 string msg = string.Format("应收数减免申请TaskID={0} DoCustomBusiness异常[{1}]", TaskID, rc.Summary);
                 this.AddLog(msg);
             }
@@ -698,8 +698,8 @@ namespace PrideNex.Process
             }
             catch (System.Exception e)
             {
-                rc.Summary = new PublicFrame().GetReplacedMessage(e.Message);
                 rc.Code = -999;
+                rc.Summary = new PublicFrame().GetReplacedMessage(e.Message);
             }
             if (rc.Code == 100)
             {
@@ -742,8 +742,8 @@ namespace PrideNex.Process
             }
             catch (System.Exception e)
             {
-                rc.Summary = new PublicFrame().GetReplacedMessage(e.Message);
                 rc.Code = -999;
+                rc.Summary = new PublicFrame().GetReplacedMessage(e.Message);
             }
             if (rc.Code == 100)
             {
@@ -785,8 +785,8 @@ namespace PrideNex.Process
             }
             catch (System.Exception e)
             {
-                rc.Summary = new PublicFrame().GetReplacedMessage(e.Message);
                 rc.Code = -999;
+                rc.Summary = new PublicFrame().GetReplacedMessage(e.Message);
             }
             if (rc.Code == 100)
             {
@@ -859,8 +859,8 @@ namespace PrideNex.Process
             }
             catch (System.Exception e)
             {
-                rc.Summary = new PublicFrame().GetReplacedMessage(e.Message);
                 rc.Code = -999;
+                rc.Summary = new PublicFrame().GetReplacedMessage(e.Message);
             }
             if (rc.Code == 100)
             {
@@ -907,8 +907,8 @@ namespace PrideNex.Process
             }
             catch (System.Exception e)
             {
-                rc.Summary = new PublicFrame().GetReplacedMessage(e.Message);
                 rc.Code = -999;
+                rc.Summary = new PublicFrame().GetReplacedMessage(e.Message);
             }
             if (rc.Code == 100)
             {
@@ -952,8 +952,8 @@ namespace PrideNex.Process
             }
             catch (System.Exception e)
             {
-                rc.Summary = new PublicFrame().GetReplacedMessage(e.Message);
                 rc.Code = -999;
+                rc.Summary = new PublicFrame().GetReplacedMessage(e.Message);
             }
             if (rc.Code == 100)
             {
@@ -1018,8 +1018,8 @@ namespace PrideNex.Process
             }
             catch (System.Exception e)
             {
-                rc.Summary = new PublicFrame().GetReplacedMessage(e.Message);
                 rc.Code = -999;
+                rc.Summary = new PublicFrame().GetReplacedMessage(e.Message);
             }
             if (rc.Code == 100)
             {

@@ -99,8 +99,8 @@ namespace PrideNex.Process
             }
             catch (Exception ex)
             {
-                rt.Summary = (new PublicFrame()).GetReplacedMessage(ex.Message);
                 rt.Code = -999;
+                rt.Summary = (new PublicFrame()).GetReplacedMessage(ex.Message);
             }
             // Success returns an empty string. Any other code returns the message, which the
             // workflow engine shows as the reason for failure.
@@ -167,8 +167,8 @@ namespace PrideNex.Process
             }
             catch (Exception ex)
             {
-                rt.Summary = (new PublicFrame()).GetReplacedMessage(ex.Message);
                 rt.Code = -999;
+                rt.Summary = (new PublicFrame()).GetReplacedMessage(ex.Message);
             }
             if (rt.Code == 100)//成功
             {
@@ -603,8 +603,8 @@ namespace PrideNex.Process
             }
             catch (Exception ex)
             {
-                rt.Summary = (new PublicFrame()).GetReplacedMessage(ex.Message);
                 rt.Code = -999;
+                rt.Summary = (new PublicFrame()).GetReplacedMessage(ex.Message);
 
                 string msg = string.Format("应收数减免申请TaskID={0} DoCustomBusiness异常[{1}]", TaskID, rt.Summary);
                 AddLog(msg);
@@ -697,8 +697,8 @@ namespace PrideNex.Process
             }
             catch (Exception ex)
             {
-                rt.Summary = (new PublicFrame()).GetReplacedMessage(ex.Message);
                 rt.Code = -999;
+                rt.Summary = (new PublicFrame()).GetReplacedMessage(ex.Message);
             }
 
             if (rt.Code == 100)//成功
@@ -748,8 +748,8 @@ namespace PrideNex.Process
             }
             catch (Exception ex)
             {
-                rt.Summary = (new PublicFrame()).GetReplacedMessage(ex.Message);
                 rt.Code = -999;
+                rt.Summary = (new PublicFrame()).GetReplacedMessage(ex.Message);
             }
             if (rt.Code == 100)//成功
             {
@@ -797,8 +797,8 @@ namespace PrideNex.Process
             }
             catch (Exception ex)
             {
-                rt.Summary = (new PublicFrame()).GetReplacedMessage(ex.Message);
                 rt.Code = -999;
+                rt.Summary = (new PublicFrame()).GetReplacedMessage(ex.Message);
             }
             if (rt.Code == 100)//成功
             {
@@ -853,8 +853,8 @@ namespace PrideNex.Process
             }
             catch (Exception ex)
             {
-                rt.Summary = (new PublicFrame()).GetReplacedMessage(ex.Message);
                 rt.Code = -999;
+                rt.Summary = (new PublicFrame()).GetReplacedMessage(ex.Message);
 
                 string mystr =
                                 string.Format("应收款调整流程TaskID={0} 流程删除异常：{1}", base.TaskID, ex.Message + "|" + ex.StackTrace);
@@ -910,8 +910,8 @@ namespace PrideNex.Process
             }
             catch (Exception ex)
             {
-                rt.Summary = (new PublicFrame()).GetReplacedMessage(ex.Message);
                 rt.Code = -999;
+                rt.Summary = (new PublicFrame()).GetReplacedMessage(ex.Message);
             }
             if (rt.Code == 100)//成功
             {
@@ -962,8 +962,8 @@ namespace PrideNex.Process
             }
             catch (Exception ex)
             {
-                rt.Summary = (new PublicFrame()).GetReplacedMessage(ex.Message);
                 rt.Code = -999;
+                rt.Summary = (new PublicFrame()).GetReplacedMessage(ex.Message);
             }
             if (rt.Code == 100)//成功
             {
@@ -1036,8 +1036,8 @@ namespace PrideNex.Process
             }
             catch (Exception ex)
             {
-                rt.Summary = (new PublicFrame()).GetReplacedMessage(ex.Message);
                 rt.Code = -999;
+                rt.Summary = (new PublicFrame()).GetReplacedMessage(ex.Message);
             }
             if (rt.Code == 100)//成功
             {
