@@ -6,7 +6,8 @@
 -- (Wygl_BPM_XInfo: TaskID, DefGuid), saved by the engine's form; the batch's items (Wygl_BPM_XInfoDetail) were merged on the
 -- charge pages under that DefGuid. IsSubmitCheck: 0 not submitted (or sent back to the drafter), 1 in approval, 2 rejected,
 -- 3 approved and booked (the pages count 1 and 3 as a process holding its items); IsCanceled 1: the task was deleted.
--- Every hook procedure answers one row whose first cell is 'code|message' (100 success, anything else the reason).
+-- Every hook procedure answers one row whose first cell is 'code|message' (100 success, anything else the reason), but
+-- Sales_FundPlan_BPM_RecedeRestart, whose return value the hook reads.
 
 -- the totals the hooks compare between the main server and a partition (CheckDataToSubServer)
 ALTER TABLE Wygl_BPM_ShouldChargeModify ADD TotalBeforeAmount money
