@@ -161,6 +161,9 @@ CREATE OR REPLACE FUNCTION tsql_convert(d timestamp, style integer) RETURNS text
 CREATE OR REPLACE FUNCTION tsql_convert(v text, style integer) RETURNS text LANGUAGE sql IMMUTABLE STRICT AS $$ SELECT v $$;
 CREATE OR REPLACE FUNCTION tsql_convert(v numeric, style integer) RETURNS text LANGUAGE sql IMMUTABLE STRICT AS $$ SELECT v::text $$;
 
+-- a string as a number, as T-SQL converts it ('' is 0)
+CREATE OR REPLACE FUNCTION tsql_num(text) RETURNS numeric LANGUAGE sql IMMUTABLE STRICT AS $$ SELECT CASE WHEN trim($1) = '' THEN 0 ELSE $1::numeric END $$;
+
 -- a string compared with a datetime or a number is converted, as T-SQL converts it implicitly
 -- (date strings built with + arrive as text; numbers are kept in varchar columns)
 DO $$
@@ -169,8 +172,8 @@ DECLARE
   ops text[] := ARRAY['=', '<>', '<', '<=', '>', '>='];
   names text[] := ARRAY['eq', 'ne', 'lt', 'le', 'gt', 'ge'];
   pairs text[][] := ARRAY[ARRAY['timestamp', 'text', '$1', '$2::timestamp'], ARRAY['text', 'timestamp', '$1::timestamp', '$2'],
-                          ARRAY['integer', 'text', '$1::numeric', '$2::numeric'], ARRAY['text', 'integer', '$1::numeric', '$2::numeric'],
-                          ARRAY['bigint', 'text', '$1::numeric', '$2::numeric'], ARRAY['text', 'bigint', '$1::numeric', '$2::numeric']];
+                          ARRAY['integer', 'text', '$1::numeric', 'tsql_num($2)'], ARRAY['text', 'integer', 'tsql_num($1)', '$2::numeric'],
+                          ARRAY['bigint', 'text', '$1::numeric', 'tsql_num($2)'], ARRAY['text', 'bigint', 'tsql_num($1)', '$2::numeric']];
 BEGIN
   FOR i IN 1 .. array_length(pairs, 1) LOOP
     FOR j IN 1 .. array_length(ops, 1) LOOP

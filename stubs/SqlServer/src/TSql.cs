@@ -237,6 +237,11 @@ namespace SqlServer
                     if (u == "@@IDENTITY") { t[i] = W("scope_identity()"); t[i].Space = k.Space; }
                     continue;
                 }
+                if (k.Kind == TK.Str && k.Text == "''" && i > 0 && (t[i - 1].IsSym("=") || t[i - 1].IsSym("<>") || t[i - 1].IsSym("!=")) && !(i > 1 && t[i - 2].Kind == TK.Var))
+                {
+                    k.Text = "''::text";   // col = '': a number column compares with 0, as T-SQL converts '' (see tsql_num)
+                    continue;
+                }
                 if (k.Kind != TK.Word || k.IsType) continue;
                 if (k.Is("FOR") && i + 5 < t.Count && t[i + 1].Is("XML") && t[i + 2].Is("PATH") && t[i + 3].IsSym("(") && t[i + 4].Kind == TK.Str && t[i + 5].IsSym(")"))
                 { i = RewriteForXmlPath(t, i); continue; }
