@@ -30,23 +30,19 @@ namespace CheckHouseLib.Tests
             using (var c = new SqlConnection(SysConfig.ConnectionString))
             {
                 c.Open();
-                new SqlCommand("IF OBJECT_ID('CheckHouse_CheckResult') IS NOT NULL DROP TABLE CheckHouse_CheckResult", c).ExecuteNonQuery();
-                new SqlCommand("IF OBJECT_ID('CheckHouse_CheckResultDetail') IS NOT NULL DROP TABLE CheckHouse_CheckResultDetail", c).ExecuteNonQuery();
-                new SqlCommand("IF OBJECT_ID('CheckHouse_CheckClass') IS NOT NULL DROP TABLE CheckHouse_CheckClass", c).ExecuteNonQuery();
-                new SqlCommand(@"CREATE TABLE CheckHouse_CheckClass (ID bigint IDENTITY(1,1) PRIMARY KEY, ClassName nvarchar(100), Type int)
-INSERT INTO CheckHouse_CheckClass (ClassName, Type) VALUES (N'墙面', 0)
-INSERT INTO CheckHouse_CheckClass (ClassName, Type) VALUES (N'门窗', 0)
-CREATE TABLE CheckHouse_CheckResult (ID bigint IDENTITY(1,1) PRIMARY KEY, CheckPlanDetailID bigint, HouseID bigint, Title nvarchar(200), Result varchar(50), UpdateUserID bigint, UpdateDate datetime)
-CREATE TABLE CheckHouse_CheckResultDetail (ID bigint IDENTITY(1,1) PRIMARY KEY, CheckResultID bigint, CheckClassID bigint, Result varchar(50), Remark nvarchar(500), Import int,
- CreateUserID bigint, CreateDate datetime, UpdateUserID bigint, UpdateDate datetime)
-INSERT INTO CheckHouse_CheckResult (CheckPlanDetailID, HouseID, Title) VALUES (1, 1, N'验房')", c).ExecuteNonQuery();
+                // the schema's tables (010_WebRoot/src/App_Data; check classes 1 墙面 and 2 门窗 are seeded); this test's result 9001
+                new SqlCommand(@"DELETE FROM CheckHouse_CheckResultDetail WHERE CheckResultID = 9001
+DELETE FROM CheckHouse_CheckResult WHERE ID = 9001
+SET IDENTITY_INSERT CheckHouse_CheckResult ON
+INSERT INTO CheckHouse_CheckResult (ID, CheckPlanDetailID, HouseID, Title) VALUES (9001, 1, 1, N'验房')
+SET IDENTITY_INSERT CheckHouse_CheckResult OFF", c).ExecuteNonQuery();
             }
         }
 
         private static string ParentResult()
         {
             DataTable dt = new DataTable();
-            DataSource.Query("select Result from CheckHouse_CheckResult where ID=1", null, dt);
+            DataSource.Query("select Result from CheckHouse_CheckResult where ID=9001", null, dt);
             return dt.Rows[0]["Result"].ToString();
         }
 
@@ -54,8 +50,8 @@ INSERT INTO CheckHouse_CheckResult (CheckPlanDetailID, HouseID, Title) VALUES (1
         public void OneFailedDetailFailsTheCheckResultUntilItIsMended()
         {
             var detail = new CCheckResultDetail();
-            var passed = new CCheckResultDetailBase { CheckResultID = "1", CheckClassID = "1", Result = "1", UpdateUserID = "1", CreateDate = DateTime.Now, UpdateDate = DateTime.Now };
-            var failed = new CCheckResultDetailBase { CheckResultID = "1", CheckClassID = "2", Result = "0", UpdateUserID = "1", CreateDate = DateTime.Now, UpdateDate = DateTime.Now };
+            var passed = new CCheckResultDetailBase { CheckResultID = "9001", CheckClassID = "1", Result = "1", UpdateUserID = "1", CreateDate = DateTime.Now, UpdateDate = DateTime.Now };
+            var failed = new CCheckResultDetailBase { CheckResultID = "9001", CheckClassID = "2", Result = "0", UpdateUserID = "1", CreateDate = DateTime.Now, UpdateDate = DateTime.Now };
             int id;
             detail.Add(passed, out id);
             detail.Add(failed, out id);

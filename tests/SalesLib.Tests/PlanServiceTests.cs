@@ -31,11 +31,9 @@ namespace SalesLib.Tests
             using (var c = new SqlConnection(SysConfig.ConnectionString))
             {
                 c.Open();
-                new SqlCommand("IF OBJECT_ID('Sales_Plan') IS NOT NULL DROP TABLE Sales_Plan", c).ExecuteNonQuery();
-                new SqlCommand("IF OBJECT_ID('Sales_PlanDetail') IS NOT NULL DROP TABLE Sales_PlanDetail", c).ExecuteNonQuery();
-                new SqlCommand(@"CREATE TABLE Sales_Plan (ID int IDENTITY(1,1) PRIMARY KEY, UserID int, PrecinctID int, PlanDate datetime, PlanType int, ItemJson nvarchar(4000),
- FileID bigint, Sta int, Leader nvarchar(100), Opinion nvarchar(1000), AuditDate datetime)
-CREATE TABLE Sales_PlanDetail (ID int IDENTITY(1,1) PRIMARY KEY, PlanID int, PlanDate datetime, CallPlan int, VisitPlan int, Remark nvarchar(500))", c).ExecuteNonQuery();
+                // the schema's tables (010_WebRoot/src/App_Data); this test's plans are user 7's in precinct 3
+                new SqlCommand(@"DELETE FROM Sales_PlanDetail WHERE PlanID IN (SELECT ID FROM Sales_Plan WHERE UserID = 7 AND PrecinctID = 3)
+DELETE FROM Sales_Plan WHERE UserID = 7 AND PrecinctID = 3", c).ExecuteNonQuery();
             }
         }
 

@@ -20,7 +20,7 @@ namespace WebRoot.Tests
         static DataRow Declaration()
         {
             DataTable dt = new DataTable();
-            DataSource.Query("SELECT * FROM Register_CompanyDeveloperInfo WHERE ID=1", null, dt);
+            DataSource.Query("SELECT * FROM Register_CompanyDeveloperInfo WHERE ID=9001", null, dt);
             return dt.Rows[0];
         }
 
@@ -28,26 +28,25 @@ namespace WebRoot.Tests
         public void SavedProjectsAreCountedPerPropertyTypeAndAFailedSaveChangesNothing()
         {
             Assert.NotNull(SiteContext.Site);
-            string columns = string.Join(" decimal(18,4) DEFAULT 0, ", Counted) + " decimal(18,4) DEFAULT 0";
-            Assert.Equal(100, DataSource.Execute("IF OBJECT_ID('Register_CompanyProject') IS NOT NULL DROP TABLE Register_CompanyProject;\n" +
-                "IF OBJECT_ID('Register_CompanyDeveloperInfo') IS NOT NULL DROP TABLE Register_CompanyDeveloperInfo;\n" +
-                "IF OBJECT_ID('System_Area') IS NULL CREATE TABLE System_Area (AreaCode varchar(20), AreaName nvarchar(50), ParentAreaCode varchar(20), status int);\n" +
-                "CREATE TABLE Register_CompanyDeveloperInfo (ID bigint PRIMARY KEY, WebResourceActivityID bigint, " + columns + ")\n" +
-                "CREATE TABLE Register_CompanyProject (ID int IDENTITY(1,1) PRIMARY KEY, developId bigint, ProjectName nvarchar(50), Province varchar(20), City varchar(20), Area varchar(20), SonProperty nvarchar(2000))\n" +
-                "INSERT INTO Register_CompanyDeveloperInfo (ID, WebResourceActivityID) VALUES (1, 10)\n" +
-                "INSERT INTO Register_CompanyProject (developId, ProjectName, SonProperty) VALUES (1, N'甲', N'<Items><Item PropertyType=\"1\" buildArea=\"2.5\" CostStandard=\"1\" /><Item PropertyType=\"2\" buildArea=\"1.5\" CostStandard=\"1\" /><Item PropertyType=\"1\" buildArea=\"0.5\" CostStandard=\"1\" /></Items>')\n" +
-                "INSERT INTO Register_CompanyProject (developId, ProjectName, SonProperty) VALUES (1, N'乙', N'<Items><Item PropertyType=\"4\" buildArea=\"3\" CostStandard=\"2\" /><Item PropertyType=\"6\" buildArea=\"1\" CostStandard=\"2\" /></Items>')\n" +
-                "INSERT INTO Register_CompanyProject (developId, ProjectName, SonProperty) VALUES (2, N'丙', N'<Items><Item PropertyType=\"3\" buildArea=\"9\" CostStandard=\"2\" /></Items>')", null).Code);
+            // the schema's tables (010_WebRoot/src/App_Data); this test's declarations 9001 and 9002
+            Assert.Equal(100, DataSource.Execute("DELETE FROM Register_CompanyProject WHERE developId IN (9001, 9002);\n" +
+                "DELETE FROM Register_CompanyDeveloperInfo WHERE ID = 9001;\n" +
+                "SET IDENTITY_INSERT Register_CompanyDeveloperInfo ON;\n" +
+                "INSERT INTO Register_CompanyDeveloperInfo (ID, WebResourceActivityID) VALUES (9001, 10);\n" +
+                "SET IDENTITY_INSERT Register_CompanyDeveloperInfo OFF;\n" +
+                "INSERT INTO Register_CompanyProject (developId, ProjectName, SonProperty) VALUES (9001, N'甲', N'<Items><Item PropertyType=\"1\" buildArea=\"2.5\" CostStandard=\"1\" /><Item PropertyType=\"2\" buildArea=\"1.5\" CostStandard=\"1\" /><Item PropertyType=\"1\" buildArea=\"0.5\" CostStandard=\"1\" /></Items>')\n" +
+                "INSERT INTO Register_CompanyProject (developId, ProjectName, SonProperty) VALUES (9001, N'乙', N'<Items><Item PropertyType=\"4\" buildArea=\"3\" CostStandard=\"2\" /><Item PropertyType=\"6\" buildArea=\"1\" CostStandard=\"2\" /></Items>')\n" +
+                "INSERT INTO Register_CompanyProject (developId, ProjectName, SonProperty) VALUES (9002, N'丙', N'<Items><Item PropertyType=\"3\" buildArea=\"9\" CostStandard=\"2\" /></Items>')", null).Code);
 
             CompanyDeveloperInfo bll = new CompanyDeveloperInfo();
             ReturnCode failed = new ReturnCode();
             failed.Code = -100;
-            bll.UpdateNumArea(failed, "1");
+            bll.UpdateNumArea(failed, "9001");
             Assert.Equal(0m, PublicFuction.CNullToDec(Declaration()["ManagerProjectNum"]));
 
             ReturnCode saved = new ReturnCode();
             saved.Code = 100;
-            Assert.Equal(100, bll.UpdateNumArea(saved, "1").Code);
+            Assert.Equal(100, bll.UpdateNumArea(saved, "9001").Code);
             DataRow row = Declaration();
             Assert.Equal(1m, PublicFuction.CNullToDec(row["MutipleFloorNum"]));
             Assert.Equal(3m, PublicFuction.CNullToDec(row["MutipleFloorArea"]));

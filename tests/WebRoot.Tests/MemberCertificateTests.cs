@@ -21,18 +21,14 @@ namespace WebRoot.Tests
         public void CertificateIsAddedEditedReadByNumberAndDeleted()
         {
             Assert.NotNull(SiteContext.Site);
-            Assert.Equal(100, DataSource.Execute("IF OBJECT_ID('Register_Certificate') IS NOT NULL DROP TABLE Register_Certificate;\n" +
-                "CREATE TABLE Register_Certificate (ID bigint IDENTITY(1,1) PRIMARY KEY, KindId varchar(50), OwnerName nvarchar(50), CompanyName nvarchar(100), " +
-                "CertificateName nvarchar(100), CertificateNumber varchar(50), PostTitle nvarchar(50), MobilePhone varchar(50), TrainName nvarchar(100), " +
-                "CertificateLevel nvarchar(50), CertificateValidBeginDate datetime, CertificateValidEndDate datetime, OwnerCertificateNO varchar(50), " +
-                "HeadFileID bigint, CertFileID bigint, CertStatus int)", null).Code);
+            Assert.Equal(100, DataSource.Execute("DELETE FROM Register_Certificate WHERE CertificateNumber IN ('NO-1', 'NO-2')", null).Code);
 
             CompanyCertificate cc = new CompanyCertificate();
             JObject added = JObject.Parse(cc.AddOrEditCertificate("", "add", "2", "张三", "甲公司", "项目经理", "NO-1", "经理", "13800000000", "一期",
                 "中级", "2024-01-01", "", "ID-1", "", "7"));
             Assert.True((int)added["Item1"] >= 0, (string)added["Item2"]);
             DataTable all = new DataTable();
-            DataSource.Query("SELECT ID FROM Register_Certificate", null, all);
+            DataSource.Query("SELECT ID FROM Register_Certificate WHERE CertificateNumber = 'NO-1'", null, all);
             string id = all.Rows[0]["ID"].ToString();
 
             JObject edited = JObject.Parse(cc.AddOrEditCertificate(id, "edit", "3", "张三", "乙公司", "项目经理", "NO-2", "经理", "13800000000", "一期",
@@ -53,10 +49,7 @@ namespace WebRoot.Tests
         public void RolesAreFoundByNameAndMenuRightsJoinOverAQuotedMenuList()
         {
             Assert.NotNull(SiteContext.Site);
-            Assert.Equal(100, DataSource.Execute("IF OBJECT_ID('System_Roles') IS NULL CREATE TABLE System_Roles (RoleID bigint PRIMARY KEY, RoleName nvarchar(100));\n" +
-                "IF OBJECT_ID('System_RoleUser') IS NULL CREATE TABLE System_RoleUser (ID bigint IDENTITY(1,1) PRIMARY KEY, RoleID bigint, UserID bigint);\n" +
-                "IF OBJECT_ID('System_RoleRight') IS NULL CREATE TABLE System_RoleRight (ID bigint IDENTITY(1,1) PRIMARY KEY, RoleID bigint, MenuID varchar(50), MenuRight varchar(20));\n" +
-                "DELETE FROM System_RoleUser WHERE UserID IN (90001,90002);\n" +
+            Assert.Equal(100, DataSource.Execute("DELETE FROM System_RoleUser WHERE UserID IN (90001,90002);\n" +
                 "DELETE FROM System_RoleRight WHERE RoleID IN (90101,90102);\n" +
                 "DELETE FROM System_Roles WHERE RoleID IN (90101,90102);\n" +
                 "INSERT INTO System_Roles (RoleID, RoleName) VALUES (90101, N'物业专委会'), (90102, N'协会管理员');\n" +

@@ -21,31 +21,28 @@ namespace WyglClass.Tests
         public void RefusedPostIsRecordedWithTheConfiguredMessageUntilResent()
         {
             string connectionString = StartDatabase();
-            Execute(connectionString, @"DROP TABLE IF EXISTS CRM_HouseInfo
-DROP TABLE IF EXISTS Wygl_Tenement_AutoRecord
-DROP TABLE IF EXISTS Wygl_Charge_ParkingCloudErrorRecord
-DROP TABLE IF EXISTS Wygl_Charge_ParkingCloudErrorMsg
-CREATE TABLE CRM_HouseInfo (ID bigint PRIMARY KEY, HouseName varchar(100), PrecinctID bigint, ParentID bigint)
-CREATE TABLE Wygl_Tenement_AutoRecord (ID bigint PRIMARY KEY, AutoID varchar(50), ParkingSpaceID bigint, IsUsing int,
-  CarOwnerCustomerName varchar(50), CarOwnerPhone varchar(50), ParkingExpiryBeginDate datetime, ParkingExpiryEndDate datetime)
-CREATE TABLE Wygl_Charge_ParkingCloudErrorRecord (ID bigint IDENTITY(1,1) PRIMARY KEY, PrecinctID bigint, ParkingSpaceID bigint, AutoID varchar(100),
-  SyncType varchar(20), ErrorJson nvarchar(max), ErrorCode varchar(50), ErrorMsg nvarchar(500), CalcStartDate varchar(20), CalcEndDate varchar(20),
-  DelayType varchar(20), Status int, CreateUserID bigint, CreateTime datetime, UpdateTime datetime)
-CREATE TABLE Wygl_Charge_ParkingCloudErrorMsg (ID bigint IDENTITY(1,1) PRIMARY KEY, SyncType varchar(20), ErrorCode varchar(50), ErrorMsg nvarchar(500),
-  CreateUserID bigint, CreateTime datetime, UpdateUserID bigint, UpdateTime datetime)
-INSERT INTO CRM_HouseInfo (ID, HouseName, PrecinctID, ParentID) VALUES (1, 'P1', 1, 0)
-INSERT INTO CRM_HouseInfo (ID, HouseName, PrecinctID, ParentID) VALUES (11, 'A-011', 1, 1)
+            // the schema's tables (010_WebRoot/src/App_Data); this test's rows under its own IDs
+            Execute(connectionString, @"DELETE FROM Wygl_Charge_ParkingCloudErrorRecord
+DELETE FROM Wygl_Charge_ParkingCloudErrorMsg
+DELETE FROM Wygl_Tenement_AutoRecord WHERE ID IN (9005, 9006)
+DELETE FROM CRM_HouseInfo WHERE ID IN (9001, 9011)
+SET IDENTITY_INSERT CRM_HouseInfo ON
+INSERT INTO CRM_HouseInfo (ID, HouseName, PrecinctID, ParentID) VALUES (9001, 'P1', 9001, 0)
+INSERT INTO CRM_HouseInfo (ID, HouseName, PrecinctID, ParentID) VALUES (9011, 'A-011', 9001, 9001)
+SET IDENTITY_INSERT CRM_HouseInfo OFF
+SET IDENTITY_INSERT Wygl_Tenement_AutoRecord ON
 INSERT INTO Wygl_Tenement_AutoRecord (ID, AutoID, ParkingSpaceID, IsUsing, CarOwnerCustomerName, CarOwnerPhone, ParkingExpiryBeginDate, ParkingExpiryEndDate)
-  VALUES (5, 'AB123', 11, 1, 'Li', '139', '2026-01-01', '2026-12-31')
+  VALUES (9005, 'AB123', 9011, 1, 'Li', '139', '2026-01-01', '2026-12-31')
 INSERT INTO Wygl_Tenement_AutoRecord (ID, AutoID, ParkingSpaceID, IsUsing, CarOwnerCustomerName, CarOwnerPhone, ParkingExpiryBeginDate, ParkingExpiryEndDate)
-  VALUES (6, 'OLD999', 11, 0, 'Li', '139', '2025-01-01', '2025-12-31')");
+  VALUES (9006, 'OLD999', 9011, 0, 'Li', '139', '2025-01-01', '2025-12-31')
+SET IDENTITY_INSERT Wygl_Tenement_AutoRecord OFF");
 
             ParkingCloud pc = new ParkingCloud();
             Assert.Equal("1", pc.AddEditErrorMsg(0, "3", "E7", "车牌未登记"));
 
             string posted = null;
             string result = Serve("http://127.0.0.1:18766/parking/", body => { posted = body; return "{\"resCode\":\"E7\",\"resMsg\":\"plate unknown\"}"; },
-                () => pc.PostDataToParkingSystem(0, 11, 0));
+                () => pc.PostDataToParkingSystem(0, 9011, 0));
 
             Assert.Equal("E7|plate unknown", result);
             Assert.Contains("\"method\":\"car.plate.change\"", posted);
@@ -69,28 +66,28 @@ INSERT INTO Wygl_Tenement_AutoRecord (ID, AutoID, ParkingSpaceID, IsUsing, CarOw
         public void SentBatchAwaitsReturnAndRefusedBatchFails()
         {
             string connectionString = StartDatabase();
-            Execute(connectionString, @"DROP TABLE IF EXISTS Wygl_Charge_KftRemittingBank
-DROP TABLE IF EXISTS Wygl_Charge_KftRemittingBankDetail
-CREATE TABLE Wygl_Charge_KftRemittingBank (ID bigint PRIMARY KEY, HouseID bigint, BatNo varchar(50), TotalNum int, TotalMoney decimal(18,2), SubDate datetime,
-  KStatus int, Remark nvarchar(500), BankType int, CreateTime datetime, CreateUserID bigint, UpdateTime datetime, UpdateUserID bigint)
-CREATE TABLE Wygl_Charge_KftRemittingBankDetail (ID bigint PRIMARY KEY, KftID bigint, HouseID bigint, BankCardID varchar(50), BankCardName varchar(50),
-  Money decimal(18,2), KStatus int, Remark nvarchar(500))
-INSERT INTO Wygl_Charge_KftRemittingBank (ID, HouseID, BatNo, TotalNum, TotalMoney, KStatus, BankType) VALUES (1, 1, 'B1', 1, 12.50, 0, 1)
-INSERT INTO Wygl_Charge_KftRemittingBank (ID, HouseID, BatNo, TotalNum, TotalMoney, KStatus, BankType) VALUES (2, 1, 'B2', 1, 8.00, 0, 1)
-INSERT INTO Wygl_Charge_KftRemittingBankDetail (ID, KftID, HouseID, BankCardID, BankCardName, Money, KStatus) VALUES (10, 1, 11, '6222001', 'Li', 12.50, 0)
-INSERT INTO Wygl_Charge_KftRemittingBankDetail (ID, KftID, HouseID, BankCardID, BankCardName, Money, KStatus) VALUES (20, 2, 12, '6222002', 'Wang', 8.00, 0)");
+            Execute(connectionString, @"DELETE FROM Wygl_Charge_KftRemittingBankDetail WHERE KftID IN (9001, 9002)
+DELETE FROM Wygl_Charge_KftRemittingBank WHERE ID IN (9001, 9002)
+SET IDENTITY_INSERT Wygl_Charge_KftRemittingBank ON
+INSERT INTO Wygl_Charge_KftRemittingBank (ID, HouseID, BatNo, TotalNum, TotalMoney, KStatus, BankType) VALUES (9001, 1, 'B1', 1, 12.50, 0, 1)
+INSERT INTO Wygl_Charge_KftRemittingBank (ID, HouseID, BatNo, TotalNum, TotalMoney, KStatus, BankType) VALUES (9002, 1, 'B2', 1, 8.00, 0, 1)
+SET IDENTITY_INSERT Wygl_Charge_KftRemittingBank OFF
+SET IDENTITY_INSERT Wygl_Charge_KftRemittingBankDetail ON
+INSERT INTO Wygl_Charge_KftRemittingBankDetail (ID, KftID, HouseID, BankCardID, BankCardName, Money, KStatus) VALUES (9010, 9001, 11, '6222001', 'Li', 12.50, 0)
+INSERT INTO Wygl_Charge_KftRemittingBankDetail (ID, KftID, HouseID, BankCardID, BankCardName, Money, KStatus) VALUES (9020, 9002, 12, '6222002', 'Wang', 8.00, 0)
+SET IDENTITY_INSERT Wygl_Charge_KftRemittingBankDetail OFF");
 
             ChargeRemittingBank crm = new ChargeRemittingBank();
             Func<string, string> bank = body => body.Contains("\"batNo\":\"B1\"") && body.Contains("\"bankCardID\":\"6222001\"")
                 ? "{\"code\":\"0\",\"msg\":\"受理\"}"
                 : "{\"code\":\"E1\",\"msg\":\"账户不符\"}";
-            Assert.Equal("发送成功", Serve("http://127.0.0.1:18767/bank/", bank, () => crm.TrustPaySend(1)));
-            Assert.Equal("发送失败：账户不符", Serve("http://127.0.0.1:18767/bank/", bank, () => crm.TrustPaySend(2)));
+            Assert.Equal("发送成功", Serve("http://127.0.0.1:18767/bank/", bank, () => crm.TrustPaySend(9001)));
+            Assert.Equal("发送失败：账户不符", Serve("http://127.0.0.1:18767/bank/", bank, () => crm.TrustPaySend(9002)));
 
-            DataTable batches = Query(connectionString, "SELECT ID, KStatus FROM Wygl_Charge_KftRemittingBank ORDER BY ID");
+            DataTable batches = Query(connectionString, "SELECT ID, KStatus FROM Wygl_Charge_KftRemittingBank WHERE ID IN (9001, 9002) ORDER BY ID");
             Assert.Equal(1, Convert.ToInt32(batches.Rows[0]["KStatus"]));
             Assert.Equal(4, Convert.ToInt32(batches.Rows[1]["KStatus"]));
-            DataTable details = Query(connectionString, "SELECT ID, KStatus FROM Wygl_Charge_KftRemittingBankDetail ORDER BY ID");
+            DataTable details = Query(connectionString, "SELECT ID, KStatus FROM Wygl_Charge_KftRemittingBankDetail WHERE KftID IN (9001, 9002) ORDER BY ID");
             Assert.Equal(4, Convert.ToInt32(details.Rows[0]["KStatus"]));
             Assert.Equal(0, Convert.ToInt32(details.Rows[1]["KStatus"]));
         }
