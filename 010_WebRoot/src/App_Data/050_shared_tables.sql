@@ -1,0 +1,284 @@
+-- Tables several modules share (houses, precincts, customers, charge items, materials, members, files ...), written once.
+
+-- issue 19
+-- Tables the storehouse shares with other modules (houses, suppliers, files, materials and their classes, storehouses,
+-- stock balances, storehouse bills). CRM_HouseInfo / CRM_OperatorHouse as issue 17 holds them, System_File as issue 21
+-- holds it; added columns are marked.
+
+-- 房产树（项目 / 楼栋 / 房间 / 车位）：ParentID 上级，AncestorID '|祖先ID|...|'，ResKind 房产类型（1 住宅，9 车位）
+CREATE TABLE CRM_HouseInfo (
+    ID bigint IDENTITY(1,1) PRIMARY KEY,
+    HouseName nvarchar(200),
+    HouseCode nvarchar(100),
+    ParentID bigint DEFAULT 0,
+    AncestorID varchar(1000) DEFAULT '|0|',
+    LayerID int DEFAULT 0,
+    ResKind int DEFAULT 1,
+    OrderStr varchar(200),
+    PrecinctID bigint DEFAULT 0,
+    CustomerID bigint DEFAULT 0,
+    RoomStatus int DEFAULT 0,
+    BuildArea money DEFAULT 0,
+    CreateTime datetime DEFAULT getdate(),
+    -- issue 19: owning department (storehouse pickers)
+    DepartmentID bigint DEFAULT 0
+)
+GO
+
+-- 操作员可管的房产
+CREATE TABLE CRM_OperatorHouse (
+    ID bigint IDENTITY(1,1) PRIMARY KEY,
+    OperatorCode bigint,
+    HouseID bigint,
+    AncestorID varchar(1000)
+)
+GO
+
+-- attachments (BelleRia.Ado.SystemFile: FileID groups the files of one upload box)
+CREATE TABLE System_File (
+    ID bigint IDENTITY(1,1) PRIMARY KEY,
+    FileID bigint DEFAULT 0,
+    OrderNO int DEFAULT 0,
+    [FileName] nvarchar(500),
+    URL nvarchar(1000),
+    PreviewURL nvarchar(1000),
+    [DateTime] datetime DEFAULT getdate(),
+    CreateUserID bigint DEFAULT 0,
+    FileSize bigint DEFAULT 0,
+    Hits int DEFAULT 0,
+    SavePath nvarchar(500),
+    FilePoint bigint DEFAULT -2,
+    OSS int DEFAULT 0,
+    Endpoint nvarchar(200),
+    BucketName nvarchar(200)
+)
+GO
+
+-- 供应商
+CREATE TABLE CRM_PurveyCompany (
+    ID bigint IDENTITY(1,1) PRIMARY KEY,
+    Code nvarchar(100),
+    CompanyName nvarchar(200),
+    CompanyPhone nvarchar(100),
+    GroupID bigint DEFAULT 0,
+    ParentAreaCode nvarchar(100),
+    IsDel int DEFAULT 0,
+    CreateDate datetime DEFAULT getdate()
+)
+GO
+
+-- 物料分类：ParentID 上级，AncestorID '|祖先ID|...|'，AncestorName 全称
+CREATE TABLE SH_MaterialClass (
+    ID bigint IDENTITY(1,1) PRIMARY KEY,
+    Code nvarchar(100),
+    ClassName nvarchar(200),
+    ParentID bigint DEFAULT 0,
+    AncestorID varchar(1000),
+    AncestorName nvarchar(1000),
+    OrderID int DEFAULT 0,
+    IsDel int DEFAULT 0,
+    CreateUserID bigint,
+    CreateDate datetime DEFAULT getdate()
+)
+GO
+
+-- 物料档案（Unit：参数 1060 的值，CostArithmetic：参数 3050 的值，MaterialAttributeId：参数 30501510 的值）
+CREATE TABLE SH_Material (
+    ID bigint IDENTITY(1,1) PRIMARY KEY,
+    MaterialCode nvarchar(100),
+    MaterialName nvarchar(200),
+    MaterialClassID bigint,
+    Spec nvarchar(200),
+    Model nvarchar(200),
+    Brand nvarchar(200),
+    Unit nvarchar(50),
+    CostArithmetic nvarchar(50),
+    RefPrice decimal(18,4) DEFAULT 0,
+    MaterialType nvarchar(50),
+    MaterialBarCode nvarchar(100),
+    MaterialAttributeId nvarchar(50),
+    NCCode nvarchar(100),
+    SAPCode nvarchar(100),
+    AssistUnit nvarchar(50),
+    AssistToMain decimal(18,4),
+    Package nvarchar(100),
+    MinOrder decimal(18,4) DEFAULT 0,
+    AmountLow decimal(18,4) DEFAULT 0,
+    AmountHigh decimal(18,4) DEFAULT 0,
+    IsDisable int DEFAULT 0,
+    IsCheck int DEFAULT 0,
+    BusinessFlag int DEFAULT 0,
+    FileID bigint DEFAULT 0,
+    Remark nvarchar(1000),
+    IsDel int DEFAULT 0,
+    CreateUserID bigint,
+    CreateDate datetime DEFAULT getdate(),
+    UpdateUserID bigint,
+    UpdateDate datetime DEFAULT getdate()
+)
+GO
+
+-- 物料的供应商及价格
+CREATE TABLE SH_MaterialPurveyCompany (
+    ID bigint IDENTITY(1,1) PRIMARY KEY,
+    MaterialID bigint,
+    PurveyID bigint,
+    Price decimal(18,4) DEFAULT 0,
+    ExpiryDate datetime,
+    CreateUserID bigint,
+    CreateDate datetime DEFAULT getdate()
+)
+GO
+
+-- 仓库（HouseId 所属项目 / 城市，SHManageUserID 仓管员，StoreHouseTypeId 仓库类型）
+CREATE TABLE SH_StoreHouse (
+    ID bigint IDENTITY(1,1) PRIMARY KEY,
+    StoreHouseCode nvarchar(100),
+    StoreHouseName nvarchar(200),
+    HouseId bigint DEFAULT 0,
+    DepartmentID bigint DEFAULT 0,
+    ProjectID bigint DEFAULT 0,
+    CompanyId nvarchar(50),
+    CompanyName nvarchar(200),
+    ManagerUserID bigint DEFAULT 0,
+    SHManageUserID bigint DEFAULT 0,
+    StoreHouseTypeId int DEFAULT 1,
+    HouseType int DEFAULT 0,
+    IsAutoSyncNc int DEFAULT 0,
+    Status int DEFAULT 1,
+    IsDel int DEFAULT 0,
+    Remark nvarchar(1000),
+    CreateUserID bigint,
+    CreateDate datetime DEFAULT getdate(),
+    UpdateUserID bigint,
+    UpdateDate datetime DEFAULT getdate()
+)
+GO
+
+-- 库存结存：每仓库、物料、批次（资产为入库明细 RKDetailId、资产编码 AssetCode）一行；
+-- Amount 结存数量，FreezeAmount 冻结（在途出库）数量，Balance 结存金额
+CREATE TABLE SH_MaterialBalance (
+    ID bigint IDENTITY(1,1) PRIMARY KEY,
+    StoreHouseID bigint,
+    MaterialID bigint,
+    BatchNo nvarchar(100),
+    RKDetailId bigint DEFAULT 0,
+    InStoreHouseBillDetailID bigint DEFAULT 0,
+    AssetCode nvarchar(100),
+    AssetStatus int DEFAULT 1,
+    MaterialType nvarchar(50),
+    MaterialCategory nvarchar(50),
+    Amount decimal(18,4) DEFAULT 0,
+    FreezeAmount decimal(18,4) DEFAULT 0,
+    Price decimal(18,4) DEFAULT 0,
+    Balance decimal(18,4) DEFAULT 0,
+    NoTaxPrice decimal(18,4) DEFAULT 0,
+    NoTaxBalance decimal(18,4) DEFAULT 0,
+    CreateDate datetime DEFAULT getdate(),
+    UpdateUserID bigint,
+    UpdateDate datetime DEFAULT getdate()
+)
+GO
+
+-- 出入库单（旧仓储）：BillType 单据类型，IsCheck 审核
+CREATE TABLE SH_StoreHouseBill (
+    ID bigint IDENTITY(1,1) PRIMARY KEY,
+    BillNo nvarchar(100),
+    ManuBillNo nvarchar(100),
+    BillType int DEFAULT 0,
+    BillSource int DEFAULT 0,
+    BusinessFlag int DEFAULT 0,
+    StoreHouseID bigint,
+    InStoreHouseID bigint,
+    DepartmentID bigint,
+    CostDeparmetID bigint,
+    ShareDeptID bigint,
+    DrawDepartmentID bigint,
+    DrawUserID bigint,
+    DrawUName nvarchar(100),
+    PurveyID bigint,
+    PurveyCompanyName nvarchar(200),
+    ApplyBillID bigint,
+    ArrivalBillID bigint,
+    BuyBillID bigint,
+    MaterialBuyBillID bigint,
+    MaterialApplyClassify nvarchar(50),
+    MaterialUsage nvarchar(500),
+    RepairOrderNo nvarchar(100),
+    RefID bigint,
+    InvoiceNo nvarchar(100),
+    InvoiceDate datetime,
+    BalanceDate datetime,
+    InOutOpdate datetime,
+    InOutUserID bigint,
+    IsCheck int DEFAULT 0,
+    CheckUserID bigint,
+    CheckDate datetime,
+    LossCheckUserID bigint,
+    IsChange int DEFAULT 0,
+    IsEstimated int DEFAULT 0,
+    IsRed int DEFAULT 0,
+    TaskID nvarchar(100),
+    TaskCheckStatus int DEFAULT 0,
+    NCSyncStatus int DEFAULT 0,
+    NeedReGenerate int DEFAULT 0,
+    FileID bigint DEFAULT 0,
+    FileUploadTime datetime,
+    ReturnBillNo nvarchar(100),
+    ReturnDate datetime,
+    Remark nvarchar(1000),
+    CreateUserID bigint,
+    CreateDate datetime DEFAULT getdate(),
+    UpdateUserID bigint,
+    UpdateDate datetime DEFAULT getdate()
+)
+GO
+
+-- 出入库单明细（旧仓储）
+CREATE TABLE SH_StoreHouseBillDetail (
+    ID bigint IDENTITY(1,1) PRIMARY KEY,
+    StoreHouseBillID bigint,
+    StoreHouseID bigint,
+    MaterialID bigint,
+    MaterialClassID bigint,
+    MaterialCode nvarchar(100),
+    MaterialCategory nvarchar(50),
+    BatchNo nvarchar(100),
+    FromDetialID bigint DEFAULT 0,
+    ApplyBillDetailID bigint DEFAULT 0,
+    BackflushDetailId bigint DEFAULT 0,
+    Amount decimal(18,4) DEFAULT 0,
+    ActualAmount decimal(18,4) DEFAULT 0,
+    ActualUnit nvarchar(50),
+    UnitExchangeRatio decimal(18,4) DEFAULT 1,
+    Price decimal(18,4) DEFAULT 0,
+    ActualPrice decimal(18,4) DEFAULT 0,
+    NoTaxPrice decimal(18,4) DEFAULT 0,
+    ActualNoTaxPrice decimal(18,4) DEFAULT 0,
+    NoTaxAmount decimal(18,4) DEFAULT 0,
+    Balance decimal(18,4) DEFAULT 0,
+    TaxRate decimal(18,4) DEFAULT 0,
+    PurveyID bigint,
+    Purvey nvarchar(200),
+    PurveyPhone nvarchar(100),
+    DrawDepartmentID bigint,
+    DrawUserID bigint,
+    DrawUserName nvarchar(100),
+    CostCheckItemID bigint,
+    Application nvarchar(500),
+    MaterialRemark nvarchar(500),
+    LossCheckResult nvarchar(500),
+    LossMaterialBuyDate datetime,
+    LossMaterialOutDate datetime,
+    ProductDate datetime,
+    ValidDate datetime,
+    NCUniqueIdentifier nvarchar(100),
+    NCUniqueIdentifier2 nvarchar(100),
+    IsCheck int DEFAULT 0,
+    BusinessFlag int DEFAULT 0,
+    OrderID int DEFAULT 0,
+    Remark nvarchar(1000),
+    UpdateUserID bigint,
+    UpdateDate datetime DEFAULT getdate()
+)
+GO

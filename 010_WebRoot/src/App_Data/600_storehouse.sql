@@ -1,0 +1,2325 @@
+-- issue 19: storehouse, old and new (asset storehouse): tables only this module uses, and the procedures the
+-- library WyglClass.StoreHouseNew (StoreHouseNewData) and the storehouse pages call.
+-- Conventions of the callers (StoreHouseNewData):
+--   * paged lists: result set 0 = the page of rows, result set 1 = the total count; the Hashtable keys of the page's
+--     Condition are the parameters (all passed as varchar); @Condition / @OrderBy are caller's SQL text (alias b = bill,
+--     d = detail, m = material) run as dynamic SQL;
+--   * saves: the entity's public properties as parameters of the same name, the detail list as @DetailXml
+--     (<Rows><Row Prop="value" .../></Rows>), @OperatorID, and @ErrMsg OUTPUT (non-empty = refused, its text is shown);
+--   * deletes: @IDS (comma list), @UserID; the rows returned are the bills not deleted, with the reason.
+-- Bill status (CheckStatus, Entity/Enums.cs): 0 not submitted, 1 in approval, 2 approved, 3 rejected, 4 abandoned.
+-- Stock (SH_MaterialBalance) moves when a bill becomes approved (2): in-bills add a balance row per detail line
+-- (RKDetailId = the line), out-bills take their amount from the line they came from (FromDetailID = RKDetailId).
+
+-- 资产出入库单（购置入库 9101、非购置入库 9102、领用出库 92xx、调拨 9301/9302、报废 9401、报废处置 9402、退库 9501）
+CREATE TABLE SH_AssetInOutStockBill (
+    ID bigint IDENTITY(1,1) PRIMARY KEY,
+    BillNo nvarchar(100),
+    Title nvarchar(500),
+    BusType varchar(20),
+    CheckStatus int DEFAULT 0,
+    CompanyId nvarchar(50),
+    HouseId nvarchar(50),
+    HouseType int DEFAULT 0,
+    StoreHouseId bigint DEFAULT 0,
+    InOutStockDate nvarchar(30),
+    SubmitDate datetime DEFAULT getdate(),
+    ReceptionTime datetime DEFAULT getdate(),
+    IsContainFixedAsset int DEFAULT 0,
+    IsContainFinancialAccountAsset int DEFAULT 0,
+    InvoiceType int DEFAULT 0,
+    Invoice nvarchar(200),
+    ApplyUserAccount nvarchar(100),
+    ApplyUserName nvarchar(100),
+    ApplyDeptId nvarchar(50),
+    DeptReceiveName nvarchar(100),
+    DeptReceiverAccount nvarchar(100),
+    BuyerAccount nvarchar(100),
+    BuyerName nvarchar(100),
+    FinancialAccount nvarchar(100),
+    FinancialName nvarchar(100),
+    StockManager nvarchar(100),
+    StockManagerUserID nvarchar(50),
+    StockManagerContact nvarchar(100),
+    FromBillID bigint DEFAULT 0,
+    FromBillNo nvarchar(100),
+    FromBuyBillId bigint DEFAULT 0,
+    InventoryPlanDetailId bigint DEFAULT 0,
+    InHouseId bigint DEFAULT 0,
+    InStoreHouseId bigint DEFAULT 0,
+    InCompanyId nvarchar(50),
+    InCompanyName nvarchar(200),
+    InReason nvarchar(1000),
+    MoveArea int DEFAULT 0,
+    CrossAreaRelationDBID bigint DEFAULT 0,
+    CrossAreaRelationSuccess int DEFAULT 0,
+    InDeptAssetManager nvarchar(100),
+    InDeptAssetManagerAccount nvarchar(100),
+    InDeptCheckAccount nvarchar(100),
+    InDeptCheckName nvarchar(100),
+    OutDeptCheckAccount nvarchar(100),
+    OutDeptCheckName nvarchar(100),
+    BFReason nvarchar(1000),
+    HandleType int DEFAULT 0,
+    HandleMony decimal(18,4) DEFAULT 0,
+    UseTime nvarchar(50),
+    HasUseTime nvarchar(50),
+    AssetBelong nvarchar(200),
+    TechAccount nvarchar(100),
+    TechName nvarchar(100),
+    PropertyManagement nvarchar(100),
+    PropertyManagementName nvarchar(100),
+    PropertyManagementLeader nvarchar(100),
+    PropertyManagementLeaderName nvarchar(100),
+    PropertyCenterManager nvarchar(100),
+    PropertyCenterManagerAccount nvarchar(100),
+    ChiefAssetManager nvarchar(100),
+    ChiefAssetManagerAccount nvarchar(100),
+    PurchaseInquirer nvarchar(100),
+    PurchaseInquirerAccount nvarchar(100),
+    RepairNo nvarchar(100),
+    ReturnDate nvarchar(30),
+    UsePlace nvarchar(500),
+    UsedTo nvarchar(500),
+    KeyLock int DEFAULT 0,
+    IsImport int DEFAULT 0,
+    FileID bigint DEFAULT 0,
+    BPMIncident nvarchar(100),
+    LanLingBPMIncident nvarchar(100),
+    BPMURL nvarchar(1000),
+    Remark nvarchar(2000),
+    IsDel int DEFAULT 0,
+    CreateUserID bigint,
+    CreateDate datetime DEFAULT getdate(),
+    UpdateUserID bigint,
+    UpdateDate datetime DEFAULT getdate()
+)
+GO
+
+-- 资产出入库单明细（每行一种物料 / 一项资产；FromDetailID 出库类单据所出的入库明细）
+CREATE TABLE SH_AssetInOutStockBillDetail (
+    ID bigint IDENTITY(1,1) PRIMARY KEY,
+    BillID bigint,
+    MaterialID bigint,
+    MaterialCode nvarchar(100),
+    AssetClass int DEFAULT 1,
+    NCCode nvarchar(100),
+    AssetCode nvarchar(100),
+    Brand nvarchar(200),
+    Spec nvarchar(200),
+    Model nvarchar(200),
+    Unit nvarchar(50),
+    Amount decimal(18,4) DEFAULT 0,
+    Price decimal(18,4) DEFAULT 0,
+    MinUnitAmount decimal(18,4) DEFAULT 0,
+    StockPrice decimal(18,4) DEFAULT 0,
+    UnitConvertRate decimal(18,4) DEFAULT 1,
+    TotalMoney decimal(18,4) DEFAULT 0,
+    Invoice nvarchar(200),
+    Warranty nvarchar(50),
+    WarrantyPeriod nvarchar(50),
+    ProductionDate nvarchar(30),
+    PicFileID bigint DEFAULT 0,
+    FromDetailID bigint DEFAULT 0,
+    BackAmount decimal(18,4) DEFAULT 0,
+    CompensationAmount decimal(18,4) DEFAULT 0,
+    UsePlace nvarchar(500),
+    Supplier nvarchar(200),
+    SupplierContact nvarchar(200),
+    Remark nvarchar(1000)
+)
+GO
+
+-- 资产购置单
+CREATE TABLE SH_AssetBuyBill (
+    ID bigint IDENTITY(1,1) PRIMARY KEY,
+    BillNo nvarchar(100),
+    HouseId nvarchar(50),
+    CheckStatus int DEFAULT 0,
+    CompanyId nvarchar(50),
+    ApplyDate datetime DEFAULT getdate(),
+    SubmitDate datetime DEFAULT getdate(),
+    ApplyUserAccount nvarchar(100),
+    ApplyUserName nvarchar(100),
+    ApplyDeptId nvarchar(50),
+    BuyType int DEFAULT 0,
+    BuyReason nvarchar(1000),
+    InvoiceType int DEFAULT 0,
+    Invoice nvarchar(200),
+    IsAreaGroup int DEFAULT 0,
+    PushBiddingPurchaseFlag int DEFAULT 0,
+    ReceiveAddress nvarchar(500),
+    ReceiveName nvarchar(100),
+    ReceiveAccount nvarchar(100),
+    ReceiveContact nvarchar(100),
+    FileID bigint DEFAULT 0,
+    BPMIncident nvarchar(100),
+    LanLingBPMIncident nvarchar(100),
+    BPMURL nvarchar(1000),
+    Remark nvarchar(2000),
+    ISDel int DEFAULT 0,
+    CreateUserID bigint,
+    CreateDate datetime DEFAULT getdate(),
+    UpdateUserID bigint,
+    UpdateDate datetime DEFAULT getdate()
+)
+GO
+
+CREATE TABLE SH_AssetBuyBillDetail (
+    ID bigint IDENTITY(1,1) PRIMARY KEY,
+    BuyBillID bigint,
+    MaterialID bigint,
+    MaterialCode nvarchar(100),
+    MaterialType int DEFAULT 0,
+    Code nvarchar(100),
+    Brand nvarchar(200),
+    Spec nvarchar(200),
+    Model nvarchar(200),
+    Unit nvarchar(50),
+    Amount decimal(18,4) DEFAULT 0,
+    Price decimal(18,4) DEFAULT 0,
+    TotalMoney decimal(18,4) DEFAULT 0,
+    InStockAmount decimal(18,4) DEFAULT 0,
+    Supplier nvarchar(200),
+    SupplierCode nvarchar(100),
+    SupplierContact nvarchar(200),
+    ContractCode nvarchar(100),
+    PicFileID bigint DEFAULT 0,
+    Remark nvarchar(1000)
+)
+GO
+
+-- 资产赔偿单
+CREATE TABLE SH_AssetCompensationBill (
+    ID bigint IDENTITY(1,1) PRIMARY KEY,
+    BillNo nvarchar(100),
+    CheckStatus int DEFAULT 0,
+    HouseId nvarchar(50),
+    StoreHouseId bigint DEFAULT 0,
+    CompanyId nvarchar(50),
+    InventoryDetailID bigint DEFAULT 0,
+    ApplyUserID bigint,
+    ApplyUserName nvarchar(100),
+    ApplyDeptId nvarchar(50),
+    CompensatorUserID bigint,
+    CompensatorUserName nvarchar(100),
+    CompensatorDeptID nvarchar(50),
+    CompensatorDeptName nvarchar(200),
+    CompensatorReason nvarchar(1000),
+    CompensatorGap decimal(18,4) DEFAULT 0,
+    CompensationWay int DEFAULT 0,
+    HasInsuranceClaims int DEFAULT 0,
+    InsuranceClaimsBalance decimal(18,4) DEFAULT 0,
+    PunishBalance decimal(18,4) DEFAULT 0,
+    SubmitDate datetime DEFAULT getdate(),
+    CheckDate datetime,
+    ErpProcessTaskID nvarchar(100),
+    DBID nvarchar(50),
+    KeyLock int DEFAULT 0,
+    FileID bigint DEFAULT 0,
+    Remark nvarchar(2000),
+    IsDel int DEFAULT 0,
+    CreateUserID bigint,
+    CreateDate datetime DEFAULT getdate(),
+    UpdateUserID bigint,
+    UpdateDate datetime DEFAULT getdate()
+)
+GO
+
+CREATE TABLE SH_AssetCompensationBillDetail (
+    ID bigint IDENTITY(1,1) PRIMARY KEY,
+    BillID bigint,
+    MaterialID bigint,
+    AssetCode nvarchar(100),
+    FromDetailID bigint DEFAULT 0,
+    Amount decimal(18,4) DEFAULT 0,
+    Price decimal(18,4) DEFAULT 0,
+    AccountPrice decimal(18,4) DEFAULT 0,
+    DepreciatedWorth decimal(18,4) DEFAULT 0,
+    TotalMoney decimal(18,4) DEFAULT 0,
+    Remark nvarchar(1000)
+)
+GO
+
+-- 跨集团调拨单
+CREATE TABLE SH_AssetCrossGroupBill (
+    ID bigint IDENTITY(1,1) PRIMARY KEY,
+    BillNo nvarchar(100),
+    CheckStatus int DEFAULT 0,
+    CompanyId nvarchar(50),
+    HouseId nvarchar(50),
+    StoreHouseId bigint DEFAULT 0,
+    InOutStockDate nvarchar(30),
+    SubmitDate datetime DEFAULT getdate(),
+    ApplyUserAccount nvarchar(100),
+    ApplyUserName nvarchar(100),
+    ApplyDeptId nvarchar(50),
+    InGroupName nvarchar(200),
+    InCompanyName nvarchar(200),
+    InDeptName nvarchar(200),
+    InHouseName nvarchar(200),
+    InReason nvarchar(1000),
+    InvoiceName nvarchar(200),
+    ProcessTaskID nvarchar(100),
+    DBID nvarchar(50),
+    FileID bigint DEFAULT 0,
+    Remark nvarchar(2000),
+    IsDel int DEFAULT 0,
+    CreateUserID bigint,
+    CreateDate datetime DEFAULT getdate(),
+    UpdateUserID bigint,
+    UpdateDate datetime DEFAULT getdate()
+)
+GO
+
+CREATE TABLE SH_AssetCrossGroupBillDetail (
+    ID bigint IDENTITY(1,1) PRIMARY KEY,
+    BillID bigint,
+    MaterialID bigint,
+    MaterialCode nvarchar(100),
+    AssetClass int DEFAULT 1,
+    NCCode nvarchar(100),
+    AssetCode nvarchar(100),
+    Brand nvarchar(200),
+    Spec nvarchar(200),
+    Model nvarchar(200),
+    Unit nvarchar(50),
+    Amount decimal(18,4) DEFAULT 0,
+    Price decimal(18,4) DEFAULT 0,
+    MinUnitAmount decimal(18,4) DEFAULT 0,
+    StockPrice decimal(18,4) DEFAULT 0,
+    UnitConvertRate decimal(18,4) DEFAULT 1,
+    TotalMoney decimal(18,4) DEFAULT 0,
+    Invoice nvarchar(200),
+    Warranty nvarchar(50),
+    WarrantyPeriod nvarchar(50),
+    ProductionDate nvarchar(30),
+    PicFileID bigint DEFAULT 0,
+    FromDetailID bigint DEFAULT 0,
+    Remark nvarchar(1000)
+)
+GO
+
+-- 资产卡片补充信息（按入库明细）：使用地点等可改项
+CREATE TABLE SH_Assets (
+    ID bigint IDENTITY(1,1) PRIMARY KEY,
+    RKDetailId bigint,
+    AssetCode nvarchar(100),
+    NCCode nvarchar(100),
+    UsePlace nvarchar(500),
+    Remark nvarchar(1000),
+    UpdateUserID bigint,
+    UpdateDate datetime DEFAULT getdate()
+)
+GO
+
+-- 甲供物料
+CREATE TABLE SH_PartyAMaterial (
+    ID bigint IDENTITY(1,1) PRIMARY KEY,
+    SAPCode nvarchar(100),
+    MaterialCode nvarchar(100),
+    MaterialName nvarchar(200),
+    MaterialTypeName nvarchar(100),
+    MaterialCatagory nvarchar(100),
+    MaterialType nvarchar(50),
+    Brand nvarchar(200),
+    Spec nvarchar(200),
+    Model nvarchar(200),
+    ColorNo nvarchar(100),
+    Unit nvarchar(50),
+    Price decimal(18,4) DEFAULT 0,
+    UnitConvertRate nvarchar(50),
+    SupplierCode nvarchar(100),
+    Supplier nvarchar(200),
+    SupplierVersion nvarchar(100),
+    SupplyCycle nvarchar(100),
+    UsePlace nvarchar(500),
+    Remark nvarchar(1000),
+    IsDel int DEFAULT 0,
+    CreateUserID bigint,
+    CreateDate datetime DEFAULT getdate(),
+    UpdateUserID bigint,
+    UpdateDate datetime DEFAULT getdate()
+)
+GO
+
+-- 甲供物料导入出错记录
+CREATE TABLE PartyAMaterialUploadErrorLog (
+    ID bigint IDENTITY(1,1) PRIMARY KEY,
+    SAPCode nvarchar(100),
+    MaterialCode nvarchar(100),
+    MaterialName nvarchar(200),
+    MaterialTypeName nvarchar(100),
+    MaterialCatagory nvarchar(100),
+    Brand nvarchar(200),
+    Spec nvarchar(200),
+    Model nvarchar(200),
+    ColorNo nvarchar(100),
+    UnitName nvarchar(50),
+    Price decimal(18,4) DEFAULT 0,
+    UnitConvertRate nvarchar(50),
+    SupplierCode nvarchar(100),
+    Supplier nvarchar(200),
+    SupplierVersion nvarchar(100),
+    SupplyCycle nvarchar(100),
+    UsePlace nvarchar(500),
+    Remark nvarchar(1000),
+    Detail nvarchar(2000),
+    CreateUserID bigint,
+    CreateTime datetime DEFAULT getdate()
+)
+GO
+
+-- 合同（合同物料的主表）及合同物料
+CREATE TABLE SH_Contract (
+    ID bigint IDENTITY(1,1) PRIMARY KEY,
+    ContractCode nvarchar(100),
+    ContractBeginDate nvarchar(30),
+    ContractEndDate nvarchar(30),
+    DepartmentID nvarchar(50),
+    DepartmentName nvarchar(200),
+    HouseIds nvarchar(2000),
+    HouseNames nvarchar(4000),
+    IsAreaGroup int DEFAULT 0,
+    Supplier nvarchar(200),
+    SupplierContact nvarchar(200),
+    SupplierContactPerson nvarchar(100),
+    Remark nvarchar(1000),
+    ISDel int DEFAULT 0,
+    CreateUserID bigint,
+    CreateDate datetime DEFAULT getdate(),
+    UpdateUserID bigint,
+    UpdateDate datetime DEFAULT getdate()
+)
+GO
+
+CREATE TABLE SH_ContractMaterial (
+    ID bigint IDENTITY(1,1) PRIMARY KEY,
+    ContractID bigint,
+    MaterialCode nvarchar(100),
+    ContractMaterialCode nvarchar(100),
+    ContractMaterialName nvarchar(200),
+    Brand nvarchar(200),
+    Spec nvarchar(200),
+    Model nvarchar(200),
+    Unit nvarchar(50),
+    Price decimal(18,4) DEFAULT 0,
+    MinOrder decimal(18,4) DEFAULT 0,
+    SupplyCycle nvarchar(100),
+    Remark nvarchar(1000),
+    ISDel int DEFAULT 0
+)
+GO
+
+-- 资产盘点计划明细（每仓库一条盘点任务）及盘点结果
+CREATE TABLE SH_AssetInventoryPlan (
+    ID bigint IDENTITY(1,1) PRIMARY KEY,
+    PlanName nvarchar(200),
+    PlanBeginDate datetime,
+    PlanEndDate datetime,
+    InventoryType int DEFAULT 0,
+    InventoryMold int DEFAULT 0,
+    InventoryMode int DEFAULT 0,
+    MaterialType nvarchar(50),
+    IsDel int DEFAULT 0,
+    CreateUserID bigint,
+    CreateDate datetime DEFAULT getdate()
+)
+GO
+
+CREATE TABLE SH_AssetInventoryPlanDetail (
+    ID bigint IDENTITY(1,1) PRIMARY KEY,
+    PlanID bigint,
+    StoreHouseID bigint,
+    SchemeStatus int DEFAULT 0,
+    ActualOpeningDate datetime,
+    ActualOpeningUser nvarchar(100),
+    InventoryDate datetime,
+    ErpProcessTaskID nvarchar(100),
+    LanLingBPMIncident nvarchar(100),
+    BPMURL nvarchar(1000),
+    BPMStepID nvarchar(100),
+    DBID nvarchar(50),
+    Remark nvarchar(1000),
+    UpdateUserID bigint,
+    UpdateDate datetime DEFAULT getdate()
+)
+GO
+
+CREATE TABLE SH_AssetInventoryDetail (
+    ID bigint IDENTITY(1,1) PRIMARY KEY,
+    PlanDetailID bigint,
+    RKDetailId bigint DEFAULT 0,
+    MaterialID bigint,
+    AssetCode nvarchar(100),
+    AccountAmount decimal(18,4) DEFAULT 0,
+    ActualAmount decimal(18,4) DEFAULT 0,
+    AdjustAmount decimal(18,4) DEFAULT 0,
+    AccountPrice decimal(18,4) DEFAULT 0,
+    DiffReason nvarchar(1000),
+    IRemark nvarchar(1000),
+    IsAddRow int DEFAULT 0,
+    IsInventory int DEFAULT 0,
+    DrawUserID bigint,
+    DrawUserName nvarchar(100),
+    UsePlace nvarchar(500),
+    UpdateUserID bigint,
+    UpdateDate datetime DEFAULT getdate()
+)
+GO
+
+-- 接口推送日志（NC / 流程）：失败的可重推
+CREATE TABLE SH_InterfaceLog (
+    ID bigint IDENTITY(1,1) PRIMARY KEY,
+    BillID bigint,
+    BillNo nvarchar(100),
+    BillType nvarchar(50),
+    InterfaceType nvarchar(50),
+    RequestURL nvarchar(1000),
+    RequestMsg nvarchar(max),
+    ResponseMsg nvarchar(max),
+    IsSuccess int DEFAULT 0,
+    CreateUserID bigint,
+    CreateTime datetime DEFAULT getdate()
+)
+GO
+
+-- NC 退回日志
+CREATE TABLE SH_NcReturnLog (
+    ID bigint IDENTITY(1,1) PRIMARY KEY,
+    BillID bigint,
+    BillType nvarchar(50),
+    ReDetails nvarchar(2000),
+    ReNature nvarchar(200),
+    RePerson nvarchar(100),
+    ReTime datetime DEFAULT getdate(),
+    StepReason nvarchar(1000),
+    Email nvarchar(200),
+    Phone nvarchar(50)
+)
+GO
+
+-- 单据号流水：每前缀、日期一行
+CREATE TABLE SH_BillNoSeq (
+    ID bigint IDENTITY(1,1) PRIMARY KEY,
+    Prefix varchar(20),
+    BillDate varchar(8),
+    SeqNo int DEFAULT 0
+)
+GO
+
+-- 解析 StoreHouseNewData.ToXml 写出的 <Rows><Row A="v" .../></Rows>：每个属性一行写入调用方建好的
+-- #XmlAttr(RowNo int, Name nvarchar(200), Value nvarchar(4000))
+CREATE PROCEDURE SH_XmlToRows @Xml nvarchar(max)
+AS
+BEGIN
+    SET NOCOUNT ON
+    DECLARE @p int, @e int, @row int, @s nvarchar(max), @eq int, @q int, @name nvarchar(200), @val nvarchar(4000)
+    SET @p = 1
+    SET @row = 0
+    WHILE 1 = 1
+    BEGIN
+        SET @p = CHARINDEX('<Row ', ISNULL(@Xml, ''), @p)
+        IF @p = 0 BREAK
+        SET @e = CHARINDEX('/>', @Xml, @p)
+        IF @e = 0 BREAK
+        SET @s = SUBSTRING(@Xml, @p + 5, @e - @p - 5)
+        SET @row = @row + 1
+        WHILE CHARINDEX('="', @s) > 0
+        BEGIN
+            SET @eq = CHARINDEX('="', @s)
+            SET @name = LTRIM(RTRIM(LEFT(@s, @eq - 1)))
+            SET @q = CHARINDEX('"', @s, @eq + 2)
+            SET @val = SUBSTRING(@s, @eq + 2, @q - @eq - 2)
+            SET @val = REPLACE(REPLACE(REPLACE(REPLACE(REPLACE(@val, '&quot;', '"'), '&#39;', ''''), '&lt;', '<'), '&gt;', '>'), '&amp;', '&')
+            INSERT INTO #XmlAttr (RowNo, Name, Value) VALUES (@row, @name, @val)
+            SET @s = SUBSTRING(@s, @q + 1, LEN(@s) + 1)
+        END
+        SET @p = @e + 2
+    END
+END
+GO
+
+-- 新单据号：前缀 + yyyyMMdd + 4 位流水
+CREATE PROCEDURE SH_NewBillNo @Prefix varchar(20), @BillNo nvarchar(100) OUTPUT
+AS
+BEGIN
+    SET NOCOUNT ON
+    DECLARE @d varchar(8), @n int
+    SET @d = REPLACE(CONVERT(varchar(10), GETDATE(), 120), '-', '')
+    IF NOT EXISTS (SELECT 1 FROM SH_BillNoSeq WHERE Prefix = @Prefix AND BillDate = @d)
+        INSERT INTO SH_BillNoSeq (Prefix, BillDate, SeqNo) VALUES (@Prefix, @d, 0)
+    UPDATE SH_BillNoSeq SET SeqNo = SeqNo + 1 WHERE Prefix = @Prefix AND BillDate = @d
+    SELECT @n = SeqNo FROM SH_BillNoSeq WHERE Prefix = @Prefix AND BillDate = @d
+    SET @BillNo = @Prefix + @d + RIGHT('0000' + CAST(@n AS varchar(10)), 4)
+END
+GO
+
+-- ===================================================================================== 物料档案（新仓储）
+
+-- 物料列表：@MaterialCode / @MaterialName 模糊，@MaterialClassID 含下级分类，@IsDisable；@Condition 追加条件（m 物料，c 分类）
+CREATE PROCEDURE SH_AssetMaterial_QueryList
+    @PageNum int = 0, @PageSize int = 20, @MaterialCode nvarchar(100) = NULL, @MaterialName nvarchar(200) = NULL,
+    @MaterialClassID bigint = NULL, @IsDisable varchar(10) = NULL, @Condition nvarchar(max) = NULL, @OrderBy nvarchar(500) = NULL
+AS
+BEGIN
+    SET NOCOUNT ON
+    DECLARE @from nvarchar(max), @sql nvarchar(max), @Total int
+    SET @from = N' FROM SH_Material m LEFT JOIN SH_MaterialClass c ON c.ID = m.MaterialClassID
+        LEFT JOIN System_ParamValue u ON u.ParamTypeID = 1060 AND CONVERT(varchar(20), u.ParamValueID) = m.Unit
+        LEFT JOIN System_Users su ON su.UserID = m.CreateUserID
+        WHERE ISNULL(m.IsDel, 0) = 0
+          AND (ISNULL(@MaterialCode, '''') = '''' OR m.MaterialCode LIKE ''%'' + @MaterialCode + ''%'')
+          AND (ISNULL(@MaterialName, '''') = '''' OR m.MaterialName LIKE ''%'' + @MaterialName + ''%'')
+          AND (ISNULL(@MaterialClassID, 0) = 0 OR m.MaterialClassID = @MaterialClassID OR c.AncestorID LIKE ''%|'' + CAST(@MaterialClassID AS varchar(20)) + ''|%'')
+          AND (ISNULL(@IsDisable, '''') = '''' OR m.IsDisable = CAST(@IsDisable AS int)) ' + ISNULL(@Condition, N'')
+    SET @sql = N'SELECT * FROM (SELECT ROW_NUMBER() OVER (ORDER BY ' + ISNULL(NULLIF(@OrderBy, N''), N'm.MaterialCode') + N') AS RowNum,
+        m.ID, m.MaterialCode, m.MaterialName, m.MaterialClassID, c.ClassName, c.AncestorName, m.Unit, u.ParamValueName AS UnitName,
+        m.IsDisable, m.RefPrice, m.MinOrder, m.AmountLow, m.AmountHigh, m.FileID, m.Remark, m.CreateUserID, su.UserName AS CreateUserName, m.CreateDate'
+        + @from + N') t WHERE RowNum > @PageNum * @PageSize AND RowNum <= (@PageNum + 1) * @PageSize ORDER BY RowNum'
+    EXEC sp_executesql @sql, N'@PageNum int, @PageSize int, @MaterialCode nvarchar(100), @MaterialName nvarchar(200), @MaterialClassID bigint, @IsDisable varchar(10)',
+        @PageNum, @PageSize, @MaterialCode, @MaterialName, @MaterialClassID, @IsDisable
+    SET @sql = N'SELECT @Total = COUNT(*)' + @from
+    EXEC sp_executesql @sql, N'@MaterialCode nvarchar(100), @MaterialName nvarchar(200), @MaterialClassID bigint, @IsDisable varchar(10), @Total int OUTPUT',
+        @MaterialCode, @MaterialName, @MaterialClassID, @IsDisable, @Total OUTPUT
+    SELECT @Total AS TotalCount
+END
+GO
+
+CREATE PROCEDURE SH_AssetMaterial_GetByID @ID bigint
+AS
+BEGIN
+    SET NOCOUNT ON
+    SELECT m.*, c.ClassName, c.AncestorName, u.ParamValueName AS UnitName
+    FROM SH_Material m LEFT JOIN SH_MaterialClass c ON c.ID = m.MaterialClassID
+    LEFT JOIN System_ParamValue u ON u.ParamTypeID = 1060 AND CONVERT(varchar(20), u.ParamValueID) = m.Unit
+    WHERE m.ID = @ID
+END
+GO
+
+CREATE PROCEDURE SH_AssetMaterial_GetByCode @MaterialCode nvarchar(100)
+AS
+BEGIN
+    SET NOCOUNT ON
+    SELECT m.*, c.ClassName, c.AncestorName, u.ParamValueName AS UnitName
+    FROM SH_Material m LEFT JOIN SH_MaterialClass c ON c.ID = m.MaterialClassID
+    LEFT JOIN System_ParamValue u ON u.ParamTypeID = 1060 AND CONVERT(varchar(20), u.ParamValueID) = m.Unit
+    WHERE m.MaterialCode = @MaterialCode AND ISNULL(m.IsDel, 0) = 0
+END
+GO
+
+-- 只能在末级分类下新增物料：IsLastLayer 1 为末级
+CREATE PROCEDURE SH_AssetMaterial_CheckClassLayer @ClassID bigint
+AS
+BEGIN
+    SET NOCOUNT ON
+    DECLARE @n int
+    SELECT @n = COUNT(*) FROM SH_MaterialClass WHERE ParentID = @ClassID AND ISNULL(IsDel, 0) = 0
+    SELECT c.ID, c.ClassName, c.AncestorName, @n AS ChildCount, CASE WHEN @n = 0 THEN 1 ELSE 0 END AS IsLastLayer
+    FROM SH_MaterialClass c WHERE c.ID = @ClassID
+END
+GO
+
+-- 新增 / 修改物料（ID 为 0 新增）：编码、名称必填，编码不能重复
+CREATE PROCEDURE SH_AssetMaterial_Save
+    @ID bigint = 0, @Remark nvarchar(1000) = NULL, @UpdateUserID bigint = 0, @MaterialCode nvarchar(100) = NULL,
+    @MaterialName nvarchar(200) = NULL, @FileID bigint = 0, @OperatorID bigint = 0, @ErrMsg nvarchar(500) = NULL OUTPUT
+AS
+BEGIN
+    SET NOCOUNT ON
+    SET @ErrMsg = ''
+    IF ISNULL(LTRIM(RTRIM(@MaterialCode)), '') = ''
+    BEGIN
+        SET @ErrMsg = '物料编码不能为空!'
+        RETURN -1
+    END
+    IF ISNULL(LTRIM(RTRIM(@MaterialName)), '') = ''
+    BEGIN
+        SET @ErrMsg = '物料名称不能为空!'
+        RETURN -1
+    END
+    IF EXISTS (SELECT 1 FROM SH_Material WHERE MaterialCode = @MaterialCode AND ID <> ISNULL(@ID, 0) AND ISNULL(IsDel, 0) = 0)
+    BEGIN
+        SET @ErrMsg = '物料编码已存在!'
+        RETURN -3
+    END
+    IF ISNULL(@ID, 0) > 0
+    BEGIN
+        UPDATE SH_Material SET MaterialCode = @MaterialCode, MaterialName = @MaterialName, FileID = @FileID, Remark = @Remark,
+            UpdateUserID = @OperatorID, UpdateDate = GETDATE()
+        WHERE ID = @ID
+        RETURN 1
+    END
+    INSERT INTO SH_Material (MaterialCode, MaterialName, MaterialBarCode, FileID, Remark, IsDisable, CreateUserID, CreateDate, UpdateUserID, UpdateDate)
+    VALUES (@MaterialCode, @MaterialName, @MaterialCode, @FileID, @Remark, 0, @OperatorID, GETDATE(), @OperatorID, GETDATE())
+    RETURN 1
+END
+GO
+
+-- 修改物料及其供应商（@DetailXml：MaterialPurveyCompanyDto 行，PurveyID / Price / ExpiryDate）
+CREATE PROCEDURE SH_AssetMaterial_Update
+    @ID bigint = 0, @Remark nvarchar(1000) = NULL, @UpdateUserID bigint = 0, @MaterialCode nvarchar(100) = NULL,
+    @MaterialName nvarchar(200) = NULL, @FileID bigint = 0, @DetailXml nvarchar(max) = NULL, @OperatorID bigint = 0,
+    @ErrMsg nvarchar(500) = NULL OUTPUT
+AS
+BEGIN
+    SET NOCOUNT ON
+    SET @ErrMsg = ''
+    IF NOT EXISTS (SELECT 1 FROM SH_Material WHERE ID = @ID)
+    BEGIN
+        SET @ErrMsg = '物料不存在!'
+        RETURN -1
+    END
+    IF ISNULL(LTRIM(RTRIM(@MaterialName)), '') = ''
+    BEGIN
+        SET @ErrMsg = '物料名称不能为空!'
+        RETURN -1
+    END
+    IF ISNULL(@MaterialCode, '') <> '' AND EXISTS (SELECT 1 FROM SH_Material WHERE MaterialCode = @MaterialCode AND ID <> @ID AND ISNULL(IsDel, 0) = 0)
+    BEGIN
+        SET @ErrMsg = '物料编码已存在!'
+        RETURN -3
+    END
+    CREATE TABLE #XmlAttr (RowNo int, Name nvarchar(200), Value nvarchar(4000))
+    EXEC SH_XmlToRows @DetailXml
+    BEGIN TRAN
+    UPDATE SH_Material SET MaterialCode = ISNULL(NULLIF(@MaterialCode, ''), MaterialCode), MaterialName = @MaterialName,
+        FileID = @FileID, Remark = @Remark, UpdateUserID = @OperatorID, UpdateDate = GETDATE()
+    WHERE ID = @ID
+    IF @DetailXml IS NOT NULL
+    BEGIN
+        DELETE FROM SH_MaterialPurveyCompany WHERE MaterialID = @ID
+        INSERT INTO SH_MaterialPurveyCompany (MaterialID, PurveyID, Price, ExpiryDate, CreateUserID)
+        SELECT @ID, CAST(MAX(CASE WHEN Name = 'PurveyID' THEN Value END) AS bigint),
+               CAST(ISNULL(MAX(CASE WHEN Name = 'Price' THEN Value END), '0') AS decimal(18,4)),
+               CAST(MAX(CASE WHEN Name = 'ExpiryDate' THEN Value END) AS datetime), @OperatorID
+        FROM #XmlAttr GROUP BY RowNo
+    END
+    COMMIT
+    DROP TABLE #XmlAttr
+    RETURN 1
+END
+GO
+
+-- 删除物料：有库存或已用于出入库单的不删，返回未删的物料及原因
+CREATE PROCEDURE SH_AssetMaterial_Delete @IDS nvarchar(max), @UserID bigint
+AS
+BEGIN
+    SET NOCOUNT ON
+    DECLARE @ids nvarchar(max)
+    SET @ids = ',' + REPLACE(ISNULL(@IDS, ''), ' ', '') + ','
+    CREATE TABLE #Refused (ID bigint, MaterialCode nvarchar(100), MaterialName nvarchar(200), Reason nvarchar(200))
+    INSERT INTO #Refused (ID, MaterialCode, MaterialName, Reason)
+    SELECT m.ID, m.MaterialCode, m.MaterialName, '物料已有库存或出入库记录，不能删除'
+    FROM SH_Material m
+    WHERE CHARINDEX(',' + CAST(m.ID AS varchar(20)) + ',', @ids) > 0
+      AND (EXISTS (SELECT 1 FROM SH_MaterialBalance b WHERE b.MaterialID = m.ID AND b.Amount <> 0)
+        OR EXISTS (SELECT 1 FROM SH_AssetInOutStockBillDetail d INNER JOIN SH_AssetInOutStockBill h ON h.ID = d.BillID WHERE d.MaterialID = m.ID AND ISNULL(h.IsDel, 0) = 0)
+        OR EXISTS (SELECT 1 FROM SH_StoreHouseBillDetail d WHERE d.MaterialID = m.ID))
+    DELETE FROM SH_MaterialPurveyCompany WHERE CHARINDEX(',' + CAST(MaterialID AS varchar(20)) + ',', @ids) > 0
+        AND MaterialID NOT IN (SELECT ID FROM #Refused)
+    DELETE FROM SH_Material WHERE CHARINDEX(',' + CAST(ID AS varchar(20)) + ',', @ids) > 0 AND ID NOT IN (SELECT ID FROM #Refused)
+    SELECT ID, MaterialCode, MaterialName, Reason FROM #Refused
+    DROP TABLE #Refused
+END
+GO
+
+-- ===================================================================================== 资产出入库单
+
+-- 单据主表及其名称（项目、仓库、公司、部门、制单人、盘点计划）、合计金额、明细行数
+CREATE VIEW SH_V_AssetInOutStockBill AS
+SELECT b.*, ch.HouseName, s.StoreHouseName, s.StoreHouseTypeId, cp.DepartmentName AS CompanyName,
+       dp.DepartmentName AS DeptName, b.ApplyDeptId AS DepartmentID, dp.DepartmentName AS DepartmentName,
+       ih.HouseName AS InHouseName, si.StoreHouseName AS InStoreHouseName, su.UserName AS CreateUserName,
+       pl.PlanName,
+       CASE b.HandleType WHEN 1 THEN '变卖' WHEN 2 THEN '捐赠' WHEN 3 THEN '销毁' ELSE '' END AS HandleTypeName,
+       (SELECT ISNULL(SUM(x.TotalMoney), 0) FROM SH_AssetInOutStockBillDetail x WHERE x.BillID = b.ID) AS TotalMoney,
+       (SELECT COUNT(*) FROM SH_AssetInOutStockBillDetail x WHERE x.BillID = b.ID) AS DetailsCount
+FROM SH_AssetInOutStockBill b
+LEFT JOIN CRM_HouseInfo ch ON CONVERT(varchar(50), ch.ID) = b.HouseId
+LEFT JOIN SH_StoreHouse s ON s.ID = b.StoreHouseId
+LEFT JOIN System_Department cp ON CONVERT(varchar(50), cp.DepartmentID) = b.CompanyId
+LEFT JOIN System_Department dp ON CONVERT(varchar(50), dp.DepartmentID) = b.ApplyDeptId
+LEFT JOIN CRM_HouseInfo ih ON ih.ID = b.InHouseId
+LEFT JOIN SH_StoreHouse si ON si.ID = b.InStoreHouseId
+LEFT JOIN System_Users su ON su.UserID = b.CreateUserID
+LEFT JOIN SH_AssetInventoryPlanDetail pd ON pd.ID = b.InventoryPlanDetailId
+LEFT JOIN SH_AssetInventoryPlan pl ON pl.ID = pd.PlanID
+GO
+
+-- 单据明细及物料名称、资产类别名、单位名、来源入库信息、当前库存
+CREATE VIEW SH_V_AssetInOutStockBillDetail AS
+SELECT d.*, d.ID AS DetailID, m.MaterialName, m.MaterialClassID, mc.ClassName AS MaterialClassName,
+       CASE d.AssetClass WHEN 1 THEN '固定资产' WHEN 2 THEN '低值易耗品' ELSE '' END AS AssetClassName,
+       ISNULL(u.ParamValueName, d.Unit) AS MinUnitName, ISNULL(u.ParamValueName, d.Unit) AS UnitName,
+       ISNULL(rb.InOutStockDate, hb.InOutStockDate) AS RKDate,
+       ISNULL(mb.Amount, 0) - ISNULL(mb.FreezeAmount, 0) AS StockAmount,
+       ISNULL(mb.Amount, 0) AS RemainAmount,
+       d.MinUnitAmount - d.BackAmount AS BuyUnInStockAmount,
+       d.MinUnitAmount AS InStockAmount
+FROM SH_AssetInOutStockBillDetail d
+INNER JOIN SH_AssetInOutStockBill hb ON hb.ID = d.BillID
+LEFT JOIN SH_Material m ON m.ID = d.MaterialID
+LEFT JOIN SH_MaterialClass mc ON mc.ID = m.MaterialClassID
+LEFT JOIN System_ParamValue u ON u.ParamTypeID = 1060 AND CONVERT(varchar(20), u.ParamValueID) = d.Unit
+LEFT JOIN SH_AssetInOutStockBillDetail rd ON rd.ID = d.FromDetailID
+LEFT JOIN SH_AssetInOutStockBill rb ON rb.ID = rd.BillID
+LEFT JOIN SH_MaterialBalance mb ON mb.RKDetailId = CASE WHEN d.FromDetailID > 0 THEN d.FromDetailID ELSE d.ID END
+GO
+
+-- 单据状态变为已审核（2）时的库存变动：入库类（9101、9102、9302）每行生成一条库存；出库类（92xx、9301、9401）
+-- 从来源入库明细的库存扣减并解冻；退库（9501）把数量还回来源入库明细的库存。报废处置（9402）不动库存。
+CREATE PROCEDURE SH_AssetInOutStockBill_Post @BillID bigint
+AS
+BEGIN
+    SET NOCOUNT ON
+    DECLARE @BusType varchar(20), @StoreHouseId bigint
+    SELECT @BusType = BusType, @StoreHouseId = StoreHouseId FROM SH_AssetInOutStockBill WHERE ID = @BillID
+    IF @BusType IN ('9101', '9102', '9302')
+    BEGIN
+        INSERT INTO SH_MaterialBalance (StoreHouseID, MaterialID, BatchNo, RKDetailId, InStoreHouseBillDetailID, AssetCode, AssetStatus,
+            Amount, FreezeAmount, Price, Balance, CreateDate, UpdateUserID, UpdateDate)
+        SELECT @StoreHouseId, d.MaterialID, CONVERT(varchar(20), d.ID), d.ID, d.ID, d.AssetCode, 1,
+            CASE WHEN d.MinUnitAmount > 0 THEN d.MinUnitAmount ELSE d.Amount END, 0,
+            CASE WHEN d.StockPrice > 0 THEN d.StockPrice ELSE d.Price END, d.TotalMoney, GETDATE(), 0, GETDATE()
+        FROM SH_AssetInOutStockBillDetail d
+        WHERE d.BillID = @BillID AND NOT EXISTS (SELECT 1 FROM SH_MaterialBalance x WHERE x.RKDetailId = d.ID)
+        RETURN 1
+    END
+    IF @BusType = '9501'
+    BEGIN
+        UPDATE SH_MaterialBalance SET Amount = mb.Amount + CASE WHEN d.MinUnitAmount > 0 THEN d.MinUnitAmount ELSE d.Amount END,
+            Balance = mb.Balance + d.TotalMoney, UpdateDate = GETDATE()
+        FROM SH_MaterialBalance mb
+        INNER JOIN SH_AssetInOutStockBillDetail od ON od.FromDetailID = mb.RKDetailId
+        INNER JOIN SH_AssetInOutStockBillDetail d ON d.FromDetailID = od.ID
+        WHERE d.BillID = @BillID
+        UPDATE SH_AssetInOutStockBillDetail SET BackAmount = od.BackAmount + CASE WHEN d.MinUnitAmount > 0 THEN d.MinUnitAmount ELSE d.Amount END
+        FROM SH_AssetInOutStockBillDetail od
+        INNER JOIN SH_AssetInOutStockBillDetail d ON d.FromDetailID = od.ID
+        WHERE d.BillID = @BillID
+        RETURN 1
+    END
+    IF @BusType LIKE '92%' OR @BusType IN ('9301', '9401')
+    BEGIN
+        UPDATE SH_MaterialBalance SET Amount = mb.Amount - CASE WHEN d.MinUnitAmount > 0 THEN d.MinUnitAmount ELSE d.Amount END,
+            FreezeAmount = CASE WHEN mb.FreezeAmount > CASE WHEN d.MinUnitAmount > 0 THEN d.MinUnitAmount ELSE d.Amount END
+                                THEN mb.FreezeAmount - CASE WHEN d.MinUnitAmount > 0 THEN d.MinUnitAmount ELSE d.Amount END ELSE 0 END,
+            Balance = mb.Balance - d.TotalMoney, UpdateDate = GETDATE()
+        FROM SH_MaterialBalance mb
+        INNER JOIN SH_AssetInOutStockBillDetail d ON d.FromDetailID = mb.RKDetailId
+        WHERE d.BillID = @BillID
+    END
+    RETURN 1
+END
+GO
+
+-- 出库类单据提交审批（1）冻结、被退回 / 废弃（3、4）解冻来源库存
+CREATE PROCEDURE SH_AssetInOutStockBill_Freeze @BillID bigint, @Sign int
+AS
+BEGIN
+    SET NOCOUNT ON
+    UPDATE SH_MaterialBalance SET FreezeAmount = CASE WHEN mb.FreezeAmount + @Sign * CASE WHEN d.MinUnitAmount > 0 THEN d.MinUnitAmount ELSE d.Amount END < 0 THEN 0
+                                                  ELSE mb.FreezeAmount + @Sign * CASE WHEN d.MinUnitAmount > 0 THEN d.MinUnitAmount ELSE d.Amount END END
+    FROM SH_MaterialBalance mb
+    INNER JOIN SH_AssetInOutStockBillDetail d ON d.FromDetailID = mb.RKDetailId
+    INNER JOIN SH_AssetInOutStockBill b ON b.ID = d.BillID
+    WHERE d.BillID = @BillID AND (b.BusType LIKE '92%' OR b.BusType IN ('9301', '9401'))
+END
+GO
+
+-- 单据状态变更：@NewStatus 2 记库存，出库类 1 冻结、由 1 变 3 / 4 解冻
+CREATE PROCEDURE SH_AssetInOutStockBill_SetStatus @BillID bigint, @NewStatus int
+AS
+BEGIN
+    SET NOCOUNT ON
+    DECLARE @Old int
+    SELECT @Old = CheckStatus FROM SH_AssetInOutStockBill WHERE ID = @BillID
+    IF @Old IS NULL OR @Old = @NewStatus RETURN 0
+    UPDATE SH_AssetInOutStockBill SET CheckStatus = @NewStatus, UpdateDate = GETDATE() WHERE ID = @BillID
+    IF @NewStatus = 1
+        EXEC SH_AssetInOutStockBill_Freeze @BillID, 1
+    IF @Old = 1 AND @NewStatus IN (3, 4)
+        EXEC SH_AssetInOutStockBill_Freeze @BillID, -1
+    IF @NewStatus = 2
+    BEGIN
+        IF @Old <> 1
+            EXEC SH_AssetInOutStockBill_Freeze @BillID, 1
+        EXEC SH_AssetInOutStockBill_Post @BillID
+    END
+    RETURN 1
+END
+GO
+
+-- 保存出入库单（各 Save 过程共用）：@Prefix 单号前缀，@DefaultBusType 未传业务类型时的类型，@IsOut 1 出库类（校验来源库存）
+CREATE PROCEDURE SH_AssetInOutStockBill_SaveCore
+    @ID bigint = 0, @Remark nvarchar(2000) = NULL, @BillNo nvarchar(100) = NULL, @CheckStatus int = 0,
+    @CompanyId nvarchar(50) = NULL, @HouseId nvarchar(50) = NULL, @InOutStockDate nvarchar(30) = NULL, @IsContainFixedAsset int = 0,
+    @BusType varchar(20) = NULL, @StoreHouseId bigint = 0, @HouseType int = 0, @StockManager nvarchar(100) = NULL,
+    @StockManagerUserID nvarchar(50) = NULL, @StockManagerContact nvarchar(100) = NULL, @ApplyUserAccount nvarchar(100) = NULL,
+    @ApplyUserName nvarchar(100) = NULL, @ApplyDeptId nvarchar(50) = NULL, @InventoryPlanDetailId bigint = 0,
+    @DetailXml nvarchar(max) = NULL, @OperatorID bigint = 0, @Prefix varchar(20), @DefaultBusType varchar(20), @IsOut int = 0,
+    @NewID bigint = 0 OUTPUT, @ErrMsg nvarchar(500) = NULL OUTPUT
+AS
+BEGIN
+    SET NOCOUNT ON
+    DECLARE @Old int, @n int, @bad nvarchar(200)
+    SET @ErrMsg = ''
+    IF ISNULL(@StoreHouseId, 0) <= 0
+    BEGIN
+        SET @ErrMsg = '请选择仓库!'
+        RETURN -1
+    END
+    IF ISNULL(@ID, 0) > 0
+    BEGIN
+        SELECT @Old = CheckStatus FROM SH_AssetInOutStockBill WHERE ID = @ID AND ISNULL(IsDel, 0) = 0
+        IF @Old IS NULL
+        BEGIN
+            SET @ErrMsg = '单据不存在!'
+            RETURN -1
+        END
+        IF @Old NOT IN (0, 3)
+        BEGIN
+            SET @ErrMsg = '单据已提交审批，不能修改!'
+            RETURN -2
+        END
+    END
+    CREATE TABLE #XmlAttr (RowNo int, Name nvarchar(200), Value nvarchar(4000))
+    EXEC SH_XmlToRows @DetailXml
+    CREATE TABLE #Line (RowNo int, MaterialID bigint, MaterialCode nvarchar(100), AssetClass int, NCCode nvarchar(100), AssetCode nvarchar(100),
+        Brand nvarchar(200), Spec nvarchar(200), Model nvarchar(200), Unit nvarchar(50), Amount decimal(18,4), Price decimal(18,4),
+        MinUnitAmount decimal(18,4), StockPrice decimal(18,4), UnitConvertRate decimal(18,4), TotalMoney decimal(18,4), Invoice nvarchar(200),
+        Warranty nvarchar(50), WarrantyPeriod nvarchar(50), ProductionDate nvarchar(30), PicFileID bigint, FromDetailID bigint)
+    INSERT INTO #Line (RowNo, MaterialID, MaterialCode, AssetClass, NCCode, AssetCode, Brand, Spec, Model, Unit, Amount, Price, MinUnitAmount,
+        StockPrice, UnitConvertRate, TotalMoney, Invoice, Warranty, WarrantyPeriod, ProductionDate, PicFileID, FromDetailID)
+    SELECT RowNo,
+        CAST(ISNULL(MAX(CASE WHEN Name = 'MaterialID' THEN Value END), '0') AS bigint),
+        MAX(CASE WHEN Name = 'MaterialCode' THEN Value END),
+        CAST(ISNULL(MAX(CASE WHEN Name = 'AssetClass' THEN Value END), '1') AS int),
+        MAX(CASE WHEN Name = 'NCCode' THEN Value END),
+        MAX(CASE WHEN Name = 'AssetCode' THEN Value END),
+        MAX(CASE WHEN Name = 'Brand' THEN Value END),
+        MAX(CASE WHEN Name = 'Spec' THEN Value END),
+        MAX(CASE WHEN Name = 'Model' THEN Value END),
+        MAX(CASE WHEN Name = 'Unit' THEN Value END),
+        CAST(ISNULL(MAX(CASE WHEN Name = 'Amount' THEN Value END), '0') AS decimal(18,4)),
+        CAST(ISNULL(MAX(CASE WHEN Name = 'Price' THEN Value END), '0') AS decimal(18,4)),
+        CAST(ISNULL(MAX(CASE WHEN Name = 'MinUnitAmount' THEN Value END), '0') AS decimal(18,4)),
+        CAST(ISNULL(MAX(CASE WHEN Name = 'StockPrice' THEN Value END), '0') AS decimal(18,4)),
+        CAST(ISNULL(MAX(CASE WHEN Name = 'UnitConvertRate' THEN Value END), '1') AS decimal(18,4)),
+        CAST(ISNULL(MAX(CASE WHEN Name = 'TotalMoney' THEN Value END), '0') AS decimal(18,4)),
+        MAX(CASE WHEN Name = 'Invoice' THEN Value END),
+        MAX(CASE WHEN Name = 'Warranty' THEN Value END),
+        MAX(CASE WHEN Name = 'WarrantyPeriod' THEN Value END),
+        MAX(CASE WHEN Name = 'ProductionDate' THEN Value END),
+        CAST(ISNULL(MAX(CASE WHEN Name = 'PicFileID' THEN Value END), '0') AS bigint),
+        CAST(ISNULL(MAX(CASE WHEN Name = 'FromDetailID' THEN Value END), '0') AS bigint)
+    FROM #XmlAttr GROUP BY RowNo
+    -- 物料编码补物料ID
+    UPDATE #Line SET MaterialID = m.ID FROM #Line l INNER JOIN SH_Material m ON m.MaterialCode = l.MaterialCode WHERE ISNULL(l.MaterialID, 0) = 0
+    UPDATE #Line SET TotalMoney = CASE WHEN MinUnitAmount > 0 THEN MinUnitAmount ELSE Amount END * CASE WHEN StockPrice > 0 THEN StockPrice ELSE Price END
+    WHERE ISNULL(TotalMoney, 0) = 0
+    SELECT @n = COUNT(*) FROM #Line
+    IF @n = 0
+    BEGIN
+        SET @ErrMsg = '请添加明细!'
+        RETURN -1
+    END
+    SELECT TOP 1 @bad = ISNULL(MaterialCode, '') FROM #Line WHERE ISNULL(MaterialID, 0) = 0
+    IF @bad IS NOT NULL
+    BEGIN
+        SET @ErrMsg = '物料不存在:' + @bad
+        RETURN -1
+    END
+    SELECT TOP 1 @bad = ISNULL(l.MaterialCode, CONVERT(varchar(20), l.MaterialID)) FROM #Line l WHERE CASE WHEN l.MinUnitAmount > 0 THEN l.MinUnitAmount ELSE l.Amount END <= 0
+    IF @bad IS NOT NULL
+    BEGIN
+        SET @ErrMsg = '数量必须大于0:' + @bad
+        RETURN -1
+    END
+    IF @IsOut = 1
+    BEGIN
+        SELECT TOP 1 @bad = ISNULL(m.MaterialName, '') FROM #Line l
+        LEFT JOIN SH_MaterialBalance mb ON mb.RKDetailId = l.FromDetailID AND mb.StoreHouseID = @StoreHouseId
+        LEFT JOIN SH_Material m ON m.ID = l.MaterialID
+        WHERE mb.ID IS NULL OR mb.Amount - mb.FreezeAmount < CASE WHEN l.MinUnitAmount > 0 THEN l.MinUnitAmount ELSE l.Amount END
+        IF @bad IS NOT NULL
+        BEGIN
+            SET @ErrMsg = '库存不足:' + @bad
+            RETURN -4
+        END
+    END
+    IF ISNULL(@BusType, '') = '' SET @BusType = @DefaultBusType
+    BEGIN TRAN
+    IF ISNULL(@ID, 0) > 0
+    BEGIN
+        UPDATE SH_AssetInOutStockBill SET CompanyId = @CompanyId, HouseId = @HouseId, InOutStockDate = @InOutStockDate,
+            IsContainFixedAsset = @IsContainFixedAsset, BusType = @BusType, StoreHouseId = @StoreHouseId, HouseType = @HouseType,
+            StockManager = @StockManager, StockManagerUserID = @StockManagerUserID, StockManagerContact = @StockManagerContact,
+            ApplyUserAccount = @ApplyUserAccount, ApplyUserName = @ApplyUserName, ApplyDeptId = @ApplyDeptId,
+            InventoryPlanDetailId = @InventoryPlanDetailId, Remark = @Remark, UpdateUserID = @OperatorID, UpdateDate = GETDATE()
+        WHERE ID = @ID
+        DELETE FROM SH_AssetInOutStockBillDetail WHERE BillID = @ID
+    END
+    ELSE
+    BEGIN
+        IF ISNULL(@BillNo, '') = ''
+            EXEC SH_NewBillNo @Prefix, @BillNo OUTPUT
+        INSERT INTO SH_AssetInOutStockBill (BillNo, BusType, CheckStatus, CompanyId, HouseId, InOutStockDate, IsContainFixedAsset, StoreHouseId,
+            HouseType, StockManager, StockManagerUserID, StockManagerContact, ApplyUserAccount, ApplyUserName, ApplyDeptId, InventoryPlanDetailId,
+            Remark, SubmitDate, CreateUserID, CreateDate, UpdateUserID, UpdateDate)
+        VALUES (@BillNo, @BusType, 0, @CompanyId, @HouseId, @InOutStockDate, @IsContainFixedAsset, @StoreHouseId,
+            @HouseType, @StockManager, @StockManagerUserID, @StockManagerContact, @ApplyUserAccount, @ApplyUserName, @ApplyDeptId, @InventoryPlanDetailId,
+            @Remark, GETDATE(), @OperatorID, GETDATE(), @OperatorID, GETDATE())
+        SET @ID = SCOPE_IDENTITY()
+    END
+    INSERT INTO SH_AssetInOutStockBillDetail (BillID, MaterialID, MaterialCode, AssetClass, NCCode, AssetCode, Brand, Spec, Model, Unit, Amount, Price,
+        MinUnitAmount, StockPrice, UnitConvertRate, TotalMoney, Invoice, Warranty, WarrantyPeriod, ProductionDate, PicFileID, FromDetailID)
+    SELECT @ID, MaterialID, MaterialCode, AssetClass, NCCode, AssetCode, Brand, Spec, Model, Unit, Amount, Price,
+        MinUnitAmount, StockPrice, UnitConvertRate, TotalMoney, Invoice, Warranty, WarrantyPeriod, ProductionDate, PicFileID, FromDetailID
+    FROM #Line ORDER BY RowNo
+    UPDATE SH_AssetInOutStockBill SET CheckStatus = 0 WHERE ID = @ID
+    IF ISNULL(@CheckStatus, 0) <> 0
+        EXEC SH_AssetInOutStockBill_SetStatus @ID, @CheckStatus
+    COMMIT
+    DROP TABLE #Line
+    DROP TABLE #XmlAttr
+    SET @NewID = @ID
+    RETURN 1
+END
+GO
+
+-- 购置入库单
+CREATE PROCEDURE SH_AssetInOutStockBill_SaveBuyIn
+    @ID bigint = 0, @Remark nvarchar(2000) = NULL, @UpdateUserID bigint = 0, @BillNo nvarchar(100) = NULL, @CheckStatus int = 0,
+    @CompanyId nvarchar(50) = NULL, @HouseId nvarchar(50) = NULL, @InOutStockDate nvarchar(30) = NULL, @IsContainFixedAsset int = 0,
+    @BusType varchar(20) = NULL, @StoreHouseId bigint = 0, @HouseType int = 0, @StockManager nvarchar(100) = NULL,
+    @StockManagerUserID nvarchar(50) = NULL, @StockManagerContact nvarchar(100) = NULL, @ApplyUserAccount nvarchar(100) = NULL,
+    @ApplyUserName nvarchar(100) = NULL, @ApplyDeptId nvarchar(50) = NULL, @InventoryPlanDetailId bigint = 0,
+    @DetailXml nvarchar(max) = NULL, @OperatorID bigint = 0, @ErrMsg nvarchar(500) = NULL OUTPUT
+AS
+BEGIN
+    SET NOCOUNT ON
+    DECLARE @rc int, @NewID bigint
+    EXEC @rc = SH_AssetInOutStockBill_SaveCore @ID = @ID, @Remark = @Remark, @BillNo = @BillNo, @CheckStatus = @CheckStatus, @CompanyId = @CompanyId,
+        @HouseId = @HouseId, @InOutStockDate = @InOutStockDate, @IsContainFixedAsset = @IsContainFixedAsset, @BusType = @BusType,
+        @StoreHouseId = @StoreHouseId, @HouseType = @HouseType, @StockManager = @StockManager, @StockManagerUserID = @StockManagerUserID,
+        @StockManagerContact = @StockManagerContact, @ApplyUserAccount = @ApplyUserAccount, @ApplyUserName = @ApplyUserName,
+        @ApplyDeptId = @ApplyDeptId, @InventoryPlanDetailId = @InventoryPlanDetailId, @DetailXml = @DetailXml, @OperatorID = @OperatorID,
+        @Prefix = 'GZRK', @DefaultBusType = '9101', @IsOut = 0, @NewID = @NewID OUTPUT, @ErrMsg = @ErrMsg OUTPUT
+    RETURN @rc
+END
+GO
+
+-- 非购置入库单
+CREATE PROCEDURE SH_AssetInOutStockBill_SaveUnBuyIn
+    @ID bigint = 0, @Remark nvarchar(2000) = NULL, @UpdateUserID bigint = 0, @BillNo nvarchar(100) = NULL, @CheckStatus int = 0,
+    @CompanyId nvarchar(50) = NULL, @HouseId nvarchar(50) = NULL, @InOutStockDate nvarchar(30) = NULL, @IsContainFixedAsset int = 0,
+    @BusType varchar(20) = NULL, @StoreHouseId bigint = 0, @HouseType int = 0, @StockManager nvarchar(100) = NULL,
+    @StockManagerUserID nvarchar(50) = NULL, @StockManagerContact nvarchar(100) = NULL, @ApplyUserAccount nvarchar(100) = NULL,
+    @ApplyUserName nvarchar(100) = NULL, @ApplyDeptId nvarchar(50) = NULL, @InventoryPlanDetailId bigint = 0,
+    @DetailXml nvarchar(max) = NULL, @OperatorID bigint = 0, @ErrMsg nvarchar(500) = NULL OUTPUT
+AS
+BEGIN
+    SET NOCOUNT ON
+    DECLARE @rc int, @NewID bigint
+    EXEC @rc = SH_AssetInOutStockBill_SaveCore @ID = @ID, @Remark = @Remark, @BillNo = @BillNo, @CheckStatus = @CheckStatus, @CompanyId = @CompanyId,
+        @HouseId = @HouseId, @InOutStockDate = @InOutStockDate, @IsContainFixedAsset = @IsContainFixedAsset, @BusType = @BusType,
+        @StoreHouseId = @StoreHouseId, @HouseType = @HouseType, @StockManager = @StockManager, @StockManagerUserID = @StockManagerUserID,
+        @StockManagerContact = @StockManagerContact, @ApplyUserAccount = @ApplyUserAccount, @ApplyUserName = @ApplyUserName,
+        @ApplyDeptId = @ApplyDeptId, @InventoryPlanDetailId = @InventoryPlanDetailId, @DetailXml = @DetailXml, @OperatorID = @OperatorID,
+        @Prefix = 'FGZRK', @DefaultBusType = '9102', @IsOut = 0, @NewID = @NewID OUTPUT, @ErrMsg = @ErrMsg OUTPUT
+    RETURN @rc
+END
+GO
+
+-- 领用出库单（业务类型 92xx 由页面传）
+CREATE PROCEDURE SH_AssetInOutStockBill_SaveOut
+    @ID bigint = 0, @Remark nvarchar(2000) = NULL, @UpdateUserID bigint = 0, @BillNo nvarchar(100) = NULL, @CheckStatus int = 0,
+    @CompanyId nvarchar(50) = NULL, @HouseId nvarchar(50) = NULL, @InOutStockDate nvarchar(30) = NULL, @IsContainFixedAsset int = 0,
+    @BusType varchar(20) = NULL, @StoreHouseId bigint = 0, @HouseType int = 0, @StockManager nvarchar(100) = NULL,
+    @StockManagerUserID nvarchar(50) = NULL, @StockManagerContact nvarchar(100) = NULL, @ApplyUserAccount nvarchar(100) = NULL,
+    @ApplyUserName nvarchar(100) = NULL, @ApplyDeptId nvarchar(50) = NULL, @InventoryPlanDetailId bigint = 0,
+    @DetailXml nvarchar(max) = NULL, @OperatorID bigint = 0, @ErrMsg nvarchar(500) = NULL OUTPUT
+AS
+BEGIN
+    SET NOCOUNT ON
+    DECLARE @rc int, @NewID bigint
+    EXEC @rc = SH_AssetInOutStockBill_SaveCore @ID = @ID, @Remark = @Remark, @BillNo = @BillNo, @CheckStatus = @CheckStatus, @CompanyId = @CompanyId,
+        @HouseId = @HouseId, @InOutStockDate = @InOutStockDate, @IsContainFixedAsset = @IsContainFixedAsset, @BusType = @BusType,
+        @StoreHouseId = @StoreHouseId, @HouseType = @HouseType, @StockManager = @StockManager, @StockManagerUserID = @StockManagerUserID,
+        @StockManagerContact = @StockManagerContact, @ApplyUserAccount = @ApplyUserAccount, @ApplyUserName = @ApplyUserName,
+        @ApplyDeptId = @ApplyDeptId, @InventoryPlanDetailId = @InventoryPlanDetailId, @DetailXml = @DetailXml, @OperatorID = @OperatorID,
+        @Prefix = 'LYCK', @DefaultBusType = '9201', @IsOut = 1, @NewID = @NewID OUTPUT, @ErrMsg = @ErrMsg OUTPUT
+    RETURN @rc
+END
+GO
+
+-- 调拨单（调拨出库）
+CREATE PROCEDURE SH_AssetInOutStockBill_SaveMove
+    @ID bigint = 0, @Remark nvarchar(2000) = NULL, @UpdateUserID bigint = 0, @BillNo nvarchar(100) = NULL, @CheckStatus int = 0,
+    @CompanyId nvarchar(50) = NULL, @HouseId nvarchar(50) = NULL, @InOutStockDate nvarchar(30) = NULL, @IsContainFixedAsset int = 0,
+    @BusType varchar(20) = NULL, @StoreHouseId bigint = 0, @HouseType int = 0, @StockManager nvarchar(100) = NULL,
+    @StockManagerUserID nvarchar(50) = NULL, @StockManagerContact nvarchar(100) = NULL, @ApplyUserAccount nvarchar(100) = NULL,
+    @ApplyUserName nvarchar(100) = NULL, @ApplyDeptId nvarchar(50) = NULL, @InventoryPlanDetailId bigint = 0,
+    @DetailXml nvarchar(max) = NULL, @OperatorID bigint = 0, @ErrMsg nvarchar(500) = NULL OUTPUT
+AS
+BEGIN
+    SET NOCOUNT ON
+    DECLARE @rc int, @NewID bigint
+    EXEC @rc = SH_AssetInOutStockBill_SaveCore @ID = @ID, @Remark = @Remark, @BillNo = @BillNo, @CheckStatus = @CheckStatus, @CompanyId = @CompanyId,
+        @HouseId = @HouseId, @InOutStockDate = @InOutStockDate, @IsContainFixedAsset = @IsContainFixedAsset, @BusType = @BusType,
+        @StoreHouseId = @StoreHouseId, @HouseType = @HouseType, @StockManager = @StockManager, @StockManagerUserID = @StockManagerUserID,
+        @StockManagerContact = @StockManagerContact, @ApplyUserAccount = @ApplyUserAccount, @ApplyUserName = @ApplyUserName,
+        @ApplyDeptId = @ApplyDeptId, @InventoryPlanDetailId = @InventoryPlanDetailId, @DetailXml = @DetailXml, @OperatorID = @OperatorID,
+        @Prefix = 'DB', @DefaultBusType = '9301', @IsOut = 1, @NewID = @NewID OUTPUT, @ErrMsg = @ErrMsg OUTPUT
+    RETURN @rc
+END
+GO
+
+-- 报废单
+CREATE PROCEDURE SH_AssetInOutStockBill_SaveScrap
+    @ID bigint = 0, @Remark nvarchar(2000) = NULL, @UpdateUserID bigint = 0, @BillNo nvarchar(100) = NULL, @CheckStatus int = 0,
+    @CompanyId nvarchar(50) = NULL, @HouseId nvarchar(50) = NULL, @InOutStockDate nvarchar(30) = NULL, @IsContainFixedAsset int = 0,
+    @BusType varchar(20) = NULL, @StoreHouseId bigint = 0, @HouseType int = 0, @StockManager nvarchar(100) = NULL,
+    @StockManagerUserID nvarchar(50) = NULL, @StockManagerContact nvarchar(100) = NULL, @ApplyUserAccount nvarchar(100) = NULL,
+    @ApplyUserName nvarchar(100) = NULL, @ApplyDeptId nvarchar(50) = NULL, @InventoryPlanDetailId bigint = 0,
+    @DetailXml nvarchar(max) = NULL, @OperatorID bigint = 0, @ErrMsg nvarchar(500) = NULL OUTPUT
+AS
+BEGIN
+    SET NOCOUNT ON
+    DECLARE @rc int, @NewID bigint
+    EXEC @rc = SH_AssetInOutStockBill_SaveCore @ID = @ID, @Remark = @Remark, @BillNo = @BillNo, @CheckStatus = @CheckStatus, @CompanyId = @CompanyId,
+        @HouseId = @HouseId, @InOutStockDate = @InOutStockDate, @IsContainFixedAsset = @IsContainFixedAsset, @BusType = @BusType,
+        @StoreHouseId = @StoreHouseId, @HouseType = @HouseType, @StockManager = @StockManager, @StockManagerUserID = @StockManagerUserID,
+        @StockManagerContact = @StockManagerContact, @ApplyUserAccount = @ApplyUserAccount, @ApplyUserName = @ApplyUserName,
+        @ApplyDeptId = @ApplyDeptId, @InventoryPlanDetailId = @InventoryPlanDetailId, @DetailXml = @DetailXml, @OperatorID = @OperatorID,
+        @Prefix = 'BF', @DefaultBusType = '9401', @IsOut = 1, @NewID = @NewID OUTPUT, @ErrMsg = @ErrMsg OUTPUT
+    RETURN @rc
+END
+GO
+
+-- 报废处置单（处置已报废的资产，不动库存）
+CREATE PROCEDURE SH_AssetInOutStockBill_SaveScrapDisposal
+    @ID bigint = 0, @Remark nvarchar(2000) = NULL, @UpdateUserID bigint = 0, @BillNo nvarchar(100) = NULL, @CheckStatus int = 0,
+    @CompanyId nvarchar(50) = NULL, @HouseId nvarchar(50) = NULL, @InOutStockDate nvarchar(30) = NULL, @IsContainFixedAsset int = 0,
+    @BusType varchar(20) = NULL, @StoreHouseId bigint = 0, @HouseType int = 0, @StockManager nvarchar(100) = NULL,
+    @StockManagerUserID nvarchar(50) = NULL, @StockManagerContact nvarchar(100) = NULL, @ApplyUserAccount nvarchar(100) = NULL,
+    @ApplyUserName nvarchar(100) = NULL, @ApplyDeptId nvarchar(50) = NULL, @InventoryPlanDetailId bigint = 0,
+    @DetailXml nvarchar(max) = NULL, @OperatorID bigint = 0, @ErrMsg nvarchar(500) = NULL OUTPUT
+AS
+BEGIN
+    SET NOCOUNT ON
+    DECLARE @rc int, @NewID bigint
+    EXEC @rc = SH_AssetInOutStockBill_SaveCore @ID = @ID, @Remark = @Remark, @BillNo = @BillNo, @CheckStatus = @CheckStatus, @CompanyId = @CompanyId,
+        @HouseId = @HouseId, @InOutStockDate = @InOutStockDate, @IsContainFixedAsset = @IsContainFixedAsset, @BusType = @BusType,
+        @StoreHouseId = @StoreHouseId, @HouseType = @HouseType, @StockManager = @StockManager, @StockManagerUserID = @StockManagerUserID,
+        @StockManagerContact = @StockManagerContact, @ApplyUserAccount = @ApplyUserAccount, @ApplyUserName = @ApplyUserName,
+        @ApplyDeptId = @ApplyDeptId, @InventoryPlanDetailId = @InventoryPlanDetailId, @DetailXml = @DetailXml, @OperatorID = @OperatorID,
+        @Prefix = 'BFCZ', @DefaultBusType = '9402', @IsOut = 0, @NewID = @NewID OUTPUT, @ErrMsg = @ErrMsg OUTPUT
+    RETURN @rc
+END
+GO
+
+-- 退库单（退回领用出库的资产；明细 FromDetailID 为出库明细）
+CREATE PROCEDURE SH_AssetInOutStockBill_SaveBack
+    @ID bigint = 0, @Remark nvarchar(2000) = NULL, @UpdateUserID bigint = 0, @BillNo nvarchar(100) = NULL, @CheckStatus int = 0,
+    @CompanyId nvarchar(50) = NULL, @HouseId nvarchar(50) = NULL, @InOutStockDate nvarchar(30) = NULL, @IsContainFixedAsset int = 0,
+    @BusType varchar(20) = NULL, @StoreHouseId bigint = 0, @HouseType int = 0, @StockManager nvarchar(100) = NULL,
+    @StockManagerUserID nvarchar(50) = NULL, @StockManagerContact nvarchar(100) = NULL, @ApplyUserAccount nvarchar(100) = NULL,
+    @ApplyUserName nvarchar(100) = NULL, @ApplyDeptId nvarchar(50) = NULL, @InventoryPlanDetailId bigint = 0,
+    @DetailXml nvarchar(max) = NULL, @OperatorID bigint = 0, @ErrMsg nvarchar(500) = NULL OUTPUT
+AS
+BEGIN
+    SET NOCOUNT ON
+    DECLARE @rc int, @NewID bigint
+    EXEC @rc = SH_AssetInOutStockBill_SaveCore @ID = @ID, @Remark = @Remark, @BillNo = @BillNo, @CheckStatus = @CheckStatus, @CompanyId = @CompanyId,
+        @HouseId = @HouseId, @InOutStockDate = @InOutStockDate, @IsContainFixedAsset = @IsContainFixedAsset, @BusType = @BusType,
+        @StoreHouseId = @StoreHouseId, @HouseType = @HouseType, @StockManager = @StockManager, @StockManagerUserID = @StockManagerUserID,
+        @StockManagerContact = @StockManagerContact, @ApplyUserAccount = @ApplyUserAccount, @ApplyUserName = @ApplyUserName,
+        @ApplyDeptId = @ApplyDeptId, @InventoryPlanDetailId = @InventoryPlanDetailId, @DetailXml = @DetailXml, @OperatorID = @OperatorID,
+        @Prefix = 'TK', @DefaultBusType = '9501', @IsOut = 0, @NewID = @NewID OUTPUT, @ErrMsg = @ErrMsg OUTPUT
+    RETURN @rc
+END
+GO
+
+-- 出入库单列表（每行一条明细，ID 为单据ID）：@BusType 业务类型（逗号分隔），@BillNo、@MaterialName 模糊，@CheckStatus，
+-- @StoreHouseId，@HouseId，@BeginDate / @EndDate（出入库日期）；@Condition 追加条件（b 单据，d 明细）
+CREATE PROCEDURE SH_AssetInOutStockBill_QueryList
+    @PageNum int = 0, @PageSize int = 20, @SearchUserID bigint = 0, @ViewRight varchar(20) = NULL, @BusType varchar(500) = NULL,
+    @BillNo nvarchar(100) = NULL, @MaterialName nvarchar(200) = NULL, @CheckStatus varchar(20) = NULL, @StoreHouseId varchar(20) = NULL,
+    @HouseId varchar(50) = NULL, @BeginDate varchar(30) = NULL, @EndDate varchar(30) = NULL, @Condition nvarchar(max) = NULL,
+    @OrderBy nvarchar(500) = NULL
+AS
+BEGIN
+    SET NOCOUNT ON
+    DECLARE @from nvarchar(max), @sql nvarchar(max), @Total int, @params nvarchar(1000)
+    SET @from = N' FROM SH_V_AssetInOutStockBill b INNER JOIN SH_V_AssetInOutStockBillDetail d ON d.BillID = b.ID
+        WHERE ISNULL(b.IsDel, 0) = 0
+          AND (ISNULL(@BusType, '''') = '''' OR CHARINDEX('','' + b.BusType + '','', '','' + @BusType + '','') > 0)
+          AND (ISNULL(@BillNo, '''') = '''' OR b.BillNo LIKE ''%'' + @BillNo + ''%'')
+          AND (ISNULL(@MaterialName, '''') = '''' OR d.MaterialName LIKE ''%'' + @MaterialName + ''%'')
+          AND (ISNULL(@CheckStatus, '''') = '''' OR CONVERT(varchar(20), b.CheckStatus) = @CheckStatus)
+          AND (ISNULL(@StoreHouseId, '''') = '''' OR CONVERT(varchar(20), b.StoreHouseId) = @StoreHouseId)
+          AND (ISNULL(@HouseId, '''') = '''' OR b.HouseId = @HouseId)
+          AND (ISNULL(@BeginDate, '''') = '''' OR b.InOutStockDate >= @BeginDate)
+          AND (ISNULL(@EndDate, '''') = '''' OR b.InOutStockDate <= @EndDate + '' 23:59:59'') ' + ISNULL(@Condition, N'')
+    SET @params = N'@PageNum int, @PageSize int, @BusType varchar(500), @BillNo nvarchar(100), @MaterialName nvarchar(200), @CheckStatus varchar(20), @StoreHouseId varchar(20), @HouseId varchar(50), @BeginDate varchar(30), @EndDate varchar(30)'
+    SET @sql = N'SELECT * FROM (SELECT ROW_NUMBER() OVER (ORDER BY ' + ISNULL(NULLIF(@OrderBy, N''), N'b.ID DESC, d.ID') + N') AS RowNum,
+        b.ID, b.BillNo, b.Title, b.BusType, b.CheckStatus, b.CompanyId, b.CompanyName, b.HouseId, b.HouseName, b.StoreHouseId, b.StoreHouseName,
+        b.StoreHouseTypeId, b.InOutStockDate, b.SubmitDate, b.ReceptionTime, b.ApplyUserAccount, b.ApplyUserName, b.ApplyDeptId, b.DeptName,
+        b.FromBillNo, b.BFReason, b.UseTime, b.HasUseTime, b.UsePlace, b.UsedTo, b.IsImport, b.DetailsCount, b.PlanName,
+        b.InHouseId, b.InHouseName, b.InStoreHouseId, b.InStoreHouseName, b.InCompanyName, b.CrossAreaRelationDBID, b.CrossAreaRelationSuccess,
+        b.BPMIncident, b.LanLingBPMIncident, b.BPMURL, b.Remark, b.CreateUserID, b.CreateUserName, b.CreateDate, b.TotalMoney AS BillTotalMoney,
+        d.DetailID, d.MaterialID, d.MaterialCode, d.MaterialName, d.AssetClass, d.AssetClassName, d.NCCode, d.AssetCode, d.Brand, d.Spec, d.Model,
+        d.Unit, d.MinUnitName, d.Amount, d.Price, d.MinUnitAmount, d.StockPrice, d.UnitConvertRate, d.TotalMoney, d.Invoice, d.Warranty,
+        d.WarrantyPeriod, d.ProductionDate, d.RKDate, d.BuyUnInStockAmount, d.Supplier, d.SupplierContact'
+        + @from + N') t WHERE RowNum > @PageNum * @PageSize AND RowNum <= (@PageNum + 1) * @PageSize ORDER BY RowNum'
+    EXEC sp_executesql @sql, @params, @PageNum, @PageSize, @BusType, @BillNo, @MaterialName, @CheckStatus, @StoreHouseId, @HouseId, @BeginDate, @EndDate
+    SET @sql = N'SELECT @Total = COUNT(*)' + @from
+    SET @params = @params + N', @Total int OUTPUT'
+    EXEC sp_executesql @sql, @params, @PageNum, @PageSize, @BusType, @BillNo, @MaterialName, @CheckStatus, @StoreHouseId, @HouseId, @BeginDate, @EndDate, @Total OUTPUT
+    SELECT @Total AS TotalCount
+END
+GO
+
+CREATE PROCEDURE SH_AssetInOutStockBill_GetByID @BillID bigint
+AS
+BEGIN
+    SET NOCOUNT ON
+    SELECT * FROM SH_V_AssetInOutStockBill WHERE ID = @BillID
+END
+GO
+
+-- 调拨单信息（含调出、调入仓库）
+CREATE PROCEDURE SH_AssetInOutStockBill_GetBillInfo @BillID bigint
+AS
+BEGIN
+    SET NOCOUNT ON
+    SELECT * FROM SH_V_AssetInOutStockBill WHERE ID = @BillID
+END
+GO
+
+CREATE PROCEDURE SH_AssetInOutStockBillDetail_GetByBillID @BillID bigint
+AS
+BEGIN
+    SET NOCOUNT ON
+    SELECT * FROM SH_V_AssetInOutStockBillDetail WHERE BillID = @BillID ORDER BY ID
+END
+GO
+
+-- 明细及其图片附件的文件名、地址（PicFileID 对应 System_File.FileID 的第一个文件）
+CREATE PROCEDURE SH_AssetInOutStockBillDetail_GetWithFile @BillID bigint
+AS
+BEGIN
+    SET NOCOUNT ON
+    SELECT d.*, f.FileName, f.URL
+    FROM SH_V_AssetInOutStockBillDetail d
+    OUTER APPLY (SELECT TOP 1 x.FileName, x.URL FROM System_File x WHERE x.FileID = d.PicFileID AND d.PicFileID > 0 ORDER BY x.ID) f
+    WHERE d.BillID = @BillID ORDER BY d.ID
+END
+GO
+
+-- 删除（作废）未提交或被退回的单据：@Types 该删除可删的业务类型；返回未删的单据及原因
+CREATE PROCEDURE SH_AssetInOutStockBill_DeleteCore @IDS nvarchar(max), @UserID bigint, @Types varchar(500)
+AS
+BEGIN
+    SET NOCOUNT ON
+    DECLARE @ids nvarchar(max)
+    SET @ids = ',' + REPLACE(ISNULL(@IDS, ''), ' ', '') + ','
+    CREATE TABLE #Refused (ID bigint, BillNo nvarchar(100), Reason nvarchar(200))
+    INSERT INTO #Refused (ID, BillNo, Reason)
+    SELECT b.ID, b.BillNo, CASE WHEN CHARINDEX(',' + b.BusType + ',', ',' + @Types + ',') = 0 THEN '单据类型不符，不能在此删除'
+                                ELSE '单据已提交审批或已审核，不能删除' END
+    FROM SH_AssetInOutStockBill b
+    WHERE CHARINDEX(',' + CAST(b.ID AS varchar(20)) + ',', @ids) > 0 AND ISNULL(b.IsDel, 0) = 0
+      AND (b.CheckStatus NOT IN (0, 3) OR CHARINDEX(',' + b.BusType + ',', ',' + @Types + ',') = 0)
+    UPDATE SH_AssetInOutStockBill SET IsDel = 1, UpdateUserID = @UserID, UpdateDate = GETDATE()
+    WHERE CHARINDEX(',' + CAST(ID AS varchar(20)) + ',', @ids) > 0 AND ID NOT IN (SELECT ID FROM #Refused)
+    SELECT ID, BillNo, Reason FROM #Refused
+    DROP TABLE #Refused
+END
+GO
+
+CREATE PROCEDURE SH_AssetInOutStockBill_DeleteBuyIn @IDS nvarchar(max), @UserID bigint
+AS
+BEGIN
+    EXEC SH_AssetInOutStockBill_DeleteCore @IDS, @UserID, '9101'
+END
+GO
+
+CREATE PROCEDURE SH_AssetInOutStockBill_DeleteUnBuyIn @IDS nvarchar(max), @UserID bigint
+AS
+BEGIN
+    EXEC SH_AssetInOutStockBill_DeleteCore @IDS, @UserID, '9102,9302'
+END
+GO
+
+CREATE PROCEDURE SH_AssetInOutStockBill_DeleteOut @IDS nvarchar(max), @UserID bigint
+AS
+BEGIN
+    EXEC SH_AssetInOutStockBill_DeleteCore @IDS, @UserID, '9201,9202,9203,9204,9205,9206,9207,9208,9209,9210,9211,9301,9401'
+END
+GO
+
+CREATE PROCEDURE SH_AssetInOutStockBill_DeleteBack @IDS nvarchar(max), @UserID bigint
+AS
+BEGIN
+    EXEC SH_AssetInOutStockBill_DeleteCore @IDS, @UserID, '9402,9501'
+END
+GO
+
+-- 退库单审核（1 通过 -> 已审核 2，库存还回；4 拒绝）
+CREATE PROCEDURE SH_AssetInOutStockBill_BackCheck @BillID bigint, @CheckStatus int, @UserID bigint, @ErrMsg nvarchar(500) = NULL OUTPUT
+AS
+BEGIN
+    SET NOCOUNT ON
+    DECLARE @Old int, @New int
+    SET @ErrMsg = ''
+    SELECT @Old = CheckStatus FROM SH_AssetInOutStockBill WHERE ID = @BillID AND ISNULL(IsDel, 0) = 0
+    IF @Old IS NULL
+    BEGIN
+        SET @ErrMsg = '单据不存在!'
+        RETURN -1
+    END
+    IF @Old IN (2, 4)
+    BEGIN
+        SET @ErrMsg = '单据已审核，不能重复审核!'
+        RETURN -2
+    END
+    SET @New = CASE WHEN @CheckStatus = 1 THEN 2 ELSE @CheckStatus END
+    EXEC SH_AssetInOutStockBill_SetStatus @BillID, @New
+    UPDATE SH_AssetInOutStockBill SET UpdateUserID = @UserID WHERE ID = @BillID
+    RETURN 1
+END
+GO
+
+-- 流程回写：按流程实例号（@BPMIncident 或 @LanLingBPMIncident）及业务类型（@BusTypes）改单据状态
+CREATE PROCEDURE SH_AssetInOutStockBill_OutCheck
+    @CheckStatus int, @BPMIncident nvarchar(100) = NULL, @LanLingBPMIncident nvarchar(100) = NULL, @BusTypes nvarchar(500) = NULL,
+    @ErrMsg nvarchar(500) = NULL OUTPUT
+AS
+BEGIN
+    SET NOCOUNT ON
+    DECLARE @ID bigint
+    SET @ErrMsg = ''
+    SELECT TOP 1 @ID = ID FROM SH_AssetInOutStockBill
+    WHERE ISNULL(IsDel, 0) = 0
+      AND ((ISNULL(@BPMIncident, '') <> '' AND BPMIncident = @BPMIncident) OR (ISNULL(@LanLingBPMIncident, '') <> '' AND LanLingBPMIncident = @LanLingBPMIncident))
+      AND (ISNULL(@BusTypes, '') = '' OR CHARINDEX(',' + BusType + ',', ',' + @BusTypes + ',') > 0)
+    IF @ID IS NULL
+    BEGIN
+        SET @ErrMsg = '未找到流程对应的单据!'
+        RETURN -1
+    END
+    EXEC SH_AssetInOutStockBill_SetStatus @ID, @CheckStatus
+    RETURN 1
+END
+GO
+
+CREATE PROCEDURE SH_AssetInOutStockBill_ScrapDisposalCheck
+    @CheckStatus int, @BPMIncident nvarchar(100) = NULL, @LanLingBPMIncident nvarchar(100) = NULL, @BusTypes nvarchar(500) = NULL,
+    @ErrMsg nvarchar(500) = NULL OUTPUT
+AS
+BEGIN
+    SET NOCOUNT ON
+    DECLARE @rc int
+    EXEC @rc = SH_AssetInOutStockBill_OutCheck @CheckStatus = @CheckStatus, @BPMIncident = @BPMIncident, @LanLingBPMIncident = @LanLingBPMIncident,
+        @BusTypes = '9402', @ErrMsg = @ErrMsg OUTPUT
+    RETURN @rc
+END
+GO
+
+-- 发起调拨入库审批：调拨单提交审批（1）
+CREATE PROCEDURE SH_AssetInOutStockBill_AllotInApproval @BillID bigint, @UserID bigint, @ErrMsg nvarchar(500) = NULL OUTPUT
+AS
+BEGIN
+    SET NOCOUNT ON
+    DECLARE @Old int
+    SET @ErrMsg = ''
+    SELECT @Old = CheckStatus FROM SH_AssetInOutStockBill WHERE ID = @BillID AND ISNULL(IsDel, 0) = 0
+    IF @Old IS NULL
+    BEGIN
+        SET @ErrMsg = '单据不存在!'
+        RETURN -1
+    END
+    IF @Old NOT IN (0, 3)
+    BEGIN
+        SET @ErrMsg = '单据已提交审批!'
+        RETURN -2
+    END
+    EXEC SH_AssetInOutStockBill_SetStatus @BillID, 1
+    UPDATE SH_AssetInOutStockBill SET UpdateUserID = @UserID, SubmitDate = GETDATE() WHERE ID = @BillID
+    RETURN 1
+END
+GO
+
+-- 提交审批前的检查（入库单按合约拆分：本程序的单据一单一合约，无需拆分）；单据有明细返回 1
+CREATE PROCEDURE SH_AssetInOutStockBill_SplitUnBuyRK @BillID bigint, @ErrMsg nvarchar(500) = NULL OUTPUT
+AS
+BEGIN
+    SET NOCOUNT ON
+    SET @ErrMsg = ''
+    IF NOT EXISTS (SELECT 1 FROM SH_AssetInOutStockBillDetail WHERE BillID = @BillID)
+    BEGIN
+        SET @ErrMsg = '单据没有明细!'
+        RETURN -1
+    END
+    RETURN 1
+END
+GO
+
+-- 盘盈处理：更新盘盈入库单的说明及状态
+CREATE PROCEDURE SH_AssetInOutStockBill_UpdateInventoryProfit
+    @ID bigint = 0, @Remark nvarchar(2000) = NULL, @UpdateUserID bigint = 0, @BillNo nvarchar(100) = NULL, @CheckStatus int = 0,
+    @CompanyId nvarchar(50) = NULL, @HouseId nvarchar(50) = NULL, @InOutStockDate nvarchar(30) = NULL, @IsContainFixedAsset int = 0,
+    @BusType varchar(20) = NULL, @StoreHouseId bigint = 0, @HouseType int = 0, @StockManager nvarchar(100) = NULL,
+    @StockManagerUserID nvarchar(50) = NULL, @StockManagerContact nvarchar(100) = NULL, @ApplyUserAccount nvarchar(100) = NULL,
+    @ApplyUserName nvarchar(100) = NULL, @ApplyDeptId nvarchar(50) = NULL, @InventoryPlanDetailId bigint = 0,
+    @OperatorID bigint = 0, @ErrMsg nvarchar(500) = NULL OUTPUT
+AS
+BEGIN
+    SET NOCOUNT ON
+    DECLARE @Old int
+    SET @ErrMsg = ''
+    SELECT @Old = CheckStatus FROM SH_AssetInOutStockBill WHERE ID = @ID AND ISNULL(IsDel, 0) = 0
+    IF @Old IS NULL
+    BEGIN
+        SET @ErrMsg = '单据不存在!'
+        RETURN -1
+    END
+    IF @Old NOT IN (0, 3)
+    BEGIN
+        SET @ErrMsg = '单据已提交审批，不能修改!'
+        RETURN -2
+    END
+    UPDATE SH_AssetInOutStockBill SET Remark = @Remark, InOutStockDate = ISNULL(@InOutStockDate, InOutStockDate),
+        IsContainFixedAsset = @IsContainFixedAsset, UpdateUserID = @OperatorID, UpdateDate = GETDATE()
+    WHERE ID = @ID
+    IF ISNULL(@CheckStatus, 0) <> 0
+        EXEC SH_AssetInOutStockBill_SetStatus @ID, @CheckStatus
+    RETURN 1
+END
+GO
+
+-- 盘盈生成入库单 / 盘亏生成出库单（盘点结束时）
+CREATE PROCEDURE SH_AssetInOutStockBill_AddIn
+    @ID bigint = 0, @Remark nvarchar(2000) = NULL, @UpdateUserID bigint = 0, @BillNo nvarchar(100) = NULL, @CheckStatus int = 0,
+    @CompanyId nvarchar(50) = NULL, @HouseId nvarchar(50) = NULL, @InOutStockDate nvarchar(30) = NULL, @IsContainFixedAsset int = 0,
+    @BusType varchar(20) = NULL, @StoreHouseId bigint = 0, @HouseType int = 0, @StockManager nvarchar(100) = NULL,
+    @StockManagerUserID nvarchar(50) = NULL, @StockManagerContact nvarchar(100) = NULL, @ApplyUserAccount nvarchar(100) = NULL,
+    @ApplyUserName nvarchar(100) = NULL, @ApplyDeptId nvarchar(50) = NULL, @InventoryPlanDetailId bigint = 0,
+    @DetailXml nvarchar(max) = NULL, @OperatorID bigint = 0, @ErrMsg nvarchar(500) = NULL OUTPUT
+AS
+BEGIN
+    SET NOCOUNT ON
+    DECLARE @rc int, @NewID bigint
+    EXEC @rc = SH_AssetInOutStockBill_SaveCore @ID = 0, @Remark = @Remark, @BillNo = @BillNo, @CheckStatus = @CheckStatus, @CompanyId = @CompanyId,
+        @HouseId = @HouseId, @InOutStockDate = @InOutStockDate, @IsContainFixedAsset = @IsContainFixedAsset, @BusType = @BusType,
+        @StoreHouseId = @StoreHouseId, @HouseType = @HouseType, @StockManager = @StockManager, @StockManagerUserID = @StockManagerUserID,
+        @StockManagerContact = @StockManagerContact, @ApplyUserAccount = @ApplyUserAccount, @ApplyUserName = @ApplyUserName,
+        @ApplyDeptId = @ApplyDeptId, @InventoryPlanDetailId = @InventoryPlanDetailId, @DetailXml = @DetailXml, @OperatorID = @OperatorID,
+        @Prefix = 'PYRK', @DefaultBusType = '9102', @IsOut = 0, @NewID = @NewID OUTPUT, @ErrMsg = @ErrMsg OUTPUT
+    RETURN @rc
+END
+GO
+
+CREATE PROCEDURE SH_AssetInOutStockBill_AddOut
+    @ID bigint = 0, @Remark nvarchar(2000) = NULL, @UpdateUserID bigint = 0, @BillNo nvarchar(100) = NULL, @CheckStatus int = 0,
+    @CompanyId nvarchar(50) = NULL, @HouseId nvarchar(50) = NULL, @InOutStockDate nvarchar(30) = NULL, @IsContainFixedAsset int = 0,
+    @BusType varchar(20) = NULL, @StoreHouseId bigint = 0, @HouseType int = 0, @StockManager nvarchar(100) = NULL,
+    @StockManagerUserID nvarchar(50) = NULL, @StockManagerContact nvarchar(100) = NULL, @ApplyUserAccount nvarchar(100) = NULL,
+    @ApplyUserName nvarchar(100) = NULL, @ApplyDeptId nvarchar(50) = NULL, @InventoryPlanDetailId bigint = 0,
+    @DetailXml nvarchar(max) = NULL, @OperatorID bigint = 0, @ErrMsg nvarchar(500) = NULL OUTPUT
+AS
+BEGIN
+    SET NOCOUNT ON
+    DECLARE @rc int, @NewID bigint
+    EXEC @rc = SH_AssetInOutStockBill_SaveCore @ID = 0, @Remark = @Remark, @BillNo = @BillNo, @CheckStatus = @CheckStatus, @CompanyId = @CompanyId,
+        @HouseId = @HouseId, @InOutStockDate = @InOutStockDate, @IsContainFixedAsset = @IsContainFixedAsset, @BusType = @BusType,
+        @StoreHouseId = @StoreHouseId, @HouseType = @HouseType, @StockManager = @StockManager, @StockManagerUserID = @StockManagerUserID,
+        @StockManagerContact = @StockManagerContact, @ApplyUserAccount = @ApplyUserAccount, @ApplyUserName = @ApplyUserName,
+        @ApplyDeptId = @ApplyDeptId, @InventoryPlanDetailId = @InventoryPlanDetailId, @DetailXml = @DetailXml, @OperatorID = @OperatorID,
+        @Prefix = 'PKCK', @DefaultBusType = '9209', @IsOut = 1, @NewID = @NewID OUTPUT, @ErrMsg = @ErrMsg OUTPUT
+    RETURN @rc
+END
+GO
+
+-- 按流程实例查调拨单：调出 / 调入城市
+CREATE PROCEDURE SH_AssetInOutStockBill_GetCrossAreaTransfer @BPMIncident nvarchar(100) = NULL, @LanLingBPMIncident nvarchar(100) = NULL
+AS
+BEGIN
+    SET NOCOUNT ON
+    SELECT TOP 1 b.ID, CAST(ISNULL(NULLIF(b.HouseId, ''), '0') AS bigint) AS OutHouseId, CASE WHEN b.InHouseId > 0 THEN b.InHouseId ELSE CAST(ISNULL(NULLIF(b.HouseId, ''), '0') AS bigint) END AS InHouseId
+    FROM SH_AssetInOutStockBill b
+    WHERE b.BusType IN ('9301', '9302')
+      AND ((ISNULL(@BPMIncident, '') <> '' AND b.BPMIncident = @BPMIncident) OR (ISNULL(@LanLingBPMIncident, '') <> '' AND b.LanLingBPMIncident = @LanLingBPMIncident))
+END
+GO
+
+-- 跨分区调拨：在调入分区按调拨单生成调拨入库单（9302，已审核），记库存
+CREATE PROCEDURE SH_AssetInOutStockBill_CreateCrossAreaUnBuyRK
+    @FromBillID bigint, @InHouseId int, @OutHouseId int, @BillNo nvarchar(100), @DetailXml nvarchar(max) = NULL, @ErrMsg nvarchar(500) = NULL OUTPUT
+AS
+BEGIN
+    SET NOCOUNT ON
+    DECLARE @ID bigint
+    SET @ErrMsg = ''
+    IF EXISTS (SELECT 1 FROM SH_AssetInOutStockBill WHERE FromBillID = @FromBillID AND BusType = '9302' AND ISNULL(IsDel, 0) = 0)
+        RETURN 1
+    INSERT INTO SH_AssetInOutStockBill (BillNo, BusType, CheckStatus, CompanyId, HouseId, InOutStockDate, StoreHouseId, FromBillID, FromBillNo,
+        ApplyUserAccount, ApplyUserName, ApplyDeptId, Remark, CreateUserID, UpdateUserID)
+    SELECT @BillNo + '-RK', '9302', 0, b.InCompanyId, CONVERT(varchar(50), @InHouseId), CONVERT(varchar(10), GETDATE(), 120), b.InStoreHouseId, b.ID, b.BillNo,
+        b.ApplyUserAccount, b.ApplyUserName, b.ApplyDeptId, b.Remark, b.CreateUserID, b.CreateUserID
+    FROM SH_AssetInOutStockBill b WHERE b.ID = @FromBillID
+    SET @ID = SCOPE_IDENTITY()
+    IF @ID IS NULL
+    BEGIN
+        SET @ErrMsg = '调拨单不存在!'
+        RETURN -1
+    END
+    INSERT INTO SH_AssetInOutStockBillDetail (BillID, MaterialID, MaterialCode, AssetClass, NCCode, AssetCode, Brand, Spec, Model, Unit, Amount, Price,
+        MinUnitAmount, StockPrice, UnitConvertRate, TotalMoney, Invoice, Warranty, WarrantyPeriod, ProductionDate, PicFileID, FromDetailID)
+    SELECT @ID, MaterialID, MaterialCode, AssetClass, NCCode, AssetCode, Brand, Spec, Model, Unit, Amount, Price,
+        MinUnitAmount, StockPrice, UnitConvertRate, TotalMoney, Invoice, Warranty, WarrantyPeriod, ProductionDate, PicFileID, ID
+    FROM SH_AssetInOutStockBillDetail WHERE BillID = @FromBillID
+    EXEC SH_AssetInOutStockBill_SetStatus @ID, 2
+    UPDATE SH_AssetInOutStockBill SET CrossAreaRelationSuccess = 1 WHERE ID = @FromBillID
+    RETURN 1
+END
+GO
+
+-- ===================================================================================== 库存、资产
+
+-- 库存行（每条入库明细一条）及其入库单、物料、仓库、最近一次已审核的出库信息；AssetStatusValue 1 在库，2 已领用，3 已报废
+CREATE VIEW SH_V_AssetStock AS
+SELECT mb.ID, mb.RKDetailId, mb.StoreHouseID, mb.MaterialID, mb.Amount, mb.FreezeAmount, mb.Amount - mb.FreezeAmount AS StockAbleAmount,
+       mb.Amount AS RemainAmount, mb.Balance, mb.Price, mb.Amount * mb.Price AS TotalPrice, mb.AssetCode AS AssetCodeFromMB,
+       ISNULL(ad.AssetCode, mb.AssetCode) AS AssetCode, ISNULL(sa.NCCode, ad.NCCode) AS NCCode, ad.AssetClass, ad.Brand, ad.Spec, ad.Model,
+       ad.StockPrice, ad.Warranty, ad.WarrantyPeriod, ad.ProductionDate, ad.Supplier, ad.Invoice AS IBInvoice, ad.PicFileID AS FILEID,
+       ib.ID AS InBillID, ib.BillNo, ib.BusType AS InBusType, ib.InOutStockDate, ib.SubmitDate AS ApplyDate, ib.HouseId AS IBInHouseId, ib.Invoice AS InvoiceTitle,
+       m.MaterialCode, m.MaterialName, m.MaterialType, mc.ClassName, mc.ClassName AS MaterialClassName,
+       ISNULL(u.ParamValueName, ad.Unit) AS MinUnitName, ISNULL(u.ParamValueName, ad.Unit) AS UnitName,
+       s.StoreHouseName, s.HouseId, s.DepartmentID, dp.DepartmentName, ch.HouseName AS ResName,
+       ob.ApplyUserName AS OBApplyUserName, ob.InOutStockDate AS OBInOutStockDate, ob.DeptName AS ApplyDeptName, ob.UsePlace AS ODUsePlace,
+       ISNULL(sa.UsePlace, ob.UsePlace) AS UsePlace,
+       CASE WHEN mb.Amount > 0 THEN 1 WHEN ob.BusType = '9401' THEN 3 ELSE 2 END AS AssetStatusValue,
+       CASE WHEN mb.Amount > 0 THEN '在库' WHEN ob.BusType = '9401' THEN '已报废' ELSE '已领用' END AS AssetStatusName
+FROM SH_MaterialBalance mb
+LEFT JOIN SH_AssetInOutStockBillDetail ad ON ad.ID = mb.RKDetailId
+LEFT JOIN SH_AssetInOutStockBill ib ON ib.ID = ad.BillID
+LEFT JOIN SH_Assets sa ON sa.RKDetailId = mb.RKDetailId
+LEFT JOIN SH_Material m ON m.ID = mb.MaterialID
+LEFT JOIN SH_MaterialClass mc ON mc.ID = m.MaterialClassID
+LEFT JOIN System_ParamValue u ON u.ParamTypeID = 1060 AND CONVERT(varchar(20), u.ParamValueID) = ad.Unit
+LEFT JOIN SH_StoreHouse s ON s.ID = mb.StoreHouseID
+LEFT JOIN System_Department dp ON dp.DepartmentID = s.DepartmentID
+LEFT JOIN CRM_HouseInfo ch ON ch.ID = s.HouseId
+OUTER APPLY (SELECT TOP 1 x.ApplyUserName, x.InOutStockDate, x.DeptName, x.UsePlace, x.BusType
+             FROM SH_V_AssetInOutStockBill x INNER JOIN SH_AssetInOutStockBillDetail xd ON xd.BillID = x.ID
+             WHERE xd.FromDetailID = mb.RKDetailId AND x.CheckStatus = 2 AND ISNULL(x.IsDel, 0) = 0 AND (x.BusType LIKE '92%' OR x.BusType IN ('9301', '9401'))
+             ORDER BY x.ID DESC) ob
+GO
+
+-- 库存查询（结存数量大于 0 的行）：@StoreHouseID，@MaterialCode / @MaterialName 模糊，@AssetCode；@Condition 追加条件（t 库存行）
+CREATE PROCEDURE SH_AssetStock_QueryList
+    @pageNo int = 0, @pageSize int = 20, @SearchUserID bigint = 0, @StoreHouseID varchar(20) = NULL, @MaterialCode nvarchar(100) = NULL,
+    @MaterialName nvarchar(200) = NULL, @AssetCode nvarchar(100) = NULL, @Condition nvarchar(max) = NULL, @OrderBy nvarchar(500) = NULL
+AS
+BEGIN
+    SET NOCOUNT ON
+    DECLARE @from nvarchar(max), @sql nvarchar(max), @Total int, @params nvarchar(1000)
+    SET @from = N' FROM SH_V_AssetStock t WHERE t.Amount > 0
+          AND (ISNULL(@StoreHouseID, '''') = '''' OR CONVERT(varchar(20), t.StoreHouseID) = @StoreHouseID)
+          AND (ISNULL(@MaterialCode, '''') = '''' OR t.MaterialCode LIKE ''%'' + @MaterialCode + ''%'')
+          AND (ISNULL(@MaterialName, '''') = '''' OR t.MaterialName LIKE ''%'' + @MaterialName + ''%'')
+          AND (ISNULL(@AssetCode, '''') = '''' OR t.AssetCode LIKE ''%'' + @AssetCode + ''%'') ' + ISNULL(@Condition, N'')
+    SET @params = N'@pageNo int, @pageSize int, @StoreHouseID varchar(20), @MaterialCode nvarchar(100), @MaterialName nvarchar(200), @AssetCode nvarchar(100)'
+    SET @sql = N'SELECT * FROM (SELECT ROW_NUMBER() OVER (ORDER BY ' + ISNULL(NULLIF(@OrderBy, N''), N't.StoreHouseID, t.MaterialCode, t.RKDetailId') + N') AS RowNum, t.*'
+        + @from + N') r WHERE RowNum > @pageNo * @pageSize AND RowNum <= (@pageNo + 1) * @pageSize ORDER BY RowNum'
+    EXEC sp_executesql @sql, @params, @pageNo, @pageSize, @StoreHouseID, @MaterialCode, @MaterialName, @AssetCode
+    SET @sql = N'SELECT @Total = COUNT(*)' + @from
+    SET @params = @params + N', @Total int OUTPUT'
+    EXEC sp_executesql @sql, @params, @pageNo, @pageSize, @StoreHouseID, @MaterialCode, @MaterialName, @AssetCode, @Total OUTPUT
+    SELECT @Total AS TotalCount
+END
+GO
+
+-- 资产台账（所有入库的资产，含已领用、已报废）：@AssetStatus 1/2/3
+CREATE PROCEDURE SH_Assets_QueryList
+    @pageNo int = 0, @pageSize int = 20, @SearchUserID bigint = 0, @StoreHouseID varchar(20) = NULL, @MaterialCode nvarchar(100) = NULL,
+    @MaterialName nvarchar(200) = NULL, @AssetCode nvarchar(100) = NULL, @AssetStatus varchar(10) = NULL, @Condition nvarchar(max) = NULL,
+    @OrderBy nvarchar(500) = NULL
+AS
+BEGIN
+    SET NOCOUNT ON
+    DECLARE @from nvarchar(max), @sql nvarchar(max), @Total int, @params nvarchar(1000)
+    SET @from = N' FROM SH_V_AssetStock t WHERE t.RKDetailId > 0
+          AND (ISNULL(@StoreHouseID, '''') = '''' OR CONVERT(varchar(20), t.StoreHouseID) = @StoreHouseID)
+          AND (ISNULL(@MaterialCode, '''') = '''' OR t.MaterialCode LIKE ''%'' + @MaterialCode + ''%'')
+          AND (ISNULL(@MaterialName, '''') = '''' OR t.MaterialName LIKE ''%'' + @MaterialName + ''%'')
+          AND (ISNULL(@AssetCode, '''') = '''' OR t.AssetCode LIKE ''%'' + @AssetCode + ''%'')
+          AND (ISNULL(@AssetStatus, '''') = '''' OR CONVERT(varchar(10), t.AssetStatusValue) = @AssetStatus) ' + ISNULL(@Condition, N'')
+    SET @params = N'@pageNo int, @pageSize int, @StoreHouseID varchar(20), @MaterialCode nvarchar(100), @MaterialName nvarchar(200), @AssetCode nvarchar(100), @AssetStatus varchar(10)'
+    SET @sql = N'SELECT * FROM (SELECT ROW_NUMBER() OVER (ORDER BY ' + ISNULL(NULLIF(@OrderBy, N''), N't.RKDetailId DESC') + N') AS RowNum, t.*'
+        + @from + N') r WHERE RowNum > @pageNo * @pageSize AND RowNum <= (@pageNo + 1) * @pageSize ORDER BY RowNum'
+    EXEC sp_executesql @sql, @params, @pageNo, @pageSize, @StoreHouseID, @MaterialCode, @MaterialName, @AssetCode, @AssetStatus
+    SET @sql = N'SELECT @Total = COUNT(*)' + @from
+    SET @params = @params + N', @Total int OUTPUT'
+    EXEC sp_executesql @sql, @params, @pageNo, @pageSize, @StoreHouseID, @MaterialCode, @MaterialName, @AssetCode, @AssetStatus, @Total OUTPUT
+    SELECT @Total AS TotalCount
+END
+GO
+
+-- 仓库内可出库的物资（结存减冻结大于 0）：选择物资出库
+CREATE PROCEDURE SH_AssetStock_QueryMaterial
+    @pageNo int = 0, @pageSize int = 20, @SearchUserID bigint = 0, @StoreHouseID varchar(20) = NULL, @MaterialCode nvarchar(100) = NULL,
+    @MaterialName nvarchar(200) = NULL, @Condition nvarchar(max) = NULL
+AS
+BEGIN
+    SET NOCOUNT ON
+    DECLARE @from nvarchar(max), @sql nvarchar(max), @Total int, @params nvarchar(1000)
+    SET @from = N' FROM SH_V_AssetStock t WHERE t.StockAbleAmount > 0
+          AND (ISNULL(@StoreHouseID, '''') = '''' OR CONVERT(varchar(20), t.StoreHouseID) = @StoreHouseID)
+          AND (ISNULL(@MaterialCode, '''') = '''' OR t.MaterialCode LIKE ''%'' + @MaterialCode + ''%'')
+          AND (ISNULL(@MaterialName, '''') = '''' OR t.MaterialName LIKE ''%'' + @MaterialName + ''%'') ' + ISNULL(@Condition, N'')
+    SET @params = N'@pageNo int, @pageSize int, @StoreHouseID varchar(20), @MaterialCode nvarchar(100), @MaterialName nvarchar(200)'
+    SET @sql = N'SELECT * FROM (SELECT ROW_NUMBER() OVER (ORDER BY t.MaterialCode, t.RKDetailId) AS RowNum, t.*, t.StockAbleAmount AS rows' + @from
+        + N') r WHERE RowNum > @pageNo * @pageSize AND RowNum <= (@pageNo + 1) * @pageSize ORDER BY RowNum'
+    EXEC sp_executesql @sql, @params, @pageNo, @pageSize, @StoreHouseID, @MaterialCode, @MaterialName
+    SET @sql = N'SELECT @Total = COUNT(*)' + @from
+    SET @params = @params + N', @Total int OUTPUT'
+    EXEC sp_executesql @sql, @params, @pageNo, @pageSize, @StoreHouseID, @MaterialCode, @MaterialName, @Total OUTPUT
+    SELECT @Total AS TotalCount
+END
+GO
+
+-- 同上，按入库批次（每条入库明细一行）
+CREATE PROCEDURE SH_AssetStock_QueryMaterialByBatch
+    @pageNo int = 0, @pageSize int = 20, @SearchUserID bigint = 0, @StoreHouseID varchar(20) = NULL, @MaterialCode nvarchar(100) = NULL,
+    @MaterialName nvarchar(200) = NULL, @Condition nvarchar(max) = NULL
+AS
+BEGIN
+    SET NOCOUNT ON
+    EXEC SH_AssetStock_QueryMaterial @pageNo = @pageNo, @pageSize = @pageSize, @SearchUserID = @SearchUserID, @StoreHouseID = @StoreHouseID,
+        @MaterialCode = @MaterialCode, @MaterialName = @MaterialName, @Condition = @Condition
+END
+GO
+
+-- 已领用（已审核的领用出库）且未退完的资产，供退库选择：DetailID 为出库明细
+CREATE PROCEDURE SH_AssetInOutStockBillDetail_QueryUseAsset
+    @PageNum int = 0, @PageSize int = 20, @SearchUserID bigint = 0, @StoreHouseId varchar(20) = NULL, @MaterialName nvarchar(200) = NULL,
+    @Condition nvarchar(max) = NULL
+AS
+BEGIN
+    SET NOCOUNT ON
+    DECLARE @from nvarchar(max), @sql nvarchar(max), @Total int, @params nvarchar(1000)
+    SET @from = N' FROM SH_V_AssetInOutStockBill b INNER JOIN SH_V_AssetInOutStockBillDetail d ON d.BillID = b.ID
+        WHERE ISNULL(b.IsDel, 0) = 0 AND b.CheckStatus = 2 AND b.BusType LIKE ''92%'' AND d.BuyUnInStockAmount > 0
+          AND (ISNULL(@StoreHouseId, '''') = '''' OR CONVERT(varchar(20), b.StoreHouseId) = @StoreHouseId)
+          AND (ISNULL(@MaterialName, '''') = '''' OR d.MaterialName LIKE ''%'' + @MaterialName + ''%'') ' + ISNULL(@Condition, N'')
+    SET @params = N'@PageNum int, @PageSize int, @StoreHouseId varchar(20), @MaterialName nvarchar(200)'
+    SET @sql = N'SELECT * FROM (SELECT ROW_NUMBER() OVER (ORDER BY b.ID DESC, d.ID) AS RowNum, b.ID, b.BillNo, b.BusType, b.ApplyUserName, b.DeptName,
+        b.HouseId, b.HouseName, b.StoreHouseId, b.StoreHouseName, b.InOutStockDate, d.DetailID, d.MaterialID, d.MaterialCode, d.MaterialName,
+        d.MaterialClassName, d.AssetCode, d.Brand, d.Spec, d.Model, d.BuyUnInStockAmount' + @from
+        + N') r WHERE RowNum > @PageNum * @PageSize AND RowNum <= (@PageNum + 1) * @PageSize ORDER BY RowNum'
+    EXEC sp_executesql @sql, @params, @PageNum, @PageSize, @StoreHouseId, @MaterialName
+    SET @sql = N'SELECT @Total = COUNT(*)' + @from
+    SET @params = @params + N', @Total int OUTPUT'
+    EXEC sp_executesql @sql, @params, @PageNum, @PageSize, @StoreHouseId, @MaterialName, @Total OUTPUT
+    SELECT @Total AS TotalCount
+END
+GO
+
+-- 按出库明细ID（逗号分隔）取出库资产（退库明细的来源）
+CREATE PROCEDURE SH_AssetInOutStockBillDetail_GetOutAsset @DetailIDs nvarchar(max)
+AS
+BEGIN
+    SET NOCOUNT ON
+    SELECT d.*, b.BillNo, b.StoreHouseId, b.StoreHouseName, b.HouseId, b.HouseName, d.ID AS FromDetailID, d.BuyUnInStockAmount AS BackAmount,
+        0 AS CompensationAmount
+    FROM SH_V_AssetInOutStockBillDetail d INNER JOIN SH_V_AssetInOutStockBill b ON b.ID = d.BillID
+    WHERE CHARINDEX(',' + CAST(d.ID AS varchar(20)) + ',', ',' + REPLACE(ISNULL(@DetailIDs, ''), ' ', '') + ',') > 0
+END
+GO
+
+CREATE PROCEDURE SH_Assets_GetByRKDetailId @RKDetailId bigint
+AS
+BEGIN
+    SET NOCOUNT ON
+    SELECT * FROM SH_V_AssetStock WHERE RKDetailId = @RKDetailId
+END
+GO
+
+CREATE PROCEDURE SH_Assets_GetByRKDetailIds @RKDetailIds nvarchar(max)
+AS
+BEGIN
+    SET NOCOUNT ON
+    SELECT * FROM SH_V_AssetStock
+    WHERE CHARINDEX(',' + CAST(RKDetailId AS varchar(20)) + ',', ',' + REPLACE(ISNULL(@RKDetailIds, ''), ' ', '') + ',') > 0
+END
+GO
+
+-- 修改资产信息（AssetE：RKDetailId）：资产卡片的可改项
+CREATE PROCEDURE SH_Assets_Update
+    @ID bigint = 0, @Remark nvarchar(1000) = NULL, @UpdateUserID bigint = 0, @RKDetailId bigint = 0, @OperatorID bigint = 0,
+    @ErrMsg nvarchar(500) = NULL OUTPUT
+AS
+BEGIN
+    SET NOCOUNT ON
+    SET @ErrMsg = ''
+    IF NOT EXISTS (SELECT 1 FROM SH_MaterialBalance WHERE RKDetailId = @RKDetailId AND @RKDetailId > 0)
+    BEGIN
+        SET @ErrMsg = '资产不存在!'
+        RETURN -1
+    END
+    IF NOT EXISTS (SELECT 1 FROM SH_Assets WHERE RKDetailId = @RKDetailId)
+        INSERT INTO SH_Assets (RKDetailId, AssetCode, NCCode) SELECT ID, AssetCode, NCCode FROM SH_AssetInOutStockBillDetail WHERE ID = @RKDetailId
+    UPDATE SH_Assets SET Remark = ISNULL(@Remark, Remark), UpdateUserID = @OperatorID, UpdateDate = GETDATE() WHERE RKDetailId = @RKDetailId
+    RETURN 1
+END
+GO
+
+-- 资产出入库记录（截至 @EndDate）：入库及其后各出库 / 退库单
+CREATE PROCEDURE SH_Assets_InOutLogByRKID @RKDetailId bigint, @EndDate nvarchar(50) = NULL
+AS
+BEGIN
+    SET NOCOUNT ON
+    SELECT b.BillNo, b.BusType, b.SubmitDate, b.FileID, su.UserName, dp.AncestorName
+    FROM SH_AssetInOutStockBill b
+    INNER JOIN SH_AssetInOutStockBillDetail d ON d.BillID = b.ID
+    LEFT JOIN System_Users su ON su.UserID = b.CreateUserID
+    LEFT JOIN System_Department dp ON CONVERT(varchar(50), dp.DepartmentID) = b.ApplyDeptId
+    WHERE ISNULL(b.IsDel, 0) = 0
+      AND (d.ID = @RKDetailId OR d.FromDetailID = @RKDetailId
+           OR d.FromDetailID IN (SELECT x.ID FROM SH_AssetInOutStockBillDetail x WHERE x.FromDetailID = @RKDetailId))
+      AND (ISNULL(@EndDate, '') = '' OR b.SubmitDate <= CAST(@EndDate AS datetime) + 1)
+    ORDER BY b.SubmitDate, b.ID
+END
+GO
+
+-- ===================================================================================== 仓库
+
+CREATE VIEW SH_V_StoreHouse AS
+SELECT s.*, dp.DepartmentName, ch.HouseName, ch.HouseName AS ResName, su.UserName AS SHManageUserName,
+       CASE s.StoreHouseTypeId WHEN 1 THEN '资产仓库' WHEN 2 THEN '物料仓库' ELSE '' END AS StoreHouseType
+FROM SH_StoreHouse s
+LEFT JOIN System_Department dp ON dp.DepartmentID = s.DepartmentID
+LEFT JOIN CRM_HouseInfo ch ON ch.ID = s.HouseId
+LEFT JOIN System_Users su ON su.UserID = s.SHManageUserID
+GO
+
+CREATE PROCEDURE SH_AssetStoreHouse_GetByID @ID bigint
+AS
+BEGIN
+    SET NOCOUNT ON
+    SELECT * FROM SH_V_StoreHouse WHERE ID = @ID
+END
+GO
+
+-- 按仓库ID及所属城市取仓库（@IsCrossArea：调入分区的仓库，本库即分库）
+CREATE PROCEDURE SH_AssetStoreHouse_GetByIDAndHouse @ID bigint, @HouseId bigint = 0, @IsCrossArea bit = 0
+AS
+BEGIN
+    SET NOCOUNT ON
+    SELECT * FROM SH_V_StoreHouse WHERE ID = @ID AND (ISNULL(@HouseId, 0) = 0 OR HouseId = @HouseId OR HouseId = 0)
+END
+GO
+
+-- 按条件查仓库（@Condition 以 AND 开头，仓库别名 S）
+CREATE PROCEDURE SH_AssetStoreHouse_QueryByCondition @Condition nvarchar(max) = NULL
+AS
+BEGIN
+    SET NOCOUNT ON
+    DECLARE @sql nvarchar(max)
+    SET @sql = N'SELECT S.* FROM SH_V_StoreHouse S WHERE ISNULL(S.IsDel, 0) = 0 ' + ISNULL(@Condition, N'') + N' ORDER BY S.ID'
+    EXEC (@sql)
+END
+GO
+
+-- 用户可管理的仓库（仓管员、负责人为本人，或管理员 UserID 1 看全部）：@StoreHouseName 模糊
+CREATE PROCEDURE SH_AssetStoreHouse_QueryListByUser
+    @PageNum int = 0, @PageSize int = 20, @UserID bigint = 0, @SearchUserID bigint = 0, @StoreHouseName nvarchar(200) = NULL,
+    @HouseId varchar(50) = NULL, @Condition nvarchar(max) = NULL
+AS
+BEGIN
+    SET NOCOUNT ON
+    DECLARE @from nvarchar(max), @sql nvarchar(max), @Total int, @params nvarchar(1000)
+    IF ISNULL(@UserID, 0) = 0 SET @UserID = @SearchUserID
+    SET @from = N' FROM SH_V_StoreHouse S WHERE ISNULL(S.IsDel, 0) = 0 AND ISNULL(S.Status, 1) = 1
+          AND (@UserID = 1 OR S.SHManageUserID = @UserID OR S.ManagerUserID = @UserID OR S.CreateUserID = @UserID
+               OR EXISTS (SELECT 1 FROM System_Users u WHERE u.UserID = @UserID AND u.DepartmentID = S.DepartmentID))
+          AND (ISNULL(@StoreHouseName, '''') = '''' OR S.StoreHouseName LIKE ''%'' + @StoreHouseName + ''%'')
+          AND (ISNULL(@HouseId, '''') = '''' OR CONVERT(varchar(50), S.HouseId) = @HouseId) ' + ISNULL(@Condition, N'')
+    SET @params = N'@PageNum int, @PageSize int, @UserID bigint, @StoreHouseName nvarchar(200), @HouseId varchar(50)'
+    SET @sql = N'SELECT * FROM (SELECT ROW_NUMBER() OVER (ORDER BY S.ID) AS RowNum, S.*' + @from
+        + N') r WHERE RowNum > @PageNum * @PageSize AND RowNum <= (@PageNum + 1) * @PageSize ORDER BY RowNum'
+    EXEC sp_executesql @sql, @params, @PageNum, @PageSize, @UserID, @StoreHouseName, @HouseId
+    SET @sql = N'SELECT @Total = COUNT(*)' + @from
+    SET @params = @params + N', @Total int OUTPUT'
+    EXEC sp_executesql @sql, @params, @PageNum, @PageSize, @UserID, @StoreHouseName, @HouseId, @Total OUTPUT
+    SELECT @Total AS TotalCount
+END
+GO
+
+CREATE PROCEDURE SH_AssetStoreHouse_GetByHouseID @HouseId varchar(50)
+AS
+BEGIN
+    SET NOCOUNT ON
+    SELECT * FROM SH_V_StoreHouse WHERE CONVERT(varchar(50), HouseId) = @HouseId AND ISNULL(IsDel, 0) = 0 ORDER BY ID
+END
+GO
+
+-- 城市默认开票信息：发票抬头（公司名）及发票类型（参数 30501530，无则普通发票）
+CREATE PROCEDURE SH_AssetStoreHouse_GetInvoiceInfo @HouseId varchar(50)
+AS
+BEGIN
+    SET NOCOUNT ON
+    SELECT p.ParamValueName AS Invoice, CAST(ISNULL(NULLIF(p.ParamValue, ''), '0') AS int) AS InvoiceType
+    FROM System_ParamValue p WHERE p.ParamTypeID = 30501530
+    ORDER BY p.ParamValueID
+END
+GO
+
+-- ===================================================================================== 资产购置单
+
+CREATE VIEW SH_V_AssetBuyBill AS
+SELECT b.*, ch.HouseName, b.HouseId AS HouseID, cp.DepartmentName AS CompanyName, dp.DepartmentName AS DeptName,
+       b.ApplyDeptId AS DepartmentID, dp.DepartmentName AS DepartmentName,
+       CASE b.BuyType WHEN 1 THEN '集中采购' WHEN 2 THEN '自行采购' ELSE '常规采购' END AS BuyTypeName,
+       CASE b.InvoiceType WHEN 1 THEN '增值税专用发票' ELSE '普通发票' END AS InvoiceTypeName,
+       '资产购置' AS Title,
+       (SELECT ISNULL(SUM(x.TotalMoney), 0) FROM SH_AssetBuyBillDetail x WHERE x.BuyBillID = b.ID) AS BillTotalMoney
+FROM SH_AssetBuyBill b
+LEFT JOIN CRM_HouseInfo ch ON CONVERT(varchar(50), ch.ID) = b.HouseId
+LEFT JOIN System_Department cp ON CONVERT(varchar(50), cp.DepartmentID) = b.CompanyId
+LEFT JOIN System_Department dp ON CONVERT(varchar(50), dp.DepartmentID) = b.ApplyDeptId
+GO
+
+CREATE VIEW SH_V_AssetBuyBillDetail AS
+SELECT d.*, d.ID AS DetailID, m.MaterialName, ISNULL(u.ParamValueName, d.Unit) AS MinUnitName, d.Amount - d.InStockAmount AS BuyUnReveiveAmount,
+       d.Amount - d.InStockAmount AS RemainAmount, d.Price AS BuyPrice, d.Code AS CodeID, m.MaterialName AS ContractMaterialName
+FROM SH_AssetBuyBillDetail d
+LEFT JOIN SH_Material m ON m.ID = d.MaterialID
+LEFT JOIN System_ParamValue u ON u.ParamTypeID = 1060 AND CONVERT(varchar(20), u.ParamValueID) = d.Unit
+GO
+
+-- 购置单列表（每行一条明细，ID 为单据ID）：@BillNo、@MaterialName 模糊，@CheckStatus，@HouseId；@Condition（b 单据，d 明细）
+CREATE PROCEDURE SH_AssetBuyBill_QueryList
+    @PageNum int = 0, @PageSize int = 20, @SearchUserID bigint = 0, @ViewRight varchar(20) = NULL, @BillNo nvarchar(100) = NULL,
+    @MaterialName nvarchar(200) = NULL, @CheckStatus varchar(20) = NULL, @HouseId varchar(50) = NULL, @Condition nvarchar(max) = NULL,
+    @OrderBy nvarchar(500) = NULL
+AS
+BEGIN
+    SET NOCOUNT ON
+    DECLARE @from nvarchar(max), @sql nvarchar(max), @Total int, @params nvarchar(1000)
+    SET @from = N' FROM SH_V_AssetBuyBill b LEFT JOIN SH_V_AssetBuyBillDetail d ON d.BuyBillID = b.ID
+        WHERE ISNULL(b.ISDel, 0) = 0
+          AND (ISNULL(@BillNo, '''') = '''' OR b.BillNo LIKE ''%'' + @BillNo + ''%'')
+          AND (ISNULL(@MaterialName, '''') = '''' OR d.MaterialName LIKE ''%'' + @MaterialName + ''%'')
+          AND (ISNULL(@CheckStatus, '''') = '''' OR CONVERT(varchar(20), b.CheckStatus) = @CheckStatus)
+          AND (ISNULL(@HouseId, '''') = '''' OR b.HouseId = @HouseId) ' + ISNULL(@Condition, N'')
+    SET @params = N'@PageNum int, @PageSize int, @BillNo nvarchar(100), @MaterialName nvarchar(200), @CheckStatus varchar(20), @HouseId varchar(50)'
+    SET @sql = N'SELECT * FROM (SELECT ROW_NUMBER() OVER (ORDER BY ' + ISNULL(NULLIF(@OrderBy, N''), N'b.ID DESC, d.ID') + N') AS RowNum,
+        b.ID, b.BillNo, b.Title, b.HouseId, b.HouseID, b.HouseName, b.CheckStatus, b.CompanyId, b.CompanyName, b.ApplyDate, b.SubmitDate,
+        b.ApplyUserName, b.DeptName, b.BuyType, b.BuyTypeName, b.BuyReason, b.InvoiceType, b.Invoice, b.IsAreaGroup, b.PushBiddingPurchaseFlag,
+        b.BPMIncident, b.LanLingBPMIncident, b.BPMURL, b.CreateUserID, b.Remark, b.BillTotalMoney,
+        d.DetailID, d.MaterialID, d.MaterialCode, d.MaterialName, d.MaterialType, d.Code, d.Brand, d.Spec, d.Model, d.Unit, d.MinUnitName,
+        d.Amount, d.Price, d.TotalMoney, d.Supplier, d.SupplierCode, d.SupplierContact, 1 AS UnitConvertRate, b.ID AS OrderSn, '''' AS MenuName'
+        + @from + N') t WHERE RowNum > @PageNum * @PageSize AND RowNum <= (@PageNum + 1) * @PageSize ORDER BY RowNum'
+    EXEC sp_executesql @sql, @params, @PageNum, @PageSize, @BillNo, @MaterialName, @CheckStatus, @HouseId
+    SET @sql = N'SELECT @Total = COUNT(*)' + @from
+    SET @params = @params + N', @Total int OUTPUT'
+    EXEC sp_executesql @sql, @params, @PageNum, @PageSize, @BillNo, @MaterialName, @CheckStatus, @HouseId, @Total OUTPUT
+    SELECT @Total AS TotalCount
+END
+GO
+
+CREATE PROCEDURE SH_AssetBuyBill_GetByID @BillID bigint
+AS
+BEGIN
+    SET NOCOUNT ON
+    SELECT * FROM SH_V_AssetBuyBill WHERE ID = @BillID
+END
+GO
+
+CREATE PROCEDURE SH_AssetBuyBillDetail_GetByBillID @BillID bigint
+AS
+BEGIN
+    SET NOCOUNT ON
+    SELECT * FROM SH_V_AssetBuyBillDetail WHERE BuyBillID = @BillID ORDER BY ID
+END
+GO
+
+CREATE PROCEDURE SH_AssetBuyBillDetail_GetWithFile @BillID bigint
+AS
+BEGIN
+    SET NOCOUNT ON
+    SELECT d.*, f.FileName, f.URL
+    FROM SH_V_AssetBuyBillDetail d
+    OUTER APPLY (SELECT TOP 1 x.FileName, x.URL FROM System_File x WHERE x.FileID = d.PicFileID AND d.PicFileID > 0 ORDER BY x.ID) f
+    WHERE d.BuyBillID = @BillID ORDER BY d.ID
+END
+GO
+
+-- 保存购置单（AssetBuyBillE：BillNo、HouseId、CheckStatus；明细 AssetBuyBillDetailE），@IsSubmit 1 同时提交审批（1）
+CREATE PROCEDURE SH_AssetBuyBill_Save
+    @ID bigint = 0, @Remark nvarchar(2000) = NULL, @UpdateUserID bigint = 0, @BillNo nvarchar(100) = NULL, @HouseId nvarchar(50) = NULL,
+    @CheckStatus int = 0, @DetailXml nvarchar(max) = NULL, @IsSubmit bit = 0, @OperatorID bigint = 0, @ErrMsg nvarchar(500) = NULL OUTPUT
+AS
+BEGIN
+    SET NOCOUNT ON
+    DECLARE @Old int, @n int, @Account nvarchar(100), @UserName nvarchar(100), @Dept nvarchar(50)
+    SET @ErrMsg = ''
+    IF ISNULL(@HouseId, '') = '' OR @HouseId = '0'
+    BEGIN
+        SET @ErrMsg = '请选择项目!'
+        RETURN -1
+    END
+    IF ISNULL(@ID, 0) > 0
+    BEGIN
+        SELECT @Old = CheckStatus FROM SH_AssetBuyBill WHERE ID = @ID AND ISNULL(ISDel, 0) = 0
+        IF @Old IS NULL
+        BEGIN
+            SET @ErrMsg = '单据不存在!'
+            RETURN -1
+        END
+        IF @Old NOT IN (0, 3)
+        BEGIN
+            SET @ErrMsg = '单据已提交审批，不能修改!'
+            RETURN -2
+        END
+    END
+    CREATE TABLE #XmlAttr (RowNo int, Name nvarchar(200), Value nvarchar(4000))
+    EXEC SH_XmlToRows @DetailXml
+    SELECT @n = COUNT(DISTINCT RowNo) FROM #XmlAttr
+    IF ISNULL(@n, 0) = 0 AND @DetailXml IS NOT NULL AND ISNULL(@ID, 0) = 0
+    BEGIN
+        SET @ErrMsg = '请添加购置明细!'
+        RETURN -1
+    END
+    SELECT @Account = Account, @UserName = UserName, @Dept = CONVERT(varchar(50), DepartmentID) FROM System_Users WHERE UserID = @OperatorID
+    BEGIN TRAN
+    IF ISNULL(@ID, 0) > 0
+        UPDATE SH_AssetBuyBill SET HouseId = @HouseId, Remark = @Remark, CheckStatus = CASE WHEN @IsSubmit = 1 THEN 1 ELSE ISNULL(@CheckStatus, 0) END,
+            SubmitDate = CASE WHEN @IsSubmit = 1 THEN GETDATE() ELSE SubmitDate END, UpdateUserID = @OperatorID, UpdateDate = GETDATE()
+        WHERE ID = @ID
+    ELSE
+    BEGIN
+        IF ISNULL(@BillNo, '') = ''
+            EXEC SH_NewBillNo 'GZ', @BillNo OUTPUT
+        INSERT INTO SH_AssetBuyBill (BillNo, HouseId, CheckStatus, CompanyId, ApplyUserAccount, ApplyUserName, ApplyDeptId, Remark, CreateUserID, UpdateUserID)
+        VALUES (@BillNo, @HouseId, CASE WHEN @IsSubmit = 1 THEN 1 ELSE ISNULL(@CheckStatus, 0) END, @Dept, @Account, @UserName, @Dept, @Remark, @OperatorID, @OperatorID)
+        SET @ID = SCOPE_IDENTITY()
+    END
+    IF ISNULL(@n, 0) > 0
+    BEGIN
+        DELETE FROM SH_AssetBuyBillDetail WHERE BuyBillID = @ID
+        INSERT INTO SH_AssetBuyBillDetail (BuyBillID, MaterialID, MaterialCode, Amount, Price, TotalMoney, Brand, Spec, Model, Unit, Supplier, Remark)
+        SELECT @ID, CAST(ISNULL(MAX(CASE WHEN Name = 'MaterialID' THEN Value END), '0') AS bigint), MAX(CASE WHEN Name = 'MaterialCode' THEN Value END),
+            CAST(ISNULL(MAX(CASE WHEN Name = 'Amount' THEN Value END), '0') AS decimal(18,4)),
+            CAST(ISNULL(MAX(CASE WHEN Name = 'Price' THEN Value END), '0') AS decimal(18,4)),
+            CAST(ISNULL(MAX(CASE WHEN Name = 'Amount' THEN Value END), '0') AS decimal(18,4)) * CAST(ISNULL(MAX(CASE WHEN Name = 'Price' THEN Value END), '0') AS decimal(18,4)),
+            MAX(CASE WHEN Name = 'Brand' THEN Value END), MAX(CASE WHEN Name = 'Spec' THEN Value END), MAX(CASE WHEN Name = 'Model' THEN Value END),
+            MAX(CASE WHEN Name = 'Unit' THEN Value END), MAX(CASE WHEN Name = 'Supplier' THEN Value END), MAX(CASE WHEN Name = 'Remark' THEN Value END)
+        FROM #XmlAttr GROUP BY RowNo
+        UPDATE SH_AssetBuyBillDetail SET MaterialID = m.ID FROM SH_AssetBuyBillDetail d INNER JOIN SH_Material m ON m.MaterialCode = d.MaterialCode
+        WHERE d.BuyBillID = @ID AND ISNULL(d.MaterialID, 0) = 0
+    END
+    COMMIT
+    DROP TABLE #XmlAttr
+    RETURN 1
+END
+GO
+
+CREATE PROCEDURE SH_AssetBuyBill_Delete @IDS nvarchar(max), @UserID bigint
+AS
+BEGIN
+    SET NOCOUNT ON
+    DECLARE @ids nvarchar(max)
+    SET @ids = ',' + REPLACE(ISNULL(@IDS, ''), ' ', '') + ','
+    CREATE TABLE #Refused (ID bigint, BillNo nvarchar(100), Reason nvarchar(200))
+    INSERT INTO #Refused (ID, BillNo, Reason)
+    SELECT ID, BillNo, '单据已提交审批或已审核，不能删除' FROM SH_AssetBuyBill
+    WHERE CHARINDEX(',' + CAST(ID AS varchar(20)) + ',', @ids) > 0 AND ISNULL(ISDel, 0) = 0 AND CheckStatus NOT IN (0, 3)
+    UPDATE SH_AssetBuyBill SET ISDel = 1, UpdateUserID = @UserID, UpdateDate = GETDATE()
+    WHERE CHARINDEX(',' + CAST(ID AS varchar(20)) + ',', @ids) > 0 AND ID NOT IN (SELECT ID FROM #Refused)
+    SELECT ID, BillNo, Reason FROM #Refused
+    DROP TABLE #Refused
+END
+GO
+
+-- 推送招标采购：已审核的购置单标记已推送（1）
+CREATE PROCEDURE SH_AssetBuyBill_PushBiddingPurchase @BillID bigint, @ErrMsg nvarchar(500) = NULL OUTPUT
+AS
+BEGIN
+    SET NOCOUNT ON
+    SET @ErrMsg = ''
+    UPDATE SH_AssetBuyBill SET PushBiddingPurchaseFlag = 1, UpdateDate = GETDATE() WHERE ID = @BillID AND CheckStatus = 2
+    IF @@ROWCOUNT = 0
+    BEGIN
+        SET @ErrMsg = '单据未审核，不能推送!'
+        RETURN -1
+    END
+    RETURN 1
+END
+GO
+
+CREATE PROCEDURE SH_AssetBuyBill_GetUnPushed
+AS
+BEGIN
+    SET NOCOUNT ON
+    SELECT ID, BillNo FROM SH_AssetBuyBill WHERE CheckStatus = 2 AND ISNULL(PushBiddingPurchaseFlag, 0) <> 1 AND ISNULL(ISDel, 0) = 0
+END
+GO
+
+-- 部门所属的分公司（一级部门）
+CREATE PROCEDURE SH_AssetBuyBill_QueryBranchCompany @DepartmentID varchar(50)
+AS
+BEGIN
+    SET NOCOUNT ON
+    DECLARE @id bigint, @p bigint, @i int
+    SET @id = CAST(ISNULL(NULLIF(@DepartmentID, ''), '0') AS bigint)
+    SET @i = 0
+    SELECT @p = ParentID FROM System_Department WHERE DepartmentID = @id
+    WHILE ISNULL(@p, 0) > 0 AND @i < 20
+    BEGIN
+        SET @id = @p
+        SET @p = NULL
+        SELECT @p = ParentID FROM System_Department WHERE DepartmentID = @id
+        SET @i = @i + 1
+    END
+    SELECT DepartmentID, DepartmentName FROM System_Department WHERE DepartmentID = @id
+END
+GO
+
+-- ===================================================================================== 甲供物料
+
+-- 甲供物料列表：@MaterialCode、@MaterialName、@SAPCode、@Supplier 模糊；@Condition（a 甲供物料）
+CREATE PROCEDURE SH_PartyAMaterial_QueryList
+    @PageNum int = 0, @PageSize int = 20, @SearchUserID bigint = 0, @MaterialCode nvarchar(100) = NULL, @MaterialName nvarchar(200) = NULL,
+    @SAPCode nvarchar(100) = NULL, @Supplier nvarchar(200) = NULL, @Condition nvarchar(max) = NULL, @OrderBy nvarchar(500) = NULL
+AS
+BEGIN
+    SET NOCOUNT ON
+    DECLARE @from nvarchar(max), @sql nvarchar(max), @Total int, @params nvarchar(1000)
+    SET @from = N' FROM SH_PartyAMaterial a WHERE ISNULL(a.IsDel, 0) = 0
+          AND (ISNULL(@MaterialCode, '''') = '''' OR a.MaterialCode LIKE ''%'' + @MaterialCode + ''%'')
+          AND (ISNULL(@MaterialName, '''') = '''' OR a.MaterialName LIKE ''%'' + @MaterialName + ''%'')
+          AND (ISNULL(@SAPCode, '''') = '''' OR a.SAPCode LIKE ''%'' + @SAPCode + ''%'')
+          AND (ISNULL(@Supplier, '''') = '''' OR a.Supplier LIKE ''%'' + @Supplier + ''%'') ' + ISNULL(@Condition, N'')
+    SET @params = N'@PageNum int, @PageSize int, @MaterialCode nvarchar(100), @MaterialName nvarchar(200), @SAPCode nvarchar(100), @Supplier nvarchar(200)'
+    SET @sql = N'SELECT * FROM (SELECT ROW_NUMBER() OVER (ORDER BY ' + ISNULL(NULLIF(@OrderBy, N''), N'a.ID DESC') + N') AS RowNum, a.*,
+        a.ID AS MaterialID, a.Unit AS UnitName, a.Unit AS MinUnitName, a.Unit AS MinUnit' + @from
+        + N') t WHERE RowNum > @PageNum * @PageSize AND RowNum <= (@PageNum + 1) * @PageSize ORDER BY RowNum'
+    EXEC sp_executesql @sql, @params, @PageNum, @PageSize, @MaterialCode, @MaterialName, @SAPCode, @Supplier
+    SET @sql = N'SELECT @Total = COUNT(*)' + @from
+    SET @params = @params + N', @Total int OUTPUT'
+    EXEC sp_executesql @sql, @params, @PageNum, @PageSize, @MaterialCode, @MaterialName, @SAPCode, @Supplier, @Total OUTPUT
+    SELECT @Total AS TotalCount
+END
+GO
+
+CREATE PROCEDURE SH_PartyAMaterial_GetByID @ID bigint
+AS
+BEGIN
+    SET NOCOUNT ON
+    SELECT * FROM SH_PartyAMaterial WHERE ID = @ID
+END
+GO
+
+CREATE PROCEDURE SH_PartyAMaterial_GetByCode @MaterialCode nvarchar(100) = NULL, @SAPCode nvarchar(100) = NULL, @SupplierCode nvarchar(100) = NULL
+AS
+BEGIN
+    SET NOCOUNT ON
+    SELECT * FROM SH_PartyAMaterial
+    WHERE ISNULL(IsDel, 0) = 0 AND (ISNULL(@MaterialCode, '') = '' OR MaterialCode = @MaterialCode)
+      AND (ISNULL(@SAPCode, '') = '' OR SAPCode = @SAPCode) AND (ISNULL(@SupplierCode, '') = '' OR SupplierCode = @SupplierCode)
+END
+GO
+
+CREATE PROCEDURE SH_PartyAMaterial_GetID @SAPCode nvarchar(100) = NULL, @SupplierCode nvarchar(100) = NULL, @SupplierVersion nvarchar(100) = NULL
+AS
+BEGIN
+    SET NOCOUNT ON
+    SELECT TOP 1 ID FROM SH_PartyAMaterial
+    WHERE ISNULL(IsDel, 0) = 0 AND ISNULL(SAPCode, '') = ISNULL(@SAPCode, '') AND ISNULL(SupplierCode, '') = ISNULL(@SupplierCode, '')
+      AND ISNULL(SupplierVersion, '') = ISNULL(@SupplierVersion, '')
+END
+GO
+
+-- 新增 / 修改甲供物料：物料编码、名称必填；SAP编码 + 供应商编码 + 供应商版本不能重复
+CREATE PROCEDURE SH_PartyAMaterial_Save
+    @ID bigint = 0, @Remark nvarchar(1000) = NULL, @UpdateUserID bigint = 0, @SAPCode nvarchar(100) = NULL, @MaterialCode nvarchar(100) = NULL,
+    @MaterialName nvarchar(200) = NULL, @MaterialTypeName nvarchar(100) = NULL, @MaterialCatagory nvarchar(100) = NULL, @Brand nvarchar(200) = NULL,
+    @Spec nvarchar(200) = NULL, @Model nvarchar(200) = NULL, @ColorNo nvarchar(100) = NULL, @Unit nvarchar(50) = NULL, @Price decimal(18,4) = 0,
+    @UnitConvertRate nvarchar(50) = NULL, @SupplierCode nvarchar(100) = NULL, @Supplier nvarchar(200) = NULL, @SupplierVersion nvarchar(100) = NULL,
+    @SupplyCycle nvarchar(100) = NULL, @UsePlace nvarchar(500) = NULL, @MaterialType nvarchar(50) = NULL, @OperatorID bigint = 0,
+    @ErrMsg nvarchar(500) = NULL OUTPUT
+AS
+BEGIN
+    SET NOCOUNT ON
+    SET @ErrMsg = ''
+    IF ISNULL(LTRIM(RTRIM(@MaterialCode)), '') = '' OR ISNULL(LTRIM(RTRIM(@MaterialName)), '') = ''
+    BEGIN
+        SET @ErrMsg = '物料编码、物料名称不能为空!'
+        RETURN -1
+    END
+    IF EXISTS (SELECT 1 FROM SH_PartyAMaterial WHERE ISNULL(IsDel, 0) = 0 AND ID <> ISNULL(@ID, 0) AND ISNULL(SAPCode, '') = ISNULL(@SAPCode, '')
+               AND ISNULL(SupplierCode, '') = ISNULL(@SupplierCode, '') AND ISNULL(SupplierVersion, '') = ISNULL(@SupplierVersion, ''))
+    BEGIN
+        SET @ErrMsg = '该SAP编码、供应商及版本的甲供物料已存在!'
+        RETURN -3
+    END
+    IF ISNULL(@ID, 0) > 0
+    BEGIN
+        UPDATE SH_PartyAMaterial SET SAPCode = @SAPCode, MaterialCode = @MaterialCode, MaterialName = @MaterialName, MaterialTypeName = @MaterialTypeName,
+            MaterialCatagory = @MaterialCatagory, Brand = @Brand, Spec = @Spec, Model = @Model, ColorNo = @ColorNo, Unit = @Unit, Price = @Price,
+            UnitConvertRate = @UnitConvertRate, SupplierCode = @SupplierCode, Supplier = @Supplier, SupplierVersion = @SupplierVersion,
+            SupplyCycle = @SupplyCycle, UsePlace = @UsePlace, MaterialType = @MaterialType, Remark = @Remark, UpdateUserID = @OperatorID, UpdateDate = GETDATE()
+        WHERE ID = @ID
+        RETURN 1
+    END
+    INSERT INTO SH_PartyAMaterial (SAPCode, MaterialCode, MaterialName, MaterialTypeName, MaterialCatagory, Brand, Spec, Model, ColorNo, Unit, Price,
+        UnitConvertRate, SupplierCode, Supplier, SupplierVersion, SupplyCycle, UsePlace, MaterialType, Remark, CreateUserID, UpdateUserID)
+    VALUES (@SAPCode, @MaterialCode, @MaterialName, @MaterialTypeName, @MaterialCatagory, @Brand, @Spec, @Model, @ColorNo, @Unit, @Price,
+        @UnitConvertRate, @SupplierCode, @Supplier, @SupplierVersion, @SupplyCycle, @UsePlace, @MaterialType, @Remark, @OperatorID, @OperatorID)
+    RETURN 1
+END
+GO
+
+-- 批量导入：按 SAP编码 + 供应商编码 + 版本，已有的更新，没有的新增
+CREATE PROCEDURE SH_PartyAMaterial_Import @DetailXml nvarchar(max), @UserID bigint, @ErrMsg nvarchar(500) = NULL OUTPUT
+AS
+BEGIN
+    SET NOCOUNT ON
+    SET @ErrMsg = ''
+    CREATE TABLE #XmlAttr (RowNo int, Name nvarchar(200), Value nvarchar(4000))
+    EXEC SH_XmlToRows @DetailXml
+    CREATE TABLE #P (SAPCode nvarchar(100), MaterialCode nvarchar(100), MaterialName nvarchar(200), MaterialTypeName nvarchar(100), MaterialCatagory nvarchar(100),
+        Brand nvarchar(200), Spec nvarchar(200), Model nvarchar(200), ColorNo nvarchar(100), Unit nvarchar(50), Price decimal(18,4), UnitConvertRate nvarchar(50),
+        SupplierCode nvarchar(100), Supplier nvarchar(200), SupplierVersion nvarchar(100), SupplyCycle nvarchar(100), UsePlace nvarchar(500), MaterialType nvarchar(50),
+        Remark nvarchar(1000))
+    INSERT INTO #P
+    SELECT MAX(CASE WHEN Name = 'SAPCode' THEN Value END), MAX(CASE WHEN Name = 'MaterialCode' THEN Value END), MAX(CASE WHEN Name = 'MaterialName' THEN Value END),
+        MAX(CASE WHEN Name = 'MaterialTypeName' THEN Value END), MAX(CASE WHEN Name = 'MaterialCatagory' THEN Value END), MAX(CASE WHEN Name = 'Brand' THEN Value END),
+        MAX(CASE WHEN Name = 'Spec' THEN Value END), MAX(CASE WHEN Name = 'Model' THEN Value END), MAX(CASE WHEN Name = 'ColorNo' THEN Value END),
+        MAX(CASE WHEN Name = 'Unit' THEN Value END), CAST(ISNULL(MAX(CASE WHEN Name = 'Price' THEN Value END), '0') AS decimal(18,4)),
+        MAX(CASE WHEN Name = 'UnitConvertRate' THEN Value END), MAX(CASE WHEN Name = 'SupplierCode' THEN Value END), MAX(CASE WHEN Name = 'Supplier' THEN Value END),
+        MAX(CASE WHEN Name = 'SupplierVersion' THEN Value END), MAX(CASE WHEN Name = 'SupplyCycle' THEN Value END), MAX(CASE WHEN Name = 'UsePlace' THEN Value END),
+        MAX(CASE WHEN Name = 'MaterialType' THEN Value END), MAX(CASE WHEN Name = 'Remark' THEN Value END)
+    FROM #XmlAttr GROUP BY RowNo
+    BEGIN TRAN
+    UPDATE SH_PartyAMaterial SET MaterialCode = p.MaterialCode, MaterialName = p.MaterialName, MaterialTypeName = p.MaterialTypeName,
+        MaterialCatagory = p.MaterialCatagory, Brand = p.Brand, Spec = p.Spec, Model = p.Model, ColorNo = p.ColorNo, Unit = p.Unit, Price = p.Price,
+        UnitConvertRate = p.UnitConvertRate, Supplier = p.Supplier, SupplyCycle = p.SupplyCycle, UsePlace = p.UsePlace, MaterialType = p.MaterialType,
+        Remark = p.Remark, UpdateUserID = @UserID, UpdateDate = GETDATE()
+    FROM SH_PartyAMaterial a INNER JOIN #P p ON ISNULL(p.SAPCode, '') = ISNULL(a.SAPCode, '') AND ISNULL(p.SupplierCode, '') = ISNULL(a.SupplierCode, '')
+        AND ISNULL(p.SupplierVersion, '') = ISNULL(a.SupplierVersion, '')
+    WHERE ISNULL(a.IsDel, 0) = 0
+    INSERT INTO SH_PartyAMaterial (SAPCode, MaterialCode, MaterialName, MaterialTypeName, MaterialCatagory, Brand, Spec, Model, ColorNo, Unit, Price,
+        UnitConvertRate, SupplierCode, Supplier, SupplierVersion, SupplyCycle, UsePlace, MaterialType, Remark, CreateUserID, UpdateUserID)
+    SELECT p.SAPCode, p.MaterialCode, p.MaterialName, p.MaterialTypeName, p.MaterialCatagory, p.Brand, p.Spec, p.Model, p.ColorNo, p.Unit, p.Price,
+        p.UnitConvertRate, p.SupplierCode, p.Supplier, p.SupplierVersion, p.SupplyCycle, p.UsePlace, p.MaterialType, p.Remark, @UserID, @UserID
+    FROM #P p
+    WHERE NOT EXISTS (SELECT 1 FROM SH_PartyAMaterial a WHERE ISNULL(a.IsDel, 0) = 0 AND ISNULL(p.SAPCode, '') = ISNULL(a.SAPCode, '')
+        AND ISNULL(p.SupplierCode, '') = ISNULL(a.SupplierCode, '') AND ISNULL(p.SupplierVersion, '') = ISNULL(a.SupplierVersion, ''))
+    COMMIT
+    DROP TABLE #P
+    DROP TABLE #XmlAttr
+    RETURN 1
+END
+GO
+
+-- 记录导入出错的行
+CREATE PROCEDURE SH_PartyAMaterial_InsertErrorLog @DetailXml nvarchar(max), @ErrorInfo nvarchar(2000) = NULL, @UserID bigint, @ErrMsg nvarchar(500) = NULL OUTPUT
+AS
+BEGIN
+    SET NOCOUNT ON
+    SET @ErrMsg = ''
+    CREATE TABLE #XmlAttr (RowNo int, Name nvarchar(200), Value nvarchar(4000))
+    EXEC SH_XmlToRows @DetailXml
+    INSERT INTO PartyAMaterialUploadErrorLog (SAPCode, MaterialCode, MaterialName, MaterialTypeName, MaterialCatagory, Brand, Spec, Model, ColorNo, UnitName,
+        Price, UnitConvertRate, SupplierCode, Supplier, SupplierVersion, SupplyCycle, UsePlace, Remark, Detail, CreateUserID)
+    SELECT MAX(CASE WHEN Name = 'SAPCode' THEN Value END), MAX(CASE WHEN Name = 'MaterialCode' THEN Value END), MAX(CASE WHEN Name = 'MaterialName' THEN Value END),
+        MAX(CASE WHEN Name = 'MaterialTypeName' THEN Value END), MAX(CASE WHEN Name = 'MaterialCatagory' THEN Value END), MAX(CASE WHEN Name = 'Brand' THEN Value END),
+        MAX(CASE WHEN Name = 'Spec' THEN Value END), MAX(CASE WHEN Name = 'Model' THEN Value END), MAX(CASE WHEN Name = 'ColorNo' THEN Value END),
+        MAX(CASE WHEN Name = 'Unit' THEN Value END), CAST(ISNULL(MAX(CASE WHEN Name = 'Price' THEN Value END), '0') AS decimal(18,4)),
+        MAX(CASE WHEN Name = 'UnitConvertRate' THEN Value END), MAX(CASE WHEN Name = 'SupplierCode' THEN Value END), MAX(CASE WHEN Name = 'Supplier' THEN Value END),
+        MAX(CASE WHEN Name = 'SupplierVersion' THEN Value END), MAX(CASE WHEN Name = 'SupplyCycle' THEN Value END), MAX(CASE WHEN Name = 'UsePlace' THEN Value END),
+        MAX(CASE WHEN Name = 'Remark' THEN Value END), @ErrorInfo, @UserID
+    FROM #XmlAttr GROUP BY RowNo
+    DROP TABLE #XmlAttr
+    RETURN 1
+END
+GO
+
+-- 清除当前用户的导入出错记录（重新导入前）
+CREATE PROCEDURE SH_PartyAMaterial_DeleteImport @UserID bigint, @ErrMsg nvarchar(500) = NULL OUTPUT
+AS
+BEGIN
+    SET NOCOUNT ON
+    SET @ErrMsg = ''
+    DELETE FROM PartyAMaterialUploadErrorLog WHERE CreateUserID = @UserID
+    RETURN 1
+END
+GO
+
+CREATE PROCEDURE SH_PartyAMaterial_Delete @IDS nvarchar(max), @UserID bigint
+AS
+BEGIN
+    SET NOCOUNT ON
+    UPDATE SH_PartyAMaterial SET IsDel = 1, UpdateUserID = @UserID, UpdateDate = GETDATE()
+    WHERE CHARINDEX(',' + CAST(ID AS varchar(20)) + ',', ',' + REPLACE(ISNULL(@IDS, ''), ' ', '') + ',') > 0
+    SELECT ID, MaterialCode, '' AS Reason FROM SH_PartyAMaterial WHERE 1 = 0
+END
+GO
+
+-- ===================================================================================== 合同物料
+
+CREATE VIEW SH_V_ContractMaterial AS
+SELECT c.ID, c.ContractCode, c.ContractCode AS ContractCodeNew, c.ContractBeginDate, c.ContractEndDate, c.DepartmentID, c.DepartmentName, c.HouseIds,
+       c.HouseNames, c.HouseIds AS HouseID, c.IsAreaGroup, c.Supplier, c.SupplierContact, c.SupplierContactPerson, c.Remark, c.ISDel,
+       cm.ID AS MaterialID, cm.MaterialCode, cm.ContractMaterialCode, cm.ContractMaterialName, ISNULL(m.MaterialName, cm.ContractMaterialName) AS MaterialName,
+       cm.Brand, cm.Spec, cm.Model, cm.Unit, cm.Unit AS UnitName, cm.Unit AS MinUnitName, cm.Unit AS MinUnit, cm.Price, cm.MinOrder, cm.SupplyCycle,
+       0 AS MaterialType, 1 AS UnitConvertRate
+FROM SH_Contract c
+LEFT JOIN SH_ContractMaterial cm ON cm.ContractID = c.ID AND ISNULL(cm.ISDel, 0) = 0
+LEFT JOIN SH_Material m ON m.MaterialCode = cm.MaterialCode
+GO
+
+-- 合同物料列表（每行一种物料，ID 为合同ID）：@ContractCode、@MaterialName、@Supplier 模糊；@Condition（t）
+CREATE PROCEDURE SH_ContractMaterial_QueryList
+    @PageNum int = 0, @PageSize int = 20, @SearchUserID bigint = 0, @ContractCode nvarchar(100) = NULL, @MaterialName nvarchar(200) = NULL,
+    @Supplier nvarchar(200) = NULL, @Condition nvarchar(max) = NULL, @OrderBy nvarchar(500) = NULL
+AS
+BEGIN
+    SET NOCOUNT ON
+    DECLARE @from nvarchar(max), @sql nvarchar(max), @Total int, @params nvarchar(1000)
+    SET @from = N' FROM SH_V_ContractMaterial t WHERE ISNULL(t.ISDel, 0) = 0
+          AND (ISNULL(@ContractCode, '''') = '''' OR t.ContractCode LIKE ''%'' + @ContractCode + ''%'')
+          AND (ISNULL(@MaterialName, '''') = '''' OR t.MaterialName LIKE ''%'' + @MaterialName + ''%'' OR t.ContractMaterialName LIKE ''%'' + @MaterialName + ''%'')
+          AND (ISNULL(@Supplier, '''') = '''' OR t.Supplier LIKE ''%'' + @Supplier + ''%'') ' + ISNULL(@Condition, N'')
+    SET @params = N'@PageNum int, @PageSize int, @ContractCode nvarchar(100), @MaterialName nvarchar(200), @Supplier nvarchar(200)'
+    SET @sql = N'SELECT * FROM (SELECT ROW_NUMBER() OVER (ORDER BY ' + ISNULL(NULLIF(@OrderBy, N''), N't.ID DESC, t.MaterialID') + N') AS RowNum, t.*' + @from
+        + N') r WHERE RowNum > @PageNum * @PageSize AND RowNum <= (@PageNum + 1) * @PageSize ORDER BY RowNum'
+    EXEC sp_executesql @sql, @params, @PageNum, @PageSize, @ContractCode, @MaterialName, @Supplier
+    SET @sql = N'SELECT @Total = COUNT(*)' + @from
+    SET @params = @params + N', @Total int OUTPUT'
+    EXEC sp_executesql @sql, @params, @PageNum, @PageSize, @ContractCode, @MaterialName, @Supplier, @Total OUTPUT
+    SELECT @Total AS TotalCount
+END
+GO
+
+CREATE PROCEDURE SH_ContractMaterial_GetContractByID @ContractID bigint
+AS
+BEGIN
+    SET NOCOUNT ON
+    SELECT * FROM SH_Contract WHERE ID = @ContractID
+END
+GO
+
+CREATE PROCEDURE SH_ContractMaterial_GetByContractID @ContractID bigint
+AS
+BEGIN
+    SET NOCOUNT ON
+    SELECT * FROM SH_V_ContractMaterial WHERE ID = @ContractID AND MaterialID IS NOT NULL ORDER BY MaterialID
+END
+GO
+
+CREATE PROCEDURE SH_ContractMaterial_GetByCode @MaterialCode nvarchar(100) = NULL, @ContractMaterialCode nvarchar(100) = NULL
+AS
+BEGIN
+    SET NOCOUNT ON
+    SELECT * FROM SH_V_ContractMaterial
+    WHERE ISNULL(ISDel, 0) = 0 AND (ISNULL(@MaterialCode, '') = '' OR MaterialCode = @MaterialCode)
+      AND (ISNULL(@ContractMaterialCode, '') = '' OR ContractMaterialCode = @ContractMaterialCode)
+END
+GO
+
+CREATE PROCEDURE SH_ContractMaterial_GetByContractIDAndName @ContractID bigint, @MaterialName nvarchar(200) = NULL
+AS
+BEGIN
+    SET NOCOUNT ON
+    SELECT * FROM SH_V_ContractMaterial WHERE ID = @ContractID AND (MaterialName = @MaterialName OR ContractMaterialName = @MaterialName)
+END
+GO
+
+-- 保存合同及其物料（ContractInfo；明细 ContractMaterialE：ContractID、MaterialCode 及导入的其他列）：合同编号必填且不重复
+CREATE PROCEDURE SH_ContractMaterial_Save
+    @ID bigint = 0, @Remark nvarchar(1000) = NULL, @UpdateUserID bigint = 0, @ContractCode nvarchar(100) = NULL, @ContractBeginDate nvarchar(30) = NULL,
+    @ContractEndDate nvarchar(30) = NULL, @DepartmentID nvarchar(50) = NULL, @DepartmentName nvarchar(200) = NULL, @HouseIds nvarchar(2000) = NULL,
+    @HouseNames nvarchar(4000) = NULL, @IsAreaGroup int = 0, @Supplier nvarchar(200) = NULL, @SupplierContact nvarchar(200) = NULL,
+    @SupplierContactPerson nvarchar(100) = NULL, @DetailXml nvarchar(max) = NULL, @UserID bigint = 0, @ErrMsg nvarchar(500) = NULL OUTPUT
+AS
+BEGIN
+    SET NOCOUNT ON
+    SET @ErrMsg = ''
+    IF ISNULL(LTRIM(RTRIM(@ContractCode)), '') = ''
+    BEGIN
+        SET @ErrMsg = '合同编号不能为空!'
+        RETURN -1
+    END
+    IF ISNULL(@ContractBeginDate, '') <> '' AND ISNULL(@ContractEndDate, '') <> '' AND CAST(@ContractEndDate AS datetime) < CAST(@ContractBeginDate AS datetime)
+    BEGIN
+        SET @ErrMsg = '合同结束日期不能早于开始日期!'
+        RETURN -1
+    END
+    IF EXISTS (SELECT 1 FROM SH_Contract WHERE ContractCode = @ContractCode AND ID <> ISNULL(@ID, 0) AND ISNULL(ISDel, 0) = 0)
+    BEGIN
+        SET @ErrMsg = '合同编号已存在!'
+        RETURN -3
+    END
+    CREATE TABLE #XmlAttr (RowNo int, Name nvarchar(200), Value nvarchar(4000))
+    EXEC SH_XmlToRows @DetailXml
+    BEGIN TRAN
+    IF ISNULL(@ID, 0) > 0
+        UPDATE SH_Contract SET ContractCode = @ContractCode, ContractBeginDate = @ContractBeginDate, ContractEndDate = @ContractEndDate,
+            DepartmentID = @DepartmentID, DepartmentName = @DepartmentName, HouseIds = @HouseIds, HouseNames = @HouseNames, IsAreaGroup = @IsAreaGroup,
+            Supplier = @Supplier, SupplierContact = @SupplierContact, SupplierContactPerson = @SupplierContactPerson, Remark = @Remark,
+            UpdateUserID = @UserID, UpdateDate = GETDATE()
+        WHERE ID = @ID
+    ELSE
+    BEGIN
+        INSERT INTO SH_Contract (ContractCode, ContractBeginDate, ContractEndDate, DepartmentID, DepartmentName, HouseIds, HouseNames, IsAreaGroup,
+            Supplier, SupplierContact, SupplierContactPerson, Remark, CreateUserID, UpdateUserID)
+        VALUES (@ContractCode, @ContractBeginDate, @ContractEndDate, @DepartmentID, @DepartmentName, @HouseIds, @HouseNames, @IsAreaGroup,
+            @Supplier, @SupplierContact, @SupplierContactPerson, @Remark, @UserID, @UserID)
+        SET @ID = SCOPE_IDENTITY()
+    END
+    INSERT INTO SH_ContractMaterial (ContractID, MaterialCode, ContractMaterialCode, ContractMaterialName, Brand, Spec, Model, Unit, Price, MinOrder, SupplyCycle, Remark)
+    SELECT @ID, MAX(CASE WHEN Name = 'MaterialCode' THEN Value END), MAX(CASE WHEN Name = 'ContractMaterialCode' THEN Value END),
+        MAX(CASE WHEN Name = 'ContractMaterialName' THEN Value END), MAX(CASE WHEN Name = 'Brand' THEN Value END), MAX(CASE WHEN Name = 'Spec' THEN Value END),
+        MAX(CASE WHEN Name = 'Model' THEN Value END), MAX(CASE WHEN Name = 'Unit' THEN Value END),
+        CAST(ISNULL(MAX(CASE WHEN Name = 'Price' THEN Value END), '0') AS decimal(18,4)), CAST(ISNULL(MAX(CASE WHEN Name = 'MinOrder' THEN Value END), '0') AS decimal(18,4)),
+        MAX(CASE WHEN Name = 'SupplyCycle' THEN Value END), MAX(CASE WHEN Name = 'Remark' THEN Value END)
+    FROM #XmlAttr GROUP BY RowNo
+    HAVING ISNULL(MAX(CASE WHEN Name = 'MaterialCode' THEN Value END), '') <> ''
+    COMMIT
+    DROP TABLE #XmlAttr
+    RETURN 1
+END
+GO
+
+-- 删除合同（有物料的一并删除）
+CREATE PROCEDURE SH_ContractMaterial_DeleteContract @IDS nvarchar(max), @UserID bigint
+AS
+BEGIN
+    SET NOCOUNT ON
+    DECLARE @ids nvarchar(max)
+    SET @ids = ',' + REPLACE(ISNULL(@IDS, ''), ' ', '') + ','
+    UPDATE SH_ContractMaterial SET ISDel = 1 WHERE CHARINDEX(',' + CAST(ContractID AS varchar(20)) + ',', @ids) > 0
+    UPDATE SH_Contract SET ISDel = 1, UpdateUserID = @UserID, UpdateDate = GETDATE() WHERE CHARINDEX(',' + CAST(ID AS varchar(20)) + ',', @ids) > 0
+    SELECT ID, ContractCode, '' AS Reason FROM SH_Contract WHERE 1 = 0
+END
+GO
+
+-- 删除合同物料（@IDS 为合同物料ID）
+CREATE PROCEDURE SH_ContractMaterial_Delete @IDS nvarchar(max), @UserID bigint
+AS
+BEGIN
+    SET NOCOUNT ON
+    UPDATE SH_ContractMaterial SET ISDel = 1 WHERE CHARINDEX(',' + CAST(ID AS varchar(20)) + ',', ',' + REPLACE(ISNULL(@IDS, ''), ' ', '') + ',') > 0
+    SELECT ID, MaterialCode, '' AS Reason FROM SH_ContractMaterial WHERE 1 = 0
+END
+GO
