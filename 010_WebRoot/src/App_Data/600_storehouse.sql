@@ -519,7 +519,7 @@ BEGIN
     SET @row = 0
     WHILE 1 = 1
     BEGIN
-        SET @p = CHARINDEX('<Row ', ISNULL(@Xml, ''), @p)
+        SET @p = CHARINDEX('<Row ', COALESCE(@Xml, ''), @p)
         IF @p = 0 BREAK
         SET @e = CHARINDEX('/>', @Xml, @p)
         IF @e = 0 BREAK
@@ -569,11 +569,11 @@ BEGIN
         LEFT JOIN System_ParamValue u ON u.ParamTypeID = 1060 AND CONVERT(varchar(20), u.ParamValueID) = m.Unit
         LEFT JOIN System_Users su ON su.UserID = m.CreateUserID
         WHERE ISNULL(m.IsDel, 0) = 0
-          AND (ISNULL(@MaterialCode, '''') = '''' OR m.MaterialCode LIKE ''%'' + @MaterialCode + ''%'')
-          AND (ISNULL(@MaterialName, '''') = '''' OR m.MaterialName LIKE ''%'' + @MaterialName + ''%'')
-          AND (ISNULL(@MaterialClassID, 0) = 0 OR m.MaterialClassID = @MaterialClassID OR c.AncestorID LIKE ''%|'' + CAST(@MaterialClassID AS varchar(20)) + ''|%'')
-          AND (ISNULL(@IsDisable, '''') = '''' OR m.IsDisable = CAST(@IsDisable AS int)) ' + ISNULL(@Condition, N'')
-    SET @sql = N'SELECT * FROM (SELECT ROW_NUMBER() OVER (ORDER BY ' + ISNULL(NULLIF(@OrderBy, N''), N'm.MaterialCode') + N') AS RowNum,
+          AND (COALESCE(@MaterialCode, '''') = '''' OR m.MaterialCode LIKE ''%'' + @MaterialCode + ''%'')
+          AND (COALESCE(@MaterialName, '''') = '''' OR m.MaterialName LIKE ''%'' + @MaterialName + ''%'')
+          AND (COALESCE(@MaterialClassID, 0) = 0 OR m.MaterialClassID = @MaterialClassID OR c.AncestorID LIKE ''%|'' + CAST(@MaterialClassID AS varchar(20)) + ''|%'')
+          AND (COALESCE(@IsDisable, '''') = '''' OR m.IsDisable = CAST(@IsDisable AS int)) ' + COALESCE(@Condition, N'')
+    SET @sql = N'SELECT * FROM (SELECT ROW_NUMBER() OVER (ORDER BY ' + COALESCE(NULLIF(@OrderBy, N''), N'm.MaterialCode') + N') AS RowNum,
         m.ID, m.MaterialCode, m.MaterialName, m.MaterialClassID, c.ClassName, c.AncestorName, m.Unit, u.ParamValueName AS UnitName,
         m.IsDisable, m.RefPrice, m.MinOrder, m.AmountLow, m.AmountHigh, m.FileID, m.Remark, m.CreateUserID, su.UserName AS CreateUserName, m.CreateDate'
         + @from + N') t WHERE RowNum > @PageNum * @PageSize AND RowNum <= (@PageNum + 1) * @PageSize ORDER BY RowNum'
@@ -638,12 +638,12 @@ BEGIN
         SET @ErrMsg = '物料名称不能为空!'
         RETURN -1
     END
-    IF EXISTS (SELECT 1 FROM SH_Material WHERE MaterialCode = @MaterialCode AND ID <> ISNULL(@ID, 0) AND ISNULL(IsDel, 0) = 0)
+    IF EXISTS (SELECT 1 FROM SH_Material WHERE MaterialCode = @MaterialCode AND ID <> COALESCE(@ID, 0) AND ISNULL(IsDel, 0) = 0)
     BEGIN
         SET @ErrMsg = '物料编码已存在!'
         RETURN -3
     END
-    IF ISNULL(@ID, 0) > 0
+    IF COALESCE(@ID, 0) > 0
     BEGIN
         UPDATE SH_Material SET MaterialCode = @MaterialCode, MaterialName = @MaterialName, FileID = @FileID, Remark = @Remark,
             UpdateUserID = @OperatorID, UpdateDate = GETDATE()
@@ -675,7 +675,7 @@ BEGIN
         SET @ErrMsg = '物料名称不能为空!'
         RETURN -1
     END
-    IF ISNULL(@MaterialCode, '') <> '' AND EXISTS (SELECT 1 FROM SH_Material WHERE MaterialCode = @MaterialCode AND ID <> @ID AND ISNULL(IsDel, 0) = 0)
+    IF COALESCE(@MaterialCode, '') <> '' AND EXISTS (SELECT 1 FROM SH_Material WHERE MaterialCode = @MaterialCode AND ID <> @ID AND ISNULL(IsDel, 0) = 0)
     BEGIN
         SET @ErrMsg = '物料编码已存在!'
         RETURN -3
@@ -683,7 +683,7 @@ BEGIN
     CREATE TABLE #XmlAttr (RowNo int, Name nvarchar(200), Value nvarchar(4000))
     EXEC SH_XmlToRows @DetailXml
     BEGIN TRAN
-    UPDATE SH_Material SET MaterialCode = ISNULL(NULLIF(@MaterialCode, ''), MaterialCode), MaterialName = @MaterialName,
+    UPDATE SH_Material SET MaterialCode = COALESCE(NULLIF(@MaterialCode, ''), MaterialCode), MaterialName = @MaterialName,
         FileID = @FileID, Remark = @Remark, UpdateUserID = @OperatorID, UpdateDate = GETDATE()
     WHERE ID = @ID
     IF @DetailXml IS NOT NULL
@@ -707,7 +707,7 @@ AS
 BEGIN
     SET NOCOUNT ON
     DECLARE @ids nvarchar(max)
-    SET @ids = ',' + REPLACE(ISNULL(@IDS, ''), ' ', '') + ','
+    SET @ids = ',' + REPLACE(COALESCE(@IDS, ''), ' ', '') + ','
     CREATE TABLE #Refused (ID bigint, MaterialCode nvarchar(100), MaterialName nvarchar(200), Reason nvarchar(200))
     INSERT INTO #Refused (ID, MaterialCode, MaterialName, Reason)
     SELECT m.ID, m.MaterialCode, m.MaterialName, '物料已有库存或出入库记录，不能删除'
@@ -728,6 +728,7 @@ GO
 
 -- 单据主表及其名称（项目、仓库、公司、部门、制单人、盘点计划）、合计金额、明细行数
 CREATE VIEW SH_V_AssetInOutStockBill AS
+(
 SELECT b.*, ch.HouseName, s.StoreHouseName, s.StoreHouseTypeId, cp.DepartmentName AS CompanyName,
        dp.DepartmentName AS DeptName, b.ApplyDeptId AS DepartmentID, dp.DepartmentName AS DepartmentName,
        ih.HouseName AS InHouseName, si.StoreHouseName AS InStoreHouseName, su.UserName AS CreateUserName,
@@ -745,10 +746,12 @@ LEFT JOIN SH_StoreHouse si ON si.ID = b.InStoreHouseId
 LEFT JOIN System_Users su ON su.UserID = b.CreateUserID
 LEFT JOIN SH_AssetInventoryPlanDetail pd ON pd.ID = b.InventoryPlanDetailId
 LEFT JOIN SH_AssetInventoryPlan pl ON pl.ID = pd.PlanID
+)
 GO
 
 -- 单据明细及物料名称、资产类别名、单位名、来源入库信息、当前库存
 CREATE VIEW SH_V_AssetInOutStockBillDetail AS
+(
 SELECT d.*, d.ID AS DetailID, m.MaterialName, m.MaterialClassID, mc.ClassName AS MaterialClassName,
        CASE d.AssetClass WHEN 1 THEN '固定资产' WHEN 2 THEN '低值易耗品' ELSE '' END AS AssetClassName,
        ISNULL(u.ParamValueName, d.Unit) AS MinUnitName, ISNULL(u.ParamValueName, d.Unit) AS UnitName,
@@ -765,6 +768,7 @@ LEFT JOIN System_ParamValue u ON u.ParamTypeID = 1060 AND CONVERT(varchar(20), u
 LEFT JOIN SH_AssetInOutStockBillDetail rd ON rd.ID = d.FromDetailID
 LEFT JOIN SH_AssetInOutStockBill rb ON rb.ID = rd.BillID
 LEFT JOIN SH_MaterialBalance mb ON mb.RKDetailId = CASE WHEN d.FromDetailID > 0 THEN d.FromDetailID ELSE d.ID END
+)
 GO
 
 -- 单据状态变为已审核（2）时的库存变动：入库类（9101、9102、9302）每行生成一条库存；出库类（92xx、9301、9401）
@@ -865,12 +869,12 @@ BEGIN
     SET NOCOUNT ON
     DECLARE @Old int, @n int, @bad nvarchar(200)
     SET @ErrMsg = ''
-    IF ISNULL(@StoreHouseId, 0) <= 0
+    IF COALESCE(@StoreHouseId, 0) <= 0
     BEGIN
         SET @ErrMsg = '请选择仓库!'
         RETURN -1
     END
-    IF ISNULL(@ID, 0) > 0
+    IF COALESCE(@ID, 0) > 0
     BEGIN
         SELECT @Old = CheckStatus FROM SH_AssetInOutStockBill WHERE ID = @ID AND ISNULL(IsDel, 0) = 0
         IF @Old IS NULL
@@ -949,9 +953,9 @@ BEGIN
             RETURN -4
         END
     END
-    IF ISNULL(@BusType, '') = '' SET @BusType = @DefaultBusType
+    IF COALESCE(@BusType, '') = '' SET @BusType = @DefaultBusType
     BEGIN TRAN
-    IF ISNULL(@ID, 0) > 0
+    IF COALESCE(@ID, 0) > 0
     BEGIN
         UPDATE SH_AssetInOutStockBill SET CompanyId = @CompanyId, HouseId = @HouseId, InOutStockDate = @InOutStockDate,
             IsContainFixedAsset = @IsContainFixedAsset, BusType = @BusType, StoreHouseId = @StoreHouseId, HouseType = @HouseType,
@@ -963,7 +967,7 @@ BEGIN
     END
     ELSE
     BEGIN
-        IF ISNULL(@BillNo, '') = ''
+        IF COALESCE(@BillNo, '') = ''
             EXEC SH_NewBillNo @Prefix, @BillNo OUTPUT
         INSERT INTO SH_AssetInOutStockBill (BillNo, BusType, CheckStatus, CompanyId, HouseId, InOutStockDate, IsContainFixedAsset, StoreHouseId,
             HouseType, StockManager, StockManagerUserID, StockManagerContact, ApplyUserAccount, ApplyUserName, ApplyDeptId, InventoryPlanDetailId,
@@ -979,7 +983,7 @@ BEGIN
         MinUnitAmount, StockPrice, UnitConvertRate, TotalMoney, Invoice, Warranty, WarrantyPeriod, ProductionDate, PicFileID, FromDetailID
     FROM #Line ORDER BY RowNo
     UPDATE SH_AssetInOutStockBill SET CheckStatus = 0 WHERE ID = @ID
-    IF ISNULL(@CheckStatus, 0) <> 0
+    IF COALESCE(@CheckStatus, 0) <> 0
         EXEC SH_AssetInOutStockBill_SetStatus @ID, @CheckStatus
     COMMIT
     DROP TABLE #Line
@@ -1156,16 +1160,16 @@ BEGIN
     DECLARE @from nvarchar(max), @sql nvarchar(max), @Total int, @params nvarchar(1000)
     SET @from = N' FROM SH_V_AssetInOutStockBill b INNER JOIN SH_V_AssetInOutStockBillDetail d ON d.BillID = b.ID
         WHERE ISNULL(b.IsDel, 0) = 0
-          AND (ISNULL(@BusType, '''') = '''' OR CHARINDEX('','' + b.BusType + '','', '','' + @BusType + '','') > 0)
-          AND (ISNULL(@BillNo, '''') = '''' OR b.BillNo LIKE ''%'' + @BillNo + ''%'')
-          AND (ISNULL(@MaterialName, '''') = '''' OR d.MaterialName LIKE ''%'' + @MaterialName + ''%'')
-          AND (ISNULL(@CheckStatus, '''') = '''' OR CONVERT(varchar(20), b.CheckStatus) = @CheckStatus)
-          AND (ISNULL(@StoreHouseId, '''') = '''' OR CONVERT(varchar(20), b.StoreHouseId) = @StoreHouseId)
-          AND (ISNULL(@HouseId, '''') = '''' OR b.HouseId = @HouseId)
-          AND (ISNULL(@BeginDate, '''') = '''' OR b.InOutStockDate >= @BeginDate)
-          AND (ISNULL(@EndDate, '''') = '''' OR b.InOutStockDate <= @EndDate + '' 23:59:59'') ' + ISNULL(@Condition, N'')
+          AND (COALESCE(@BusType, '''') = '''' OR CHARINDEX('','' + b.BusType + '','', '','' + @BusType + '','') > 0)
+          AND (COALESCE(@BillNo, '''') = '''' OR b.BillNo LIKE ''%'' + @BillNo + ''%'')
+          AND (COALESCE(@MaterialName, '''') = '''' OR d.MaterialName LIKE ''%'' + @MaterialName + ''%'')
+          AND (COALESCE(@CheckStatus, '''') = '''' OR CONVERT(varchar(20), b.CheckStatus) = @CheckStatus)
+          AND (COALESCE(@StoreHouseId, '''') = '''' OR CONVERT(varchar(20), b.StoreHouseId) = @StoreHouseId)
+          AND (COALESCE(@HouseId, '''') = '''' OR b.HouseId = @HouseId)
+          AND (COALESCE(@BeginDate, '''') = '''' OR b.InOutStockDate >= @BeginDate)
+          AND (COALESCE(@EndDate, '''') = '''' OR b.InOutStockDate <= @EndDate + '' 23:59:59'') ' + COALESCE(@Condition, N'')
     SET @params = N'@PageNum int, @PageSize int, @BusType varchar(500), @BillNo nvarchar(100), @MaterialName nvarchar(200), @CheckStatus varchar(20), @StoreHouseId varchar(20), @HouseId varchar(50), @BeginDate varchar(30), @EndDate varchar(30)'
-    SET @sql = N'SELECT * FROM (SELECT ROW_NUMBER() OVER (ORDER BY ' + ISNULL(NULLIF(@OrderBy, N''), N'b.ID DESC, d.ID') + N') AS RowNum,
+    SET @sql = N'SELECT * FROM (SELECT ROW_NUMBER() OVER (ORDER BY ' + COALESCE(NULLIF(@OrderBy, N''), N'b.ID DESC, d.ID') + N') AS RowNum,
         b.ID, b.BillNo, b.Title, b.BusType, b.CheckStatus, b.CompanyId, b.CompanyName, b.HouseId, b.HouseName, b.StoreHouseId, b.StoreHouseName,
         b.StoreHouseTypeId, b.InOutStockDate, b.SubmitDate, b.ReceptionTime, b.ApplyUserAccount, b.ApplyUserName, b.ApplyDeptId, b.DeptName,
         b.FromBillNo, b.BFReason, b.UseTime, b.HasUseTime, b.UsePlace, b.UsedTo, b.IsImport, b.DetailsCount, b.PlanName,
@@ -1226,7 +1230,7 @@ AS
 BEGIN
     SET NOCOUNT ON
     DECLARE @ids nvarchar(max)
-    SET @ids = ',' + REPLACE(ISNULL(@IDS, ''), ' ', '') + ','
+    SET @ids = ',' + REPLACE(COALESCE(@IDS, ''), ' ', '') + ','
     CREATE TABLE #Refused (ID bigint, BillNo nvarchar(100), Reason nvarchar(200))
     INSERT INTO #Refused (ID, BillNo, Reason)
     SELECT b.ID, b.BillNo, CASE WHEN CHARINDEX(',' + b.BusType + ',', ',' + @Types + ',') = 0 THEN '单据类型不符，不能在此删除'
@@ -1305,8 +1309,8 @@ BEGIN
     SET @ErrMsg = ''
     SELECT TOP 1 @ID = ID FROM SH_AssetInOutStockBill
     WHERE ISNULL(IsDel, 0) = 0
-      AND ((ISNULL(@BPMIncident, '') <> '' AND BPMIncident = @BPMIncident) OR (ISNULL(@LanLingBPMIncident, '') <> '' AND LanLingBPMIncident = @LanLingBPMIncident))
-      AND (ISNULL(@BusTypes, '') = '' OR CHARINDEX(',' + BusType + ',', ',' + @BusTypes + ',') > 0)
+      AND ((COALESCE(@BPMIncident, '') <> '' AND BPMIncident = @BPMIncident) OR (COALESCE(@LanLingBPMIncident, '') <> '' AND LanLingBPMIncident = @LanLingBPMIncident))
+      AND (COALESCE(@BusTypes, '') = '' OR CHARINDEX(',' + BusType + ',', ',' + @BusTypes + ',') > 0)
     IF @ID IS NULL
     BEGIN
         SET @ErrMsg = '未找到流程对应的单据!'
@@ -1393,10 +1397,10 @@ BEGIN
         SET @ErrMsg = '单据已提交审批，不能修改!'
         RETURN -2
     END
-    UPDATE SH_AssetInOutStockBill SET Remark = @Remark, InOutStockDate = ISNULL(@InOutStockDate, InOutStockDate),
+    UPDATE SH_AssetInOutStockBill SET Remark = @Remark, InOutStockDate = COALESCE(@InOutStockDate, InOutStockDate),
         IsContainFixedAsset = @IsContainFixedAsset, UpdateUserID = @OperatorID, UpdateDate = GETDATE()
     WHERE ID = @ID
-    IF ISNULL(@CheckStatus, 0) <> 0
+    IF COALESCE(@CheckStatus, 0) <> 0
         EXEC SH_AssetInOutStockBill_SetStatus @ID, @CheckStatus
     RETURN 1
 END
@@ -1453,7 +1457,7 @@ BEGIN
     SELECT TOP 1 b.ID, CAST(ISNULL(NULLIF(b.HouseId, ''), '0') AS bigint) AS OutHouseId, CASE WHEN b.InHouseId > 0 THEN b.InHouseId ELSE CAST(ISNULL(NULLIF(b.HouseId, ''), '0') AS bigint) END AS InHouseId
     FROM SH_AssetInOutStockBill b
     WHERE b.BusType IN ('9301', '9302')
-      AND ((ISNULL(@BPMIncident, '') <> '' AND b.BPMIncident = @BPMIncident) OR (ISNULL(@LanLingBPMIncident, '') <> '' AND b.LanLingBPMIncident = @LanLingBPMIncident))
+      AND ((COALESCE(@BPMIncident, '') <> '' AND b.BPMIncident = @BPMIncident) OR (COALESCE(@LanLingBPMIncident, '') <> '' AND b.LanLingBPMIncident = @LanLingBPMIncident))
 END
 GO
 
@@ -1493,6 +1497,7 @@ GO
 
 -- 库存行（每条入库明细一条）及其入库单、物料、仓库、最近一次已审核的出库信息；AssetStatusValue 1 在库，2 已领用，3 已报废
 CREATE VIEW SH_V_AssetStock AS
+(
 SELECT mb.ID, mb.RKDetailId, mb.StoreHouseID, mb.MaterialID, mb.Amount, mb.FreezeAmount, mb.Amount - mb.FreezeAmount AS StockAbleAmount,
        mb.Amount AS RemainAmount, mb.Balance, mb.Price, mb.Amount * mb.Price AS TotalPrice, mb.AssetCode AS AssetCodeFromMB,
        ISNULL(ad.AssetCode, mb.AssetCode) AS AssetCode, ISNULL(sa.NCCode, ad.NCCode) AS NCCode, ad.AssetClass, ad.Brand, ad.Spec, ad.Model,
@@ -1519,6 +1524,7 @@ OUTER APPLY (SELECT TOP 1 x.ApplyUserName, x.InOutStockDate, x.DeptName, x.UsePl
              FROM SH_V_AssetInOutStockBill x INNER JOIN SH_AssetInOutStockBillDetail xd ON xd.BillID = x.ID
              WHERE xd.FromDetailID = mb.RKDetailId AND x.CheckStatus = 2 AND ISNULL(x.IsDel, 0) = 0 AND (x.BusType LIKE '92%' OR x.BusType IN ('9301', '9401'))
              ORDER BY x.ID DESC) ob
+)
 GO
 
 -- 库存查询（结存数量大于 0 的行）：@StoreHouseID，@MaterialCode / @MaterialName 模糊，@AssetCode；@Condition 追加条件（t 库存行）
@@ -1530,12 +1536,12 @@ BEGIN
     SET NOCOUNT ON
     DECLARE @from nvarchar(max), @sql nvarchar(max), @Total int, @params nvarchar(1000)
     SET @from = N' FROM SH_V_AssetStock t WHERE t.Amount > 0
-          AND (ISNULL(@StoreHouseID, '''') = '''' OR CONVERT(varchar(20), t.StoreHouseID) = @StoreHouseID)
-          AND (ISNULL(@MaterialCode, '''') = '''' OR t.MaterialCode LIKE ''%'' + @MaterialCode + ''%'')
-          AND (ISNULL(@MaterialName, '''') = '''' OR t.MaterialName LIKE ''%'' + @MaterialName + ''%'')
-          AND (ISNULL(@AssetCode, '''') = '''' OR t.AssetCode LIKE ''%'' + @AssetCode + ''%'') ' + ISNULL(@Condition, N'')
+          AND (COALESCE(@StoreHouseID, '''') = '''' OR CONVERT(varchar(20), t.StoreHouseID) = @StoreHouseID)
+          AND (COALESCE(@MaterialCode, '''') = '''' OR t.MaterialCode LIKE ''%'' + @MaterialCode + ''%'')
+          AND (COALESCE(@MaterialName, '''') = '''' OR t.MaterialName LIKE ''%'' + @MaterialName + ''%'')
+          AND (COALESCE(@AssetCode, '''') = '''' OR t.AssetCode LIKE ''%'' + @AssetCode + ''%'') ' + COALESCE(@Condition, N'')
     SET @params = N'@pageNo int, @pageSize int, @StoreHouseID varchar(20), @MaterialCode nvarchar(100), @MaterialName nvarchar(200), @AssetCode nvarchar(100)'
-    SET @sql = N'SELECT * FROM (SELECT ROW_NUMBER() OVER (ORDER BY ' + ISNULL(NULLIF(@OrderBy, N''), N't.StoreHouseID, t.MaterialCode, t.RKDetailId') + N') AS RowNum, t.*'
+    SET @sql = N'SELECT * FROM (SELECT ROW_NUMBER() OVER (ORDER BY ' + COALESCE(NULLIF(@OrderBy, N''), N't.StoreHouseID, t.MaterialCode, t.RKDetailId') + N') AS RowNum, t.*'
         + @from + N') r WHERE RowNum > @pageNo * @pageSize AND RowNum <= (@pageNo + 1) * @pageSize ORDER BY RowNum'
     EXEC sp_executesql @sql, @params, @pageNo, @pageSize, @StoreHouseID, @MaterialCode, @MaterialName, @AssetCode
     SET @sql = N'SELECT @Total = COUNT(*)' + @from
@@ -1555,13 +1561,13 @@ BEGIN
     SET NOCOUNT ON
     DECLARE @from nvarchar(max), @sql nvarchar(max), @Total int, @params nvarchar(1000)
     SET @from = N' FROM SH_V_AssetStock t WHERE t.RKDetailId > 0
-          AND (ISNULL(@StoreHouseID, '''') = '''' OR CONVERT(varchar(20), t.StoreHouseID) = @StoreHouseID)
-          AND (ISNULL(@MaterialCode, '''') = '''' OR t.MaterialCode LIKE ''%'' + @MaterialCode + ''%'')
-          AND (ISNULL(@MaterialName, '''') = '''' OR t.MaterialName LIKE ''%'' + @MaterialName + ''%'')
-          AND (ISNULL(@AssetCode, '''') = '''' OR t.AssetCode LIKE ''%'' + @AssetCode + ''%'')
-          AND (ISNULL(@AssetStatus, '''') = '''' OR CONVERT(varchar(10), t.AssetStatusValue) = @AssetStatus) ' + ISNULL(@Condition, N'')
+          AND (COALESCE(@StoreHouseID, '''') = '''' OR CONVERT(varchar(20), t.StoreHouseID) = @StoreHouseID)
+          AND (COALESCE(@MaterialCode, '''') = '''' OR t.MaterialCode LIKE ''%'' + @MaterialCode + ''%'')
+          AND (COALESCE(@MaterialName, '''') = '''' OR t.MaterialName LIKE ''%'' + @MaterialName + ''%'')
+          AND (COALESCE(@AssetCode, '''') = '''' OR t.AssetCode LIKE ''%'' + @AssetCode + ''%'')
+          AND (COALESCE(@AssetStatus, '''') = '''' OR CONVERT(varchar(10), t.AssetStatusValue) = @AssetStatus) ' + COALESCE(@Condition, N'')
     SET @params = N'@pageNo int, @pageSize int, @StoreHouseID varchar(20), @MaterialCode nvarchar(100), @MaterialName nvarchar(200), @AssetCode nvarchar(100), @AssetStatus varchar(10)'
-    SET @sql = N'SELECT * FROM (SELECT ROW_NUMBER() OVER (ORDER BY ' + ISNULL(NULLIF(@OrderBy, N''), N't.RKDetailId DESC') + N') AS RowNum, t.*'
+    SET @sql = N'SELECT * FROM (SELECT ROW_NUMBER() OVER (ORDER BY ' + COALESCE(NULLIF(@OrderBy, N''), N't.RKDetailId DESC') + N') AS RowNum, t.*'
         + @from + N') r WHERE RowNum > @pageNo * @pageSize AND RowNum <= (@pageNo + 1) * @pageSize ORDER BY RowNum'
     EXEC sp_executesql @sql, @params, @pageNo, @pageSize, @StoreHouseID, @MaterialCode, @MaterialName, @AssetCode, @AssetStatus
     SET @sql = N'SELECT @Total = COUNT(*)' + @from
@@ -1580,9 +1586,9 @@ BEGIN
     SET NOCOUNT ON
     DECLARE @from nvarchar(max), @sql nvarchar(max), @Total int, @params nvarchar(1000)
     SET @from = N' FROM SH_V_AssetStock t WHERE t.StockAbleAmount > 0
-          AND (ISNULL(@StoreHouseID, '''') = '''' OR CONVERT(varchar(20), t.StoreHouseID) = @StoreHouseID)
-          AND (ISNULL(@MaterialCode, '''') = '''' OR t.MaterialCode LIKE ''%'' + @MaterialCode + ''%'')
-          AND (ISNULL(@MaterialName, '''') = '''' OR t.MaterialName LIKE ''%'' + @MaterialName + ''%'') ' + ISNULL(@Condition, N'')
+          AND (COALESCE(@StoreHouseID, '''') = '''' OR CONVERT(varchar(20), t.StoreHouseID) = @StoreHouseID)
+          AND (COALESCE(@MaterialCode, '''') = '''' OR t.MaterialCode LIKE ''%'' + @MaterialCode + ''%'')
+          AND (COALESCE(@MaterialName, '''') = '''' OR t.MaterialName LIKE ''%'' + @MaterialName + ''%'') ' + COALESCE(@Condition, N'')
     SET @params = N'@pageNo int, @pageSize int, @StoreHouseID varchar(20), @MaterialCode nvarchar(100), @MaterialName nvarchar(200)'
     SET @sql = N'SELECT * FROM (SELECT ROW_NUMBER() OVER (ORDER BY t.MaterialCode, t.RKDetailId) AS RowNum, t.*, t.StockAbleAmount AS rows' + @from
         + N') r WHERE RowNum > @pageNo * @pageSize AND RowNum <= (@pageNo + 1) * @pageSize ORDER BY RowNum'
@@ -1616,8 +1622,8 @@ BEGIN
     DECLARE @from nvarchar(max), @sql nvarchar(max), @Total int, @params nvarchar(1000)
     SET @from = N' FROM SH_V_AssetInOutStockBill b INNER JOIN SH_V_AssetInOutStockBillDetail d ON d.BillID = b.ID
         WHERE ISNULL(b.IsDel, 0) = 0 AND b.CheckStatus = 2 AND b.BusType LIKE ''92%'' AND d.BuyUnInStockAmount > 0
-          AND (ISNULL(@StoreHouseId, '''') = '''' OR CONVERT(varchar(20), b.StoreHouseId) = @StoreHouseId)
-          AND (ISNULL(@MaterialName, '''') = '''' OR d.MaterialName LIKE ''%'' + @MaterialName + ''%'') ' + ISNULL(@Condition, N'')
+          AND (COALESCE(@StoreHouseId, '''') = '''' OR CONVERT(varchar(20), b.StoreHouseId) = @StoreHouseId)
+          AND (COALESCE(@MaterialName, '''') = '''' OR d.MaterialName LIKE ''%'' + @MaterialName + ''%'') ' + COALESCE(@Condition, N'')
     SET @params = N'@PageNum int, @PageSize int, @StoreHouseId varchar(20), @MaterialName nvarchar(200)'
     SET @sql = N'SELECT * FROM (SELECT ROW_NUMBER() OVER (ORDER BY b.ID DESC, d.ID) AS RowNum, b.ID, b.BillNo, b.BusType, b.ApplyUserName, b.DeptName,
         b.HouseId, b.HouseName, b.StoreHouseId, b.StoreHouseName, b.InOutStockDate, d.DetailID, d.MaterialID, d.MaterialCode, d.MaterialName,
@@ -1639,7 +1645,7 @@ BEGIN
     SELECT d.*, b.BillNo, b.StoreHouseId, b.StoreHouseName, b.HouseId, b.HouseName, d.ID AS FromDetailID, d.BuyUnInStockAmount AS BackAmount,
         0 AS CompensationAmount
     FROM SH_V_AssetInOutStockBillDetail d INNER JOIN SH_V_AssetInOutStockBill b ON b.ID = d.BillID
-    WHERE CHARINDEX(',' + CAST(d.ID AS varchar(20)) + ',', ',' + REPLACE(ISNULL(@DetailIDs, ''), ' ', '') + ',') > 0
+    WHERE CHARINDEX(',' + CAST(d.ID AS varchar(20)) + ',', ',' + REPLACE(COALESCE(@DetailIDs, ''), ' ', '') + ',') > 0
 END
 GO
 
@@ -1656,7 +1662,7 @@ AS
 BEGIN
     SET NOCOUNT ON
     SELECT * FROM SH_V_AssetStock
-    WHERE CHARINDEX(',' + CAST(RKDetailId AS varchar(20)) + ',', ',' + REPLACE(ISNULL(@RKDetailIds, ''), ' ', '') + ',') > 0
+    WHERE CHARINDEX(',' + CAST(RKDetailId AS varchar(20)) + ',', ',' + REPLACE(COALESCE(@RKDetailIds, ''), ' ', '') + ',') > 0
 END
 GO
 
@@ -1675,7 +1681,7 @@ BEGIN
     END
     IF NOT EXISTS (SELECT 1 FROM SH_Assets WHERE RKDetailId = @RKDetailId)
         INSERT INTO SH_Assets (RKDetailId, AssetCode, NCCode) SELECT ID, AssetCode, NCCode FROM SH_AssetInOutStockBillDetail WHERE ID = @RKDetailId
-    UPDATE SH_Assets SET Remark = ISNULL(@Remark, Remark), UpdateUserID = @OperatorID, UpdateDate = GETDATE() WHERE RKDetailId = @RKDetailId
+    UPDATE SH_Assets SET Remark = COALESCE(@Remark, Remark), UpdateUserID = @OperatorID, UpdateDate = GETDATE() WHERE RKDetailId = @RKDetailId
     RETURN 1
 END
 GO
@@ -1693,7 +1699,7 @@ BEGIN
     WHERE ISNULL(b.IsDel, 0) = 0
       AND (d.ID = @RKDetailId OR d.FromDetailID = @RKDetailId
            OR d.FromDetailID IN (SELECT x.ID FROM SH_AssetInOutStockBillDetail x WHERE x.FromDetailID = @RKDetailId))
-      AND (ISNULL(@EndDate, '') = '' OR b.SubmitDate <= CAST(@EndDate AS datetime) + 1)
+      AND (COALESCE(@EndDate, '') = '' OR b.SubmitDate <= CAST(@EndDate AS datetime) + 1)
     ORDER BY b.SubmitDate, b.ID
 END
 GO
@@ -1701,12 +1707,14 @@ GO
 -- ===================================================================================== 仓库
 
 CREATE VIEW SH_V_StoreHouse AS
+(
 SELECT s.*, dp.DepartmentName, ch.HouseName, ch.HouseName AS ResName, su.UserName AS SHManageUserName,
        CASE s.StoreHouseTypeId WHEN 1 THEN '资产仓库' WHEN 2 THEN '物料仓库' ELSE '' END AS StoreHouseType
 FROM SH_StoreHouse s
 LEFT JOIN System_Department dp ON dp.DepartmentID = s.DepartmentID
 LEFT JOIN CRM_HouseInfo ch ON ch.ID = s.HouseId
 LEFT JOIN System_Users su ON su.UserID = s.SHManageUserID
+)
 GO
 
 CREATE PROCEDURE SH_AssetStoreHouse_GetByID @ID bigint
@@ -1722,7 +1730,7 @@ CREATE PROCEDURE SH_AssetStoreHouse_GetByIDAndHouse @ID bigint, @HouseId bigint 
 AS
 BEGIN
     SET NOCOUNT ON
-    SELECT * FROM SH_V_StoreHouse WHERE ID = @ID AND (ISNULL(@HouseId, 0) = 0 OR HouseId = @HouseId OR HouseId = 0)
+    SELECT * FROM SH_V_StoreHouse WHERE ID = @ID AND (COALESCE(@HouseId, 0) = 0 OR HouseId = @HouseId OR HouseId = 0)
 END
 GO
 
@@ -1732,7 +1740,7 @@ AS
 BEGIN
     SET NOCOUNT ON
     DECLARE @sql nvarchar(max)
-    SET @sql = N'SELECT S.* FROM SH_V_StoreHouse S WHERE ISNULL(S.IsDel, 0) = 0 ' + ISNULL(@Condition, N'') + N' ORDER BY S.ID'
+    SET @sql = N'SELECT S.* FROM SH_V_StoreHouse S WHERE ISNULL(S.IsDel, 0) = 0 ' + COALESCE(@Condition, N'') + N' ORDER BY S.ID'
     EXEC (@sql)
 END
 GO
@@ -1745,12 +1753,12 @@ AS
 BEGIN
     SET NOCOUNT ON
     DECLARE @from nvarchar(max), @sql nvarchar(max), @Total int, @params nvarchar(1000)
-    IF ISNULL(@UserID, 0) = 0 SET @UserID = @SearchUserID
+    IF COALESCE(@UserID, 0) = 0 SET @UserID = @SearchUserID
     SET @from = N' FROM SH_V_StoreHouse S WHERE ISNULL(S.IsDel, 0) = 0 AND ISNULL(S.Status, 1) = 1
           AND (@UserID = 1 OR S.SHManageUserID = @UserID OR S.ManagerUserID = @UserID OR S.CreateUserID = @UserID
                OR EXISTS (SELECT 1 FROM System_Users u WHERE u.UserID = @UserID AND u.DepartmentID = S.DepartmentID))
-          AND (ISNULL(@StoreHouseName, '''') = '''' OR S.StoreHouseName LIKE ''%'' + @StoreHouseName + ''%'')
-          AND (ISNULL(@HouseId, '''') = '''' OR CONVERT(varchar(50), S.HouseId) = @HouseId) ' + ISNULL(@Condition, N'')
+          AND (COALESCE(@StoreHouseName, '''') = '''' OR S.StoreHouseName LIKE ''%'' + @StoreHouseName + ''%'')
+          AND (COALESCE(@HouseId, '''') = '''' OR CONVERT(varchar(50), S.HouseId) = @HouseId) ' + COALESCE(@Condition, N'')
     SET @params = N'@PageNum int, @PageSize int, @UserID bigint, @StoreHouseName nvarchar(200), @HouseId varchar(50)'
     SET @sql = N'SELECT * FROM (SELECT ROW_NUMBER() OVER (ORDER BY S.ID) AS RowNum, S.*' + @from
         + N') r WHERE RowNum > @PageNum * @PageSize AND RowNum <= (@PageNum + 1) * @PageSize ORDER BY RowNum'
@@ -1784,7 +1792,8 @@ GO
 -- ===================================================================================== 资产购置单
 
 CREATE VIEW SH_V_AssetBuyBill AS
-SELECT b.*, ch.HouseName, b.HouseId AS HouseID, cp.DepartmentName AS CompanyName, dp.DepartmentName AS DeptName,
+(
+SELECT b.*, ch.HouseName, cp.DepartmentName AS CompanyName, dp.DepartmentName AS DeptName,
        b.ApplyDeptId AS DepartmentID, dp.DepartmentName AS DepartmentName,
        CASE b.BuyType WHEN 1 THEN '集中采购' WHEN 2 THEN '自行采购' ELSE '常规采购' END AS BuyTypeName,
        CASE b.InvoiceType WHEN 1 THEN '增值税专用发票' ELSE '普通发票' END AS InvoiceTypeName,
@@ -1794,14 +1803,17 @@ FROM SH_AssetBuyBill b
 LEFT JOIN CRM_HouseInfo ch ON CONVERT(varchar(50), ch.ID) = b.HouseId
 LEFT JOIN System_Department cp ON CONVERT(varchar(50), cp.DepartmentID) = b.CompanyId
 LEFT JOIN System_Department dp ON CONVERT(varchar(50), dp.DepartmentID) = b.ApplyDeptId
+)
 GO
 
 CREATE VIEW SH_V_AssetBuyBillDetail AS
+(
 SELECT d.*, d.ID AS DetailID, m.MaterialName, ISNULL(u.ParamValueName, d.Unit) AS MinUnitName, d.Amount - d.InStockAmount AS BuyUnReveiveAmount,
        d.Amount - d.InStockAmount AS RemainAmount, d.Price AS BuyPrice, d.Code AS CodeID, m.MaterialName AS ContractMaterialName
 FROM SH_AssetBuyBillDetail d
 LEFT JOIN SH_Material m ON m.ID = d.MaterialID
 LEFT JOIN System_ParamValue u ON u.ParamTypeID = 1060 AND CONVERT(varchar(20), u.ParamValueID) = d.Unit
+)
 GO
 
 -- 购置单列表（每行一条明细，ID 为单据ID）：@BillNo、@MaterialName 模糊，@CheckStatus，@HouseId；@Condition（b 单据，d 明细）
@@ -1815,13 +1827,13 @@ BEGIN
     DECLARE @from nvarchar(max), @sql nvarchar(max), @Total int, @params nvarchar(1000)
     SET @from = N' FROM SH_V_AssetBuyBill b LEFT JOIN SH_V_AssetBuyBillDetail d ON d.BuyBillID = b.ID
         WHERE ISNULL(b.ISDel, 0) = 0
-          AND (ISNULL(@BillNo, '''') = '''' OR b.BillNo LIKE ''%'' + @BillNo + ''%'')
-          AND (ISNULL(@MaterialName, '''') = '''' OR d.MaterialName LIKE ''%'' + @MaterialName + ''%'')
-          AND (ISNULL(@CheckStatus, '''') = '''' OR CONVERT(varchar(20), b.CheckStatus) = @CheckStatus)
-          AND (ISNULL(@HouseId, '''') = '''' OR b.HouseId = @HouseId) ' + ISNULL(@Condition, N'')
+          AND (COALESCE(@BillNo, '''') = '''' OR b.BillNo LIKE ''%'' + @BillNo + ''%'')
+          AND (COALESCE(@MaterialName, '''') = '''' OR d.MaterialName LIKE ''%'' + @MaterialName + ''%'')
+          AND (COALESCE(@CheckStatus, '''') = '''' OR CONVERT(varchar(20), b.CheckStatus) = @CheckStatus)
+          AND (COALESCE(@HouseId, '''') = '''' OR b.HouseId = @HouseId) ' + COALESCE(@Condition, N'')
     SET @params = N'@PageNum int, @PageSize int, @BillNo nvarchar(100), @MaterialName nvarchar(200), @CheckStatus varchar(20), @HouseId varchar(50)'
-    SET @sql = N'SELECT * FROM (SELECT ROW_NUMBER() OVER (ORDER BY ' + ISNULL(NULLIF(@OrderBy, N''), N'b.ID DESC, d.ID') + N') AS RowNum,
-        b.ID, b.BillNo, b.Title, b.HouseId, b.HouseID, b.HouseName, b.CheckStatus, b.CompanyId, b.CompanyName, b.ApplyDate, b.SubmitDate,
+    SET @sql = N'SELECT * FROM (SELECT ROW_NUMBER() OVER (ORDER BY ' + COALESCE(NULLIF(@OrderBy, N''), N'b.ID DESC, d.ID') + N') AS RowNum,
+        b.ID, b.BillNo, b.Title, b.HouseId, b.HouseName, b.CheckStatus, b.CompanyId, b.CompanyName, b.ApplyDate, b.SubmitDate,
         b.ApplyUserName, b.DeptName, b.BuyType, b.BuyTypeName, b.BuyReason, b.InvoiceType, b.Invoice, b.IsAreaGroup, b.PushBiddingPurchaseFlag,
         b.BPMIncident, b.LanLingBPMIncident, b.BPMURL, b.CreateUserID, b.Remark, b.BillTotalMoney,
         d.DetailID, d.MaterialID, d.MaterialCode, d.MaterialName, d.MaterialType, d.Code, d.Brand, d.Spec, d.Model, d.Unit, d.MinUnitName,
@@ -1871,12 +1883,12 @@ BEGIN
     SET NOCOUNT ON
     DECLARE @Old int, @n int, @Account nvarchar(100), @UserName nvarchar(100), @Dept nvarchar(50)
     SET @ErrMsg = ''
-    IF ISNULL(@HouseId, '') = '' OR @HouseId = '0'
+    IF COALESCE(@HouseId, '') = '' OR @HouseId = '0'
     BEGIN
         SET @ErrMsg = '请选择项目!'
         RETURN -1
     END
-    IF ISNULL(@ID, 0) > 0
+    IF COALESCE(@ID, 0) > 0
     BEGIN
         SELECT @Old = CheckStatus FROM SH_AssetBuyBill WHERE ID = @ID AND ISNULL(ISDel, 0) = 0
         IF @Old IS NULL
@@ -1893,26 +1905,26 @@ BEGIN
     CREATE TABLE #XmlAttr (RowNo int, Name nvarchar(200), Value nvarchar(4000))
     EXEC SH_XmlToRows @DetailXml
     SELECT @n = COUNT(DISTINCT RowNo) FROM #XmlAttr
-    IF ISNULL(@n, 0) = 0 AND @DetailXml IS NOT NULL AND ISNULL(@ID, 0) = 0
+    IF COALESCE(@n, 0) = 0 AND @DetailXml IS NOT NULL AND COALESCE(@ID, 0) = 0
     BEGIN
         SET @ErrMsg = '请添加购置明细!'
         RETURN -1
     END
     SELECT @Account = Account, @UserName = UserName, @Dept = CONVERT(varchar(50), DepartmentID) FROM System_Users WHERE UserID = @OperatorID
     BEGIN TRAN
-    IF ISNULL(@ID, 0) > 0
-        UPDATE SH_AssetBuyBill SET HouseId = @HouseId, Remark = @Remark, CheckStatus = CASE WHEN @IsSubmit = 1 THEN 1 ELSE ISNULL(@CheckStatus, 0) END,
+    IF COALESCE(@ID, 0) > 0
+        UPDATE SH_AssetBuyBill SET HouseId = @HouseId, Remark = @Remark, CheckStatus = CASE WHEN @IsSubmit = 1 THEN 1 ELSE COALESCE(@CheckStatus, 0) END,
             SubmitDate = CASE WHEN @IsSubmit = 1 THEN GETDATE() ELSE SubmitDate END, UpdateUserID = @OperatorID, UpdateDate = GETDATE()
         WHERE ID = @ID
     ELSE
     BEGIN
-        IF ISNULL(@BillNo, '') = ''
+        IF COALESCE(@BillNo, '') = ''
             EXEC SH_NewBillNo 'GZ', @BillNo OUTPUT
         INSERT INTO SH_AssetBuyBill (BillNo, HouseId, CheckStatus, CompanyId, ApplyUserAccount, ApplyUserName, ApplyDeptId, Remark, CreateUserID, UpdateUserID)
-        VALUES (@BillNo, @HouseId, CASE WHEN @IsSubmit = 1 THEN 1 ELSE ISNULL(@CheckStatus, 0) END, @Dept, @Account, @UserName, @Dept, @Remark, @OperatorID, @OperatorID)
+        VALUES (@BillNo, @HouseId, CASE WHEN @IsSubmit = 1 THEN 1 ELSE COALESCE(@CheckStatus, 0) END, @Dept, @Account, @UserName, @Dept, @Remark, @OperatorID, @OperatorID)
         SET @ID = SCOPE_IDENTITY()
     END
-    IF ISNULL(@n, 0) > 0
+    IF COALESCE(@n, 0) > 0
     BEGIN
         DELETE FROM SH_AssetBuyBillDetail WHERE BuyBillID = @ID
         INSERT INTO SH_AssetBuyBillDetail (BuyBillID, MaterialID, MaterialCode, Amount, Price, TotalMoney, Brand, Spec, Model, Unit, Supplier, Remark)
@@ -1937,7 +1949,7 @@ AS
 BEGIN
     SET NOCOUNT ON
     DECLARE @ids nvarchar(max)
-    SET @ids = ',' + REPLACE(ISNULL(@IDS, ''), ' ', '') + ','
+    SET @ids = ',' + REPLACE(COALESCE(@IDS, ''), ' ', '') + ','
     CREATE TABLE #Refused (ID bigint, BillNo nvarchar(100), Reason nvarchar(200))
     INSERT INTO #Refused (ID, BillNo, Reason)
     SELECT ID, BillNo, '单据已提交审批或已审核，不能删除' FROM SH_AssetBuyBill
@@ -1979,10 +1991,10 @@ AS
 BEGIN
     SET NOCOUNT ON
     DECLARE @id bigint, @p bigint, @i int
-    SET @id = CAST(ISNULL(NULLIF(@DepartmentID, ''), '0') AS bigint)
+    SET @id = CAST(COALESCE(NULLIF(@DepartmentID, ''), '0') AS bigint)
     SET @i = 0
     SELECT @p = ParentID FROM System_Department WHERE DepartmentID = @id
-    WHILE ISNULL(@p, 0) > 0 AND @i < 20
+    WHILE COALESCE(@p, 0) > 0 AND @i < 20
     BEGIN
         SET @id = @p
         SET @p = NULL
@@ -2004,12 +2016,12 @@ BEGIN
     SET NOCOUNT ON
     DECLARE @from nvarchar(max), @sql nvarchar(max), @Total int, @params nvarchar(1000)
     SET @from = N' FROM SH_PartyAMaterial a WHERE ISNULL(a.IsDel, 0) = 0
-          AND (ISNULL(@MaterialCode, '''') = '''' OR a.MaterialCode LIKE ''%'' + @MaterialCode + ''%'')
-          AND (ISNULL(@MaterialName, '''') = '''' OR a.MaterialName LIKE ''%'' + @MaterialName + ''%'')
-          AND (ISNULL(@SAPCode, '''') = '''' OR a.SAPCode LIKE ''%'' + @SAPCode + ''%'')
-          AND (ISNULL(@Supplier, '''') = '''' OR a.Supplier LIKE ''%'' + @Supplier + ''%'') ' + ISNULL(@Condition, N'')
+          AND (COALESCE(@MaterialCode, '''') = '''' OR a.MaterialCode LIKE ''%'' + @MaterialCode + ''%'')
+          AND (COALESCE(@MaterialName, '''') = '''' OR a.MaterialName LIKE ''%'' + @MaterialName + ''%'')
+          AND (COALESCE(@SAPCode, '''') = '''' OR a.SAPCode LIKE ''%'' + @SAPCode + ''%'')
+          AND (COALESCE(@Supplier, '''') = '''' OR a.Supplier LIKE ''%'' + @Supplier + ''%'') ' + COALESCE(@Condition, N'')
     SET @params = N'@PageNum int, @PageSize int, @MaterialCode nvarchar(100), @MaterialName nvarchar(200), @SAPCode nvarchar(100), @Supplier nvarchar(200)'
-    SET @sql = N'SELECT * FROM (SELECT ROW_NUMBER() OVER (ORDER BY ' + ISNULL(NULLIF(@OrderBy, N''), N'a.ID DESC') + N') AS RowNum, a.*,
+    SET @sql = N'SELECT * FROM (SELECT ROW_NUMBER() OVER (ORDER BY ' + COALESCE(NULLIF(@OrderBy, N''), N'a.ID DESC') + N') AS RowNum, a.*,
         a.ID AS MaterialID, a.Unit AS UnitName, a.Unit AS MinUnitName, a.Unit AS MinUnit' + @from
         + N') t WHERE RowNum > @PageNum * @PageSize AND RowNum <= (@PageNum + 1) * @PageSize ORDER BY RowNum'
     EXEC sp_executesql @sql, @params, @PageNum, @PageSize, @MaterialCode, @MaterialName, @SAPCode, @Supplier
@@ -2033,8 +2045,8 @@ AS
 BEGIN
     SET NOCOUNT ON
     SELECT * FROM SH_PartyAMaterial
-    WHERE ISNULL(IsDel, 0) = 0 AND (ISNULL(@MaterialCode, '') = '' OR MaterialCode = @MaterialCode)
-      AND (ISNULL(@SAPCode, '') = '' OR SAPCode = @SAPCode) AND (ISNULL(@SupplierCode, '') = '' OR SupplierCode = @SupplierCode)
+    WHERE ISNULL(IsDel, 0) = 0 AND (COALESCE(@MaterialCode, '') = '' OR MaterialCode = @MaterialCode)
+      AND (COALESCE(@SAPCode, '') = '' OR SAPCode = @SAPCode) AND (COALESCE(@SupplierCode, '') = '' OR SupplierCode = @SupplierCode)
 END
 GO
 
@@ -2043,8 +2055,8 @@ AS
 BEGIN
     SET NOCOUNT ON
     SELECT TOP 1 ID FROM SH_PartyAMaterial
-    WHERE ISNULL(IsDel, 0) = 0 AND ISNULL(SAPCode, '') = ISNULL(@SAPCode, '') AND ISNULL(SupplierCode, '') = ISNULL(@SupplierCode, '')
-      AND ISNULL(SupplierVersion, '') = ISNULL(@SupplierVersion, '')
+    WHERE ISNULL(IsDel, 0) = 0 AND ISNULL(SAPCode, '') = COALESCE(@SAPCode, '') AND ISNULL(SupplierCode, '') = COALESCE(@SupplierCode, '')
+      AND ISNULL(SupplierVersion, '') = COALESCE(@SupplierVersion, '')
 END
 GO
 
@@ -2065,13 +2077,13 @@ BEGIN
         SET @ErrMsg = '物料编码、物料名称不能为空!'
         RETURN -1
     END
-    IF EXISTS (SELECT 1 FROM SH_PartyAMaterial WHERE ISNULL(IsDel, 0) = 0 AND ID <> ISNULL(@ID, 0) AND ISNULL(SAPCode, '') = ISNULL(@SAPCode, '')
-               AND ISNULL(SupplierCode, '') = ISNULL(@SupplierCode, '') AND ISNULL(SupplierVersion, '') = ISNULL(@SupplierVersion, ''))
+    IF EXISTS (SELECT 1 FROM SH_PartyAMaterial WHERE ISNULL(IsDel, 0) = 0 AND ID <> COALESCE(@ID, 0) AND ISNULL(SAPCode, '') = COALESCE(@SAPCode, '')
+               AND ISNULL(SupplierCode, '') = COALESCE(@SupplierCode, '') AND ISNULL(SupplierVersion, '') = COALESCE(@SupplierVersion, ''))
     BEGIN
         SET @ErrMsg = '该SAP编码、供应商及版本的甲供物料已存在!'
         RETURN -3
     END
-    IF ISNULL(@ID, 0) > 0
+    IF COALESCE(@ID, 0) > 0
     BEGIN
         UPDATE SH_PartyAMaterial SET SAPCode = @SAPCode, MaterialCode = @MaterialCode, MaterialName = @MaterialName, MaterialTypeName = @MaterialTypeName,
             MaterialCatagory = @MaterialCatagory, Brand = @Brand, Spec = @Spec, Model = @Model, ColorNo = @ColorNo, Unit = @Unit, Price = @Price,
@@ -2170,7 +2182,7 @@ AS
 BEGIN
     SET NOCOUNT ON
     UPDATE SH_PartyAMaterial SET IsDel = 1, UpdateUserID = @UserID, UpdateDate = GETDATE()
-    WHERE CHARINDEX(',' + CAST(ID AS varchar(20)) + ',', ',' + REPLACE(ISNULL(@IDS, ''), ' ', '') + ',') > 0
+    WHERE CHARINDEX(',' + CAST(ID AS varchar(20)) + ',', ',' + REPLACE(COALESCE(@IDS, ''), ' ', '') + ',') > 0
     SELECT ID, MaterialCode, '' AS Reason FROM SH_PartyAMaterial WHERE 1 = 0
 END
 GO
@@ -2178,6 +2190,7 @@ GO
 -- ===================================================================================== 合同物料
 
 CREATE VIEW SH_V_ContractMaterial AS
+(
 SELECT c.ID, c.ContractCode, c.ContractCode AS ContractCodeNew, c.ContractBeginDate, c.ContractEndDate, c.DepartmentID, c.DepartmentName, c.HouseIds,
        c.HouseNames, c.HouseIds AS HouseID, c.IsAreaGroup, c.Supplier, c.SupplierContact, c.SupplierContactPerson, c.Remark, c.ISDel,
        cm.ID AS MaterialID, cm.MaterialCode, cm.ContractMaterialCode, cm.ContractMaterialName, ISNULL(m.MaterialName, cm.ContractMaterialName) AS MaterialName,
@@ -2186,6 +2199,7 @@ SELECT c.ID, c.ContractCode, c.ContractCode AS ContractCodeNew, c.ContractBeginD
 FROM SH_Contract c
 LEFT JOIN SH_ContractMaterial cm ON cm.ContractID = c.ID AND ISNULL(cm.ISDel, 0) = 0
 LEFT JOIN SH_Material m ON m.MaterialCode = cm.MaterialCode
+)
 GO
 
 -- 合同物料列表（每行一种物料，ID 为合同ID）：@ContractCode、@MaterialName、@Supplier 模糊；@Condition（t）
@@ -2197,11 +2211,11 @@ BEGIN
     SET NOCOUNT ON
     DECLARE @from nvarchar(max), @sql nvarchar(max), @Total int, @params nvarchar(1000)
     SET @from = N' FROM SH_V_ContractMaterial t WHERE ISNULL(t.ISDel, 0) = 0
-          AND (ISNULL(@ContractCode, '''') = '''' OR t.ContractCode LIKE ''%'' + @ContractCode + ''%'')
-          AND (ISNULL(@MaterialName, '''') = '''' OR t.MaterialName LIKE ''%'' + @MaterialName + ''%'' OR t.ContractMaterialName LIKE ''%'' + @MaterialName + ''%'')
-          AND (ISNULL(@Supplier, '''') = '''' OR t.Supplier LIKE ''%'' + @Supplier + ''%'') ' + ISNULL(@Condition, N'')
+          AND (COALESCE(@ContractCode, '''') = '''' OR t.ContractCode LIKE ''%'' + @ContractCode + ''%'')
+          AND (COALESCE(@MaterialName, '''') = '''' OR t.MaterialName LIKE ''%'' + @MaterialName + ''%'' OR t.ContractMaterialName LIKE ''%'' + @MaterialName + ''%'')
+          AND (COALESCE(@Supplier, '''') = '''' OR t.Supplier LIKE ''%'' + @Supplier + ''%'') ' + COALESCE(@Condition, N'')
     SET @params = N'@PageNum int, @PageSize int, @ContractCode nvarchar(100), @MaterialName nvarchar(200), @Supplier nvarchar(200)'
-    SET @sql = N'SELECT * FROM (SELECT ROW_NUMBER() OVER (ORDER BY ' + ISNULL(NULLIF(@OrderBy, N''), N't.ID DESC, t.MaterialID') + N') AS RowNum, t.*' + @from
+    SET @sql = N'SELECT * FROM (SELECT ROW_NUMBER() OVER (ORDER BY ' + COALESCE(NULLIF(@OrderBy, N''), N't.ID DESC, t.MaterialID') + N') AS RowNum, t.*' + @from
         + N') r WHERE RowNum > @PageNum * @PageSize AND RowNum <= (@PageNum + 1) * @PageSize ORDER BY RowNum'
     EXEC sp_executesql @sql, @params, @PageNum, @PageSize, @ContractCode, @MaterialName, @Supplier
     SET @sql = N'SELECT @Total = COUNT(*)' + @from
@@ -2232,8 +2246,8 @@ AS
 BEGIN
     SET NOCOUNT ON
     SELECT * FROM SH_V_ContractMaterial
-    WHERE ISNULL(ISDel, 0) = 0 AND (ISNULL(@MaterialCode, '') = '' OR MaterialCode = @MaterialCode)
-      AND (ISNULL(@ContractMaterialCode, '') = '' OR ContractMaterialCode = @ContractMaterialCode)
+    WHERE ISNULL(ISDel, 0) = 0 AND (COALESCE(@MaterialCode, '') = '' OR MaterialCode = @MaterialCode)
+      AND (COALESCE(@ContractMaterialCode, '') = '' OR ContractMaterialCode = @ContractMaterialCode)
 END
 GO
 
@@ -2260,12 +2274,12 @@ BEGIN
         SET @ErrMsg = '合同编号不能为空!'
         RETURN -1
     END
-    IF ISNULL(@ContractBeginDate, '') <> '' AND ISNULL(@ContractEndDate, '') <> '' AND CAST(@ContractEndDate AS datetime) < CAST(@ContractBeginDate AS datetime)
+    IF COALESCE(@ContractBeginDate, '') <> '' AND COALESCE(@ContractEndDate, '') <> '' AND CAST(@ContractEndDate AS datetime) < CAST(@ContractBeginDate AS datetime)
     BEGIN
         SET @ErrMsg = '合同结束日期不能早于开始日期!'
         RETURN -1
     END
-    IF EXISTS (SELECT 1 FROM SH_Contract WHERE ContractCode = @ContractCode AND ID <> ISNULL(@ID, 0) AND ISNULL(ISDel, 0) = 0)
+    IF EXISTS (SELECT 1 FROM SH_Contract WHERE ContractCode = @ContractCode AND ID <> COALESCE(@ID, 0) AND ISNULL(ISDel, 0) = 0)
     BEGIN
         SET @ErrMsg = '合同编号已存在!'
         RETURN -3
@@ -2273,7 +2287,7 @@ BEGIN
     CREATE TABLE #XmlAttr (RowNo int, Name nvarchar(200), Value nvarchar(4000))
     EXEC SH_XmlToRows @DetailXml
     BEGIN TRAN
-    IF ISNULL(@ID, 0) > 0
+    IF COALESCE(@ID, 0) > 0
         UPDATE SH_Contract SET ContractCode = @ContractCode, ContractBeginDate = @ContractBeginDate, ContractEndDate = @ContractEndDate,
             DepartmentID = @DepartmentID, DepartmentName = @DepartmentName, HouseIds = @HouseIds, HouseNames = @HouseNames, IsAreaGroup = @IsAreaGroup,
             Supplier = @Supplier, SupplierContact = @SupplierContact, SupplierContactPerson = @SupplierContactPerson, Remark = @Remark,
@@ -2307,7 +2321,7 @@ AS
 BEGIN
     SET NOCOUNT ON
     DECLARE @ids nvarchar(max)
-    SET @ids = ',' + REPLACE(ISNULL(@IDS, ''), ' ', '') + ','
+    SET @ids = ',' + REPLACE(COALESCE(@IDS, ''), ' ', '') + ','
     UPDATE SH_ContractMaterial SET ISDel = 1 WHERE CHARINDEX(',' + CAST(ContractID AS varchar(20)) + ',', @ids) > 0
     UPDATE SH_Contract SET ISDel = 1, UpdateUserID = @UserID, UpdateDate = GETDATE() WHERE CHARINDEX(',' + CAST(ID AS varchar(20)) + ',', @ids) > 0
     SELECT ID, ContractCode, '' AS Reason FROM SH_Contract WHERE 1 = 0
@@ -2319,7 +2333,7 @@ CREATE PROCEDURE SH_ContractMaterial_Delete @IDS nvarchar(max), @UserID bigint
 AS
 BEGIN
     SET NOCOUNT ON
-    UPDATE SH_ContractMaterial SET ISDel = 1 WHERE CHARINDEX(',' + CAST(ID AS varchar(20)) + ',', ',' + REPLACE(ISNULL(@IDS, ''), ' ', '') + ',') > 0
+    UPDATE SH_ContractMaterial SET ISDel = 1 WHERE CHARINDEX(',' + CAST(ID AS varchar(20)) + ',', ',' + REPLACE(COALESCE(@IDS, ''), ' ', '') + ',') > 0
     SELECT ID, MaterialCode, '' AS Reason FROM SH_ContractMaterial WHERE 1 = 0
 END
 GO
