@@ -2,10 +2,10 @@
 
 -- issue 19
 -- Tables the storehouse shares with other modules (houses, suppliers, files, materials and their classes, storehouses,
--- stock balances, storehouse bills). CRM_HouseInfo / CRM_OperatorHouse as issue 17 holds them, System_File as issue 21
+-- stock balances, storehouse bills). CRM_HouseInfo as issues 14 / 16 hold it, CRM_OperatorHouse as issue 17 holds it, System_File as issue 21
 -- holds it; added columns are marked.
 
--- 房产树（项目 / 楼栋 / 房间 / 车位）：ParentID 上级，AncestorID '|祖先ID|...|'，ResKind 房产类型（1 住宅，9 车位）
+-- houses and projects (ResKind 1 = project); as issues 14 / 16 write it
 CREATE TABLE CRM_HouseInfo (
     ID bigint IDENTITY(1,1) PRIMARY KEY,
     HouseName nvarchar(200),
@@ -20,8 +20,15 @@ CREATE TABLE CRM_HouseInfo (
     RoomStatus int DEFAULT 0,
     BuildArea money DEFAULT 0,
     CreateTime datetime DEFAULT getdate(),
-    -- issue 19: owning department (storehouse pickers)
-    DepartmentID bigint DEFAULT 0
+    ResName nvarchar(200),
+    OrderID int DEFAULT 0,
+    RelationHouseID bigint DEFAULT 0,
+    ERPProjectID nvarchar(100),
+    Telephone nvarchar(100),
+    IsDelete int DEFAULT 0,
+    pinyin nvarchar(500),
+    py nvarchar(200),
+    DepartmentID bigint
 )
 GO
 

@@ -2337,3 +2337,759 @@ BEGIN
     SELECT ID, MaterialCode, '' AS Reason FROM SH_ContractMaterial WHERE 1 = 0
 END
 GO
+
+-- ===================================================================================== 资产盘点
+-- 盘点任务（SH_AssetInventoryPlanDetail.SchemeStatus）：0 已登记，1 待盘点（已取账面数），2 盘点中（提交审批），3 已完成
+
+CREATE VIEW SH_V_AssetInventoryPlanDetail AS
+(
+SELECT pd.*, p.PlanName, p.PlanBeginDate, p.PlanEndDate, p.InventoryType, p.InventoryMold, p.InventoryMode, p.MaterialType,
+       s.StoreHouseName, s.StoreHouseTypeId, s.HouseId, s.DepartmentID, s.SHManageUserID, su.UserName AS SHManageUserName,
+       ch.HouseName, dp.DepartmentName AS CompanyName
+FROM SH_AssetInventoryPlanDetail pd
+INNER JOIN SH_AssetInventoryPlan p ON p.ID = pd.PlanID
+LEFT JOIN SH_StoreHouse s ON s.ID = pd.StoreHouseID
+LEFT JOIN System_Users su ON su.UserID = s.SHManageUserID
+LEFT JOIN CRM_HouseInfo ch ON ch.ID = s.HouseId
+LEFT JOIN System_Department dp ON dp.DepartmentID = s.DepartmentID
+)
+GO
+
+-- 盘点明细及资产信息；AdjustAmount = 实盘 - 账面（正为盘盈，负为盘亏）
+CREATE VIEW SH_V_AssetInventoryDetail AS
+(
+SELECT i.ID, i.PlanDetailID, i.RKDetailId, i.MaterialID, i.AssetCode, i.AccountAmount, i.ActualAmount, i.AdjustAmount, i.AccountPrice,
+       i.AdjustAmount * i.AccountPrice AS AdjuestBalance, i.DiffReason, i.IRemark, i.IRemark AS Remark, i.IsAddRow, i.IsInventory,
+       i.DrawUserID, i.DrawUserName, i.UpdateDate AS InventoryDate, su.UserName AS UpdateUserName,
+       pd.PlanName, pd.PlanBeginDate, pd.PlanEndDate, pd.StoreHouseID, pd.StoreHouseName, pd.HouseId, pd.HouseName, pd.CompanyName,
+       pd.SchemeStatus, pd.InventoryMode,
+       CASE pd.StoreHouseTypeId WHEN 1 THEN '资产仓库' WHEN 2 THEN '物料仓库' ELSE '' END AS StoreHouseTypeName,
+       m.MaterialCode, m.MaterialName, m.MaterialType, CASE m.MaterialType WHEN '0' THEN '合同内部物料' WHEN '1' THEN '一般内部物料' WHEN '2' THEN '地方物料' WHEN '3' THEN '领用品' ELSE '' END AS MaterialTypeName,
+       st.AssetClass, st.NCCode, st.Brand, st.Spec, st.Model, st.MinUnitName, st.StockPrice, st.IBInvoice, st.IBInvoice AS Invoice, st.Warranty, st.WarrantyPeriod,
+       st.ProductionDate, st.FILEID AS FileID, st.AssetStatusName, st.AssetStatusValue AS AssetStatus, st.OBApplyUserName, st.ODUsePlace,
+       st.ODUsePlace AS UsePlace, st.InOutStockDate AS StockDate, st.InOutStockDate AS BuyDate, i.RKDetailId AS ODID, i.ActualAmount AS UseAmount,
+       st.AssetClass AS AssetClassValue, i.RKDetailId AS FromDetailID, i.RKDetailId AS RKDetailID2,
+       CASE WHEN i.AdjustAmount < 0 THEN -i.AdjustAmount ELSE 0 END - ISNULL(cp.Amount, 0) AS LeftCompensationAmount,
+       CASE WHEN i.AdjustAmount < 0 THEN -i.AdjustAmount ELSE 0 END AS StockAmount
+FROM SH_AssetInventoryDetail i
+INNER JOIN SH_V_AssetInventoryPlanDetail pd ON pd.ID = i.PlanDetailID
+LEFT JOIN SH_Material m ON m.ID = i.MaterialID
+LEFT JOIN SH_V_AssetStock st ON st.RKDetailId = i.RKDetailId
+LEFT JOIN System_Users su ON su.UserID = i.UpdateUserID
+OUTER APPLY (SELECT SUM(cd.Amount) AS Amount FROM SH_AssetCompensationBillDetail cd INNER JOIN SH_AssetCompensationBill cb ON cb.ID = cd.BillID
+             WHERE cb.InventoryDetailID = i.ID AND ISNULL(cb.IsDel, 0) = 0 AND cb.CheckStatus <> 4) cp
+)
+GO
+
+-- 盘点任务列表：@PlanName 模糊，@SchemeStatus，@StoreHouseID
+CREATE PROCEDURE SH_AssetInventory_QueryPlanDetailList
+    @PageNum int = 0, @PageSize int = 20, @SearchUserID bigint = 0, @PlanName nvarchar(200) = NULL, @SchemeStatus varchar(10) = NULL,
+    @StoreHouseID varchar(20) = NULL, @Condition nvarchar(max) = NULL
+AS
+BEGIN
+    SET NOCOUNT ON
+    DECLARE @from nvarchar(max), @sql nvarchar(max), @Total int, @params nvarchar(1000)
+    SET @from = N' FROM SH_V_AssetInventoryPlanDetail t WHERE 1 = 1
+          AND (COALESCE(@PlanName, '''') = '''' OR t.PlanName LIKE ''%'' + @PlanName + ''%'')
+          AND (COALESCE(@SchemeStatus, '''') = '''' OR CONVERT(varchar(10), t.SchemeStatus) = @SchemeStatus)
+          AND (COALESCE(@StoreHouseID, '''') = '''' OR CONVERT(varchar(20), t.StoreHouseID) = @StoreHouseID) ' + COALESCE(@Condition, N'')
+    SET @params = N'@PageNum int, @PageSize int, @PlanName nvarchar(200), @SchemeStatus varchar(10), @StoreHouseID varchar(20)'
+    SET @sql = N'SELECT * FROM (SELECT ROW_NUMBER() OVER (ORDER BY t.ID DESC) AS RowNum, t.*' + @from
+        + N') r WHERE RowNum > @PageNum * @PageSize AND RowNum <= (@PageNum + 1) * @PageSize ORDER BY RowNum'
+    EXEC sp_executesql @sql, @params, @PageNum, @PageSize, @PlanName, @SchemeStatus, @StoreHouseID
+    SET @sql = N'SELECT @Total = COUNT(*)' + @from
+    SET @params = @params + N', @Total int OUTPUT'
+    EXEC sp_executesql @sql, @params, @PageNum, @PageSize, @PlanName, @SchemeStatus, @StoreHouseID, @Total OUTPUT
+    SELECT @Total AS TotalCount
+END
+GO
+
+CREATE PROCEDURE SH_AssetInventory_GetPlanDetailByID @PlanDetailID bigint
+AS
+BEGIN
+    SET NOCOUNT ON
+    SELECT * FROM SH_V_AssetInventoryPlanDetail WHERE ID = @PlanDetailID
+END
+GO
+
+-- 盘点明细：@PlanDetailID，@ShowNone 1 只看未盘的，@MaterialName 模糊
+CREATE PROCEDURE SH_AssetInventory_QueryDetail
+    @pageNo int = 0, @pageSize int = 20, @PlanDetailID bigint = 0, @ShowNone varchar(10) = NULL, @MaterialName nvarchar(200) = NULL,
+    @SearchUserID bigint = 0, @Condition nvarchar(max) = NULL
+AS
+BEGIN
+    SET NOCOUNT ON
+    DECLARE @from nvarchar(max), @sql nvarchar(max), @Total int, @params nvarchar(1000)
+    SET @from = N' FROM SH_V_AssetInventoryDetail t WHERE t.PlanDetailID = @PlanDetailID
+          AND (COALESCE(@ShowNone, '''') <> ''1'' OR t.IsInventory = 0)
+          AND (COALESCE(@MaterialName, '''') = '''' OR t.MaterialName LIKE ''%'' + @MaterialName + ''%'') ' + COALESCE(@Condition, N'')
+    SET @params = N'@pageNo int, @pageSize int, @PlanDetailID bigint, @ShowNone varchar(10), @MaterialName nvarchar(200)'
+    SET @sql = N'SELECT * FROM (SELECT ROW_NUMBER() OVER (ORDER BY t.ID) AS RowNum, t.*' + @from
+        + N') r WHERE RowNum > @pageNo * @pageSize AND RowNum <= (@pageNo + 1) * @pageSize ORDER BY RowNum'
+    EXEC sp_executesql @sql, @params, @pageNo, @pageSize, @PlanDetailID, @ShowNone, @MaterialName
+    SET @sql = N'SELECT @Total = COUNT(*)' + @from
+    SET @params = @params + N', @Total int OUTPUT'
+    EXEC sp_executesql @sql, @params, @pageNo, @pageSize, @PlanDetailID, @ShowNone, @MaterialName, @Total OUTPUT
+    SELECT @Total AS TotalCount
+END
+GO
+
+-- 取账面数：盘点仓库当前在库的每项资产一行，任务变为待盘点（1）
+CREATE PROCEDURE SH_AssetInventory_InitData @PlanDetailID bigint, @Action nvarchar(50) = NULL, @UserID bigint = 0, @ErrMsg nvarchar(500) = NULL OUTPUT
+AS
+BEGIN
+    SET NOCOUNT ON
+    DECLARE @StoreHouseID bigint, @Status int
+    SET @ErrMsg = ''
+    SELECT @StoreHouseID = StoreHouseID, @Status = SchemeStatus FROM SH_AssetInventoryPlanDetail WHERE ID = @PlanDetailID
+    IF @StoreHouseID IS NULL
+    BEGIN
+        SET @ErrMsg = '盘点任务不存在!'
+        RETURN -1
+    END
+    IF @Status <> 0 RETURN 1
+    INSERT INTO SH_AssetInventoryDetail (PlanDetailID, RKDetailId, MaterialID, AssetCode, AccountAmount, ActualAmount, AdjustAmount, AccountPrice, IsAddRow, IsInventory, UpdateUserID)
+    SELECT @PlanDetailID, mb.RKDetailId, mb.MaterialID, mb.AssetCode, mb.Amount, 0, 0, mb.Price, 0, 0, @UserID
+    FROM SH_MaterialBalance mb WHERE mb.StoreHouseID = @StoreHouseID AND mb.Amount > 0 AND mb.RKDetailId > 0
+    UPDATE SH_AssetInventoryPlanDetail SET SchemeStatus = 1, ActualOpeningDate = GETDATE(),
+        ActualOpeningUser = (SELECT UserName FROM System_Users WHERE UserID = @UserID), UpdateUserID = @UserID, UpdateDate = GETDATE()
+    WHERE ID = @PlanDetailID
+    RETURN 1
+END
+GO
+
+-- 录入实盘数（InventoryDetail：ID、ActualAmount）；实盘数不能为负
+CREATE PROCEDURE SH_AssetInventory_UpdateDetail @PlanDetailID bigint, @Action nvarchar(50) = NULL, @DetailXml nvarchar(max) = NULL, @UserID bigint = 0,
+    @ErrMsg nvarchar(500) = NULL OUTPUT
+AS
+BEGIN
+    SET NOCOUNT ON
+    DECLARE @Status int
+    SET @ErrMsg = ''
+    SELECT @Status = SchemeStatus FROM SH_AssetInventoryPlanDetail WHERE ID = @PlanDetailID
+    IF @Status IS NULL OR @Status > 1
+    BEGIN
+        SET @ErrMsg = '盘点任务已提交或已完成，不能修改!'
+        RETURN -2
+    END
+    CREATE TABLE #XmlAttr (RowNo int, Name nvarchar(200), Value nvarchar(4000))
+    EXEC SH_XmlToRows @DetailXml
+    CREATE TABLE #D (ID bigint, ActualAmount decimal(18,4), Remark nvarchar(1000))
+    INSERT INTO #D (ID, ActualAmount, Remark)
+    SELECT CAST(MAX(CASE WHEN Name = 'ID' THEN Value END) AS bigint), CAST(COALESCE(MAX(CASE WHEN Name = 'ActualAmount' THEN Value END), '0') AS decimal(18,4)),
+        MAX(CASE WHEN Name = 'Remark' THEN Value END)
+    FROM #XmlAttr GROUP BY RowNo
+    IF EXISTS (SELECT 1 FROM #D WHERE ActualAmount < 0)
+    BEGIN
+        SET @ErrMsg = '实盘数量不能小于0!'
+        RETURN -1
+    END
+    UPDATE SH_AssetInventoryDetail SET ActualAmount = d.ActualAmount, AdjustAmount = d.ActualAmount - i.AccountAmount, IRemark = COALESCE(d.Remark, i.IRemark),
+        IsInventory = 1, UpdateUserID = @UserID, UpdateDate = GETDATE()
+    FROM SH_AssetInventoryDetail i INNER JOIN #D d ON d.ID = i.ID
+    WHERE i.PlanDetailID = @PlanDetailID
+    DROP TABLE #D
+    DROP TABLE #XmlAttr
+    RETURN 1
+END
+GO
+
+-- 批量盘点：所选明细（ID）实盘数记为账面数
+CREATE PROCEDURE SH_AssetInventory_Batch @DetailXml nvarchar(max) = NULL, @UserID bigint = 0, @ErrMsg nvarchar(500) = NULL OUTPUT
+AS
+BEGIN
+    SET NOCOUNT ON
+    SET @ErrMsg = ''
+    CREATE TABLE #XmlAttr (RowNo int, Name nvarchar(200), Value nvarchar(4000))
+    EXEC SH_XmlToRows @DetailXml
+    UPDATE SH_AssetInventoryDetail SET ActualAmount = AccountAmount, AdjustAmount = 0, IsInventory = 1, UpdateUserID = @UserID, UpdateDate = GETDATE()
+    WHERE ID IN (SELECT CAST(Value AS bigint) FROM #XmlAttr WHERE Name = 'ID')
+    DROP TABLE #XmlAttr
+    RETURN 1
+END
+GO
+
+-- 追加资产（盘盈）：明细行 ID 为盘点任务ID，ActualAmount 实盘数，Remark 说明
+CREATE PROCEDURE SH_AssetInventory_AddAsset @DetailXml nvarchar(max) = NULL, @UserID bigint = 0, @ErrMsg nvarchar(500) = NULL OUTPUT
+AS
+BEGIN
+    SET NOCOUNT ON
+    SET @ErrMsg = ''
+    CREATE TABLE #XmlAttr (RowNo int, Name nvarchar(200), Value nvarchar(4000))
+    EXEC SH_XmlToRows @DetailXml
+    INSERT INTO SH_AssetInventoryDetail (PlanDetailID, RKDetailId, MaterialID, AccountAmount, ActualAmount, AdjustAmount, AccountPrice, IRemark, IsAddRow, IsInventory, UpdateUserID)
+    SELECT CAST(MAX(CASE WHEN Name = 'ID' THEN Value END) AS bigint), 0, 0, 0,
+        CAST(COALESCE(MAX(CASE WHEN Name = 'ActualAmount' THEN Value END), '1') AS decimal(18,4)),
+        CAST(COALESCE(MAX(CASE WHEN Name = 'ActualAmount' THEN Value END), '1') AS decimal(18,4)), 0,
+        MAX(CASE WHEN Name = 'Remark' THEN Value END), 1, 1, @UserID
+    FROM #XmlAttr GROUP BY RowNo
+    DROP TABLE #XmlAttr
+    RETURN 1
+END
+GO
+
+-- 删除追加的资产（只能删追加行）
+CREATE PROCEDURE SH_AssetInventory_DeleteAsset @DetailXml nvarchar(max) = NULL, @UserID bigint = 0, @ErrMsg nvarchar(500) = NULL OUTPUT
+AS
+BEGIN
+    SET NOCOUNT ON
+    SET @ErrMsg = ''
+    CREATE TABLE #XmlAttr (RowNo int, Name nvarchar(200), Value nvarchar(4000))
+    EXEC SH_XmlToRows @DetailXml
+    IF EXISTS (SELECT 1 FROM SH_AssetInventoryDetail WHERE IsAddRow = 0 AND ID IN (SELECT CAST(Value AS bigint) FROM #XmlAttr WHERE Name = 'ID'))
+    BEGIN
+        SET @ErrMsg = '只能删除追加的资产!'
+        RETURN -1
+    END
+    DELETE FROM SH_AssetInventoryDetail WHERE IsAddRow = 1 AND ID IN (SELECT CAST(Value AS bigint) FROM #XmlAttr WHERE Name = 'ID')
+    DROP TABLE #XmlAttr
+    RETURN 1
+END
+GO
+
+CREATE PROCEDURE SH_AssetInventory_ExistsAdjustAmount @PlanDetailID bigint
+AS
+BEGIN
+    SET NOCOUNT ON
+    SELECT CASE WHEN EXISTS (SELECT 1 FROM SH_AssetInventoryDetail WHERE PlanDetailID = @PlanDetailID AND AdjustAmount <> 0) THEN 1 ELSE 0 END
+END
+GO
+
+CREATE PROCEDURE SH_AssetInventory_GetProfitAsset @PlanDetailID bigint
+AS
+BEGIN
+    SET NOCOUNT ON
+    SELECT * FROM SH_V_AssetInventoryDetail WHERE PlanDetailID = @PlanDetailID AND AdjustAmount > 0 AND MaterialID > 0
+END
+GO
+
+CREATE PROCEDURE SH_AssetInventory_GetDeficitAsset @PlanDetailID bigint
+AS
+BEGIN
+    SET NOCOUNT ON
+    SELECT *, -AdjustAmount AS DeficitAmount FROM SH_V_AssetInventoryDetail WHERE PlanDetailID = @PlanDetailID AND AdjustAmount < 0
+END
+GO
+
+CREATE PROCEDURE SH_AssetInventory_GetDetailByPlanDetailID @PlanDetailID bigint
+AS
+BEGIN
+    SET NOCOUNT ON
+    SELECT * FROM SH_V_AssetInventoryDetail WHERE PlanDetailID = @PlanDetailID ORDER BY ID
+END
+GO
+
+-- 盘点结果：账面、实盘、盘盈、盘亏合计
+CREATE PROCEDURE SH_AssetInventory_GetResult @PlanDetailID bigint
+AS
+BEGIN
+    SET NOCOUNT ON
+    SELECT COUNT(*) AS TotalCount, SUM(AccountAmount) AS AccountAmount, SUM(ActualAmount) AS ActualAmount,
+        SUM(CASE WHEN AdjustAmount > 0 THEN AdjustAmount ELSE 0 END) AS ProfitAmount,
+        SUM(CASE WHEN AdjustAmount < 0 THEN -AdjustAmount ELSE 0 END) AS DeficitAmount,
+        SUM(AdjustAmount * AccountPrice) AS AdjuestBalance
+    FROM SH_AssetInventoryDetail WHERE PlanDetailID = @PlanDetailID
+END
+GO
+
+-- 结束盘点：未盘的资产不能结束；完成（3）
+CREATE PROCEDURE SH_AssetInventory_Close @PlanDetailID bigint, @Action nvarchar(50) = NULL, @UserID bigint = 0, @ErrMsg nvarchar(500) = NULL OUTPUT
+AS
+BEGIN
+    SET NOCOUNT ON
+    SET @ErrMsg = ''
+    IF EXISTS (SELECT 1 FROM SH_AssetInventoryDetail WHERE PlanDetailID = @PlanDetailID AND IsInventory = 0)
+    BEGIN
+        SET @ErrMsg = '还有未盘点的资产，不能结束盘点!'
+        RETURN -1
+    END
+    UPDATE SH_AssetInventoryPlanDetail SET SchemeStatus = 3, InventoryDate = GETDATE(), UpdateUserID = @UserID, UpdateDate = GETDATE() WHERE ID = @PlanDetailID
+    RETURN 1
+END
+GO
+
+-- 退回盘点（回到待盘点 1）
+CREATE PROCEDURE SH_AssetInventory_Return @PlanDetailID bigint, @Action nvarchar(50) = NULL, @UserID bigint = 0, @ErrMsg nvarchar(500) = NULL OUTPUT
+AS
+BEGIN
+    SET NOCOUNT ON
+    SET @ErrMsg = ''
+    UPDATE SH_AssetInventoryPlanDetail SET SchemeStatus = 1, UpdateUserID = @UserID, UpdateDate = GETDATE() WHERE ID = @PlanDetailID AND SchemeStatus IN (2, 3)
+    IF @@ROWCOUNT = 0
+    BEGIN
+        SET @ErrMsg = '盘点任务未提交，无需退回!'
+        RETURN -1
+    END
+    RETURN 1
+END
+GO
+
+CREATE PROCEDURE SH_AssetInventory_UpdatePlanTaskStatus @Status int, @PlanDetailID nvarchar(50), @ErrMsg nvarchar(500) = NULL OUTPUT
+AS
+BEGIN
+    SET NOCOUNT ON
+    SET @ErrMsg = ''
+    UPDATE SH_AssetInventoryPlanDetail SET SchemeStatus = @Status, UpdateDate = GETDATE() WHERE CONVERT(varchar(50), ID) = @PlanDetailID
+    RETURN 1
+END
+GO
+
+-- 同一仓库是否有另一个未完成的盘点任务
+CREATE PROCEDURE SH_AssetInventory_CheckStoreHouseRepeat @PlanDetailID bigint
+AS
+BEGIN
+    SET NOCOUNT ON
+    SELECT COUNT(*) FROM SH_AssetInventoryPlanDetail a INNER JOIN SH_AssetInventoryPlanDetail b ON b.StoreHouseID = a.StoreHouseID AND b.ID <> a.ID
+    WHERE a.ID = @PlanDetailID AND b.SchemeStatus IN (1, 2)
+END
+GO
+
+CREATE PROCEDURE SH_AssetInventory_CheckTaskSubmitted @PlanDetailID bigint
+AS
+BEGIN
+    SET NOCOUNT ON
+    SELECT CASE WHEN SchemeStatus >= 2 THEN 1 ELSE 0 END FROM SH_AssetInventoryPlanDetail WHERE ID = @PlanDetailID
+END
+GO
+
+CREATE PROCEDURE SH_AssetInventory_GetBPMStepID @TaskID nvarchar(100)
+AS
+BEGIN
+    SET NOCOUNT ON
+    SELECT BPMStepID FROM SH_AssetInventoryPlanDetail WHERE ErpProcessTaskID = @TaskID OR LanLingBPMIncident = @TaskID
+END
+GO
+
+-- 分库连接串（城市的分库；本程序单库，无分库时为空）
+CREATE PROCEDURE SH_AssetInventory_GetSubHouseConnStr @HouseId varchar(50)
+AS
+BEGIN
+    SET NOCOUNT ON
+    SELECT M.DBConn FROM Wygl_System_SubPrecinctConfig A
+    INNER JOIN CRM_HouseInfo C ON A.PrecinctID = C.ID
+    INNER JOIN System_DBModule M ON A.SubConnConfigID = M.DBAccessID AND M.DBType = 2
+    WHERE CONVERT(varchar(50), C.ID) = @HouseId
+END
+GO
+
+-- 单项资产的当前账面数（库存结存）
+CREATE PROCEDURE SH_AssetInventory_GetNowAccountAmount @DetailID varchar(50)
+AS
+BEGIN
+    SET NOCOUNT ON
+    SELECT i.ID, i.AccountAmount, ISNULL(mb.Amount, 0) AS NowAccountAmount
+    FROM SH_AssetInventoryDetail i LEFT JOIN SH_MaterialBalance mb ON mb.RKDetailId = i.RKDetailId
+    WHERE CONVERT(varchar(50), i.ID) = @DetailID
+END
+GO
+
+CREATE PROCEDURE SH_AssetInventory_UpdateNowAccountAmount @DetailID varchar(50)
+AS
+BEGIN
+    SET NOCOUNT ON
+    UPDATE SH_AssetInventoryDetail SET AccountAmount = ISNULL(mb.Amount, 0), AdjustAmount = i.ActualAmount - ISNULL(mb.Amount, 0)
+    FROM SH_AssetInventoryDetail i LEFT JOIN SH_MaterialBalance mb ON mb.RKDetailId = i.RKDetailId
+    WHERE CONVERT(varchar(50), i.ID) = @DetailID
+    SELECT ID, AccountAmount, ActualAmount, AdjustAmount FROM SH_AssetInventoryDetail WHERE CONVERT(varchar(50), ID) = @DetailID
+END
+GO
+
+CREATE PROCEDURE SH_AssetInventory_UpdateAsset @DetailID nvarchar(50), @AccountAmount nvarchar(50) = NULL, @AdjustAmount nvarchar(50) = NULL, @UserID bigint = 0,
+    @ErrMsg nvarchar(500) = NULL OUTPUT
+AS
+BEGIN
+    SET NOCOUNT ON
+    SET @ErrMsg = ''
+    UPDATE SH_AssetInventoryDetail SET AccountAmount = CAST(COALESCE(NULLIF(@AccountAmount, ''), '0') AS decimal(18,4)),
+        AdjustAmount = CAST(COALESCE(NULLIF(@AdjustAmount, ''), '0') AS decimal(18,4)),
+        ActualAmount = CAST(COALESCE(NULLIF(@AccountAmount, ''), '0') AS decimal(18,4)) + CAST(COALESCE(NULLIF(@AdjustAmount, ''), '0') AS decimal(18,4)),
+        IsInventory = 1, UpdateUserID = @UserID, UpdateDate = GETDATE()
+    WHERE CONVERT(varchar(50), ID) = @DetailID
+    RETURN 1
+END
+GO
+
+-- 蓝凌流程回写盘点任务：2 通过则完成（3），3 / 4 退回待盘点（1）
+CREATE PROCEDURE SH_AssetInventory_BillCheck @CheckStatus int, @LanLingBPMIncident nvarchar(100), @ErrMsg nvarchar(500) = NULL OUTPUT
+AS
+BEGIN
+    SET NOCOUNT ON
+    SET @ErrMsg = ''
+    UPDATE SH_AssetInventoryPlanDetail SET SchemeStatus = CASE WHEN @CheckStatus = 2 THEN 3 WHEN @CheckStatus IN (3, 4) THEN 1 ELSE 2 END, UpdateDate = GETDATE()
+    WHERE LanLingBPMIncident = @LanLingBPMIncident
+    RETURN 1
+END
+GO
+
+-- 盘亏资产（已完成盘点的盘亏行）：@OnlyShowCanCompensation 1 只列还可赔偿的
+CREATE PROCEDURE SH_AssetInventory_QueryDeficitList
+    @PageNum int = 0, @PageSize int = 20, @SearchUserID bigint = 0, @ViewRight varchar(20) = NULL, @OnlyShowCanCompensation varchar(10) = NULL,
+    @PlanName nvarchar(200) = NULL, @MaterialName nvarchar(200) = NULL, @StoreHouseID varchar(20) = NULL, @Condition nvarchar(max) = NULL
+AS
+BEGIN
+    SET NOCOUNT ON
+    DECLARE @from nvarchar(max), @sql nvarchar(max), @Total int, @params nvarchar(1000)
+    SET @from = N' FROM SH_V_AssetInventoryDetail t WHERE t.AdjustAmount < 0 AND t.SchemeStatus = 3
+          AND (COALESCE(@OnlyShowCanCompensation, '''') <> ''1'' OR t.LeftCompensationAmount > 0)
+          AND (COALESCE(@PlanName, '''') = '''' OR t.PlanName LIKE ''%'' + @PlanName + ''%'')
+          AND (COALESCE(@MaterialName, '''') = '''' OR t.MaterialName LIKE ''%'' + @MaterialName + ''%'')
+          AND (COALESCE(@StoreHouseID, '''') = '''' OR CONVERT(varchar(20), t.StoreHouseID) = @StoreHouseID) ' + COALESCE(@Condition, N'')
+    SET @params = N'@PageNum int, @PageSize int, @OnlyShowCanCompensation varchar(10), @PlanName nvarchar(200), @MaterialName nvarchar(200), @StoreHouseID varchar(20)'
+    SET @sql = N'SELECT * FROM (SELECT ROW_NUMBER() OVER (ORDER BY t.ID DESC) AS RowNum, t.*, 1 AS rows' + @from
+        + N') r WHERE RowNum > @PageNum * @PageSize AND RowNum <= (@PageNum + 1) * @PageSize ORDER BY RowNum'
+    EXEC sp_executesql @sql, @params, @PageNum, @PageSize, @OnlyShowCanCompensation, @PlanName, @MaterialName, @StoreHouseID
+    SET @sql = N'SELECT @Total = COUNT(*)' + @from
+    SET @params = @params + N', @Total int OUTPUT'
+    EXEC sp_executesql @sql, @params, @PageNum, @PageSize, @OnlyShowCanCompensation, @PlanName, @MaterialName, @StoreHouseID, @Total OUTPUT
+    SELECT @Total AS TotalCount
+END
+GO
+
+CREATE PROCEDURE SH_AssetInventory_QueryCompensateList
+    @PageNum int = 0, @PageSize int = 20, @SearchUserID bigint = 0, @PlanName nvarchar(200) = NULL, @MaterialName nvarchar(200) = NULL,
+    @StoreHouseID varchar(20) = NULL, @Condition nvarchar(max) = NULL
+AS
+BEGIN
+    SET NOCOUNT ON
+    EXEC SH_AssetInventory_QueryDeficitList @PageNum = @PageNum, @PageSize = @PageSize, @SearchUserID = @SearchUserID, @OnlyShowCanCompensation = '1',
+        @PlanName = @PlanName, @MaterialName = @MaterialName, @StoreHouseID = @StoreHouseID, @Condition = @Condition
+END
+GO
+
+-- ===================================================================================== 资产赔偿
+
+CREATE VIEW SH_V_AssetCompensationBill AS
+(
+SELECT b.*, ch.HouseName, s.StoreHouseName, CASE s.StoreHouseTypeId WHEN 1 THEN '资产仓库' WHEN 2 THEN '物料仓库' ELSE '' END AS StoreHouseTypeName,
+       cp.DepartmentName AS CompanyName, dp.DepartmentName AS ApplyDeptName, b.ApplyDeptId AS DepartmentID, dp.DepartmentName AS DepartmentName,
+       (SELECT ISNULL(SUM(x.TotalMoney), 0) FROM SH_AssetCompensationBillDetail x WHERE x.BillID = b.ID) AS TotalMoney
+FROM SH_AssetCompensationBill b
+LEFT JOIN CRM_HouseInfo ch ON CONVERT(varchar(50), ch.ID) = b.HouseId
+LEFT JOIN SH_StoreHouse s ON s.ID = b.StoreHouseId
+LEFT JOIN System_Department cp ON CONVERT(varchar(50), cp.DepartmentID) = b.CompanyId
+LEFT JOIN System_Department dp ON CONVERT(varchar(50), dp.DepartmentID) = b.ApplyDeptId
+)
+GO
+
+CREATE PROCEDURE SH_AssetCompensationBill_QueryList
+    @PageNum int = 0, @PageSize int = 20, @SearchUserID bigint = 0, @ViewRight varchar(20) = NULL, @BillNo nvarchar(100) = NULL,
+    @CheckStatus varchar(20) = NULL, @Condition nvarchar(max) = NULL
+AS
+BEGIN
+    SET NOCOUNT ON
+    DECLARE @from nvarchar(max), @sql nvarchar(max), @Total int, @params nvarchar(1000)
+    SET @from = N' FROM SH_V_AssetCompensationBill b LEFT JOIN SH_AssetCompensationBillDetail d ON d.BillID = b.ID
+        LEFT JOIN SH_V_AssetInventoryDetail i ON i.ID = b.InventoryDetailID
+        LEFT JOIN SH_Material m ON m.ID = d.MaterialID
+        WHERE ISNULL(b.IsDel, 0) = 0
+          AND (COALESCE(@BillNo, '''') = '''' OR b.BillNo LIKE ''%'' + @BillNo + ''%'')
+          AND (COALESCE(@CheckStatus, '''') = '''' OR CONVERT(varchar(20), b.CheckStatus) = @CheckStatus) ' + COALESCE(@Condition, N'')
+    SET @params = N'@PageNum int, @PageSize int, @BillNo nvarchar(100), @CheckStatus varchar(20)'
+    SET @sql = N'SELECT * FROM (SELECT ROW_NUMBER() OVER (ORDER BY b.ID DESC) AS RowNum, b.*, d.Amount, d.Price, d.DepreciatedWorth, d.AccountPrice,
+        d.AssetCode, m.MaterialCode, m.MaterialName, i.Brand, i.Spec, i.Model, i.NCCode, i.MinUnitName, i.Invoice, i.BuyDate, i.AssetClass,
+        CASE i.AssetClass WHEN 1 THEN ''固定资产'' WHEN 2 THEN ''低值易耗品'' ELSE '''' END AS AssetClassName, i.DrawUserName,
+        i.StockAmount, 0 AS UseAgeLimit, 0 AS UsedAge, b.CompensatorUserName AS ApplyUserName' + @from
+        + N') r WHERE RowNum > @PageNum * @PageSize AND RowNum <= (@PageNum + 1) * @PageSize ORDER BY RowNum'
+    EXEC sp_executesql @sql, @params, @PageNum, @PageSize, @BillNo, @CheckStatus
+    SET @sql = N'SELECT @Total = COUNT(*)' + @from
+    SET @params = @params + N', @Total int OUTPUT'
+    EXEC sp_executesql @sql, @params, @PageNum, @PageSize, @BillNo, @CheckStatus, @Total OUTPUT
+    SELECT @Total AS TotalCount
+END
+GO
+
+CREATE PROCEDURE SH_AssetCompensationBill_GetByID @BillID bigint
+AS
+BEGIN
+    SET NOCOUNT ON
+    SELECT * FROM SH_V_AssetCompensationBill WHERE ID = @BillID
+END
+GO
+
+CREATE PROCEDURE SH_AssetCompensationBillDetail_GetByBillID @BillID bigint
+AS
+BEGIN
+    SET NOCOUNT ON
+    SELECT d.*, i.MaterialCode, i.MaterialName, i.Brand, i.Spec, i.Model, i.NCCode, i.MinUnitName, i.Invoice, i.BuyDate, i.AssetClass,
+        CASE i.AssetClass WHEN 1 THEN '固定资产' WHEN 2 THEN '低值易耗品' ELSE '' END AS AssetClassName, i.DrawUserID, i.DrawUserName,
+        i.LeftCompensationAmount + d.Amount AS LeftAmount, i.LeftCompensationAmount, b.InventoryDetailID
+    FROM SH_AssetCompensationBillDetail d
+    INNER JOIN SH_AssetCompensationBill b ON b.ID = d.BillID
+    LEFT JOIN SH_V_AssetInventoryDetail i ON i.ID = b.InventoryDetailID
+    WHERE d.BillID = @BillID ORDER BY d.ID
+END
+GO
+
+-- 保存赔偿单（AssetCompensationBillE：BillNo；明细 AssetCompensationBillDetailE）
+CREATE PROCEDURE SH_AssetCompensationBill_Save
+    @ID bigint = 0, @Remark nvarchar(2000) = NULL, @UpdateUserID bigint = 0, @BillNo nvarchar(100) = NULL, @DetailXml nvarchar(max) = NULL,
+    @OperatorID bigint = 0, @ErrMsg nvarchar(500) = NULL OUTPUT
+AS
+BEGIN
+    SET NOCOUNT ON
+    DECLARE @Old int
+    SET @ErrMsg = ''
+    IF COALESCE(@ID, 0) > 0
+    BEGIN
+        SELECT @Old = CheckStatus FROM SH_AssetCompensationBill WHERE ID = @ID AND ISNULL(IsDel, 0) = 0
+        IF @Old IS NULL
+        BEGIN
+            SET @ErrMsg = '单据不存在!'
+            RETURN -1
+        END
+        IF @Old NOT IN (0, 3)
+        BEGIN
+            SET @ErrMsg = '单据已提交审批，不能修改!'
+            RETURN -2
+        END
+        UPDATE SH_AssetCompensationBill SET Remark = @Remark, UpdateUserID = @OperatorID, UpdateDate = GETDATE() WHERE ID = @ID
+        RETURN 1
+    END
+    IF COALESCE(@BillNo, '') = ''
+        EXEC SH_NewBillNo 'PC', @BillNo OUTPUT
+    INSERT INTO SH_AssetCompensationBill (BillNo, CheckStatus, ApplyUserID, ApplyUserName, Remark, CreateUserID, UpdateUserID)
+    SELECT @BillNo, 0, @OperatorID, UserName, @Remark, @OperatorID, @OperatorID FROM System_Users WHERE UserID = @OperatorID
+    RETURN 1
+END
+GO
+
+CREATE PROCEDURE SH_AssetCompensationBill_Delete @IDS nvarchar(max), @UserID bigint
+AS
+BEGIN
+    SET NOCOUNT ON
+    DECLARE @ids nvarchar(max)
+    SET @ids = ',' + REPLACE(COALESCE(@IDS, ''), ' ', '') + ','
+    CREATE TABLE #Refused (ID bigint, BillNo nvarchar(100), Reason nvarchar(200))
+    INSERT INTO #Refused (ID, BillNo, Reason)
+    SELECT ID, BillNo, '单据已提交审批或已审核，不能删除' FROM SH_AssetCompensationBill
+    WHERE CHARINDEX(',' + CAST(ID AS varchar(20)) + ',', @ids) > 0 AND CheckStatus NOT IN (0, 3)
+    UPDATE SH_AssetCompensationBill SET IsDel = 1, UpdateUserID = @UserID, UpdateDate = GETDATE()
+    WHERE CHARINDEX(',' + CAST(ID AS varchar(20)) + ',', @ids) > 0 AND ID NOT IN (SELECT ID FROM #Refused)
+    SELECT ID, BillNo, Reason FROM #Refused
+    DROP TABLE #Refused
+END
+GO
+
+-- 赔偿单任务状态（作废 4 等）
+CREATE PROCEDURE SH_AssetCompensationBill_UpdateTaskStatus @Status int, @TaskID nvarchar(100) = NULL, @ID nvarchar(50) = NULL, @DBID nvarchar(50) = NULL,
+    @ErrMsg nvarchar(500) = NULL OUTPUT
+AS
+BEGIN
+    SET NOCOUNT ON
+    SET @ErrMsg = ''
+    UPDATE SH_AssetCompensationBill SET CheckStatus = @Status, ErpProcessTaskID = COALESCE(NULLIF(@TaskID, ''), ErpProcessTaskID), UpdateDate = GETDATE()
+    WHERE CONVERT(varchar(50), ID) = @ID
+    IF @@ROWCOUNT = 0
+    BEGIN
+        SET @ErrMsg = '单据不存在!'
+        RETURN -1
+    END
+    RETURN 1
+END
+GO
+
+-- ===================================================================================== 跨集团调拨
+
+CREATE VIEW SH_V_AssetCrossGroupBill AS
+(
+SELECT b.*, ch.HouseName, s.StoreHouseName, cp.DepartmentName AS CompanyName, dp.DepartmentName AS DeptName, b.ApplyDeptId AS DepartmentID,
+       dp.DepartmentName AS DepartmentName,
+       (SELECT ISNULL(SUM(x.TotalMoney), 0) FROM SH_AssetCrossGroupBillDetail x WHERE x.BillID = b.ID) AS TotalMoney
+FROM SH_AssetCrossGroupBill b
+LEFT JOIN CRM_HouseInfo ch ON CONVERT(varchar(50), ch.ID) = b.HouseId
+LEFT JOIN SH_StoreHouse s ON s.ID = b.StoreHouseId
+LEFT JOIN System_Department cp ON CONVERT(varchar(50), cp.DepartmentID) = b.CompanyId
+LEFT JOIN System_Department dp ON CONVERT(varchar(50), dp.DepartmentID) = b.ApplyDeptId
+)
+GO
+
+CREATE PROCEDURE SH_AssetCrossGroupBill_QueryList
+    @PageNum int = 0, @PageSize int = 20, @SearchUserID bigint = 0, @ViewRight varchar(20) = NULL, @BillNo nvarchar(100) = NULL,
+    @CheckStatus varchar(20) = NULL, @Condition nvarchar(max) = NULL
+AS
+BEGIN
+    SET NOCOUNT ON
+    DECLARE @from nvarchar(max), @sql nvarchar(max), @Total int, @params nvarchar(1000)
+    SET @from = N' FROM SH_V_AssetCrossGroupBill b LEFT JOIN SH_AssetCrossGroupBillDetail d ON d.BillID = b.ID LEFT JOIN SH_Material m ON m.ID = d.MaterialID
+        LEFT JOIN System_ParamValue u ON u.ParamTypeID = 1060 AND CONVERT(varchar(20), u.ParamValueID) = d.Unit
+        LEFT JOIN SH_AssetInOutStockBillDetail rd ON rd.ID = d.FromDetailID LEFT JOIN SH_AssetInOutStockBill rb ON rb.ID = rd.BillID
+        WHERE ISNULL(b.IsDel, 0) = 0
+          AND (COALESCE(@BillNo, '''') = '''' OR b.BillNo LIKE ''%'' + @BillNo + ''%'')
+          AND (COALESCE(@CheckStatus, '''') = '''' OR CONVERT(varchar(20), b.CheckStatus) = @CheckStatus) ' + COALESCE(@Condition, N'')
+    SET @params = N'@PageNum int, @PageSize int, @BillNo nvarchar(100), @CheckStatus varchar(20)'
+    SET @sql = N'SELECT * FROM (SELECT ROW_NUMBER() OVER (ORDER BY b.ID DESC, d.ID) AS RowNum, b.ID, b.BillNo, b.CheckStatus, b.CompanyName, b.HouseName,
+        b.StoreHouseName, b.ApplyUserName, b.InGroupName, b.InCompanyName, b.InDeptName, b.InvoiceName, b.ProcessTaskID, b.DBID, b.InOutStockDate,
+        b.CreateDate, b.CreateUserID, b.Remark, d.MaterialCode, m.MaterialName, d.AssetCode, d.NCCode, d.Brand, d.Spec, d.Model, d.MinUnitAmount,
+        ISNULL(u.ParamValueName, d.Unit) AS MinUnitName, d.StockPrice, d.TotalMoney, rb.InOutStockDate AS RKDate,
+        CASE d.AssetClass WHEN 1 THEN ''固定资产'' WHEN 2 THEN ''低值易耗品'' ELSE '''' END AS AssetClassName' + @from
+        + N') r WHERE RowNum > @PageNum * @PageSize AND RowNum <= (@PageNum + 1) * @PageSize ORDER BY RowNum'
+    EXEC sp_executesql @sql, @params, @PageNum, @PageSize, @BillNo, @CheckStatus
+    SET @sql = N'SELECT @Total = COUNT(*)' + @from
+    SET @params = @params + N', @Total int OUTPUT'
+    EXEC sp_executesql @sql, @params, @PageNum, @PageSize, @BillNo, @CheckStatus, @Total OUTPUT
+    SELECT @Total AS TotalCount
+END
+GO
+
+CREATE PROCEDURE SH_AssetCrossGroupBill_GetByID @BillID bigint
+AS
+BEGIN
+    SET NOCOUNT ON
+    SELECT * FROM SH_V_AssetCrossGroupBill WHERE ID = @BillID
+END
+GO
+
+-- 调出方（出库）信息：跨集团调拨单本身即调出单
+CREATE PROCEDURE SH_AssetCrossGroupBill_GetOutStockBill @BillID bigint
+AS
+BEGIN
+    SET NOCOUNT ON
+    SELECT * FROM SH_V_AssetCrossGroupBill WHERE ID = @BillID
+END
+GO
+
+CREATE PROCEDURE SH_AssetCrossGroupBillDetail_GetByBillID @BillID bigint
+AS
+BEGIN
+    SET NOCOUNT ON
+    SELECT d.*, m.MaterialName, ISNULL(u.ParamValueName, d.Unit) AS MinUnitName, rb.InOutStockDate AS RKDate,
+        CASE d.AssetClass WHEN 1 THEN '固定资产' WHEN 2 THEN '低值易耗品' ELSE '' END AS AssetClassName,
+        ISNULL(mb.Amount, 0) - ISNULL(mb.FreezeAmount, 0) AS StockAmount
+    FROM SH_AssetCrossGroupBillDetail d
+    LEFT JOIN SH_Material m ON m.ID = d.MaterialID
+    LEFT JOIN System_ParamValue u ON u.ParamTypeID = 1060 AND CONVERT(varchar(20), u.ParamValueID) = d.Unit
+    LEFT JOIN SH_AssetInOutStockBillDetail rd ON rd.ID = d.FromDetailID
+    LEFT JOIN SH_AssetInOutStockBill rb ON rb.ID = rd.BillID
+    LEFT JOIN SH_MaterialBalance mb ON mb.RKDetailId = d.FromDetailID
+    WHERE d.BillID = @BillID ORDER BY d.ID
+END
+GO
+
+-- 保存跨集团调拨单（AssetCrossGroupBillE：BillNo；明细同出入库单明细，FromDetailID 为所调出的入库明细）：来源库存须足够
+CREATE PROCEDURE SH_AssetCrossGroupBill_Save
+    @ID bigint = 0, @Remark nvarchar(2000) = NULL, @UpdateUserID bigint = 0, @BillNo nvarchar(100) = NULL, @DetailXml nvarchar(max) = NULL,
+    @OperatorID bigint = 0, @ErrMsg nvarchar(500) = NULL OUTPUT
+AS
+BEGIN
+    SET NOCOUNT ON
+    DECLARE @Old int, @bad nvarchar(200), @StoreHouseId bigint
+    SET @ErrMsg = ''
+    IF COALESCE(@ID, 0) > 0
+    BEGIN
+        SELECT @Old = CheckStatus FROM SH_AssetCrossGroupBill WHERE ID = @ID AND ISNULL(IsDel, 0) = 0
+        IF @Old IS NULL
+        BEGIN
+            SET @ErrMsg = '单据不存在!'
+            RETURN -1
+        END
+        IF @Old NOT IN (0, 3)
+        BEGIN
+            SET @ErrMsg = '单据已提交审批，不能修改!'
+            RETURN -2
+        END
+    END
+    CREATE TABLE #XmlAttr (RowNo int, Name nvarchar(200), Value nvarchar(4000))
+    EXEC SH_XmlToRows @DetailXml
+    CREATE TABLE #Line (RowNo int, MaterialID bigint, MaterialCode nvarchar(100), AssetClass int, NCCode nvarchar(100), AssetCode nvarchar(100),
+        Brand nvarchar(200), Spec nvarchar(200), Model nvarchar(200), Unit nvarchar(50), Amount decimal(18,4), Price decimal(18,4),
+        MinUnitAmount decimal(18,4), StockPrice decimal(18,4), TotalMoney decimal(18,4), FromDetailID bigint)
+    INSERT INTO #Line
+    SELECT RowNo, CAST(COALESCE(MAX(CASE WHEN Name = 'MaterialID' THEN Value END), '0') AS bigint), MAX(CASE WHEN Name = 'MaterialCode' THEN Value END),
+        CAST(COALESCE(MAX(CASE WHEN Name = 'AssetClass' THEN Value END), '1') AS int), MAX(CASE WHEN Name = 'NCCode' THEN Value END),
+        MAX(CASE WHEN Name = 'AssetCode' THEN Value END), MAX(CASE WHEN Name = 'Brand' THEN Value END), MAX(CASE WHEN Name = 'Spec' THEN Value END),
+        MAX(CASE WHEN Name = 'Model' THEN Value END), MAX(CASE WHEN Name = 'Unit' THEN Value END),
+        CAST(COALESCE(MAX(CASE WHEN Name = 'Amount' THEN Value END), '0') AS decimal(18,4)), CAST(COALESCE(MAX(CASE WHEN Name = 'Price' THEN Value END), '0') AS decimal(18,4)),
+        CAST(COALESCE(MAX(CASE WHEN Name = 'MinUnitAmount' THEN Value END), '0') AS decimal(18,4)), CAST(COALESCE(MAX(CASE WHEN Name = 'StockPrice' THEN Value END), '0') AS decimal(18,4)),
+        CAST(COALESCE(MAX(CASE WHEN Name = 'TotalMoney' THEN Value END), '0') AS decimal(18,4)), CAST(COALESCE(MAX(CASE WHEN Name = 'FromDetailID' THEN Value END), '0') AS bigint)
+    FROM #XmlAttr GROUP BY RowNo
+    IF NOT EXISTS (SELECT 1 FROM #Line)
+    BEGIN
+        SET @ErrMsg = '请添加明细!'
+        RETURN -1
+    END
+    SELECT TOP 1 @bad = COALESCE(l.MaterialCode, '') FROM #Line l LEFT JOIN SH_MaterialBalance mb ON mb.RKDetailId = l.FromDetailID
+    WHERE mb.ID IS NULL OR mb.Amount - mb.FreezeAmount < CASE WHEN l.MinUnitAmount > 0 THEN l.MinUnitAmount ELSE l.Amount END
+    IF @bad IS NOT NULL
+    BEGIN
+        SET @ErrMsg = '库存不足:' + @bad
+        RETURN -4
+    END
+    SELECT TOP 1 @StoreHouseId = mb.StoreHouseID FROM #Line l INNER JOIN SH_MaterialBalance mb ON mb.RKDetailId = l.FromDetailID
+    BEGIN TRAN
+    IF COALESCE(@ID, 0) > 0
+    BEGIN
+        UPDATE SH_AssetCrossGroupBill SET Remark = @Remark, StoreHouseId = @StoreHouseId, UpdateUserID = @OperatorID, UpdateDate = GETDATE() WHERE ID = @ID
+        DELETE FROM SH_AssetCrossGroupBillDetail WHERE BillID = @ID
+    END
+    ELSE
+    BEGIN
+        IF COALESCE(@BillNo, '') = ''
+            EXEC SH_NewBillNo 'KJTDB', @BillNo OUTPUT
+        INSERT INTO SH_AssetCrossGroupBill (BillNo, CheckStatus, StoreHouseId, HouseId, CompanyId, ApplyUserAccount, ApplyUserName, ApplyDeptId,
+            InOutStockDate, Remark, CreateUserID, UpdateUserID)
+        SELECT @BillNo, 0, @StoreHouseId, (SELECT CONVERT(varchar(50), HouseId) FROM SH_StoreHouse WHERE ID = @StoreHouseId),
+            CONVERT(varchar(50), u.DepartmentID), u.Account, u.UserName, CONVERT(varchar(50), u.DepartmentID), CONVERT(varchar(10), GETDATE(), 120),
+            @Remark, @OperatorID, @OperatorID
+        FROM System_Users u WHERE u.UserID = @OperatorID
+        SET @ID = SCOPE_IDENTITY()
+    END
+    INSERT INTO SH_AssetCrossGroupBillDetail (BillID, MaterialID, MaterialCode, AssetClass, NCCode, AssetCode, Brand, Spec, Model, Unit, Amount, Price,
+        MinUnitAmount, StockPrice, TotalMoney, FromDetailID)
+    SELECT @ID, MaterialID, MaterialCode, AssetClass, NCCode, AssetCode, Brand, Spec, Model, Unit, Amount, Price, MinUnitAmount, StockPrice,
+        CASE WHEN TotalMoney = 0 THEN CASE WHEN MinUnitAmount > 0 THEN MinUnitAmount ELSE Amount END * CASE WHEN StockPrice > 0 THEN StockPrice ELSE Price END ELSE TotalMoney END,
+        FromDetailID
+    FROM #Line ORDER BY RowNo
+    COMMIT
+    DROP TABLE #Line
+    DROP TABLE #XmlAttr
+    RETURN 1
+END
+GO
+
+CREATE PROCEDURE SH_AssetCrossGroupBill_Delete @IDS nvarchar(max), @UserID bigint
+AS
+BEGIN
+    SET NOCOUNT ON
+    DECLARE @ids nvarchar(max)
+    SET @ids = ',' + REPLACE(COALESCE(@IDS, ''), ' ', '') + ','
+    CREATE TABLE #Refused (ID bigint, BillNo nvarchar(100), Reason nvarchar(200))
+    INSERT INTO #Refused (ID, BillNo, Reason)
+    SELECT ID, BillNo, '单据已提交审批或已审核，不能删除' FROM SH_AssetCrossGroupBill
+    WHERE CHARINDEX(',' + CAST(ID AS varchar(20)) + ',', @ids) > 0 AND CheckStatus NOT IN (0, 3)
+    UPDATE SH_AssetCrossGroupBill SET IsDel = 1, UpdateUserID = @UserID, UpdateDate = GETDATE()
+    WHERE CHARINDEX(',' + CAST(ID AS varchar(20)) + ',', @ids) > 0 AND ID NOT IN (SELECT ID FROM #Refused)
+    SELECT ID, BillNo, Reason FROM #Refused
+    DROP TABLE #Refused
+END
+GO
+
+-- 跨集团调拨任务状态（@DetailID 单据ID；2 通过时扣减来源库存，5 作废）
+CREATE PROCEDURE SH_AssetCrossGroupBill_UpdateStatus @Status int, @TaskID nvarchar(100) = NULL, @DetailID nvarchar(100) = NULL, @Remark nvarchar(max) = NULL,
+    @ErrMsg nvarchar(500) = NULL OUTPUT
+AS
+BEGIN
+    SET NOCOUNT ON
+    DECLARE @ID bigint, @Old int
+    SET @ErrMsg = ''
+    SELECT @ID = ID, @Old = CheckStatus FROM SH_AssetCrossGroupBill WHERE CONVERT(varchar(100), ID) = @DetailID OR (COALESCE(@TaskID, '') <> '' AND ProcessTaskID = @TaskID)
+    IF @ID IS NULL
+    BEGIN
+        SET @ErrMsg = '单据不存在!'
+        RETURN -1
+    END
+    IF @Old = 2
+    BEGIN
+        SET @ErrMsg = '单据已审核，不能变更状态!'
+        RETURN -2
+    END
+    UPDATE SH_AssetCrossGroupBill SET CheckStatus = @Status, ProcessTaskID = COALESCE(NULLIF(@TaskID, ''), ProcessTaskID),
+        Remark = CASE WHEN COALESCE(@Remark, '') = '' THEN Remark ELSE @Remark END, UpdateDate = GETDATE()
+    WHERE ID = @ID
+    IF @Status = 2
+        UPDATE SH_MaterialBalance SET Amount = mb.Amount - CASE WHEN d.MinUnitAmount > 0 THEN d.MinUnitAmount ELSE d.Amount END,
+            Balance = mb.Balance - d.TotalMoney, UpdateDate = GETDATE()
+        FROM SH_MaterialBalance mb INNER JOIN SH_AssetCrossGroupBillDetail d ON d.FromDetailID = mb.RKDetailId
+        WHERE d.BillID = @ID
+    RETURN 1
+END
+GO
