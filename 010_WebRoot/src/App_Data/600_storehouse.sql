@@ -3093,3 +3093,344 @@ BEGIN
     RETURN 1
 END
 GO
+
+-- ===================================================================================== 仓储报表
+-- 共同条件：@CompanyId 地区公司、@HouseID 项目（逗号分隔）、@StoreHouseTypeId 仓库类型、@AssetName 资产名称或编码、
+-- @MaterialClassID 资产类别（逗号分隔）、@StartDate / @EndDate 单据日期；只统计已审核（2）的单据
+
+-- 资产购置明细表（已审核的购置单明细）：@BuyType 采购方式，@ApplyDepartmentId 申请部门，@SupplyType 供货类型（物料类型）
+CREATE PROCEDURE Report_MaterialBuyBillDetail
+    @CompanyId varchar(8000) = '', @HouseID varchar(8000) = '', @StoreHouseTypeId varchar(20) = '', @SupplyType varchar(20) = '',
+    @BuyType varchar(20) = '', @AssetName nvarchar(200) = '', @MaterialClassID varchar(8000) = '', @ApplyDepartmentId varchar(50) = '',
+    @StartDate varchar(30) = '', @EndDate varchar(30) = ''
+AS
+BEGIN
+    SET NOCOUNT ON
+    SELECT ROW_NUMBER() OVER (ORDER BY b.ID, d.ID) AS ID, b.BillNo, b.CompanyName, b.HouseName AS ResName, b.DeptName AS ApplyDeptName, b.ApplyUserName,
+        b.ApplyDate, b.BuyTypeName, m.MaterialCode, m.MaterialName, mc.ClassName AS MaterialClassName, d.Brand, d.Spec, d.Model, d.MinUnitName,
+        d.Amount, d.Price, d.TotalMoney, d.InStockAmount, d.Amount - d.InStockAmount AS UnInStockAmount, d.Supplier, b.Remark
+    FROM SH_V_AssetBuyBill b
+    INNER JOIN SH_V_AssetBuyBillDetail d ON d.BuyBillID = b.ID
+    LEFT JOIN SH_Material m ON m.ID = d.MaterialID
+    LEFT JOIN SH_MaterialClass mc ON mc.ID = m.MaterialClassID
+    LEFT JOIN SH_StoreHouse s ON 1 = 0
+    WHERE ISNULL(b.ISDel, 0) = 0 AND b.CheckStatus = 2
+      AND (COALESCE(@SupplyType, '') = '' OR CONVERT(varchar(20), d.MaterialType) = @SupplyType)
+      AND (COALESCE(@BuyType, '') = '' OR CONVERT(varchar(20), b.BuyType) = @BuyType)
+      AND (COALESCE(@ApplyDepartmentId, '') = '' OR b.ApplyDeptId = @ApplyDepartmentId)
+      AND (COALESCE(@CompanyId, '') = '' OR CHARINDEX(',' + CONVERT(varchar(50), b.CompanyId) + ',', ',' + @CompanyId + ',') > 0)
+      AND (COALESCE(@HouseID, '') = '' OR CHARINDEX(',' + CONVERT(varchar(50), b.HouseId) + ',', ',' + @HouseID + ',') > 0)
+      AND (COALESCE(@AssetName, '') = '' OR m.MaterialName LIKE '%' + @AssetName + '%' OR m.MaterialCode LIKE '%' + @AssetName + '%')
+      AND (COALESCE(@MaterialClassID, '') = '' OR CHARINDEX(',' + CONVERT(varchar(20), m.MaterialClassID) + ',', ',' + @MaterialClassID + ',') > 0)
+      AND (COALESCE(@StartDate, '') = '' OR b.ApplyDate >= @StartDate)
+      AND (COALESCE(@EndDate, '') = '' OR b.ApplyDate <= @EndDate + ' 23:59:59')
+    ORDER BY b.ID, d.ID
+END
+GO
+
+
+-- 入库明细表（已审核的购置入库、非购置入库、调拨入库）：@BusType 入库类型，@InvoiceType 发票类型，@MaterialType / @SupplyType 物料类型
+CREATE PROCEDURE Report_InHouseBillDetail
+    @CompanyId varchar(8000) = '', @HouseID varchar(8000) = '', @StoreHouseTypeId varchar(20) = '', @SupplyType varchar(20) = '', @InvoiceType varchar(20) = '', @MaterialType varchar(20) = '', @BusType varchar(100) = '',
+    @AssetName nvarchar(200) = '', @MaterialClassID varchar(8000) = '', @StartDate varchar(30) = '', @EndDate varchar(30) = ''
+AS
+BEGIN
+    SET NOCOUNT ON
+    SELECT ROW_NUMBER() OVER (ORDER BY b.ID, d.ID) AS ID, b.BillNo, b.BusType, b.CompanyName, b.HouseName AS ResName, b.StoreHouseName,
+        CASE s.StoreHouseTypeId WHEN 1 THEN '资产仓库' WHEN 2 THEN '物料仓库' ELSE '' END AS StoreHouseType, b.InOutStockDate, b.ApplyUserName, b.DeptName,
+        m.MaterialCode, m.MaterialName, m.MaterialType, mc.ClassName AS MaterialClassName, d.AssetCode, d.NCCode, d.Brand, d.Spec, d.Model, d.MinUnitName,
+        CASE WHEN d.MinUnitAmount > 0 THEN d.MinUnitAmount ELSE d.Amount END AS Amount, CASE WHEN d.StockPrice > 0 THEN d.StockPrice ELSE d.Price END AS Price,
+        d.TotalMoney, b.HandleType, b.HandleTypeName, b.HandleMony, b.Invoice AS IBInvoice, b.CompanyName AS IBInvoiceUnit, b.Remark
+    FROM SH_V_AssetInOutStockBill b
+    INNER JOIN SH_V_AssetInOutStockBillDetail d ON d.BillID = b.ID
+    LEFT JOIN SH_Material m ON m.ID = d.MaterialID
+    LEFT JOIN SH_MaterialClass mc ON mc.ID = m.MaterialClassID
+    LEFT JOIN SH_StoreHouse s ON s.ID = b.StoreHouseId
+    WHERE ISNULL(b.IsDel, 0) = 0 AND b.CheckStatus = 2 AND b.BusType IN ('9101','9102','9302')
+      AND (COALESCE(@BusType, '') = '' OR CHARINDEX(',' + b.BusType + ',', ',' + @BusType + ',') > 0)
+      AND (COALESCE(@MaterialType, '') = '' OR m.MaterialType = @MaterialType)
+      AND (COALESCE(@SupplyType, '') = '' OR m.MaterialType = @SupplyType)
+      AND (COALESCE(@InvoiceType, '') = '' OR CONVERT(varchar(20), b.InvoiceType) = @InvoiceType)
+      AND (COALESCE(@CompanyId, '') = '' OR CHARINDEX(',' + CONVERT(varchar(50), b.CompanyId) + ',', ',' + @CompanyId + ',') > 0)
+      AND (COALESCE(@HouseID, '') = '' OR CHARINDEX(',' + CONVERT(varchar(50), b.HouseId) + ',', ',' + @HouseID + ',') > 0)
+      AND (COALESCE(@StoreHouseTypeId, '') = '' OR CONVERT(varchar(10), s.StoreHouseTypeId) = @StoreHouseTypeId)
+      AND (COALESCE(@AssetName, '') = '' OR m.MaterialName LIKE '%' + @AssetName + '%' OR m.MaterialCode LIKE '%' + @AssetName + '%')
+      AND (COALESCE(@MaterialClassID, '') = '' OR CHARINDEX(',' + CONVERT(varchar(20), m.MaterialClassID) + ',', ',' + @MaterialClassID + ',') > 0)
+      AND (COALESCE(@StartDate, '') = '' OR b.InOutStockDate >= @StartDate)
+      AND (COALESCE(@EndDate, '') = '' OR b.InOutStockDate <= @EndDate + ' 23:59:59')
+    ORDER BY b.ID, d.ID
+END
+GO
+
+-- 报废明细表（已审核的报废出库单）
+CREATE PROCEDURE Report_MaterialScrapBillDetail
+    @CompanyId varchar(8000) = '', @HouseID varchar(8000) = '', @StoreHouseTypeId varchar(20) = '', @MaterialType varchar(20) = '',
+    @AssetName nvarchar(200) = '', @MaterialClassID varchar(8000) = '', @StartDate varchar(30) = '', @EndDate varchar(30) = ''
+AS
+BEGIN
+    SET NOCOUNT ON
+    SELECT ROW_NUMBER() OVER (ORDER BY b.ID, d.ID) AS ID, b.BillNo, b.BusType, b.CompanyName, b.HouseName AS ResName, b.StoreHouseName,
+        CASE s.StoreHouseTypeId WHEN 1 THEN '资产仓库' WHEN 2 THEN '物料仓库' ELSE '' END AS StoreHouseType, b.InOutStockDate, b.ApplyUserName, b.DeptName,
+        m.MaterialCode, m.MaterialName, m.MaterialType, mc.ClassName AS MaterialClassName, d.AssetCode, d.NCCode, d.Brand, d.Spec, d.Model, d.MinUnitName,
+        CASE WHEN d.MinUnitAmount > 0 THEN d.MinUnitAmount ELSE d.Amount END AS Amount, CASE WHEN d.StockPrice > 0 THEN d.StockPrice ELSE d.Price END AS Price,
+        d.TotalMoney, b.HandleType, b.HandleTypeName, b.HandleMony, b.Invoice AS IBInvoice, b.CompanyName AS IBInvoiceUnit, b.Remark
+    FROM SH_V_AssetInOutStockBill b
+    INNER JOIN SH_V_AssetInOutStockBillDetail d ON d.BillID = b.ID
+    LEFT JOIN SH_Material m ON m.ID = d.MaterialID
+    LEFT JOIN SH_MaterialClass mc ON mc.ID = m.MaterialClassID
+    LEFT JOIN SH_StoreHouse s ON s.ID = b.StoreHouseId
+    WHERE ISNULL(b.IsDel, 0) = 0 AND b.CheckStatus = 2 AND b.BusType IN ('9401')
+      AND (COALESCE(@MaterialType, '') = '' OR m.MaterialType = @MaterialType)
+      AND (COALESCE(@CompanyId, '') = '' OR CHARINDEX(',' + CONVERT(varchar(50), b.CompanyId) + ',', ',' + @CompanyId + ',') > 0)
+      AND (COALESCE(@HouseID, '') = '' OR CHARINDEX(',' + CONVERT(varchar(50), b.HouseId) + ',', ',' + @HouseID + ',') > 0)
+      AND (COALESCE(@StoreHouseTypeId, '') = '' OR CONVERT(varchar(10), s.StoreHouseTypeId) = @StoreHouseTypeId)
+      AND (COALESCE(@AssetName, '') = '' OR m.MaterialName LIKE '%' + @AssetName + '%' OR m.MaterialCode LIKE '%' + @AssetName + '%')
+      AND (COALESCE(@MaterialClassID, '') = '' OR CHARINDEX(',' + CONVERT(varchar(20), m.MaterialClassID) + ',', ',' + @MaterialClassID + ',') > 0)
+      AND (COALESCE(@StartDate, '') = '' OR b.InOutStockDate >= @StartDate)
+      AND (COALESCE(@EndDate, '') = '' OR b.InOutStockDate <= @EndDate + ' 23:59:59')
+    ORDER BY b.ID, d.ID
+END
+GO
+
+-- 报废处置明细表（已审核的报废处置单）：@HandleType 处置方式
+CREATE PROCEDURE Report_MaterialScrapDisposalBillDetail
+    @CompanyId varchar(8000) = '', @HouseID varchar(8000) = '', @StoreHouseTypeId varchar(20) = '', @MaterialType varchar(20) = '', @HandleType varchar(20) = '',
+    @AssetName nvarchar(200) = '', @MaterialClassID varchar(8000) = '', @StartDate varchar(30) = '', @EndDate varchar(30) = ''
+AS
+BEGIN
+    SET NOCOUNT ON
+    SELECT ROW_NUMBER() OVER (ORDER BY b.ID, d.ID) AS ID, b.BillNo, b.BusType, b.CompanyName, b.HouseName AS ResName, b.StoreHouseName,
+        CASE s.StoreHouseTypeId WHEN 1 THEN '资产仓库' WHEN 2 THEN '物料仓库' ELSE '' END AS StoreHouseType, b.InOutStockDate, b.ApplyUserName, b.DeptName,
+        m.MaterialCode, m.MaterialName, m.MaterialType, mc.ClassName AS MaterialClassName, d.AssetCode, d.NCCode, d.Brand, d.Spec, d.Model, d.MinUnitName,
+        CASE WHEN d.MinUnitAmount > 0 THEN d.MinUnitAmount ELSE d.Amount END AS Amount, CASE WHEN d.StockPrice > 0 THEN d.StockPrice ELSE d.Price END AS Price,
+        d.TotalMoney, b.HandleType, b.HandleTypeName, b.HandleMony, b.Invoice AS IBInvoice, b.CompanyName AS IBInvoiceUnit, b.Remark
+    FROM SH_V_AssetInOutStockBill b
+    INNER JOIN SH_V_AssetInOutStockBillDetail d ON d.BillID = b.ID
+    LEFT JOIN SH_Material m ON m.ID = d.MaterialID
+    LEFT JOIN SH_MaterialClass mc ON mc.ID = m.MaterialClassID
+    LEFT JOIN SH_StoreHouse s ON s.ID = b.StoreHouseId
+    WHERE ISNULL(b.IsDel, 0) = 0 AND b.CheckStatus = 2 AND b.BusType IN ('9402')
+      AND (COALESCE(@MaterialType, '') = '' OR m.MaterialType = @MaterialType)
+      AND (COALESCE(@HandleType, '') = '' OR CONVERT(varchar(20), b.HandleType) = @HandleType)
+      AND (COALESCE(@CompanyId, '') = '' OR CHARINDEX(',' + CONVERT(varchar(50), b.CompanyId) + ',', ',' + @CompanyId + ',') > 0)
+      AND (COALESCE(@HouseID, '') = '' OR CHARINDEX(',' + CONVERT(varchar(50), b.HouseId) + ',', ',' + @HouseID + ',') > 0)
+      AND (COALESCE(@StoreHouseTypeId, '') = '' OR CONVERT(varchar(10), s.StoreHouseTypeId) = @StoreHouseTypeId)
+      AND (COALESCE(@AssetName, '') = '' OR m.MaterialName LIKE '%' + @AssetName + '%' OR m.MaterialCode LIKE '%' + @AssetName + '%')
+      AND (COALESCE(@MaterialClassID, '') = '' OR CHARINDEX(',' + CONVERT(varchar(20), m.MaterialClassID) + ',', ',' + @MaterialClassID + ',') > 0)
+      AND (COALESCE(@StartDate, '') = '' OR b.InOutStockDate >= @StartDate)
+      AND (COALESCE(@EndDate, '') = '' OR b.InOutStockDate <= @EndDate + ' 23:59:59')
+    ORDER BY b.ID, d.ID
+END
+GO
+
+-- 资产台账：已入库的每项资产及其当前状态；@AssetStatus 1 在库 2 已领用 3 已报废，@InvoiceType 发票类型，@SupplyType / @MaterialType 物料类型
+CREATE PROCEDURE Report_MaterialStandingBook
+    @CompanyId varchar(8000) = '', @HouseID varchar(8000) = '', @StoreHouseTypeId varchar(20) = '', @SupplyType varchar(20) = '',
+    @AssetName nvarchar(200) = '', @MaterialClassID varchar(8000) = '', @MaterialType varchar(20) = '', @InvoiceType int = 0,
+    @AssetStatus varchar(20) = '', @StartDate varchar(30) = '', @EndDate varchar(30) = ''
+AS
+BEGIN
+    SET NOCOUNT ON
+    SELECT ROW_NUMBER() OVER (ORDER BY t.RKDetailId) AS ID, t.DepartmentName, t.ResName,
+        CASE s.StoreHouseTypeId WHEN 1 THEN '资产仓库' WHEN 2 THEN '物料仓库' ELSE '' END AS StoreHouseType, t.StoreHouseName,
+        t.MaterialCode, t.MaterialName, t.MaterialType, t.MaterialClassName, t.AssetCode, t.NCCode, t.Brand, t.Spec, t.Model,
+        ad.MinUnitAmount AS Amount, t.MinUnitName, t.StockPrice, ad.TotalMoney, t.AssetStatusName, t.AssetStatusValue, t.OBApplyUserName, t.ApplyDeptName,
+        t.ODUsePlace, dp.DepartmentName AS BuyDeptName, t.InOutStockDate, t.IBInvoice, t.DepartmentName AS IBInvoiceUnit, mc.Code AS AssetClassCode,
+        ad.Remark
+    FROM SH_V_AssetStock t
+    INNER JOIN SH_AssetInOutStockBillDetail ad ON ad.ID = t.RKDetailId
+    INNER JOIN SH_AssetInOutStockBill ib ON ib.ID = ad.BillID
+    LEFT JOIN SH_StoreHouse s ON s.ID = t.StoreHouseID
+    LEFT JOIN SH_Material m ON m.ID = t.MaterialID
+    LEFT JOIN SH_MaterialClass mc ON mc.ID = m.MaterialClassID
+    LEFT JOIN System_Department dp ON CONVERT(varchar(50), dp.DepartmentID) = ib.ApplyDeptId
+    WHERE 1 = 1
+      AND (COALESCE(@AssetStatus, '') = '' OR CONVERT(varchar(10), t.AssetStatusValue) = @AssetStatus)
+      AND (COALESCE(@MaterialType, '') = '' OR m.MaterialType = @MaterialType)
+      AND (COALESCE(@SupplyType, '') = '' OR m.MaterialType = @SupplyType)
+      AND (COALESCE(@InvoiceType, 0) = 0 OR ib.InvoiceType = @InvoiceType)
+      AND (COALESCE(@CompanyId, '') = '' OR CHARINDEX(',' + CONVERT(varchar(50), s.DepartmentID) + ',', ',' + @CompanyId + ',') > 0)
+      AND (COALESCE(@HouseID, '') = '' OR CHARINDEX(',' + CONVERT(varchar(50), s.HouseId) + ',', ',' + @HouseID + ',') > 0)
+      AND (COALESCE(@StoreHouseTypeId, '') = '' OR CONVERT(varchar(10), s.StoreHouseTypeId) = @StoreHouseTypeId)
+      AND (COALESCE(@AssetName, '') = '' OR m.MaterialName LIKE '%' + @AssetName + '%' OR m.MaterialCode LIKE '%' + @AssetName + '%')
+      AND (COALESCE(@MaterialClassID, '') = '' OR CHARINDEX(',' + CONVERT(varchar(20), m.MaterialClassID) + ',', ',' + @MaterialClassID + ',') > 0)
+      AND (COALESCE(@StartDate, '') = '' OR t.InOutStockDate >= @StartDate)
+      AND (COALESCE(@EndDate, '') = '' OR t.InOutStockDate <= @EndDate + ' 23:59:59')
+    ORDER BY t.RKDetailId
+END
+GO
+
+-- 资产台账（统计到 @StatisDate）：已入库的每项资产及其当前状态；@AssetStatus 1 在库 2 已领用 3 已报废，@InvoiceType 发票类型，@SupplyType / @MaterialType 物料类型
+CREATE PROCEDURE Report_MaterialStandingBook_Statis
+    @CompanyId varchar(8000) = '', @HouseID varchar(8000) = '', @StoreHouseTypeId varchar(20) = '', @SupplyType varchar(20) = '',
+    @AssetName nvarchar(200) = '', @MaterialClassID varchar(8000) = '', @MaterialType varchar(20) = '', @InvoiceType int = 0,
+    @AssetStatus varchar(20) = '', @StartDate varchar(30) = '', @EndDate varchar(30) = '', @StatisDate varchar(30) = ''
+AS
+BEGIN
+    SET NOCOUNT ON
+    SELECT ROW_NUMBER() OVER (ORDER BY t.RKDetailId) AS ID, t.DepartmentName, t.ResName,
+        CASE s.StoreHouseTypeId WHEN 1 THEN '资产仓库' WHEN 2 THEN '物料仓库' ELSE '' END AS StoreHouseType, t.StoreHouseName,
+        t.MaterialCode, t.MaterialName, t.MaterialType, t.MaterialClassName, t.AssetCode, t.NCCode, t.Brand, t.Spec, t.Model,
+        ad.MinUnitAmount AS Amount, t.MinUnitName, t.StockPrice, ad.TotalMoney, t.AssetStatusName, t.AssetStatusValue, t.OBApplyUserName, t.ApplyDeptName,
+        t.ODUsePlace, dp.DepartmentName AS BuyDeptName, t.InOutStockDate, t.IBInvoice, t.DepartmentName AS IBInvoiceUnit, mc.Code AS AssetClassCode,
+        ad.Remark
+    FROM SH_V_AssetStock t
+    INNER JOIN SH_AssetInOutStockBillDetail ad ON ad.ID = t.RKDetailId
+    INNER JOIN SH_AssetInOutStockBill ib ON ib.ID = ad.BillID
+    LEFT JOIN SH_StoreHouse s ON s.ID = t.StoreHouseID
+    LEFT JOIN SH_Material m ON m.ID = t.MaterialID
+    LEFT JOIN SH_MaterialClass mc ON mc.ID = m.MaterialClassID
+    LEFT JOIN System_Department dp ON CONVERT(varchar(50), dp.DepartmentID) = ib.ApplyDeptId
+    WHERE 1 = 1
+      AND (COALESCE(@AssetStatus, '') = '' OR CONVERT(varchar(10), t.AssetStatusValue) = @AssetStatus)
+      AND (COALESCE(@MaterialType, '') = '' OR m.MaterialType = @MaterialType)
+      AND (COALESCE(@SupplyType, '') = '' OR m.MaterialType = @SupplyType)
+      AND (COALESCE(@InvoiceType, 0) = 0 OR ib.InvoiceType = @InvoiceType)
+      AND (COALESCE(@StatisDate, '') = '' OR t.InOutStockDate <= @StatisDate)
+      AND (COALESCE(@CompanyId, '') = '' OR CHARINDEX(',' + CONVERT(varchar(50), s.DepartmentID) + ',', ',' + @CompanyId + ',') > 0)
+      AND (COALESCE(@HouseID, '') = '' OR CHARINDEX(',' + CONVERT(varchar(50), s.HouseId) + ',', ',' + @HouseID + ',') > 0)
+      AND (COALESCE(@StoreHouseTypeId, '') = '' OR CONVERT(varchar(10), s.StoreHouseTypeId) = @StoreHouseTypeId)
+      AND (COALESCE(@AssetName, '') = '' OR m.MaterialName LIKE '%' + @AssetName + '%' OR m.MaterialCode LIKE '%' + @AssetName + '%')
+      AND (COALESCE(@MaterialClassID, '') = '' OR CHARINDEX(',' + CONVERT(varchar(20), m.MaterialClassID) + ',', ',' + @MaterialClassID + ',') > 0)
+      AND (COALESCE(@StartDate, '') = '' OR t.InOutStockDate >= @StartDate)
+      AND (COALESCE(@EndDate, '') = '' OR t.InOutStockDate <= @EndDate + ' 23:59:59')
+    ORDER BY t.RKDetailId
+END
+GO
+
+-- 资产收发汇总：每种物料（每个仓库）的期间入库、出库数量及金额（按入库类型、出库类型分列），只计已审核的单据
+CREATE PROCEDURE Report_MaterialUseSummary
+    @CompanyId varchar(8000) = '', @HouseID varchar(8000) = '', @StoreHouseTypeId varchar(20) = '', @MaterialCode nvarchar(200) = '',
+    @AssetName nvarchar(200) = '', @MaterialType varchar(20) = '', @MaterialClassID varchar(8000) = '', @StartDate varchar(30) = '', @EndDate varchar(30) = ''
+AS
+BEGIN
+    SET NOCOUNT ON
+    SELECT ROW_NUMBER() OVER (ORDER BY b.StoreHouseId, m.MaterialCode) AS ID, MAX(b.CompanyName) AS CompanyName, MAX(b.HouseName) AS ResName,
+        MAX(CASE s.StoreHouseTypeId WHEN 1 THEN '资产仓库' WHEN 2 THEN '物料仓库' ELSE '' END) AS StoreHouseType, MAX(b.StoreHouseName) AS StoreHouseName,
+        m.MaterialCode, MAX(m.MaterialName) AS MaterialName, MAX(m.MaterialType) AS MaterialType, MAX(d.AssetCode) AS AssetsCode, MAX(d.Brand) AS Brand,
+        MAX(d.Spec) AS Spec, MAX(d.Model) AS Model, MAX(d.MinUnitName) AS MinUnitName, MAX(CASE WHEN d.StockPrice > 0 THEN d.StockPrice ELSE d.Price END) AS Price,
+        SUM(CASE WHEN b.BusType = '9101' THEN q.Amt ELSE 0 END) AS BuyInAmount, SUM(CASE WHEN b.BusType = '9101' THEN d.TotalMoney ELSE 0 END) AS BuyInMoney,
+        SUM(CASE WHEN b.BusType = '9102' AND b.InventoryPlanDetailId = 0 THEN q.Amt ELSE 0 END) AS ZPInAmount,
+        SUM(CASE WHEN b.BusType = '9102' AND b.InventoryPlanDetailId = 0 THEN d.TotalMoney ELSE 0 END) AS ZPInMoney,
+        SUM(CASE WHEN b.BusType = '9102' AND b.InventoryPlanDetailId > 0 THEN q.Amt ELSE 0 END) AS PYInAmount,
+        SUM(CASE WHEN b.BusType = '9102' AND b.InventoryPlanDetailId > 0 THEN d.TotalMoney ELSE 0 END) AS PYInMoney,
+        0 AS ZYInAmount, 0 AS ZYInMoney,
+        SUM(CASE WHEN b.BusType = '9302' THEN q.Amt ELSE 0 END) AS DBInAmount, SUM(CASE WHEN b.BusType = '9302' THEN d.TotalMoney ELSE 0 END) AS DBInMoney,
+        0 AS HSInAmount, 0 AS HSInMoney,
+        SUM(CASE WHEN b.BusType = '9501' THEN q.Amt ELSE 0 END) AS GHInAmount, SUM(CASE WHEN b.BusType = '9501' THEN d.TotalMoney ELSE 0 END) AS GHInMoney,
+        SUM(CASE WHEN b.BusType IN ('9101', '9102', '9302', '9501') THEN q.Amt ELSE 0 END) AS TotalInAmount,
+        SUM(CASE WHEN b.BusType IN ('9101', '9102', '9302', '9501') THEN d.TotalMoney ELSE 0 END) AS TotalInMoney,
+        SUM(CASE WHEN b.BusType LIKE '92%' AND b.BusType <> '9209' THEN q.Amt ELSE 0 END) AS LYOutAmount,
+        SUM(CASE WHEN b.BusType LIKE '92%' AND b.BusType <> '9209' THEN d.TotalMoney ELSE 0 END) AS LYOutMoney,
+        SUM(CASE WHEN b.BusType = '9301' THEN q.Amt ELSE 0 END) AS DBOutAmount, SUM(CASE WHEN b.BusType = '9301' THEN d.TotalMoney ELSE 0 END) AS DBOutMoney,
+        SUM(CASE WHEN b.BusType = '9401' THEN q.Amt ELSE 0 END) AS BFOutAmount, SUM(CASE WHEN b.BusType = '9401' THEN d.TotalMoney ELSE 0 END) AS BFOutMoney,
+        SUM(CASE WHEN b.BusType = '9209' THEN q.Amt ELSE 0 END) AS PKOutAmount, SUM(CASE WHEN b.BusType = '9209' THEN d.TotalMoney ELSE 0 END) AS PKOutMoney,
+        SUM(CASE WHEN b.BusType LIKE '92%' OR b.BusType IN ('9301', '9401') THEN q.Amt ELSE 0 END) AS TotalOutAmount,
+        SUM(CASE WHEN b.BusType LIKE '92%' OR b.BusType IN ('9301', '9401') THEN d.TotalMoney ELSE 0 END) AS TotalOutMoney,
+        '' AS Remark
+    FROM SH_V_AssetInOutStockBill b
+    INNER JOIN SH_V_AssetInOutStockBillDetail d ON d.BillID = b.ID
+    CROSS APPLY (SELECT CASE WHEN d.MinUnitAmount > 0 THEN d.MinUnitAmount ELSE d.Amount END AS Amt) q
+    LEFT JOIN SH_Material m ON m.ID = d.MaterialID
+    LEFT JOIN SH_MaterialClass mc ON mc.ID = m.MaterialClassID
+    LEFT JOIN SH_StoreHouse s ON s.ID = b.StoreHouseId
+    WHERE ISNULL(b.IsDel, 0) = 0 AND b.CheckStatus = 2 AND b.BusType <> '9402'
+      AND (COALESCE(@MaterialCode, '') = '' OR m.MaterialCode LIKE '%' + @MaterialCode + '%' OR m.MaterialName LIKE '%' + @MaterialCode + '%')
+      AND (COALESCE(@MaterialType, '') = '' OR m.MaterialType = @MaterialType)
+      AND (COALESCE(@CompanyId, '') = '' OR CHARINDEX(',' + CONVERT(varchar(50), b.CompanyId) + ',', ',' + @CompanyId + ',') > 0)
+      AND (COALESCE(@HouseID, '') = '' OR CHARINDEX(',' + CONVERT(varchar(50), b.HouseId) + ',', ',' + @HouseID + ',') > 0)
+      AND (COALESCE(@StoreHouseTypeId, '') = '' OR CONVERT(varchar(10), s.StoreHouseTypeId) = @StoreHouseTypeId)
+      AND (COALESCE(@AssetName, '') = '' OR m.MaterialName LIKE '%' + @AssetName + '%' OR m.MaterialCode LIKE '%' + @AssetName + '%')
+      AND (COALESCE(@MaterialClassID, '') = '' OR CHARINDEX(',' + CONVERT(varchar(20), m.MaterialClassID) + ',', ',' + @MaterialClassID + ',') > 0)
+      AND (COALESCE(@StartDate, '') = '' OR b.InOutStockDate >= @StartDate)
+      AND (COALESCE(@EndDate, '') = '' OR b.InOutStockDate <= @EndDate + ' 23:59:59')
+    GROUP BY b.StoreHouseId, m.MaterialCode
+    ORDER BY b.StoreHouseId, m.MaterialCode
+END
+GO
+
+-- ===================================================================================== 选择框（项目、部门树、城市）
+
+-- 部门的上级（页面按 FatherDepartmentID 查部门树；0 为一级部门）
+ALTER TABLE System_Department ADD FatherDepartmentID bigint DEFAULT 0
+GO
+
+-- 部门 / 项目树：@Type 1 取 @FatherDepartmentID 的下级部门及其项目（两个结果集），@Type 2 按 @HouseName 查项目；
+-- 不传 @Type 时同 1（@DepAncestorID 为页面的树路径）。项目限用户可管的（CRM_OperatorHouse），管理员 UserID 1 看全部
+CREATE PROCEDURE House_House_DepartmentTree
+    @FatherDepartmentID varchar(50) = '0', @HouseName nvarchar(200) = '', @Type int = 1, @UserID bigint = 0, @DepAncestorID varchar(1000) = ''
+AS
+BEGIN
+    SET NOCOUNT ON
+    DECLARE @f bigint
+    SET @f = CAST(COALESCE(NULLIF(@FatherDepartmentID, ''), '0') AS bigint)
+    IF @Type = 2
+    BEGIN
+        SELECT H.ID, H.HouseName, ISNULL(H.ResName, H.HouseName) AS ResName, H.ResKind, H.AncestorID, H.DepartmentID, H.ParentID
+        FROM CRM_HouseInfo H
+        WHERE H.ResKind = 1 AND ISNULL(H.IsDelete, 0) = 0 AND H.HouseName LIKE '%' + COALESCE(@HouseName, '') + '%'
+          AND (@UserID = 1 OR EXISTS (SELECT 1 FROM CRM_OperatorHouse O WHERE O.OperatorCode = @UserID AND O.HouseID = H.ID))
+        ORDER BY H.OrderID, H.ID
+        RETURN 0
+    END
+    SELECT D.ID, D.DepartmentID, D.DepartmentName, D.FatherDepartmentID, D.AncestorName
+    FROM System_Department D WHERE ISNULL(D.FatherDepartmentID, 0) = @f AND D.DepartmentID <> @f
+    ORDER BY D.DepartmentID
+    SELECT H.ID, H.HouseName, ISNULL(H.ResName, H.HouseName) AS ResName, H.ResKind, H.AncestorID, H.DepartmentID, H.ParentID
+    FROM CRM_HouseInfo H
+    WHERE H.ResKind = 1 AND ISNULL(H.IsDelete, 0) = 0 AND H.DepartmentID = @f
+      AND (@UserID = 1 OR EXISTS (SELECT 1 FROM CRM_OperatorHouse O WHERE O.OperatorCode = @UserID AND O.HouseID = H.ID))
+    ORDER BY H.OrderID, H.ID
+END
+GO
+
+-- 用户可见项目所在的城市（@Level 城市层级：项目的上级中 LayerID 为该层的房产），分页
+CREATE PROCEDURE Sales_ProjectCity_GetByQueryByHouseID @PageSize int = 20, @PageIndex int = 0, @Level int = 2, @UserID bigint = 0
+AS
+BEGIN
+    SET NOCOUNT ON
+    SELECT * FROM (
+        SELECT ROW_NUMBER() OVER (ORDER BY C.OrderID, C.ID) AS RowNum, C.ID, C.HouseName AS CityName, C.HouseName, C.LayerID
+        FROM CRM_HouseInfo C
+        WHERE C.LayerID = @Level AND ISNULL(C.IsDelete, 0) = 0
+          AND EXISTS (SELECT 1 FROM CRM_HouseInfo P WHERE P.ResKind = 1 AND P.AncestorID LIKE '%|' + CAST(C.ID AS varchar(20)) + '|%'
+                      AND (@UserID = 1 OR EXISTS (SELECT 1 FROM CRM_OperatorHouse O WHERE O.OperatorCode = @UserID AND O.HouseID = P.ID)))
+    ) t WHERE RowNum > @PageIndex * @PageSize AND RowNum <= (@PageIndex + 1) * @PageSize
+    ORDER BY RowNum
+END
+GO
+
+-- ===================================================================================== 基础数据
+-- 仓库、物料分类、盘点计划没有页面新增：各放一条，单位等参数值
+
+INSERT INTO System_ParamType (ParamTypeID, ParamTypeName, ManageLevel) VALUES (1060, N'计量单位', 0)
+INSERT INTO System_ParamType (ParamTypeID, ParamTypeName, ManageLevel) VALUES (3050, N'成本核算方法', 0)
+INSERT INTO System_ParamType (ParamTypeID, ParamTypeName, ManageLevel) VALUES (30501501, N'物料类型', 0)
+INSERT INTO System_ParamType (ParamTypeID, ParamTypeName, ManageLevel) VALUES (30501510, N'物料属性', 0)
+GO
+INSERT INTO System_ParamValue (ParamTypeID, ParamValueID, ParamValue, ParamValueName, OrderID) VALUES (1060, 1, '1', N'个', 1)
+INSERT INTO System_ParamValue (ParamTypeID, ParamValueID, ParamValue, ParamValueName, OrderID) VALUES (1060, 2, '2', N'台', 2)
+INSERT INTO System_ParamValue (ParamTypeID, ParamValueID, ParamValue, ParamValueName, OrderID) VALUES (1060, 3, '3', N'件', 3)
+INSERT INTO System_ParamValue (ParamTypeID, ParamValueID, ParamValue, ParamValueName, OrderID) VALUES (3050, 1, '1', N'移动加权平均', 1)
+INSERT INTO System_ParamValue (ParamTypeID, ParamValueID, ParamValue, ParamValueName, OrderID) VALUES (3050, 2, '2', N'先进先出', 2)
+INSERT INTO System_ParamValue (ParamTypeID, ParamValueID, ParamValue, ParamValueName, OrderID) VALUES (30501501, 0, '0', N'合同内部物料', 1)
+INSERT INTO System_ParamValue (ParamTypeID, ParamValueID, ParamValue, ParamValueName, OrderID) VALUES (30501501, 1, '1', N'一般内部物料', 2)
+INSERT INTO System_ParamValue (ParamTypeID, ParamValueID, ParamValue, ParamValueName, OrderID) VALUES (30501501, 2, '2', N'地方物料', 3)
+INSERT INTO System_ParamValue (ParamTypeID, ParamValueID, ParamValue, ParamValueName, OrderID) VALUES (30501501, 3, '3', N'领用品', 4)
+INSERT INTO System_ParamValue (ParamTypeID, ParamValueID, ParamValue, ParamValueName, OrderID) VALUES (30501510, 1, '1', N'资产', 1)
+INSERT INTO System_ParamValue (ParamTypeID, ParamValueID, ParamValue, ParamValueName, OrderID) VALUES (30501510, 2, '2', N'物料', 2)
+GO
+
+INSERT INTO SH_MaterialClass (Code, ClassName, ParentID, AncestorID, AncestorName, OrderID, CreateUserID) VALUES ('01', N'资产', 0, '|0|', N'资产', 1, 1)
+INSERT INTO SH_MaterialClass (Code, ClassName, ParentID, AncestorID, AncestorName, OrderID, CreateUserID) VALUES ('0101', N'办公设备', 1, '|0|1|', N'资产-办公设备', 1, 1)
+INSERT INTO SH_MaterialClass (Code, ClassName, ParentID, AncestorID, AncestorName, OrderID, CreateUserID) VALUES ('0102', N'办公家具', 1, '|0|1|', N'资产-办公家具', 2, 1)
+GO
+
+INSERT INTO SH_StoreHouse (StoreHouseCode, StoreHouseName, HouseId, DepartmentID, SHManageUserID, ManagerUserID, StoreHouseTypeId, Status, CreateUserID, UpdateUserID)
+VALUES ('CK001', N'总部资产仓库', 0, 1, 1, 1, 1, 1, 1, 1)
+GO
+
+INSERT INTO SH_AssetInventoryPlan (PlanName, PlanBeginDate, PlanEndDate, InventoryType, InventoryMold, InventoryMode, CreateUserID)
+VALUES (N'年度资产盘点', GETDATE(), DATEADD(day, 30, GETDATE()), 0, 0, 0, 1)
+INSERT INTO SH_AssetInventoryPlanDetail (PlanID, StoreHouseID, SchemeStatus, UpdateUserID) VALUES (1, 1, 0, 1)
+GO
