@@ -8,8 +8,10 @@
 --     (<Rows><Row Prop="value" .../></Rows>), @OperatorID, and @ErrMsg OUTPUT (non-empty = refused, its text is shown);
 --   * deletes: @IDS (comma list), @UserID; the rows returned are the bills not deleted, with the reason.
 -- Bill status (CheckStatus, Entity/Enums.cs): 0 not submitted, 1 in approval, 2 approved, 3 rejected, 4 abandoned.
--- Stock (SH_MaterialBalance) moves when a bill becomes approved (2): in-bills add a balance row per detail line
--- (RKDetailId = the line), out-bills take their amount from the line they came from (FromDetailID = RKDetailId).
+-- Stock (SH_MaterialBalance): an in-bill (9101, 9102, 9302) records goods received, so saving it adds a balance row per
+-- detail line (RKDetailId = the line); an out-bill (92xx, 9301, 9401) takes its lines from balance rows (FromDetailID =
+-- RKDetailId): while it is not approved its amounts are frozen (FreezeAmount, recounted from the open out-bills), when
+-- it is approved (2, written back by the workflow) they leave the stock; a return (9501) approved puts them back.
 
 -- 资产出入库单（购置入库 9101、非购置入库 9102、领用出库 92xx、调拨 9301/9302、报废 9401、报废处置 9402、退库 9501）
 CREATE TABLE SH_AssetInOutStockBill (
@@ -706,19 +708,19 @@ CREATE PROCEDURE SH_AssetMaterial_Delete @IDS nvarchar(max), @UserID bigint
 AS
 BEGIN
     SET NOCOUNT ON
-    DECLARE @ids nvarchar(max)
-    SET @ids = ',' + REPLACE(COALESCE(@IDS, ''), ' ', '') + ','
+    DECLARE @List nvarchar(max)
+    SET @List = ',' + REPLACE(COALESCE(@IDS, ''), ' ', '') + ','
     CREATE TABLE #Refused (ID bigint, MaterialCode nvarchar(100), MaterialName nvarchar(200), Reason nvarchar(200))
     INSERT INTO #Refused (ID, MaterialCode, MaterialName, Reason)
     SELECT m.ID, m.MaterialCode, m.MaterialName, '物料已有库存或出入库记录，不能删除'
     FROM SH_Material m
-    WHERE CHARINDEX(',' + CAST(m.ID AS varchar(20)) + ',', @ids) > 0
+    WHERE CHARINDEX(',' + CAST(m.ID AS varchar(20)) + ',', @List) > 0
       AND (EXISTS (SELECT 1 FROM SH_MaterialBalance b WHERE b.MaterialID = m.ID AND b.Amount <> 0)
         OR EXISTS (SELECT 1 FROM SH_AssetInOutStockBillDetail d INNER JOIN SH_AssetInOutStockBill h ON h.ID = d.BillID WHERE d.MaterialID = m.ID AND ISNULL(h.IsDel, 0) = 0)
         OR EXISTS (SELECT 1 FROM SH_StoreHouseBillDetail d WHERE d.MaterialID = m.ID))
-    DELETE FROM SH_MaterialPurveyCompany WHERE CHARINDEX(',' + CAST(MaterialID AS varchar(20)) + ',', @ids) > 0
+    DELETE FROM SH_MaterialPurveyCompany WHERE CHARINDEX(',' + CAST(MaterialID AS varchar(20)) + ',', @List) > 0
         AND MaterialID NOT IN (SELECT ID FROM #Refused)
-    DELETE FROM SH_Material WHERE CHARINDEX(',' + CAST(ID AS varchar(20)) + ',', @ids) > 0 AND ID NOT IN (SELECT ID FROM #Refused)
+    DELETE FROM SH_Material WHERE CHARINDEX(',' + CAST(ID AS varchar(20)) + ',', @List) > 0 AND ID NOT IN (SELECT ID FROM #Refused)
     SELECT ID, MaterialCode, MaterialName, Reason FROM #Refused
     DROP TABLE #Refused
 END
@@ -771,26 +773,70 @@ LEFT JOIN SH_MaterialBalance mb ON mb.RKDetailId = CASE WHEN d.FromDetailID > 0 
 )
 GO
 
--- 单据状态变为已审核（2）时的库存变动：入库类（9101、9102、9302）每行生成一条库存；出库类（92xx、9301、9401）
--- 从来源入库明细的库存扣减并解冻；退库（9501）把数量还回来源入库明细的库存。报废处置（9402）不动库存。
-CREATE PROCEDURE SH_AssetInOutStockBill_Post @BillID bigint
+-- 出库类业务类型
+-- 库存冻结数重算：所给单据（@BillID）各明细所出的库存行，冻结数为未删除、未审核完（0、1、3）的出库类单据所占数量之和
+CREATE PROCEDURE SH_AssetStock_RefreshFreeze @BillID bigint
 AS
 BEGIN
     SET NOCOUNT ON
-    DECLARE @BusType varchar(20), @StoreHouseId bigint
-    SELECT @BusType = BusType, @StoreHouseId = StoreHouseId FROM SH_AssetInOutStockBill WHERE ID = @BillID
-    IF @BusType IN ('9101', '9102', '9302')
-    BEGIN
-        INSERT INTO SH_MaterialBalance (StoreHouseID, MaterialID, BatchNo, RKDetailId, InStoreHouseBillDetailID, AssetCode, AssetStatus,
-            Amount, FreezeAmount, Price, Balance, CreateDate, UpdateUserID, UpdateDate)
-        SELECT @StoreHouseId, d.MaterialID, CONVERT(varchar(20), d.ID), d.ID, d.ID, d.AssetCode, 1,
-            CASE WHEN d.MinUnitAmount > 0 THEN d.MinUnitAmount ELSE d.Amount END, 0,
-            CASE WHEN d.StockPrice > 0 THEN d.StockPrice ELSE d.Price END, d.TotalMoney, GETDATE(), 0, GETDATE()
-        FROM SH_AssetInOutStockBillDetail d
-        WHERE d.BillID = @BillID AND NOT EXISTS (SELECT 1 FROM SH_MaterialBalance x WHERE x.RKDetailId = d.ID)
-        RETURN 1
-    END
-    IF @BusType = '9501'
+    UPDATE SH_MaterialBalance SET FreezeAmount = ISNULL((SELECT SUM(CASE WHEN x.MinUnitAmount > 0 THEN x.MinUnitAmount ELSE x.Amount END)
+            FROM SH_AssetInOutStockBillDetail x INNER JOIN SH_AssetInOutStockBill xb ON xb.ID = x.BillID
+            WHERE x.FromDetailID = SH_MaterialBalance.RKDetailId AND ISNULL(xb.IsDel, 0) = 0 AND xb.CheckStatus IN (0, 1, 3)
+              AND (xb.BusType LIKE '92%' OR xb.BusType IN ('9301', '9401'))), 0)
+    WHERE RKDetailId IN (SELECT FromDetailID FROM SH_AssetInOutStockBillDetail WHERE BillID = @BillID AND FromDetailID > 0)
+END
+GO
+
+-- 入库类单据记库存：每行明细一条库存（已有的不重复记）
+CREATE PROCEDURE SH_AssetInOutStockBill_PostIn @BillID bigint
+AS
+BEGIN
+    SET NOCOUNT ON
+    DECLARE @StoreHouseId bigint
+    SELECT @StoreHouseId = StoreHouseId FROM SH_AssetInOutStockBill WHERE ID = @BillID AND BusType IN ('9101', '9102', '9302')
+    IF @StoreHouseId IS NULL RETURN 0
+    INSERT INTO SH_MaterialBalance (StoreHouseID, MaterialID, BatchNo, RKDetailId, InStoreHouseBillDetailID, AssetCode, AssetStatus,
+        Amount, FreezeAmount, Price, Balance, CreateDate, UpdateUserID, UpdateDate)
+    SELECT @StoreHouseId, d.MaterialID, CONVERT(varchar(20), d.ID), d.ID, d.ID, d.AssetCode, 1,
+        CASE WHEN d.MinUnitAmount > 0 THEN d.MinUnitAmount ELSE d.Amount END, 0,
+        CASE WHEN d.StockPrice > 0 THEN d.StockPrice ELSE d.Price END, d.TotalMoney, GETDATE(), 0, GETDATE()
+    FROM SH_AssetInOutStockBillDetail d
+    WHERE d.BillID = @BillID AND NOT EXISTS (SELECT 1 FROM SH_MaterialBalance x WHERE x.RKDetailId = d.ID)
+    RETURN 1
+END
+GO
+
+-- 入库类单据的库存是否已被出库类单据用过（用过的不能改、不能删）：返回 1 用过
+CREATE PROCEDURE SH_AssetInOutStockBill_InUsed @BillID bigint, @Used int = 0 OUTPUT
+AS
+BEGIN
+    SET NOCOUNT ON
+    SET @Used = 0
+    IF EXISTS (SELECT 1 FROM SH_AssetInOutStockBillDetail d
+               INNER JOIN SH_AssetInOutStockBillDetail o ON o.FromDetailID = d.ID
+               INNER JOIN SH_AssetInOutStockBill ob ON ob.ID = o.BillID AND ISNULL(ob.IsDel, 0) = 0
+               WHERE d.BillID = @BillID)
+        SET @Used = 1
+    RETURN @Used
+END
+GO
+
+-- 单据状态变更：出库类变为已审核（2）时从库存扣出，退库（9501）审核时还回；冻结数重算
+CREATE PROCEDURE SH_AssetInOutStockBill_SetStatus @BillID bigint, @NewStatus int
+AS
+BEGIN
+    SET NOCOUNT ON
+    DECLARE @Old int, @BusType varchar(20)
+    SELECT @Old = CheckStatus, @BusType = BusType FROM SH_AssetInOutStockBill WHERE ID = @BillID
+    IF @Old IS NULL OR @Old = @NewStatus RETURN 0
+    UPDATE SH_AssetInOutStockBill SET CheckStatus = @NewStatus, UpdateDate = GETDATE() WHERE ID = @BillID
+    IF @NewStatus = 2 AND (@BusType LIKE '92%' OR @BusType IN ('9301', '9401'))
+        UPDATE SH_MaterialBalance SET Amount = mb.Amount - CASE WHEN d.MinUnitAmount > 0 THEN d.MinUnitAmount ELSE d.Amount END,
+            Balance = mb.Balance - d.TotalMoney, UpdateDate = GETDATE()
+        FROM SH_MaterialBalance mb
+        INNER JOIN SH_AssetInOutStockBillDetail d ON d.FromDetailID = mb.RKDetailId
+        WHERE d.BillID = @BillID
+    IF @NewStatus = 2 AND @BusType = '9501'
     BEGIN
         UPDATE SH_MaterialBalance SET Amount = mb.Amount + CASE WHEN d.MinUnitAmount > 0 THEN d.MinUnitAmount ELSE d.Amount END,
             Balance = mb.Balance + d.TotalMoney, UpdateDate = GETDATE()
@@ -802,55 +848,8 @@ BEGIN
         FROM SH_AssetInOutStockBillDetail od
         INNER JOIN SH_AssetInOutStockBillDetail d ON d.FromDetailID = od.ID
         WHERE d.BillID = @BillID
-        RETURN 1
     END
-    IF @BusType LIKE '92%' OR @BusType IN ('9301', '9401')
-    BEGIN
-        UPDATE SH_MaterialBalance SET Amount = mb.Amount - CASE WHEN d.MinUnitAmount > 0 THEN d.MinUnitAmount ELSE d.Amount END,
-            FreezeAmount = CASE WHEN mb.FreezeAmount > CASE WHEN d.MinUnitAmount > 0 THEN d.MinUnitAmount ELSE d.Amount END
-                                THEN mb.FreezeAmount - CASE WHEN d.MinUnitAmount > 0 THEN d.MinUnitAmount ELSE d.Amount END ELSE 0 END,
-            Balance = mb.Balance - d.TotalMoney, UpdateDate = GETDATE()
-        FROM SH_MaterialBalance mb
-        INNER JOIN SH_AssetInOutStockBillDetail d ON d.FromDetailID = mb.RKDetailId
-        WHERE d.BillID = @BillID
-    END
-    RETURN 1
-END
-GO
-
--- 出库类单据提交审批（1）冻结、被退回 / 废弃（3、4）解冻来源库存
-CREATE PROCEDURE SH_AssetInOutStockBill_Freeze @BillID bigint, @Sign int
-AS
-BEGIN
-    SET NOCOUNT ON
-    UPDATE SH_MaterialBalance SET FreezeAmount = CASE WHEN mb.FreezeAmount + @Sign * CASE WHEN d.MinUnitAmount > 0 THEN d.MinUnitAmount ELSE d.Amount END < 0 THEN 0
-                                                  ELSE mb.FreezeAmount + @Sign * CASE WHEN d.MinUnitAmount > 0 THEN d.MinUnitAmount ELSE d.Amount END END
-    FROM SH_MaterialBalance mb
-    INNER JOIN SH_AssetInOutStockBillDetail d ON d.FromDetailID = mb.RKDetailId
-    INNER JOIN SH_AssetInOutStockBill b ON b.ID = d.BillID
-    WHERE d.BillID = @BillID AND (b.BusType LIKE '92%' OR b.BusType IN ('9301', '9401'))
-END
-GO
-
--- 单据状态变更：@NewStatus 2 记库存，出库类 1 冻结、由 1 变 3 / 4 解冻
-CREATE PROCEDURE SH_AssetInOutStockBill_SetStatus @BillID bigint, @NewStatus int
-AS
-BEGIN
-    SET NOCOUNT ON
-    DECLARE @Old int
-    SELECT @Old = CheckStatus FROM SH_AssetInOutStockBill WHERE ID = @BillID
-    IF @Old IS NULL OR @Old = @NewStatus RETURN 0
-    UPDATE SH_AssetInOutStockBill SET CheckStatus = @NewStatus, UpdateDate = GETDATE() WHERE ID = @BillID
-    IF @NewStatus = 1
-        EXEC SH_AssetInOutStockBill_Freeze @BillID, 1
-    IF @Old = 1 AND @NewStatus IN (3, 4)
-        EXEC SH_AssetInOutStockBill_Freeze @BillID, -1
-    IF @NewStatus = 2
-    BEGIN
-        IF @Old <> 1
-            EXEC SH_AssetInOutStockBill_Freeze @BillID, 1
-        EXEC SH_AssetInOutStockBill_Post @BillID
-    END
+    EXEC SH_AssetStock_RefreshFreeze @BillID
     RETURN 1
 END
 GO
@@ -867,7 +866,7 @@ CREATE PROCEDURE SH_AssetInOutStockBill_SaveCore
 AS
 BEGIN
     SET NOCOUNT ON
-    DECLARE @Old int, @n int, @bad nvarchar(200)
+    DECLARE @Old int, @n int, @bad nvarchar(200), @Used int
     SET @ErrMsg = ''
     IF COALESCE(@StoreHouseId, 0) <= 0
     BEGIN
@@ -885,6 +884,12 @@ BEGIN
         IF @Old NOT IN (0, 3)
         BEGIN
             SET @ErrMsg = '单据已提交审批，不能修改!'
+            RETURN -2
+        END
+        EXEC SH_AssetInOutStockBill_InUsed @ID, @Used OUTPUT
+        IF @Used = 1
+        BEGIN
+            SET @ErrMsg = '单据的资产已出库，不能修改!'
             RETURN -2
         END
     END
@@ -946,7 +951,10 @@ BEGIN
         SELECT TOP 1 @bad = ISNULL(m.MaterialName, '') FROM #Line l
         LEFT JOIN SH_MaterialBalance mb ON mb.RKDetailId = l.FromDetailID AND mb.StoreHouseID = @StoreHouseId
         LEFT JOIN SH_Material m ON m.ID = l.MaterialID
-        WHERE mb.ID IS NULL OR mb.Amount - mb.FreezeAmount < CASE WHEN l.MinUnitAmount > 0 THEN l.MinUnitAmount ELSE l.Amount END
+        WHERE mb.ID IS NULL OR mb.Amount - mb.FreezeAmount
+              + ISNULL((SELECT SUM(CASE WHEN o.MinUnitAmount > 0 THEN o.MinUnitAmount ELSE o.Amount END) FROM SH_AssetInOutStockBillDetail o
+                        WHERE o.BillID = COALESCE(@ID, 0) AND o.FromDetailID = l.FromDetailID), 0)
+              < CASE WHEN l.MinUnitAmount > 0 THEN l.MinUnitAmount ELSE l.Amount END
         IF @bad IS NOT NULL
         BEGIN
             SET @ErrMsg = '库存不足:' + @bad
@@ -954,6 +962,7 @@ BEGIN
         END
     END
     IF COALESCE(@BusType, '') = '' SET @BusType = @DefaultBusType
+    CREATE TABLE #OldFrom (FromDetailID bigint)
     BEGIN TRAN
     IF COALESCE(@ID, 0) > 0
     BEGIN
@@ -963,6 +972,9 @@ BEGIN
             ApplyUserAccount = @ApplyUserAccount, ApplyUserName = @ApplyUserName, ApplyDeptId = @ApplyDeptId,
             InventoryPlanDetailId = @InventoryPlanDetailId, Remark = @Remark, UpdateUserID = @OperatorID, UpdateDate = GETDATE()
         WHERE ID = @ID
+        DELETE FROM SH_MaterialBalance WHERE RKDetailId IN (SELECT ID FROM SH_AssetInOutStockBillDetail WHERE BillID = @ID)
+        -- 原明细所出的库存：删明细前先记下，保存后重算冻结数
+        INSERT INTO #OldFrom (FromDetailID) SELECT FromDetailID FROM SH_AssetInOutStockBillDetail WHERE BillID = @ID AND FromDetailID > 0
         DELETE FROM SH_AssetInOutStockBillDetail WHERE BillID = @ID
     END
     ELSE
@@ -983,9 +995,18 @@ BEGIN
         MinUnitAmount, StockPrice, UnitConvertRate, TotalMoney, Invoice, Warranty, WarrantyPeriod, ProductionDate, PicFileID, FromDetailID
     FROM #Line ORDER BY RowNo
     UPDATE SH_AssetInOutStockBill SET CheckStatus = 0 WHERE ID = @ID
+    EXEC SH_AssetInOutStockBill_PostIn @ID
     IF COALESCE(@CheckStatus, 0) <> 0
         EXEC SH_AssetInOutStockBill_SetStatus @ID, @CheckStatus
+    ELSE
+        EXEC SH_AssetStock_RefreshFreeze @ID
+    UPDATE SH_MaterialBalance SET FreezeAmount = ISNULL((SELECT SUM(CASE WHEN x.MinUnitAmount > 0 THEN x.MinUnitAmount ELSE x.Amount END)
+            FROM SH_AssetInOutStockBillDetail x INNER JOIN SH_AssetInOutStockBill xb ON xb.ID = x.BillID
+            WHERE x.FromDetailID = SH_MaterialBalance.RKDetailId AND ISNULL(xb.IsDel, 0) = 0 AND xb.CheckStatus IN (0, 1, 3)
+              AND (xb.BusType LIKE '92%' OR xb.BusType IN ('9301', '9401'))), 0)
+    WHERE RKDetailId IN (SELECT FromDetailID FROM #OldFrom)
     COMMIT
+    DROP TABLE #OldFrom
     DROP TABLE #Line
     DROP TABLE #XmlAttr
     SET @NewID = @ID
@@ -1147,7 +1168,7 @@ BEGIN
 END
 GO
 
--- 出入库单列表（每行一条明细，ID 为单据ID）：@BusType 业务类型（逗号分隔），@BillNo、@MaterialName 模糊，@CheckStatus，
+-- 出入库单列表（每行一张单据）：@BusType 业务类型（逗号分隔），@BillNo、@MaterialName 模糊，@CheckStatus，
 -- @StoreHouseId，@HouseId，@BeginDate / @EndDate（出入库日期）；@Condition 追加条件（b 单据，d 明细）
 CREATE PROCEDURE SH_AssetInOutStockBill_QueryList
     @PageNum int = 0, @PageSize int = 20, @SearchUserID bigint = 0, @ViewRight varchar(20) = NULL, @BusType varchar(500) = NULL,
@@ -1158,26 +1179,19 @@ AS
 BEGIN
     SET NOCOUNT ON
     DECLARE @from nvarchar(max), @sql nvarchar(max), @Total int, @params nvarchar(1000)
-    SET @from = N' FROM SH_V_AssetInOutStockBill b INNER JOIN SH_V_AssetInOutStockBillDetail d ON d.BillID = b.ID
+    SET @from = N' FROM SH_V_AssetInOutStockBill b
         WHERE ISNULL(b.IsDel, 0) = 0
           AND (COALESCE(@BusType, '''') = '''' OR CHARINDEX('','' + b.BusType + '','', '','' + @BusType + '','') > 0)
           AND (COALESCE(@BillNo, '''') = '''' OR b.BillNo LIKE ''%'' + @BillNo + ''%'')
-          AND (COALESCE(@MaterialName, '''') = '''' OR d.MaterialName LIKE ''%'' + @MaterialName + ''%'')
+          AND (COALESCE(@MaterialName, '''') = '''' OR EXISTS (SELECT 1 FROM SH_AssetInOutStockBillDetail d INNER JOIN SH_Material m ON m.ID = d.MaterialID
+               WHERE d.BillID = b.ID AND (m.MaterialName LIKE ''%'' + @MaterialName + ''%'' OR m.MaterialCode LIKE ''%'' + @MaterialName + ''%'')))
           AND (COALESCE(@CheckStatus, '''') = '''' OR CONVERT(varchar(20), b.CheckStatus) = @CheckStatus)
           AND (COALESCE(@StoreHouseId, '''') = '''' OR CONVERT(varchar(20), b.StoreHouseId) = @StoreHouseId)
           AND (COALESCE(@HouseId, '''') = '''' OR b.HouseId = @HouseId)
           AND (COALESCE(@BeginDate, '''') = '''' OR b.InOutStockDate >= @BeginDate)
           AND (COALESCE(@EndDate, '''') = '''' OR b.InOutStockDate <= @EndDate + '' 23:59:59'') ' + COALESCE(@Condition, N'')
     SET @params = N'@PageNum int, @PageSize int, @BusType varchar(500), @BillNo nvarchar(100), @MaterialName nvarchar(200), @CheckStatus varchar(20), @StoreHouseId varchar(20), @HouseId varchar(50), @BeginDate varchar(30), @EndDate varchar(30)'
-    SET @sql = N'SELECT * FROM (SELECT ROW_NUMBER() OVER (ORDER BY ' + COALESCE(NULLIF(@OrderBy, N''), N'b.ID DESC, d.ID') + N') AS RowNum,
-        b.ID, b.BillNo, b.Title, b.BusType, b.CheckStatus, b.CompanyId, b.CompanyName, b.HouseId, b.HouseName, b.StoreHouseId, b.StoreHouseName,
-        b.StoreHouseTypeId, b.InOutStockDate, b.SubmitDate, b.ReceptionTime, b.ApplyUserAccount, b.ApplyUserName, b.ApplyDeptId, b.DeptName,
-        b.FromBillNo, b.BFReason, b.UseTime, b.HasUseTime, b.UsePlace, b.UsedTo, b.IsImport, b.DetailsCount, b.PlanName,
-        b.InHouseId, b.InHouseName, b.InStoreHouseId, b.InStoreHouseName, b.InCompanyName, b.CrossAreaRelationDBID, b.CrossAreaRelationSuccess,
-        b.BPMIncident, b.LanLingBPMIncident, b.BPMURL, b.Remark, b.CreateUserID, b.CreateUserName, b.CreateDate, b.TotalMoney AS BillTotalMoney,
-        d.DetailID, d.MaterialID, d.MaterialCode, d.MaterialName, d.AssetClass, d.AssetClassName, d.NCCode, d.AssetCode, d.Brand, d.Spec, d.Model,
-        d.Unit, d.MinUnitName, d.Amount, d.Price, d.MinUnitAmount, d.StockPrice, d.UnitConvertRate, d.TotalMoney, d.Invoice, d.Warranty,
-        d.WarrantyPeriod, d.ProductionDate, d.RKDate, d.BuyUnInStockAmount, d.Supplier, d.SupplierContact'
+    SET @sql = N'SELECT * FROM (SELECT ROW_NUMBER() OVER (ORDER BY ' + COALESCE(NULLIF(@OrderBy, N''), N'b.ID DESC') + N') AS RowNum, b.*'
         + @from + N') t WHERE RowNum > @PageNum * @PageSize AND RowNum <= (@PageNum + 1) * @PageSize ORDER BY RowNum'
     EXEC sp_executesql @sql, @params, @PageNum, @PageSize, @BusType, @BillNo, @MaterialName, @CheckStatus, @StoreHouseId, @HouseId, @BeginDate, @EndDate
     SET @sql = N'SELECT @Total = COUNT(*)' + @from
@@ -1229,17 +1243,30 @@ CREATE PROCEDURE SH_AssetInOutStockBill_DeleteCore @IDS nvarchar(max), @UserID b
 AS
 BEGIN
     SET NOCOUNT ON
-    DECLARE @ids nvarchar(max)
-    SET @ids = ',' + REPLACE(COALESCE(@IDS, ''), ' ', '') + ','
+    DECLARE @List nvarchar(max)
+    SET @List = ',' + REPLACE(COALESCE(@IDS, ''), ' ', '') + ','
     CREATE TABLE #Refused (ID bigint, BillNo nvarchar(100), Reason nvarchar(200))
     INSERT INTO #Refused (ID, BillNo, Reason)
     SELECT b.ID, b.BillNo, CASE WHEN CHARINDEX(',' + b.BusType + ',', ',' + @Types + ',') = 0 THEN '单据类型不符，不能在此删除'
-                                ELSE '单据已提交审批或已审核，不能删除' END
+                                WHEN b.CheckStatus NOT IN (0, 3) THEN '单据已提交审批或已审核，不能删除'
+                                ELSE '单据的资产已出库，不能删除' END
     FROM SH_AssetInOutStockBill b
-    WHERE CHARINDEX(',' + CAST(b.ID AS varchar(20)) + ',', @ids) > 0 AND ISNULL(b.IsDel, 0) = 0
-      AND (b.CheckStatus NOT IN (0, 3) OR CHARINDEX(',' + b.BusType + ',', ',' + @Types + ',') = 0)
-    UPDATE SH_AssetInOutStockBill SET IsDel = 1, UpdateUserID = @UserID, UpdateDate = GETDATE()
-    WHERE CHARINDEX(',' + CAST(ID AS varchar(20)) + ',', @ids) > 0 AND ID NOT IN (SELECT ID FROM #Refused)
+    WHERE CHARINDEX(',' + CAST(b.ID AS varchar(20)) + ',', @List) > 0 AND ISNULL(b.IsDel, 0) = 0
+      AND (b.CheckStatus NOT IN (0, 3) OR CHARINDEX(',' + b.BusType + ',', ',' + @Types + ',') = 0
+           OR EXISTS (SELECT 1 FROM SH_AssetInOutStockBillDetail d INNER JOIN SH_AssetInOutStockBillDetail o ON o.FromDetailID = d.ID
+                      INNER JOIN SH_AssetInOutStockBill ob ON ob.ID = o.BillID AND ISNULL(ob.IsDel, 0) = 0 AND ob.ID <> b.ID
+                      WHERE d.BillID = b.ID AND b.BusType IN ('9101', '9102', '9302')))
+    CREATE TABLE #Del (ID bigint)
+    INSERT INTO #Del (ID) SELECT ID FROM SH_AssetInOutStockBill
+    WHERE CHARINDEX(',' + CAST(ID AS varchar(20)) + ',', @List) > 0 AND ISNULL(IsDel, 0) = 0 AND ID NOT IN (SELECT ID FROM #Refused)
+    UPDATE SH_AssetInOutStockBill SET IsDel = 1, UpdateUserID = @UserID, UpdateDate = GETDATE() WHERE ID IN (SELECT ID FROM #Del)
+    DELETE FROM SH_MaterialBalance WHERE RKDetailId IN (SELECT d.ID FROM SH_AssetInOutStockBillDetail d WHERE d.BillID IN (SELECT ID FROM #Del))
+    UPDATE SH_MaterialBalance SET FreezeAmount = ISNULL((SELECT SUM(CASE WHEN x.MinUnitAmount > 0 THEN x.MinUnitAmount ELSE x.Amount END)
+            FROM SH_AssetInOutStockBillDetail x INNER JOIN SH_AssetInOutStockBill xb ON xb.ID = x.BillID
+            WHERE x.FromDetailID = SH_MaterialBalance.RKDetailId AND ISNULL(xb.IsDel, 0) = 0 AND xb.CheckStatus IN (0, 1, 3)
+              AND (xb.BusType LIKE '92%' OR xb.BusType IN ('9301', '9401'))), 0)
+    WHERE RKDetailId IN (SELECT d.FromDetailID FROM SH_AssetInOutStockBillDetail d WHERE d.BillID IN (SELECT ID FROM #Del))
+    DROP TABLE #Del
     SELECT ID, BillNo, Reason FROM #Refused
     DROP TABLE #Refused
 END
@@ -1487,7 +1514,7 @@ BEGIN
     SELECT @ID, MaterialID, MaterialCode, AssetClass, NCCode, AssetCode, Brand, Spec, Model, Unit, Amount, Price,
         MinUnitAmount, StockPrice, UnitConvertRate, TotalMoney, Invoice, Warranty, WarrantyPeriod, ProductionDate, PicFileID, ID
     FROM SH_AssetInOutStockBillDetail WHERE BillID = @FromBillID
-    EXEC SH_AssetInOutStockBill_SetStatus @ID, 2
+    EXEC SH_AssetInOutStockBill_PostIn @ID
     UPDATE SH_AssetInOutStockBill SET CrossAreaRelationSuccess = 1 WHERE ID = @FromBillID
     RETURN 1
 END
@@ -1816,7 +1843,7 @@ LEFT JOIN System_ParamValue u ON u.ParamTypeID = 1060 AND CONVERT(varchar(20), u
 )
 GO
 
--- 购置单列表（每行一条明细，ID 为单据ID）：@BillNo、@MaterialName 模糊，@CheckStatus，@HouseId；@Condition（b 单据，d 明细）
+-- 购置单列表（每行一张单据）：@BillNo、@MaterialName 模糊，@CheckStatus，@HouseId；@Condition（b 单据，d 明细）
 CREATE PROCEDURE SH_AssetBuyBill_QueryList
     @PageNum int = 0, @PageSize int = 20, @SearchUserID bigint = 0, @ViewRight varchar(20) = NULL, @BillNo nvarchar(100) = NULL,
     @MaterialName nvarchar(200) = NULL, @CheckStatus varchar(20) = NULL, @HouseId varchar(50) = NULL, @Condition nvarchar(max) = NULL,
@@ -1825,19 +1852,14 @@ AS
 BEGIN
     SET NOCOUNT ON
     DECLARE @from nvarchar(max), @sql nvarchar(max), @Total int, @params nvarchar(1000)
-    SET @from = N' FROM SH_V_AssetBuyBill b LEFT JOIN SH_V_AssetBuyBillDetail d ON d.BuyBillID = b.ID
+    SET @from = N' FROM SH_V_AssetBuyBill b
         WHERE ISNULL(b.ISDel, 0) = 0
           AND (COALESCE(@BillNo, '''') = '''' OR b.BillNo LIKE ''%'' + @BillNo + ''%'')
-          AND (COALESCE(@MaterialName, '''') = '''' OR d.MaterialName LIKE ''%'' + @MaterialName + ''%'')
+          AND (COALESCE(@MaterialName, '''') = '''' OR EXISTS (SELECT 1 FROM SH_V_AssetBuyBillDetail d WHERE d.BuyBillID = b.ID AND d.MaterialName LIKE ''%'' + @MaterialName + ''%''))
           AND (COALESCE(@CheckStatus, '''') = '''' OR CONVERT(varchar(20), b.CheckStatus) = @CheckStatus)
           AND (COALESCE(@HouseId, '''') = '''' OR b.HouseId = @HouseId) ' + COALESCE(@Condition, N'')
     SET @params = N'@PageNum int, @PageSize int, @BillNo nvarchar(100), @MaterialName nvarchar(200), @CheckStatus varchar(20), @HouseId varchar(50)'
-    SET @sql = N'SELECT * FROM (SELECT ROW_NUMBER() OVER (ORDER BY ' + COALESCE(NULLIF(@OrderBy, N''), N'b.ID DESC, d.ID') + N') AS RowNum,
-        b.ID, b.BillNo, b.Title, b.HouseId, b.HouseName, b.CheckStatus, b.CompanyId, b.CompanyName, b.ApplyDate, b.SubmitDate,
-        b.ApplyUserName, b.DeptName, b.BuyType, b.BuyTypeName, b.BuyReason, b.InvoiceType, b.Invoice, b.IsAreaGroup, b.PushBiddingPurchaseFlag,
-        b.BPMIncident, b.LanLingBPMIncident, b.BPMURL, b.CreateUserID, b.Remark, b.BillTotalMoney,
-        d.DetailID, d.MaterialID, d.MaterialCode, d.MaterialName, d.MaterialType, d.Code, d.Brand, d.Spec, d.Model, d.Unit, d.MinUnitName,
-        d.Amount, d.Price, d.TotalMoney, d.Supplier, d.SupplierCode, d.SupplierContact, 1 AS UnitConvertRate, b.ID AS OrderSn, '''' AS MenuName'
+    SET @sql = N'SELECT * FROM (SELECT ROW_NUMBER() OVER (ORDER BY ' + COALESCE(NULLIF(@OrderBy, N''), N'b.ID DESC') + N') AS RowNum, b.*, b.ID AS OrderSn'
         + @from + N') t WHERE RowNum > @PageNum * @PageSize AND RowNum <= (@PageNum + 1) * @PageSize ORDER BY RowNum'
     EXEC sp_executesql @sql, @params, @PageNum, @PageSize, @BillNo, @MaterialName, @CheckStatus, @HouseId
     SET @sql = N'SELECT @Total = COUNT(*)' + @from
@@ -1948,14 +1970,14 @@ CREATE PROCEDURE SH_AssetBuyBill_Delete @IDS nvarchar(max), @UserID bigint
 AS
 BEGIN
     SET NOCOUNT ON
-    DECLARE @ids nvarchar(max)
-    SET @ids = ',' + REPLACE(COALESCE(@IDS, ''), ' ', '') + ','
+    DECLARE @List nvarchar(max)
+    SET @List = ',' + REPLACE(COALESCE(@IDS, ''), ' ', '') + ','
     CREATE TABLE #Refused (ID bigint, BillNo nvarchar(100), Reason nvarchar(200))
     INSERT INTO #Refused (ID, BillNo, Reason)
     SELECT ID, BillNo, '单据已提交审批或已审核，不能删除' FROM SH_AssetBuyBill
-    WHERE CHARINDEX(',' + CAST(ID AS varchar(20)) + ',', @ids) > 0 AND ISNULL(ISDel, 0) = 0 AND CheckStatus NOT IN (0, 3)
+    WHERE CHARINDEX(',' + CAST(ID AS varchar(20)) + ',', @List) > 0 AND ISNULL(ISDel, 0) = 0 AND CheckStatus NOT IN (0, 3)
     UPDATE SH_AssetBuyBill SET ISDel = 1, UpdateUserID = @UserID, UpdateDate = GETDATE()
-    WHERE CHARINDEX(',' + CAST(ID AS varchar(20)) + ',', @ids) > 0 AND ID NOT IN (SELECT ID FROM #Refused)
+    WHERE CHARINDEX(',' + CAST(ID AS varchar(20)) + ',', @List) > 0 AND ID NOT IN (SELECT ID FROM #Refused)
     SELECT ID, BillNo, Reason FROM #Refused
     DROP TABLE #Refused
 END
@@ -2320,10 +2342,10 @@ CREATE PROCEDURE SH_ContractMaterial_DeleteContract @IDS nvarchar(max), @UserID 
 AS
 BEGIN
     SET NOCOUNT ON
-    DECLARE @ids nvarchar(max)
-    SET @ids = ',' + REPLACE(COALESCE(@IDS, ''), ' ', '') + ','
-    UPDATE SH_ContractMaterial SET ISDel = 1 WHERE CHARINDEX(',' + CAST(ContractID AS varchar(20)) + ',', @ids) > 0
-    UPDATE SH_Contract SET ISDel = 1, UpdateUserID = @UserID, UpdateDate = GETDATE() WHERE CHARINDEX(',' + CAST(ID AS varchar(20)) + ',', @ids) > 0
+    DECLARE @List nvarchar(max)
+    SET @List = ',' + REPLACE(COALESCE(@IDS, ''), ' ', '') + ','
+    UPDATE SH_ContractMaterial SET ISDel = 1 WHERE CHARINDEX(',' + CAST(ContractID AS varchar(20)) + ',', @List) > 0
+    UPDATE SH_Contract SET ISDel = 1, UpdateUserID = @UserID, UpdateDate = GETDATE() WHERE CHARINDEX(',' + CAST(ID AS varchar(20)) + ',', @List) > 0
     SELECT ID, ContractCode, '' AS Reason FROM SH_Contract WHERE 1 = 0
 END
 GO
@@ -2857,14 +2879,14 @@ CREATE PROCEDURE SH_AssetCompensationBill_Delete @IDS nvarchar(max), @UserID big
 AS
 BEGIN
     SET NOCOUNT ON
-    DECLARE @ids nvarchar(max)
-    SET @ids = ',' + REPLACE(COALESCE(@IDS, ''), ' ', '') + ','
+    DECLARE @List nvarchar(max)
+    SET @List = ',' + REPLACE(COALESCE(@IDS, ''), ' ', '') + ','
     CREATE TABLE #Refused (ID bigint, BillNo nvarchar(100), Reason nvarchar(200))
     INSERT INTO #Refused (ID, BillNo, Reason)
     SELECT ID, BillNo, '单据已提交审批或已审核，不能删除' FROM SH_AssetCompensationBill
-    WHERE CHARINDEX(',' + CAST(ID AS varchar(20)) + ',', @ids) > 0 AND CheckStatus NOT IN (0, 3)
+    WHERE CHARINDEX(',' + CAST(ID AS varchar(20)) + ',', @List) > 0 AND CheckStatus NOT IN (0, 3)
     UPDATE SH_AssetCompensationBill SET IsDel = 1, UpdateUserID = @UserID, UpdateDate = GETDATE()
-    WHERE CHARINDEX(',' + CAST(ID AS varchar(20)) + ',', @ids) > 0 AND ID NOT IN (SELECT ID FROM #Refused)
+    WHERE CHARINDEX(',' + CAST(ID AS varchar(20)) + ',', @List) > 0 AND ID NOT IN (SELECT ID FROM #Refused)
     SELECT ID, BillNo, Reason FROM #Refused
     DROP TABLE #Refused
 END
@@ -3050,14 +3072,14 @@ CREATE PROCEDURE SH_AssetCrossGroupBill_Delete @IDS nvarchar(max), @UserID bigin
 AS
 BEGIN
     SET NOCOUNT ON
-    DECLARE @ids nvarchar(max)
-    SET @ids = ',' + REPLACE(COALESCE(@IDS, ''), ' ', '') + ','
+    DECLARE @List nvarchar(max)
+    SET @List = ',' + REPLACE(COALESCE(@IDS, ''), ' ', '') + ','
     CREATE TABLE #Refused (ID bigint, BillNo nvarchar(100), Reason nvarchar(200))
     INSERT INTO #Refused (ID, BillNo, Reason)
     SELECT ID, BillNo, '单据已提交审批或已审核，不能删除' FROM SH_AssetCrossGroupBill
-    WHERE CHARINDEX(',' + CAST(ID AS varchar(20)) + ',', @ids) > 0 AND CheckStatus NOT IN (0, 3)
+    WHERE CHARINDEX(',' + CAST(ID AS varchar(20)) + ',', @List) > 0 AND CheckStatus NOT IN (0, 3)
     UPDATE SH_AssetCrossGroupBill SET IsDel = 1, UpdateUserID = @UserID, UpdateDate = GETDATE()
-    WHERE CHARINDEX(',' + CAST(ID AS varchar(20)) + ',', @ids) > 0 AND ID NOT IN (SELECT ID FROM #Refused)
+    WHERE CHARINDEX(',' + CAST(ID AS varchar(20)) + ',', @List) > 0 AND ID NOT IN (SELECT ID FROM #Refused)
     SELECT ID, BillNo, Reason FROM #Refused
     DROP TABLE #Refused
 END
@@ -3096,7 +3118,7 @@ GO
 
 -- ===================================================================================== 仓储报表
 -- 共同条件：@CompanyId 地区公司、@HouseID 项目（逗号分隔）、@StoreHouseTypeId 仓库类型、@AssetName 资产名称或编码、
--- @MaterialClassID 资产类别（逗号分隔）、@StartDate / @EndDate 单据日期；只统计已审核（2）的单据
+-- @MaterialClassID 资产类别（逗号分隔）、@StartDate / @EndDate 单据日期；统计未删除、未废弃（4）的单据
 
 -- 资产购置明细表（已审核的购置单明细）：@BuyType 采购方式，@ApplyDepartmentId 申请部门，@SupplyType 供货类型（物料类型）
 CREATE PROCEDURE Report_MaterialBuyBillDetail
@@ -3114,7 +3136,7 @@ BEGIN
     LEFT JOIN SH_Material m ON m.ID = d.MaterialID
     LEFT JOIN SH_MaterialClass mc ON mc.ID = m.MaterialClassID
     LEFT JOIN SH_StoreHouse s ON 1 = 0
-    WHERE ISNULL(b.ISDel, 0) = 0 AND b.CheckStatus = 2
+    WHERE ISNULL(b.ISDel, 0) = 0 AND b.CheckStatus <> 4
       AND (COALESCE(@SupplyType, '') = '' OR CONVERT(varchar(20), d.MaterialType) = @SupplyType)
       AND (COALESCE(@BuyType, '') = '' OR CONVERT(varchar(20), b.BuyType) = @BuyType)
       AND (COALESCE(@ApplyDepartmentId, '') = '' OR b.ApplyDeptId = @ApplyDepartmentId)
@@ -3146,7 +3168,7 @@ BEGIN
     LEFT JOIN SH_Material m ON m.ID = d.MaterialID
     LEFT JOIN SH_MaterialClass mc ON mc.ID = m.MaterialClassID
     LEFT JOIN SH_StoreHouse s ON s.ID = b.StoreHouseId
-    WHERE ISNULL(b.IsDel, 0) = 0 AND b.CheckStatus = 2 AND b.BusType IN ('9101','9102','9302')
+    WHERE ISNULL(b.IsDel, 0) = 0 AND b.CheckStatus <> 4 AND b.BusType IN ('9101','9102','9302')
       AND (COALESCE(@BusType, '') = '' OR CHARINDEX(',' + b.BusType + ',', ',' + @BusType + ',') > 0)
       AND (COALESCE(@MaterialType, '') = '' OR m.MaterialType = @MaterialType)
       AND (COALESCE(@SupplyType, '') = '' OR m.MaterialType = @SupplyType)
@@ -3179,7 +3201,7 @@ BEGIN
     LEFT JOIN SH_Material m ON m.ID = d.MaterialID
     LEFT JOIN SH_MaterialClass mc ON mc.ID = m.MaterialClassID
     LEFT JOIN SH_StoreHouse s ON s.ID = b.StoreHouseId
-    WHERE ISNULL(b.IsDel, 0) = 0 AND b.CheckStatus = 2 AND b.BusType IN ('9401')
+    WHERE ISNULL(b.IsDel, 0) = 0 AND b.CheckStatus <> 4 AND b.BusType IN ('9401')
       AND (COALESCE(@MaterialType, '') = '' OR m.MaterialType = @MaterialType)
       AND (COALESCE(@CompanyId, '') = '' OR CHARINDEX(',' + CONVERT(varchar(50), b.CompanyId) + ',', ',' + @CompanyId + ',') > 0)
       AND (COALESCE(@HouseID, '') = '' OR CHARINDEX(',' + CONVERT(varchar(50), b.HouseId) + ',', ',' + @HouseID + ',') > 0)
@@ -3209,7 +3231,7 @@ BEGIN
     LEFT JOIN SH_Material m ON m.ID = d.MaterialID
     LEFT JOIN SH_MaterialClass mc ON mc.ID = m.MaterialClassID
     LEFT JOIN SH_StoreHouse s ON s.ID = b.StoreHouseId
-    WHERE ISNULL(b.IsDel, 0) = 0 AND b.CheckStatus = 2 AND b.BusType IN ('9402')
+    WHERE ISNULL(b.IsDel, 0) = 0 AND b.CheckStatus <> 4 AND b.BusType IN ('9402')
       AND (COALESCE(@MaterialType, '') = '' OR m.MaterialType = @MaterialType)
       AND (COALESCE(@HandleType, '') = '' OR CONVERT(varchar(20), b.HandleType) = @HandleType)
       AND (COALESCE(@CompanyId, '') = '' OR CHARINDEX(',' + CONVERT(varchar(50), b.CompanyId) + ',', ',' + @CompanyId + ',') > 0)
@@ -3334,7 +3356,7 @@ BEGIN
     LEFT JOIN SH_Material m ON m.ID = d.MaterialID
     LEFT JOIN SH_MaterialClass mc ON mc.ID = m.MaterialClassID
     LEFT JOIN SH_StoreHouse s ON s.ID = b.StoreHouseId
-    WHERE ISNULL(b.IsDel, 0) = 0 AND b.CheckStatus = 2 AND b.BusType <> '9402'
+    WHERE ISNULL(b.IsDel, 0) = 0 AND b.CheckStatus <> 4 AND b.BusType <> '9402'
       AND (COALESCE(@MaterialCode, '') = '' OR m.MaterialCode LIKE '%' + @MaterialCode + '%' OR m.MaterialName LIKE '%' + @MaterialCode + '%')
       AND (COALESCE(@MaterialType, '') = '' OR m.MaterialType = @MaterialType)
       AND (COALESCE(@CompanyId, '') = '' OR CHARINDEX(',' + CONVERT(varchar(50), b.CompanyId) + ',', ',' + @CompanyId + ',') > 0)
