@@ -289,3 +289,17 @@ CREATE TABLE SH_StoreHouseBillDetail (
     UpdateDate datetime DEFAULT getdate()
 )
 GO
+
+-- 业务编码规则（PublicFuction.GetRoleCode、物料编码）：CodeTypeID 业务类型，Prefix / Postfix 前后缀（可含 {YYYY}{MM}{DD}），
+-- Length 流水号位数，BeginNo 当前流水号，LastGetCodeDate 上次取号时间
+CREATE TABLE System_CodeRole (
+    ID bigint IDENTITY(1,1) PRIMARY KEY,
+    CodeTypeID varchar(50),
+    CodeRole nvarchar(200),
+    Prefix nvarchar(50) DEFAULT '',
+    Postfix nvarchar(50) DEFAULT '',
+    Length int DEFAULT 4,
+    BeginNo int DEFAULT 1,
+    LastGetCodeDate datetime
+)
+GO

@@ -188,3 +188,7 @@ GRANT ALL ON tsql_module TO PUBLIC;
 -- LEN of a number (SQL Server converts it to its text first): System_File.FileID is bigint, SystemFile.getFileId tests LEN(FileID)
 CREATE OR REPLACE FUNCTION len(bigint) RETURNS integer LANGUAGE sql IMMUTABLE STRICT AS $$ SELECT length($1::text) $$;
 CREATE OR REPLACE FUNCTION len(integer) RETURNS integer LANGUAGE sql IMMUTABLE STRICT AS $$ SELECT length($1::text) $$;
+-- ISNULL of two strings whose types are unknown to PostgreSQL (a string variable or parameter, which is sent untyped, and
+-- a literal): without this form PostgreSQL can't choose among the ISNULL forms above (e.g. Material.GetNewMaterialCode's
+-- SELECT @Prefix=ISNULL(@Prefix,''))
+CREATE OR REPLACE FUNCTION tsql_isnull(text, text) RETURNS text LANGUAGE sql IMMUTABLE AS $$ SELECT coalesce($1, $2) $$;
