@@ -154,6 +154,28 @@ CREATE TABLE SH_AssetBuyBill (
     ReceiveName nvarchar(100),
     ReceiveAccount nvarchar(100),
     ReceiveContact nvarchar(100),
+    Contacts nvarchar(100),
+    Place nvarchar(500),
+    HouseType int DEFAULT 0,
+    SHManageUserID bigint DEFAULT 0,
+    DepartmentMaterial nvarchar(100),
+    DepartmentMaterialName nvarchar(100),
+    BuyerAccount nvarchar(100),
+    BuyerName nvarchar(100),
+    AssetManagerAccount nvarchar(100),
+    AssetManagerName nvarchar(100),
+    ChiefAssetManager nvarchar(100),
+    ChiefAssetManagerAccount nvarchar(100),
+    CompanyLeaderAccount nvarchar(100),
+    CompanyLeaderName nvarchar(100),
+    DeptApproverAccount nvarchar(100),
+    DeptApproverName nvarchar(100),
+    HRLeaderAccount nvarchar(100),
+    HRLeaderName nvarchar(100),
+    PropertyCenterManager nvarchar(100),
+    PropertyCenterManagerAccount nvarchar(100),
+    PropertyManagement nvarchar(100),
+    PropertyManagementName nvarchar(100),
     FileID bigint DEFAULT 0,
     BPMIncident nvarchar(100),
     LanLingBPMIncident nvarchar(100),
@@ -184,8 +206,10 @@ CREATE TABLE SH_AssetBuyBillDetail (
     InStockAmount decimal(18,4) DEFAULT 0,
     Supplier nvarchar(200),
     SupplierCode nvarchar(100),
+    SupplierVersion nvarchar(100),
     SupplierContact nvarchar(200),
     ContractCode nvarchar(100),
+    UnitConvertRate decimal(18,4) DEFAULT 1,
     PicFileID bigint DEFAULT 0,
     Remark nvarchar(1000)
 )
@@ -761,9 +785,13 @@ SELECT d.*, d.ID AS DetailID, m.MaterialName, m.MaterialClassID, mc.ClassName AS
        ISNULL(mb.Amount, 0) - ISNULL(mb.FreezeAmount, 0) AS StockAmount,
        ISNULL(mb.Amount, 0) AS RemainAmount,
        d.MinUnitAmount - d.BackAmount AS BuyUnInStockAmount,
-       d.MinUnitAmount AS InStockAmount
+       d.MinUnitAmount AS InStockAmount, u.ParamValue, u.ParamValueName,
+       hb.BillNo, hb.CheckStatus, hb.BusType, hb.HouseId, hb.StoreHouseId, sh.StoreHouseName, hb.FromBillNo, hb.InvoiceType, hb.BFReason,
+       hb.HandleType, CASE hb.HandleType WHEN 1 THEN '变卖' WHEN 2 THEN '捐赠' WHEN 3 THEN '销毁' ELSE '' END AS HandleTypeName, hb.HandleMony,
+       hb.UseTime, hb.HasUseTime, hb.RepairNo, hb.UsedTo
 FROM SH_AssetInOutStockBillDetail d
 INNER JOIN SH_AssetInOutStockBill hb ON hb.ID = d.BillID
+LEFT JOIN SH_StoreHouse sh ON sh.ID = hb.StoreHouseId
 LEFT JOIN SH_Material m ON m.ID = d.MaterialID
 LEFT JOIN SH_MaterialClass mc ON mc.ID = m.MaterialClassID
 LEFT JOIN System_ParamValue u ON u.ParamTypeID = 1060 AND CONVERT(varchar(20), u.ParamValueID) = d.Unit
@@ -1669,8 +1697,11 @@ CREATE PROCEDURE SH_AssetInOutStockBillDetail_GetOutAsset @DetailIDs nvarchar(ma
 AS
 BEGIN
     SET NOCOUNT ON
-    SELECT d.*, b.BillNo, b.StoreHouseId, b.StoreHouseName, b.HouseId, b.HouseName, d.ID AS FromDetailID, d.BuyUnInStockAmount AS BackAmount,
-        0 AS CompensationAmount
+    SELECT d.ID, d.BillID, d.MaterialID, d.MaterialCode, d.MaterialName, d.MaterialClassName, d.AssetClass, d.AssetClassName, d.NCCode, d.AssetCode,
+        d.Brand, d.Spec, d.Model, d.Unit, d.MinUnitName, d.Amount, d.Price, d.MinUnitAmount, d.StockPrice, d.UnitConvertRate, d.TotalMoney, d.Invoice,
+        d.Warranty, d.WarrantyPeriod, d.ProductionDate, d.PicFileID, d.UsePlace, d.Remark, d.RKDate, d.BuyUnInStockAmount, d.BillNo, d.BusType,
+        d.HouseId, d.StoreHouseId, d.StoreHouseName, b.HouseName, b.ApplyUserName, b.DeptName,
+        d.ID AS FromDetailID, d.BuyUnInStockAmount AS BackAmount, 0 AS CompensationAmount
     FROM SH_V_AssetInOutStockBillDetail d INNER JOIN SH_V_AssetInOutStockBill b ON b.ID = d.BillID
     WHERE CHARINDEX(',' + CAST(d.ID AS varchar(20)) + ',', ',' + REPLACE(COALESCE(@DetailIDs, ''), ' ', '') + ',') > 0
 END
@@ -1836,8 +1867,12 @@ GO
 CREATE VIEW SH_V_AssetBuyBillDetail AS
 (
 SELECT d.*, d.ID AS DetailID, m.MaterialName, ISNULL(u.ParamValueName, d.Unit) AS MinUnitName, d.Amount - d.InStockAmount AS BuyUnReveiveAmount,
-       d.Amount - d.InStockAmount AS RemainAmount, d.Price AS BuyPrice, d.Code AS CodeID, m.MaterialName AS ContractMaterialName
+       d.Amount - d.InStockAmount AS RemainAmount, d.Price AS BuyPrice, d.Code AS CodeID, m.MaterialName AS ContractMaterialName,
+       b.HouseId, b.BuyReason, b.IsAreaGroup, st.Amount AS StockAmount, st.Amount AS StockModelAmount,
+       CONVERT(varchar(30), st.Amount) AS StockAmountDetail, CONVERT(varchar(30), st.Amount) AS StockModelAmountDetail
 FROM SH_AssetBuyBillDetail d
+INNER JOIN SH_AssetBuyBill b ON b.ID = d.BuyBillID
+OUTER APPLY (SELECT ISNULL(SUM(mb.Amount), 0) AS Amount FROM SH_MaterialBalance mb WHERE mb.MaterialID = d.MaterialID) st
 LEFT JOIN SH_Material m ON m.ID = d.MaterialID
 LEFT JOIN System_ParamValue u ON u.ParamTypeID = 1060 AND CONVERT(varchar(20), u.ParamValueID) = d.Unit
 )
