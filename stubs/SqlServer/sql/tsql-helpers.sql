@@ -36,6 +36,8 @@ CREATE OR REPLACE FUNCTION tsql_isnull(anycompatible, anycompatible) RETURNS any
 CREATE OR REPLACE FUNCTION tsql_isnull(integer, text) RETURNS integer LANGUAGE sql IMMUTABLE AS $$ SELECT coalesce($1, CASE WHEN trim($2) = '' THEN 0 ELSE $2::integer END) $$;
 CREATE OR REPLACE FUNCTION tsql_isnull(bigint, text) RETURNS bigint LANGUAGE sql IMMUTABLE AS $$ SELECT coalesce($1, CASE WHEN trim($2) = '' THEN 0 ELSE $2::bigint END) $$;
 CREATE OR REPLACE FUNCTION tsql_isnull(boolean, integer) RETURNS boolean LANGUAGE sql IMMUTABLE AS $$ SELECT coalesce($1, $2 <> 0) $$;
+-- ISNULL(@s, '') of two strings (a string variable goes to PostgreSQL as a literal of unknown type)
+CREATE OR REPLACE FUNCTION tsql_isnull(text, text) RETURNS text LANGUAGE sql IMMUTABLE AS $$ SELECT coalesce($1, $2) $$;
 
 CREATE OR REPLACE FUNCTION getdate() RETURNS timestamp LANGUAGE sql STABLE AS $$ SELECT statement_timestamp()::timestamp $$;
 CREATE OR REPLACE FUNCTION newid() RETURNS uuid LANGUAGE sql VOLATILE AS $$ SELECT gen_random_uuid() $$;
@@ -188,7 +190,3 @@ GRANT ALL ON tsql_module TO PUBLIC;
 -- LEN of a number (SQL Server converts it to its text first): System_File.FileID is bigint, SystemFile.getFileId tests LEN(FileID)
 CREATE OR REPLACE FUNCTION len(bigint) RETURNS integer LANGUAGE sql IMMUTABLE STRICT AS $$ SELECT length($1::text) $$;
 CREATE OR REPLACE FUNCTION len(integer) RETURNS integer LANGUAGE sql IMMUTABLE STRICT AS $$ SELECT length($1::text) $$;
--- ISNULL of two strings whose types are unknown to PostgreSQL (a string variable or parameter, which is sent untyped, and
--- a literal): without this form PostgreSQL can't choose among the ISNULL forms above (e.g. Material.GetNewMaterialCode's
--- SELECT @Prefix=ISNULL(@Prefix,''))
-CREATE OR REPLACE FUNCTION tsql_isnull(text, text) RETURNS text LANGUAGE sql IMMUTABLE AS $$ SELECT coalesce($1, $2) $$;
