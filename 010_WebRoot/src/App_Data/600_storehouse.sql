@@ -242,6 +242,26 @@ CREATE TABLE SH_AssetCompensationBill (
     ErpProcessTaskID nvarchar(100),
     DBID nvarchar(50),
     KeyLock int DEFAULT 0,
+    Title nvarchar(500),
+    HouseType int DEFAULT 0,
+    InvoiceType int DEFAULT 0,
+    IsContainFixedAsset int DEFAULT 0,
+    IsContainFinanceAccountAsset int DEFAULT 0,
+    HasEMSAccount int DEFAULT 0,
+    AreaLeaderAccount nvarchar(100),
+    AreaLeaderName nvarchar(100),
+    AreaMaintainerAccount nvarchar(100),
+    AreaMaintainerName nvarchar(100),
+    CompensatorDeptManagerAccount nvarchar(100),
+    CompensatorDeptManagerName nvarchar(100),
+    FinanceDeptAssetACCTAccount nvarchar(100),
+    FinanceDeptAssetACCTName nvarchar(100),
+    GroupLeaderAccount nvarchar(100),
+    GroupLeaderName nvarchar(100),
+    SalarySpecialistAccount nvarchar(100),
+    SalarySpecialistName nvarchar(100),
+    ServiceCenterManagerAccount nvarchar(100),
+    ServiceCenterManagerName nvarchar(100),
     FileID bigint DEFAULT 0,
     Remark nvarchar(2000),
     IsDel int DEFAULT 0,
@@ -288,6 +308,32 @@ CREATE TABLE SH_AssetCrossGroupBill (
     InvoiceName nvarchar(200),
     ProcessTaskID nvarchar(100),
     DBID nvarchar(50),
+    Title nvarchar(500),
+    IsContainFixedAsset int DEFAULT 0,
+    IsContainFinancialAccountAsset int DEFAULT 0,
+    OutDeptId nvarchar(50),
+    InvoiceBelongHouse nvarchar(200),
+    MoveOutHouse nvarchar(200),
+    FinancialAccount nvarchar(100),
+    FinancialName nvarchar(100),
+    InDeptAssetManager nvarchar(100),
+    InDeptAssetManagerAccount nvarchar(100),
+    InDeptChargePerson nvarchar(100),
+    InDeptChargePersonName nvarchar(100),
+    InDeptCheckAccount nvarchar(100),
+    InDeptCheckName nvarchar(100),
+    InDeptFixManage nvarchar(100),
+    InDeptFixManageName nvarchar(100),
+    InDeptHeadPerson nvarchar(100),
+    InDeptHeadPersonName nvarchar(100),
+    OutDeptChargePerson nvarchar(100),
+    OutDeptChargePersonName nvarchar(100),
+    OutDeptCheckAccount nvarchar(100),
+    OutDeptCheckName nvarchar(100),
+    OutDeptFixManage nvarchar(100),
+    OutDeptFixManageName nvarchar(100),
+    OutDeptHeadPerson nvarchar(100),
+    OutDeptHeadPersonName nvarchar(100),
     FileID bigint DEFAULT 0,
     Remark nvarchar(2000),
     IsDel int DEFAULT 0,
@@ -2262,22 +2308,25 @@ GO
 -- 合同物料列表（每行一种物料，ID 为合同ID）：@ContractCode、@MaterialName、@Supplier 模糊；@Condition（t）
 CREATE PROCEDURE SH_ContractMaterial_QueryList
     @PageNum int = 0, @PageSize int = 20, @SearchUserID bigint = 0, @ContractCode nvarchar(100) = NULL, @MaterialName nvarchar(200) = NULL,
-    @Supplier nvarchar(200) = NULL, @Condition nvarchar(max) = NULL, @OrderBy nvarchar(500) = NULL
+    @Supplier nvarchar(200) = NULL, @SearchType varchar(10) = NULL, @Condition nvarchar(max) = NULL, @OrderBy nvarchar(500) = NULL
 AS
 BEGIN
     SET NOCOUNT ON
     DECLARE @from nvarchar(max), @sql nvarchar(max), @Total int, @params nvarchar(1000)
+    -- @SearchType 1：合同列表，每个合同一行（其第一种物料）；否则每种合同物料一行
     SET @from = N' FROM SH_V_ContractMaterial t WHERE ISNULL(t.ISDel, 0) = 0
+          AND (COALESCE(@SearchType, '''') <> ''1'' OR t.MaterialID IS NULL
+               OR t.MaterialID = (SELECT MIN(x.ID) FROM SH_ContractMaterial x WHERE x.ContractID = t.ID AND ISNULL(x.ISDel, 0) = 0))
           AND (COALESCE(@ContractCode, '''') = '''' OR t.ContractCode LIKE ''%'' + @ContractCode + ''%'')
           AND (COALESCE(@MaterialName, '''') = '''' OR t.MaterialName LIKE ''%'' + @MaterialName + ''%'' OR t.ContractMaterialName LIKE ''%'' + @MaterialName + ''%'')
           AND (COALESCE(@Supplier, '''') = '''' OR t.Supplier LIKE ''%'' + @Supplier + ''%'') ' + COALESCE(@Condition, N'')
-    SET @params = N'@PageNum int, @PageSize int, @ContractCode nvarchar(100), @MaterialName nvarchar(200), @Supplier nvarchar(200)'
+    SET @params = N'@PageNum int, @PageSize int, @ContractCode nvarchar(100), @MaterialName nvarchar(200), @Supplier nvarchar(200), @SearchType varchar(10)'
     SET @sql = N'SELECT * FROM (SELECT ROW_NUMBER() OVER (ORDER BY ' + COALESCE(NULLIF(@OrderBy, N''), N't.ID DESC, t.MaterialID') + N') AS RowNum, t.*' + @from
         + N') r WHERE RowNum > @PageNum * @PageSize AND RowNum <= (@PageNum + 1) * @PageSize ORDER BY RowNum'
-    EXEC sp_executesql @sql, @params, @PageNum, @PageSize, @ContractCode, @MaterialName, @Supplier
+    EXEC sp_executesql @sql, @params, @PageNum, @PageSize, @ContractCode, @MaterialName, @Supplier, @SearchType
     SET @sql = N'SELECT @Total = COUNT(*)' + @from
     SET @params = @params + N', @Total int OUTPUT'
-    EXEC sp_executesql @sql, @params, @PageNum, @PageSize, @ContractCode, @MaterialName, @Supplier, @Total OUTPUT
+    EXEC sp_executesql @sql, @params, @PageNum, @PageSize, @ContractCode, @MaterialName, @Supplier, @SearchType, @Total OUTPUT
     SELECT @Total AS TotalCount
 END
 GO
