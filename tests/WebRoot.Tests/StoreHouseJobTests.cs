@@ -1,0 +1,354 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Data;
+using System.Web;
+using AjaxPro;
+using BelleRia;
+using BelleRia.Base;
+using Newtonsoft.Json;
+using Newtonsoft.Json.Linq;
+using Xunit;
+
+namespace WebRoot.Tests
+{
+    /// <summary>
+    /// The storehouse jobs (old and new storehouse pages) on the database stand-in, each through its pages' Ajax methods as
+    /// ajaxpro/*.ashx invokes them for the signed-in administrator: materials, buy bills, stock in / out, scrap disposal,
+    /// stock query, assets, inventory, compensation, contract and party-A materials, pickers, reports, workflow write-back.
+    /// The storehouse (ID 1), material classes and the inventory plan are the schema's base rows.
+    /// </summary>
+    [Collection("site database")]
+    public class StoreHouseJobTests
+    {
+        static readonly string Run = DateTime.Now.Ticks.ToString().Substring(8);
+
+        /// <summary>Invokes an [AjaxMethod] of a page class as the site does; answers the method's value (unescaped when escaped).</summary>
+        static string Ajax(string pageClass, string method, object args)
+        {
+            string url = "/ajaxpro/WebRoot." + pageClass + ",WebRoot.ashx";
+            FakeWorkerRequest wr = SiteContext.Begin("POST", url, JsonConvert.SerializeObject(args),
+                new Dictionary<string, string> { { AjaxHandlerFactory.MethodHeader, method } });
+            HttpContext.Current.Session["UserID"] = "1";
+            HttpContext.Current.Session["UserName"] = "系统管理员";
+            HttpContext.Current.Session["Account"] = "admin";
+            HttpContext.Current.Session["DepartmentID"] = "1";
+            IHttpHandler handler = new AjaxHandlerFactory().GetHandler(HttpContext.Current, "POST", url, null);
+            handler.ProcessRequest(HttpContext.Current);
+            JToken value = JObject.Parse(wr.ResponseJson)["value"];
+            Assert.True(value != null, wr.ResponseJson);
+            string text = value.Type == JTokenType.String ? (string)value : value.ToString(Formatting.None);
+            return text.Contains("%") ? Microsoft.JScript.GlobalObject.unescape(text) : text;
+        }
+
+        static string Grid(string pageClass, string condition, string method = "Grid")
+        {
+            return Ajax(pageClass, method, new { PageSize = 100, CurrentPage = 1, Condition = condition });
+        }
+
+        static int Count(string grid)
+        {
+            int a = grid.IndexOf("<Count>"), b = grid.IndexOf("</Count>");
+            Assert.True(a >= 0 && b > a, grid);
+            return int.Parse(grid.Substring(a + 7, b - a - 7));
+        }
+
+        static DataTable Query(string sql, params object[] values)
+        {
+            ParameterList pl = new ParameterList();
+            for (int i = 0; i < values.Length; i++) pl.addParameter("@p" + i, values[i]);
+            DataTable dt = new DataTable();
+            DataSource.Query(sql, pl, dt);
+            return dt;
+        }
+
+        static long Scalar(string sql, params object[] values)
+        {
+            return PublicFuction.CNullToInt64(Query(sql, values).Rows[0][0]);
+        }
+
+        static long NewMaterial(string code, string name)
+        {
+            JObject rc = JObject.Parse(Ajax("StoreHouseManagementNew.MaterialAdd", "SaveMaterial",
+                new { MaterialJson = JsonConvert.SerializeObject(new { MaterialCode = code, MaterialName = name, FileID = 0 }) }));
+            Assert.True((int)rc["Code"] > 0, (string)rc["Summary"]);
+            return Scalar("SELECT ID FROM SH_Material WHERE MaterialCode = @p0", code);
+        }
+
+        static string Bill(string busType, long storeHouseID = 1, long id = 0)
+        {
+            return JsonConvert.SerializeObject(new
+            {
+                ID = id, CheckStatus = 0, CompanyId = "1", HouseId = "0", InOutStockDate = "2026-12-13", BusType = busType,
+                StoreHouseId = storeHouseID, ApplyUserAccount = "admin", ApplyUserName = "系统管理员", ApplyDeptId = "1"
+            });
+        }
+
+        static object Line(long materialID, decimal amount, decimal price, long fromDetailID = 0)
+        {
+            return new
+            {
+                MaterialID = materialID, AssetClass = 1, AssetCode = "ZC-" + Run + "-" + materialID, Brand = "联想", Unit = "2", Amount = amount, Price = price,
+                MinUnitAmount = amount, StockPrice = price, Warranty = "2027-12-31", WarrantyPeriod = "2027-12-31", ProductionDate = "2026-01-01", FromDetailID = fromDetailID
+            };
+        }
+
+        static JObject Save(string page, string bill, params object[] lines)
+        {
+            return JObject.Parse(Ajax(page, "Save", new { BillJson = bill, DetailListJson = JsonConvert.SerializeObject(lines) }));
+        }
+
+        /// <summary>A buy-in bill of one material saved through its page: answers the bill's detail line (its stock row's RKDetailId).</summary>
+        static long StockIn(long materialID, decimal amount, decimal price, out long billID)
+        {
+            JObject rc = Save("StoreHouseManagement.StoreHouseBillEnterpriseDetail", Bill("9101"), Line(materialID, amount, price));
+            Assert.True((int)rc["Code"] > 0, (string)rc["Summary"]);
+            billID = Scalar("SELECT MAX(ID) FROM SH_AssetInOutStockBill WHERE BusType = '9101'");
+            return Scalar("SELECT MIN(ID) FROM SH_AssetInOutStockBillDetail WHERE BillID = @p0", billID);
+        }
+
+        [Fact]
+        public void NewMaterialIsAddedFoundEditedAndDeletedAndADuplicateCodeIsRefused()
+        {
+            long id = NewMaterial("NM" + Run, "笔记本电脑" + Run);
+            JObject dup = JObject.Parse(Ajax("StoreHouseManagementNew.MaterialAdd", "SaveMaterial",
+                new { MaterialJson = JsonConvert.SerializeObject(new { MaterialCode = "NM" + Run, MaterialName = "另一个" }) }));
+            Assert.Equal(-3, (int)dup["Code"]);
+            Assert.Contains("物料编码已存在", (string)dup["Summary"]);
+
+            Assert.Equal(1, Count(Grid("StoreHouseManagementNew.MaterialList", "@MaterialName∝笔记本电脑" + Run)));
+            Ajax("StoreHouseManagementNew.MaterialAdd", "SaveMaterial",
+                new { MaterialJson = JsonConvert.SerializeObject(new { ID = id, MaterialCode = "NM" + Run, MaterialName = "台式电脑" + Run }) });
+            Assert.Contains("台式电脑" + Run, Grid("StoreHouseManagementNew.MaterialList", "@MaterialCode∝NM" + Run));
+
+            Assert.Equal("[]", Ajax("StoreHouseManagementNew.MaterialList", "Delete", new { ids = id.ToString() }));
+            Assert.Equal(0, Count(Grid("StoreHouseManagementNew.MaterialList", "@MaterialCode∝NM" + Run)));
+        }
+
+        [Fact]
+        public void EnterpriseMaterialIsAddedAndFoundByItsConditionAndADuplicateCodeIsRefused()
+        {
+            Func<string, string> add = code => Ajax("StoreHouseManagement.MaterialAddEnterprise", "SaveMaterial", new
+            {
+                MaterialCode = code, IsManuCode = true, MaterialName = "打印机" + Run, MaterialClassID = "2", Spec = "A4", Unit = "2", CostArithmetic = "1",
+                RefPrice = "3999", MaterialType = "1", Remark = "", AmountLow = "1", MaterialBarCode = "", FileID = "0", brand = "惠普", package = "",
+                minorder = "1", PurveyPrice = (string[])null, AmountHigh = "10", IsDisable = "0", MaterialAttributeId = "1", NCCode = "NC" + Run,
+                AssistUnit = "", AssistToMain = "", Model = "M1"
+            });
+            Assert.Equal("100", add("EM" + Run));
+            Assert.Equal("-3", add("EM" + Run));
+            string grid = Grid("StoreHouseManagement.MaterialListEnterprise", "A_MaterialName_S_LIKE_打印机" + Run + "§@0@", "GridMaterialListDataBand");
+            Assert.Equal(1, Count(grid));
+            Assert.Contains("EM" + Run, grid);
+        }
+
+        [Fact]
+        public void BuyBillIsSavedListedAndDeletedAndOneWithoutProjectIsRefused()
+        {
+            const string page = "StoreHouseManagement.MaterialApplyBuyBillEnterpriseDetail";
+            JObject refused = JObject.Parse(Ajax(page, "Save", new { DataJson = JsonConvert.SerializeObject(new { HouseId = "", CheckStatus = 0 }), DetailDataJson = "[{}]" }));
+            Assert.Contains("请选择项目", (string)refused["Summary"]);
+
+            JObject saved = JObject.Parse(Ajax(page, "Save", new
+            {
+                DataJson = JsonConvert.SerializeObject(new { HouseId = "1", CheckStatus = 0, Remark = "采购" + Run }),
+                DetailDataJson = JsonConvert.SerializeObject(new[] { new { Remark = "电脑两台" } })
+            }));
+            Assert.True((int)saved["Code"] > 0, (string)saved["Summary"]);
+            long id = Scalar("SELECT MAX(ID) FROM SH_AssetBuyBill");
+            string billNo = Query("SELECT BillNo FROM SH_AssetBuyBill WHERE ID = @p0", id).Rows[0][0].ToString();
+            Assert.Equal(1, Count(Grid("StoreHouseManagement.MaterialApplyBuyBillEnterpriseList", "@BillNo∝" + billNo)));
+
+            Assert.Equal("[]", Ajax("StoreHouseManagement.MaterialApplyBuyBillEnterpriseList", "Delete", new { ids = id.ToString() }));
+            Assert.Equal(0, Count(Grid("StoreHouseManagement.MaterialApplyBuyBillEnterpriseList", "@BillNo∝" + billNo)));
+        }
+
+        [Fact]
+        public void InBillAddsStockOutBillFreezesItAndIsRefusedBeyondItAndItsApprovalTakesItOut()
+        {
+            long material = NewMaterial("SM" + Run, "办公桌" + Run);
+            long inBill;
+            long rk = StockIn(material, 3, 800, out inBill);
+            Assert.Equal(1, Count(Grid("StoreHouseManagement.StoreHouseBillEnterpriseList", "@BusType∝9101§@MaterialName∝办公桌" + Run)));
+
+            JObject tooMany = Save("StoreHouseManagement.OutStoreHouseBillEnterpriseDetail", Bill("9201"), Line(material, 4, 800, rk));
+            Assert.Equal(-4, (int)tooMany["Code"]);
+            Assert.Contains("库存不足", (string)tooMany["Summary"]);
+
+            JObject outSaved = Save("StoreHouseManagement.OutStoreHouseBillEnterpriseDetail", Bill("9201"), Line(material, 2, 800, rk));
+            Assert.True((int)outSaved["Code"] > 0, (string)outSaved["Summary"]);
+            Assert.Equal(2m, PublicFuction.CNullToDec(Query("SELECT FreezeAmount FROM SH_MaterialBalance WHERE RKDetailId = @p0", rk).Rows[0][0]));
+
+            // the in-bill's stock is used: it can be deleted no more
+            string refused = Ajax("StoreHouseManagement.StoreHouseBillEnterpriseList", "Delete", new { ids = inBill.ToString() });
+            Assert.Contains("不能删除", refused);
+
+            // the workflow writes the approval back by its incident
+            long outBill = Scalar("SELECT MAX(ID) FROM SH_AssetInOutStockBill WHERE BusType = '9201'");
+            DataSource.Execute("UPDATE SH_AssetInOutStockBill SET BPMIncident = 'INC-" + Run + "' WHERE ID = " + outBill, null);
+            Assert.True(new WyglClass.StoreHouseNew.InOutStock().OutBillCheck(2, "INC-" + Run, "9201,9202").Code > 0);
+            DataTable balance = Query("SELECT Amount, FreezeAmount, Balance FROM SH_MaterialBalance WHERE RKDetailId = @p0", rk);
+            Assert.Equal(1m, PublicFuction.CNullToDec(balance.Rows[0]["Amount"]));
+            Assert.Equal(0m, PublicFuction.CNullToDec(balance.Rows[0]["FreezeAmount"]));
+            Assert.Equal(800m, PublicFuction.CNullToDec(balance.Rows[0]["Balance"]));
+        }
+
+        [Fact]
+        public void DeniedOutBillReleasesItsFrozenStock()
+        {
+            long material = NewMaterial("DN" + Run, "投影仪" + Run);
+            long inBill;
+            long rk = StockIn(material, 2, 3000, out inBill);
+            Assert.True((int)Save("StoreHouseManagement.LossStoreHouseBillEnterpriseDetail", Bill("9401"), Line(material, 2, 3000, rk))["Code"] > 0);
+            long lossBill = Scalar("SELECT MAX(ID) FROM SH_AssetInOutStockBill WHERE BusType = '9401'");
+            DataSource.Execute("UPDATE SH_AssetInOutStockBill SET CheckStatus = 1, LanLingBPMIncident = 'LL-" + Run + "' WHERE ID = " + lossBill, null);
+            Assert.Equal(2m, PublicFuction.CNullToDec(Query("SELECT FreezeAmount FROM SH_MaterialBalance WHERE RKDetailId = @p0", rk).Rows[0][0]));
+
+            Assert.True(new WyglClass.StoreHouseNew.InOutStock().ThirdOutBillCheck(4, "LL-" + Run, "9401").Code > 0);
+            DataTable balance = Query("SELECT Amount, FreezeAmount FROM SH_MaterialBalance WHERE RKDetailId = @p0", rk);
+            Assert.Equal(2m, PublicFuction.CNullToDec(balance.Rows[0]["Amount"]));
+            Assert.Equal(0m, PublicFuction.CNullToDec(balance.Rows[0]["FreezeAmount"]));
+        }
+
+        [Fact]
+        public void ScrapDisposalBillIsSavedListedAndDeleted()
+        {
+            long material = NewMaterial("SD" + Run, "旧椅子" + Run);
+            long inBill;
+            long rk = StockIn(material, 1, 100, out inBill);
+            JObject saved = Save("StoreHouseManagement.ScrapDisposalDetail", Bill("9402"), Line(material, 1, 100, rk));
+            Assert.True((int)saved["Code"] > 0, (string)saved["Summary"]);
+            long id = Scalar("SELECT MAX(ID) FROM SH_AssetInOutStockBill WHERE BusType = '9402'");
+            string billNo = Query("SELECT BillNo FROM SH_AssetInOutStockBill WHERE ID = @p0", id).Rows[0][0].ToString();
+            Assert.Equal(1, Count(Grid("StoreHouseManagement.ScrapDisposalList", "@BusType∝9402§@BillNo∝" + billNo)));
+            Assert.Equal("[]", Ajax("StoreHouseManagement.ScrapDisposalList", "Delete", new { ids = id.ToString() }));
+            Assert.Equal(0, Count(Grid("StoreHouseManagement.ScrapDisposalList", "@BusType∝9402§@BillNo∝" + billNo)));
+        }
+
+        [Fact]
+        public void StockQueryListsTheRemainingStockOfTheInBills()
+        {
+            long material = NewMaterial("SQ" + Run, "文件柜" + Run);
+            long inBill;
+            StockIn(material, 4, 250, out inBill);
+            string grid = Grid("StoreHouseManagementNew.StockQueryList", "@MaterialName∝文件柜" + Run);
+            Assert.Equal(1, Count(grid));
+            Assert.Contains("1000.0000", grid);
+        }
+
+        [Fact]
+        public void AssetCardIsEditedAndItsQrDataRead()
+        {
+            long material = NewMaterial("AS" + Run, "空调" + Run);
+            long inBill;
+            long rk = StockIn(material, 1, 4200, out inBill);
+            Assert.Equal(1, Count(Grid("StoreHouseManagementNew.AssetManageList", "@MaterialName∝空调" + Run)));
+            JObject rc = JObject.Parse(Ajax("StoreHouseManagementNew.AssetInfoEdit", "Save", new { strJson = JsonConvert.SerializeObject(new { RKDetailId = rk, Remark = "三楼" }) }));
+            Assert.True((int)rc["Code"] > 0, (string)rc["Summary"]);
+            DataTable qr = new WyglClass.StoreHouseNew.AssetManage().GetAssetInfoByRKIDS(rk.ToString());
+            Assert.Equal("空调" + Run, qr.Rows[0]["MaterialName"].ToString());
+            Assert.Equal("台", qr.Rows[0]["UnitName"].ToString());
+        }
+
+        [Fact]
+        public void InventoryCountsAreSavedTheDeficitListedAndClosingRefusedWhileUncounted()
+        {
+            long material = NewMaterial("IV" + Run, "书柜" + Run);
+            long inBill;
+            long rk = StockIn(material, 2, 500, out inBill);
+            long store = Scalar("SELECT ID FROM SH_StoreHouse WHERE StoreHouseCode = 'CK001'");
+            DataSource.Execute("INSERT INTO SH_AssetInventoryPlan (PlanName, PlanBeginDate, PlanEndDate, CreateUserID) VALUES (N'盘点" + Run + "', GETDATE(), GETDATE(), 1)", null);
+            long plan = Scalar("SELECT MAX(ID) FROM SH_AssetInventoryPlan");
+            DataSource.Execute("INSERT INTO SH_AssetInventoryPlanDetail (PlanID, StoreHouseID, SchemeStatus) VALUES (" + plan + ", " + store + ", 0)", null);
+            long task = Scalar("SELECT MAX(ID) FROM SH_AssetInventoryPlanDetail");
+
+            const string page = "StoreHouseManagementNew.InventoryDetail";
+            Assert.True(Count(Grid(page, "@PlanDetailID∝" + task + "§@Action∝Edit", "GridDataBand")) > 0);
+            JObject refused = JObject.Parse(Ajax(page, "CloseInventory", new { PlanDetailID = task, Action = "Edit" }));
+            Assert.Contains("未盘点", (string)refused["Summary"]);
+
+            DataTable lines = Query("SELECT ID, RKDetailId, AccountAmount FROM SH_AssetInventoryDetail WHERE PlanDetailID = @p0", task);
+            var counts = new List<object>();
+            foreach (DataRow dr in lines.Rows)
+                counts.Add(new { ID = PublicFuction.CNullToInt64(dr["ID"]), ActualAmount = PublicFuction.CNullToInt64(dr["RKDetailId"]) == rk ? 1 : PublicFuction.CNullToDec(dr["AccountAmount"]) });
+            JObject saved = JObject.Parse(Ajax(page, "Save", new { PlanDetailID = task, Action = "Edit", DetailListJson = JsonConvert.SerializeObject(counts) }));
+            Assert.True((int)saved["Code"] > 0, (string)saved["Summary"]);
+            Assert.Equal("1", Ajax(page, "IsExistsAdjuestAmount", new { PlanDetailID = task }));
+            Assert.True((int)JObject.Parse(Ajax(page, "CloseInventory", new { PlanDetailID = task, Action = "Edit" }))["Code"] > 0);
+
+            string deficit = Grid("StoreHouseManagementNew.InventoryDeficitManageList", "@PlanName∝盘点" + Run);
+            Assert.Equal(1, Count(deficit));
+            Assert.Contains("书柜" + Run, deficit);
+        }
+
+        [Fact]
+        public void CompensationBillIsSavedListedAndOnlyAnUnsubmittedOneDeleted()
+        {
+            const string page = "StoreHouseManagementNew.CompensationDetail";
+            Assert.True((int)JObject.Parse(Ajax(page, "Save", new { BillJson = JsonConvert.SerializeObject(new { Remark = "丢失" + Run }), DetailListJson = "[]" }))["Code"] > 0);
+            long first = Scalar("SELECT MAX(ID) FROM SH_AssetCompensationBill");
+            Assert.True((int)JObject.Parse(Ajax(page, "Save", new { BillJson = JsonConvert.SerializeObject(new { Remark = "损坏" + Run }), DetailListJson = "[]" }))["Code"] > 0);
+            long second = Scalar("SELECT MAX(ID) FROM SH_AssetCompensationBill");
+            string billNo = Query("SELECT BillNo FROM SH_AssetCompensationBill WHERE ID = @p0", first).Rows[0][0].ToString();
+            Assert.Equal(1, Count(Grid("StoreHouseManagementNew.CompensationManageList", "@BillNo∝" + billNo)));
+
+            Ajax("StoreHouseManagementNew.CompensationManageList", "UpdatePlanTaskStatus", new { Status = 1, TaskID = "T" + Run, ID = first.ToString(), DBID = "0" });
+            Assert.Contains("不能删除", Ajax("StoreHouseManagementNew.CompensationManageList", "Delete", new { ids = first + "," + second }));
+            Assert.Equal(1L, Scalar("SELECT COUNT(*) FROM SH_AssetCompensationBill WHERE ID IN (" + first + "," + second + ") AND IsDel = 1"));
+        }
+
+        [Fact]
+        public void ContractAndPartyAMaterialsAreSavedListedAndTheirMistakesRefused()
+        {
+            const string contract = "StoreHouseManagementNew.ContractMaterialDetail";
+            JObject badDate = JObject.Parse(Ajax(contract, "Save", new
+            {
+                ContractInfoJson = JsonConvert.SerializeObject(new { ContractCode = "HT" + Run, ContractBeginDate = "2026-06-01", ContractEndDate = "2026-01-01" }),
+                ContractMaterialJson = "[]"
+            }));
+            Assert.Contains("结束日期不能早于开始日期", (string)badDate["Summary"]);
+            JObject saved = JObject.Parse(Ajax(contract, "Save", new
+            {
+                ContractInfoJson = JsonConvert.SerializeObject(new { ContractCode = "HT" + Run, ContractBeginDate = "2026-01-01", ContractEndDate = "2026-12-31", Supplier = "家具公司" }),
+                ContractMaterialJson = "[]"
+            }));
+            Assert.True((int)saved["Code"] > 0, (string)saved["Summary"]);
+            Assert.Equal(1, Count(Grid("StoreHouseManagementNew.ContractMaterialList", "@ContractCode∝HT" + Run)));
+
+            const string partyA = "StoreHouseManagementNew.PartyAMaterialDetail";
+            string json = JsonConvert.SerializeObject(new { SAPCode = "SAP" + Run, MaterialCode = "PA" + Run, MaterialName = "水泥", SupplierCode = "S1", SupplierVersion = "V1", Price = 350 });
+            Assert.True((int)JObject.Parse(Ajax(partyA, "Save", new { PartyAMaterialJson = json }))["Code"] > 0);
+            Assert.Contains("已存在", (string)JObject.Parse(Ajax(partyA, "Save", new { PartyAMaterialJson = json }))["Summary"]);
+            Assert.Equal(1, Count(Grid("StoreHouseManagementNew.PartyAMaterialList", "@SAPCode∝SAP" + Run)));
+        }
+
+        [Fact]
+        public void StoreHousePickerListsTheStorehousesTheUserManages()
+        {
+            string grid = Grid("StoreHouseManagementNew.Common.ShowSelect.StoreHouseSelectMore", "");
+            Assert.True(Count(grid) >= 1);
+            Assert.Contains("总部资产仓库", grid);
+        }
+
+        [Fact]
+        public void UseSummaryReportSumsTheInAndOutBillsOfAMaterial()
+        {
+            long material = NewMaterial("RP" + Run, "打孔机" + Run);
+            long inBill;
+            long rk = StockIn(material, 5, 20, out inBill);
+            Assert.True((int)Save("StoreHouseManagement.OutStoreHouseBillEnterpriseDetail", Bill("9201"), Line(material, 2, 20, rk))["Code"] > 0);
+
+            ParameterList pl = new ParameterList();
+            foreach (string name in new[] { "@CompanyId", "@HouseID", "@StoreHouseTypeId", "@MaterialCode", "@AssetName", "@MaterialType", "@MaterialClassID", "@StartDate", "@EndDate" })
+                pl.addParameter(name, SqlDbType.VarChar, 0, name == "@MaterialCode" ? "RP" + Run : "");
+            DataTable dt = new DataTable();
+            ReturnCode rc = DataSource.RunProc(SegmentCommandRule.Instance().CreateSegmentCommandList("Report_MaterialUseSummary", pl, "@HouseID"), dt);
+            Assert.True(rc.Code >= 0, rc.Summary);
+            Assert.Equal(1, dt.Rows.Count);
+            Assert.Equal(5m, PublicFuction.CNullToDec(dt.Rows[0]["TotalInAmount"]));
+            Assert.Equal(100m, PublicFuction.CNullToDec(dt.Rows[0]["TotalInMoney"]));
+            Assert.Equal(2m, PublicFuction.CNullToDec(dt.Rows[0]["TotalOutAmount"]));
+        }
+
+    }
+}
