@@ -83,7 +83,9 @@ CREATE TABLE CRM_HouseInfo (
     IsDelete int DEFAULT 0,
     pinyin nvarchar(500),
     py nvarchar(200),
-    DepartmentID bigint
+    DepartmentID bigint,
+    -- issue 19: short name the project pickers search
+    HouseShortName nvarchar(200)
 )
 GO
 
@@ -206,6 +208,7 @@ CREATE TABLE SH_StoreHouse (
     SHManageUserID bigint DEFAULT 0,
     StoreHouseTypeId int DEFAULT 1,
     HouseType int DEFAULT 0,
+    FinanceCompany nvarchar(200),
     IsAutoSyncNc int DEFAULT 0,
     Status int DEFAULT 1,
     IsDel int DEFAULT 0,
@@ -356,5 +359,19 @@ CREATE TABLE System_CodeRole (
     Length int DEFAULT 4,
     BeginNo int DEFAULT 1,
     LastGetCodeDate datetime
+)
+GO
+
+-- 推送 NC 的单据附件（收费、仓储）：BatchNo 单据号，BussinessType 业务类型，FileID 附件组
+CREATE TABLE System_NcFile (
+    ID bigint IDENTITY(1,1) PRIMARY KEY,
+    FileID bigint DEFAULT 0,
+    FileName nvarchar(500),
+    AbsUrl nvarchar(1000),
+    FileType nvarchar(50),
+    BatchNo nvarchar(100),
+    BussinessType nvarchar(50),
+    CreateUserID bigint,
+    CreateTime datetime DEFAULT getdate()
 )
 GO

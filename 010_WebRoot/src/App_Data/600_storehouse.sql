@@ -647,7 +647,8 @@ BEGIN
           AND (COALESCE(@IsDisable, '''') = '''' OR m.IsDisable = CAST(@IsDisable AS int)) ' + COALESCE(@Condition, N'')
     SET @sql = N'SELECT * FROM (SELECT ROW_NUMBER() OVER (ORDER BY ' + COALESCE(NULLIF(@OrderBy, N''), N'm.MaterialCode') + N') AS RowNum,
         m.ID, m.MaterialCode, m.MaterialName, m.MaterialClassID, c.ClassName, c.AncestorName, m.Unit, u.ParamValueName AS UnitName,
-        m.IsDisable, m.RefPrice, m.MinOrder, m.AmountLow, m.AmountHigh, m.FileID, m.Remark, m.CreateUserID, su.UserName AS CreateUserName, m.CreateDate'
+        m.IsDisable, m.RefPrice, m.MinOrder, m.AmountLow, m.AmountHigh, m.FileID, m.Remark, m.CreateUserID, su.UserName AS CreateUserName, m.CreateDate,
+        m.Brand, m.Spec, m.Model, m.MaterialType, m.SAPCode, '''' AS Supplier, '''' AS SupplierCode, '''' AS SupplierVersion, '''' AS SupplierContact'
         + @from + N') t WHERE RowNum > @PageNum * @PageSize AND RowNum <= (@PageNum + 1) * @PageSize ORDER BY RowNum'
     EXEC sp_executesql @sql, N'@PageNum int, @PageSize int, @MaterialCode nvarchar(100), @MaterialName nvarchar(200), @MaterialClassID bigint, @IsDisable varchar(10)',
         @PageNum, @PageSize, @MaterialCode, @MaterialName, @MaterialClassID, @IsDisable
@@ -2298,7 +2299,7 @@ SELECT c.ID, c.ContractCode, c.ContractCode AS ContractCodeNew, c.ContractBeginD
        c.HouseNames, c.HouseIds AS HouseID, c.IsAreaGroup, c.Supplier, c.SupplierContact, c.SupplierContactPerson, c.Remark, c.ISDel,
        cm.ID AS MaterialID, cm.MaterialCode, cm.ContractMaterialCode, cm.ContractMaterialName, ISNULL(m.MaterialName, cm.ContractMaterialName) AS MaterialName,
        cm.Brand, cm.Spec, cm.Model, cm.Unit, cm.Unit AS UnitName, cm.Unit AS MinUnitName, cm.Unit AS MinUnit, cm.Price, cm.MinOrder, cm.SupplyCycle,
-       0 AS MaterialType, 1 AS UnitConvertRate
+       0 AS MaterialType, 1 AS UnitConvertRate, '' AS SupplierCode, '' AS SupplierVersion
 FROM SH_Contract c
 LEFT JOIN SH_ContractMaterial cm ON cm.ContractID = c.ID AND ISNULL(cm.ISDel, 0) = 0
 LEFT JOIN SH_Material m ON m.MaterialCode = cm.MaterialCode
@@ -2474,7 +2475,7 @@ SELECT i.ID, i.PlanDetailID, i.RKDetailId, i.MaterialID, i.AssetCode, i.AccountA
        st.AssetClass, st.NCCode, st.Brand, st.Spec, st.Model, st.MinUnitName, st.StockPrice, st.IBInvoice, st.IBInvoice AS Invoice, st.Warranty, st.WarrantyPeriod,
        st.ProductionDate, st.FILEID AS FileID, st.AssetStatusName, st.AssetStatusValue AS AssetStatus, st.OBApplyUserName, st.ODUsePlace,
        st.ODUsePlace AS UsePlace, st.InOutStockDate AS StockDate, st.InOutStockDate AS BuyDate, i.RKDetailId AS ODID, i.ActualAmount AS UseAmount,
-       st.AssetClass AS AssetClassValue, i.RKDetailId AS FromDetailID, i.RKDetailId AS RKDetailID2,
+       st.AssetClass AS AssetClassValue, i.RKDetailId AS FromDetailID, st.BillNo, st.ClassName,
        CASE WHEN i.AdjustAmount < 0 THEN -i.AdjustAmount ELSE 0 END - ISNULL(cp.Amount, 0) AS LeftCompensationAmount,
        CASE WHEN i.AdjustAmount < 0 THEN -i.AdjustAmount ELSE 0 END AS StockAmount
 FROM SH_AssetInventoryDetail i
@@ -2518,24 +2519,24 @@ BEGIN
 END
 GO
 
--- 盘点明细：@PlanDetailID，@ShowNone 1 只看未盘的，@MaterialName 模糊
+-- 盘点明细：@PlanDetailID（或明细 @ID），@ShowNone 1 只看未盘的，@MaterialName 模糊
 CREATE PROCEDURE SH_AssetInventory_QueryDetail
-    @pageNo int = 0, @pageSize int = 20, @PlanDetailID bigint = 0, @ShowNone varchar(10) = NULL, @MaterialName nvarchar(200) = NULL,
+    @pageNo int = 0, @pageSize int = 20, @PlanDetailID bigint = 0, @ID bigint = 0, @ShowNone varchar(10) = NULL, @MaterialName nvarchar(200) = NULL,
     @SearchUserID bigint = 0, @Condition nvarchar(max) = NULL
 AS
 BEGIN
     SET NOCOUNT ON
     DECLARE @from nvarchar(max), @sql nvarchar(max), @Total int, @params nvarchar(1000)
-    SET @from = N' FROM SH_V_AssetInventoryDetail t WHERE t.PlanDetailID = @PlanDetailID
+    SET @from = N' FROM SH_V_AssetInventoryDetail t WHERE (t.PlanDetailID = @PlanDetailID OR (@PlanDetailID = 0 AND t.ID = @ID)) AND (@ID = 0 OR t.ID = @ID)
           AND (COALESCE(@ShowNone, '''') <> ''1'' OR t.IsInventory = 0)
           AND (COALESCE(@MaterialName, '''') = '''' OR t.MaterialName LIKE ''%'' + @MaterialName + ''%'') ' + COALESCE(@Condition, N'')
-    SET @params = N'@pageNo int, @pageSize int, @PlanDetailID bigint, @ShowNone varchar(10), @MaterialName nvarchar(200)'
+    SET @params = N'@pageNo int, @pageSize int, @PlanDetailID bigint, @ID bigint, @ShowNone varchar(10), @MaterialName nvarchar(200)'
     SET @sql = N'SELECT * FROM (SELECT ROW_NUMBER() OVER (ORDER BY t.ID) AS RowNum, t.*' + @from
         + N') r WHERE RowNum > @pageNo * @pageSize AND RowNum <= (@pageNo + 1) * @pageSize ORDER BY RowNum'
-    EXEC sp_executesql @sql, @params, @pageNo, @pageSize, @PlanDetailID, @ShowNone, @MaterialName
+    EXEC sp_executesql @sql, @params, @pageNo, @pageSize, @PlanDetailID, @ID, @ShowNone, @MaterialName
     SET @sql = N'SELECT @Total = COUNT(*)' + @from
     SET @params = @params + N', @Total int OUTPUT'
-    EXEC sp_executesql @sql, @params, @pageNo, @pageSize, @PlanDetailID, @ShowNone, @MaterialName, @Total OUTPUT
+    EXEC sp_executesql @sql, @params, @pageNo, @pageSize, @PlanDetailID, @ID, @ShowNone, @MaterialName, @Total OUTPUT
     SELECT @Total AS TotalCount
 END
 GO
