@@ -256,8 +256,8 @@ CREATE TABLE SH_StoreHouseBill (
     StoreHouseID bigint,
     InStoreHouseID bigint,
     DepartmentID bigint,
-    CostDeparmetID bigint,
-    ShareDeptID bigint,
+    CostDeparmetID varchar(50),
+    ShareDeptID varchar(50),
     DrawDepartmentID bigint,
     DrawUserID bigint,
     DrawUName nvarchar(100),
@@ -291,6 +291,13 @@ CREATE TABLE SH_StoreHouseBill (
     FileUploadTime datetime,
     ReturnBillNo nvarchar(100),
     ReturnDate datetime,
+    NCBusinessClassCode nvarchar(100),
+    NCBusinessDetailCode nvarchar(100),
+    NCServiceClassCode nvarchar(100),
+    NCService nvarchar(200),
+    NCServiceCode nvarchar(100),
+    NCUsageCode nvarchar(100),
+    CostDeparmetName nvarchar(200),
     Remark nvarchar(1000),
     CreateUserID bigint,
     CreateDate datetime DEFAULT getdate(),
@@ -373,5 +380,23 @@ CREATE TABLE System_NcFile (
     BussinessType nvarchar(50),
     CreateUserID bigint,
     CreateTime datetime DEFAULT getdate()
+)
+GO
+
+-- 分库：DBType 2 为分区库，DBConn 加密的连接串；项目（PrecinctID）所在的分库（SubConnConfigID = DBAccessID）
+CREATE TABLE System_DBModule (
+    ID bigint IDENTITY(1,1) PRIMARY KEY,
+    DBAccessID bigint,
+    DBType int DEFAULT 2,
+    DBConn nvarchar(2000)
+)
+GO
+
+CREATE TABLE Wygl_System_SubPrecinctConfig (
+    ID bigint IDENTITY(1,1) PRIMARY KEY,
+    PrecinctID bigint,
+    PrecinctShortName nvarchar(100),
+    SubConnConfigID bigint,
+    AllInPay int DEFAULT 0
 )
 GO

@@ -571,6 +571,67 @@ CREATE TABLE SH_NcReturnLog (
 )
 GO
 
+-- 推送 NC 前生成的单据 PDF：NcFileID 为 System_NcFile 的行
+CREATE TABLE SH_GeneratePDF (
+    ID bigint IDENTITY(1,1) PRIMARY KEY,
+    BillID bigint,
+    BillType nvarchar(50),
+    NcFileID bigint,
+    CreateUserID bigint,
+    CreateTime datetime DEFAULT getdate()
+)
+GO
+
+-- 物资退库单（旧仓储）及明细
+CREATE TABLE SH_Material_Returned (
+    ID bigint IDENTITY(1,1) PRIMARY KEY,
+    BillNo nvarchar(100),
+    BillType int DEFAULT 0,
+    ReturnBillNo nvarchar(100),
+    ReturnDate datetime,
+    ReturnUserID bigint,
+    UserID bigint,
+    MaterialCode nvarchar(100),
+    MaterialName nvarchar(200),
+    Brand nvarchar(200),
+    Spec nvarchar(200),
+    Unit nvarchar(50),
+    IsCheck int DEFAULT 0,
+    NCSyncStatus int DEFAULT 0,
+    NeedReGenerate int DEFAULT 0,
+    FileUploadTime datetime,
+    Remark nvarchar(1000),
+    UpdateDate datetime DEFAULT getdate()
+)
+GO
+
+CREATE TABLE SH_Material_Returned_Detail (
+    ID bigint IDENTITY(1,1) PRIMARY KEY,
+    ReturnedID bigint,
+    StoreHouseBillID bigint,
+    StoreHouseBillDetailID bigint,
+    MaterialID bigint,
+    Amount decimal(18,4) DEFAULT 0,
+    NoTaxAmount decimal(18,4) DEFAULT 0,
+    DrawUserID bigint,
+    DrawUserName nvarchar(100),
+    OrderID int DEFAULT 0
+)
+GO
+
+-- 月结（ClosingType 'SH' 仓储）：部门某年某月已月结（IsClosing 1）后，该月不能再出入库
+CREATE TABLE System_MonthClosing (
+    ID bigint IDENTITY(1,1) PRIMARY KEY,
+    DepartmentID bigint,
+    ClosingType varchar(20),
+    ClosingYear int,
+    ClosingMonth int,
+    IsClosing int DEFAULT 0,
+    UpdateUserID bigint,
+    UpdateDate datetime DEFAULT getdate()
+)
+GO
+
 -- 单据号流水：每前缀、日期一行
 CREATE TABLE SH_BillNoSeq (
     ID bigint IDENTITY(1,1) PRIMARY KEY,
@@ -3526,6 +3587,11 @@ INSERT INTO System_ParamValue (ParamTypeID, ParamValueID, ParamValue, ParamValue
 INSERT INTO System_ParamValue (ParamTypeID, ParamValueID, ParamValue, ParamValueName, OrderID) VALUES (30501501, 3, '3', N'领用品', 4)
 INSERT INTO System_ParamValue (ParamTypeID, ParamValueID, ParamValue, ParamValueName, OrderID) VALUES (30501510, 1, '1', N'资产', 1)
 INSERT INTO System_ParamValue (ParamTypeID, ParamValueID, ParamValue, ParamValueName, OrderID) VALUES (30501510, 2, '2', N'物料', 2)
+GO
+
+-- 出库单号规则（StoreHouseBill.CreateStoreHouseBillNo 305020252，手工单号确认 30502025）
+INSERT INTO System_CodeRole (CodeTypeID, CodeRole, Prefix, Postfix, Length, BeginNo) VALUES ('305020252', N'出库单号', 'CK{YYYY}{MM}{DD}', '', 4, 1)
+INSERT INTO System_CodeRole (CodeTypeID, CodeRole, Prefix, Postfix, Length, BeginNo) VALUES ('30502025', N'出库单号（手工）', 'CK{YYYY}{MM}{DD}', '', 4, 1)
 GO
 
 INSERT INTO SH_MaterialClass (Code, ClassName, ParentID, AncestorID, AncestorName, OrderID, CreateUserID) VALUES ('01', N'资产', 0, '|0|', N'资产', 1, 1)
