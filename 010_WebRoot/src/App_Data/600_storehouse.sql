@@ -79,6 +79,15 @@ CREATE TABLE SH_AssetInOutStockBill (
     ChiefAssetManagerAccount nvarchar(100),
     PurchaseInquirer nvarchar(100),
     PurchaseInquirerAccount nvarchar(100),
+    CompanyLeader nvarchar(100),
+    CompanyLeaderAccount nvarchar(100),
+    CompanyLeaderName nvarchar(100),
+    CompanyEngineering nvarchar(100),
+    CompanyEngineeringName nvarchar(100),
+    AssetManageAccount nvarchar(100),
+    AssetManageName nvarchar(100),
+    InDeptName nvarchar(200),
+    SupplierType nvarchar(50),
     RepairNo nvarchar(100),
     ReturnDate nvarchar(30),
     UsePlace nvarchar(500),
@@ -154,6 +163,7 @@ CREATE TABLE SH_AssetBuyBill (
     ReceiveName nvarchar(100),
     ReceiveAccount nvarchar(100),
     ReceiveContact nvarchar(100),
+    SupplierType nvarchar(50),
     Contacts nvarchar(100),
     Place nvarchar(500),
     HouseType int DEFAULT 0,
@@ -896,7 +906,8 @@ SELECT d.*, d.ID AS DetailID, m.MaterialName, m.MaterialClassID, mc.ClassName AS
        d.MinUnitAmount AS InStockAmount, u.ParamValue, u.ParamValueName,
        hb.BillNo, hb.CheckStatus, hb.BusType, hb.HouseId, hb.StoreHouseId, sh.StoreHouseName, hb.FromBillNo, hb.InvoiceType, hb.BFReason,
        hb.HandleType, CASE hb.HandleType WHEN 1 THEN '变卖' WHEN 2 THEN '捐赠' WHEN 3 THEN '销毁' ELSE '' END AS HandleTypeName, hb.HandleMony,
-       hb.UseTime, hb.HasUseTime, hb.RepairNo, hb.UsedTo
+       hb.UseTime, hb.HasUseTime, hb.RepairNo, hb.UsedTo,
+       (SELECT TOP 1 x.ID FROM System_File x WHERE x.FileID = d.PicFileID AND d.PicFileID > 0 ORDER BY x.ID) AS FID
 FROM SH_AssetInOutStockBillDetail d
 INNER JOIN SH_AssetInOutStockBill hb ON hb.ID = d.BillID
 LEFT JOIN SH_StoreHouse sh ON sh.ID = hb.StoreHouseId
@@ -1977,7 +1988,8 @@ CREATE VIEW SH_V_AssetBuyBillDetail AS
 SELECT d.*, d.ID AS DetailID, m.MaterialName, ISNULL(u.ParamValueName, d.Unit) AS MinUnitName, d.Amount - d.InStockAmount AS BuyUnReveiveAmount,
        d.Amount - d.InStockAmount AS RemainAmount, d.Price AS BuyPrice, d.Code AS CodeID, m.MaterialName AS ContractMaterialName,
        b.HouseId, b.BuyReason, b.IsAreaGroup, st.Amount AS StockAmount, st.Amount AS StockModelAmount,
-       CONVERT(varchar(30), st.Amount) AS StockAmountDetail, CONVERT(varchar(30), st.Amount) AS StockModelAmountDetail
+       CONVERT(varchar(30), st.Amount) AS StockAmountDetail, CONVERT(varchar(30), st.Amount) AS StockModelAmountDetail,
+       (SELECT TOP 1 x.ID FROM System_File x WHERE x.FileID = d.PicFileID AND d.PicFileID > 0 ORDER BY x.ID) AS FID
 FROM SH_AssetBuyBillDetail d
 INNER JOIN SH_AssetBuyBill b ON b.ID = d.BuyBillID
 OUTER APPLY (SELECT ISNULL(SUM(mb.Amount), 0) AS Amount FROM SH_MaterialBalance mb WHERE mb.MaterialID = d.MaterialID) st
@@ -2747,16 +2759,22 @@ BEGIN
 END
 GO
 
--- 盘点结果：账面、实盘、盘盈、盘亏合计
+-- 盘点结果：账面数量及金额（Total*）、盘盈（PY*）、盘亏（PK*）数量、金额及占账面数量的比例（%），已盘项数占比（SamplingRatio %）
 CREATE PROCEDURE SH_AssetInventory_GetResult @PlanDetailID bigint
 AS
 BEGIN
     SET NOCOUNT ON
-    SELECT COUNT(*) AS TotalCount, SUM(AccountAmount) AS AccountAmount, SUM(ActualAmount) AS ActualAmount,
-        SUM(CASE WHEN AdjustAmount > 0 THEN AdjustAmount ELSE 0 END) AS ProfitAmount,
-        SUM(CASE WHEN AdjustAmount < 0 THEN -AdjustAmount ELSE 0 END) AS DeficitAmount,
-        SUM(AdjustAmount * AccountPrice) AS AdjuestBalance
-    FROM SH_AssetInventoryDetail WHERE PlanDetailID = @PlanDetailID
+    SELECT t.*, CASE WHEN t.TotalAmount = 0 THEN 0 ELSE CAST(t.PYAmount * 100 / t.TotalAmount AS decimal(18,2)) END AS PYRatio,
+        CASE WHEN t.TotalAmount = 0 THEN 0 ELSE CAST(t.PKAmount * 100 / t.TotalAmount AS decimal(18,2)) END AS PKRatio,
+        CASE WHEN t.TotalCount = 0 THEN 0 ELSE CAST(t.CountedCount * 100.0 / t.TotalCount AS decimal(18,2)) END AS SamplingRatio
+    FROM (SELECT COUNT(*) AS TotalCount, SUM(CASE WHEN IsInventory = 1 THEN 1 ELSE 0 END) AS CountedCount,
+            ISNULL(SUM(AccountAmount), 0) AS TotalAmount, ISNULL(SUM(AccountAmount * AccountPrice), 0) AS TotalBalance,
+            ISNULL(SUM(ActualAmount), 0) AS ActualAmount,
+            ISNULL(SUM(CASE WHEN AdjustAmount > 0 THEN AdjustAmount ELSE 0 END), 0) AS PYAmount,
+            ISNULL(SUM(CASE WHEN AdjustAmount > 0 THEN AdjustAmount * AccountPrice ELSE 0 END), 0) AS PYBalance,
+            ISNULL(SUM(CASE WHEN AdjustAmount < 0 THEN -AdjustAmount ELSE 0 END), 0) AS PKAmount,
+            ISNULL(SUM(CASE WHEN AdjustAmount < 0 THEN -AdjustAmount * AccountPrice ELSE 0 END), 0) AS PKBalance
+          FROM SH_AssetInventoryDetail WHERE PlanDetailID = @PlanDetailID) t
 END
 GO
 
