@@ -3593,6 +3593,7 @@ INSERT INTO System_ParamType (ParamTypeID, ParamTypeName, ManageLevel) VALUES (1
 INSERT INTO System_ParamType (ParamTypeID, ParamTypeName, ManageLevel) VALUES (3050, N'成本核算方法', 0)
 INSERT INTO System_ParamType (ParamTypeID, ParamTypeName, ManageLevel) VALUES (30501501, N'物料类型', 0)
 INSERT INTO System_ParamType (ParamTypeID, ParamTypeName, ManageLevel) VALUES (30501510, N'物料属性', 0)
+INSERT INTO System_ParamType (ParamTypeID, ParamTypeName, ManageLevel) VALUES (305017, N'甲供材类型', 0)
 GO
 INSERT INTO System_ParamValue (ParamTypeID, ParamValueID, ParamValue, ParamValueName, OrderID) VALUES (1060, 1, '1', N'个', 1)
 INSERT INTO System_ParamValue (ParamTypeID, ParamValueID, ParamValue, ParamValueName, OrderID) VALUES (1060, 2, '2', N'台', 2)
@@ -3605,6 +3606,8 @@ INSERT INTO System_ParamValue (ParamTypeID, ParamValueID, ParamValue, ParamValue
 INSERT INTO System_ParamValue (ParamTypeID, ParamValueID, ParamValue, ParamValueName, OrderID) VALUES (30501501, 3, '3', N'领用品', 4)
 INSERT INTO System_ParamValue (ParamTypeID, ParamValueID, ParamValue, ParamValueName, OrderID) VALUES (30501510, 1, '1', N'资产', 1)
 INSERT INTO System_ParamValue (ParamTypeID, ParamValueID, ParamValue, ParamValueName, OrderID) VALUES (30501510, 2, '2', N'物料', 2)
+INSERT INTO System_ParamValue (ParamTypeID, ParamValueID, ParamValue, ParamValueName, OrderID) VALUES (305017, 1, '1', N'主材', 1)
+INSERT INTO System_ParamValue (ParamTypeID, ParamValueID, ParamValue, ParamValueName, OrderID) VALUES (305017, 2, '2', N'辅材', 2)
 GO
 
 -- 出库单号规则（StoreHouseBill.CreateStoreHouseBillNo 305020252，手工单号确认 30502025）
