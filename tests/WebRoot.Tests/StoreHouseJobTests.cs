@@ -211,6 +211,27 @@ namespace WebRoot.Tests
         }
 
         [Fact]
+        public void ReturnOfAnIssuedAssetIsAuditedBackIntoStockAndNotAuditedTwice()
+        {
+            long material = NewMaterial("BK" + Run, "电钻" + Run);
+            long inBill;
+            long rk = StockIn(material, 2, 300, out inBill);
+            Assert.True((int)Save("StoreHouseManagement.OutStoreHouseBillEnterpriseDetail", Bill("9205"), Line(material, 2, 300, rk))["Code"] > 0);
+            long outBill = Scalar("SELECT MAX(ID) FROM SH_AssetInOutStockBill WHERE BusType = '9205'");
+            DataSource.Execute("UPDATE SH_AssetInOutStockBill SET BPMIncident = 'BK-" + Run + "' WHERE ID = " + outBill, null);
+            Assert.True(new WyglClass.StoreHouseNew.InOutStock().OutBillCheck(2, "BK-" + Run, "9205").Code > 0);
+            long outLine = Scalar("SELECT ID FROM SH_AssetInOutStockBillDetail WHERE BillID = @p0", outBill);
+            Assert.Contains("电钻" + Run, Grid("StoreHouseManagementNew.Common.ShowSelect.OutAssetSelectMulti", "@MaterialName∝电钻" + Run));
+
+            Assert.True((int)Save("StoreHouseManagementNew.OutStoreHouseBillBackDetail", Bill("9501"), Line(material, 1, 300, outLine))["Code"] > 0);
+            long back = Scalar("SELECT MAX(ID) FROM SH_AssetInOutStockBill WHERE BusType = '9501'");
+            Assert.Equal(1, Count(Grid("StoreHouseManagementNew.OutStoreHouseBillBackList", "@BusType∝9501§@MaterialName∝电钻" + Run)));
+            Assert.True((int)JObject.Parse(Ajax("StoreHouseManagementNew.OutStoreHouseBillBackList", "Check", new { id = back, CheckStatus = 1 }))["Code"] > 0);
+            Assert.Equal(1m, PublicFuction.CNullToDec(Query("SELECT Amount FROM SH_MaterialBalance WHERE RKDetailId = @p0", rk).Rows[0][0]));
+            Assert.Contains("不能重复审核", (string)JObject.Parse(Ajax("StoreHouseManagementNew.OutStoreHouseBillBackList", "Check", new { id = back, CheckStatus = 1 }))["Summary"]);
+        }
+
+        [Fact]
         public void ScrapDisposalBillIsSavedListedAndDeleted()
         {
             long material = NewMaterial("SD" + Run, "旧椅子" + Run);
