@@ -872,7 +872,6 @@ GO
 
 -- 单据主表及其名称（项目、仓库、公司、部门、制单人、盘点计划）、合计金额、明细行数
 CREATE VIEW SH_V_AssetInOutStockBill AS
-(
 SELECT b.*, ch.HouseName, s.StoreHouseName, s.StoreHouseTypeId, cp.DepartmentName AS CompanyName,
        dp.DepartmentName AS DeptName, b.ApplyDeptId AS DepartmentID, dp.DepartmentName AS DepartmentName,
        ih.HouseName AS InHouseName, si.StoreHouseName AS InStoreHouseName, su.UserName AS CreateUserName,
@@ -890,12 +889,10 @@ LEFT JOIN SH_StoreHouse si ON si.ID = b.InStoreHouseId
 LEFT JOIN System_Users su ON su.UserID = b.CreateUserID
 LEFT JOIN SH_AssetInventoryPlanDetail pd ON pd.ID = b.InventoryPlanDetailId
 LEFT JOIN SH_AssetInventoryPlan pl ON pl.ID = pd.PlanID
-)
 GO
 
 -- 单据明细及物料名称、资产类别名、单位名、来源入库信息、当前库存
 CREATE VIEW SH_V_AssetInOutStockBillDetail AS
-(
 SELECT d.*, d.ID AS DetailID, m.MaterialName, m.MaterialClassID, mc.ClassName AS MaterialClassName,
        CASE d.AssetClass WHEN 1 THEN '固定资产' WHEN 2 THEN '低值易耗品' ELSE '' END AS AssetClassName,
        ISNULL(u.ParamValueName, d.Unit) AS MinUnitName, ISNULL(u.ParamValueName, d.Unit) AS UnitName,
@@ -917,7 +914,6 @@ LEFT JOIN System_ParamValue u ON u.ParamTypeID = 1060 AND CONVERT(varchar(20), u
 LEFT JOIN SH_AssetInOutStockBillDetail rd ON rd.ID = d.FromDetailID
 LEFT JOIN SH_AssetInOutStockBill rb ON rb.ID = rd.BillID
 LEFT JOIN SH_MaterialBalance mb ON mb.RKDetailId = CASE WHEN d.FromDetailID > 0 THEN d.FromDetailID ELSE d.ID END
-)
 GO
 
 -- 出库类业务类型
@@ -1671,7 +1667,6 @@ GO
 
 -- 库存行（每条入库明细一条）及其入库单、物料、仓库、最近一次已审核的出库信息；AssetStatusValue 1 在库，2 已领用，3 已报废
 CREATE VIEW SH_V_AssetStock AS
-(
 SELECT mb.ID, mb.RKDetailId, mb.StoreHouseID, mb.MaterialID, mb.Amount, mb.FreezeAmount, mb.Amount - mb.FreezeAmount AS StockAbleAmount,
        mb.Amount AS RemainAmount, mb.Balance, mb.Price, mb.Amount * mb.Price AS TotalPrice, mb.AssetCode AS AssetCodeFromMB,
        ISNULL(ad.AssetCode, mb.AssetCode) AS AssetCode, ISNULL(sa.NCCode, ad.NCCode) AS NCCode, ad.AssetClass, ad.Brand, ad.Spec, ad.Model,
@@ -1698,7 +1693,6 @@ OUTER APPLY (SELECT TOP 1 x.ApplyUserName, x.InOutStockDate, x.DeptName, x.UsePl
              FROM SH_V_AssetInOutStockBill x INNER JOIN SH_AssetInOutStockBillDetail xd ON xd.BillID = x.ID
              WHERE xd.FromDetailID = mb.RKDetailId AND x.CheckStatus = 2 AND ISNULL(x.IsDel, 0) = 0 AND (x.BusType LIKE '92%' OR x.BusType IN ('9301', '9401'))
              ORDER BY x.ID DESC) ob
-)
 GO
 
 -- 库存查询（结存数量大于 0 的行）：@StoreHouseID，@MaterialCode / @MaterialName 模糊，@AssetCode；@Condition 追加条件（t 库存行）
@@ -1884,14 +1878,12 @@ GO
 -- ===================================================================================== 仓库
 
 CREATE VIEW SH_V_StoreHouse AS
-(
 SELECT s.*, dp.DepartmentName, ch.HouseName, ch.HouseName AS ResName, su.UserName AS SHManageUserName,
        CASE s.StoreHouseTypeId WHEN 1 THEN '资产仓库' WHEN 2 THEN '物料仓库' ELSE '' END AS StoreHouseType
 FROM SH_StoreHouse s
 LEFT JOIN System_Department dp ON dp.DepartmentID = s.DepartmentID
 LEFT JOIN CRM_HouseInfo ch ON ch.ID = s.HouseId
 LEFT JOIN System_Users su ON su.UserID = s.SHManageUserID
-)
 GO
 
 CREATE PROCEDURE SH_AssetStoreHouse_GetByID @ID bigint
@@ -1969,7 +1961,6 @@ GO
 -- ===================================================================================== 资产购置单
 
 CREATE VIEW SH_V_AssetBuyBill AS
-(
 SELECT b.*, ch.HouseName, cp.DepartmentName AS CompanyName, dp.DepartmentName AS DeptName,
        b.ApplyDeptId AS DepartmentID, dp.DepartmentName AS DepartmentName,
        CASE b.BuyType WHEN 1 THEN '集中采购' WHEN 2 THEN '自行采购' ELSE '常规采购' END AS BuyTypeName,
@@ -1980,11 +1971,9 @@ FROM SH_AssetBuyBill b
 LEFT JOIN CRM_HouseInfo ch ON CONVERT(varchar(50), ch.ID) = b.HouseId
 LEFT JOIN System_Department cp ON CONVERT(varchar(50), cp.DepartmentID) = b.CompanyId
 LEFT JOIN System_Department dp ON CONVERT(varchar(50), dp.DepartmentID) = b.ApplyDeptId
-)
 GO
 
 CREATE VIEW SH_V_AssetBuyBillDetail AS
-(
 SELECT d.*, d.ID AS DetailID, m.MaterialName, ISNULL(u.ParamValueName, d.Unit) AS MinUnitName, d.Amount - d.InStockAmount AS BuyUnReveiveAmount,
        d.Amount - d.InStockAmount AS RemainAmount, d.Price AS BuyPrice, d.Code AS CodeID, m.MaterialName AS ContractMaterialName,
        b.HouseId, b.BuyReason, b.IsAreaGroup, st.Amount AS StockAmount, st.Amount AS StockModelAmount,
@@ -1995,7 +1984,6 @@ INNER JOIN SH_AssetBuyBill b ON b.ID = d.BuyBillID
 OUTER APPLY (SELECT ISNULL(SUM(mb.Amount), 0) AS Amount FROM SH_MaterialBalance mb WHERE mb.MaterialID = d.MaterialID) st
 LEFT JOIN SH_Material m ON m.ID = d.MaterialID
 LEFT JOIN System_ParamValue u ON u.ParamTypeID = 1060 AND CONVERT(varchar(20), u.ParamValueID) = d.Unit
-)
 GO
 
 -- 购置单列表（每行一张单据）：@BillNo、@MaterialName 模糊，@CheckStatus，@HouseId；@Condition（b 单据，d 明细）
@@ -2367,7 +2355,6 @@ GO
 -- ===================================================================================== 合同物料
 
 CREATE VIEW SH_V_ContractMaterial AS
-(
 SELECT c.ID, c.ContractCode, c.ContractCode AS ContractCodeNew, c.ContractBeginDate, c.ContractEndDate, c.DepartmentID, c.DepartmentName, c.HouseIds,
        c.HouseNames, c.HouseIds AS HouseID, c.IsAreaGroup, c.Supplier, c.SupplierContact, c.SupplierContactPerson, c.Remark, c.ISDel,
        cm.ID AS MaterialID, cm.MaterialCode, cm.ContractMaterialCode, cm.ContractMaterialName, ISNULL(m.MaterialName, cm.ContractMaterialName) AS MaterialName,
@@ -2376,7 +2363,6 @@ SELECT c.ID, c.ContractCode, c.ContractCode AS ContractCodeNew, c.ContractBeginD
 FROM SH_Contract c
 LEFT JOIN SH_ContractMaterial cm ON cm.ContractID = c.ID AND ISNULL(cm.ISDel, 0) = 0
 LEFT JOIN SH_Material m ON m.MaterialCode = cm.MaterialCode
-)
 GO
 
 -- 合同物料列表（每行一种物料，ID 为合同ID）：@ContractCode、@MaterialName、@Supplier 模糊；@Condition（t）
@@ -2522,7 +2508,6 @@ GO
 -- 盘点任务（SH_AssetInventoryPlanDetail.SchemeStatus）：0 已登记，1 待盘点（已取账面数），2 盘点中（提交审批），3 已完成
 
 CREATE VIEW SH_V_AssetInventoryPlanDetail AS
-(
 SELECT pd.*, p.PlanName, p.PlanBeginDate, p.PlanEndDate, p.InventoryType, p.InventoryMold, p.InventoryMode, p.MaterialType,
        s.StoreHouseName, s.StoreHouseTypeId, s.HouseId, s.DepartmentID, s.SHManageUserID, su.UserName AS SHManageUserName,
        ch.HouseName, dp.DepartmentName AS CompanyName
@@ -2532,12 +2517,10 @@ LEFT JOIN SH_StoreHouse s ON s.ID = pd.StoreHouseID
 LEFT JOIN System_Users su ON su.UserID = s.SHManageUserID
 LEFT JOIN CRM_HouseInfo ch ON ch.ID = s.HouseId
 LEFT JOIN System_Department dp ON dp.DepartmentID = s.DepartmentID
-)
 GO
 
 -- 盘点明细及资产信息；AdjustAmount = 实盘 - 账面（正为盘盈，负为盘亏）
 CREATE VIEW SH_V_AssetInventoryDetail AS
-(
 SELECT i.ID, i.PlanDetailID, i.RKDetailId, i.MaterialID, i.AssetCode, i.AccountAmount, i.ActualAmount, i.AdjustAmount, i.AccountPrice,
        i.AdjustAmount * i.AccountPrice AS AdjuestBalance, i.DiffReason, i.IRemark, i.IRemark AS Remark, i.IsAddRow, i.IsInventory,
        i.DrawUserID, i.DrawUserName, i.UpdateDate AS InventoryDate, su.UserName AS UpdateUserName,
@@ -2558,7 +2541,6 @@ LEFT JOIN SH_V_AssetStock st ON st.RKDetailId = i.RKDetailId
 LEFT JOIN System_Users su ON su.UserID = i.UpdateUserID
 OUTER APPLY (SELECT SUM(cd.Amount) AS Amount FROM SH_AssetCompensationBillDetail cd INNER JOIN SH_AssetCompensationBill cb ON cb.ID = cd.BillID
              WHERE cb.InventoryDetailID = i.ID AND ISNULL(cb.IsDel, 0) = 0 AND cb.CheckStatus <> 4) cp
-)
 GO
 
 -- 盘点任务列表：@PlanName 模糊，@SchemeStatus，@StoreHouseID
@@ -2945,7 +2927,6 @@ GO
 -- ===================================================================================== 资产赔偿
 
 CREATE VIEW SH_V_AssetCompensationBill AS
-(
 SELECT b.*, ch.HouseName, s.StoreHouseName, CASE s.StoreHouseTypeId WHEN 1 THEN '资产仓库' WHEN 2 THEN '物料仓库' ELSE '' END AS StoreHouseTypeName,
        cp.DepartmentName AS CompanyName, dp.DepartmentName AS ApplyDeptName, b.ApplyDeptId AS DepartmentID, dp.DepartmentName AS DepartmentName,
        (SELECT ISNULL(SUM(x.TotalMoney), 0) FROM SH_AssetCompensationBillDetail x WHERE x.BillID = b.ID) AS TotalMoney
@@ -2954,7 +2935,6 @@ LEFT JOIN CRM_HouseInfo ch ON CONVERT(varchar(50), ch.ID) = b.HouseId
 LEFT JOIN SH_StoreHouse s ON s.ID = b.StoreHouseId
 LEFT JOIN System_Department cp ON CONVERT(varchar(50), cp.DepartmentID) = b.CompanyId
 LEFT JOIN System_Department dp ON CONVERT(varchar(50), dp.DepartmentID) = b.ApplyDeptId
-)
 GO
 
 CREATE PROCEDURE SH_AssetCompensationBill_QueryList
@@ -3077,7 +3057,6 @@ GO
 -- ===================================================================================== 跨集团调拨
 
 CREATE VIEW SH_V_AssetCrossGroupBill AS
-(
 SELECT b.*, ch.HouseName, s.StoreHouseName, cp.DepartmentName AS CompanyName, dp.DepartmentName AS DeptName, b.ApplyDeptId AS DepartmentID,
        dp.DepartmentName AS DepartmentName,
        (SELECT ISNULL(SUM(x.TotalMoney), 0) FROM SH_AssetCrossGroupBillDetail x WHERE x.BillID = b.ID) AS TotalMoney
@@ -3086,7 +3065,6 @@ LEFT JOIN CRM_HouseInfo ch ON CONVERT(varchar(50), ch.ID) = b.HouseId
 LEFT JOIN SH_StoreHouse s ON s.ID = b.StoreHouseId
 LEFT JOIN System_Department cp ON CONVERT(varchar(50), cp.DepartmentID) = b.CompanyId
 LEFT JOIN System_Department dp ON CONVERT(varchar(50), dp.DepartmentID) = b.ApplyDeptId
-)
 GO
 
 CREATE PROCEDURE SH_AssetCrossGroupBill_QueryList
