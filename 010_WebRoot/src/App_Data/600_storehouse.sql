@@ -974,20 +974,20 @@ BEGIN
     IF @Old IS NULL OR @Old = @NewStatus RETURN 0
     UPDATE SH_AssetInOutStockBill SET CheckStatus = @NewStatus, UpdateDate = GETDATE() WHERE ID = @BillID
     IF @NewStatus = 2 AND (@BusType LIKE '92%' OR @BusType IN ('9301', '9401'))
-        UPDATE SH_MaterialBalance SET Amount = mb.Amount - CASE WHEN d.MinUnitAmount > 0 THEN d.MinUnitAmount ELSE d.Amount END,
+        UPDATE mb SET Amount = mb.Amount - CASE WHEN d.MinUnitAmount > 0 THEN d.MinUnitAmount ELSE d.Amount END,
             Balance = mb.Balance - d.TotalMoney, UpdateDate = GETDATE()
         FROM SH_MaterialBalance mb
         INNER JOIN SH_AssetInOutStockBillDetail d ON d.FromDetailID = mb.RKDetailId
         WHERE d.BillID = @BillID
     IF @NewStatus = 2 AND @BusType = '9501'
     BEGIN
-        UPDATE SH_MaterialBalance SET Amount = mb.Amount + CASE WHEN d.MinUnitAmount > 0 THEN d.MinUnitAmount ELSE d.Amount END,
+        UPDATE mb SET Amount = mb.Amount + CASE WHEN d.MinUnitAmount > 0 THEN d.MinUnitAmount ELSE d.Amount END,
             Balance = mb.Balance + d.TotalMoney, UpdateDate = GETDATE()
         FROM SH_MaterialBalance mb
         INNER JOIN SH_AssetInOutStockBillDetail od ON od.FromDetailID = mb.RKDetailId
         INNER JOIN SH_AssetInOutStockBillDetail d ON d.FromDetailID = od.ID
         WHERE d.BillID = @BillID
-        UPDATE SH_AssetInOutStockBillDetail SET BackAmount = od.BackAmount + CASE WHEN d.MinUnitAmount > 0 THEN d.MinUnitAmount ELSE d.Amount END
+        UPDATE od SET BackAmount = od.BackAmount + CASE WHEN d.MinUnitAmount > 0 THEN d.MinUnitAmount ELSE d.Amount END
         FROM SH_AssetInOutStockBillDetail od
         INNER JOIN SH_AssetInOutStockBillDetail d ON d.FromDetailID = od.ID
         WHERE d.BillID = @BillID
@@ -1068,7 +1068,7 @@ BEGIN
         CAST(ISNULL(MAX(CASE WHEN Name = 'FromDetailID' THEN Value END), '0') AS bigint)
     FROM #XmlAttr GROUP BY RowNo
     -- 物料编码补物料ID
-    UPDATE #Line SET MaterialID = m.ID FROM #Line l INNER JOIN SH_Material m ON m.MaterialCode = l.MaterialCode WHERE ISNULL(l.MaterialID, 0) = 0
+    UPDATE l SET MaterialID = m.ID FROM #Line l INNER JOIN SH_Material m ON m.MaterialCode = l.MaterialCode WHERE ISNULL(l.MaterialID, 0) = 0
     UPDATE #Line SET TotalMoney = CASE WHEN MinUnitAmount > 0 THEN MinUnitAmount ELSE Amount END * CASE WHEN StockPrice > 0 THEN StockPrice ELSE Price END
     WHERE ISNULL(TotalMoney, 0) = 0
     SELECT @n = COUNT(*) FROM #Line
@@ -2100,7 +2100,7 @@ BEGIN
             MAX(CASE WHEN Name = 'Brand' THEN Value END), MAX(CASE WHEN Name = 'Spec' THEN Value END), MAX(CASE WHEN Name = 'Model' THEN Value END),
             MAX(CASE WHEN Name = 'Unit' THEN Value END), MAX(CASE WHEN Name = 'Supplier' THEN Value END), MAX(CASE WHEN Name = 'Remark' THEN Value END)
         FROM #XmlAttr GROUP BY RowNo
-        UPDATE SH_AssetBuyBillDetail SET MaterialID = m.ID FROM SH_AssetBuyBillDetail d INNER JOIN SH_Material m ON m.MaterialCode = d.MaterialCode
+        UPDATE d SET MaterialID = m.ID FROM SH_AssetBuyBillDetail d INNER JOIN SH_Material m ON m.MaterialCode = d.MaterialCode
         WHERE d.BuyBillID = @ID AND ISNULL(d.MaterialID, 0) = 0
     END
     COMMIT
@@ -2287,7 +2287,7 @@ BEGIN
         MAX(CASE WHEN Name = 'MaterialType' THEN Value END), MAX(CASE WHEN Name = 'Remark' THEN Value END)
     FROM #XmlAttr GROUP BY RowNo
     BEGIN TRAN
-    UPDATE SH_PartyAMaterial SET MaterialCode = p.MaterialCode, MaterialName = p.MaterialName, MaterialTypeName = p.MaterialTypeName,
+    UPDATE a SET MaterialCode = p.MaterialCode, MaterialName = p.MaterialName, MaterialTypeName = p.MaterialTypeName,
         MaterialCatagory = p.MaterialCatagory, Brand = p.Brand, Spec = p.Spec, Model = p.Model, ColorNo = p.ColorNo, Unit = p.Unit, Price = p.Price,
         UnitConvertRate = p.UnitConvertRate, Supplier = p.Supplier, SupplyCycle = p.SupplyCycle, UsePlace = p.UsePlace, MaterialType = p.MaterialType,
         Remark = p.Remark, UpdateUserID = @UserID, UpdateDate = GETDATE()
@@ -2646,7 +2646,7 @@ BEGIN
         SET @ErrMsg = '实盘数量不能小于0!'
         RETURN -1
     END
-    UPDATE SH_AssetInventoryDetail SET ActualAmount = d.ActualAmount, AdjustAmount = d.ActualAmount - i.AccountAmount, IRemark = COALESCE(d.Remark, i.IRemark),
+    UPDATE i SET ActualAmount = d.ActualAmount, AdjustAmount = d.ActualAmount - i.AccountAmount, IRemark = COALESCE(d.Remark, i.IRemark),
         IsInventory = 1, UpdateUserID = @UserID, UpdateDate = GETDATE()
     FROM SH_AssetInventoryDetail i INNER JOIN #D d ON d.ID = i.ID
     WHERE i.PlanDetailID = @PlanDetailID
@@ -2855,7 +2855,7 @@ CREATE PROCEDURE SH_AssetInventory_UpdateNowAccountAmount @DetailID varchar(50)
 AS
 BEGIN
     SET NOCOUNT ON
-    UPDATE SH_AssetInventoryDetail SET AccountAmount = ISNULL(mb.Amount, 0), AdjustAmount = i.ActualAmount - ISNULL(mb.Amount, 0)
+    UPDATE i SET AccountAmount = ISNULL(mb.Amount, 0), AdjustAmount = i.ActualAmount - ISNULL(mb.Amount, 0)
     FROM SH_AssetInventoryDetail i LEFT JOIN SH_MaterialBalance mb ON mb.RKDetailId = i.RKDetailId
     WHERE CONVERT(varchar(50), i.ID) = @DetailID
     SELECT ID, AccountAmount, ActualAmount, AdjustAmount FROM SH_AssetInventoryDetail WHERE CONVERT(varchar(50), ID) = @DetailID
@@ -3250,7 +3250,7 @@ BEGIN
         Remark = CASE WHEN COALESCE(@Remark, '') = '' THEN Remark ELSE @Remark END, UpdateDate = GETDATE()
     WHERE ID = @ID
     IF @Status = 2
-        UPDATE SH_MaterialBalance SET Amount = mb.Amount - CASE WHEN d.MinUnitAmount > 0 THEN d.MinUnitAmount ELSE d.Amount END,
+        UPDATE mb SET Amount = mb.Amount - CASE WHEN d.MinUnitAmount > 0 THEN d.MinUnitAmount ELSE d.Amount END,
             Balance = mb.Balance - d.TotalMoney, UpdateDate = GETDATE()
         FROM SH_MaterialBalance mb INNER JOIN SH_AssetCrossGroupBillDetail d ON d.FromDetailID = mb.RKDetailId
         WHERE d.BillID = @ID
