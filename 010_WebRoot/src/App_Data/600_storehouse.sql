@@ -566,21 +566,6 @@ CREATE TABLE SH_InterfaceLog (
 )
 GO
 
--- NC 退回日志
-CREATE TABLE SH_NcReturnLog (
-    ID bigint IDENTITY(1,1) PRIMARY KEY,
-    BillID bigint,
-    BillType nvarchar(50),
-    ReDetails nvarchar(2000),
-    ReNature nvarchar(200),
-    RePerson nvarchar(100),
-    ReTime datetime DEFAULT getdate(),
-    StepReason nvarchar(1000),
-    Email nvarchar(200),
-    Phone nvarchar(50)
-)
-GO
-
 -- 推送 NC 前生成的单据 PDF：NcFileID 为 System_NcFile 的行
 CREATE TABLE SH_GeneratePDF (
     ID bigint IDENTITY(1,1) PRIMARY KEY,
