@@ -2825,12 +2825,15 @@ BEGIN
 END
 GO
 
--- 单项资产的当前账面数（库存结存）
+-- 单项资产的当前账面数：在库数（库存结存 AccountAmount）及在用数（已审核领用出库未退回的 UseAmount）
 CREATE PROCEDURE SH_AssetInventory_GetNowAccountAmount @DetailID varchar(50)
 AS
 BEGIN
     SET NOCOUNT ON
-    SELECT i.ID, i.AccountAmount, ISNULL(mb.Amount, 0) AS NowAccountAmount
+    SELECT i.ID, ISNULL(mb.Amount, 0) AS AccountAmount,
+        ISNULL((SELECT SUM(CASE WHEN o.MinUnitAmount > 0 THEN o.MinUnitAmount ELSE o.Amount END - o.BackAmount)
+                FROM SH_AssetInOutStockBillDetail o INNER JOIN SH_AssetInOutStockBill ob ON ob.ID = o.BillID
+                WHERE o.FromDetailID = i.RKDetailId AND i.RKDetailId > 0 AND ob.CheckStatus = 2 AND ISNULL(ob.IsDel, 0) = 0 AND ob.BusType LIKE '92%'), 0) AS UseAmount
     FROM SH_AssetInventoryDetail i LEFT JOIN SH_MaterialBalance mb ON mb.RKDetailId = i.RKDetailId
     WHERE CONVERT(varchar(50), i.ID) = @DetailID
 END
