@@ -3265,7 +3265,6 @@ BEGIN
     INNER JOIN SH_V_AssetBuyBillDetail d ON d.BuyBillID = b.ID
     LEFT JOIN SH_Material m ON m.ID = d.MaterialID
     LEFT JOIN SH_MaterialClass mc ON mc.ID = m.MaterialClassID
-    LEFT JOIN SH_StoreHouse s ON 1 = 0
     WHERE ISNULL(b.ISDel, 0) = 0 AND b.CheckStatus <> 4
       AND (COALESCE(@SupplyType, '') = '' OR CONVERT(varchar(20), d.MaterialType) = @SupplyType)
       AND (COALESCE(@BuyType, '') = '' OR CONVERT(varchar(20), b.BuyType) = @BuyType)
