@@ -232,6 +232,24 @@ namespace WebRoot.Tests
         }
 
         [Fact]
+        public void CrossGroupMoveIsRefusedBeyondTheStockSavedListedAndItsApprovalTakesTheStockOut()
+        {
+            long material = NewMaterial("CG" + Run, "会议桌" + Run);
+            long inBill;
+            long rk = StockIn(material, 2, 1500, out inBill);
+            const string page = "StoreHouseManagement.CrossGroupMoveStoreHouseDetail";
+            JObject refused = Save(page, JsonConvert.SerializeObject(new { Remark = "调往集团" + Run }), Line(material, 3, 1500, rk));
+            Assert.Contains("库存不足", (string)refused["Summary"]);
+            Assert.True((int)Save(page, JsonConvert.SerializeObject(new { Remark = "调往集团" + Run }), Line(material, 2, 1500, rk))["Code"] > 0);
+            long id = Scalar("SELECT MAX(ID) FROM SH_AssetCrossGroupBill");
+            string billNo = Query("SELECT BillNo FROM SH_AssetCrossGroupBill WHERE ID = @p0", id).Rows[0][0].ToString();
+            Assert.Equal(1, Count(Grid("StoreHouseManagement.CrossGroupMoveStoreHouseList", "@BillNo∝" + billNo)));
+
+            Assert.True(new WyglClass.StoreHouseNew.InOutStock().UpdateCrossGroupMoveStatus(2, "CG-" + Run, id.ToString(), "").Code > 0);
+            Assert.Equal(0m, PublicFuction.CNullToDec(Query("SELECT Amount FROM SH_MaterialBalance WHERE RKDetailId = @p0", rk).Rows[0][0]));
+        }
+
+        [Fact]
         public void ScrapDisposalBillIsSavedListedAndDeleted()
         {
             long material = NewMaterial("SD" + Run, "旧椅子" + Run);
