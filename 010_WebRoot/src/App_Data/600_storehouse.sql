@@ -902,7 +902,23 @@ LEFT JOIN SH_MaterialBalance mb ON mb.RKDetailId = CASE WHEN d.FromDetailID > 0 
 GO
 
 -- 出库类业务类型
--- 库存冻结数重算：所给单据（@BillID）各明细所出的库存行，冻结数为未删除、未审核完（0、1、3）的出库类单据所占数量之和
+-- 库存冻结数重算：调用方建好的 #OldFrom(FromDetailID) 所列库存行
+CREATE PROCEDURE SH_AssetStock_RefreshFreezeRows
+AS
+BEGIN
+    SET NOCOUNT ON
+    UPDATE SH_MaterialBalance SET FreezeAmount = ISNULL((SELECT SUM(CASE WHEN x.MinUnitAmount > 0 THEN x.MinUnitAmount ELSE x.Amount END)
+            FROM SH_AssetInOutStockBillDetail x INNER JOIN SH_AssetInOutStockBill xb ON xb.ID = x.BillID
+            WHERE x.FromDetailID = SH_MaterialBalance.RKDetailId AND ISNULL(xb.IsDel, 0) = 0 AND xb.CheckStatus IN (0, 1, 3)
+              AND (xb.BusType LIKE '92%' OR xb.BusType IN ('9301', '9401'))), 0)
+            + ISNULL((SELECT SUM(CASE WHEN c.MinUnitAmount > 0 THEN c.MinUnitAmount ELSE c.Amount END)
+            FROM SH_AssetCrossGroupBillDetail c INNER JOIN SH_AssetCrossGroupBill cb ON cb.ID = c.BillID
+            WHERE c.FromDetailID = SH_MaterialBalance.RKDetailId AND ISNULL(cb.IsDel, 0) = 0 AND cb.CheckStatus IN (0, 1, 3)), 0)
+    WHERE RKDetailId IN (SELECT FromDetailID FROM #OldFrom)
+END
+GO
+
+-- 库存冻结数重算：所给单据（@BillID）各明细所出的库存行，冻结数为未删除、未审核完（0、1、3）的出库类单据及跨集团调拨单所占数量之和
 CREATE PROCEDURE SH_AssetStock_RefreshFreeze @BillID bigint
 AS
 BEGIN
@@ -911,6 +927,9 @@ BEGIN
             FROM SH_AssetInOutStockBillDetail x INNER JOIN SH_AssetInOutStockBill xb ON xb.ID = x.BillID
             WHERE x.FromDetailID = SH_MaterialBalance.RKDetailId AND ISNULL(xb.IsDel, 0) = 0 AND xb.CheckStatus IN (0, 1, 3)
               AND (xb.BusType LIKE '92%' OR xb.BusType IN ('9301', '9401'))), 0)
+            + ISNULL((SELECT SUM(CASE WHEN c.MinUnitAmount > 0 THEN c.MinUnitAmount ELSE c.Amount END)
+            FROM SH_AssetCrossGroupBillDetail c INNER JOIN SH_AssetCrossGroupBill cb ON cb.ID = c.BillID
+            WHERE c.FromDetailID = SH_MaterialBalance.RKDetailId AND ISNULL(cb.IsDel, 0) = 0 AND cb.CheckStatus IN (0, 1, 3)), 0)
     WHERE RKDetailId IN (SELECT FromDetailID FROM SH_AssetInOutStockBillDetail WHERE BillID = @BillID AND FromDetailID > 0)
 END
 GO
@@ -1132,6 +1151,9 @@ BEGIN
             FROM SH_AssetInOutStockBillDetail x INNER JOIN SH_AssetInOutStockBill xb ON xb.ID = x.BillID
             WHERE x.FromDetailID = SH_MaterialBalance.RKDetailId AND ISNULL(xb.IsDel, 0) = 0 AND xb.CheckStatus IN (0, 1, 3)
               AND (xb.BusType LIKE '92%' OR xb.BusType IN ('9301', '9401'))), 0)
+            + ISNULL((SELECT SUM(CASE WHEN c.MinUnitAmount > 0 THEN c.MinUnitAmount ELSE c.Amount END)
+            FROM SH_AssetCrossGroupBillDetail c INNER JOIN SH_AssetCrossGroupBill cb ON cb.ID = c.BillID
+            WHERE c.FromDetailID = SH_MaterialBalance.RKDetailId AND ISNULL(cb.IsDel, 0) = 0 AND cb.CheckStatus IN (0, 1, 3)), 0)
     WHERE RKDetailId IN (SELECT FromDetailID FROM #OldFrom)
     COMMIT
     DROP TABLE #OldFrom
@@ -1393,6 +1415,9 @@ BEGIN
             FROM SH_AssetInOutStockBillDetail x INNER JOIN SH_AssetInOutStockBill xb ON xb.ID = x.BillID
             WHERE x.FromDetailID = SH_MaterialBalance.RKDetailId AND ISNULL(xb.IsDel, 0) = 0 AND xb.CheckStatus IN (0, 1, 3)
               AND (xb.BusType LIKE '92%' OR xb.BusType IN ('9301', '9401'))), 0)
+            + ISNULL((SELECT SUM(CASE WHEN c.MinUnitAmount > 0 THEN c.MinUnitAmount ELSE c.Amount END)
+            FROM SH_AssetCrossGroupBillDetail c INNER JOIN SH_AssetCrossGroupBill cb ON cb.ID = c.BillID
+            WHERE c.FromDetailID = SH_MaterialBalance.RKDetailId AND ISNULL(cb.IsDel, 0) = 0 AND cb.CheckStatus IN (0, 1, 3)), 0)
     WHERE RKDetailId IN (SELECT d.FromDetailID FROM SH_AssetInOutStockBillDetail d WHERE d.BillID IN (SELECT ID FROM #Del))
     DROP TABLE #Del
     SELECT ID, BillNo, Reason FROM #Refused
@@ -3160,17 +3185,22 @@ BEGIN
         RETURN -1
     END
     SELECT TOP 1 @bad = COALESCE(l.MaterialCode, '') FROM #Line l LEFT JOIN SH_MaterialBalance mb ON mb.RKDetailId = l.FromDetailID
-    WHERE mb.ID IS NULL OR mb.Amount - mb.FreezeAmount < CASE WHEN l.MinUnitAmount > 0 THEN l.MinUnitAmount ELSE l.Amount END
+    WHERE mb.ID IS NULL OR mb.Amount - mb.FreezeAmount
+              + ISNULL((SELECT SUM(CASE WHEN o.MinUnitAmount > 0 THEN o.MinUnitAmount ELSE o.Amount END) FROM SH_AssetCrossGroupBillDetail o
+                        WHERE o.BillID = COALESCE(@ID, 0) AND o.FromDetailID = l.FromDetailID), 0)
+              < CASE WHEN l.MinUnitAmount > 0 THEN l.MinUnitAmount ELSE l.Amount END
     IF @bad IS NOT NULL
     BEGIN
         SET @ErrMsg = '库存不足:' + @bad
         RETURN -4
     END
     SELECT TOP 1 @StoreHouseId = mb.StoreHouseID FROM #Line l INNER JOIN SH_MaterialBalance mb ON mb.RKDetailId = l.FromDetailID
+    CREATE TABLE #OldFrom (FromDetailID bigint)
     BEGIN TRAN
     IF COALESCE(@ID, 0) > 0
     BEGIN
         UPDATE SH_AssetCrossGroupBill SET Remark = @Remark, StoreHouseId = @StoreHouseId, UpdateUserID = @OperatorID, UpdateDate = GETDATE() WHERE ID = @ID
+        INSERT INTO #OldFrom (FromDetailID) SELECT FromDetailID FROM SH_AssetCrossGroupBillDetail WHERE BillID = @ID AND FromDetailID > 0
         DELETE FROM SH_AssetCrossGroupBillDetail WHERE BillID = @ID
     END
     ELSE
@@ -3191,7 +3221,10 @@ BEGIN
         CASE WHEN TotalMoney = 0 THEN CASE WHEN MinUnitAmount > 0 THEN MinUnitAmount ELSE Amount END * CASE WHEN StockPrice > 0 THEN StockPrice ELSE Price END ELSE TotalMoney END,
         FromDetailID
     FROM #Line ORDER BY RowNo
+    INSERT INTO #OldFrom (FromDetailID) SELECT FromDetailID FROM #Line
+    EXEC SH_AssetStock_RefreshFreezeRows
     COMMIT
+    DROP TABLE #OldFrom
     DROP TABLE #Line
     DROP TABLE #XmlAttr
     RETURN 1
@@ -3210,6 +3243,10 @@ BEGIN
     WHERE CHARINDEX(',' + CAST(ID AS varchar(20)) + ',', @List) > 0 AND CheckStatus NOT IN (0, 3)
     UPDATE SH_AssetCrossGroupBill SET IsDel = 1, UpdateUserID = @UserID, UpdateDate = GETDATE()
     WHERE CHARINDEX(',' + CAST(ID AS varchar(20)) + ',', @List) > 0 AND ID NOT IN (SELECT ID FROM #Refused)
+    CREATE TABLE #OldFrom (FromDetailID bigint)
+    INSERT INTO #OldFrom (FromDetailID) SELECT d.FromDetailID FROM SH_AssetCrossGroupBillDetail d
+    WHERE CHARINDEX(',' + CAST(d.BillID AS varchar(20)) + ',', @List) > 0
+    EXEC SH_AssetStock_RefreshFreezeRows
     SELECT ID, BillNo, Reason FROM #Refused
     DROP TABLE #Refused
 END
@@ -3242,6 +3279,9 @@ BEGIN
             Balance = mb.Balance - d.TotalMoney, UpdateDate = GETDATE()
         FROM SH_MaterialBalance mb INNER JOIN SH_AssetCrossGroupBillDetail d ON d.FromDetailID = mb.RKDetailId
         WHERE d.BillID = @ID
+    CREATE TABLE #OldFrom (FromDetailID bigint)
+    INSERT INTO #OldFrom (FromDetailID) SELECT FromDetailID FROM SH_AssetCrossGroupBillDetail WHERE BillID = @ID
+    EXEC SH_AssetStock_RefreshFreezeRows
     RETURN 1
 END
 GO
