@@ -51,6 +51,55 @@
 -- Tables that several modules share, written once.
 -- issue 22
 -- the workflow engine's task tables (BPMInst*): tasks, their steps, the routing between steps, drafts
+
+-- Tables that several modules share, written once.
+-- issue 22
+-- the workflow engine's task tables (BPMInst*): tasks, their steps, the routing between steps, drafts
+-- Tables that several modules share, written once.
+-- issue 22
+-- the workflow engine's task tables (BPMInst*): tasks, their steps, the routing between steps, drafts
+-- Tables that several modules share, written once.
+-- issue 22
+-- the workflow engine's task tables (BPMInst*): tasks, their steps, the routing between steps, drafts
+-- Tables that several modules share, written once.
+-- issue 22
+-- the workflow engine's task tables (BPMInst*): tasks, their steps, the routing between steps, drafts
+-- Tables that several modules share, written once.
+-- issue 22
+-- the workflow engine's task tables (BPMInst*): tasks, their steps, the routing between steps, drafts
+-- Tables that several modules share, written once.
+-- issue 22
+-- the workflow engine's task tables (BPMInst*): tasks, their steps, the routing between steps, drafts
+-- Tables that several modules share, written once.
+-- issue 22
+-- the workflow engine's task tables (BPMInst*): tasks, their steps, the routing between steps, drafts
+-- Tables that several modules share, written once.
+-- issue 22
+-- the workflow engine's task tables (BPMInst*): tasks, their steps, the routing between steps, drafts
+-- Tables that several modules share, written once.
+-- issue 22
+-- the workflow engine's task tables (BPMInst*): tasks, their steps, the routing between steps, drafts
+-- Tables that several modules share, written once.
+-- issue 22
+-- the workflow engine's task tables (BPMInst*): tasks, their steps, the routing between steps, drafts
+-- Tables that several modules share, written once.
+-- issue 22
+-- the workflow engine's task tables (BPMInst*): tasks, their steps, the routing between steps, drafts
+-- Tables that several modules share, written once.
+-- issue 22
+-- the workflow engine's task tables (BPMInst*): tasks, their steps, the routing between steps, drafts
+-- Tables that several modules share, written once.
+-- issue 22
+-- the workflow engine's task tables (BPMInst*): tasks, their steps, the routing between steps, drafts
+-- Tables that several modules share, written once.
+-- issue 22
+-- the workflow engine's task tables (BPMInst*): tasks, their steps, the routing between steps, drafts
+-- Tables that several modules share, written once.
+-- issue 22
+-- the workflow engine's task tables (BPMInst*): tasks, their steps, the routing between steps, drafts
+-- Tables that several modules share, written once.
+-- issue 22
+-- the workflow engine's task tables (BPMInst*): tasks, their steps, the routing between steps, drafts
 CREATE TABLE BPMInstTasks (
     TaskID int IDENTITY(1,1) PRIMARY KEY,
     ProcessName nvarchar(200),
@@ -958,9 +1007,9 @@ GO
 -- the project pickers (House_House_DepartmentTree, HouseForSelect) leave deleted houses out and search short names
 ALTER TABLE CRM_HouseInfo ADD IsDelete int DEFAULT 0
 GO
+
 ALTER TABLE CRM_HouseInfo ADD HouseShortName nvarchar(200)
 GO
-
 
 -- 供应商
 CREATE TABLE CRM_PurveyCompany (
