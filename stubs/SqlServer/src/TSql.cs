@@ -583,7 +583,7 @@ namespace SqlServer
                     if (insertAfterWith) { insertAfterWith = false; continue; }   // WITH ... INSERT INTO t SELECT
                 }
                 else if ((k.Is("EXEC") || k.Is("EXECUTE")) && k0.Is("INSERT") && !seenMain) { seenMain = true; continue; }
-                else if (k.Is("SET") && k0.Is("UPDATE") && !seenSet) { seenSet = true; continue; }
+                else if (k.Is("SET") && (k0.Is("UPDATE") || (k0.Is("WITH") && prev.Kind == TK.Word && t.Take(j).Any(x => x.Is("UPDATE")))) && !seenSet) { seenSet = true; continue; }   // [WITH ...] UPDATE t SET
                 else if ((k.Is("INSERT") || k.Is("UPDATE") || k.Is("DELETE")) && (k0.Is("MERGE") || (k0.Is("WITH") && !seenMain))) { seenMain = true; insertAfterWith = k.Is("INSERT") && k0.Is("WITH"); continue; }
                 else if (k.Is("DELETE") && prev.Is("ON")) continue;
                 else if (k.Is("ALTER") && k0.Is("ALTER") && j + 1 < t.Count && t[j + 1].Is("COLUMN")) continue;   // ALTER TABLE t ALTER COLUMN
