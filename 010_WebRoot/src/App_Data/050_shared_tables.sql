@@ -39,7 +39,9 @@ GO
 
 -- 房产（服务、客服页面以 House 读房产树）
 CREATE VIEW House AS
+(
 SELECT ID, HouseName, HouseCode, ParentID, AncestorID, LayerID, Level, ResKind, PrecinctID, CustomerID, Telephone FROM CRM_HouseInfo
+)
 GO
 
 -- 流程风格目录：业务表（DBTableName）下的风格类型

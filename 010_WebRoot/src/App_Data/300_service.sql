@@ -104,6 +104,7 @@ GO
 
 -- 服务单的列表读法：服务单连同项目、紧急度、类别、来源、状态、受理人、登记人的名称
 CREATE VIEW SR_Services_View AS
+(
 SELECT a.*,
     H.HouseName AS PrecinctName,
     L.LevelName,
@@ -127,6 +128,7 @@ LEFT JOIN System_ParamValue P2 ON P2.ParamTypeID = 3040 AND P2.ParamValue = a.Se
 LEFT JOIN System_ParamValue P3 ON P3.ParamTypeID = 60200006 AND CONVERT(varchar(50), P3.ParamValueID) = a.Site
 LEFT JOIN System_Users RU ON RU.UserID = a.ReceptionUserID
 LEFT JOIN System_Users CU ON CU.UserID = a.CreateUserID
+)
 GO
 
 -- 服务单号：前缀 FW + 年月日，@id 为当日已有单数 + 1，流水号 @ServiceIDLen 位（调用方遇重号顺延）
@@ -238,7 +240,7 @@ BEGIN
       AND (@IsIncludeCancel = 1 OR a.ServiceState <> '4')
       AND (@IsIncludeComplete = 1 OR a.ServiceState NOT IN ('3', '5'))
     SELECT @Total = COUNT(1) FROM #ids
-    SET @ord = LTRIM(RTRIM(ISNULL(@OrderBy, '')))
+    SET @ord = LTRIM(RTRIM(COALESCE(@OrderBy, '')))
     IF @ord = '' SET @ord = N'a.ID DESC'
     SET @sql = N'SELECT * FROM (SELECT a.*, ROW_NUMBER() OVER (ORDER BY ' + @ord + N') AS RowNumber FROM SR_Services_View a INNER JOIN #ids i ON i.ID = a.ID) t WHERE t.RowNumber BETWEEN '
         + CONVERT(nvarchar(20), @BeginIndex) + N' AND ' + CONVERT(nvarchar(20), @EndIndex) + N' ORDER BY t.RowNumber'
@@ -397,7 +399,9 @@ GO
 
 -- 定责（导入合并时按名称查重读的名称）
 CREATE VIEW Sr_ServiceResponsibility AS
+(
 SELECT ServiceRspnID, ServiceRspnName, FatherID, LayerID, OrderID, Remark, Isdel FROM SR_ServiceRspn
+)
 GO
 
 -- 管理处设置过的定责
@@ -427,7 +431,7 @@ BEGIN
     WHILE @ID IS NOT NULL
     BEGIN
         SELECT @Name = ServiceRspnName, @FatherName = ISNULL(FatherName, ''), @Remark = ISNULL(Remark, '') FROM 事务定责数据样表 WHERE ServiceRspnID = @ID
-        IF ISNULL(@Name, '') <> '' AND NOT EXISTS (SELECT 1 FROM SR_ServiceRspn WHERE ServiceRspnName = @Name)
+        IF COALESCE(@Name, '') <> '' AND NOT EXISTS (SELECT 1 FROM SR_ServiceRspn WHERE ServiceRspnName = @Name)
         BEGIN
             SET @FatherID = NULL
             SET @Layer = 0
@@ -511,10 +515,10 @@ AS
 BEGIN
     SET NOCOUNT ON
     DECLARE @where nvarchar(2000), @ord nvarchar(300), @sql nvarchar(4000)
-    SET @where = N' WHERE 1=1 ' + ISNULL(@Condition, '')
-    IF ISNULL(@HouseID, '') <> ''
+    SET @where = N' WHERE 1=1 ' + COALESCE(@Condition, '')
+    IF COALESCE(@HouseID, '') <> ''
         SET @where = @where + N' AND '','' + @HouseID + '','' LIKE ''%,'' + CONVERT(varchar(20), a.HouseID) + '',%'''
-    SET @ord = LTRIM(RTRIM(ISNULL(@OrderBy, '')))
+    SET @ord = LTRIM(RTRIM(COALESCE(@OrderBy, '')))
     IF @ord = '' SET @ord = N'a.ID DESC'
     SET @sql = N'SELECT * FROM (SELECT a.*, a1.UserName AS RelationUserName, a7.UserName AS CreateUserName, a9.UserName AS UpdateUserName, ROW_NUMBER() OVER (ORDER BY ' + @ord + N') AS RowNum'
         + N' FROM SR_ServiceRelation a LEFT JOIN System_Users a1 ON a.RelationUserID = a1.UserID LEFT JOIN System_Users a7 ON a.CreateUserID = a7.UserID LEFT JOIN System_Users a9 ON a.UpdateUserID = a9.UserID'
@@ -531,7 +535,7 @@ AS
 BEGIN
     SET NOCOUNT ON
     DECLARE @sql nvarchar(4000)
-    SET @sql = N'SELECT COUNT(1) AS Total FROM SR_ServiceRelation a LEFT JOIN System_Users a1 ON a.RelationUserID = a1.UserID WHERE 1=1 ' + ISNULL(@Condition, '')
+    SET @sql = N'SELECT COUNT(1) AS Total FROM SR_ServiceRelation a LEFT JOIN System_Users a1 ON a.RelationUserID = a1.UserID WHERE 1=1 ' + COALESCE(@Condition, '')
     EXEC (@sql)
 END
 GO
@@ -651,8 +655,8 @@ BEGIN
     SET NOCOUNT ON
     DECLARE @from nvarchar(4000), @ord nvarchar(300), @sql nvarchar(4000)
     SET @from = N' FROM CRM_CallInOut A LEFT JOIN System_Users U ON U.UserID = A.UserID LEFT JOIN CRM_HouseInfo H ON H.ID = A.PrecinctID'
-        + N' LEFT JOIN SR_Services S ON S.ID = A.ServiceID WHERE 1=1 ' + ISNULL(@Condition, '')
-    SET @ord = LTRIM(RTRIM(ISNULL(@OrderBy, '')))
+        + N' LEFT JOIN SR_Services S ON S.ID = A.ServiceID WHERE 1=1 ' + COALESCE(@Condition, '')
+    SET @ord = LTRIM(RTRIM(COALESCE(@OrderBy, '')))
     IF @ord = '' SET @ord = N'A.ID DESC'
     SET @sql = N'SELECT * FROM (SELECT A.*, U.UserName AS AgentName, H.HouseName AS PrecinctName, S.ServicesID, S.CustomerRoomName,'
         + N' CASE WHEN A.CallerType = 1 THEN ''呼出'' WHEN A.CallerType = 0 THEN ''呼入'' WHEN A.CallerType = 2 THEN ''APP'' ELSE ''无'' END AS CallerTypeName,'
@@ -812,7 +816,7 @@ CREATE PROCEDURE SR_EditCallInOut
 AS
 BEGIN
     SET NOCOUNT ON
-    IF ISNULL(@CallId, '') = '' RETURN -100
+    IF COALESCE(@CallId, '') = '' RETURN -100
     UPDATE CRM_CallInOut SET CallerType = CONVERT(int, @CallerType), CallerTypeLable = @CallerTypeLable WHERE CallsheetId = @CallId
     IF @@ROWCOUNT = 0 RETURN -1
     RETURN 1
@@ -827,7 +831,7 @@ CREATE PROCEDURE SR_EditCallInOutRecordTime
 AS
 BEGIN
     SET NOCOUNT ON
-    IF ISNULL(@CallId, '') = '' RETURN -100
+    IF COALESCE(@CallId, '') = '' RETURN -100
     UPDATE CRM_CallInOut SET PickUpTime = CASE WHEN @BeginTime = '' THEN PickUpTime ELSE CAST(@BeginTime AS datetime) END,
         EndTime = CASE WHEN @EndTime = '' THEN EndTime ELSE CAST(@EndTime AS datetime) END
     WHERE CallsheetId = @CallId
@@ -876,4 +880,43 @@ BEGIN
     ORDER BY g.RowNum
     SELECT COUNT(1) AS num FROM #lg
 END
+GO
+
+-- ===================================================================================================
+-- Parameter values the service pages read, and the base rows no page of the build creates
+-- ===================================================================================================
+
+-- 3015 报事来源，3025 满意度，3040 工单状态，60200006 报事区域，60203006/4 服务中心按公司查看（1 否）
+INSERT INTO System_ParamValue (ParamTypeID, ParamValueID, ParamValue, ParamValueName, OrderID) VALUES (3015, 1, '1', N'电话', 1)
+INSERT INTO System_ParamValue (ParamTypeID, ParamValueID, ParamValue, ParamValueName, OrderID) VALUES (3015, 2, '2', N'上门', 2)
+INSERT INTO System_ParamValue (ParamTypeID, ParamValueID, ParamValue, ParamValueName, OrderID) VALUES (3015, 5, '5', N'APP', 5)
+INSERT INTO System_ParamValue (ParamTypeID, ParamValueID, ParamValue, ParamValueName, OrderID) VALUES (3025, 1, '1', N'满意', 1)
+INSERT INTO System_ParamValue (ParamTypeID, ParamValueID, ParamValue, ParamValueName, OrderID) VALUES (3025, 2, '2', N'基本满意', 2)
+INSERT INTO System_ParamValue (ParamTypeID, ParamValueID, ParamValue, ParamValueName, OrderID) VALUES (3025, 3, '3', N'不满意', 3)
+INSERT INTO System_ParamValue (ParamTypeID, ParamValueID, ParamValue, ParamValueName, OrderID) VALUES (3040, 1, '1', N'待受理', 1)
+INSERT INTO System_ParamValue (ParamTypeID, ParamValueID, ParamValue, ParamValueName, OrderID) VALUES (3040, 2, '2', N'处理中', 2)
+INSERT INTO System_ParamValue (ParamTypeID, ParamValueID, ParamValue, ParamValueName, OrderID) VALUES (3040, 3, '3', N'已完成', 3)
+INSERT INTO System_ParamValue (ParamTypeID, ParamValueID, ParamValue, ParamValueName, OrderID) VALUES (3040, 4, '4', N'已作废', 4)
+INSERT INTO System_ParamValue (ParamTypeID, ParamValueID, ParamValue, ParamValueName, OrderID) VALUES (3040, 5, '5', N'已关闭', 5)
+INSERT INTO System_ParamValue (ParamTypeID, ParamValueID, ParamValue, ParamValueName, OrderID) VALUES (3040, 7, '7', N'待回访', 7)
+INSERT INTO System_ParamValue (ParamTypeID, ParamValueID, ParamValue, ParamValueName, OrderID) VALUES (3040, 8, '8', N'已升级', 8)
+INSERT INTO System_ParamValue (ParamTypeID, ParamValueID, ParamValue, ParamValueName, OrderID) VALUES (3040, 11, '11', N'待验收', 11)
+INSERT INTO System_ParamValue (ParamTypeID, ParamValueID, ParamValue, ParamValueName, OrderID) VALUES (60200006, 1, '1', N'户内', 1)
+INSERT INTO System_ParamValue (ParamTypeID, ParamValueID, ParamValue, ParamValueName, OrderID) VALUES (60200006, 2, '2', N'公共区域', 2)
+INSERT INTO System_ParamValue (ParamTypeID, ParamValueID, ParamValue, ParamValueName, OrderID) VALUES (60203006, 4, '1', N'服务中心按用户查看', 4)
+GO
+
+-- 服务单的风格类型（W 维修、J 服务、K 咨询、8 投诉），紧急程度与服务类别：无页面建立
+INSERT INTO WF_CatalogURL (DBTableName, StyleCatalog, TableName) VALUES ('SR_Services', 'W', N'维修')
+INSERT INTO WF_CatalogURL (DBTableName, StyleCatalog, TableName) VALUES ('SR_Services', 'J', N'服务')
+INSERT INTO WF_CatalogURL (DBTableName, StyleCatalog, TableName) VALUES ('SR_Services', 'K', N'咨询')
+INSERT INTO WF_CatalogURL (DBTableName, StyleCatalog, TableName) VALUES ('SR_Services', '8', N'投诉')
+INSERT INTO SR_ServiceLevel (LevelID, LevelName, StyleID, OrderID) VALUES (1, N'一般', 'W', 1)
+INSERT INTO SR_ServiceLevel (LevelID, LevelName, StyleID, OrderID) VALUES (2, N'紧急', 'W', 2)
+INSERT INTO SR_ServiceLevel (LevelID, LevelName, StyleID, OrderID) VALUES (1, N'一般', '8', 1)
+INSERT INTO SR_ServiceLevel (LevelID, LevelName, StyleID, OrderID) VALUES (2, N'紧急', '8', 2)
+INSERT INTO SR_ServiceType (ServiceTypeName, FatherID, AncestorID, AncestorName, LayerID, OrderID, StyleID) VALUES (N'维修', '', '|', N'维修', 1, 1, 'W')
+INSERT INTO SR_ServiceType (ServiceTypeName, FatherID, AncestorID, AncestorName, LayerID, OrderID, StyleID) VALUES (N'水电维修', '1', '|1|', N'维修/水电维修', 2, 1, 'W')
+INSERT INTO SR_ServiceType (ServiceTypeName, FatherID, AncestorID, AncestorName, LayerID, OrderID, StyleID) VALUES (N'投诉', '', '|', N'投诉', 1, 2, '8')
+INSERT INTO SR_ServiceType (ServiceTypeName, FatherID, AncestorID, AncestorName, LayerID, OrderID, StyleID) VALUES (N'服务态度', '3', '|3|', N'投诉/服务态度', 2, 1, '8')
 GO
