@@ -254,6 +254,7 @@ namespace BelleRia.Base
                     // here; the Fill call still fails.
                     conStr = con != null ? con.ConnectionString : "空";
                     adapter.Fill(dt);
+                    adapter.SelectCommand.Parameters.Clear();
                 }
                 ExceEnd = DateTime.Now;
                 rc.Code = 100;

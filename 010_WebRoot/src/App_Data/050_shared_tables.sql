@@ -78,3 +78,44 @@ CREATE TABLE Wygl_Charge_CalcError (
     OpDate datetime DEFAULT getdate()
 )
 GO
+
+-- 菜单：MenuID 菜单号，ParentID 上级菜单号
+CREATE TABLE System_Menu (
+    ID bigint IDENTITY(1,1) PRIMARY KEY,
+    MenuID nvarchar(50) NOT NULL,
+    MenuName nvarchar(200),
+    ParentID nvarchar(50),
+    URL nvarchar(500),
+    OrderID int DEFAULT 0
+)
+GO
+
+-- 客户 (as issue 17 writes it; added: HouseID)
+CREATE TABLE Wygl_Tenement_CustomerInfo (
+    ID bigint IDENTITY(1,1) PRIMARY KEY,
+    CustomerName nvarchar(200),
+    CustomerCode nvarchar(100),
+    CustomerType int DEFAULT 0,
+    Mobile varchar(50),
+    CreateTime datetime DEFAULT getdate(),
+    HouseID bigint DEFAULT 0
+)
+GO
+
+-- 收费项目 (as issue 17 writes it)
+CREATE TABLE Wygl_Charge_ChargeItem (
+    ID bigint IDENTITY(1,1) PRIMARY KEY,
+    ChargeItem varchar(50),
+    ChargeItemName nvarchar(200),
+    ChargeItemTypeID int DEFAULT 1,
+    ChargeItemInTypeID int DEFAULT 0,
+    MeterTypeID int DEFAULT 0,
+    ChargeItemClassID int DEFAULT 0,
+    ParentClassID int DEFAULT 0,
+    IsWork int DEFAULT 1,
+    TaxRate decimal(18,4) DEFAULT 0,
+    GoodsTaxNo varchar(50),
+    OperatorUserID bigint,
+    CreateDate datetime DEFAULT getdate()
+)
+GO
