@@ -380,7 +380,9 @@ BEGIN
         + N' AND (@HouseName = '''' OR t.HouseName LIKE ''%'' + @HouseName + ''%'') ' + COALESCE(@Condition, N'')
     SET @ord = LTRIM(RTRIM(COALESCE(@OrderBy, N'')))
     IF @ord = '' SET @ord = N't.ID'
-    SET @sql = N'SELECT * FROM (SELECT t.*, ROW_NUMBER() OVER (ORDER BY ' + @ord + N') AS RowNum FROM CRM_MessageGroupDetailPre t' + @where
+    SET @sql = N'SELECT * FROM (SELECT t.*, g.MessageGroupStatus, g.ParkChargeDateBegin AS ParkChargeDate,'
+        + N' (SELECT MAX(d.ParamValueName) FROM System_ParamValue d WHERE d.ParamTypeID = 90100585 AND d.ParamValueID = 1) AS DBName,'
+        + N' ROW_NUMBER() OVER (ORDER BY ' + @ord + N') AS RowNum FROM CRM_MessageGroupDetailPre t LEFT JOIN CRM_MessageGroup g ON g.ID = t.MessageGroupID' + @where
         + N') x WHERE x.RowNum > @Start AND x.RowNum <= @End ORDER BY x.RowNum'
     EXEC sp_executesql @sql, N'@MessageGroupID bigint, @HouseID nvarchar(4000), @HouseName nvarchar(200), @Start int, @End int',
         @MessageGroupID, @HouseID, @HouseName, @PageIndex * @PageSize, (@PageIndex + 1) * @PageSize
@@ -527,4 +529,13 @@ INSERT INTO CRM_MessageTemplate (TemplateName, TemplateType, TemplateTypeName, T
 VALUES (N'生日祝福', 2, N'祝福', N'{客户名称}，祝您生日快乐！', '', 1)
 INSERT INTO CRM_MessageKeyWords (KeyWord, KeyWordName, FieldName) VALUES (N'{客户名称}', N'客户名称', 'CustomerName')
 INSERT INTO CRM_MessageKeyWords (KeyWord, KeyWordName, FieldName) VALUES (N'{房号}', N'房号', 'HouseName')
+GO
+
+-- 群发页面按会话的数据库分区（DBAccessID，1 为主库）读写：主库作分区 1，管理员默认用主库
+INSERT INTO System_ParamValue (ParamTypeID, ParamValueID, ParamValue, ParamValueName, OrderID)
+SELECT 90100585, 1, p.ParamValue, N'主库', 0 FROM System_ParamValue p
+WHERE p.ParamTypeID = 90100585 AND p.ParamValueID = 2
+    AND NOT EXISTS (SELECT 1 FROM System_ParamValue q WHERE q.ParamTypeID = 90100585 AND q.ParamValueID = 1)
+UPDATE System_UserPermission SET DBAccessID = 1 WHERE UserID = 1 AND COALESCE(DBAccessID, 0) = 0
+UPDATE System_UserAccount SET DBAccessID = 1 WHERE UserID = 1 AND COALESCE(DBAccessID, 0) = 0
 GO
