@@ -94,8 +94,11 @@ CREATE TABLE SR_Services_ChargeDetail (
     ServiceID bigint,
     PrecinctID bigint,
     ChargeID bigint DEFAULT 0,
-    ChargeItemName nvarchar(200),
-    Money money DEFAULT 0,
+    ChargeName nvarchar(200),
+    LaborCosts money DEFAULT 0,
+    MaterielCost money DEFAULT 0,
+    OtherCost money DEFAULT 0,
+    ActualChargeSum money DEFAULT 0,
     IsBill int DEFAULT 0,
     CreateUserID bigint,
     CreateDate datetime DEFAULT getdate()
