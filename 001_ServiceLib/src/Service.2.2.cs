@@ -301,7 +301,7 @@ namespace ServiceLib
         /// <returns>满意度名称集合</returns>
         public DataTable GetSatisfactionNameDT()
         {
-            string SQLText = "select ParamValueName from System_ParamValue where ParamTypeID='3025' order by ID ";
+            string SQLText = "select ParamValueName,ParamValue from System_ParamValue where ParamTypeID='3025' order by ID ";
             DataTable dt = new DataTable();
             BelleRia.DataSource.Query(SQLText, null, dt);
             return dt;

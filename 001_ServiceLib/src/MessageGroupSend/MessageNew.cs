@@ -260,7 +260,7 @@ namespace ServiceLib.MessageGroupSend
         public DataTable GetChargeSubjectList(string dbAccessID)
         {
             DataTable dt = new DataTable();
-            DataSource.RunProc("CRM_MessageGroup_GetChargeSubjectList", null, dt, dbAccessID);
+            DataSource.RunProc("CRM_MessageGroup_GetChargeSubjectList", new ParameterList(), dt, dbAccessID);
             return dt;
         }
 

@@ -66,23 +66,12 @@ CREATE PROCEDURE SR_ServiceTypeReport
 AS
 BEGIN
     SET NOCOUNT ON
-    DECLARE @b datetime, @e datetime
-    SET @b = CAST(CONVERT(varchar(10), COALESCE(@BeginTime, GETDATE()), 120) AS datetime)
-    IF @Type = 2
-    BEGIN
-        SET @b = DATEADD(day, 1 - DATEPART(dayofyear, @b), @b)
-        SET @e = DATEADD(year, 1, @b)
-    END
-    ELSE
-    BEGIN
-        SET @b = DATEADD(day, 1 - DATEPART(day, @b), @b)
-        SET @e = DATEADD(month, 1, @b)
-    END
     SELECT COALESCE(a.PrecinctName, N'其他') AS PrecinctName, COALESCE(a.ServiceTypeName, N'未分类') AS ServiceTypeName,
         COUNT(1) AS ServiceCount,
         SUM(CASE WHEN a.ServiceState IN ('3', '5', '7') THEN 1 ELSE 0 END) AS FinishCount
     FROM SR_Services_View a
-    WHERE a.ServiceState <> '4' AND a.CreateDate >= @b AND a.CreateDate < @e
+    WHERE a.ServiceState <> '4' AND DATEPART(year, a.CreateDate) = DATEPART(year, COALESCE(@BeginTime, GETDATE()))
+      AND (@Type = 2 OR DATEPART(month, a.CreateDate) = DATEPART(month, COALESCE(@BeginTime, GETDATE())))
       AND (@PrecinctID = '' OR ',' + @PrecinctID + ',' LIKE '%,' + CONVERT(varchar(20), a.PrecinctID) + ',%')
       AND (@ServiceType = '' OR ',' + REPLACE(@ServiceType, '''', '') + ',' LIKE '%,' + CONVERT(varchar(20), a.ServiceTypeID) + ',%')
     GROUP BY COALESCE(a.PrecinctName, N'其他'), COALESCE(a.ServiceTypeName, N'未分类')
