@@ -105,10 +105,21 @@ CREATE TABLE SR_Services_ChargeDetail (
 )
 GO
 
--- 服务单的列表读法：服务单连同项目、紧急度、类别、来源、状态、受理人、登记人的名称
+-- 服务单的列表读法：服务单连同项目、紧急度、类别、来源、状态、受理人、登记人的名称（服务种类、紧急度为数字，空为 0）
 CREATE VIEW SR_Services_View AS
 (
-SELECT a.*,
+SELECT a.ID, a.ServicesID, a.PrecinctID, a.CustomerID, a.CustomerTypeID, a.HouseType, a.CustomerName,
+    a.CustomerRoomID, a.CustomerRoomName, a.ContactName, a.ContactPhone, a.ContactAddress, a.BuildServicesType,
+    CASE WHEN COALESCE(a.ServiceKind, '') = '' THEN 0 ELSE CAST(a.ServiceKind AS int) END AS ServiceKind,
+    a.ServiceTypeID, a.MultiServiceTypeID,
+    CASE WHEN COALESCE(a.ServiceLevel, '') = '' THEN 0 ELSE CAST(a.ServiceLevel AS int) END AS ServiceLevel,
+    a.Sources, a.Title, a.Content, a.AppointDate, a.ExpectedDate, a.ReceptionDate, a.ReceptionUserID,
+    a.ReportPhoto, a.ReportPhotoID, a.PrecinctRoom, a.IntegralNum, a.IsRepeat, a.Priority, a.CreateDate,
+    a.CreateUserID, a.Remark, a.ServiceState, a.FlowID, a.IsWarranty, a.IsTitle, a.LastTime, a.AccomplishTime,
+    a.IsCancel, a.IsChargePay, a.Site, a.WyglEquipID, a.LastDispatchingPrintCount, a.CurrentStep,
+    a.ProgressStatus, a.OrderUserName, a.OrderDepartmentName, a.BackOrderUserName, a.BackOrderDate,
+    a.BackReason, a.IsBackOrder, a.IsToUpgrade, a.Satisfaction, a.BackDate, a.LastFollowProcessInfo,
+    a.LastFeedBackContent, a.IsAcceptance, a.MaterialsAmount,
     H.HouseName AS PrecinctName,
     L.LevelName,
     T.ServiceTypeName,
@@ -237,7 +248,7 @@ BEGIN
       AND (@ServiceTypeIDs = '' OR ',' + REPLACE(@ServiceTypeIDs, '''', '') + ',' LIKE '%,' + CONVERT(varchar(20), a.ServiceTypeID) + ',%')
       AND (@ServiceState = '' OR ',' + @ServiceState + ',' LIKE '%,' + a.ServiceState + ',%')
       AND (@Site = '' OR ',' + @Site + ',' LIKE '%,' + ISNULL(a.Site, '') + ',%')
-      AND (@ServiceKind = '' OR a.ServiceKind = @ServiceKind)
+      AND (@ServiceKind = '' OR CONVERT(varchar(20), a.ServiceKind) = @ServiceKind)
       AND (@IsChargePay = '' OR CONVERT(varchar(10), a.IsChargePay) = @IsChargePay)
       AND (@LastDispatchingPrintCount <= 0 OR a.LastDispatchingPrintCount >= @LastDispatchingPrintCount)
       AND (@IsIncludeCancel = 1 OR a.ServiceState <> '4')
@@ -301,7 +312,7 @@ BEGIN
       AND (@EndTime = '' OR a.CreateDate <= CAST(@EndTime AS datetime))
       AND (@ServiceTypeName = '' OR a.ServiceTypeName LIKE '%' + @ServiceTypeName + '%')
       AND (@TypeID = 0 OR a.ServiceTypeID = @TypeID)
-      AND (@LevelID = -1 OR a.ServiceLevel = CONVERT(varchar(20), @LevelID))
+      AND (@LevelID = -1 OR a.ServiceLevel = @LevelID)
       AND (@ServiceState = 0 OR a.ServiceState = CONVERT(varchar(20), @ServiceState))
     SELECT a.* FROM SR_Services_View a INNER JOIN #up u ON u.ID = a.ID
     WHERE u.RowNum > @PageIndex * @PageSize AND u.RowNum <= (@PageIndex + 1) * @PageSize ORDER BY u.RowNum
