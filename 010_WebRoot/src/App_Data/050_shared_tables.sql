@@ -119,3 +119,23 @@ CREATE TABLE Wygl_Charge_ChargeItem (
     CreateDate datetime DEFAULT getdate()
 )
 GO
+
+-- 页面控件（功能）权限：System_PageControlItems 的 PageID 为菜单编号、ControlName 为功能名称；
+-- System_PageControlRoleRights 为角色对各项的权限（SystemRoleRight.VerifyFunctionIDRight 读 ReadRight = '1'）
+-- (as issue 15 writes them)
+CREATE TABLE System_PageControlItems (
+    ID bigint IDENTITY(1,1) PRIMARY KEY,
+    PageID nvarchar(50),
+    PageName nvarchar(200),
+    ControlName nvarchar(200),
+    CreateDate datetime DEFAULT getdate()
+)
+GO
+
+CREATE TABLE System_PageControlRoleRights (
+    ID bigint IDENTITY(1,1) PRIMARY KEY,
+    RoleID bigint,
+    PageControlItemsID bigint,
+    ReadRight nvarchar(10) DEFAULT '0'
+)
+GO

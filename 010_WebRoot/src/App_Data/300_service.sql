@@ -934,3 +934,127 @@ INSERT INTO SR_ServiceType (ServiceTypeName, FatherID, AncestorID, AncestorName,
 INSERT INTO SR_ServiceType (ServiceTypeName, FatherID, AncestorID, AncestorName, LayerID, OrderID, StyleID) VALUES (N'投诉', '', '|', N'投诉', 1, 2, '8')
 INSERT INTO SR_ServiceType (ServiceTypeName, FatherID, AncestorID, AncestorName, LayerID, OrderID, StyleID) VALUES (N'服务态度', '3', '|3|', N'投诉/服务态度', 2, 1, '8')
 GO
+
+-- ===================================================================================================
+-- Callers registered with requests; follow-up questionnaires of a request
+-- ===================================================================================================
+
+-- 服务单登记的来电客户：CallerType 来电类型（0 业主本人、1 其他），CustomerSex 0 男、1 女，Relation 与业主关系（60200020）
+CREATE TABLE SR_ServiceCustomer (
+    ID bigint IDENTITY(1,1) PRIMARY KEY,
+    ServiceID bigint DEFAULT 0,
+    PrecinctID bigint DEFAULT 0,
+    HouseID bigint DEFAULT 0,
+    CustomerOwnerName nvarchar(100),
+    CustomerName nvarchar(100),
+    CustomerPhone varchar(50),
+    CustomerSex int DEFAULT 0,
+    Relation varchar(20),
+    CallerType int DEFAULT 0,
+    Condition nvarchar(500),
+    Remark nvarchar(1000),
+    Createtime datetime DEFAULT getdate(),
+    CreateUserID bigint
+)
+GO
+
+-- 来电客户分页：@BeginEndDate 为“起~止”或“起,止”的登记日期；第一张表当页，第二张总数
+CREATE PROCEDURE SR_ServiceCustomer_GetByQuery
+    @PageIndex int = 0,
+    @PageSize int = 20,
+    @PrecinctID bigint = 0,
+    @HouseID bigint = 0,
+    @CustomerOwnerName nvarchar(100) = '',
+    @CustomerName nvarchar(100) = '',
+    @BeginEndDate varchar(50) = ''
+AS
+BEGIN
+    SET NOCOUNT ON
+    DECLARE @b varchar(30), @e varchar(30), @p int
+    SET @b = ''
+    SET @e = ''
+    SET @p = CHARINDEX('~', REPLACE(@BeginEndDate, ',', '~'))
+    IF @p > 0
+    BEGIN
+        SET @b = LTRIM(RTRIM(LEFT(@BeginEndDate, @p - 1)))
+        SET @e = LTRIM(RTRIM(SUBSTRING(@BeginEndDate, @p + 1, 30)))
+    END
+    ELSE SET @b = LTRIM(RTRIM(COALESCE(@BeginEndDate, '')))
+    CREATE TABLE #sc (ID bigint, RowNum int)
+    INSERT INTO #sc (ID, RowNum)
+    SELECT c.ID, ROW_NUMBER() OVER (ORDER BY c.ID DESC) FROM SR_ServiceCustomer c
+    WHERE (@PrecinctID = 0 OR c.PrecinctID = @PrecinctID)
+      AND (@HouseID = 0 OR c.HouseID = @HouseID)
+      AND (@CustomerOwnerName = '' OR c.CustomerOwnerName LIKE '%' + @CustomerOwnerName + '%')
+      AND (@CustomerName = '' OR c.CustomerName LIKE '%' + @CustomerName + '%')
+      AND (@b = '' OR c.Createtime >= CAST(@b AS datetime))
+      AND (@e = '' OR c.Createtime < DATEADD(day, 1, CAST(@e AS datetime)))
+    SELECT c.*, p.HouseName AS PrecinctName, h.HouseName, r.ParamValueName AS RelationName,
+        CASE WHEN c.CustomerSex = 1 THEN N'女' ELSE N'男' END AS CustomerSexName,
+        CASE WHEN c.CallerType = 0 THEN N'业主本人' ELSE N'其他' END AS CallerTypeName
+    FROM #sc x
+    INNER JOIN SR_ServiceCustomer c ON c.ID = x.ID
+    LEFT JOIN CRM_HouseInfo p ON p.ID = c.PrecinctID
+    LEFT JOIN CRM_HouseInfo h ON h.ID = c.HouseID
+    LEFT JOIN System_ParamValue r ON r.ParamTypeID = 60200020 AND r.ParamValue = c.Relation
+    WHERE x.RowNum > @PageIndex * @PageSize AND x.RowNum <= (@PageIndex + 1) * @PageSize
+    ORDER BY x.RowNum
+    SELECT COUNT(1) AS Total FROM #sc
+END
+GO
+
+-- 问卷方案（Status 1 进行中）与其适用的管理处
+CREATE TABLE Quality_SurveyPlan (
+    ID bigint IDENTITY(1,1) PRIMARY KEY,
+    PlanName nvarchar(200),
+    Status int DEFAULT 1,
+    CreateUserID bigint,
+    CreateDate datetime DEFAULT getdate()
+)
+GO
+
+CREATE TABLE Quality_SurveyPlan_Target (
+    ID bigint IDENTITY(1,1) PRIMARY KEY,
+    SurveyPlanID bigint,
+    TargetID bigint
+)
+GO
+
+-- 服务单的回访问卷
+CREATE TABLE SR_ServiceSurveyPlan (
+    ID bigint IDENTITY(1,1) PRIMARY KEY,
+    BusinessID bigint,
+    SurveyPlanID bigint,
+    PrecinctID bigint,
+    CustomerRoomID bigint,
+    CustomerRoomName nvarchar(200),
+    CustomerName nvarchar(100),
+    LinkPhone nvarchar(100),
+    CreateUserID bigint,
+    CreateDate datetime DEFAULT getdate()
+)
+GO
+
+-- 登记回访问卷：没有服务单或问卷方案时不登记（返回 -1），否则 @NewID 为新记录
+CREATE PROCEDURE SR_ServiceSurveyPlan_Insert
+    @BusinessID bigint,
+    @SurveyPlanID bigint,
+    @PrecinctID bigint = 0,
+    @CustomerRoomID bigint = 0,
+    @CustomerRoomName nvarchar(200) = '',
+    @CustomerName nvarchar(100) = '',
+    @LinkPhone nvarchar(100) = '',
+    @UserID bigint = 0,
+    @NewID bigint OUTPUT
+AS
+BEGIN
+    SET NOCOUNT ON
+    SET @NewID = 0
+    IF NOT EXISTS (SELECT 1 FROM SR_Services WHERE ID = @BusinessID) RETURN -1
+    IF NOT EXISTS (SELECT 1 FROM Quality_SurveyPlan WHERE ID = @SurveyPlanID) RETURN -1
+    INSERT INTO SR_ServiceSurveyPlan (BusinessID, SurveyPlanID, PrecinctID, CustomerRoomID, CustomerRoomName, CustomerName, LinkPhone, CreateUserID)
+    VALUES (@BusinessID, @SurveyPlanID, @PrecinctID, @CustomerRoomID, @CustomerRoomName, @CustomerName, @LinkPhone, @UserID)
+    SET @NewID = SCOPE_IDENTITY()
+    RETURN 1
+END
+GO
