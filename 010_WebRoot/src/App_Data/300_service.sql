@@ -1058,3 +1058,24 @@ BEGIN
     RETURN 1
 END
 GO
+
+-- 工作联系单（对服务单、客户的联系记录）：LinkType 联系方式（3015），LogID 关联的坐席记事号（来去电）
+CREATE TABLE SR_RelationList (
+    ID bigint IDENTITY(1,1) PRIMARY KEY,
+    ServiceID varchar(50),
+    CustomerID varchar(50),
+    UserID int,
+    WorkTime datetime,
+    LinkType varchar(50),
+    CustomerIdea nvarchar(2000),
+    LinkContent nvarchar(4000),
+    InsertUser bigint,
+    InsertDate datetime DEFAULT getdate(),
+    IsContact int DEFAULT 0,
+    FileID bigint DEFAULT 0,
+    RecordID bigint DEFAULT 0,
+    RelationType int DEFAULT 0,
+    PhoneNumber varchar(100),
+    LogID int DEFAULT 0
+)
+GO
