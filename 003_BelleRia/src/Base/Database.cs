@@ -202,6 +202,7 @@ namespace BelleRia.Base
                     // catch.
                     conStr = con.ConnectionString;
                     adapter.Fill(ds);
+                    adapter.SelectCommand.Parameters.Clear();
                 }
                 ExceEnd = DateTime.Now;
                 // 100 is the success code for text commands; stored procedures instead return

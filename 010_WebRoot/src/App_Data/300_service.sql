@@ -80,6 +80,29 @@ CREATE TABLE SR_ServiceLevel (
 )
 GO
 
+-- FN_SR_ServiceType_Father(service type): the type and every type above it
+CREATE FUNCTION FN_SR_ServiceType_Father(@ServiceTypeID bigint)
+RETURNS @Fathers TABLE (ServiceTypeID bigint, ServiceTypeName nvarchar(200), FatherID varchar(50), AncestorID varchar(1000), AncestorName nvarchar(1000),
+    LayerID int, OrderID int, Flag varchar(20), Remark nvarchar(500), StyleID varchar(20))
+AS
+BEGIN
+    DECLARE @id bigint, @father varchar(50)
+    SET @id = @ServiceTypeID
+    WHILE @id IS NOT NULL
+    BEGIN
+        INSERT INTO @Fathers (ServiceTypeID, ServiceTypeName, FatherID, AncestorID, AncestorName, LayerID, OrderID, Flag, Remark, StyleID)
+        SELECT ServiceTypeID, ServiceTypeName, FatherID, AncestorID, AncestorName, LayerID, OrderID, Flag, Remark, StyleID FROM SR_ServiceType WHERE ServiceTypeID = @id
+        SET @father = NULL
+        SELECT @father = FatherID FROM SR_ServiceType WHERE ServiceTypeID = @id
+        IF COALESCE(@father, '') = '' OR EXISTS (SELECT 1 FROM @Fathers WHERE CONVERT(varchar(50), ServiceTypeID) = @father)
+            SET @id = NULL
+        ELSE
+            SET @id = CONVERT(bigint, @father)
+    END
+    RETURN
+END
+GO
+
 -- 管理处可用的服务类别
 CREATE TABLE SR_ServiceType_Precinct (
     ID bigint IDENTITY(1,1) PRIMARY KEY,
@@ -107,7 +130,6 @@ GO
 
 -- 服务单的列表读法：服务单连同项目、紧急度、类别、来源、状态、受理人、登记人的名称（服务种类、紧急度为数字，空为 0）
 CREATE VIEW SR_Services_View AS
-(
 SELECT a.ID, a.ServicesID, a.PrecinctID, a.CustomerID, a.CustomerTypeID, a.HouseType, a.CustomerName,
     a.CustomerRoomID, a.CustomerRoomName, a.ContactName, a.ContactPhone, a.ContactAddress, a.BuildServicesType,
     CASE WHEN COALESCE(a.ServiceKind, '') = '' THEN 0 ELSE CAST(a.ServiceKind AS int) END AS ServiceKind,
@@ -142,7 +164,6 @@ LEFT JOIN System_ParamValue P2 ON P2.ParamTypeID = 3040 AND P2.ParamValue = a.Se
 LEFT JOIN System_ParamValue P3 ON P3.ParamTypeID = 60200006 AND CONVERT(varchar(50), P3.ParamValueID) = a.Site
 LEFT JOIN System_Users RU ON RU.UserID = a.ReceptionUserID
 LEFT JOIN System_Users CU ON CU.UserID = a.CreateUserID
-)
 GO
 
 -- 服务单号：前缀 FW + 年月日，@id 为当日已有单数 + 1，流水号 @ServiceIDLen 位（调用方遇重号顺延）
@@ -413,9 +434,7 @@ GO
 
 -- 定责（导入合并时按名称查重读的名称）
 CREATE VIEW Sr_ServiceResponsibility AS
-(
 SELECT ServiceRspnID, ServiceRspnName, FatherID, LayerID, OrderID, Remark, Isdel FROM SR_ServiceRspn
-)
 GO
 
 -- 管理处设置过的定责
@@ -497,6 +516,36 @@ BEGIN
         END
     END
     SELECT @ServiceRspnID AS ServiceRspnID
+END
+GO
+
+-- F_House_GetChildrenID(house): the house and every house under it (ID, ParentID)
+CREATE FUNCTION F_House_GetChildrenID(@HouseID bigint)
+RETURNS @Children TABLE (ID bigint, ParentID bigint)
+AS
+BEGIN
+    WITH Tree AS (
+        SELECT ID, ParentID FROM CRM_HouseInfo WHERE ID = @HouseID
+        UNION ALL
+        SELECT h.ID, h.ParentID FROM CRM_HouseInfo h INNER JOIN Tree ON h.ParentID = Tree.ID
+    )
+    INSERT INTO @Children (ID, ParentID) SELECT ID, ParentID FROM Tree
+    RETURN
+END
+GO
+
+-- F_House_GetFatherID(house): the house and every house above it (ID, ParentID; the top one has ParentID 0)
+CREATE FUNCTION F_House_GetFatherID(@HouseID bigint)
+RETURNS @Fathers TABLE (ID bigint, ParentID bigint)
+AS
+BEGIN
+    WITH Tree AS (
+        SELECT ID, ParentID FROM CRM_HouseInfo WHERE ID = @HouseID
+        UNION ALL
+        SELECT h.ID, h.ParentID FROM CRM_HouseInfo h INNER JOIN Tree ON h.ID = Tree.ParentID
+    )
+    INSERT INTO @Fathers (ID, ParentID) SELECT ID, ParentID FROM Tree
+    RETURN
 END
 GO
 
@@ -888,7 +937,7 @@ BEGIN
     LEFT JOIN SR_Services S ON S.ID = L.ServiceID
     LEFT JOIN SR_ServiceType T ON T.ServiceTypeID = S.ServiceTypeID
     LEFT JOIN CRM_HouseInfo H ON H.ID = S.PrecinctID
-    LEFT JOIN System_Department D ON D.DepartmentID = H.DepartmentID
+    LEFT JOIN System_Department D ON CONVERT(varchar(50), D.DepartmentID) = H.DepartmentID
     LEFT JOIN System_Users U ON U.UserID = L.OperatorID
     WHERE g.RowNum > @PageIndex * @PageSize AND g.RowNum <= (@PageIndex + 1) * @PageSize
     ORDER BY g.RowNum

@@ -102,26 +102,23 @@ GO
 
 -- 群发单的预发送明细（ID 为预发送短信）
 CREATE VIEW CRM_MessageGroupDetailPre AS
-(
 SELECT sp.ID, rp.MessageGroupID, rp.PrecinctID, rp.HouseID, rp.HouseName, sp.Destination, sp.MessageContent, sp.ToUserName,
     sp.CreateUserID, sp.CreateDate AS CreateTime
 FROM crm_messagesendpre sp
 INNER JOIN crm_messagegrouproomsendpre r ON r.MessageSendPreID = sp.ID
 INNER JOIN CRM_MessageGroupRoomPre rp ON rp.ID = r.MessageGroupRoomPreID
-)
 GO
 
--- 发出的短信：群发上传时写入的列（SendTime 为上传时写入的时间文字；ALTER TABLE ADD 里的类型由 PostgreSQL 读，
--- 只用两边同名的 bigint / int / varchar）
+-- 发出的短信：群发上传时写入的列
 ALTER TABLE CRM_MessageSend ADD MessageID bigint DEFAULT 0
 GO
-ALTER TABLE CRM_MessageSend ADD SendTime varchar(30)
+ALTER TABLE CRM_MessageSend ADD SendTime datetime
 GO
 ALTER TABLE CRM_MessageSend ADD CreateUserID bigint
 GO
 ALTER TABLE CRM_MessageSend ADD OperateUserID bigint
 GO
-ALTER TABLE CRM_MessageSend ADD ToUserName varchar(200)
+ALTER TABLE CRM_MessageSend ADD ToUserName nvarchar(200)
 GO
 ALTER TABLE CRM_MessageSend ADD SendStatus int DEFAULT 0
 GO

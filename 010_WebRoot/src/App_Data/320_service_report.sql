@@ -236,7 +236,7 @@ AS
 BEGIN
     SET NOCOUNT ON
     SELECT h.ID, h.HouseName FROM CRM_HouseInfo h
-    WHERE h.Level = 1 AND (h.DepartmentID = @DepartmentID OR @DepartmentID <= 0)
+    WHERE h.Level = 1 AND (h.DepartmentID = CONVERT(varchar(50), @DepartmentID) OR @DepartmentID <= 0)
       AND (NOT EXISTS (SELECT 1 FROM CRM_OperatorHouse o WHERE o.OperatorCode = @UserID)
            OR EXISTS (SELECT 1 FROM CRM_OperatorHouse o WHERE o.OperatorCode = @UserID AND o.HouseID = h.ID))
     ORDER BY h.ID
