@@ -465,7 +465,7 @@ BEGIN
 END
 GO
 
--- 发送汇总：按项目（@GroupKind 1）或群发类别（其他）汇总发送数量
+-- 发送汇总：按项目、群发类别、发送日期、操作人汇总发送数量；房屋、项目为 '0'（页面未选）时为全部
 CREATE PROCEDURE CRM_MessageSend_GetCollect
     @HouseIDs nvarchar(4000) = '',
     @Precincts nvarchar(4000) = '',
@@ -485,8 +485,8 @@ BEGIN
     LEFT JOIN CRM_MessageGroupDetailPre p ON p.ID = pu.MessageSendPreID
     LEFT JOIN CRM_HouseInfo h ON h.ID = p.PrecinctID
     LEFT JOIN System_Users u ON u.UserID = g.CreateUserID
-    WHERE (@HouseIDs = '' OR ',' + @HouseIDs + ',' LIKE '%,' + CONVERT(varchar(20), p.HouseID) + ',%')
-      AND (@Precincts = '' OR ',' + @Precincts + ',' LIKE '%,' + CONVERT(varchar(20), p.PrecinctID) + ',%')
+    WHERE (@HouseIDs IN ('', '0') OR ',' + @HouseIDs + ',' LIKE '%,' + CONVERT(varchar(20), p.HouseID) + ',%')
+      AND (@Precincts IN ('', '0') OR ',' + @Precincts + ',' LIKE '%,' + CONVERT(varchar(20), p.PrecinctID) + ',%')
       AND (@MessageGroupKinds = '' OR ',' + @MessageGroupKinds + ',' LIKE '%,' + g.MessageGroupKind + ',%')
       AND (@BeginSendDate = '' OR s.CreateTime >= CAST(@BeginSendDate AS datetime))
       AND (@EndSendDate = '' OR s.CreateTime < DATEADD(day, 1, CAST(@EndSendDate AS datetime)))
