@@ -489,6 +489,21 @@ CREATE TABLE Wygl_Charge_PrePayment (
 )
 GO
 
+-- issue 18
+-- Shared tables the tenement pages and property reports read that the sections above do not hold.
+
+-- 入住 / 退房（IsMoveOut 1 已退房）
+CREATE TABLE Wygl_Tenement_ResidentMaster (
+    ID bigint IDENTITY(1,1) PRIMARY KEY,
+    HouseID bigint,
+    CustomerID bigint,
+    MoveInDate datetime,
+    MoveOutDate datetime,
+    IsMoveOut int DEFAULT 0,
+    CreateDate datetime DEFAULT getdate()
+)
+GO
+
 -- issue 16
 -- Tables that customer service, messages and the call centre share with other modules: the workflow style catalogue,
 -- the service type tree, the menus.
