@@ -284,3 +284,9 @@ GO
 INSERT INTO System_ParamValue (ParamTypeID, ParamValueID, ParamValue, ParamValueName, OrderID) VALUES (60200020, 1, '1', N'管家', 1)
 INSERT INTO System_ParamValue (ParamTypeID, ParamValueID, ParamValue, ParamValueName, OrderID) VALUES (60200020, 2, '2', N'维修负责人', 2)
 GO
+
+-- 网页报表（ServiceReportWeb 签名后打开）：60203006/48 应用号、/49 签名密钥（AES 密钥，16 位）、/50 报表站点地址（本机）
+INSERT INTO System_ParamValue (ParamTypeID, ParamValueID, ParamValue, ParamValueName, OrderID) VALUES (60203006, 48, 'wygl', N'网页报表应用号', 48)
+INSERT INTO System_ParamValue (ParamTypeID, ParamValueID, ParamValue, ParamValueName, OrderID) VALUES (60203006, 49, 'WyglReportKey016', N'网页报表签名密钥', 49)
+INSERT INTO System_ParamValue (ParamTypeID, ParamValueID, ParamValue, ParamValueName, OrderID) VALUES (60203006, 50, 'http://127.0.0.1:8080/report', N'网页报表地址', 50)
+GO
