@@ -284,22 +284,117 @@ BEGIN
 END
 GO
 
--- 按状态页签（602035..602038）取服务单：@ServiceState 为逗号分隔的状态；第一张表为当页，第二张为总数
+-- 服务单查询（服务中心导出、按状态页签 602035..602038）：@ServiceState 为逗号分隔的状态，@HouseID 为项目，
+-- 其余为页面的查询条件；第一张表为 @BeginIndex..@EndIndex 行，第二张为总数
 CREATE PROCEDURE Services_SearchServicePaging
-    @UserID bigint = 0,
-    @ServiceState varchar(200) = '',
+    @AccomplishTimeBegin varchar(8000) = '',
+    @AccomplishTimeEnd varchar(8000) = '',
+    @BeginDate varchar(8000) = '',
     @BeginIndex int = 1,
+    @ContactName varchar(8000) = '',
+    @ContactPhone varchar(8000) = '',
+    @Content varchar(8000) = '',
+    @CreateDateBegin varchar(8000) = '',
+    @CreateDateEnd varchar(8000) = '',
+    @CreateDateTimeBegin varchar(8000) = '',
+    @CreateUserName varchar(8000) = '',
+    @CurrHandleUserID varchar(8000) = '',
+    @CurrentStep int = 0,
+    @CustomerName varchar(8000) = '',
+    @CustomerRoomID varchar(8000) = '',
+    @CustomerRoomName varchar(8000) = '',
+    @DispatchingType int = 0,
+    @DoupCompanyName varchar(8000) = '',
+    @EndDate varchar(8000) = '',
     @EndIndex int = 20,
-    @TableName varchar(50) = ''
+    @EquipName varchar(8000) = '',
+    @EquipNo varchar(8000) = '',
+    @FlowID int = 0,
+    @HouseID varchar(8000) = '',
+    @InspectNumber int = 0,
+    @IsAcceptance varchar(8000) = '',
+    @IsBackDelay int = 0,
+    @IsChargePay varchar(8000) = '',
+    @IsContactDelay int = 0,
+    @IsDispatchingDelay int = 0,
+    @IsEquip int = 0,
+    @IsFeedBackDelay int = 0,
+    @IsFinishDelay int = 0,
+    @IsFollowDelay int = 0,
+    @IsIncludeCancel int = 0,
+    @IsIncludeComplete int = 0,
+    @IsIncludeHandling int = 0,
+    @IsNeedFeedback int = 0,
+    @IsNeedFollow int = 0,
+    @IsSiteSurveyDelay int = 0,
+    @LastDispatchingPrintCount int = 0,
+    @LastFeedBackContent varchar(8000) = '',
+    @LastFollowProcessInfo varchar(8000) = '',
+    @OrderBy varchar(8000) = '',
+    @OrderDepartment varchar(8000) = '',
+    @OrderDepartmentName varchar(8000) = '',
+    @OrderUserID bigint = 0,
+    @OrderUserName varchar(8000) = '',
+    @PrecinctID bigint = 0,
+    @ProgressStatus int = -1,
+    @QueryType bigint = 0,
+    @ReceptionUserID varchar(8000) = '',
+    @ReceptionUserName varchar(8000) = '',
+    @ReceptionUserName2 varchar(8000) = '',
+    @Satisfaction varchar(8000) = '',
+    @ServiceKind varchar(8000) = '',
+    @ServiceKindType int = 0,
+    @ServiceLevel varchar(8000) = '',
+    @ServiceState varchar(8000) = '',
+    @ServiceTypeID int = 0,
+    @ServiceTypeIDs varchar(8000) = '',
+    @ServiceTypeName varchar(8000) = '',
+    @ServicesID varchar(8000) = '',
+    @Site varchar(8000) = '',
+    @SourcesName varchar(8000) = '',
+    @SourcesNameType varchar(8000) = '',
+    @StyleCatalog varchar(8000) = '',
+    @SubID bigint = 0,
+    @SubUserName varchar(8000) = '',
+    @Title varchar(8000) = '',
+    @UserID bigint = 0,
+    @WyglEquipID varchar(8000) = '',
+    @TableName varchar(8000) = ''
 AS
 BEGIN
     SET NOCOUNT ON
-    SELECT * FROM (
-        SELECT a.*, ROW_NUMBER() OVER (ORDER BY a.ID DESC) AS RowNumber FROM SR_Services_View a
-        WHERE (@ServiceState = '' OR ',' + @ServiceState + ',' LIKE '%,' + a.ServiceState + ',%')
-    ) t WHERE t.RowNumber BETWEEN @BeginIndex AND @EndIndex ORDER BY t.RowNumber
-    SELECT COUNT(1) AS Total FROM SR_Services a
+    CREATE TABLE #ids (ID bigint, RowNum int)
+    INSERT INTO #ids (ID, RowNum)
+    SELECT a.ID, ROW_NUMBER() OVER (ORDER BY a.ID DESC) FROM SR_Services_View a
     WHERE (@ServiceState = '' OR ',' + @ServiceState + ',' LIKE '%,' + a.ServiceState + ',%')
+      AND (@HouseID = '' OR ',' + @HouseID + ',' LIKE '%,' + CONVERT(varchar(20), a.PrecinctID) + ',%')
+      AND (@PrecinctID = 0 OR a.PrecinctID = @PrecinctID)
+      AND (@BeginDate = '' OR a.ReceptionDate >= CAST(@BeginDate AS datetime))
+      AND (@EndDate = '' OR a.ReceptionDate < DATEADD(day, 1, CAST(@EndDate AS datetime)))
+      AND (@CreateDateBegin = '' OR a.CreateDate >= CAST(@CreateDateBegin AS datetime))
+      AND (@CreateDateEnd = '' OR a.CreateDate < DATEADD(day, 1, CAST(@CreateDateEnd AS datetime)))
+      AND (@AccomplishTimeBegin = '' OR a.AccomplishTime >= CAST(@AccomplishTimeBegin AS datetime))
+      AND (@AccomplishTimeEnd = '' OR a.AccomplishTime < DATEADD(day, 1, CAST(@AccomplishTimeEnd AS datetime)))
+      AND (@ServicesID = '' OR a.ServicesID LIKE '%' + @ServicesID + '%')
+      AND (@CustomerName = '' OR a.CustomerName LIKE '%' + @CustomerName + '%')
+      AND (@CustomerRoomName = '' OR a.CustomerRoomName LIKE '%' + @CustomerRoomName + '%')
+      AND (@ServiceTypeName = '' OR a.ServiceTypeName LIKE '%' + @ServiceTypeName + '%')
+      AND (@Title = '' OR a.Title LIKE '%' + @Title + '%')
+      AND (@SourcesName = '' OR a.SourcesName LIKE '%' + @SourcesName + '%')
+      AND (@ServiceLevel = '' OR a.LevelName LIKE '%' + @ServiceLevel + '%')
+      AND (@Content = '' OR a.Content LIKE '%' + @Content + '%')
+      AND (@CreateUserName = '' OR a.CreateUserName LIKE '%' + @CreateUserName + '%')
+      AND (@ReceptionUserName = '' OR a.ReceptionUserName LIKE '%' + @ReceptionUserName + '%')
+      AND (@ContactPhone = '' OR a.ContactPhone LIKE '%' + @ContactPhone + '%')
+      AND (@ContactName = '' OR a.ContactName LIKE '%' + @ContactName + '%')
+      AND (@ServiceTypeIDs = '' OR ',' + REPLACE(@ServiceTypeIDs, '''', '') + ',' LIKE '%,' + CONVERT(varchar(20), a.ServiceTypeID) + ',%')
+      AND (@ServiceTypeID = 0 OR a.ServiceTypeID = @ServiceTypeID)
+      AND (@Site = '' OR ',' + @Site + ',' LIKE '%,' + COALESCE(a.Site, '') + ',%')
+      AND (@IsChargePay = '' OR CONVERT(varchar(10), a.IsChargePay) = @IsChargePay)
+      AND (@IsIncludeCancel = 1 OR a.ServiceState <> '4')
+    SELECT a.*, i.RowNum AS RowNumber FROM SR_Services_View a INNER JOIN #ids i ON i.ID = a.ID
+    WHERE i.RowNum BETWEEN @BeginIndex AND @EndIndex ORDER BY i.RowNum
+    SELECT COUNT(1) AS Total FROM #ids
 END
 GO
 
