@@ -489,7 +489,10 @@ AS
 BEGIN
     SET NOCOUNT ON
     IF EXISTS (SELECT 1 FROM SR_Services_ChargeDetail WHERE ID = @ChargeDetailID AND IsBill = 1)
+    BEGIN
+        RAISERROR (N'该收费明细已生成收费单据，不能修改或删除！', 16, 1)
         RETURN -1
+    END
     RETURN 1
 END
 GO

@@ -165,7 +165,7 @@ BEGIN
 END
 GO
 
--- 保存群发单（新增或修改草稿），列出其房间；返回群发单ID，群发单已不是草稿时返回 -1
+-- 保存群发单（新增或修改草稿），列出其房间；返回群发单ID，群发单已不是草稿时拒绝（-1）
 CREATE PROCEDURE CRM_MessageGroup_Save
     @ID bigint = 0,
     @MessageGroupKind varchar(20) = '',
@@ -187,7 +187,11 @@ BEGIN
     SELECT @Names = (SELECT h.HouseName + ',' FROM CRM_HouseInfo h WHERE @ids LIKE '%,' + CONVERT(varchar(20), h.ID) + ',%' ORDER BY h.ID FOR XML PATH(''))
     IF @ID > 0
     BEGIN
-        IF NOT EXISTS (SELECT 1 FROM CRM_MessageGroup WHERE ID = @ID AND MessageGroupStatus = 0) RETURN -1
+        IF NOT EXISTS (SELECT 1 FROM CRM_MessageGroup WHERE ID = @ID AND MessageGroupStatus = 0)
+        BEGIN
+            RAISERROR (N'只有未发起的群发短信可以修改！', 16, 1)
+            RETURN -1
+        END
         UPDATE CRM_MessageGroup SET MessageGroupKind = @MessageGroupKind, MessageGroupType = @MessageGroupType, FlowLayerID = @FlowLayerID,
             TemplateID = @TemplateID, MessageContent = @MessageContent, MessageGroupSendTime = @MessageGroupSendTime, Remark = @Remark,
             ChargeSubject = @ChargeSubject, HouseIDs = @HouseID, HouseNames = @Names, Condition = @Condition,
@@ -224,14 +228,18 @@ BEGIN
 END
 GO
 
--- 删除群发单连同其房间与预发送短信；已发送的不能删除（返回 -1）
+-- 删除群发单连同其房间与预发送短信；已发送的不能删除（拒绝，-1）
 CREATE PROCEDURE CRM_MessageGroup_Delete
     @ID bigint
 AS
 BEGIN
     SET NOCOUNT ON
     IF NOT EXISTS (SELECT 1 FROM CRM_MessageGroup WHERE ID = @ID) RETURN -1
-    IF EXISTS (SELECT 1 FROM CRM_MessageGroup WHERE ID = @ID AND MessageGroupStatus = 4) RETURN -1
+    IF EXISTS (SELECT 1 FROM CRM_MessageGroup WHERE ID = @ID AND MessageGroupStatus = 4)
+    BEGIN
+        RAISERROR (N'已发送的群发短信不能删除！', 16, 1)
+        RETURN -1
+    END
     BEGIN TRAN
     DELETE FROM crm_messagesendpre WHERE ID IN (SELECT r.MessageSendPreID FROM crm_messagegrouproomsendpre r
         INNER JOIN CRM_MessageGroupRoomPre p ON p.ID = r.MessageGroupRoomPreID WHERE p.MessageGroupID = @ID)
