@@ -100,6 +100,103 @@
 -- Tables that several modules share, written once.
 -- issue 22
 -- the workflow engine's task tables (BPMInst*): tasks, their steps, the routing between steps, drafts
+
+-- Tables that several modules share, written once.
+-- issue 22
+-- the workflow engine's task tables (BPMInst*): tasks, their steps, the routing between steps, drafts
+-- Tables that several modules share, written once.
+-- issue 22
+-- the workflow engine's task tables (BPMInst*): tasks, their steps, the routing between steps, drafts
+-- Tables that several modules share, written once.
+-- issue 22
+-- the workflow engine's task tables (BPMInst*): tasks, their steps, the routing between steps, drafts
+-- Tables that several modules share, written once.
+-- issue 22
+-- the workflow engine's task tables (BPMInst*): tasks, their steps, the routing between steps, drafts
+-- Tables that several modules share, written once.
+-- issue 22
+-- the workflow engine's task tables (BPMInst*): tasks, their steps, the routing between steps, drafts
+-- Tables that several modules share, written once.
+-- issue 22
+-- the workflow engine's task tables (BPMInst*): tasks, their steps, the routing between steps, drafts
+-- Tables that several modules share, written once.
+-- issue 22
+-- the workflow engine's task tables (BPMInst*): tasks, their steps, the routing between steps, drafts
+-- Tables that several modules share, written once.
+-- issue 22
+-- the workflow engine's task tables (BPMInst*): tasks, their steps, the routing between steps, drafts
+-- Tables that several modules share, written once.
+-- issue 22
+-- the workflow engine's task tables (BPMInst*): tasks, their steps, the routing between steps, drafts
+-- Tables that several modules share, written once.
+-- issue 22
+-- the workflow engine's task tables (BPMInst*): tasks, their steps, the routing between steps, drafts
+-- Tables that several modules share, written once.
+-- issue 22
+-- the workflow engine's task tables (BPMInst*): tasks, their steps, the routing between steps, drafts
+-- Tables that several modules share, written once.
+-- issue 22
+-- the workflow engine's task tables (BPMInst*): tasks, their steps, the routing between steps, drafts
+-- Tables that several modules share, written once.
+-- issue 22
+-- the workflow engine's task tables (BPMInst*): tasks, their steps, the routing between steps, drafts
+-- Tables that several modules share, written once.
+-- issue 22
+-- the workflow engine's task tables (BPMInst*): tasks, their steps, the routing between steps, drafts
+-- Tables that several modules share, written once.
+-- issue 22
+-- the workflow engine's task tables (BPMInst*): tasks, their steps, the routing between steps, drafts
+-- Tables that several modules share, written once.
+-- issue 22
+-- the workflow engine's task tables (BPMInst*): tasks, their steps, the routing between steps, drafts
+-- Tables that several modules share, written once.
+-- issue 22
+-- the workflow engine's task tables (BPMInst*): tasks, their steps, the routing between steps, drafts
+-- Tables that several modules share, written once.
+-- issue 22
+-- the workflow engine's task tables (BPMInst*): tasks, their steps, the routing between steps, drafts
+-- Tables that several modules share, written once.
+-- issue 22
+-- the workflow engine's task tables (BPMInst*): tasks, their steps, the routing between steps, drafts
+-- Tables that several modules share, written once.
+-- issue 22
+-- the workflow engine's task tables (BPMInst*): tasks, their steps, the routing between steps, drafts
+-- Tables that several modules share, written once.
+-- issue 22
+-- the workflow engine's task tables (BPMInst*): tasks, their steps, the routing between steps, drafts
+-- Tables that several modules share, written once.
+-- issue 22
+-- the workflow engine's task tables (BPMInst*): tasks, their steps, the routing between steps, drafts
+-- Tables that several modules share, written once.
+-- issue 22
+-- the workflow engine's task tables (BPMInst*): tasks, their steps, the routing between steps, drafts
+-- Tables that several modules share, written once.
+-- issue 22
+-- the workflow engine's task tables (BPMInst*): tasks, their steps, the routing between steps, drafts
+-- Tables that several modules share, written once.
+-- issue 22
+-- the workflow engine's task tables (BPMInst*): tasks, their steps, the routing between steps, drafts
+-- Tables that several modules share, written once.
+-- issue 22
+-- the workflow engine's task tables (BPMInst*): tasks, their steps, the routing between steps, drafts
+-- Tables that several modules share, written once.
+-- issue 22
+-- the workflow engine's task tables (BPMInst*): tasks, their steps, the routing between steps, drafts
+-- Tables that several modules share, written once.
+-- issue 22
+-- the workflow engine's task tables (BPMInst*): tasks, their steps, the routing between steps, drafts
+-- Tables that several modules share, written once.
+-- issue 22
+-- the workflow engine's task tables (BPMInst*): tasks, their steps, the routing between steps, drafts
+-- Tables that several modules share, written once.
+-- issue 22
+-- the workflow engine's task tables (BPMInst*): tasks, their steps, the routing between steps, drafts
+-- Tables that several modules share, written once.
+-- issue 22
+-- the workflow engine's task tables (BPMInst*): tasks, their steps, the routing between steps, drafts
+-- Tables that several modules share, written once.
+-- issue 22
+-- the workflow engine's task tables (BPMInst*): tasks, their steps, the routing between steps, drafts
 CREATE TABLE BPMInstTasks (
     TaskID int IDENTITY(1,1) PRIMARY KEY,
     ProcessName nvarchar(200),
@@ -1291,5 +1388,44 @@ CREATE TABLE Wygl_System_SubPrecinctConfig (
     PrecinctShortName nvarchar(100),
     SubConnConfigID bigint,
     AllInPay int DEFAULT 0
+)
+GO
+
+-- issue 16
+-- Tables that customer service, messages and the call centre share with other modules: the workflow style catalogue,
+-- the service type tree, the menus.
+-- 流程风格目录：业务表（DBTableName）下的风格类型
+CREATE TABLE WF_CatalogURL (
+    ID bigint IDENTITY(1,1) PRIMARY KEY,
+    DBTableName varchar(100),
+    StyleCatalog varchar(20),
+    TableName nvarchar(100),
+    URL nvarchar(500)
+)
+GO
+
+-- 服务类别树（报事分类）：FatherID 上级，AncestorID '|祖先ID|...|'
+CREATE TABLE SR_ServiceType (
+    ServiceTypeID bigint IDENTITY(1,1) PRIMARY KEY,
+    ServiceTypeName nvarchar(200),
+    FatherID varchar(50) DEFAULT '',
+    AncestorID varchar(1000) DEFAULT '|',
+    AncestorName nvarchar(1000),
+    LayerID int DEFAULT 1,
+    OrderID int DEFAULT 0,
+    Flag varchar(20),
+    Remark nvarchar(500),
+    StyleID varchar(20)
+)
+GO
+
+-- 菜单：MenuID 菜单号，ParentID 上级菜单号
+CREATE TABLE System_Menu (
+    ID bigint IDENTITY(1,1) PRIMARY KEY,
+    MenuID nvarchar(50) NOT NULL,
+    MenuName nvarchar(200),
+    ParentID nvarchar(50),
+    URL nvarchar(500),
+    OrderID int DEFAULT 0
 )
 GO
