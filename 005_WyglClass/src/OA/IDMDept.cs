@@ -57,7 +57,7 @@ WHERE A.ID=@ID";
         /// </summary>
         public DataTable QueryChildNodes(string ParentDeptNum)
         {
-            string sql = @"SELECT A.* FROM IDM_Dept A WITH(NOLOCK) WHERE ISNULL(A.ParentDeptNum,'')=@ParentDeptNum ORDER BY A.DeptNum";
+            string sql = @"SELECT A.*,CASE WHEN EXISTS(SELECT 1 FROM IDM_Dept C WITH(NOLOCK) WHERE C.ParentDeptNum=A.DeptNum) THEN 1 ELSE 0 END AS HasChild FROM IDM_Dept A WITH(NOLOCK) WHERE ISNULL(A.ParentDeptNum,'')=@ParentDeptNum ORDER BY A.DeptNum";
             ParameterList pl = new ParameterList();
             pl.addParameter("@ParentDeptNum", SqlDbType.VarChar, 50, ParentDeptNum ?? "");
             DataTable dt = new DataTable();

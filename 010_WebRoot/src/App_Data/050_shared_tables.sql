@@ -1,0 +1,109 @@
+-- Tables several modules share (T-SQL, batches separated by GO). Each issue writes its own section.
+
+-- issue 14
+
+-- uploaded files (BelleRia.Ado.SystemFile): one row per file; FileID groups the files of one record (as issue 18 writes it)
+CREATE TABLE System_File (
+    ID bigint IDENTITY(1,1) PRIMARY KEY,
+    FileID bigint DEFAULT 0,
+    OrderNO int DEFAULT 0,
+    [FileName] nvarchar(500),
+    URL nvarchar(1000),
+    PreviewURL nvarchar(1000),
+    [DateTime] datetime DEFAULT getdate(),
+    CreateUserID bigint DEFAULT 0,
+    FileSize bigint DEFAULT 0,
+    Hits int DEFAULT 0,
+    SavePath nvarchar(500),
+    FilePoint bigint DEFAULT -2,
+    OSS int DEFAULT 0,
+    Endpoint nvarchar(200),
+    BucketName nvarchar(200)
+)
+GO
+
+-- houses and projects (ResKind 1 = project); as issue 16 writes it, with IsDelete, pinyin, py, DepartmentID
+CREATE TABLE CRM_HouseInfo (
+    ID bigint IDENTITY(1,1) PRIMARY KEY,
+    HouseName nvarchar(200),
+    HouseCode nvarchar(100),
+    ParentID bigint DEFAULT 0,
+    AncestorID varchar(1000) DEFAULT '|0|',
+    LayerID int DEFAULT 0,
+    ResKind int DEFAULT 1,
+    OrderStr varchar(200),
+    PrecinctID bigint DEFAULT 0,
+    CustomerID bigint DEFAULT 0,
+    RoomStatus int DEFAULT 0,
+    BuildArea money DEFAULT 0,
+    CreateTime datetime DEFAULT getdate(),
+    ResName nvarchar(200),
+    OrderID int DEFAULT 0,
+    RelationHouseID bigint DEFAULT 0,
+    ERPProjectID nvarchar(100),
+    Telephone nvarchar(100),
+    IsDelete int DEFAULT 0,
+    pinyin nvarchar(500),
+    py nvarchar(200),
+    DepartmentID bigint
+)
+GO
+
+-- houses each user may work on (as issue 16 writes it)
+CREATE TABLE CRM_OperatorHouse (
+    ID bigint IDENTITY(1,1) PRIMARY KEY,
+    OperatorCode bigint,
+    HouseID bigint,
+    AncestorID varchar(1000)
+)
+GO
+
+-- who may see a record (AdministrationLib.Document.RelateUser): TypeID 0 everyone, 1 users, 2 departments,
+-- 3 roles, 8 posts, 51 training classes; CID the user / department / role / ... id
+CREATE TABLE Office_RelateUser (
+    ID bigint IDENTITY(1,1) PRIMARY KEY,
+    RID bigint,
+    TableName varchar(100),
+    RelateID varchar(50),
+    TypeID int DEFAULT 0,
+    CID varchar(50)
+)
+GO
+
+-- charge item classes (WyglClass.Charge.ChargeItemClassDB; tree pickers OfficeManagement/Tree/ChargeItemClassTree*)
+CREATE TABLE Wygl_Charge_ChargeItem_Class (
+    ID int IDENTITY(1,1) PRIMARY KEY,
+    ClassCode varchar(50),
+    ClassName nvarchar(100),
+    ParentClassID int DEFAULT 0,
+    LayerID int DEFAULT 0,
+    OrderID int DEFAULT 0,
+    AncestorID varchar(500),
+    Remark nvarchar(500),
+    CreateUserID int,
+    CreateDate datetime DEFAULT getdate()
+)
+GO
+
+-- certificates (RegisterManager.CompanyMember.CompanyCertificate; shown by HumanResource/HumanInfo/CertificateShow);
+-- as tests/WebRoot.Tests/MemberCertificateTests.cs writes it, with CertTemplateURL (the certificate's template page)
+CREATE TABLE Register_Certificate (
+    ID bigint IDENTITY(1,1) PRIMARY KEY,
+    KindId varchar(50),
+    OwnerName nvarchar(50),
+    CompanyName nvarchar(100),
+    CertificateName nvarchar(100),
+    CertificateNumber varchar(50),
+    PostTitle nvarchar(50),
+    MobilePhone varchar(50),
+    TrainName nvarchar(100),
+    CertificateLevel nvarchar(50),
+    CertificateValidBeginDate datetime,
+    CertificateValidEndDate datetime,
+    OwnerCertificateNO varchar(50),
+    HeadFileID bigint,
+    CertFileID bigint,
+    CertStatus int,
+    CertTemplateURL nvarchar(500)
+)
+GO

@@ -1,0 +1,496 @@
+-- issue 14: system pages, pickers, workflow handlers and small office jobs (T-SQL, batches separated by GO).
+
+-- ===================================================================================================
+-- IDM organization (OfficeManagement/SystemManager/system/IDM*): departments, positions and people
+-- kept by the IDM (unified identity) system, each tied to the ERP department / position it stands for.
+-- The rows come from the IDM sync service (Obtelix.Interface.HDOrganizationSync posts to appSettings
+-- IDMSyncUrl); the pages here set the ERP counterpart and list them.
+-- ===================================================================================================
+
+CREATE TABLE IDM_Dept (
+    ID bigint IDENTITY(1,1) PRIMARY KEY,
+    DeptNum varchar(50) NOT NULL,
+    DeptName nvarchar(200),
+    ParentDeptNum varchar(50),
+    AncestorName nvarchar(1000),
+    ERPDeptID varchar(50),
+    UpdateTime datetime,
+    UpdateUserID bigint,
+    CreateTime datetime DEFAULT getdate()
+)
+GO
+
+CREATE TABLE IDM_Position (
+    ID bigint IDENTITY(1,1) PRIMARY KEY,
+    PositionNum varchar(50),
+    PositionName nvarchar(200),
+    DeptNum varchar(50),
+    ERPPositionId varchar(50),
+    ERPPositionName nvarchar(200),
+    UpdateTime datetime,
+    UpdateUserID bigint,
+    CreateTime datetime DEFAULT getdate()
+)
+GO
+
+-- IDM people: Alias = account, CN = name
+CREATE TABLE IDM_User (
+    ID bigint IDENTITY(1,1) PRIMARY KEY,
+    Alias varchar(100),
+    CN nvarchar(100),
+    EmployeeNumber varchar(50),
+    Mobile varchar(50),
+    TelephoneNumber varchar(50),
+    DeptNum varchar(50),
+    DepartmentName nvarchar(200),
+    PositionNum varchar(50),
+    Positionname nvarchar(200),
+    StaffStatus varchar(50),
+    Reserve5 nvarchar(200),
+    UpdateDate datetime,
+    CreateTime datetime DEFAULT getdate()
+)
+GO
+
+-- ERP side of a person's last change (IDMUserLogList: ERP更新时间)
+ALTER TABLE System_Users ADD LastUpdateDatetime datetime
+GO
+
+-- IDM people pushed on to the cloud platform (IDMUserLogList: 推送云平台日志), one row per push
+CREATE TABLE IDM_UserSmart (
+    ID bigint IDENTITY(1,1) PRIMARY KEY,
+    Alias varchar(100),
+    SyncDateTime datetime DEFAULT getdate(),
+    SyncStatus nvarchar(50),
+    SyncMessage nvarchar(max)
+)
+GO
+
+-- IDM departments, paged (@PageNum from 0): first result set the count, second the page.
+-- ParamValueName tells whether the department is tied to an ERP department.
+CREATE PROCEDURE Proc_IDMDept_Query
+    @PageNum varchar(20) = '0',
+    @PageSize varchar(20) = '20',
+    @DeptName nvarchar(200) = NULL,
+    @ERPDeptName nvarchar(200) = NULL
+AS
+BEGIN
+    SET NOCOUNT ON
+    DECLARE @Begin int, @End int
+    SET @Begin = CAST(@PageNum AS int) * CAST(@PageSize AS int)
+    SET @End = @Begin + CAST(@PageSize AS int)
+
+    SELECT A.ID, A.DeptNum, A.DeptName, A.AncestorName, A.ERPDeptID, D.DepartmentName AS ERPDeptName,
+        CASE WHEN ISNULL(A.ERPDeptID, '') = '' THEN N'未对应' ELSE N'已对应' END AS ParamValueName,
+        U.UserName, A.UpdateTime,
+        ROW_NUMBER() OVER (ORDER BY A.DeptNum, A.ID) AS RowNumber
+    INTO #IDMDept
+    FROM IDM_Dept A
+    LEFT JOIN System_Department D ON CAST(D.DepartmentID AS varchar(50)) = A.ERPDeptID
+    LEFT JOIN System_Users U ON U.UserID = A.UpdateUserID
+    WHERE (ISNULL(@DeptName, '') = '' OR A.DeptName LIKE '%' + @DeptName + '%' OR A.AncestorName LIKE '%' + @DeptName + '%')
+      AND (ISNULL(@ERPDeptName, '') = '' OR D.DepartmentName LIKE '%' + @ERPDeptName + '%')
+
+    SELECT COUNT(1) AS TotalCount FROM #IDMDept
+    SELECT * FROM #IDMDept WHERE RowNumber > @Begin AND RowNumber <= @End ORDER BY RowNumber
+    DROP TABLE #IDMDept
+END
+GO
+
+-- IDM positions, paged; ERPDeptName is the ERP department of the position's IDM department
+CREATE PROCEDURE Proc_IDMPosition_Query
+    @PageNum varchar(20) = '0',
+    @PageSize varchar(20) = '20',
+    @PositionName nvarchar(200) = NULL,
+    @DeptName nvarchar(200) = NULL
+AS
+BEGIN
+    SET NOCOUNT ON
+    DECLARE @Begin int, @End int
+    SET @Begin = CAST(@PageNum AS int) * CAST(@PageSize AS int)
+    SET @End = @Begin + CAST(@PageSize AS int)
+
+    SELECT P.ID, P.PositionNum, P.PositionName, P.DeptNum, G.DeptName, D.DepartmentName AS ERPDeptName,
+        CASE WHEN ISNULL(P.ERPPositionId, '') = '' THEN N'未对应' ELSE N'已对应' END AS ParamValueName,
+        P.ERPPositionId, P.ERPPositionName, U.UserName, P.UpdateTime,
+        ROW_NUMBER() OVER (ORDER BY P.PositionNum, P.ID) AS RowNumber
+    INTO #IDMPosition
+    FROM IDM_Position P
+    LEFT JOIN IDM_Dept G ON G.DeptNum = P.DeptNum
+    LEFT JOIN System_Department D ON CAST(D.DepartmentID AS varchar(50)) = G.ERPDeptID
+    LEFT JOIN System_Users U ON U.UserID = P.UpdateUserID
+    WHERE (ISNULL(@PositionName, '') = '' OR P.PositionName LIKE '%' + @PositionName + '%' OR P.ERPPositionName LIKE '%' + @PositionName + '%')
+      AND (ISNULL(@DeptName, '') = '' OR G.DeptName LIKE '%' + @DeptName + '%')
+
+    SELECT COUNT(1) AS TotalCount FROM #IDMPosition
+    SELECT * FROM #IDMPosition WHERE RowNumber > @Begin AND RowNumber <= @End ORDER BY RowNumber
+    DROP TABLE #IDMPosition
+END
+GO
+
+-- IDM people, paged; ERP department and position through the IDM department / position they belong to
+CREATE PROCEDURE Proc_IDMUser_Query
+    @PageNum varchar(20) = '0',
+    @PageSize varchar(20) = '20',
+    @Account varchar(100) = NULL,
+    @UserName nvarchar(100) = NULL,
+    @DeptName nvarchar(200) = NULL
+AS
+BEGIN
+    SET NOCOUNT ON
+    DECLARE @Begin int, @End int
+    SET @Begin = CAST(@PageNum AS int) * CAST(@PageSize AS int)
+    SET @End = @Begin + CAST(@PageSize AS int)
+
+    SELECT A.ID, A.Alias, A.CN, A.EmployeeNumber, A.Mobile, A.TelephoneNumber, A.DepartmentName,
+        D.DepartmentName AS ERPDeptName,
+        CASE WHEN ISNULL(G.ERPDeptID, '') = '' THEN N'未对应' ELSE N'已对应' END AS ParamValueName,
+        A.Positionname, P.ERPPositionName, A.StaffStatus, A.UpdateDate,
+        ROW_NUMBER() OVER (ORDER BY A.Alias, A.ID) AS RowNumber
+    INTO #IDMUser
+    FROM IDM_User A
+    LEFT JOIN IDM_Dept G ON G.DeptNum = A.DeptNum
+    LEFT JOIN System_Department D ON CAST(D.DepartmentID AS varchar(50)) = G.ERPDeptID
+    LEFT JOIN IDM_Position P ON P.PositionNum = A.PositionNum
+    WHERE (ISNULL(@Account, '') = '' OR A.Alias LIKE '%' + @Account + '%')
+      AND (ISNULL(@UserName, '') = '' OR A.CN LIKE '%' + @UserName + '%')
+      AND (ISNULL(@DeptName, '') = '' OR A.DepartmentName LIKE '%' + @DeptName + '%')
+
+    SELECT COUNT(1) AS TotalCount FROM #IDMUser
+    SELECT * FROM #IDMUser WHERE RowNumber > @Begin AND RowNumber <= @End ORDER BY RowNumber
+    DROP TABLE #IDMUser
+END
+GO
+
+-- pushes of IDM people to the cloud platform, newest first, with the IDM and the ERP side of the person
+-- (ERP account = IDM Alias); rows = the row number (the Excel export's 序号)
+CREATE PROCEDURE Proc_IDMUserSmart_Query
+    @PageNum varchar(20) = '0',
+    @PageSize varchar(20) = '20',
+    @Account varchar(100) = NULL,
+    @UserName nvarchar(100) = NULL,
+    @SyncStatus nvarchar(50) = NULL,
+    @BeginDate varchar(20) = NULL,
+    @EndDate varchar(20) = NULL
+AS
+BEGIN
+    SET NOCOUNT ON
+    DECLARE @Begin int, @End int
+    SET @Begin = CAST(@PageNum AS int) * CAST(@PageSize AS int)
+    SET @End = @Begin + CAST(@PageSize AS int)
+
+    SELECT ROW_NUMBER() OVER (ORDER BY S.SyncDateTime DESC, S.ID DESC) AS rows,
+        I.CN, S.Alias, I.Mobile, E.MobilePhone, I.DepartmentName, D.DepartmentName AS ERPDeptName,
+        I.UpdateDate, E.LastUpdateDatetime, S.SyncDateTime, S.SyncStatus, S.SyncMessage,
+        I.StaffStatus, I.Reserve5, E.UserStatus
+    INTO #IDMUserSmart
+    FROM IDM_UserSmart S
+    LEFT JOIN IDM_User I ON I.Alias = S.Alias
+    LEFT JOIN System_Users E ON E.Account = S.Alias
+    LEFT JOIN System_Department D ON D.DepartmentID = E.DepartmentID
+    WHERE (ISNULL(@Account, '') = '' OR S.Alias LIKE '%' + @Account + '%')
+      AND (ISNULL(@UserName, '') = '' OR I.CN LIKE '%' + @UserName + '%')
+      AND (ISNULL(@SyncStatus, '') = '' OR S.SyncStatus = @SyncStatus)
+      AND (ISNULL(@BeginDate, '') = '' OR S.SyncDateTime >= CAST(@BeginDate AS datetime))
+      AND (ISNULL(@EndDate, '') = '' OR S.SyncDateTime < DATEADD(day, 1, CAST(@EndDate AS datetime)))
+
+    SELECT COUNT(1) AS TotalCount FROM #IDMUserSmart
+    SELECT * FROM #IDMUserSmart WHERE rows > @Begin AND rows <= @End ORDER BY rows
+    DROP TABLE #IDMUserSmart
+END
+GO
+
+-- ===================================================================================================
+-- Member welfare (OfficeManagement/WelfareManager/WelfareList; RegisterManager.Welfare.WelfareManage)
+-- ===================================================================================================
+
+CREATE TABLE Register_Welfare (
+    ID bigint IDENTITY(1,1) PRIMARY KEY,
+    WelfareTitle nvarchar(200),
+    WelfareContent nvarchar(max),
+    BeginTime datetime,
+    EndTime datetime,
+    CreateUserID bigint,
+    CreateTime datetime DEFAULT getdate()
+)
+GO
+
+-- welfare list (the page pages it itself): title like @WelfareTitle; @BeginTime / @EndTime bound the
+-- welfare's creation day; empty values leave the condition out
+CREATE PROCEDURE Welfare_GetWelfareList
+    @WelfareTitle nvarchar(50) = NULL,
+    @BeginTime nvarchar(50) = NULL,
+    @EndTime nvarchar(50) = NULL
+AS
+BEGIN
+    SET NOCOUNT ON
+    SELECT W.ID, W.WelfareTitle, W.WelfareContent, W.BeginTime, W.EndTime, W.CreateUserID,
+        CONVERT(varchar(10), W.CreateTime, 120) AS CreateTime
+    FROM Register_Welfare W
+    WHERE (ISNULL(@WelfareTitle, '') = '' OR W.WelfareTitle LIKE '%' + @WelfareTitle + '%')
+      AND (ISNULL(@BeginTime, '') = '' OR W.CreateTime >= CAST(@BeginTime AS datetime))
+      AND (ISNULL(@EndTime, '') = '' OR W.CreateTime < DATEADD(day, 1, CAST(@EndTime AS datetime)))
+    ORDER BY W.CreateTime DESC, W.ID DESC
+END
+GO
+
+-- ===================================================================================================
+-- Areas (publicInfo/OfficeManagement/ShowSelect/AreaModel/AreaTreeMany, Ajax.aspx): provinces (2-digit
+-- codes), cities (4) and counties (6); a user's area rights
+-- ===================================================================================================
+
+CREATE TABLE System_Area (
+    ID bigint IDENTITY(1,1) PRIMARY KEY,
+    AreaCode varchar(20) NOT NULL,
+    AreaName nvarchar(100),
+    ParentAreaCode varchar(20),
+    Status int DEFAULT 1
+)
+GO
+
+CREATE TABLE System_UserAreaRelation (
+    ID bigint IDENTITY(1,1) PRIMARY KEY,
+    UserId bigint NOT NULL,
+    AreaCode varchar(20) NOT NULL
+)
+GO
+
+-- ===================================================================================================
+-- Staff certificate (OfficeManagement/HumanResource/HumanInfo/CertificateShow): one certificate with its
+-- picture (CertURL), the holder's photo (HeadURL) and its kind's name (parameter 1055400511)
+-- ===================================================================================================
+
+CREATE PROCEDURE Certificate_GetList
+    @CetID bigint
+AS
+BEGIN
+    SET NOCOUNT ON
+    SELECT C.ID, C.KindId, K.ParamValueName AS KindName, C.OwnerName, C.CompanyName, C.CertificateName,
+        C.CertificateNumber, C.PostTitle, C.MobilePhone, C.TrainName, C.CertificateLevel,
+        CONVERT(varchar(10), C.CertificateValidBeginDate, 120) AS CertificateValidBeginDate,
+        CONVERT(varchar(10), C.CertificateValidEndDate, 120) AS CertificateValidEndDate,
+        C.OwnerCertificateNO, ISNULL(F.URL, '') AS CertURL, ISNULL(H.URL, '') AS HeadURL,
+        ISNULL(C.CertTemplateURL, '') AS CertTemplateURL
+    FROM Register_Certificate C
+    LEFT JOIN System_ParamValue K ON K.ParamTypeID = 1055400511 AND K.ParamValue = C.KindId
+    OUTER APPLY (SELECT TOP 1 URL FROM System_File WHERE FileID = C.CertFileID AND ISNULL(C.CertFileID, 0) > 0 ORDER BY ID DESC) F
+    OUTER APPLY (SELECT TOP 1 URL FROM System_File WHERE FileID = C.HeadFileID AND ISNULL(C.HeadFileID, 0) > 0 ORDER BY ID DESC) H
+    WHERE C.ID = @CetID
+END
+GO
+
+-- ===================================================================================================
+-- News publishing (OfficeManagement/RoutinelyManager/News/PublishAdd, PublishEdit; HumanResourceLib.Recruitting
+-- Resource and Kind): columns (栏目) and the published items; who may read an item is in Office_RelateUser
+-- (TableName 'WEB_Resource', RelateID = the item's ResourceID)
+-- ===================================================================================================
+
+-- Parent holds the parent column's KindId; Status 1 = in use; PowerUsersID: users (comma list) who may publish
+-- in the column, empty = everyone
+CREATE TABLE WEB_ResourceKind (
+    ID bigint IDENTITY(1,1) PRIMARY KEY,
+    KindId varchar(50) NOT NULL,
+    KindName nvarchar(200),
+    Parent varchar(50),
+    Layer int DEFAULT 1,
+    Flag smallint DEFAULT 0,
+    PageUrl nvarchar(500),
+    Status int DEFAULT 1,
+    PowerUsersID varchar(4000)
+)
+GO
+
+-- TypeID 1 information, 2 multimedia; State 0 intranet, 1 extranet; LinkURL the ordering code
+CREATE TABLE WEB_Resource (
+    ID bigint IDENTITY(1,1) PRIMARY KEY,
+    ResourceID bigint,
+    TypeID int DEFAULT 1,
+    KindID varchar(50),
+    KeyWords nvarchar(500),
+    Title nvarchar(500),
+    LinkURL varchar(100),
+    Summary nvarchar(2000),
+    Content nvarchar(max),
+    ContentJson nvarchar(max),
+    CreateBy bigint,
+    CreateDate datetime DEFAULT getdate(),
+    PublicDate datetime,
+    StartDate datetime,
+    LimitDay int DEFAULT 0,
+    State int DEFAULT 0,
+    FromBy nvarchar(200),
+    Hits int DEFAULT 0,
+    FileID bigint DEFAULT 0,
+    ImgFileID bigint DEFAULT 0,
+    MobileImgFileID bigint DEFAULT 0,
+    IsScroll int DEFAULT 0,
+    IsNew int DEFAULT 0,
+    IsBoldRed int DEFAULT 0,
+    NewLastDays int,
+    TopPoint int DEFAULT 0,
+    TopDays int,
+    IsHomePic int DEFAULT 0,
+    IsBar int DEFAULT 0,
+    IsHomeText int DEFAULT 0,
+    IsMobileHomePic int DEFAULT 0,
+    IsUseURL int DEFAULT 0,
+    URL nvarchar(1000),
+    IsComment int DEFAULT 1,
+    ScrollDays int,
+    IsRelease int DEFAULT 1,
+    IsDownFile int DEFAULT 0,
+    PrecinctID varchar(4000),
+    IsPush int DEFAULT 0,
+    ColorSize varchar(100)
+)
+GO
+
+-- the news columns: no page of the build creates them
+INSERT INTO WEB_ResourceKind (KindId, KindName, Parent, Layer, Status) VALUES ('1010', N'信息发布', '0', 1, 1)
+INSERT INTO WEB_ResourceKind (KindId, KindName, Parent, Layer, Status) VALUES ('101001', N'公司新闻', '1010', 2, 1)
+INSERT INTO WEB_ResourceKind (KindId, KindName, Parent, Layer, Status) VALUES ('101002', N'通知公告', '1010', 2, 1)
+GO
+
+-- 10403015/0: the company's province (read on opening PublishAdd / PublishEdit and by the area picker; 13 = no
+-- city level); 20: the last file number handed out (SystemFile.getFileId)
+INSERT INTO System_ParamValue (ParamTypeID, ParamValueID, ParamValue, ParamValueName) VALUES (10403015, 0, '0', N'所在省份')
+INSERT INTO System_ParamValue (ParamTypeID, ParamValueID, ParamValue, ParamValueName) VALUES (20, 1, '0', N'文件编号')
+GO
+
+-- ===================================================================================================
+-- Study centre (OfficeManagement/StudyCenter; RegisterManager.Study_Centre): videos (FileID) and annexes
+-- (AnnexFileID) for members; MemberType 0 any, 1 non-members, 2 members; IsDownload 0/1
+-- ===================================================================================================
+
+CREATE TABLE Register_Study_Centre (
+    ID bigint IDENTITY(1,1) PRIMARY KEY,
+    [type] varchar(50),
+    Title nvarchar(200),
+    Introduction nvarchar(max),
+    StartDate datetime,
+    ValidDays int DEFAULT 0,
+    IsDownload int DEFAULT 0,
+    MemberType int DEFAULT 0,
+    FileID bigint DEFAULT 0,
+    AnnexFileID bigint DEFAULT 0,
+    UpdateUserID bigint,
+    UpdateUserDate datetime,
+    CreateTime datetime DEFAULT getdate()
+)
+GO
+
+-- paged (@PageIndex from 0) under the caller's @Condition (" And A.x ..."), in @OrderBy order (newest first when
+-- empty): first result set the page, second the count
+CREATE PROCEDURE Register_Study_Centre_GetByQuery
+    @PageIndex int = 0,
+    @PageSize int = 20,
+    @Condition nvarchar(4000) = '',
+    @OrderBy nvarchar(250) = ''
+AS
+BEGIN
+    SET NOCOUNT ON
+    DECLARE @sql nvarchar(max), @order nvarchar(300)
+    SET @order = CASE WHEN ISNULL(@OrderBy, '') = '' THEN 'A.StartDate DESC, A.ID DESC' ELSE @OrderBy END
+    SET @sql = 'SELECT * FROM (SELECT A.ID, A.[type], A.Title, A.Introduction, CONVERT(varchar(10), A.StartDate, 120) AS StartDate, '
+        + 'A.ValidDays, A.IsDownload, A.MemberType, A.FileID, A.AnnexFileID, A.UpdateUserID, A.UpdateUserDate, '
+        + 'ROW_NUMBER() OVER (ORDER BY ' + @order + ') AS RowNumber FROM Register_Study_Centre A WHERE 1=1 ' + ISNULL(@Condition, '')
+        + ') T WHERE T.RowNumber > ' + CAST(@PageIndex * @PageSize AS varchar(20))
+        + ' AND T.RowNumber <= ' + CAST((@PageIndex + 1) * @PageSize AS varchar(20)) + ' ORDER BY T.RowNumber'
+    EXEC (@sql)
+    SET @sql = 'SELECT COUNT(1) AS TotalCount FROM Register_Study_Centre A WHERE 1=1 ' + ISNULL(@Condition, '')
+    EXEC (@sql)
+END
+GO
+
+-- ===================================================================================================
+-- Exam paper export (OfficeManagement/ExamManager/ExamTestPaperExport; ExamManagerLib): papers, questions, the
+-- candidates' papers (TestStatus 2 not started, 3 in progress, 4 marking, 5 done) and their answers
+-- ===================================================================================================
+
+CREATE TABLE Exam_TestPaper (
+    ID bigint IDENTITY(1,1) PRIMARY KEY,
+    TestPaperName nvarchar(200),
+    TotalScore decimal(10,2) DEFAULT 100,
+    PassScore decimal(10,2) DEFAULT 60,
+    TestMinutes int DEFAULT 60,
+    CreateUserID bigint,
+    CreateTime datetime DEFAULT getdate()
+)
+GO
+
+-- TypeID: 1 single choice, 2 multiple choice, 3 true/false, 4 short answer
+CREATE TABLE Exam_Question (
+    ID bigint IDENTITY(1,1) PRIMARY KEY,
+    TypeID int DEFAULT 1,
+    QuestionContent nvarchar(max),
+    Options nvarchar(max),
+    Answer nvarchar(max),
+    Score decimal(10,2) DEFAULT 0,
+    CreateUserID bigint,
+    CreateTime datetime DEFAULT getdate()
+)
+GO
+
+-- the questions of a paper, in OrderID order, with the score each is worth on that paper
+CREATE TABLE Exam_TestPaperQuestion (
+    ID bigint IDENTITY(1,1) PRIMARY KEY,
+    TestPaperID bigint NOT NULL,
+    QuestionID bigint NOT NULL,
+    Score decimal(10,2) DEFAULT 0,
+    OrderID int DEFAULT 0
+)
+GO
+
+CREATE TABLE Exam_UserTestPaper (
+    ID bigint IDENTITY(1,1) PRIMARY KEY,
+    TestPaperID bigint NOT NULL,
+    UserID bigint,
+    TestStatus varchar(10) DEFAULT '2',
+    BeginTime datetime,
+    EndTime datetime,
+    Score decimal(10,2) DEFAULT 0,
+    CreateTime datetime DEFAULT getdate()
+)
+GO
+
+-- one candidate's answer to one question and the score it got
+CREATE TABLE Exam_UserTestPaperDetail (
+    ID bigint IDENTITY(1,1) PRIMARY KEY,
+    UserTestPaperID bigint NOT NULL,
+    QuestionID bigint NOT NULL,
+    UserAnswer nvarchar(max),
+    Score decimal(10,2) DEFAULT 0
+)
+GO
+
+-- one candidate's paper for export: first result set the paper (one row: name, candidate, times, the sum of the
+-- scores of its answers, the paper's full and pass marks, passed or not), second one row per question in paper order
+CREATE PROCEDURE Exam_UserTestPaper_Export
+    @UserTestPaperID bigint
+AS
+BEGIN
+    SET NOCOUNT ON
+    DECLARE @Score decimal(10,2)
+    SELECT @Score = ISNULL(SUM(D.Score), 0) FROM Exam_UserTestPaperDetail D WHERE D.UserTestPaperID = @UserTestPaperID
+
+    SELECT T.TestPaperName, U.UserName AS 考生, U.Account AS 账号,
+        CONVERT(varchar(16), A.BeginTime, 120) AS 开始时间, CONVERT(varchar(16), A.EndTime, 120) AS 交卷时间,
+        T.TotalScore AS 满分, T.PassScore AS 及格分, @Score AS 得分,
+        CASE WHEN @Score >= T.PassScore THEN N'合格' ELSE N'不合格' END AS 结果
+    FROM Exam_UserTestPaper A
+    INNER JOIN Exam_TestPaper T ON T.ID = A.TestPaperID
+    LEFT JOIN System_Users U ON U.UserID = A.UserID
+    WHERE A.ID = @UserTestPaperID
+
+    SELECT Q.QuestionContent AS 题目,
+        CASE Q.TypeID WHEN 1 THEN N'单选' WHEN 2 THEN N'多选' WHEN 3 THEN N'判断' ELSE N'简答' END AS 题型,
+        ISNULL(Q.Options, '') AS 选项, ISNULL(Q.Answer, '') AS 标准答案, ISNULL(D.UserAnswer, '') AS 作答,
+        P.Score AS 分值, ISNULL(D.Score, 0) AS 得分
+    FROM Exam_UserTestPaper A
+    INNER JOIN Exam_TestPaperQuestion P ON P.TestPaperID = A.TestPaperID
+    INNER JOIN Exam_Question Q ON Q.ID = P.QuestionID
+    LEFT JOIN Exam_UserTestPaperDetail D ON D.UserTestPaperID = A.ID AND D.QuestionID = P.QuestionID
+    WHERE A.ID = @UserTestPaperID
+    ORDER BY P.OrderID, P.ID
+END
+GO
