@@ -255,6 +255,35 @@ CREATE TABLE System_UserAreaRelation (
 )
 GO
 
+-- the areas are base data no page of the build creates: a few provinces, cities and counties
+INSERT INTO System_Area (AreaCode, AreaName, ParentAreaCode, Status) VALUES ('11', N'北京市', '0', 1)
+INSERT INTO System_Area (AreaCode, AreaName, ParentAreaCode, Status) VALUES ('1101', N'市辖区', '11', 1)
+INSERT INTO System_Area (AreaCode, AreaName, ParentAreaCode, Status) VALUES ('110101', N'东城区', '1101', 1)
+INSERT INTO System_Area (AreaCode, AreaName, ParentAreaCode, Status) VALUES ('110102', N'西城区', '1101', 1)
+INSERT INTO System_Area (AreaCode, AreaName, ParentAreaCode, Status) VALUES ('44', N'广东省', '0', 1)
+INSERT INTO System_Area (AreaCode, AreaName, ParentAreaCode, Status) VALUES ('4401', N'广州市', '44', 1)
+INSERT INTO System_Area (AreaCode, AreaName, ParentAreaCode, Status) VALUES ('440103', N'荔湾区', '4401', 1)
+INSERT INTO System_Area (AreaCode, AreaName, ParentAreaCode, Status) VALUES ('440104', N'越秀区', '4401', 1)
+INSERT INTO System_Area (AreaCode, AreaName, ParentAreaCode, Status) VALUES ('4403', N'深圳市', '44', 1)
+INSERT INTO System_Area (AreaCode, AreaName, ParentAreaCode, Status) VALUES ('440303', N'罗湖区', '4403', 1)
+INSERT INTO System_Area (AreaCode, AreaName, ParentAreaCode, Status) VALUES ('440304', N'福田区', '4403', 1)
+INSERT INTO System_Area (AreaCode, AreaName, ParentAreaCode, Status) VALUES ('440305', N'南山区', '4403', 1)
+GO
+
+-- the cities (City) of a province named @ProvinceName (Ajax.aspx Code=2004)
+CREATE PROCEDURE Register_CompanyMember_GetProvinceCitys
+    @ProvinceName nvarchar(100)
+AS
+BEGIN
+    SET NOCOUNT ON
+    SELECT C.AreaName AS City, C.AreaCode
+    FROM System_Area P
+    INNER JOIN System_Area C ON C.ParentAreaCode = P.AreaCode AND C.Status = 1
+    WHERE LEN(P.AreaCode) = 2 AND P.AreaName = @ProvinceName
+    ORDER BY C.AreaCode
+END
+GO
+
 -- ===================================================================================================
 -- Staff certificate (OfficeManagement/HumanResource/HumanInfo/CertificateShow): one certificate with its
 -- picture (CertURL), the holder's photo (HeadURL) and its kind's name (parameter 1055400511)
@@ -492,5 +521,77 @@ BEGIN
     LEFT JOIN Exam_UserTestPaperDetail D ON D.UserTestPaperID = A.ID AND D.QuestionID = P.QuestionID
     WHERE A.ID = @UserTestPaperID
     ORDER BY P.OrderID, P.ID
+END
+GO
+
+-- ===================================================================================================
+-- Stamps (OfficeManagement/Stamp/FileUpLoad, StampImport; AdministrationLib.Stamp.StampManage): stamps imported
+-- from a workbook; a stamp already on file is imported as a new row whose SourceID names the earlier one.
+-- State 0 in use, 1 deleted; Status 0 free, 1 in a workflow, 2 lent; stamp kinds are parameter 10088005
+-- ===================================================================================================
+
+CREATE TABLE WF_StampManage (
+    ID bigint IDENTITY(1,1) PRIMARY KEY,
+    StampName nvarchar(200),
+    StampNameAbbr nvarchar(100),
+    StampTypeID varchar(50),
+    ManageDeptId bigint,
+    DeptManagerUserId bigint,
+    ManagerUserId bigint,
+    Remark nvarchar(1000),
+    State int DEFAULT 0,
+    Status int DEFAULT 0,
+    SourceID bigint,
+    TaskID varchar(50),
+    SerialNum varchar(100),
+    SealCount int DEFAULT 0,
+    LendCount int DEFAULT 0,
+    CreateUserId bigint,
+    CreateTime datetime DEFAULT getdate(),
+    UpdateUserId bigint,
+    UpdateTime datetime,
+    UpdateReason nvarchar(500)
+)
+GO
+
+CREATE TABLE Stamp_LendHistory (
+    ID bigint IDENTITY(1,1) PRIMARY KEY,
+    TaskID varchar(50),
+    UserID bigint,
+    StampID bigint,
+    Status int DEFAULT 0,
+    adddate datetime DEFAULT getdate()
+)
+GO
+
+-- parameter types read with their ModifyFlag (SystemParamValue.find: 1 = the values may be changed)
+ALTER TABLE System_ParamType ADD ModifyFlag int DEFAULT 1
+GO
+
+INSERT INTO System_ParamType (ParamTypeID, ParamTypeName, ManageLevel) VALUES (10088005, N'印章类别', 0)
+INSERT INTO System_ParamValue (ParamTypeID, ParamValueID, ParamValue, ParamValueName, OrderID) VALUES (10088005, 1, '1', N'公章', 1)
+INSERT INTO System_ParamValue (ParamTypeID, ParamValueID, ParamValue, ParamValueName, OrderID) VALUES (10088005, 2, '2', N'合同专用章', 2)
+INSERT INTO System_ParamValue (ParamTypeID, ParamValueID, ParamValue, ParamValueName, OrderID) VALUES (10088005, 3, '3', N'财务专用章', 3)
+GO
+
+-- ===================================================================================================
+-- Pickers (Mobile/publicInfo/OfficeManagement/ShowSelect/PrecinctSelect and the house pickers of the storehouse)
+-- ===================================================================================================
+
+-- the projects (ResKind 1, not deleted) the user works on (CRM_OperatorHouse); @PrecinctIDs (comma list), when
+-- given, keeps only those projects
+CREATE PROCEDURE CRM_HouseInfo_GetProjByUserID
+    @UserID bigint,
+    @PrecinctIDs varchar(8000) = ''
+AS
+BEGIN
+    SET NOCOUNT ON
+    SELECT H.ID, H.HouseName, ISNULL(H.ResName, H.HouseName) AS ResName, H.HouseCode, H.ParentID, H.AncestorID,
+        H.PrecinctID, H.DepartmentID, H.pinyin, H.py, H.OrderID
+    FROM CRM_HouseInfo H
+    WHERE H.ResKind = 1 AND ISNULL(H.IsDelete, 0) = 0
+      AND EXISTS (SELECT 1 FROM CRM_OperatorHouse O WHERE O.OperatorCode = @UserID AND O.HouseID = H.ID)
+      AND (ISNULL(@PrecinctIDs, '') = '' OR CHARINDEX(',' + CAST(H.ID AS varchar(20)) + ',', ',' + @PrecinctIDs + ',') > 0)
+    ORDER BY H.OrderID, H.ID
 END
 GO

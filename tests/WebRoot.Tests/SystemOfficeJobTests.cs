@@ -1,0 +1,249 @@
+using System;
+using System.Collections;
+using System.Data;
+using System.IO;
+using System.Web;
+using BelleRia;
+using BelleRia.Base;
+using Microsoft.JScript;
+using Xunit;
+
+namespace WebRoot.Tests
+{
+    /// <summary>
+    /// Issue 14's jobs through their pages' own methods on the database stand-in, signed in as the seeded administrator:
+    /// IDM organization (departments, positions, people, push log), welfare list, study centre, stamp import,
+    /// exam paper export, vehicle operation log, news columns, area rights.
+    /// </summary>
+    [Collection("site database")]
+    public class SystemOfficeJobTests
+    {
+        static void SignedIn(string path)
+        {
+            Assert.NotNull(SiteContext.Site);
+            SiteContext.Begin("POST", path);
+            HttpContext.Current.Session["UserID"] = "1";
+        }
+
+        static void Exec(string sql, params object[] nameValues)
+        {
+            ParameterList pl = new ParameterList();
+            for (int i = 0; i < nameValues.Length; i += 2) pl.addParameter((string)nameValues[i], nameValues[i + 1]);
+            Assert.Equal(100, DataSource.Execute(sql, pl).Code);
+        }
+
+        static DataTable Rows(string sql, params object[] nameValues)
+        {
+            ParameterList pl = new ParameterList();
+            for (int i = 0; i < nameValues.Length; i += 2) pl.addParameter((string)nameValues[i], nameValues[i + 1]);
+            DataTable dt = new DataTable();
+            DataSource.Query(sql, pl, dt);
+            return dt;
+        }
+
+        static long Scalar(string sql, params object[] nameValues)
+        {
+            return PublicFuction.CNullToInt64(Rows(sql, nameValues).Rows[0][0]);
+        }
+
+        [Fact]
+        public void IDMDepartmentIsTiedToAnERPDepartmentAndListedWithItsTree()
+        {
+            SignedIn("/OfficeManagement/SystemManager/system/IDMDeptEdit.aspx");
+            Exec("DELETE FROM IDM_Dept WHERE DeptNum LIKE 'TD%'");
+            // as the IDM sync service writes them
+            Exec("INSERT INTO IDM_Dept (DeptNum, DeptName, ParentDeptNum, AncestorName) VALUES ('TD1', N'测试中心', '', N'测试中心')");
+            Exec("INSERT INTO IDM_Dept (DeptNum, DeptName, ParentDeptNum, AncestorName) VALUES ('TD11', N'测试一部', 'TD1', N'测试中心/测试一部')");
+            long id = Scalar("SELECT ID FROM IDM_Dept WHERE DeptNum='TD11'");
+
+            string saved = new OfficeManagement.SystemManager.system.IDMDeptEdit().Save("1", id);
+            Assert.Contains("100", saved);
+
+            string grid = GlobalObject.unescape(new OfficeManagement.SystemManager.system.IDMDeptList().Grid(20, 1, "@DeptName∝测试§"));
+            Assert.Contains("<Count>2</Count>", grid);
+            Assert.Contains("总部", grid);
+            Assert.Contains("已对应", grid);
+
+            DataTable top = new WyglClass.OA.IDMDept().QueryChildNodes("");
+            Assert.Equal("1", top.Select("DeptNum='TD1'")[0]["HasChild"].ToString());
+            Assert.Equal("0", new WyglClass.OA.IDMDept().QueryChildNodes("TD1").Rows[0]["HasChild"].ToString());
+        }
+
+        [Fact]
+        public void IDMPositionGetsItsERPPositionAndIsFoundByName()
+        {
+            SignedIn("/OfficeManagement/SystemManager/system/IDMPositionEdit.aspx");
+            Exec("DELETE FROM IDM_Position WHERE PositionNum LIKE 'TP%'");
+            Exec("INSERT INTO IDM_Position (PositionNum, PositionName) VALUES ('TP1', N'测试岗位甲')");
+            Exec("INSERT INTO IDM_Position (PositionNum, PositionName) VALUES ('TP2', N'测试岗位乙')");
+            long id = Scalar("SELECT ID FROM IDM_Position WHERE PositionNum='TP2'");
+
+            Assert.Contains("100", new OfficeManagement.SystemManager.system.IDMPositionEdit().Save("E9", "客服主管", id));
+
+            string grid = GlobalObject.unescape(new OfficeManagement.SystemManager.system.IDMPositionList().Grid(20, 1, "@PositionName∝测试岗位§"));
+            Assert.Contains("<Count>2</Count>", grid);
+            Assert.Contains("客服主管", grid);
+        }
+
+        [Fact]
+        public void IDMPeopleAndTheirPushesAreListedWithTheirERPSide()
+        {
+            SignedIn("/OfficeManagement/SystemManager/system/IDMUserList.aspx");
+            Exec("DELETE FROM IDM_User WHERE Alias LIKE 'tu%'");
+            Exec("DELETE FROM IDM_UserSmart WHERE Alias LIKE 'tu%'");
+            Exec("INSERT INTO IDM_User (Alias, CN, Mobile, DepartmentName, Positionname) VALUES ('tu1', N'测试甲', '13900000001', N'测试中心', N'测试岗位甲')");
+            Exec("INSERT INTO IDM_User (Alias, CN, Mobile, DepartmentName, Positionname) VALUES ('tu2', N'测试乙', '13900000002', N'测试中心', N'测试岗位乙')");
+            Exec("INSERT INTO IDM_UserSmart (Alias, SyncStatus, SyncMessage) VALUES ('tu1', N'成功', 'ok')");
+
+            string users = GlobalObject.unescape(new OfficeManagement.SystemManager.system.IDMUserList().Grid(20, 1, "@Account∝tu§"));
+            Assert.Contains("<Count>2</Count>", users);
+            Assert.Contains("测试乙", users);
+
+            string pushes = GlobalObject.unescape(new OfficeManagement.SystemManager.system.IDMUserLogList().Grid(20, 1, "@Account∝tu§"));
+            Assert.Contains("<Count>1</Count>", pushes);
+            Assert.Contains("13900000001", pushes);
+        }
+
+        [Fact]
+        public void WelfareListFindsByTitleAndDeletes()
+        {
+            SignedIn("/OfficeManagement/WelfareManager/WelfareList.aspx");
+            Exec("DELETE FROM Register_Welfare WHERE WelfareTitle LIKE N'测试福利%'");
+            Exec("INSERT INTO Register_Welfare (WelfareTitle) VALUES (N'测试福利一')");
+            Exec("INSERT INTO Register_Welfare (WelfareTitle) VALUES (N'测试福利二')");
+            long id = Scalar("SELECT ID FROM Register_Welfare WHERE WelfareTitle=N'测试福利一'");
+            OfficeManagement.WelfareManager.WelfareList page = new OfficeManagement.WelfareManager.WelfareList();
+
+            Assert.Contains("<Count>2</Count>", GlobalObject.unescape(page.Grid(20, 1, "WelfareTitle_测试福利§BeginTime_§EndTime_§")));
+            page.Delete(id.ToString());
+            string grid = GlobalObject.unescape(page.Grid(20, 1, "WelfareTitle_测试福利§BeginTime_§EndTime_§"));
+            Assert.Contains("<Count>1</Count>", grid);
+            Assert.Contains("测试福利二", grid);
+        }
+
+        [Fact]
+        public void StudyCentreItemsAreAddedEditedFoundAndDeleted()
+        {
+            SignedIn("/OfficeManagement/StudyCenter/StudyAdd.aspx");
+            Exec("DELETE FROM Register_Study_Centre WHERE Title LIKE N'测试课程%'");
+            RegisterManager.Study_Centre study = new RegisterManager.Study_Centre();
+            foreach (string title in new[] { "测试课程一", "测试课程二" })
+            {
+                Hashtable ht = new Hashtable();
+                ht.Add("ID", "");
+                ht.Add("type", "1");
+                ht.Add("Title", title);
+                ht.Add("Introduction", "简介");
+                ht.Add("StartDate", "2026-01-01");
+                ht.Add("ValidDays", "30");
+                ht.Add("IsDownload", "1");
+                ht.Add("MemberType", "2");
+                ht.Add("UpdateUserID", "1");
+                ht.Add("UpdateUserDate", DateTime.Now);
+                ht.Add("FileID", 0L);
+                ht.Add("AnnexFileID", 0L);
+                Assert.Equal(1, study.SaveStudyCenter(ht).Code);
+            }
+            long id = Scalar("SELECT ID FROM Register_Study_Centre WHERE Title=N'测试课程一'");
+            Hashtable edit = new Hashtable();
+            edit.Add("ID", id.ToString());
+            edit.Add("Title", "测试课程一（修订）");
+            Assert.Equal(1, study.SaveStudyCenter(edit).Code);
+
+            OfficeManagement.StudyCenter.StudyList list = new OfficeManagement.StudyCenter.StudyList();
+            string grid = PublicFunction.unescape(list.Grid(20, 1, "A_Title_S_like_测试课程§"));
+            Assert.Contains("<Count>2</Count>", grid);
+            Assert.Contains("测试课程一（修订）", grid);
+            Assert.Contains("会员", grid);
+
+            Assert.StartsWith("100#", GlobalObject.unescape(list.Delete(id.ToString())));
+            Assert.Contains("<Count>1</Count>", PublicFunction.unescape(list.Grid(20, 1, "A_Title_S_like_测试课程§")));
+        }
+
+        [Fact]
+        public void StampsAreImportedAndAnUnknownKindIsRefused()
+        {
+            SignedIn("/OfficeManagement/Stamp/StampImport.aspx");
+            Exec("DELETE FROM WF_StampManage WHERE StampName LIKE N'测试章%'");
+            Exec("DELETE FROM System_Users WHERE UserID=90141");
+            Exec("INSERT INTO System_Users (UserID, CompanyID, Account, UserName, DepartmentID, CertificateName) VALUES (90141, 1, 'stamp01', N'印章员', 1, 'E141')");
+            DataTable sheet = new DataTable();
+            foreach (string c in new[] { "印章名称", "印章简称", "印章类别", "印章管理部门", "行政部门负责人", "行政部门负责人员工编号", "印章管理人", "印章管理人员工编号", "备注" })
+                sheet.Columns.Add(c);
+            sheet.Rows.Add("测试章一", "章一", "公章", "总部", "印章员", "E141", "印章员", "E141", "");
+            sheet.Rows.Add("测试章二", "章二", "合同专用章", "总部", "印章员", "E141", "印章员", "E141", "备注");
+            OfficeManagement.Stamp.StampImport page = new OfficeManagement.Stamp.StampImport();
+
+            Assert.Equal("1", page.DoChangeSramp(sheet));
+            DataTable stamps = Rows("SELECT StampName, StampTypeID, ManageDeptId, ManagerUserId FROM WF_StampManage WHERE StampName LIKE N'测试章%' ORDER BY ID");
+            Assert.Equal(2, stamps.Rows.Count);
+            Assert.Equal("2", stamps.Rows[1]["StampTypeID"].ToString());
+            Assert.Equal("90141", stamps.Rows[0]["ManagerUserId"].ToString());
+
+            sheet.Rows[0]["印章类别"] = "不存在的章";
+            Assert.Equal("印章类别：不存在的章不存在", page.DoChangeSramp(sheet));
+        }
+
+        [Fact]
+        public void ExamPaperIsExportedWithTheSumOfItsAnswers()
+        {
+            SignedIn("/OfficeManagement/ExamManager/ExamTestPaperExport.aspx");
+            Exec("INSERT INTO Exam_TestPaper (TestPaperName, TotalScore, PassScore) VALUES (N'测试试卷', 10, 6)");
+            long paper = Scalar("SELECT MAX(ID) FROM Exam_TestPaper");
+            Exec("INSERT INTO Exam_Question (TypeID, QuestionContent, Answer) VALUES (3, N'题一', N'对')");
+            long q1 = Scalar("SELECT MAX(ID) FROM Exam_Question");
+            Exec("INSERT INTO Exam_Question (TypeID, QuestionContent, Answer) VALUES (3, N'题二', N'错')");
+            long q2 = Scalar("SELECT MAX(ID) FROM Exam_Question");
+            Exec("INSERT INTO Exam_TestPaperQuestion (TestPaperID, QuestionID, Score, OrderID) VALUES (@P, @Q1, 5, 1), (@P, @Q2, 5, 2)", "@P", paper, "@Q1", q1, "@Q2", q2);
+            Exec("INSERT INTO Exam_UserTestPaper (TestPaperID, UserID, TestStatus) VALUES (@P, 1, '5')", "@P", paper);
+            long answer = Scalar("SELECT MAX(ID) FROM Exam_UserTestPaper");
+            Exec("INSERT INTO Exam_UserTestPaperDetail (UserTestPaperID, QuestionID, UserAnswer, Score) VALUES (@A, @Q1, N'对', 5), (@A, @Q2, N'对', 0)", "@A", answer, "@Q1", q1, "@Q2", q2);
+
+            DataTable done = new ExamManagerLib.UserTestPaper().Query(" And A.TestPaperID = " + paper + " AND a.TestStatus = '5' ");
+            Assert.Equal(1, done.Rows.Count);
+            DataSet export = new ExamManagerLib.UserTestPaper().GetExportData(answer);
+            Assert.Equal(5m, Convert.ToDecimal(export.Tables[0].Rows[0]["得分"]));
+            Assert.Equal("不合格", export.Tables[0].Rows[0]["结果"].ToString());
+            Assert.Equal(2, export.Tables[1].Rows.Count);
+
+            string pdf = ExamManagerLib.ExportPDF.SavePDF(answer);
+            Assert.True(File.Exists(pdf));
+            Assert.True(new FileInfo(pdf).Length > 0);
+        }
+
+        [Fact]
+        public void VehicleOperationLogIsSearchedBySummary()
+        {
+            SignedIn("/OfficeManagement/SystemManager/system/OperationCarLog.aspx");
+            Exec("DELETE FROM System_OperationLog WHERE Summary LIKE N'测试车辆%'");
+            Exec("INSERT INTO System_OperationLog (UserID, Summary, OperatorDate, IP, TypeID) VALUES (1, N'测试车辆粤B12345入场', GETDATE(), '127.0.0.1', 1)");
+            Exec("INSERT INTO System_OperationLog (UserID, Summary, OperatorDate, IP, TypeID) VALUES (1, N'测试车辆粤B54321出场', GETDATE(), '127.0.0.1', 1)");
+
+            string grid = GlobalObject.unescape(new OfficeManagement.SystemManager.system.OperationCarLog().Grid(20, 1, "a_Summary_S_like_测试车辆§#0"));
+            Assert.Contains("<Count>2</Count>", grid);
+            Assert.Contains("系统管理员", grid);
+        }
+
+        [Fact]
+        public void NewsColumnsOfAColumnAreListedForPublishing()
+        {
+            SignedIn("/OfficeManagement/RoutinelyManager/News/PublishAdd.aspx");
+            string kinds = PublicFunction.unescape(new OfficeManagement.RoutinelyManager.News.PublishAdd().GetKind("1010"));
+            Assert.Contains("公司新闻", kinds);
+            Assert.Contains("通知公告", kinds);
+        }
+
+        [Fact]
+        public void AreaRightsOfAUserReplaceTheEarlierOnes()
+        {
+            SignedIn("/publicInfo/OfficeManagement/ShowSelect/AreaModel/AreaTreeMany.aspx");
+            Assert.Equal(3, new BelleRia.Ado.SystemArea().GetSonArea("4403").Rows.Count);
+            BelleRia.Ado.SystemUserBusinessRight rights = new BelleRia.Ado.SystemUserBusinessRight();
+            Assert.Equal(100, rights.AddAreaPower("1", "44,4401").Code);
+            Assert.Equal(100, rights.AddAreaPower("1", "4403,440305").Code);
+            DataTable codes = Rows("SELECT AreaCode FROM System_UserAreaRelation WHERE UserId=1 ORDER BY AreaCode");
+            Assert.Equal(2, codes.Rows.Count);
+            Assert.Equal("4403", codes.Rows[0][0].ToString());
+        }
+    }
+}
