@@ -53,7 +53,8 @@ CREATE TABLE IDM_User (
 GO
 
 -- ERP side of a person's last change (IDMUserLogList: ERP更新时间)
-ALTER TABLE System_Users ADD LastUpdateDatetime datetime
+-- (date, not datetime: the stand-in maps no type in ALTER TABLE ... ADD)
+ALTER TABLE System_Users ADD LastUpdateDatetime date
 GO
 
 -- IDM people pushed on to the cloud platform (IDMUserLogList: 推送云平台日志), one row per push
@@ -88,8 +89,8 @@ BEGIN
     FROM IDM_Dept A
     LEFT JOIN System_Department D ON CAST(D.DepartmentID AS varchar(50)) = A.ERPDeptID
     LEFT JOIN System_Users U ON U.UserID = A.UpdateUserID
-    WHERE (ISNULL(@DeptName, '') = '' OR A.DeptName LIKE '%' + @DeptName + '%' OR A.AncestorName LIKE '%' + @DeptName + '%')
-      AND (ISNULL(@ERPDeptName, '') = '' OR D.DepartmentName LIKE '%' + @ERPDeptName + '%')
+    WHERE (ISNULL(CAST(@DeptName AS nvarchar(4000)), '') = '' OR A.DeptName LIKE '%' + CAST(@DeptName AS nvarchar(4000)) + '%' OR A.AncestorName LIKE '%' + CAST(@DeptName AS nvarchar(4000)) + '%')
+      AND (ISNULL(CAST(@ERPDeptName AS nvarchar(4000)), '') = '' OR D.DepartmentName LIKE '%' + CAST(@ERPDeptName AS nvarchar(4000)) + '%')
 
     SELECT COUNT(1) AS TotalCount FROM #IDMDept
     SELECT * FROM #IDMDept WHERE RowNumber > @Begin AND RowNumber <= @End ORDER BY RowNumber
@@ -119,8 +120,8 @@ BEGIN
     LEFT JOIN IDM_Dept G ON G.DeptNum = P.DeptNum
     LEFT JOIN System_Department D ON CAST(D.DepartmentID AS varchar(50)) = G.ERPDeptID
     LEFT JOIN System_Users U ON U.UserID = P.UpdateUserID
-    WHERE (ISNULL(@PositionName, '') = '' OR P.PositionName LIKE '%' + @PositionName + '%' OR P.ERPPositionName LIKE '%' + @PositionName + '%')
-      AND (ISNULL(@DeptName, '') = '' OR G.DeptName LIKE '%' + @DeptName + '%')
+    WHERE (ISNULL(CAST(@PositionName AS nvarchar(4000)), '') = '' OR P.PositionName LIKE '%' + CAST(@PositionName AS nvarchar(4000)) + '%' OR P.ERPPositionName LIKE '%' + CAST(@PositionName AS nvarchar(4000)) + '%')
+      AND (ISNULL(CAST(@DeptName AS nvarchar(4000)), '') = '' OR G.DeptName LIKE '%' + CAST(@DeptName AS nvarchar(4000)) + '%')
 
     SELECT COUNT(1) AS TotalCount FROM #IDMPosition
     SELECT * FROM #IDMPosition WHERE RowNumber > @Begin AND RowNumber <= @End ORDER BY RowNumber
@@ -152,9 +153,9 @@ BEGIN
     LEFT JOIN IDM_Dept G ON G.DeptNum = A.DeptNum
     LEFT JOIN System_Department D ON CAST(D.DepartmentID AS varchar(50)) = G.ERPDeptID
     LEFT JOIN IDM_Position P ON P.PositionNum = A.PositionNum
-    WHERE (ISNULL(@Account, '') = '' OR A.Alias LIKE '%' + @Account + '%')
-      AND (ISNULL(@UserName, '') = '' OR A.CN LIKE '%' + @UserName + '%')
-      AND (ISNULL(@DeptName, '') = '' OR A.DepartmentName LIKE '%' + @DeptName + '%')
+    WHERE (ISNULL(CAST(@Account AS nvarchar(4000)), '') = '' OR A.Alias LIKE '%' + CAST(@Account AS nvarchar(4000)) + '%')
+      AND (ISNULL(CAST(@UserName AS nvarchar(4000)), '') = '' OR A.CN LIKE '%' + CAST(@UserName AS nvarchar(4000)) + '%')
+      AND (ISNULL(CAST(@DeptName AS nvarchar(4000)), '') = '' OR A.DepartmentName LIKE '%' + CAST(@DeptName AS nvarchar(4000)) + '%')
 
     SELECT COUNT(1) AS TotalCount FROM #IDMUser
     SELECT * FROM #IDMUser WHERE RowNumber > @Begin AND RowNumber <= @End ORDER BY RowNumber
@@ -188,11 +189,11 @@ BEGIN
     LEFT JOIN IDM_User I ON I.Alias = S.Alias
     LEFT JOIN System_Users E ON E.Account = S.Alias
     LEFT JOIN System_Department D ON D.DepartmentID = E.DepartmentID
-    WHERE (ISNULL(@Account, '') = '' OR S.Alias LIKE '%' + @Account + '%')
-      AND (ISNULL(@UserName, '') = '' OR I.CN LIKE '%' + @UserName + '%')
-      AND (ISNULL(@SyncStatus, '') = '' OR S.SyncStatus = @SyncStatus)
-      AND (ISNULL(@BeginDate, '') = '' OR S.SyncDateTime >= CAST(@BeginDate AS datetime))
-      AND (ISNULL(@EndDate, '') = '' OR S.SyncDateTime < DATEADD(day, 1, CAST(@EndDate AS datetime)))
+    WHERE (ISNULL(CAST(@Account AS nvarchar(4000)), '') = '' OR S.Alias LIKE '%' + CAST(@Account AS nvarchar(4000)) + '%')
+      AND (ISNULL(CAST(@UserName AS nvarchar(4000)), '') = '' OR I.CN LIKE '%' + CAST(@UserName AS nvarchar(4000)) + '%')
+      AND (ISNULL(CAST(@SyncStatus AS nvarchar(4000)), '') = '' OR S.SyncStatus = CAST(@SyncStatus AS nvarchar(4000)))
+      AND (ISNULL(CAST(@BeginDate AS nvarchar(4000)), '') = '' OR S.SyncDateTime >= CAST(@BeginDate AS datetime))
+      AND (ISNULL(CAST(@EndDate AS nvarchar(4000)), '') = '' OR S.SyncDateTime < DATEADD(day, 1, CAST(@EndDate AS datetime)))
 
     SELECT COUNT(1) AS TotalCount FROM #IDMUserSmart
     SELECT * FROM #IDMUserSmart WHERE rows > @Begin AND rows <= @End ORDER BY rows
@@ -227,9 +228,9 @@ BEGIN
     SELECT W.ID, W.WelfareTitle, W.WelfareContent, W.BeginTime, W.EndTime, W.CreateUserID,
         CONVERT(varchar(10), W.CreateTime, 120) AS CreateTime
     FROM Register_Welfare W
-    WHERE (ISNULL(@WelfareTitle, '') = '' OR W.WelfareTitle LIKE '%' + @WelfareTitle + '%')
-      AND (ISNULL(@BeginTime, '') = '' OR W.CreateTime >= CAST(@BeginTime AS datetime))
-      AND (ISNULL(@EndTime, '') = '' OR W.CreateTime < DATEADD(day, 1, CAST(@EndTime AS datetime)))
+    WHERE (ISNULL(CAST(@WelfareTitle AS nvarchar(4000)), '') = '' OR W.WelfareTitle LIKE '%' + CAST(@WelfareTitle AS nvarchar(4000)) + '%')
+      AND (ISNULL(CAST(@BeginTime AS nvarchar(4000)), '') = '' OR W.CreateTime >= CAST(@BeginTime AS datetime))
+      AND (ISNULL(CAST(@EndTime AS nvarchar(4000)), '') = '' OR W.CreateTime < DATEADD(day, 1, CAST(@EndTime AS datetime)))
     ORDER BY W.CreateTime DESC, W.ID DESC
 END
 GO
@@ -279,7 +280,7 @@ BEGIN
     SELECT C.AreaName AS City, C.AreaCode
     FROM System_Area P
     INNER JOIN System_Area C ON C.ParentAreaCode = P.AreaCode AND C.Status = 1
-    WHERE LEN(P.AreaCode) = 2 AND P.AreaName = @ProvinceName
+    WHERE LEN(P.AreaCode) = 2 AND P.AreaName = CAST(@ProvinceName AS nvarchar(4000))
     ORDER BY C.AreaCode
 END
 GO
@@ -419,14 +420,14 @@ AS
 BEGIN
     SET NOCOUNT ON
     DECLARE @sql nvarchar(max), @order nvarchar(300)
-    SET @order = CASE WHEN ISNULL(@OrderBy, '') = '' THEN 'A.StartDate DESC, A.ID DESC' ELSE @OrderBy END
+    SET @order = CASE WHEN ISNULL(CAST(@OrderBy AS nvarchar(4000)), '') = '' THEN 'A.StartDate DESC, A.ID DESC' ELSE CAST(@OrderBy AS nvarchar(4000)) END
     SET @sql = 'SELECT * FROM (SELECT A.ID, A.[type], A.Title, A.Introduction, CONVERT(varchar(10), A.StartDate, 120) AS StartDate, '
         + 'A.ValidDays, A.IsDownload, A.MemberType, A.FileID, A.AnnexFileID, A.UpdateUserID, A.UpdateUserDate, '
-        + 'ROW_NUMBER() OVER (ORDER BY ' + @order + ') AS RowNumber FROM Register_Study_Centre A WHERE 1=1 ' + ISNULL(@Condition, '')
+        + 'ROW_NUMBER() OVER (ORDER BY ' + @order + ') AS RowNumber FROM Register_Study_Centre A WHERE 1=1 ' + ISNULL(CAST(@Condition AS nvarchar(4000)), '')
         + ') T WHERE T.RowNumber > ' + CAST(@PageIndex * @PageSize AS varchar(20))
         + ' AND T.RowNumber <= ' + CAST((@PageIndex + 1) * @PageSize AS varchar(20)) + ' ORDER BY T.RowNumber'
     EXEC (@sql)
-    SET @sql = 'SELECT COUNT(1) AS TotalCount FROM Register_Study_Centre A WHERE 1=1 ' + ISNULL(@Condition, '')
+    SET @sql = 'SELECT COUNT(1) AS TotalCount FROM Register_Study_Centre A WHERE 1=1 ' + ISNULL(CAST(@Condition AS nvarchar(4000)), '')
     EXEC (@sql)
 END
 GO
@@ -564,6 +565,34 @@ CREATE TABLE Stamp_LendHistory (
 )
 GO
 
+-- departments as SystemDepartment.Query reads them (stamp import finds the managing department by AncestorName)
+ALTER TABLE System_Department ADD BelongsCityID varchar(20)
+GO
+ALTER TABLE System_Department ADD BelongToDepId bigint
+GO
+ALTER TABLE System_Department ADD CompanyID bigint
+GO
+ALTER TABLE System_Department ADD OrderStr varchar(200)
+GO
+
+ALTER TABLE System_Department ADD ManageStyle int
+GO
+ALTER TABLE System_Department ADD OutSourceStyle int
+GO
+-- people as SystemUsers.Query reads them (stamp import finds a person by name and staff number, CertificateName)
+ALTER TABLE System_Users ADD Post varchar(50)
+GO
+ALTER TABLE System_Users ADD SalaryLevel varchar(50)
+GO
+ALTER TABLE System_Users ADD EduLevel varchar(50)
+GO
+ALTER TABLE System_Users ADD IsWaitingJoin int
+GO
+ALTER TABLE System_Users ADD OrderID int
+GO
+ALTER TABLE System_Users ADD workDate date
+GO
+
 -- parameter types read with their ModifyFlag (SystemParamValue.find: 1 = the values may be changed)
 ALTER TABLE System_ParamType ADD ModifyFlag int DEFAULT 1
 GO
@@ -591,7 +620,7 @@ BEGIN
     FROM CRM_HouseInfo H
     WHERE H.ResKind = 1 AND ISNULL(H.IsDelete, 0) = 0
       AND EXISTS (SELECT 1 FROM CRM_OperatorHouse O WHERE O.OperatorCode = @UserID AND O.HouseID = H.ID)
-      AND (ISNULL(@PrecinctIDs, '') = '' OR CHARINDEX(',' + CAST(H.ID AS varchar(20)) + ',', ',' + @PrecinctIDs + ',') > 0)
+      AND (ISNULL(CAST(@PrecinctIDs AS nvarchar(4000)), '') = '' OR CHARINDEX(',' + CAST(H.ID AS varchar(20)) + ',', ',' + CAST(@PrecinctIDs AS nvarchar(4000)) + ',') > 0)
     ORDER BY H.OrderID, H.ID
 END
 GO
