@@ -624,3 +624,37 @@ BEGIN
     ORDER BY H.OrderID, H.ID
 END
 GO
+
+-- ===================================================================================================
+-- Roles as the role picker (Mobile/publicInfo/OfficeManagement/ShowSelect/RolesSelect; SystemRoles.query2) and
+-- the news page (InfoReleasePermission: the display options 1-6 a role may set) read them
+-- ===================================================================================================
+
+ALTER TABLE System_Roles ADD IsDisable int NOT NULL DEFAULT 0
+GO
+ALTER TABLE System_Roles ADD HomePage varchar(50)
+GO
+ALTER TABLE System_Roles ADD HouseRight varchar(10)
+GO
+ALTER TABLE System_Roles ADD CreateUserID bigint
+GO
+ALTER TABLE System_Roles ADD OrderID int
+GO
+ALTER TABLE System_Roles ADD InfoReleasePermission varchar(100)
+GO
+
+-- the posts (parameter 30) a role stands for
+CREATE TABLE System_RolesPost (
+    ID bigint IDENTITY(1,1) PRIMARY KEY,
+    RoleID bigint NOT NULL,
+    PostID varchar(50) NOT NULL
+)
+GO
+
+-- the roles a user may hand on to others (RolesSelect with Power=1 lists only these)
+CREATE TABLE System_UserRoleRight (
+    ID bigint IDENTITY(1,1) PRIMARY KEY,
+    UserID bigint NOT NULL,
+    RoleID bigint NOT NULL
+)
+GO
