@@ -107,3 +107,38 @@ CREATE TABLE Register_Certificate (
     CertTemplateURL nvarchar(500)
 )
 GO
+
+-- the training classes a news item may be opened to (Office_RelateUser TypeID 51); as issue 20 writes it
+CREATE TABLE Register_TrainingClass (
+    ID bigint IDENTITY(1,1) PRIMARY KEY,
+    ResourceID bigint,
+    TrainingClassName nvarchar(500),
+    TrainingClassType nvarchar(50),
+    OrderID int DEFAULT 0,
+    ClassHour nvarchar(50),
+    Price money DEFAULT 0,
+    DiscountPrice money DEFAULT 0,
+    HotelPrice money DEFAULT 0,
+    HotelPrice2 money DEFAULT 0,
+    HotelMealsPrice money DEFAULT 0,
+    lunchPrice money DEFAULT 0,
+    MealsCount int DEFAULT 0,
+    HotelCount int DEFAULT 0,
+    StudentCount int DEFAULT 0,
+    Status int DEFAULT 0,
+    StudyDate nvarchar(200),
+    StudyPlace nvarchar(500),
+    StudyLink nvarchar(500),
+    RegisterBeginDate datetime,
+    RegisterEndDate datetime,
+    OutsideRegisterBeginDate datetime,
+    OutsideRegisterEndDate datetime,
+    RegisterEndDateContent nvarchar(500),
+    TrainingBeginDate datetime,
+    TrainingEndDate datetime,
+    TrainingEndDateContent nvarchar(500),
+    Remark nvarchar(2000),
+    CreateUserID bigint,
+    CreateDate datetime DEFAULT getdate()
+)
+GO

@@ -183,3 +183,8 @@ END $$;
 
 -- tsql_module holds the T-SQL stored procedures' text, as CREATE PROCEDURE gave it (src/Modules.cs runs them)
 GRANT ALL ON tsql_module TO PUBLIC;
+
+-- issue 14
+-- LEN of a number, as T-SQL takes it: the length of its text (SystemFile.getFileId: LEN(FileID) with FileID bigint)
+CREATE OR REPLACE FUNCTION len(bigint) RETURNS integer LANGUAGE sql IMMUTABLE STRICT AS $$ SELECT length($1::text) $$;
+CREATE OR REPLACE FUNCTION len(integer) RETURNS integer LANGUAGE sql IMMUTABLE STRICT AS $$ SELECT length($1::text) $$;

@@ -9,7 +9,7 @@
 <body>
     <form id="myForm" runat="server">
         <input type="button" id="btnSave1" runat="server" />
-        <input type="button" id="btnSave" runat="server" />
+        <input type="button" id="btnSave" runat="server" onserverclick="save_ServerClick" />
         <input type="button" id="btnBack" runat="server" />
         <asp:HiddenField ID="hdnTaskID" runat="server" />
         <asp:HiddenField ID="hdnPrecincts" runat="server" />

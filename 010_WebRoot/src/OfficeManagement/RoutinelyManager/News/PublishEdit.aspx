@@ -10,7 +10,7 @@
     <form id="myForm" runat="server">
         <table><tr id="bb" runat="server"><td></td></tr></table>
         <input type="button" id="btnRead" runat="server" />
-        <input type="button" id="btnSave" runat="server" />
+        <input type="button" id="btnSave" runat="server" onserverclick="save_ServerClick" />
         <input type="button" id="btnBack" runat="server" />
         <asp:Label ID="titleLab" runat="server" />
         <asp:TextBox ID="title" runat="server" />
