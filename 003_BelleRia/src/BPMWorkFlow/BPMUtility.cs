@@ -1126,11 +1126,12 @@ Order By A.StepID Desc
         {
             string strSQL = @"SELECT step.TaskID,step.StepID,task.OwnerAccount,u.UserName OnwerName,task.Description,
 task.CreateAt,step.OwnerAccount executorAccount
-	FROM " + BPMDBSetting.DBNameSql + @"PMInstProcSteps step  INNER JOIN
+	FROM " + BPMDBSetting.DBNameSql + @"BPMInstProcSteps step  INNER JOIN
 		 " + BPMDBSetting.DBNameSql + @"BPMInstTasks task on step.TaskID = task.TaskID
 INNER JOIN System_Users u on u.account = task.OwnerAccount where HumanStep = 1 and step.FinishAt is null
 ";
             DataTable dt = new DataTable();
+            BPMDataSource.Query(strSQL, null, dt);
             return dt;
         }
     }

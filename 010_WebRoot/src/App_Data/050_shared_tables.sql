@@ -142,3 +142,74 @@ CREATE TABLE Register_TrainingClass (
     CreateDate datetime DEFAULT getdate()
 )
 GO
+
+-- charge items, charge standards and the roles' charge items the charge-object picker (ShowSelect/ChargeObject) reads;
+-- as issue 17 writes them
+CREATE TABLE Wygl_Charge_ChargeItem (
+    ID bigint IDENTITY(1,1) PRIMARY KEY,
+    ChargeItem varchar(50),
+    ChargeItemName nvarchar(200),
+    ChargeItemTypeID int DEFAULT 1,
+    ChargeItemInTypeID int DEFAULT 0,
+    MeterTypeID int DEFAULT 0,
+    ChargeItemClassID int DEFAULT 0,
+    ParentClassID int DEFAULT 0,
+    IsWork int DEFAULT 1,
+    TaxRate decimal(18,4) DEFAULT 0,
+    GoodsTaxNo varchar(50),
+    OperatorUserID bigint,
+    CreateDate datetime DEFAULT getdate()
+)
+GO
+
+CREATE TABLE Wygl_Charge_ChargeStandard (
+    ID bigint IDENTITY(1,1) PRIMARY KEY,
+    ChargeID varchar(50),
+    ChargeName nvarchar(200),
+    HouseID bigint,
+    ChargeItemID bigint,
+    Price money DEFAULT 0,
+    ExecuteDate datetime,
+    IsExecuting int DEFAULT 1,
+    IsFixInterval int DEFAULT 0,
+    IsDelay int DEFAULT 0,
+    RoundType int DEFAULT 0,
+    CreateDate datetime DEFAULT getdate()
+)
+GO
+
+CREATE TABLE System_RoleChargeItem (
+    ID bigint IDENTITY(1,1) PRIMARY KEY,
+    RoleID bigint,
+    ChargeItemID bigint
+)
+GO
+
+-- the workflow engine's tasks and their steps (the engine is a stand-in; the project's code reads and writes these:
+-- BPMUtility.GetTodo, form processes, stamp and storehouse workflows). HumanStep 1 = a step a person handles;
+-- FinishAt empty = still to do
+CREATE TABLE BPMInstTasks (
+    TaskID int IDENTITY(1,1) PRIMARY KEY,
+    ProcessName nvarchar(200),
+    SerialNum varchar(100),
+    OwnerAccount varchar(100),
+    Description nvarchar(1000),
+    State varchar(50),
+    CreateAt datetime DEFAULT getdate(),
+    FinishAt datetime
+)
+GO
+
+CREATE TABLE BPMInstProcSteps (
+    StepID int IDENTITY(1,1) PRIMARY KEY,
+    TaskID int NOT NULL,
+    NodeName nvarchar(200),
+    OwnerAccount varchar(100),
+    HumanStep int DEFAULT 1,
+    SelAction nvarchar(100),
+    Comments nvarchar(2000),
+    RisedConsignID int DEFAULT -1,
+    ReceiveAt datetime DEFAULT getdate(),
+    FinishAt datetime
+)
+GO
