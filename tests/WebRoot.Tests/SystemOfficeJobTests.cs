@@ -245,5 +245,40 @@ namespace WebRoot.Tests
             Assert.Equal(2, codes.Rows.Count);
             Assert.Equal("4403", codes.Rows[0][0].ToString());
         }
+            [Fact]
+        public void WorkflowTodosToPushAreThePeoplesUnfinishedSteps()
+        {
+            SignedIn("/BPMSite/WorkFlow/HistoryUnifiedTodo.ashx");
+            Exec("DELETE FROM BPMInstProcSteps WHERE NodeName LIKE N'测试节点%'");
+            Exec("INSERT INTO BPMInstTasks (ProcessName, OwnerAccount, Description) VALUES (N'测试流程', 'admin', N'测试待办')");
+            long task = Scalar("SELECT MAX(TaskID) FROM BPMInstTasks");
+            Exec("INSERT INTO BPMInstProcSteps (TaskID, NodeName, OwnerAccount, HumanStep) VALUES (@T, N'测试节点一', 'admin', 1)", "@T", task);
+            Exec("INSERT INTO BPMInstProcSteps (TaskID, NodeName, OwnerAccount, HumanStep, FinishAt) VALUES (@T, N'测试节点二', 'admin', 1, GETDATE())", "@T", task);
+
+            DataRow[] todo = new BelleRia.BPMWorkFlow.BPMUtility().GetTodo().Select("TaskID=" + task);
+            Assert.Single(todo);
+            Assert.Equal("admin", todo[0]["executorAccount"].ToString());
+            Assert.Equal("系统管理员", todo[0]["OnwerName"].ToString());
+            Assert.Equal("测试待办", todo[0]["Description"].ToString());
+        }
+
+        [Fact]
+        public void CertificateIsShownWithItsKindPictureAndHolderPhoto()
+        {
+            SignedIn("/OfficeManagement/HumanResource/HumanInfo/CertificateShow.aspx");
+            Exec("INSERT INTO System_File (FileID, [FileName], URL) VALUES (914001, 'c.jpg', 'upload/cert/c.jpg'), (914002, 'h.jpg', 'upload/head/h.jpg')");
+            Exec("INSERT INTO Register_Certificate (KindId, OwnerName, CertificateNumber, CertificateLevel, CertificateValidBeginDate, CertificateValidEndDate, HeadFileID, CertFileID) " +
+                "VALUES ('1', N'测试持证人', 'C-914', N'中级', '2026-01-01', '2028-12-31', 914002, 914001)");
+            long id = Scalar("SELECT MAX(ID) FROM Register_Certificate");
+            ParameterList pl = new ParameterList();
+            pl.addParameter("@CetID", SqlDbType.BigInt, 50, id);
+            DataTable dt = new DataTable();
+            DataSource.RunProc("Certificate_GetList", pl, dt);
+
+            Assert.Equal("upload/cert/c.jpg", dt.Rows[0]["CertURL"].ToString());
+            Assert.Equal("upload/head/h.jpg", dt.Rows[0]["HeadURL"].ToString());
+            Assert.Equal("C-914", dt.Rows[0]["CertificateNumber"].ToString());
+            Assert.Equal("2026-01-01", dt.Rows[0]["CertificateValidBeginDate"].ToString());
+        }
     }
 }
