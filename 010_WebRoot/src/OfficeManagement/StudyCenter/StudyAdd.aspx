@@ -7,7 +7,7 @@
 </head>
 <body>
     <form id="form1" runat="server">
-        <input type="submit" id="btnSave1" runat="server" />
+        <input type="submit" id="btnSave1" runat="server" onserverclick="save_ServerClick" />
         <input type="hidden" id="type" runat="server" />
         <input type="hidden" id="hidId" runat="server" />
         <input type="text" id="txtTitle" runat="server" />
