@@ -213,3 +213,30 @@ CREATE TABLE BPMInstProcSteps (
     FinishAt datetime
 )
 GO
+
+-- storehouses (the NC picker ShowSelect/NCProjectMono reads a storehouse's NC company, FinanceCompany); as issue 19 writes it,
+-- with FinanceCompany
+CREATE TABLE SH_StoreHouse (
+    ID bigint IDENTITY(1,1) PRIMARY KEY,
+    StoreHouseCode nvarchar(100),
+    StoreHouseName nvarchar(200),
+    HouseId bigint DEFAULT 0,
+    DepartmentID bigint DEFAULT 0,
+    ProjectID bigint DEFAULT 0,
+    CompanyId nvarchar(50),
+    CompanyName nvarchar(200),
+    ManagerUserID bigint DEFAULT 0,
+    SHManageUserID bigint DEFAULT 0,
+    StoreHouseTypeId int DEFAULT 1,
+    HouseType int DEFAULT 0,
+    IsAutoSyncNc int DEFAULT 0,
+    Status int DEFAULT 1,
+    IsDel int DEFAULT 0,
+    Remark nvarchar(1000),
+    CreateUserID bigint,
+    CreateDate datetime DEFAULT getdate(),
+    UpdateUserID bigint,
+    UpdateDate datetime DEFAULT getdate(),
+    FinanceCompany nvarchar(200)
+)
+GO
