@@ -280,5 +280,38 @@ namespace WebRoot.Tests
             Assert.Equal("C-914", dt.Rows[0]["CertificateNumber"].ToString());
             Assert.Equal("2026-01-01", dt.Rows[0]["CertificateValidBeginDate"].ToString());
         }
+            [Fact]
+        public void ProjectPickerListsTheUsersProjectsNarrowedToTheAskedOnes()
+        {
+            SignedIn("/Mobile/publicInfo/OfficeManagement/ShowSelect/PrecinctSelect.aspx");
+            Exec("INSERT INTO CRM_HouseInfo (HouseName, ResName, ResKind, ParentID) VALUES (N'测试花园', N'测试花园', 1, 0), (N'测试苑', N'测试苑', 1, 0), (N'测试停用', N'测试停用', 1, 0)");
+            long b = Scalar("SELECT MAX(ID) FROM CRM_HouseInfo WHERE HouseName=N'测试苑'");
+            Exec("UPDATE CRM_HouseInfo SET IsDelete=1 WHERE HouseName=N'测试停用'");
+            Exec("INSERT INTO CRM_OperatorHouse (OperatorCode, HouseID) SELECT 914, ID FROM CRM_HouseInfo WHERE HouseName LIKE N'测试%'");
+
+            Func<string, DataTable> projects = ids =>
+            {
+                ParameterList pl = new ParameterList();
+                pl.addParameter("@UserID", SqlDbType.BigInt, 8, 914L);
+                pl.addParameter("@PrecinctIDs", SqlDbType.VarChar, 0, ids);
+                DataTable dt = new DataTable();
+                DataSource.RunProc("CRM_HouseInfo_GetProjByUserID", pl, dt);
+                return dt;
+            };
+            Assert.Equal(2, projects("").Rows.Count);
+            DataTable one = projects(b.ToString());
+            Assert.Single(one.Rows);
+            Assert.Equal("测试苑", one.Rows[0]["ResName"].ToString());
+        }
+
+        [Fact]
+        public void RolePickerListsTheRolesInUse()
+        {
+            SignedIn("/Mobile/publicInfo/OfficeManagement/ShowSelect/RolesSelect.aspx");
+            DataTable roles = new BelleRia.Ado.SystemRoles().query2(" \n And A.IsDisable=0 ");
+            DataRow[] admin = roles.Select("RoleID=1");
+            Assert.Single(admin);
+            Assert.Equal("总部-系统管理员", admin[0]["DepartmentRoleName"].ToString());
+        }
     }
 }
