@@ -63,10 +63,10 @@ GO
 CREATE TABLE Office_RelateUser (
     ID bigint IDENTITY(1,1) PRIMARY KEY,
     RID bigint,
-    TableName varchar(100),
-    RelateID varchar(50),
-    TypeID int DEFAULT 0,
-    CID varchar(50)
+    TableName nvarchar(100),
+    RelateID bigint,
+    TypeID nvarchar(50),
+    CID nvarchar(50)
 )
 GO
 
@@ -104,7 +104,9 @@ CREATE TABLE Register_Certificate (
     HeadFileID bigint,
     CertFileID bigint,
     CertStatus int,
-    CertTemplateURL nvarchar(500)
+    CertTemplateURL nvarchar(500),
+    UserID bigint,
+    CreateDate datetime DEFAULT getdate()
 )
 GO
 
@@ -238,5 +240,92 @@ CREATE TABLE SH_StoreHouse (
     UpdateUserID bigint,
     UpdateDate datetime DEFAULT getdate(),
     FinanceCompany nvarchar(200)
+)
+GO
+
+-- news columns (栏目) and published items (HumanResourceLib.Recruitting Kind / Resource; news PublishAdd / PublishEdit, training
+-- classes): Parent holds the parent column's KindId; Status 1 = in use; PowerUsersID: users (comma list) who may publish in the
+-- column, empty = everyone. As issue 20 / 21 write them, with the news page's columns
+CREATE TABLE WEB_ResourceKind (
+    ID bigint IDENTITY(1,1) PRIMARY KEY,
+    KindID nvarchar(50),
+    KindName nvarchar(200),
+    Parent nvarchar(50),
+    Layer int DEFAULT 0,
+    Flag smallint DEFAULT 0,
+    PageUrl nvarchar(500),
+    Status int DEFAULT 1,
+    PowerUsersID varchar(4000)
+)
+GO
+
+CREATE TABLE WEB_Resource (
+    ID bigint IDENTITY(1,1) PRIMARY KEY,
+    ResourceID bigint,
+    TypeId smallint DEFAULT 1,
+    FileId bigint DEFAULT 0,
+    KindId nvarchar(50),
+    Keywords nvarchar(500),
+    Title nvarchar(500),
+    LinkURL nvarchar(500),
+    Summary nvarchar(2000),
+    Content nvarchar(max),
+    CreateBy nvarchar(50),
+    TasterBy nvarchar(50),
+    CreateDate datetime DEFAULT getdate(),
+    PublicDate datetime,
+    TasterDate datetime,
+    StartDate datetime,
+    LimitDay int DEFAULT 0,
+    State int DEFAULT 1,
+    FromBy nvarchar(200),
+    DepartmentID bigint,
+    Hits int DEFAULT 0,
+    ViewState int DEFAULT 0,
+    CourseStartDate datetime,
+    IsRadioTrainingClass int DEFAULT 0,
+    MemberType nvarchar(100),
+    RegisterType nvarchar(100),
+    [Year] int,
+    CertificateValidityDate datetime,
+    TopDays int DEFAULT 0,
+    ContentJson nvarchar(max),
+    ImgFileID bigint DEFAULT 0,
+    MobileImgFileID bigint DEFAULT 0,
+    IsScroll int DEFAULT 0,
+    IsNew int DEFAULT 0,
+    IsBoldRed int DEFAULT 0,
+    NewLastDays int,
+    TopPoint int DEFAULT 0,
+    IsHomePic int DEFAULT 0,
+    IsBar int DEFAULT 0,
+    IsHomeText int DEFAULT 0,
+    IsMobileHomePic int DEFAULT 0,
+    IsUseURL int DEFAULT 0,
+    URL nvarchar(1000),
+    IsComment int DEFAULT 1,
+    ScrollDays int,
+    IsRelease int DEFAULT 1,
+    IsDownFile int DEFAULT 0,
+    PrecinctID varchar(4000),
+    IsPush int DEFAULT 0,
+    ColorSize varchar(100)
+)
+GO
+
+-- areas: provinces (2-digit codes), cities (4) and counties (6); a user's area rights (as issue 21 writes them)
+CREATE TABLE System_Area (
+    ID bigint IDENTITY(1,1) PRIMARY KEY,
+    AreaCode varchar(20) NOT NULL,
+    AreaName nvarchar(100),
+    ParentAreaCode varchar(20),
+    Status int DEFAULT 1
+)
+GO
+
+CREATE TABLE System_UserAreaRelation (
+    ID bigint IDENTITY(1,1) PRIMARY KEY,
+    UserId bigint NOT NULL,
+    AreaCode varchar(20) NOT NULL
 )
 GO

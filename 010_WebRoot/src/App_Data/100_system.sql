@@ -54,7 +54,8 @@ GO
 
 -- ERP side of a person's last change (IDMUserLogList: ERP更新时间)
 -- (date, not datetime: the stand-in maps no type in ALTER TABLE ... ADD)
-ALTER TABLE System_Users ADD LastUpdateDatetime date
+IF NOT EXISTS (SELECT 1 FROM INFORMATION_SCHEMA.COLUMNS WHERE LOWER(TABLE_NAME) = 'system_users' AND LOWER(COLUMN_NAME) = 'lastupdatedatetime')
+    ALTER TABLE System_Users ADD LastUpdateDatetime date
 GO
 
 -- IDM people pushed on to the cloud platform (IDMUserLogList: 推送云平台日志), one row per push
@@ -236,39 +237,35 @@ END
 GO
 
 -- ===================================================================================================
--- Areas (publicInfo/OfficeManagement/ShowSelect/AreaModel/AreaTreeMany, Ajax.aspx): provinces (2-digit
--- codes), cities (4) and counties (6); a user's area rights
+-- Areas (publicInfo/OfficeManagement/ShowSelect/AreaModel/AreaTreeMany, Ajax.aspx; tables System_Area and
+-- System_UserAreaRelation in 050_shared_tables.sql)
 -- ===================================================================================================
 
-CREATE TABLE System_Area (
-    ID bigint IDENTITY(1,1) PRIMARY KEY,
-    AreaCode varchar(20) NOT NULL,
-    AreaName nvarchar(100),
-    ParentAreaCode varchar(20),
-    Status int DEFAULT 1
-)
-GO
-
-CREATE TABLE System_UserAreaRelation (
-    ID bigint IDENTITY(1,1) PRIMARY KEY,
-    UserId bigint NOT NULL,
-    AreaCode varchar(20) NOT NULL
-)
-GO
-
 -- the areas are base data no page of the build creates: a few provinces, cities and counties
-INSERT INTO System_Area (AreaCode, AreaName, ParentAreaCode, Status) VALUES ('11', N'北京市', '0', 1)
-INSERT INTO System_Area (AreaCode, AreaName, ParentAreaCode, Status) VALUES ('1101', N'市辖区', '11', 1)
-INSERT INTO System_Area (AreaCode, AreaName, ParentAreaCode, Status) VALUES ('110101', N'东城区', '1101', 1)
-INSERT INTO System_Area (AreaCode, AreaName, ParentAreaCode, Status) VALUES ('110102', N'西城区', '1101', 1)
-INSERT INTO System_Area (AreaCode, AreaName, ParentAreaCode, Status) VALUES ('44', N'广东省', '0', 1)
-INSERT INTO System_Area (AreaCode, AreaName, ParentAreaCode, Status) VALUES ('4401', N'广州市', '44', 1)
-INSERT INTO System_Area (AreaCode, AreaName, ParentAreaCode, Status) VALUES ('440103', N'荔湾区', '4401', 1)
-INSERT INTO System_Area (AreaCode, AreaName, ParentAreaCode, Status) VALUES ('440104', N'越秀区', '4401', 1)
-INSERT INTO System_Area (AreaCode, AreaName, ParentAreaCode, Status) VALUES ('4403', N'深圳市', '44', 1)
-INSERT INTO System_Area (AreaCode, AreaName, ParentAreaCode, Status) VALUES ('440303', N'罗湖区', '4403', 1)
-INSERT INTO System_Area (AreaCode, AreaName, ParentAreaCode, Status) VALUES ('440304', N'福田区', '4403', 1)
-INSERT INTO System_Area (AreaCode, AreaName, ParentAreaCode, Status) VALUES ('440305', N'南山区', '4403', 1)
+IF NOT EXISTS (SELECT 1 FROM System_Area WHERE AreaCode = '11')
+    INSERT INTO System_Area (AreaCode, AreaName, ParentAreaCode, Status) VALUES ('11', N'北京市', '0', 1)
+IF NOT EXISTS (SELECT 1 FROM System_Area WHERE AreaCode = '1101')
+    INSERT INTO System_Area (AreaCode, AreaName, ParentAreaCode, Status) VALUES ('1101', N'市辖区', '11', 1)
+IF NOT EXISTS (SELECT 1 FROM System_Area WHERE AreaCode = '110101')
+    INSERT INTO System_Area (AreaCode, AreaName, ParentAreaCode, Status) VALUES ('110101', N'东城区', '1101', 1)
+IF NOT EXISTS (SELECT 1 FROM System_Area WHERE AreaCode = '110102')
+    INSERT INTO System_Area (AreaCode, AreaName, ParentAreaCode, Status) VALUES ('110102', N'西城区', '1101', 1)
+IF NOT EXISTS (SELECT 1 FROM System_Area WHERE AreaCode = '44')
+    INSERT INTO System_Area (AreaCode, AreaName, ParentAreaCode, Status) VALUES ('44', N'广东省', '0', 1)
+IF NOT EXISTS (SELECT 1 FROM System_Area WHERE AreaCode = '4401')
+    INSERT INTO System_Area (AreaCode, AreaName, ParentAreaCode, Status) VALUES ('4401', N'广州市', '44', 1)
+IF NOT EXISTS (SELECT 1 FROM System_Area WHERE AreaCode = '440103')
+    INSERT INTO System_Area (AreaCode, AreaName, ParentAreaCode, Status) VALUES ('440103', N'荔湾区', '4401', 1)
+IF NOT EXISTS (SELECT 1 FROM System_Area WHERE AreaCode = '440104')
+    INSERT INTO System_Area (AreaCode, AreaName, ParentAreaCode, Status) VALUES ('440104', N'越秀区', '4401', 1)
+IF NOT EXISTS (SELECT 1 FROM System_Area WHERE AreaCode = '4403')
+    INSERT INTO System_Area (AreaCode, AreaName, ParentAreaCode, Status) VALUES ('4403', N'深圳市', '44', 1)
+IF NOT EXISTS (SELECT 1 FROM System_Area WHERE AreaCode = '440303')
+    INSERT INTO System_Area (AreaCode, AreaName, ParentAreaCode, Status) VALUES ('440303', N'罗湖区', '4403', 1)
+IF NOT EXISTS (SELECT 1 FROM System_Area WHERE AreaCode = '440304')
+    INSERT INTO System_Area (AreaCode, AreaName, ParentAreaCode, Status) VALUES ('440304', N'福田区', '4403', 1)
+IF NOT EXISTS (SELECT 1 FROM System_Area WHERE AreaCode = '440305')
+    INSERT INTO System_Area (AreaCode, AreaName, ParentAreaCode, Status) VALUES ('440305', N'南山区', '4403', 1)
 GO
 
 -- the cities (City) of a province named @ProvinceName (Ajax.aspx Code=2004)
@@ -287,11 +284,15 @@ GO
 
 -- ===================================================================================================
 -- Staff certificate (OfficeManagement/HumanResource/HumanInfo/CertificateShow): one certificate with its
--- picture (CertURL), the holder's photo (HeadURL) and its kind's name (parameter 1055400511)
+-- picture (CertURL), the holder's photo (HeadURL) and its kind's name (parameter 1055400511). Issue 21's list
+-- (MemberManager CertificateList) calls the same procedure: this is its text as issue 21 writes it (one copy to keep)
 -- ===================================================================================================
 
 CREATE PROCEDURE Certificate_GetList
-    @CetID bigint
+    @CetID bigint = 0,
+    @certificateType nvarchar(50) = NULL,
+    @ownerName nvarchar(50) = NULL,
+    @companyName nvarchar(50) = NULL
 AS
 BEGIN
     SET NOCOUNT ON
@@ -300,91 +301,40 @@ BEGIN
         CONVERT(varchar(10), C.CertificateValidBeginDate, 120) AS CertificateValidBeginDate,
         CONVERT(varchar(10), C.CertificateValidEndDate, 120) AS CertificateValidEndDate,
         C.OwnerCertificateNO, ISNULL(F.URL, '') AS CertURL, ISNULL(H.URL, '') AS HeadURL,
-        ISNULL(C.CertTemplateURL, '') AS CertTemplateURL
+        ISNULL(C.CertTemplateURL, '') AS CertTemplateURL, C.CertStatus, C.HeadFileID, C.CertFileID
     FROM Register_Certificate C
     LEFT JOIN System_ParamValue K ON K.ParamTypeID = 1055400511 AND K.ParamValue = C.KindId
     OUTER APPLY (SELECT TOP 1 URL FROM System_File WHERE FileID = C.CertFileID AND ISNULL(C.CertFileID, 0) > 0 ORDER BY ID DESC) F
     OUTER APPLY (SELECT TOP 1 URL FROM System_File WHERE FileID = C.HeadFileID AND ISNULL(C.HeadFileID, 0) > 0 ORDER BY ID DESC) H
-    WHERE C.ID = @CetID
+    WHERE (@CetID = 0 OR C.ID = @CetID)
+      AND (COALESCE(@certificateType, '') = '' OR C.KindId = @certificateType)
+      AND (COALESCE(@ownerName, '') = '' OR C.OwnerName LIKE '%' + @ownerName + '%')
+      AND (COALESCE(@companyName, '') = '' OR C.CompanyName LIKE '%' + @companyName + '%')
+    ORDER BY C.ID DESC
 END
 GO
 
 -- ===================================================================================================
 -- News publishing (OfficeManagement/RoutinelyManager/News/PublishAdd, PublishEdit; HumanResourceLib.Recruitting
--- Resource and Kind): columns (栏目) and the published items; who may read an item is in Office_RelateUser
--- (TableName 'WEB_Resource', RelateID = the item's ResourceID)
+-- Resource and Kind; tables WEB_ResourceKind, WEB_Resource in 050_shared_tables.sql): who may read an item is in
+-- Office_RelateUser (TableName 'WEB_Resource', RelateID = the item's ResourceID)
 -- ===================================================================================================
 
--- Parent holds the parent column's KindId; Status 1 = in use; PowerUsersID: users (comma list) who may publish
--- in the column, empty = everyone
-CREATE TABLE WEB_ResourceKind (
-    ID bigint IDENTITY(1,1) PRIMARY KEY,
-    KindId varchar(50) NOT NULL,
-    KindName nvarchar(200),
-    Parent varchar(50),
-    Layer int DEFAULT 1,
-    Flag smallint DEFAULT 0,
-    PageUrl nvarchar(500),
-    Status int DEFAULT 1,
-    PowerUsersID varchar(4000)
-)
-GO
-
--- TypeID 1 information, 2 multimedia; State 0 intranet, 1 extranet; LinkURL the ordering code
-CREATE TABLE WEB_Resource (
-    ID bigint IDENTITY(1,1) PRIMARY KEY,
-    ResourceID bigint,
-    TypeID int DEFAULT 1,
-    KindID varchar(50),
-    KeyWords nvarchar(500),
-    Title nvarchar(500),
-    LinkURL varchar(100),
-    Summary nvarchar(2000),
-    Content nvarchar(max),
-    ContentJson nvarchar(max),
-    CreateBy bigint,
-    CreateDate datetime DEFAULT getdate(),
-    PublicDate datetime,
-    StartDate datetime,
-    LimitDay int DEFAULT 0,
-    State int DEFAULT 0,
-    FromBy nvarchar(200),
-    Hits int DEFAULT 0,
-    FileID bigint DEFAULT 0,
-    ImgFileID bigint DEFAULT 0,
-    MobileImgFileID bigint DEFAULT 0,
-    IsScroll int DEFAULT 0,
-    IsNew int DEFAULT 0,
-    IsBoldRed int DEFAULT 0,
-    NewLastDays int,
-    TopPoint int DEFAULT 0,
-    TopDays int,
-    IsHomePic int DEFAULT 0,
-    IsBar int DEFAULT 0,
-    IsHomeText int DEFAULT 0,
-    IsMobileHomePic int DEFAULT 0,
-    IsUseURL int DEFAULT 0,
-    URL nvarchar(1000),
-    IsComment int DEFAULT 1,
-    ScrollDays int,
-    IsRelease int DEFAULT 1,
-    IsDownFile int DEFAULT 0,
-    PrecinctID varchar(4000),
-    IsPush int DEFAULT 0,
-    ColorSize varchar(100)
-)
-GO
-
 -- the news columns: no page of the build creates them
-INSERT INTO WEB_ResourceKind (KindId, KindName, Parent, Layer, Status) VALUES ('1010', N'信息发布', '0', 1, 1)
-INSERT INTO WEB_ResourceKind (KindId, KindName, Parent, Layer, Status) VALUES ('101001', N'公司新闻', '1010', 2, 1)
-INSERT INTO WEB_ResourceKind (KindId, KindName, Parent, Layer, Status) VALUES ('101002', N'通知公告', '1010', 2, 1)
+IF NOT EXISTS (SELECT 1 FROM WEB_ResourceKind WHERE KindId = '1010')
+    INSERT INTO WEB_ResourceKind (KindId, KindName, Parent, Layer, Status) VALUES ('1010', N'信息发布', '0', 1, 1)
+IF NOT EXISTS (SELECT 1 FROM WEB_ResourceKind WHERE KindId = '101001')
+    INSERT INTO WEB_ResourceKind (KindId, KindName, Parent, Layer, Status) VALUES ('101001', N'公司新闻', '1010', 2, 1)
+IF NOT EXISTS (SELECT 1 FROM WEB_ResourceKind WHERE KindId = '101002')
+    INSERT INTO WEB_ResourceKind (KindId, KindName, Parent, Layer, Status) VALUES ('101002', N'通知公告', '1010', 2, 1)
 GO
 
 -- 10403015/0: the company's province (read on opening PublishAdd / PublishEdit and by the area picker; 13 = no
 -- city level); 20: the last file number handed out (SystemFile.getFileId)
-INSERT INTO System_ParamValue (ParamTypeID, ParamValueID, ParamValue, ParamValueName) VALUES (10403015, 0, '0', N'所在省份')
-INSERT INTO System_ParamValue (ParamTypeID, ParamValueID, ParamValue, ParamValueName) VALUES (20, 1, '0', N'文件编号')
+IF NOT EXISTS (SELECT 1 FROM System_ParamValue WHERE ParamTypeID = 10403015 AND ParamValueID = 0)
+    INSERT INTO System_ParamValue (ParamTypeID, ParamValueID, ParamValue, ParamValueName) VALUES (10403015, 0, '0', N'所在省份')
+IF NOT EXISTS (SELECT 1 FROM System_ParamValue WHERE ParamTypeID = 20 AND ParamValueID = 1)
+    INSERT INTO System_ParamValue (ParamTypeID, ParamValueID, ParamValue, ParamValueName) VALUES (20, 1, '0', N'文件编号')
 GO
 
 -- ===================================================================================================
@@ -566,41 +516,58 @@ CREATE TABLE Stamp_LendHistory (
 GO
 
 -- departments as SystemDepartment.Query reads them (stamp import finds the managing department by AncestorName)
-ALTER TABLE System_Department ADD BelongsCityID varchar(20)
+IF NOT EXISTS (SELECT 1 FROM INFORMATION_SCHEMA.COLUMNS WHERE LOWER(TABLE_NAME) = 'system_department' AND LOWER(COLUMN_NAME) = 'belongscityid')
+    ALTER TABLE System_Department ADD BelongsCityID varchar(20)
 GO
-ALTER TABLE System_Department ADD BelongToDepId bigint
+IF NOT EXISTS (SELECT 1 FROM INFORMATION_SCHEMA.COLUMNS WHERE LOWER(TABLE_NAME) = 'system_department' AND LOWER(COLUMN_NAME) = 'belongtodepid')
+    ALTER TABLE System_Department ADD BelongToDepId bigint
 GO
-ALTER TABLE System_Department ADD CompanyID bigint
+IF NOT EXISTS (SELECT 1 FROM INFORMATION_SCHEMA.COLUMNS WHERE LOWER(TABLE_NAME) = 'system_department' AND LOWER(COLUMN_NAME) = 'companyid')
+    ALTER TABLE System_Department ADD CompanyID bigint
 GO
-ALTER TABLE System_Department ADD OrderStr varchar(200)
+IF NOT EXISTS (SELECT 1 FROM INFORMATION_SCHEMA.COLUMNS WHERE LOWER(TABLE_NAME) = 'system_department' AND LOWER(COLUMN_NAME) = 'orderstr')
+    ALTER TABLE System_Department ADD OrderStr varchar(200)
 GO
 
-ALTER TABLE System_Department ADD ManageStyle int
+IF NOT EXISTS (SELECT 1 FROM INFORMATION_SCHEMA.COLUMNS WHERE LOWER(TABLE_NAME) = 'system_department' AND LOWER(COLUMN_NAME) = 'managestyle')
+    ALTER TABLE System_Department ADD ManageStyle int
 GO
-ALTER TABLE System_Department ADD OutSourceStyle int
+IF NOT EXISTS (SELECT 1 FROM INFORMATION_SCHEMA.COLUMNS WHERE LOWER(TABLE_NAME) = 'system_department' AND LOWER(COLUMN_NAME) = 'outsourcestyle')
+    ALTER TABLE System_Department ADD OutSourceStyle int
 GO
 -- people as SystemUsers.Query reads them (stamp import finds a person by name and staff number, CertificateName)
-ALTER TABLE System_Users ADD Post varchar(50)
+IF NOT EXISTS (SELECT 1 FROM INFORMATION_SCHEMA.COLUMNS WHERE LOWER(TABLE_NAME) = 'system_users' AND LOWER(COLUMN_NAME) = 'post')
+    ALTER TABLE System_Users ADD Post varchar(50)
 GO
-ALTER TABLE System_Users ADD SalaryLevel varchar(50)
+IF NOT EXISTS (SELECT 1 FROM INFORMATION_SCHEMA.COLUMNS WHERE LOWER(TABLE_NAME) = 'system_users' AND LOWER(COLUMN_NAME) = 'salarylevel')
+    ALTER TABLE System_Users ADD SalaryLevel varchar(50)
 GO
-ALTER TABLE System_Users ADD EduLevel varchar(50)
+IF NOT EXISTS (SELECT 1 FROM INFORMATION_SCHEMA.COLUMNS WHERE LOWER(TABLE_NAME) = 'system_users' AND LOWER(COLUMN_NAME) = 'edulevel')
+    ALTER TABLE System_Users ADD EduLevel varchar(50)
 GO
-ALTER TABLE System_Users ADD IsWaitingJoin int
+IF NOT EXISTS (SELECT 1 FROM INFORMATION_SCHEMA.COLUMNS WHERE LOWER(TABLE_NAME) = 'system_users' AND LOWER(COLUMN_NAME) = 'iswaitingjoin')
+    ALTER TABLE System_Users ADD IsWaitingJoin int
 GO
-ALTER TABLE System_Users ADD OrderID int
+IF NOT EXISTS (SELECT 1 FROM INFORMATION_SCHEMA.COLUMNS WHERE LOWER(TABLE_NAME) = 'system_users' AND LOWER(COLUMN_NAME) = 'orderid')
+    ALTER TABLE System_Users ADD OrderID int
 GO
-ALTER TABLE System_Users ADD workDate date
+IF NOT EXISTS (SELECT 1 FROM INFORMATION_SCHEMA.COLUMNS WHERE LOWER(TABLE_NAME) = 'system_users' AND LOWER(COLUMN_NAME) = 'workdate')
+    ALTER TABLE System_Users ADD workDate date
 GO
 
 -- parameter types read with their ModifyFlag (SystemParamValue.find: 1 = the values may be changed)
-ALTER TABLE System_ParamType ADD ModifyFlag int DEFAULT 1
+IF NOT EXISTS (SELECT 1 FROM INFORMATION_SCHEMA.COLUMNS WHERE LOWER(TABLE_NAME) = 'system_paramtype' AND LOWER(COLUMN_NAME) = 'modifyflag')
+    ALTER TABLE System_ParamType ADD ModifyFlag int DEFAULT 1
 GO
 
-INSERT INTO System_ParamType (ParamTypeID, ParamTypeName, ManageLevel) VALUES (10088005, N'印章类别', 0)
-INSERT INTO System_ParamValue (ParamTypeID, ParamValueID, ParamValue, ParamValueName, OrderID) VALUES (10088005, 1, '1', N'公章', 1)
-INSERT INTO System_ParamValue (ParamTypeID, ParamValueID, ParamValue, ParamValueName, OrderID) VALUES (10088005, 2, '2', N'合同专用章', 2)
-INSERT INTO System_ParamValue (ParamTypeID, ParamValueID, ParamValue, ParamValueName, OrderID) VALUES (10088005, 3, '3', N'财务专用章', 3)
+IF NOT EXISTS (SELECT 1 FROM System_ParamType WHERE ParamTypeID = 10088005)
+    INSERT INTO System_ParamType (ParamTypeID, ParamTypeName, ManageLevel) VALUES (10088005, N'印章类别', 0)
+IF NOT EXISTS (SELECT 1 FROM System_ParamValue WHERE ParamTypeID = 10088005 AND ParamValueID = 1)
+    INSERT INTO System_ParamValue (ParamTypeID, ParamValueID, ParamValue, ParamValueName, OrderID) VALUES (10088005, 1, '1', N'公章', 1)
+IF NOT EXISTS (SELECT 1 FROM System_ParamValue WHERE ParamTypeID = 10088005 AND ParamValueID = 2)
+    INSERT INTO System_ParamValue (ParamTypeID, ParamValueID, ParamValue, ParamValueName, OrderID) VALUES (10088005, 2, '2', N'合同专用章', 2)
+IF NOT EXISTS (SELECT 1 FROM System_ParamValue WHERE ParamTypeID = 10088005 AND ParamValueID = 3)
+    INSERT INTO System_ParamValue (ParamTypeID, ParamValueID, ParamValue, ParamValueName, OrderID) VALUES (10088005, 3, '3', N'财务专用章', 3)
 GO
 
 -- ===================================================================================================
@@ -630,17 +597,23 @@ GO
 -- the news page (InfoReleasePermission: the display options 1-6 a role may set) read them
 -- ===================================================================================================
 
-ALTER TABLE System_Roles ADD IsDisable int NOT NULL DEFAULT 0
+IF NOT EXISTS (SELECT 1 FROM INFORMATION_SCHEMA.COLUMNS WHERE LOWER(TABLE_NAME) = 'system_roles' AND LOWER(COLUMN_NAME) = 'isdisable')
+    ALTER TABLE System_Roles ADD IsDisable int NOT NULL DEFAULT 0
 GO
-ALTER TABLE System_Roles ADD HomePage varchar(50)
+IF NOT EXISTS (SELECT 1 FROM INFORMATION_SCHEMA.COLUMNS WHERE LOWER(TABLE_NAME) = 'system_roles' AND LOWER(COLUMN_NAME) = 'homepage')
+    ALTER TABLE System_Roles ADD HomePage varchar(50)
 GO
-ALTER TABLE System_Roles ADD HouseRight varchar(10)
+IF NOT EXISTS (SELECT 1 FROM INFORMATION_SCHEMA.COLUMNS WHERE LOWER(TABLE_NAME) = 'system_roles' AND LOWER(COLUMN_NAME) = 'houseright')
+    ALTER TABLE System_Roles ADD HouseRight varchar(10)
 GO
-ALTER TABLE System_Roles ADD CreateUserID bigint
+IF NOT EXISTS (SELECT 1 FROM INFORMATION_SCHEMA.COLUMNS WHERE LOWER(TABLE_NAME) = 'system_roles' AND LOWER(COLUMN_NAME) = 'createuserid')
+    ALTER TABLE System_Roles ADD CreateUserID bigint
 GO
-ALTER TABLE System_Roles ADD OrderID int
+IF NOT EXISTS (SELECT 1 FROM INFORMATION_SCHEMA.COLUMNS WHERE LOWER(TABLE_NAME) = 'system_roles' AND LOWER(COLUMN_NAME) = 'orderid')
+    ALTER TABLE System_Roles ADD OrderID int
 GO
-ALTER TABLE System_Roles ADD InfoReleasePermission varchar(100)
+IF NOT EXISTS (SELECT 1 FROM INFORMATION_SCHEMA.COLUMNS WHERE LOWER(TABLE_NAME) = 'system_roles' AND LOWER(COLUMN_NAME) = 'inforeleasepermission')
+    ALTER TABLE System_Roles ADD InfoReleasePermission varchar(100)
 GO
 
 -- the posts (parameter 30) a role stands for
