@@ -284,6 +284,8 @@ namespace WebRoot.Tests
         public void ProjectPickerListsTheUsersProjectsNarrowedToTheAskedOnes()
         {
             SignedIn("/Mobile/publicInfo/OfficeManagement/ShowSelect/PrecinctSelect.aspx");
+            Exec("DELETE FROM CRM_OperatorHouse WHERE OperatorCode=914");
+            Exec("DELETE FROM CRM_HouseInfo WHERE HouseName LIKE N'测试%'");
             Exec("INSERT INTO CRM_HouseInfo (HouseName, ResName, ResKind, ParentID) VALUES (N'测试花园', N'测试花园', 1, 0), (N'测试苑', N'测试苑', 1, 0), (N'测试停用', N'测试停用', 1, 0)");
             long b = Scalar("SELECT MAX(ID) FROM CRM_HouseInfo WHERE HouseName=N'测试苑'");
             Exec("UPDATE CRM_HouseInfo SET IsDelete=1 WHERE HouseName=N'测试停用'");
