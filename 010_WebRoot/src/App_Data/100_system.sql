@@ -53,9 +53,8 @@ CREATE TABLE IDM_User (
 GO
 
 -- ERP side of a person's last change (IDMUserLogList: ERP更新时间)
--- (date, not datetime: the stand-in maps no type in ALTER TABLE ... ADD)
 IF NOT EXISTS (SELECT 1 FROM INFORMATION_SCHEMA.COLUMNS WHERE LOWER(TABLE_NAME) = 'system_users' AND LOWER(COLUMN_NAME) = 'lastupdatedatetime')
-    ALTER TABLE System_Users ADD LastUpdateDatetime date
+    ALTER TABLE System_Users ADD LastUpdateDatetime datetime
 GO
 
 -- IDM people pushed on to the cloud platform (IDMUserLogList: 推送云平台日志), one row per push
@@ -552,7 +551,7 @@ IF NOT EXISTS (SELECT 1 FROM INFORMATION_SCHEMA.COLUMNS WHERE LOWER(TABLE_NAME) 
     ALTER TABLE System_Users ADD OrderID int
 GO
 IF NOT EXISTS (SELECT 1 FROM INFORMATION_SCHEMA.COLUMNS WHERE LOWER(TABLE_NAME) = 'system_users' AND LOWER(COLUMN_NAME) = 'workdate')
-    ALTER TABLE System_Users ADD workDate date
+    ALTER TABLE System_Users ADD workDate datetime
 GO
 
 -- parameter types read with their ModifyFlag (SystemParamValue.find: 1 = the values may be changed)
