@@ -197,6 +197,199 @@
 -- Tables that several modules share, written once.
 -- issue 22
 -- the workflow engine's task tables (BPMInst*): tasks, their steps, the routing between steps, drafts
+
+-- Tables that several modules share, written once.
+-- issue 22
+-- the workflow engine's task tables (BPMInst*): tasks, their steps, the routing between steps, drafts
+-- Tables that several modules share, written once.
+-- issue 22
+-- the workflow engine's task tables (BPMInst*): tasks, their steps, the routing between steps, drafts
+-- Tables that several modules share, written once.
+-- issue 22
+-- the workflow engine's task tables (BPMInst*): tasks, their steps, the routing between steps, drafts
+-- Tables that several modules share, written once.
+-- issue 22
+-- the workflow engine's task tables (BPMInst*): tasks, their steps, the routing between steps, drafts
+-- Tables that several modules share, written once.
+-- issue 22
+-- the workflow engine's task tables (BPMInst*): tasks, their steps, the routing between steps, drafts
+-- Tables that several modules share, written once.
+-- issue 22
+-- the workflow engine's task tables (BPMInst*): tasks, their steps, the routing between steps, drafts
+-- Tables that several modules share, written once.
+-- issue 22
+-- the workflow engine's task tables (BPMInst*): tasks, their steps, the routing between steps, drafts
+-- Tables that several modules share, written once.
+-- issue 22
+-- the workflow engine's task tables (BPMInst*): tasks, their steps, the routing between steps, drafts
+-- Tables that several modules share, written once.
+-- issue 22
+-- the workflow engine's task tables (BPMInst*): tasks, their steps, the routing between steps, drafts
+-- Tables that several modules share, written once.
+-- issue 22
+-- the workflow engine's task tables (BPMInst*): tasks, their steps, the routing between steps, drafts
+-- Tables that several modules share, written once.
+-- issue 22
+-- the workflow engine's task tables (BPMInst*): tasks, their steps, the routing between steps, drafts
+-- Tables that several modules share, written once.
+-- issue 22
+-- the workflow engine's task tables (BPMInst*): tasks, their steps, the routing between steps, drafts
+-- Tables that several modules share, written once.
+-- issue 22
+-- the workflow engine's task tables (BPMInst*): tasks, their steps, the routing between steps, drafts
+-- Tables that several modules share, written once.
+-- issue 22
+-- the workflow engine's task tables (BPMInst*): tasks, their steps, the routing between steps, drafts
+-- Tables that several modules share, written once.
+-- issue 22
+-- the workflow engine's task tables (BPMInst*): tasks, their steps, the routing between steps, drafts
+-- Tables that several modules share, written once.
+-- issue 22
+-- the workflow engine's task tables (BPMInst*): tasks, their steps, the routing between steps, drafts
+-- Tables that several modules share, written once.
+-- issue 22
+-- the workflow engine's task tables (BPMInst*): tasks, their steps, the routing between steps, drafts
+-- Tables that several modules share, written once.
+-- issue 22
+-- the workflow engine's task tables (BPMInst*): tasks, their steps, the routing between steps, drafts
+-- Tables that several modules share, written once.
+-- issue 22
+-- the workflow engine's task tables (BPMInst*): tasks, their steps, the routing between steps, drafts
+-- Tables that several modules share, written once.
+-- issue 22
+-- the workflow engine's task tables (BPMInst*): tasks, their steps, the routing between steps, drafts
+-- Tables that several modules share, written once.
+-- issue 22
+-- the workflow engine's task tables (BPMInst*): tasks, their steps, the routing between steps, drafts
+-- Tables that several modules share, written once.
+-- issue 22
+-- the workflow engine's task tables (BPMInst*): tasks, their steps, the routing between steps, drafts
+-- Tables that several modules share, written once.
+-- issue 22
+-- the workflow engine's task tables (BPMInst*): tasks, their steps, the routing between steps, drafts
+-- Tables that several modules share, written once.
+-- issue 22
+-- the workflow engine's task tables (BPMInst*): tasks, their steps, the routing between steps, drafts
+-- Tables that several modules share, written once.
+-- issue 22
+-- the workflow engine's task tables (BPMInst*): tasks, their steps, the routing between steps, drafts
+-- Tables that several modules share, written once.
+-- issue 22
+-- the workflow engine's task tables (BPMInst*): tasks, their steps, the routing between steps, drafts
+-- Tables that several modules share, written once.
+-- issue 22
+-- the workflow engine's task tables (BPMInst*): tasks, their steps, the routing between steps, drafts
+-- Tables that several modules share, written once.
+-- issue 22
+-- the workflow engine's task tables (BPMInst*): tasks, their steps, the routing between steps, drafts
+-- Tables that several modules share, written once.
+-- issue 22
+-- the workflow engine's task tables (BPMInst*): tasks, their steps, the routing between steps, drafts
+-- Tables that several modules share, written once.
+-- issue 22
+-- the workflow engine's task tables (BPMInst*): tasks, their steps, the routing between steps, drafts
+-- Tables that several modules share, written once.
+-- issue 22
+-- the workflow engine's task tables (BPMInst*): tasks, their steps, the routing between steps, drafts
+-- Tables that several modules share, written once.
+-- issue 22
+-- the workflow engine's task tables (BPMInst*): tasks, their steps, the routing between steps, drafts
+-- Tables that several modules share, written once.
+-- issue 22
+-- the workflow engine's task tables (BPMInst*): tasks, their steps, the routing between steps, drafts
+-- Tables that several modules share, written once.
+-- issue 22
+-- the workflow engine's task tables (BPMInst*): tasks, their steps, the routing between steps, drafts
+-- Tables that several modules share, written once.
+-- issue 22
+-- the workflow engine's task tables (BPMInst*): tasks, their steps, the routing between steps, drafts
+-- Tables that several modules share, written once.
+-- issue 22
+-- the workflow engine's task tables (BPMInst*): tasks, their steps, the routing between steps, drafts
+-- Tables that several modules share, written once.
+-- issue 22
+-- the workflow engine's task tables (BPMInst*): tasks, their steps, the routing between steps, drafts
+-- Tables that several modules share, written once.
+-- issue 22
+-- the workflow engine's task tables (BPMInst*): tasks, their steps, the routing between steps, drafts
+-- Tables that several modules share, written once.
+-- issue 22
+-- the workflow engine's task tables (BPMInst*): tasks, their steps, the routing between steps, drafts
+-- Tables that several modules share, written once.
+-- issue 22
+-- the workflow engine's task tables (BPMInst*): tasks, their steps, the routing between steps, drafts
+-- Tables that several modules share, written once.
+-- issue 22
+-- the workflow engine's task tables (BPMInst*): tasks, their steps, the routing between steps, drafts
+-- Tables that several modules share, written once.
+-- issue 22
+-- the workflow engine's task tables (BPMInst*): tasks, their steps, the routing between steps, drafts
+-- Tables that several modules share, written once.
+-- issue 22
+-- the workflow engine's task tables (BPMInst*): tasks, their steps, the routing between steps, drafts
+-- Tables that several modules share, written once.
+-- issue 22
+-- the workflow engine's task tables (BPMInst*): tasks, their steps, the routing between steps, drafts
+-- Tables that several modules share, written once.
+-- issue 22
+-- the workflow engine's task tables (BPMInst*): tasks, their steps, the routing between steps, drafts
+-- Tables that several modules share, written once.
+-- issue 22
+-- the workflow engine's task tables (BPMInst*): tasks, their steps, the routing between steps, drafts
+-- Tables that several modules share, written once.
+-- issue 22
+-- the workflow engine's task tables (BPMInst*): tasks, their steps, the routing between steps, drafts
+-- Tables that several modules share, written once.
+-- issue 22
+-- the workflow engine's task tables (BPMInst*): tasks, their steps, the routing between steps, drafts
+-- Tables that several modules share, written once.
+-- issue 22
+-- the workflow engine's task tables (BPMInst*): tasks, their steps, the routing between steps, drafts
+-- Tables that several modules share, written once.
+-- issue 22
+-- the workflow engine's task tables (BPMInst*): tasks, their steps, the routing between steps, drafts
+-- Tables that several modules share, written once.
+-- issue 22
+-- the workflow engine's task tables (BPMInst*): tasks, their steps, the routing between steps, drafts
+-- Tables that several modules share, written once.
+-- issue 22
+-- the workflow engine's task tables (BPMInst*): tasks, their steps, the routing between steps, drafts
+-- Tables that several modules share, written once.
+-- issue 22
+-- the workflow engine's task tables (BPMInst*): tasks, their steps, the routing between steps, drafts
+-- Tables that several modules share, written once.
+-- issue 22
+-- the workflow engine's task tables (BPMInst*): tasks, their steps, the routing between steps, drafts
+-- Tables that several modules share, written once.
+-- issue 22
+-- the workflow engine's task tables (BPMInst*): tasks, their steps, the routing between steps, drafts
+-- Tables that several modules share, written once.
+-- issue 22
+-- the workflow engine's task tables (BPMInst*): tasks, their steps, the routing between steps, drafts
+-- Tables that several modules share, written once.
+-- issue 22
+-- the workflow engine's task tables (BPMInst*): tasks, their steps, the routing between steps, drafts
+-- Tables that several modules share, written once.
+-- issue 22
+-- the workflow engine's task tables (BPMInst*): tasks, their steps, the routing between steps, drafts
+-- Tables that several modules share, written once.
+-- issue 22
+-- the workflow engine's task tables (BPMInst*): tasks, their steps, the routing between steps, drafts
+-- Tables that several modules share, written once.
+-- issue 22
+-- the workflow engine's task tables (BPMInst*): tasks, their steps, the routing between steps, drafts
+-- Tables that several modules share, written once.
+-- issue 22
+-- the workflow engine's task tables (BPMInst*): tasks, their steps, the routing between steps, drafts
+-- Tables that several modules share, written once.
+-- issue 22
+-- the workflow engine's task tables (BPMInst*): tasks, their steps, the routing between steps, drafts
+-- Tables that several modules share, written once.
+-- issue 22
+-- the workflow engine's task tables (BPMInst*): tasks, their steps, the routing between steps, drafts
+-- Tables that several modules share, written once.
+-- issue 22
+-- the workflow engine's task tables (BPMInst*): tasks, their steps, the routing between steps, drafts
 CREATE TABLE BPMInstTasks (
     TaskID int IDENTITY(1,1) PRIMARY KEY,
     ProcessName nvarchar(200),
@@ -1428,4 +1621,132 @@ CREATE TABLE System_Menu (
     URL nvarchar(500),
     OrderID int DEFAULT 0
 )
+GO
+
+-- issue 14
+
+-- projects as the pickers read them (HouseInfo.GetPrecinctByUserID: IsDelete, pinyin, py)
+IF NOT EXISTS (SELECT 1 FROM INFORMATION_SCHEMA.COLUMNS WHERE LOWER(TABLE_NAME) = 'crm_houseinfo' AND LOWER(COLUMN_NAME) = 'isdelete')
+    ALTER TABLE CRM_HouseInfo ADD IsDelete int DEFAULT 0
+GO
+
+IF NOT EXISTS (SELECT 1 FROM INFORMATION_SCHEMA.COLUMNS WHERE LOWER(TABLE_NAME) = 'crm_houseinfo' AND LOWER(COLUMN_NAME) = 'pinyin')
+    ALTER TABLE CRM_HouseInfo ADD pinyin nvarchar(500)
+GO
+
+IF NOT EXISTS (SELECT 1 FROM INFORMATION_SCHEMA.COLUMNS WHERE LOWER(TABLE_NAME) = 'crm_houseinfo' AND LOWER(COLUMN_NAME) = 'py')
+    ALTER TABLE CRM_HouseInfo ADD py nvarchar(200)
+GO
+
+-- who may see a record (AdministrationLib.Document.RelateUser): TypeID 0 everyone, 1 users, 2 departments,
+-- 3 roles, 8 posts, 51 training classes; CID the user / department / role / ... id
+CREATE TABLE Office_RelateUser (
+    ID bigint IDENTITY(1,1) PRIMARY KEY,
+    RID bigint,
+    TableName nvarchar(100),
+    RelateID bigint,
+    TypeID nvarchar(50),
+    CID nvarchar(50)
+)
+GO
+
+-- news columns (栏目; HumanResourceLib.Recruitting.Kind; news PublishAdd / PublishEdit, training classes): Parent holds the
+-- parent column's KindId; Status 1 = in use; PowerUsersID: users (comma list) who may publish in the column, empty = everyone.
+-- As issue 20 writes it, with the news page's columns
+CREATE TABLE WEB_ResourceKind (
+    ID bigint IDENTITY(1,1) PRIMARY KEY,
+    KindID nvarchar(50),
+    KindName nvarchar(200),
+    Parent nvarchar(50),
+    Layer int DEFAULT 0,
+    Flag smallint DEFAULT 0,
+    PageUrl nvarchar(500),
+    Status int DEFAULT 1,
+    PowerUsersID varchar(4000)
+)
+GO
+
+-- published items as the news pages write them (PublishAdd / PublishEdit: display options, pictures, precincts)
+IF NOT EXISTS (SELECT 1 FROM INFORMATION_SCHEMA.COLUMNS WHERE LOWER(TABLE_NAME) = 'web_resource' AND LOWER(COLUMN_NAME) = 'contentjson')
+    ALTER TABLE WEB_Resource ADD ContentJson nvarchar(max)
+GO
+
+IF NOT EXISTS (SELECT 1 FROM INFORMATION_SCHEMA.COLUMNS WHERE LOWER(TABLE_NAME) = 'web_resource' AND LOWER(COLUMN_NAME) = 'imgfileid')
+    ALTER TABLE WEB_Resource ADD ImgFileID bigint DEFAULT 0
+GO
+
+IF NOT EXISTS (SELECT 1 FROM INFORMATION_SCHEMA.COLUMNS WHERE LOWER(TABLE_NAME) = 'web_resource' AND LOWER(COLUMN_NAME) = 'mobileimgfileid')
+    ALTER TABLE WEB_Resource ADD MobileImgFileID bigint DEFAULT 0
+GO
+
+IF NOT EXISTS (SELECT 1 FROM INFORMATION_SCHEMA.COLUMNS WHERE LOWER(TABLE_NAME) = 'web_resource' AND LOWER(COLUMN_NAME) = 'isscroll')
+    ALTER TABLE WEB_Resource ADD IsScroll int DEFAULT 0
+GO
+
+IF NOT EXISTS (SELECT 1 FROM INFORMATION_SCHEMA.COLUMNS WHERE LOWER(TABLE_NAME) = 'web_resource' AND LOWER(COLUMN_NAME) = 'isnew')
+    ALTER TABLE WEB_Resource ADD IsNew int DEFAULT 0
+GO
+
+IF NOT EXISTS (SELECT 1 FROM INFORMATION_SCHEMA.COLUMNS WHERE LOWER(TABLE_NAME) = 'web_resource' AND LOWER(COLUMN_NAME) = 'isboldred')
+    ALTER TABLE WEB_Resource ADD IsBoldRed int DEFAULT 0
+GO
+
+IF NOT EXISTS (SELECT 1 FROM INFORMATION_SCHEMA.COLUMNS WHERE LOWER(TABLE_NAME) = 'web_resource' AND LOWER(COLUMN_NAME) = 'newlastdays')
+    ALTER TABLE WEB_Resource ADD NewLastDays int
+GO
+
+IF NOT EXISTS (SELECT 1 FROM INFORMATION_SCHEMA.COLUMNS WHERE LOWER(TABLE_NAME) = 'web_resource' AND LOWER(COLUMN_NAME) = 'toppoint')
+    ALTER TABLE WEB_Resource ADD TopPoint int DEFAULT 0
+GO
+
+IF NOT EXISTS (SELECT 1 FROM INFORMATION_SCHEMA.COLUMNS WHERE LOWER(TABLE_NAME) = 'web_resource' AND LOWER(COLUMN_NAME) = 'ishomepic')
+    ALTER TABLE WEB_Resource ADD IsHomePic int DEFAULT 0
+GO
+
+IF NOT EXISTS (SELECT 1 FROM INFORMATION_SCHEMA.COLUMNS WHERE LOWER(TABLE_NAME) = 'web_resource' AND LOWER(COLUMN_NAME) = 'isbar')
+    ALTER TABLE WEB_Resource ADD IsBar int DEFAULT 0
+GO
+
+IF NOT EXISTS (SELECT 1 FROM INFORMATION_SCHEMA.COLUMNS WHERE LOWER(TABLE_NAME) = 'web_resource' AND LOWER(COLUMN_NAME) = 'ishometext')
+    ALTER TABLE WEB_Resource ADD IsHomeText int DEFAULT 0
+GO
+
+IF NOT EXISTS (SELECT 1 FROM INFORMATION_SCHEMA.COLUMNS WHERE LOWER(TABLE_NAME) = 'web_resource' AND LOWER(COLUMN_NAME) = 'ismobilehomepic')
+    ALTER TABLE WEB_Resource ADD IsMobileHomePic int DEFAULT 0
+GO
+
+IF NOT EXISTS (SELECT 1 FROM INFORMATION_SCHEMA.COLUMNS WHERE LOWER(TABLE_NAME) = 'web_resource' AND LOWER(COLUMN_NAME) = 'isuseurl')
+    ALTER TABLE WEB_Resource ADD IsUseURL int DEFAULT 0
+GO
+
+IF NOT EXISTS (SELECT 1 FROM INFORMATION_SCHEMA.COLUMNS WHERE LOWER(TABLE_NAME) = 'web_resource' AND LOWER(COLUMN_NAME) = 'url')
+    ALTER TABLE WEB_Resource ADD URL nvarchar(1000)
+GO
+
+IF NOT EXISTS (SELECT 1 FROM INFORMATION_SCHEMA.COLUMNS WHERE LOWER(TABLE_NAME) = 'web_resource' AND LOWER(COLUMN_NAME) = 'iscomment')
+    ALTER TABLE WEB_Resource ADD IsComment int DEFAULT 1
+GO
+
+IF NOT EXISTS (SELECT 1 FROM INFORMATION_SCHEMA.COLUMNS WHERE LOWER(TABLE_NAME) = 'web_resource' AND LOWER(COLUMN_NAME) = 'scrolldays')
+    ALTER TABLE WEB_Resource ADD ScrollDays int
+GO
+
+IF NOT EXISTS (SELECT 1 FROM INFORMATION_SCHEMA.COLUMNS WHERE LOWER(TABLE_NAME) = 'web_resource' AND LOWER(COLUMN_NAME) = 'isrelease')
+    ALTER TABLE WEB_Resource ADD IsRelease int DEFAULT 1
+GO
+
+IF NOT EXISTS (SELECT 1 FROM INFORMATION_SCHEMA.COLUMNS WHERE LOWER(TABLE_NAME) = 'web_resource' AND LOWER(COLUMN_NAME) = 'isdownfile')
+    ALTER TABLE WEB_Resource ADD IsDownFile int DEFAULT 0
+GO
+
+IF NOT EXISTS (SELECT 1 FROM INFORMATION_SCHEMA.COLUMNS WHERE LOWER(TABLE_NAME) = 'web_resource' AND LOWER(COLUMN_NAME) = 'precinctid')
+    ALTER TABLE WEB_Resource ADD PrecinctID varchar(4000)
+GO
+
+IF NOT EXISTS (SELECT 1 FROM INFORMATION_SCHEMA.COLUMNS WHERE LOWER(TABLE_NAME) = 'web_resource' AND LOWER(COLUMN_NAME) = 'ispush')
+    ALTER TABLE WEB_Resource ADD IsPush int DEFAULT 0
+GO
+
+IF NOT EXISTS (SELECT 1 FROM INFORMATION_SCHEMA.COLUMNS WHERE LOWER(TABLE_NAME) = 'web_resource' AND LOWER(COLUMN_NAME) = 'colorsize')
+    ALTER TABLE WEB_Resource ADD ColorSize varchar(100)
 GO
