@@ -159,15 +159,15 @@ namespace PrideNex.Process.fennoro
                 Hashtable parameters = new Hashtable();
 
                 parameters.Add("Status", 1);
-                parameters.Add("TaskID", null);
+                parameters.Add("TaskID", "");
                 rc = new Record().Save(parameters, taskid);
             }
             catch (Exception ee)
             {
                 // Any exception becomes code -999 so that the summary is returned instead of an
                 // empty string.
-                rc.Summary = new PublicFrame().GetReplacedMessage(ee.Message);
                 rc.Code = -999;
+                rc.Summary = new PublicFrame().GetReplacedMessage(ee.Message);
             }
 
 
