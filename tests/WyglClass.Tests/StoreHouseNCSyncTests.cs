@@ -22,13 +22,13 @@ namespace WyglClass.Tests
             using (SqlConnection c = new SqlConnection(connectionString))
             {
                 c.Open();
-                new SqlCommand(@"DROP TABLE IF EXISTS SH_StoreHouseBill
-DROP TABLE IF EXISTS SH_InterfaceLog
-CREATE TABLE SH_StoreHouseBill (ID bigint PRIMARY KEY, BillNo varchar(50), NCSyncStatus int)
-CREATE TABLE SH_InterfaceLog (ID bigint IDENTITY(1,1) PRIMARY KEY, BillID bigint, BillNo varchar(100), BillType int, InterfaceType int,
-  RequestURL varchar(500), RequestMsg nvarchar(max), ResponseMsg nvarchar(max), IsSuccess int, CreateUserID bigint, CreateTime datetime)
-INSERT INTO SH_StoreHouseBill (ID, BillNo, NCSyncStatus) VALUES (1, 'RK001', 0)
-INSERT INTO SH_StoreHouseBill (ID, BillNo, NCSyncStatus) VALUES (2, 'RK002', 0)", c).ExecuteNonQuery();
+                // the schema's tables (010_WebRoot/src/App_Data); this test's bills 9001 and 9002
+                new SqlCommand(@"DELETE FROM SH_InterfaceLog WHERE BillID IN (9001, 9002)
+DELETE FROM SH_StoreHouseBill WHERE ID IN (9001, 9002)
+SET IDENTITY_INSERT SH_StoreHouseBill ON
+INSERT INTO SH_StoreHouseBill (ID, BillNo, NCSyncStatus) VALUES (9001, 'RK001', 0)
+INSERT INTO SH_StoreHouseBill (ID, BillNo, NCSyncStatus) VALUES (9002, 'RK002', 0)
+SET IDENTITY_INSERT SH_StoreHouseBill OFF", c).ExecuteNonQuery();
             }
 
             DataTable rows = new DataTable();
@@ -36,8 +36,8 @@ INSERT INTO SH_StoreHouseBill (ID, BillNo, NCSyncStatus) VALUES (2, 'RK002', 0)"
             rows.Columns.Add("StoreHouseID", typeof(long));
             rows.Columns.Add("PushBillNo", typeof(string));
             rows.Columns.Add("Amount", typeof(decimal));
-            rows.Rows.Add(1L, 7L, "P-RK001", 3m);
-            rows.Rows.Add(2L, 7L, "P-RK002", 4m);
+            rows.Rows.Add(9001L, 7L, "P-RK001", 3m);
+            rows.Rows.Add(9002L, 7L, "P-RK002", 4m);
 
             NCOutput output;
             using (HttpListener listener = new HttpListener())
@@ -72,11 +72,11 @@ INSERT INTO SH_StoreHouseBill (ID, BillNo, NCSyncStatus) VALUES (2, 'RK002', 0)"
             {
                 c.Open();
                 DataTable bills = new DataTable();
-                new SqlDataAdapter("SELECT ID, NCSyncStatus FROM SH_StoreHouseBill ORDER BY ID", c).Fill(bills);
+                new SqlDataAdapter("SELECT ID, NCSyncStatus FROM SH_StoreHouseBill WHERE ID IN (9001, 9002) ORDER BY ID", c).Fill(bills);
                 Assert.Equal(1, Convert.ToInt32(bills.Rows[0]["NCSyncStatus"]));
                 Assert.Equal(5, Convert.ToInt32(bills.Rows[1]["NCSyncStatus"]));
                 DataTable log = new DataTable();
-                new SqlDataAdapter("SELECT BillID, BillNo, BillType, InterfaceType, IsSuccess, RequestMsg FROM SH_InterfaceLog ORDER BY ID", c).Fill(log);
+                new SqlDataAdapter("SELECT BillID, BillNo, BillType, InterfaceType, IsSuccess, RequestMsg FROM SH_InterfaceLog WHERE BillID IN (9001, 9002) ORDER BY ID", c).Fill(log);
                 Assert.Equal(2, log.Rows.Count);
                 Assert.Equal("P-RK001", Convert.ToString(log.Rows[0]["BillNo"]));
                 Assert.Equal(1, Convert.ToInt32(log.Rows[0]["IsSuccess"]));
