@@ -106,6 +106,7 @@ namespace PrideNex.Process
                 DataSource.Execute(strSQL, null);
 
                 UpdateStoreMaterialBalance(TaskID, storeHouseBillID, 0);
+                rc.Code = 100;
             }
             catch (Exception e)
             {
@@ -131,6 +132,7 @@ namespace PrideNex.Process
                 DataSource.Execute(strSQL, null);
 
                 UpdateStoreMaterialBalance(TaskID, storeHouseBillID, 0);
+                rc.Code = 100;
             }
             catch (Exception e)
             {
@@ -163,6 +165,7 @@ namespace PrideNex.Process
                 //回到初始状态
                 string strSQL = "UPDATE SH_StoreHouseBill SET TaskCheckStatus=0,TaskID=0 WHERE ID=" + storeHouseBillID;
                 DataSource.Execute(strSQL, null);
+                rc.Code = 100;
             }
             catch (Exception e)
             {
