@@ -91,5 +91,27 @@ VALUES (@p0, @p1, 'admin', 'ObtelixOU://7-行政部', 'ObtelixOU://8-财务部',
             Assert.Equal(0, col("TaskCheckStatus"));
             Assert.Equal(12m, frozen());
         }
+
+        [Fact]
+        public void AssetBillsTakeTheWithdrawnOrDeniedStatusOfTheirProcessInstance()
+        {
+            long buy = Convert.ToInt64(WorkflowDatabase.Scalar("INSERT INTO SH_AssetBuyBill (BillNo, CheckStatus, BPMIncident, LanLingBPMIncident) VALUES ('ZG-22', 1, 'FD-22-1', 'LL-22-1') SELECT SCOPE_IDENTITY()"));
+            long stock = Convert.ToInt64(WorkflowDatabase.Scalar("INSERT INTO SH_AssetInOutStockBill (BillNo, CheckStatus, BPMIncident) VALUES ('RK-22', 1, 'FD-22-2') SELECT SCOPE_IDENTITY()"));
+            Assert.Equal(100, new PrideNex.Process.StoreHouse.ApplyBuyBillProcess().UpdateCheckStatus(3, "", "FD-22-1").Code);
+            Assert.Equal(3, WorkflowDatabase.Scalar("SELECT CheckStatus FROM SH_AssetBuyBill WHERE ID = @p0", buy));
+            new PrideNex.Process.StoreHouse.LanLingApplyBuyBillProcess().UpdateCheckStatus(4, "LL-22-1");
+            Assert.Equal(4, WorkflowDatabase.Scalar("SELECT CheckStatus FROM SH_AssetBuyBill WHERE ID = @p0", buy));
+            new PrideNex.Process.StoreHouse.BuyInStockProcess().UpdateCheckStatus(4, "", "FD-22-2");
+            Assert.Equal(4, WorkflowDatabase.Scalar("SELECT CheckStatus FROM SH_AssetInOutStockBill WHERE ID = @p0", stock));
+            // an empty instance number matches no bill
+            new PrideNex.Process.StoreHouse.UnBuyRKProcess().UpdateCheckStatus(3, "", "");
+            Assert.Equal(4, WorkflowDatabase.Scalar("SELECT CheckStatus FROM SH_AssetInOutStockBill WHERE ID = @p0", stock));
+
+            // the customer-specific purchase forms list their lines in TermID order
+            int task = Convert.ToInt32(WorkflowDatabase.Scalar("INSERT INTO BPMInstTasks (ProcessName, State) VALUES (@p0, 'Running') SELECT SCOPE_IDENTITY()", "物品申购审批流程"));
+            WorkflowDatabase.Scalar("INSERT INTO BPM_BQ_物品申购审批流程子表 (TaskID, TermID, GoodsName) VALUES (@p0, 2, @p1), (@p0, 1, @p2) SELECT 1", task, "打印纸", "墨盒");
+            Assert.Equal(new[] { "墨盒", "打印纸" }, new PrideNex.Process._65_佰全物业.GoodsPurchaseApply(task).GoodsPurchaseDetail().Rows.Cast<System.Data.DataRow>().Select(r => r["GoodsName"].ToString()));
+            Assert.Equal(0, new PrideNex.Process._28_gallemex.ProcurementApply(task).GetProcurementDetail().Rows.Count);
+        }
     }
 }
