@@ -5,7 +5,7 @@
 // steps and the form data are the rows and the XML given to it.
 //
 //   mono BPMEngineExample.exe CLASS TASKID STEPID ACTION [--method M] [--finished 0|1] [--saved 0|1] [--form FILE]
-//                             [--to STEPID,...] [--jumpto NAME]
+//                             [--to STEPID,...] [--jumpto NAME] [--stepname NAME]
 //   CLASS    the handler class, e.g. PrideNex.Process.MaterialBuyBill
 //   ACTION   save        DoCustomBusiness (Method Save)
 //            approve     BeforeStepApproved, then DoCustomBusiness and StepBtachApproved (--finished 1: the last step)
@@ -36,13 +36,14 @@ namespace BPMEngineExample
     public static class Engine
     {
         /// <summary>The handler of a process class, made as the engine makes it: the parameterless constructor, then the task and step.</summary>
-        public static CustomBPMHandler Create(string className, int taskID, int stepID)
+        public static CustomBPMHandler Create(string className, int taskID, int stepID, string stepName = "")
         {
             Type type = AppDomain.CurrentDomain.GetAssemblies().Select(a => a.GetType(className)).FirstOrDefault(t => t != null)
                 ?? Type.GetType(className + ", PrideNex", true);
             CustomBPMHandler handler = (CustomBPMHandler)Activator.CreateInstance(type);
             handler.TaskID = taskID;
             handler.StepID = stepID;
+            handler.StepName = stepName;
             handler.FromBPM = true;
             return handler;
         }
@@ -121,7 +122,7 @@ namespace BPMEngineExample
         {
             if (args.Length < 4)
             {
-                Console.Error.WriteLine("usage: BPMEngineExample.exe CLASS TASKID STEPID ACTION [--method M] [--finished 0|1] [--saved 0|1] [--form FILE] [--to STEPID,...] [--jumpto NAME]");
+                Console.Error.WriteLine("usage: BPMEngineExample.exe CLASS TASKID STEPID ACTION [--method M] [--finished 0|1] [--saved 0|1] [--form FILE] [--to STEPID,...] [--jumpto NAME] [--stepname NAME]");
                 return 2;
             }
             var opt = new Dictionary<string, string>();
@@ -130,7 +131,7 @@ namespace BPMEngineExample
             SysConfig.OnApplicationStart(AppDomain.CurrentDomain.BaseDirectory);
             XmlDocument form = new XmlDocument();
             if (opt.ContainsKey("form")) form.LoadXml(File.ReadAllText(opt["form"]));
-            CustomBPMHandler handler = Engine.Create(args[0], int.Parse(args[1]), int.Parse(args[2]));
+            CustomBPMHandler handler = Engine.Create(args[0], int.Parse(args[1]), int.Parse(args[2]), get("stepname", ""));
             var calls = Engine.Run(handler, args[3], get("method", "Post"), get("finished", "0") == "1", get("saved", "1") == "1", form,
                 get("to", "").Split(new[] { ',' }, StringSplitOptions.RemoveEmptyEntries).Select(int.Parse).ToArray(), get("jumpto", ""));
             foreach (var c in calls) Console.WriteLine(c);
