@@ -55,10 +55,13 @@ namespace RegisterManagerLib
             ParameterList p = new ParameterList();
             p.addParameter("@MemberRegisterID", SqlDbType.BigInt, 0, PublicFuction.CNullToInt64(MemberRegisterID));
             DataTable dt = new DataTable();
-            string sql = "Select A.*,S.ID As TrainingStuID,S.StudentNo,S.QRCodeImageName,S.MemberRegisterTrainingClassID,C.TrainingClassID \n"
+            string sql = "Select A.*,S.ID As TrainingStuID,S.StudentNo,S.QRCodeImageName,S.MemberRegisterTrainingClassID,C.TrainingClassID, \n"
+                       + "S.Is_Hotel,S.Is_Meal,S.Meals_Str,S.InDate,S.OutDate,S.BankFile,T.MealsCount,P.ParamValueName As JobTitleName \n"
                        + "From Register_TrainingClassStudent S WITH(NOLOCK) \n"
                        + "Inner Join Register_MemberRegisterTrainingClass C WITH(NOLOCK) On C.ID=S.MemberRegisterTrainingClassID \n"
                        + "Inner Join Register_Member A WITH(NOLOCK) On A.ID=S.MemberID \n"
+                       + "Left Join Register_TrainingClass T WITH(NOLOCK) On T.ID=C.TrainingClassID \n"
+                       + "Left Join System_ParamValue P WITH(NOLOCK) On P.ParamTypeID=10400501 And Cast(P.ParamValueID As varchar(20))=A.JobTitle \n"
                        + "Where C.MemberRegisterID=@MemberRegisterID Order By S.ID";
             DataSource.Query(sql, p, dt);
             return dt;

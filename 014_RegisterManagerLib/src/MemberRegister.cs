@@ -57,7 +57,7 @@ namespace RegisterManagerLib
         /// </summary>
         public DataTable QueryTrainingClass(string Condition)
         {
-            string sql = "Select A.*,C.TrainingClassName,C.StudyDate,C.StudyPlace,C.RegisterEndDateContent,B.MemberName,R.RegisterID,R.Status \n"
+            string sql = "Select A.*,C.TrainingClassName,C.StudyDate,C.StudyPlace,C.RegisterEndDateContent,C.TrainingEndDateContent,C.ClassHour,B.MemberName,R.RegisterID,R.Status \n"
                        + "From Register_MemberRegisterTrainingClass A WITH(NOLOCK) \n"
                        + "Left Join Register_MemberRegister R WITH(NOLOCK) On R.ID=A.MemberRegisterID \n"
                        + "Left Join Register_Member B WITH(NOLOCK) On B.ID=R.MemberID \n"
@@ -81,10 +81,11 @@ namespace RegisterManagerLib
         /// </summary>
         public DataTable GetChangeClass(string Condition)
         {
-            string sql = "Select A.ID As TrainingClassStudentId,A.MemberID As MID,B.*,C.TrainingClassID,D.TrainingClassName \n"
+            string sql = "Select A.ID As TrainingClassStudentId,A.MemberID As MID,R.RegisterID,R.Content,R.ResourceID,B.MemberName As StudentName,B.*,C.TrainingClassID,D.TrainingClassName \n"
                        + "From Register_TrainingClassStudent A WITH(NOLOCK) \n"
                        + "Inner Join Register_Member B WITH(NOLOCK) On B.ID=A.MemberID \n"
                        + "Inner Join Register_MemberRegisterTrainingClass C WITH(NOLOCK) On C.ID=A.MemberRegisterTrainingClassID \n"
+                       + "Left Join Register_MemberRegister R WITH(NOLOCK) On R.ID=C.MemberRegisterID \n"
                        + "Left Join Register_TrainingClass D WITH(NOLOCK) On D.ID=C.TrainingClassID \n"
                        + "Where 1=1 " + Condition + " \nOrder By A.ID";
             DataTable dt = new DataTable();

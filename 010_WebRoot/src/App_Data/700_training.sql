@@ -57,6 +57,7 @@ CREATE TABLE Register_TrainingClass (
     TrainingEndDate datetime,
     TrainingEndDateContent nvarchar(500),
     Remark nvarchar(2000),
+    ThirdGroupID nvarchar(100),
     CreateUserID bigint,
     CreateDate datetime DEFAULT getdate()
 )
@@ -112,6 +113,9 @@ CREATE TABLE Register_TrainingClassStudent (
     Is_Hotel int DEFAULT 0,
     Is_Meal int DEFAULT 0,
     Meals_Str nvarchar(50),
+    InDate datetime,
+    OutDate datetime,
+    BankFile nvarchar(500),
     BillCompanyName nvarchar(200),
     BillTaxpayer nvarchar(100),
     CreateDate datetime DEFAULT getdate()

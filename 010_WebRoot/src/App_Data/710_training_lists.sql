@@ -15,7 +15,7 @@ BEGIN
     DECLARE @sql nvarchar(max)
     IF @PageIndex IS NULL OR @PageIndex < 0 SET @PageIndex = 0
     IF @PageSize IS NULL OR @PageSize <= 0 SET @PageSize = 20
-    IF LTRIM(RTRIM(ISNULL(@OrderBy, ''))) = '' SET @OrderBy = @DefaultOrderBy
+    IF LTRIM(RTRIM(COALESCE(@OrderBy, ''))) = '' SET @OrderBy = @DefaultOrderBy
     SET @sql = N'Select * From (Select ' + @Fields + N', Row_Number() Over(Order By ' + @OrderBy + N') As RowNum ' + @From
         + N') T Where T.RowNum > ' + CAST(@PageIndex * @PageSize AS nvarchar(20))
         + N' And T.RowNum <= ' + CAST((@PageIndex + 1) * @PageSize AS nvarchar(20)) + N' Order By T.RowNum'
@@ -31,9 +31,11 @@ CREATE PROCEDURE Register_Member_GetByQuery
 AS
 BEGIN
     SET NOCOUNT ON
+    DECLARE @From nvarchar(max)
+    SET @From = N' From Register_Member A Where 1=1 ' + COALESCE(@Condition, '')
     EXEC Register_PageQuery
         N'A.*, Case When A.MemberType = 1 Then N''单位会员'' Else N''个人会员'' End As MemberTypeName',
-        N' From Register_Member A Where 1=1 ' + ISNULL(@Condition, ''),
+        @From,
         @OrderBy, N'A.ID Desc', @PageIndex, @PageSize
 END
 GO
@@ -44,7 +46,7 @@ AS
 BEGIN
     SET NOCOUNT ON
     DECLARE @sql nvarchar(max)
-    SET @sql = N'Select Count(1) From Register_Member A Where 1=1 ' + ISNULL(@Condition, '')
+    SET @sql = N'Select Count(1) From Register_Member A Where 1=1 ' + COALESCE(@Condition, '')
     EXEC(@sql)
 END
 GO
@@ -55,12 +57,14 @@ CREATE PROCEDURE Register_Expert_GetByQuery
 AS
 BEGIN
     SET NOCOUNT ON
-    EXEC Register_PageQuery
-        N'A.ID, A.ParamValueID As ExpertID, A.ParamValueName As ExpertName, R.CreateTime, U.UserName As CreateUserName',
-        N' From System_ParamValue A
+    DECLARE @From nvarchar(max)
+    SET @From = N' From System_ParamValue A
            Left Join (Select ExpertID, Min(CreateTime) As CreateTime, Min(CreateUserID) As CreateUserID From Register_ExpertRight Group By ExpertID) R On R.ExpertID = A.ParamValueID
            Left Join System_Users U On U.UserID = R.CreateUserID
-           Where A.ParamTypeID = 10601202 ' + ISNULL(@Condition, ''),
+           Where A.ParamTypeID = 10601202 ' + COALESCE(@Condition, '')
+    EXEC Register_PageQuery
+        N'A.ID, A.ParamValueID As ExpertID, A.ParamValueName As ExpertName, R.CreateTime, U.UserName As CreateUserName',
+        @From,
         @OrderBy, N'A.ID Desc', @PageIndex, @PageSize
 END
 GO
@@ -71,9 +75,11 @@ CREATE PROCEDURE Register_Agency_GetByQuery
 AS
 BEGIN
     SET NOCOUNT ON
+    DECLARE @From nvarchar(max)
+    SET @From = N' From Register_Agency A Left Join System_Users U On U.UserID = A.InsertUserID Where 1=1 ' + COALESCE(@Condition, '')
     EXEC Register_PageQuery
         N'A.*, Case When A.Status = 1 Then N''启用'' Else N''停用'' End As StatusName, U.UserName As InsertUserName',
-        N' From Register_Agency A Left Join System_Users U On U.UserID = A.InsertUserID Where 1=1 ' + ISNULL(@Condition, ''),
+        @From,
         @OrderBy, N'A.ID Desc', @PageIndex, @PageSize
 END
 GO
@@ -84,14 +90,17 @@ CREATE PROCEDURE Register_MemberRegister_GetByQuery
 AS
 BEGIN
     SET NOCOUNT ON
-    EXEC Register_PageQuery
-        N'A.*, B.MemberName, B.WorkCompany, B.Mobile, B.Email, IsNull(P.ParamValueName, Cast(A.Status As nvarchar(20))) As StatusName,
-          Case A.BuyBook When ''1'' Then N''购买'' When ''2'' Then N''不购买'' Else N'''' End As BuyBookName',
-        N' From Register_MemberRegister A
+    EXEC Register_MemberRegister_RefreshBalance
+    DECLARE @From nvarchar(max)
+    SET @From = N' From Register_MemberRegister A
            Left Join Register_Member B On B.ID = A.MemberID
            Left Join Register_ReportPrint m On m.ResourceID = A.ResourceID
            Left Join System_ParamValue P On P.ParamTypeID = 10400569 And P.ParamValueID = A.Status
-           Where 1=1 ' + ISNULL(@Condition, ''),
+           Where 1=1 ' + COALESCE(@Condition, '')
+    EXEC Register_PageQuery
+        N'A.*, B.MemberName, B.WorkCompany, B.Mobile, B.Email, IsNull(P.ParamValueName, Cast(A.Status As nvarchar(20))) As StatusName,
+          Case A.BuyBook When ''1'' Then N''购买'' When ''2'' Then N''不购买'' Else N'''' End As BuyBookName',
+        @From,
         @OrderBy, N'A.ID Desc', @PageIndex, @PageSize
 END
 GO
@@ -102,31 +111,36 @@ CREATE PROCEDURE Register_MemberRegister_GetByQuery_TrainingClass
 AS
 BEGIN
     SET NOCOUNT ON
-    EXEC Register_PageQuery
-        N'A.*, B.MemberName, B.WorkCompany, B.Mobile, C.ID As MemberRegisterTrainingClassID, C.TrainingClassID, D.TrainingClassName,
-          C.Amount, C.RegisterFee As ClassRegisterFee, C.ShouldBalance As ClassShouldBalance, C.ActuralBalance As ClassActuralBalance,
-          IsNull(P.ParamValueName, Cast(A.Status As nvarchar(20))) As StatusName',
-        N' From Register_MemberRegister A
+    EXEC Register_MemberRegister_RefreshBalance
+    DECLARE @From nvarchar(max)
+    SET @From = N' From Register_MemberRegister A
            Left Join Register_Member B On B.ID = A.MemberID
            Inner Join Register_MemberRegisterTrainingClass C On C.MemberRegisterID = A.ID
            Left Join Register_TrainingClass D On D.ID = C.TrainingClassID
            Left Join Register_ReportPrint m On m.ResourceID = A.ResourceID
            Left Join System_ParamValue P On P.ParamTypeID = 10400569 And P.ParamValueID = A.Status
-           Where 1=1 ' + ISNULL(@Condition, ''),
+           Where 1=1 ' + COALESCE(@Condition, '')
+    EXEC Register_PageQuery
+        N'A.*, B.MemberName, B.WorkCompany, B.Mobile, C.ID As MemberRegisterTrainingClassID, C.TrainingClassID, D.TrainingClassName,
+          C.Amount, C.RegisterFee As ClassRegisterFee, C.ShouldBalance As ClassShouldBalance, C.ActuralBalance As ClassActuralBalance,
+          IsNull(P.ParamValueName, Cast(A.Status As nvarchar(20))) As StatusName',
+        @From,
         @OrderBy, N'A.ID Desc', @PageIndex, @PageSize
 END
 GO
 
--- 课程库：A 课程；培训类型为参数 10602301
+-- 课程库：A 课程；培训类型为参数 10604534
 CREATE PROCEDURE Register_Course_GetByQuery
     @PageIndex int = 0, @PageSize int = 20, @Condition nvarchar(4000) = '', @OrderBy nvarchar(250) = ''
 AS
 BEGIN
     SET NOCOUNT ON
+    DECLARE @From nvarchar(max)
+    SET @From = N' From Register_Course A Left Join System_ParamValue P On P.ParamTypeID = 10604534 And Cast(P.ParamValueID As nvarchar(50)) = A.TrainType
+           Where 1=1 ' + COALESCE(@Condition, '')
     EXEC Register_PageQuery
-        N'A.*, P.ParamValueName As TrainTypeName',
-        N' From Register_Course A Left Join System_ParamValue P On P.ParamTypeID = 10602301 And Cast(P.ParamValueID As nvarchar(50)) = A.TrainType
-           Where 1=1 ' + ISNULL(@Condition, ''),
+        N'A.*, P.ParamValueName',
+        @From,
         @OrderBy, N'A.ID Desc', @PageIndex, @PageSize
 END
 GO
@@ -137,10 +151,12 @@ CREATE PROCEDURE Register_Feedback_GetByQuery
 AS
 BEGIN
     SET NOCOUNT ON
+    DECLARE @From nvarchar(max)
+    SET @From = N' From Register_Feedback A Left Join Register_Member B On B.ID = A.MemberID Left Join System_Users U On U.UserID = A.ReplyUserID
+           Where 1=1 ' + COALESCE(@Condition, '')
     EXEC Register_PageQuery
         N'A.*, B.MemberName, Case When A.IsReply = 1 Then N''已回复'' Else N''未回复'' End As IsReplyName, U.UserName As ReplyUserName',
-        N' From Register_Feedback A Left Join Register_Member B On B.ID = A.MemberID Left Join System_Users U On U.UserID = A.ReplyUserID
-           Where 1=1 ' + ISNULL(@Condition, ''),
+        @From,
         @OrderBy, N'A.ID Desc', @PageIndex, @PageSize
 END
 GO
@@ -151,9 +167,11 @@ CREATE PROCEDURE Register_TrainingClassRoom_GetByQuery
 AS
 BEGIN
     SET NOCOUNT ON
+    DECLARE @From nvarchar(max)
+    SET @From = N' From Register_TrainingClassRoom A Left Join Register_TrainingClass B On B.ID = A.TrainingClassID Where 1=1 ' + COALESCE(@Condition, '')
     EXEC Register_PageQuery
         N'A.*, B.TrainingClassName',
-        N' From Register_TrainingClassRoom A Left Join Register_TrainingClass B On B.ID = A.TrainingClassID Where 1=1 ' + ISNULL(@Condition, ''),
+        @From,
         @OrderBy, N'A.ID Desc', @PageIndex, @PageSize
 END
 GO
@@ -164,9 +182,11 @@ CREATE PROCEDURE Register_TrainingNotice_GetByQuery
 AS
 BEGIN
     SET NOCOUNT ON
+    DECLARE @From nvarchar(max)
+    SET @From = N' From Register_TrainingNotice A Left Join Register_TrainingClassRoom R On R.ID = A.TrainingClassRoomId Where 1=1 ' + COALESCE(@Condition, '')
     EXEC Register_PageQuery
         N'A.*, R.ClassRoomName As TrainingClassRoomName',
-        N' From Register_TrainingNotice A Left Join Register_TrainingClassRoom R On R.ID = A.TrainingClassRoomId Where 1=1 ' + ISNULL(@Condition, ''),
+        @From,
         @OrderBy, N'A.ID Desc', @PageIndex, @PageSize
 END
 GO
@@ -177,7 +197,7 @@ AS
 BEGIN
     SET NOCOUNT ON
     DECLARE @sql nvarchar(max)
-    SET @sql = N'Select Count(1) From Register_TrainingNotice A Where 1=1 ' + ISNULL(@Condition, '')
+    SET @sql = N'Select Count(1) From Register_TrainingNotice A Where 1=1 ' + COALESCE(@Condition, '')
     EXEC(@sql)
 END
 GO
@@ -188,14 +208,16 @@ CREATE PROCEDURE Register_TeachingEvaluation_GetByQuery
 AS
 BEGIN
     SET NOCOUNT ON
-    EXEC Register_PageQuery
-        N'V.*, P.MemberID, P.TrainingClassID, P.TrainingClassRoomID, B.MemberName, C.TrainingClassName, R.ClassRoomName As TrainingClassRoomName',
-        N' From Register_TeachingEvaluation V
+    DECLARE @From nvarchar(max)
+    SET @From = N' From Register_TeachingEvaluation V
            Left Join Register_MemberClassPermit P On P.ID = V.PermitID
            Left Join Register_Member B On B.ID = P.MemberID
            Left Join Register_TrainingClass C On C.ID = P.TrainingClassID
            Left Join Register_TrainingClassRoom R On R.ID = P.TrainingClassRoomID
-           Where 1=1 ' + ISNULL(@Condition, ''),
+           Where 1=1 ' + COALESCE(@Condition, '')
+    EXEC Register_PageQuery
+        N'V.*, P.MemberID, P.TrainingClassID, P.TrainingClassRoomID, B.MemberName, C.TrainingClassName, R.ClassRoomName As TrainingClassRoomName',
+        @From,
         @OrderBy, N'V.ID Desc', @PageIndex, @PageSize
 END
 GO
@@ -206,17 +228,19 @@ CREATE PROCEDURE Register_StudentAttendance_GetByQuery
 AS
 BEGIN
     SET NOCOUNT ON
+    DECLARE @From nvarchar(max)
+    SET @From = N' From Register_StudentAttendance A
+           Left Join Register_MemberClassPermit P On P.ID = A.MemberClassPermitID
+           Left Join Register_Member B On B.ID = P.MemberID
+           Left Join Register_TrainingClass C On C.ID = P.TrainingClassID
+           Left Join Register_TrainingClassRoom R On R.ID = P.TrainingClassRoomID
+           Where 1=1 ' + COALESCE(@Condition, '')
     EXEC Register_PageQuery
         N'A.*, P.MemberID, P.StudentID, P.TrainingClassID, P.TrainingClassRoomID, B.MemberName, C.TrainingClassName, R.ClassRoomName,
           Case A.SignInStatus When 1 Then N''正常'' When 2 Then N''迟到'' When 3 Then N''缺勤'' Else N'''' End As SignInStatusName,
           Case A.StudyDatePart When 2 Then N''下午'' When 3 Then N''晚上'' Else N''上午'' End As StudyDatePartName,
           Case A.StudyDatePart When 2 Then R.PMSignInTime When 3 Then R.NightSignInTime Else R.AMSignInTime End As NormalSignInTime',
-        N' From Register_StudentAttendance A
-           Left Join Register_MemberClassPermit P On P.ID = A.MemberClassPermitID
-           Left Join Register_Member B On B.ID = P.MemberID
-           Left Join Register_TrainingClass C On C.ID = P.TrainingClassID
-           Left Join Register_TrainingClassRoom R On R.ID = P.TrainingClassRoomID
-           Where 1=1 ' + ISNULL(@Condition, ''),
+        @From,
         @OrderBy, N'A.ID Desc', @PageIndex, @PageSize
 END
 GO
@@ -227,11 +251,13 @@ CREATE PROCEDURE Register_TrainingCourse_GetByQuery
 AS
 BEGIN
     SET NOCOUNT ON
+    DECLARE @From nvarchar(max)
+    SET @From = N' From Register_TrainingCourse A Left Join Register_TrainingTerm T On T.ID = A.TermID Where 1=1 ' + COALESCE(@Condition, '')
     EXEC Register_PageQuery
         N'A.*, T.TermName, T.CourseRemark,
           Case DatePart(dw, A.CourseDate) When 1 Then N''星期日'' When 2 Then N''星期一'' When 3 Then N''星期二'' When 4 Then N''星期三''
                When 5 Then N''星期四'' When 6 Then N''星期五'' When 7 Then N''星期六'' Else N'''' End As DayOfWeek',
-        N' From Register_TrainingCourse A Left Join Register_TrainingTerm T On T.ID = A.TermID Where 1=1 ' + ISNULL(@Condition, ''),
+        @From,
         @OrderBy, N'A.CourseDate, A.TimeName, A.OrderID', @PageIndex, @PageSize
 END
 GO
@@ -242,9 +268,11 @@ CREATE PROCEDURE Register_TrainingTeacher_GetByQuery
 AS
 BEGIN
     SET NOCOUNT ON
+    DECLARE @From nvarchar(max)
+    SET @From = N' From Register_TrainingTeacher A Where 1=1 ' + COALESCE(@Condition, '')
     EXEC Register_PageQuery
         N'A.*',
-        N' From Register_TrainingTeacher A Where 1=1 ' + ISNULL(@Condition, ''),
+        @From,
         @OrderBy, N'A.ID Desc', @PageIndex, @PageSize
 END
 GO
@@ -255,9 +283,11 @@ CREATE PROCEDURE Register_TrainingCategory_GetByQuery
 AS
 BEGIN
     SET NOCOUNT ON
+    DECLARE @From nvarchar(max)
+    SET @From = N' From Register_TrainingCategory A Left Join System_Users U On U.UserID = IsNull(A.UpdateUserID, A.UserID) Where 1=1 ' + COALESCE(@Condition, '')
     EXEC Register_PageQuery
         N'A.*, U.UserName',
-        N' From Register_TrainingCategory A Left Join System_Users U On U.UserID = IsNull(A.UpdateUserID, A.UserID) Where 1=1 ' + ISNULL(@Condition, ''),
+        @From,
         @OrderBy, N'A.ID', @PageIndex, @PageSize
 END
 GO
@@ -268,23 +298,28 @@ CREATE PROCEDURE Register_TrainingTerm_GetByQuery
 AS
 BEGIN
     SET NOCOUNT ON
+    DECLARE @From nvarchar(max)
+    SET @From = N' From Register_TrainingTerm A Left Join Register_TrainingCategory B On B.ID = A.TrainingCategoryID
+           Left Join Register_TrainingClass C On C.ID = A.TrainingClassID Where 1=1 ' + COALESCE(@Condition, '')
     EXEC Register_PageQuery
         N'A.*, B.TrainingCode, B.TrainingName, C.TrainingClassName',
-        N' From Register_TrainingTerm A Left Join Register_TrainingCategory B On B.ID = A.TrainingCategoryID
-           Left Join Register_TrainingClass C On C.ID = A.TrainingClassID Where 1=1 ' + ISNULL(@Condition, ''),
+        @From,
         @OrderBy, N'A.TermBeginDate Desc, A.ID Desc', @PageIndex, @PageSize
 END
 GO
 
--- 期数报表：A 期数报表
+-- 期数报表：A 期数报表、B 报表种类（同一行）、T 期数
 CREATE PROCEDURE Register_TrainingTermReport_GetByQuery
     @PageIndex int = 0, @PageSize int = 20, @Condition nvarchar(4000) = '', @OrderBy nvarchar(250) = ''
 AS
 BEGIN
     SET NOCOUNT ON
+    DECLARE @From nvarchar(max)
+    SET @From = N' From Register_TrainingTermReport A Inner Join Register_TrainingTermReport B On B.ID = A.ID
+           Left Join Register_TrainingTerm T On T.ID = A.TermID Where 1=1 ' + COALESCE(@Condition, '')
     EXEC Register_PageQuery
-        N'A.*',
-        N' From Register_TrainingTermReport A Where 1=1 ' + ISNULL(@Condition, ''),
+        N'A.*, T.TermName',
+        @From,
         @OrderBy, N'A.TrainingReportKind, A.ID', @PageIndex, @PageSize
 END
 GO
@@ -295,13 +330,8 @@ CREATE PROCEDURE Register_TrainingTermStudent_GetByQuery
 AS
 BEGIN
     SET NOCOUNT ON
-    EXEC Register_PageQuery
-        N'D.*, A.ID As A_ID, A.TermID, A.StudentNo, A.QRCodeImageName, A.Status, A.MsgCount, A.IsEval, A.EvalDate, A.TrainingClassStudentID,
-          B.TermNo, B.TermName, B.TermNameFront, B.TermShortName, B.TermBeginDate, B.TermEndDate, B.TrainingClassID, B.TrainingCategoryID,
-          B.TermBeginDate As TrainingBeginDate, B.TermEndDate As TrainingEndDate,
-          C.TrainingCode, C.TrainingName, F.RegID, O.TermName As OrgTermName, J.ParamValueName As JobTitleName, E.ParamValueName As EducationName,
-          N'''' As ShengFen, A1.CertificateID, A1.CertificateDate',
-        N' From Register_TrainingTermStudent A
+    DECLARE @From nvarchar(max)
+    SET @From = N' From Register_TrainingTermStudent A
            Left Join Register_TrainingTerm B On B.ID = A.TermID
            Left Join Register_TrainingCategory C On C.ID = B.TrainingCategoryID
            Left Join Register_Member D On D.ID = A.MemberID
@@ -312,7 +342,14 @@ BEGIN
            Left Join Register_TrainingTerm O On O.ID = A.OrgTermID
            Left Join System_ParamValue J On J.ParamTypeID = 10400501 And Cast(J.ParamValueID As nvarchar(50)) = D.JobTitle
            Left Join System_ParamValue E On E.ParamTypeID = 5 And Cast(E.ParamValueID As nvarchar(50)) = D.Education
-           Where 1=1 ' + ISNULL(@Condition, ''),
+           Where 1=1 ' + COALESCE(@Condition, '')
+    EXEC Register_PageQuery
+        N'D.*, A.ID As A_ID, A.TermID, A.StudentNo, A.QRCodeImageName, A.Status, A.MsgCount, A.IsEval, A.EvalDate, A.TrainingClassStudentID,
+          B.TermNo, B.TermName, B.TermNameFront, B.TermShortName, B.TermBeginDate, B.TermEndDate, B.TrainingClassID, B.TrainingCategoryID,
+          B.TermBeginDate As TrainingBeginDate, B.TermEndDate As TrainingEndDate,
+          C.TrainingCode, C.TrainingName, F.RegID, O.TermName As OrgTermName, J.ParamValueName As JobTitleName, E.ParamValueName As EducationName,
+          N'''' As ShengFen, A1.CertificateID, A1.CertificateDate',
+        @From,
         @OrderBy, N'A.StudentNo', @PageIndex, @PageSize
 END
 GO
@@ -333,14 +370,16 @@ CREATE PROCEDURE Register_TrainingTermStudent_GetClassStudent
 AS
 BEGIN
     SET NOCOUNT ON
-    EXEC Register_PageQuery
-        N'E.*, D.ID As TrainingClassStudentID, C.RegisterID As RegID, C.Status, B.TrainingClassID, F.ID As TermNo, F.TrainingClassName As TermName',
-        N' From Register_TrainingClassStudent D
+    DECLARE @From nvarchar(max)
+    SET @From = N' From Register_TrainingClassStudent D
            Inner Join Register_MemberRegisterTrainingClass B On B.ID = D.MemberRegisterTrainingClassID
            Inner Join Register_MemberRegister C On C.ID = B.MemberRegisterID
            Inner Join Register_Member E On E.ID = D.MemberID
            Left Join Register_TrainingClass F On F.ID = B.TrainingClassID
-           Where C.Status In (2, 3) ' + ISNULL(@Condition, ''),
+           Where C.Status In (2, 3) ' + COALESCE(@Condition, '')
+    EXEC Register_PageQuery
+        N'E.*, D.ID As TrainingClassStudentID, C.RegisterID As RegID, C.Status, B.TrainingClassID, F.ID As TermNo, F.TrainingClassName As TermName',
+        @From,
         @OrderBy, N'C.RegisterID', @PageIndex, @PageSize
 END
 GO
@@ -351,14 +390,16 @@ CREATE PROCEDURE Register_TrainingTermStudentAlter_GetByQuery
 AS
 BEGIN
     SET NOCOUNT ON
-    EXEC Register_PageQuery
-        N'D.*, A.ID, A.TermStudentID, A.OrgTermID, A.NewTermID, A.Status, A.OrgTermID As TermID, T.TermName, T.TermName As OrgTermName,
-          T.TrainingCategoryID, A.StudentNo, D.RegisterID As RegID, J.ParamValueName As JobTitleName',
-        N' From Register_TrainingTermStudentAlter A
+    DECLARE @From nvarchar(max)
+    SET @From = N' From Register_TrainingTermStudentAlter A
            Left Join Register_Member D On D.ID = A.MemberID
            Left Join Register_TrainingTerm T On T.ID = A.OrgTermID
            Left Join System_ParamValue J On J.ParamTypeID = 10400501 And Cast(J.ParamValueID As nvarchar(50)) = D.JobTitle
-           Where 1=1 ' + ISNULL(@Condition, ''),
+           Where 1=1 ' + COALESCE(@Condition, '')
+    EXEC Register_PageQuery
+        N'D.*, A.ID, A.TermStudentID, A.OrgTermID, A.NewTermID, A.Status, A.OrgTermID As TermID, T.TermName, T.TermName As OrgTermName,
+          T.TrainingCategoryID, A.StudentNo, D.RegisterID As RegID, J.ParamValueName As JobTitleName',
+        @From,
         @OrderBy, N'A.ID Desc', @PageIndex, @PageSize
 END
 GO
@@ -369,12 +410,14 @@ CREATE PROCEDURE Register_TrainingTermStudentMsg_GetByQuery
 AS
 BEGIN
     SET NOCOUNT ON
-    EXEC Register_PageQuery
-        N'a.*, D.MemberName, S.TermID',
-        N' From Register_TrainingTermStudentMsg a
+    DECLARE @From nvarchar(max)
+    SET @From = N' From Register_TrainingTermStudentMsg a
            Left Join Register_TrainingTermStudent S On S.ID = a.TermStudentID
            Left Join Register_Member D On D.ID = S.MemberID
-           Where 1=1 ' + ISNULL(@Condition, ''),
+           Where 1=1 ' + COALESCE(@Condition, '')
+    EXEC Register_PageQuery
+        N'a.*, D.MemberName, S.TermID',
+        @From,
         @OrderBy, N'a.sendtime Desc', @PageIndex, @PageSize
 END
 GO
@@ -385,15 +428,17 @@ CREATE PROCEDURE Register_TrainingExamScore_GetByQuery
 AS
 BEGIN
     SET NOCOUNT ON
-    EXEC Register_PageQuery
-        N'A.*, B.ExamCode, B.ExamName, B.ExamKind, B.StudyHours, C.StudentNo, C.TermID, D.MemberName, D.WorkCompany, T.TermName',
-        N' From Register_TrainingExamScore A
+    DECLARE @From nvarchar(max)
+    SET @From = N' From Register_TrainingExamScore A
            Inner Join Register_TrainingCategoryExam B On B.ID = A.ExamID
            Inner Join Register_TrainingTermStudent C On C.ID = A.TermStudentID
            Left Join Register_Member D On D.ID = C.MemberID
            Left Join Register_TrainingCertificate A1 On A1.TermStudentID = C.ID
            Left Join Register_TrainingTerm T On T.ID = C.TermID
-           Where 1=1 ' + ISNULL(@Condition, ''),
+           Where 1=1 ' + COALESCE(@Condition, '')
+    EXEC Register_PageQuery
+        N'A.*, B.ExamCode, B.ExamName, B.ExamKind, B.StudyHours, C.StudentNo, C.TermID, D.MemberName, D.WorkCompany, T.TermName',
+        @From,
         @OrderBy, N'C.StudentNo, B.ExamCode', @PageIndex, @PageSize
 END
 GO
@@ -404,13 +449,15 @@ CREATE PROCEDURE Register_TrainingCertificate_GetByQuery
 AS
 BEGIN
     SET NOCOUNT ON
-    EXEC Register_PageQuery
-        N'A.*, B.StudentNo, B.TermID, B.Status, C.TermName, C.TermNo, C.TermBeginDate, C.TermEndDate, C.TrainingCategoryID, D.MemberName, D.WorkCompany, D.CardID',
-        N' From Register_TrainingCertificate A
+    DECLARE @From nvarchar(max)
+    SET @From = N' From Register_TrainingCertificate A
            Inner Join Register_TrainingTermStudent B On B.ID = A.TermStudentID
            Left Join Register_TrainingTerm C On C.ID = B.TermID
            Left Join Register_Member D On D.ID = B.MemberID
-           Where 1=1 ' + ISNULL(@Condition, ''),
+           Where 1=1 ' + COALESCE(@Condition, '')
+    EXEC Register_PageQuery
+        N'A.*, B.StudentNo, B.TermID, B.Status, C.TermName, C.TermNo, C.TermBeginDate, C.TermEndDate, C.TrainingCategoryID, D.MemberName, D.WorkCompany, D.CardID',
+        @From,
         @OrderBy, N'B.StudentNo', @PageIndex, @PageSize
 END
 GO
@@ -430,16 +477,18 @@ CREATE PROCEDURE Register_TrainingStudentAttendance_GetByQuery
 AS
 BEGIN
     SET NOCOUNT ON
-    EXEC Register_PageQuery
-        N'A.*, B.StudentNo, B.TermID, C.TermName, C.TermShortName, D.MemberName, E.TrainingName, E.TrainingCode,
-          Case A.SignInStatus When 1 Then N''正常'' When 2 Then N''迟到'' When 3 Then N''缺勤'' Else N'''' End As SignInStatusName,
-          Case A.StudyDatePart When 2 Then N''下午'' When 3 Then N''晚上'' Else N''上午'' End As StudyDatePartName',
-        N' From Register_TrainingStudentAttendance A
+    DECLARE @From nvarchar(max)
+    SET @From = N' From Register_TrainingStudentAttendance A
            Inner Join Register_TrainingTermStudent B On B.ID = A.TermStudentID
            Left Join Register_TrainingTerm C On C.ID = B.TermID
            Left Join Register_Member D On D.ID = B.MemberID
            Left Join Register_TrainingCategory E On E.ID = C.TrainingCategoryID
-           Where 1=1 ' + ISNULL(@Condition, ''),
+           Where 1=1 ' + COALESCE(@Condition, '')
+    EXEC Register_PageQuery
+        N'A.*, B.StudentNo, B.TermID, C.TermName, C.TermShortName, D.MemberName, E.TrainingName, E.TrainingCode,
+          Case A.SignInStatus When 1 Then N''正常'' When 2 Then N''迟到'' When 3 Then N''缺勤'' Else N'''' End As SignInStatusName,
+          Case A.StudyDatePart When 2 Then N''下午'' When 3 Then N''晚上'' Else N''上午'' End As StudyDatePartName',
+        @From,
         @OrderBy, N'A.SignDate Desc, A.ID Desc', @PageIndex, @PageSize
 END
 GO
@@ -450,15 +499,17 @@ CREATE PROCEDURE Register_TrainingStudentAttendance_GetByQuery2
 AS
 BEGIN
     SET NOCOUNT ON
+    DECLARE @From nvarchar(max)
+    SET @From = N' From Register_TrainingStudentAttendance A
+           Inner Join Register_TrainingTermStudent B On B.ID = A.TermStudentID
+           Left Join Register_TrainingTerm C On C.ID = B.TermID
+           Left Join Register_Member D On D.ID = B.MemberID
+           Where 1=1 ' + COALESCE(@Condition, '') + N' Group By B.ID, B.StudentNo, D.MemberName, C.TermName, A.SignDate'
     EXEC Register_PageQuery
         N'B.ID As TermStudentID, B.StudentNo, D.MemberName, C.TermName, A.SignDate,
           Sum(Case When A.SignInStatus = 1 Then 1 Else 0 End) As NormalCount, Sum(Case When A.SignInStatus = 2 Then 1 Else 0 End) As LateCount,
           Sum(Case When A.SignInStatus = 3 Then 1 Else 0 End) As AbsentCount',
-        N' From Register_TrainingStudentAttendance A
-           Inner Join Register_TrainingTermStudent B On B.ID = A.TermStudentID
-           Left Join Register_TrainingTerm C On C.ID = B.TermID
-           Left Join Register_Member D On D.ID = B.MemberID
-           Where 1=1 ' + ISNULL(@Condition, '') + N' Group By B.ID, B.StudentNo, D.MemberName, C.TermName, A.SignDate',
+        @From,
         @OrderBy, N'B.StudentNo, A.SignDate', @PageIndex, @PageSize
 END
 GO
@@ -469,6 +520,9 @@ CREATE PROCEDURE Register_TrainingGroup_GetByQuery
 AS
 BEGIN
     SET NOCOUNT ON
+    DECLARE @From nvarchar(max)
+    SET @From = N' From Register_TrainingGroup A Left Join Register_TrainingTerm T On T.ID = A.TermID
+           Left Join Register_TrainingCategory C On C.ID = T.TrainingCategoryID Where 1=1 ' + COALESCE(@Condition, '')
     EXEC Register_PageQuery
         N'A.*, T.TermName, C.TrainingCode,
           (Select Count(1) From Register_TrainingGroupStudent G Where G.GroupID = A.ID) As StudentCount,
@@ -476,8 +530,7 @@ BEGIN
              Inner Join Register_Member M On M.ID = S.MemberID Where G.GroupID = A.ID And M.Sex = N''男'') As MaleCount,
           (Select Count(1) From Register_TrainingGroupStudent G Inner Join Register_TrainingTermStudent S On S.ID = G.TermStudentID
              Inner Join Register_Member M On M.ID = S.MemberID Where G.GroupID = A.ID And M.Sex = N''女'') As FemaleCount',
-        N' From Register_TrainingGroup A Left Join Register_TrainingTerm T On T.ID = A.TermID
-           Left Join Register_TrainingCategory C On C.ID = T.TrainingCategoryID Where 1=1 ' + ISNULL(@Condition, ''),
+        @From,
         @OrderBy, N'A.OrderID, A.GroupName', @PageIndex, @PageSize
 END
 GO
@@ -488,15 +541,17 @@ CREATE PROCEDURE Register_TrainingGroupStudent_GetByQuery
 AS
 BEGIN
     SET NOCOUNT ON
-    EXEC Register_PageQuery
-        N'D.*, A.ID As A_ID, A.GroupID, A.TermStudentID, A.GroupLeader, A.TermLeader, A1.GroupName, A1.TermID, A1.OrderID, B.StudentNo,
-          J.ParamValueName As JobTitleName',
-        N' From Register_TrainingGroupStudent A
+    DECLARE @From nvarchar(max)
+    SET @From = N' From Register_TrainingGroupStudent A
            Inner Join Register_TrainingGroup A1 On A1.ID = A.GroupID
            Inner Join Register_TrainingTermStudent B On B.ID = A.TermStudentID
            Left Join Register_Member D On D.ID = B.MemberID
            Left Join System_ParamValue J On J.ParamTypeID = 10400501 And Cast(J.ParamValueID As nvarchar(50)) = D.JobTitle
-           Where 1=1 ' + ISNULL(@Condition, ''),
+           Where 1=1 ' + COALESCE(@Condition, '')
+    EXEC Register_PageQuery
+        N'D.*, A.ID As A_ID, A.GroupID, A.TermStudentID, A.GroupLeader, A.TermLeader, A1.GroupName, A1.TermID, A1.OrderID, B.StudentNo,
+          J.ParamValueName As JobTitleName',
+        @From,
         @OrderBy, N'A1.OrderID, A.GroupID, B.StudentNo', @PageIndex, @PageSize
 END
 GO
@@ -507,14 +562,16 @@ CREATE PROCEDURE Register_TrainingEval_GetByQuery
 AS
 BEGIN
     SET NOCOUNT ON
-    EXEC Register_PageQuery
-        N'A.*, B.StudentNo, T.TermName, C.TrainingCode, D.MemberName',
-        N' From Register_TrainingEval A
+    DECLARE @From nvarchar(max)
+    SET @From = N' From Register_TrainingEval A
            Left Join Register_TrainingTermStudent B On B.ID = A.TermStudentID
            Left Join Register_TrainingTerm T On T.ID = IsNull(A.TermID, B.TermID)
            Left Join Register_TrainingCategory C On C.ID = T.TrainingCategoryID
            Left Join Register_Member D On D.ID = B.MemberID
-           Where 1=1 ' + ISNULL(@Condition, ''),
+           Where 1=1 ' + COALESCE(@Condition, '')
+    EXEC Register_PageQuery
+        N'A.*, B.StudentNo, T.TermName, C.TrainingCode, D.MemberName',
+        @From,
         @OrderBy, N'A.ID Desc', @PageIndex, @PageSize
 END
 GO

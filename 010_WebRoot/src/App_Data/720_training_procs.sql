@@ -10,10 +10,10 @@ AS
 BEGIN
     SET NOCOUNT ON
     DECLARE @pos int
-    SET @pos = CHARINDEX(@Sep, ISNULL(@Rest, ''))
+    SET @pos = CHARINDEX(@Sep, COALESCE(@Rest, ''))
     IF @pos = 0
     BEGIN
-        SET @Item = ISNULL(@Rest, '')
+        SET @Item = COALESCE(@Rest, '')
         SET @Rest = ''
     END
     ELSE
@@ -54,35 +54,38 @@ CREATE PROCEDURE Register_Expert_Save
 AS
 BEGIN
     SET NOCOUNT ON
-    DECLARE @rest nvarchar(max), @item nvarchar(max)
-    IF LTRIM(RTRIM(ISNULL(@ExpertName, ''))) = ''
+    DECLARE @rest nvarchar(max), @item nvarchar(max), @name nvarchar(200)
+    IF LTRIM(RTRIM(COALESCE(@ExpertName, ''))) = ''
     BEGIN
         RAISERROR(N'专家类别名称不能为空', 16, 1)
         RETURN -201
     END
-    IF EXISTS (SELECT 1 FROM System_ParamValue WHERE ParamTypeID = 10601202 AND ParamValueName = @ExpertName AND ParamValueID <> ISNULL(@ExpertID, 0))
+    IF EXISTS (SELECT 1 FROM System_ParamValue WHERE ParamTypeID = 10601202 AND ParamValueName = @ExpertName AND ParamValueID <> COALESCE(@ExpertID, 0))
     BEGIN
         RAISERROR(N'专家类别名称已存在', 16, 1)
         RETURN -1004
     END
     BEGIN TRAN
-    IF ISNULL(@ExpertID, 0) <= 0
+    IF COALESCE(@ExpertID, 0) <= 0
     BEGIN
-        SELECT @ExpertID = ISNULL(MAX(ParamValueID), 0) + 1 FROM System_ParamValue WHERE ParamTypeID = 10601202
+        SELECT @ExpertID = COALESCE(MAX(ParamValueID), 0) + 1 FROM System_ParamValue WHERE ParamTypeID = 10601202
         INSERT INTO System_ParamValue (ParamTypeID, ParamValueID, ParamValue, ParamValueName, OrderID)
         VALUES (10601202, @ExpertID, CAST(@ExpertID AS nvarchar(20)), @ExpertName, @ExpertID)
     END
     ELSE
         UPDATE System_ParamValue SET ParamValueName = @ExpertName WHERE ParamTypeID = 10601202 AND ParamValueID = @ExpertID
     DELETE FROM Register_ExpertRight WHERE ExpertID = @ExpertID
-    SET @rest = ISNULL(@RightList, '')
+    SET @rest = COALESCE(@RightList, '')
     WHILE LEN(@rest) > 0
     BEGIN
         EXEC Register_NextItem @rest OUTPUT, ',', @item OUTPUT
         SET @item = LTRIM(RTRIM(@item))
         IF @item <> ''
-            INSERT INTO Register_ExpertRight (ExpertID, ParamValue, ParamValueName, CreateUserID)
-            SELECT @ExpertID, @item, ISNULL((SELECT TOP 1 P.ParamValueName FROM System_ParamValue P WHERE P.ParamValue = @item ORDER BY P.ParamTypeID), @item), @UserID
+        BEGIN
+            SET @name = @item
+            SELECT TOP 1 @name = P.ParamValueName FROM System_ParamValue P WHERE P.ParamValue = @item ORDER BY P.ParamTypeID
+            INSERT INTO Register_ExpertRight (ExpertID, ParamValue, ParamValueName, CreateUserID) VALUES (@ExpertID, @item, @name, @UserID)
+        END
     END
     COMMIT TRAN
     RETURN 100
@@ -98,7 +101,7 @@ BEGIN
     SET NOCOUNT ON
     DECLARE @rows nvarchar(max), @row nvarchar(max), @cells nvarchar(max), @cell nvarchar(max), @name nvarchar(200), @value nvarchar(max),
             @pos int, @id bigint, @cols nvarchar(max), @vals nvarchar(max), @sets nvarchar(max), @sql nvarchar(max)
-    SET @rows = ISNULL(@TrainingClasses, '')
+    SET @rows = COALESCE(@TrainingClasses, '')
     BEGIN TRY
         BEGIN TRAN
         WHILE LEN(@rows) > 0
@@ -120,7 +123,7 @@ BEGIN
                     IF LEFT(@value, 1) = '''' AND RIGHT(@value, 1) = '''' AND LEN(@value) >= 2
                         SET @value = REPLACE(SUBSTRING(@value, 2, LEN(@value) - 2), '''''', '''')
                     IF @name = 'ID'
-                        SET @id = CAST(ISNULL(NULLIF(LTRIM(RTRIM(@value)), ''), '0') AS bigint)
+                        SET @id = CAST(COALESCE(NULLIF(LTRIM(RTRIM(@value)), ''), '0') AS bigint)
                     ELSE IF @name <> ''
                     BEGIN
                         SET @value = CASE WHEN LTRIM(RTRIM(@value)) = '' THEN 'NULL' ELSE '''' + REPLACE(@value, '''', '''''') + '''' END
@@ -137,7 +140,7 @@ BEGIN
             END
             ELSE IF @id <= 0 AND @cols <> ''
             BEGIN
-                SET @sql = 'Insert Into Register_TrainingClass(' + @cols + ',CreateUserID) Values(' + @vals + ',' + CAST(ISNULL(@UserID, 0) AS nvarchar(20)) + ')'
+                SET @sql = 'Insert Into Register_TrainingClass(' + @cols + ',CreateUserID) Values(' + @vals + ',' + CAST(COALESCE(@UserID, 0) AS nvarchar(20)) + ')'
                 EXEC(@sql)
             END
         END
@@ -161,21 +164,39 @@ AS
 BEGIN
     SET NOCOUNT ON
     UPDATE Register_MemberRegisterTrainingClass
-       SET ShouldBalance = ISNULL(RegisterFee, 0) + ISNULL(HotelFee, 0) + ISNULL(HotelMealsFee, 0) + ISNULL(LunchFee, 0),
-           ActuralBalance = ISNULL((SELECT SUM(P.OccurBalacne) FROM Register_MemberRegisterPayment P
-                                     WHERE P.MemberRegisterTrainingClassID = Register_MemberRegisterTrainingClass.ID AND ISNULL(P.IsCancel, 0) = 0), 0),
-           BookBalance = ISNULL((SELECT SUM(P.BookBalance) FROM Register_MemberRegisterPayment P
-                                  WHERE P.MemberRegisterTrainingClassID = Register_MemberRegisterTrainingClass.ID AND ISNULL(P.IsCancel, 0) = 0), 0)
+       SET ShouldBalance = COALESCE(RegisterFee, 0) + COALESCE(HotelFee, 0) + COALESCE(HotelMealsFee, 0) + COALESCE(LunchFee, 0),
+           ActuralBalance = COALESCE((SELECT SUM(P.OccurBalacne) FROM Register_MemberRegisterPayment P
+                                     WHERE P.MemberRegisterTrainingClassID = Register_MemberRegisterTrainingClass.ID AND COALESCE(P.IsCancel, 0) = 0), 0),
+           BookBalance = COALESCE((SELECT SUM(P.BookBalance) FROM Register_MemberRegisterPayment P
+                                  WHERE P.MemberRegisterTrainingClassID = Register_MemberRegisterTrainingClass.ID AND COALESCE(P.IsCancel, 0) = 0), 0)
      WHERE MemberRegisterID = @MemberRegisterID
     UPDATE Register_MemberRegister
-       SET RegisterFee = ISNULL((SELECT SUM(C.RegisterFee) FROM Register_MemberRegisterTrainingClass C WHERE C.MemberRegisterID = @MemberRegisterID), 0),
-           HotelFee = ISNULL((SELECT SUM(C.HotelFee) FROM Register_MemberRegisterTrainingClass C WHERE C.MemberRegisterID = @MemberRegisterID), 0),
-           HotelMealsFee = ISNULL((SELECT SUM(C.HotelMealsFee) FROM Register_MemberRegisterTrainingClass C WHERE C.MemberRegisterID = @MemberRegisterID), 0),
-           LunchFee = ISNULL((SELECT SUM(C.LunchFee) FROM Register_MemberRegisterTrainingClass C WHERE C.MemberRegisterID = @MemberRegisterID), 0),
-           ShouldBalance = ISNULL((SELECT SUM(C.ShouldBalance) FROM Register_MemberRegisterTrainingClass C WHERE C.MemberRegisterID = @MemberRegisterID), 0),
-           ActuralBalance = ISNULL((SELECT SUM(C.ActuralBalance) FROM Register_MemberRegisterTrainingClass C WHERE C.MemberRegisterID = @MemberRegisterID), 0),
-           BookBalance = ISNULL((SELECT SUM(C.BookBalance) FROM Register_MemberRegisterTrainingClass C WHERE C.MemberRegisterID = @MemberRegisterID), 0)
+       SET RegisterFee = COALESCE((SELECT SUM(C.RegisterFee) FROM Register_MemberRegisterTrainingClass C WHERE C.MemberRegisterID = @MemberRegisterID), 0),
+           HotelFee = COALESCE((SELECT SUM(C.HotelFee) FROM Register_MemberRegisterTrainingClass C WHERE C.MemberRegisterID = @MemberRegisterID), 0),
+           HotelMealsFee = COALESCE((SELECT SUM(C.HotelMealsFee) FROM Register_MemberRegisterTrainingClass C WHERE C.MemberRegisterID = @MemberRegisterID), 0),
+           LunchFee = COALESCE((SELECT SUM(C.LunchFee) FROM Register_MemberRegisterTrainingClass C WHERE C.MemberRegisterID = @MemberRegisterID), 0),
+           ShouldBalance = COALESCE((SELECT SUM(C.ShouldBalance) FROM Register_MemberRegisterTrainingClass C WHERE C.MemberRegisterID = @MemberRegisterID), 0),
+           ActuralBalance = COALESCE((SELECT SUM(C.ActuralBalance) FROM Register_MemberRegisterTrainingClass C WHERE C.MemberRegisterID = @MemberRegisterID), 0),
+           BookBalance = COALESCE((SELECT SUM(C.BookBalance) FROM Register_MemberRegisterTrainingClass C WHERE C.MemberRegisterID = @MemberRegisterID), 0)
      WHERE ID = @MemberRegisterID
+END
+GO
+
+-- 全部报名单的已收金额与缴费状态按未冲销的缴款重算（缴款冲销后列表即反映）
+CREATE PROCEDURE Register_MemberRegister_RefreshBalance
+AS
+BEGIN
+    SET NOCOUNT ON
+    UPDATE Register_MemberRegisterTrainingClass
+       SET ActuralBalance = COALESCE((SELECT SUM(P.OccurBalacne) FROM Register_MemberRegisterPayment P
+                                       WHERE P.MemberRegisterTrainingClassID = Register_MemberRegisterTrainingClass.ID AND COALESCE(P.IsCancel, 0) = 0), 0),
+           BookBalance = COALESCE((SELECT SUM(P.BookBalance) FROM Register_MemberRegisterPayment P
+                                    WHERE P.MemberRegisterTrainingClassID = Register_MemberRegisterTrainingClass.ID AND COALESCE(P.IsCancel, 0) = 0), 0)
+    UPDATE Register_MemberRegister
+       SET ActuralBalance = COALESCE((SELECT SUM(C.ActuralBalance) FROM Register_MemberRegisterTrainingClass C WHERE C.MemberRegisterID = Register_MemberRegister.ID), 0),
+           BookBalance = COALESCE((SELECT SUM(C.BookBalance) FROM Register_MemberRegisterTrainingClass C WHERE C.MemberRegisterID = Register_MemberRegister.ID), 0)
+    UPDATE Register_MemberRegister SET Status = 2 WHERE Status = 3 AND ActuralBalance < ShouldBalance
+    UPDATE Register_MemberRegister SET Status = 3 WHERE Status = 2 AND ActuralBalance >= ShouldBalance AND ShouldBalance > 0
 END
 GO
 
@@ -196,35 +217,35 @@ BEGIN
         RAISERROR(N'报名记录不存在或已删除', 16, 1)
         RETURN -142
     END
-    IF ISNULL(@RegisterID, '') <> '' AND EXISTS (SELECT 1 FROM Register_MemberRegister WHERE RegisterID = @RegisterID AND ID <> @ID)
+    IF COALESCE(@RegisterID, '') <> '' AND EXISTS (SELECT 1 FROM Register_MemberRegister WHERE RegisterID = @RegisterID AND ID <> @ID)
     BEGIN
         RAISERROR(N'报名编号已存在', 16, 1)
         RETURN -1004
     END
     BEGIN TRAN
     UPDATE Register_MemberRegister
-       SET Status = @Status, Remark = @Remark, RemarkForAdmin = @RemarkForAdmin, RegisterID = ISNULL(NULLIF(@RegisterID, ''), RegisterID),
+       SET Status = @Status, Remark = @Remark, RemarkForAdmin = @RemarkForAdmin, RegisterID = COALESCE(NULLIF(@RegisterID, ''), RegisterID),
            BuyBook = @BuyBook, ReceiveBookWay = @ReceiveBookWay, IsHotel = @IsHotel, InDate = @InDate, OutDate = @OutDate, IsMeal = @IsMeal,
            PayMode = @PayMode, ReceiveReceiptWay = @ReceiveReceiptWay, AgencyID = @AgencyID, StudentType = @StudentType, BillHead = @BillHead,
-           CerMailAddr = ISNULL(NULLIF(@CerMailAddr, ''), CerMailAddr), ContactName = ISNULL(NULLIF(@ContactName, ''), ContactName),
-           ContactMobile = ISNULL(NULLIF(@ContactMobile, ''), ContactMobile), AuditUserID = @UserID, AuditDate = GETDATE()
+           CerMailAddr = COALESCE(NULLIF(@CerMailAddr, ''), CerMailAddr), ContactName = COALESCE(NULLIF(@ContactName, ''), ContactName),
+           ContactMobile = COALESCE(NULLIF(@ContactMobile, ''), ContactMobile), AuditUserID = @UserID, AuditDate = GETDATE()
      WHERE ID = @ID
-    SET @rest = ISNULL(@GridUpdate, '')
+    SET @rest = COALESCE(@GridUpdate, '')
     WHILE LEN(@rest) > 0
     BEGIN
         EXEC Register_NextItem @rest OUTPUT, '|', @row OUTPUT
         IF LTRIM(RTRIM(@row)) <> ''
         BEGIN
             EXEC Register_NextItem @row OUTPUT, ',', @f OUTPUT
-            SET @cid = CAST(ISNULL(NULLIF(LTRIM(RTRIM(@f)), ''), '0') AS bigint)
+            SET @cid = CAST(COALESCE(NULLIF(LTRIM(RTRIM(@f)), ''), '0') AS bigint)
             EXEC Register_NextItem @row OUTPUT, ',', @f OUTPUT
-            SET @fee1 = CAST(ISNULL(NULLIF(LTRIM(RTRIM(@f)), ''), '0') AS money)
+            SET @fee1 = CAST(COALESCE(NULLIF(LTRIM(RTRIM(@f)), ''), '0') AS money)
             EXEC Register_NextItem @row OUTPUT, ',', @f OUTPUT
-            SET @fee2 = CAST(ISNULL(NULLIF(LTRIM(RTRIM(@f)), ''), '0') AS money)
+            SET @fee2 = CAST(COALESCE(NULLIF(LTRIM(RTRIM(@f)), ''), '0') AS money)
             EXEC Register_NextItem @row OUTPUT, ',', @f OUTPUT
-            SET @fee3 = CAST(ISNULL(NULLIF(LTRIM(RTRIM(@f)), ''), '0') AS money)
+            SET @fee3 = CAST(COALESCE(NULLIF(LTRIM(RTRIM(@f)), ''), '0') AS money)
             EXEC Register_NextItem @row OUTPUT, ',', @f OUTPUT
-            SET @fee4 = CAST(ISNULL(NULLIF(LTRIM(RTRIM(@f)), ''), '0') AS money)
+            SET @fee4 = CAST(COALESCE(NULLIF(LTRIM(RTRIM(@f)), ''), '0') AS money)
             UPDATE Register_MemberRegisterTrainingClass
                SET RegisterFee = @fee1, HotelFee = @fee2, HotelMealsFee = @fee3, LunchFee = @fee4
              WHERE ID = @cid AND MemberRegisterID = @ID
@@ -244,18 +265,18 @@ AS
 BEGIN
     SET NOCOUNT ON
     DECLARE @rest nvarchar(max), @row nvarchar(max), @f nvarchar(max), @sid bigint, @hotel int, @meal int, @meals nvarchar(50)
-    SET @rest = ISNULL(@SaveStr, '')
+    SET @rest = COALESCE(@SaveStr, '')
     WHILE LEN(@rest) > 0
     BEGIN
         EXEC Register_NextItem @rest OUTPUT, '|', @row OUTPUT
         IF LTRIM(RTRIM(@row)) <> ''
         BEGIN
             EXEC Register_NextItem @row OUTPUT, ',', @f OUTPUT
-            SET @sid = CAST(ISNULL(NULLIF(LTRIM(RTRIM(@f)), ''), '0') AS bigint)
+            SET @sid = CAST(COALESCE(NULLIF(LTRIM(RTRIM(@f)), ''), '0') AS bigint)
             EXEC Register_NextItem @row OUTPUT, ',', @f OUTPUT
-            SET @hotel = CAST(ISNULL(NULLIF(LTRIM(RTRIM(@f)), ''), '0') AS int)
+            SET @hotel = CAST(COALESCE(NULLIF(LTRIM(RTRIM(@f)), ''), '0') AS int)
             EXEC Register_NextItem @row OUTPUT, ',', @f OUTPUT
-            SET @meal = CAST(ISNULL(NULLIF(LTRIM(RTRIM(@f)), ''), '0') AS int)
+            SET @meal = CAST(COALESCE(NULLIF(LTRIM(RTRIM(@f)), ''), '0') AS int)
             EXEC Register_NextItem @row OUTPUT, ',', @f OUTPUT
             SET @meals = LTRIM(RTRIM(@f))
             UPDATE S SET Is_Hotel = @hotel, Is_Meal = @meal, Meals_Str = @meals
@@ -268,28 +289,62 @@ BEGIN
 END
 GO
 
--- 报名班级的学员：@Students 为会员ID，逗号分隔；新增的学员加入，未列出的移除
+-- 报名班级的学员：@Students 行以 | 分隔，每行 会员ID,姓名,身份证号码,职称,手机,电话（与学员编辑表格的输入次序同）；
+-- 会员ID 为 0 的新建会员并加入本班，其余更新会员资料（已在本班的不重复加入）
 CREATE PROCEDURE Register_TrainingClassStudent_Save
     @MemberRegisterTrainingClassID bigint,
     @Students nvarchar(max)
 AS
 BEGIN
     SET NOCOUNT ON
-    DECLARE @list nvarchar(max), @rid bigint
-    SET @list = ',' + REPLACE(ISNULL(@Students, ''), ' ', '') + ','
+    DECLARE @rest nvarchar(max), @row nvarchar(max), @f nvarchar(max), @mid bigint, @name nvarchar(200), @card nvarchar(50), @job nvarchar(50),
+            @mobile nvarchar(50), @phone nvarchar(50)
     IF NOT EXISTS (SELECT 1 FROM Register_MemberRegisterTrainingClass WHERE ID = @MemberRegisterTrainingClassID)
     BEGIN
         RAISERROR(N'报名班级不存在', 16, 1)
         RETURN -142
     END
     BEGIN TRAN
-    DELETE FROM Register_TrainingClassStudent
-     WHERE MemberRegisterTrainingClassID = @MemberRegisterTrainingClassID
-       AND CHARINDEX(',' + CAST(MemberID AS nvarchar(20)) + ',', @list) = 0
-    INSERT INTO Register_TrainingClassStudent (MemberRegisterTrainingClassID, MemberID)
-    SELECT @MemberRegisterTrainingClassID, M.ID FROM Register_Member M
-     WHERE CHARINDEX(',' + CAST(M.ID AS nvarchar(20)) + ',', @list) > 0
-       AND NOT EXISTS (SELECT 1 FROM Register_TrainingClassStudent S WHERE S.MemberRegisterTrainingClassID = @MemberRegisterTrainingClassID AND S.MemberID = M.ID)
+    SET @rest = COALESCE(@Students, '')
+    WHILE LEN(@rest) > 0
+    BEGIN
+        EXEC Register_NextItem @rest OUTPUT, '|', @row OUTPUT
+        IF LTRIM(RTRIM(@row)) <> ''
+        BEGIN
+            EXEC Register_NextItem @row OUTPUT, ',', @f OUTPUT
+            SET @mid = CAST(COALESCE(NULLIF(LTRIM(RTRIM(@f)), ''), '0') AS bigint)
+            EXEC Register_NextItem @row OUTPUT, ',', @name OUTPUT
+            EXEC Register_NextItem @row OUTPUT, ',', @card OUTPUT
+            EXEC Register_NextItem @row OUTPUT, ',', @job OUTPUT
+            EXEC Register_NextItem @row OUTPUT, ',', @mobile OUTPUT
+            EXEC Register_NextItem @row OUTPUT, ',', @phone OUTPUT
+            SET @name = LTRIM(RTRIM(@name))
+            SET @card = LTRIM(RTRIM(@card))
+            IF @name = ''
+            BEGIN
+                ROLLBACK TRAN
+                RAISERROR(N'学员姓名不能为空', 16, 1)
+                RETURN -201
+            END
+            IF @card <> '' AND EXISTS (SELECT 1 FROM Register_TrainingClassStudent S INNER JOIN Register_Member M ON M.ID = S.MemberID
+                                        WHERE S.MemberRegisterTrainingClassID = @MemberRegisterTrainingClassID AND M.CardID = @card AND M.ID <> @mid)
+            BEGIN
+                ROLLBACK TRAN
+                RAISERROR(N'身份证号码重复', 16, 1)
+                RETURN -1004
+            END
+            IF @mid > 0
+                UPDATE Register_Member SET MemberName = @name, CardID = @card, JobTitle = @job, Mobile = @mobile, Phone = @phone WHERE ID = @mid
+            ELSE
+            BEGIN
+                INSERT INTO Register_Member (RegisterID, MemberName, MemberType, CardID, JobTitle, Mobile, Phone)
+                VALUES (NULLIF(@card, ''), @name, 2, @card, @job, @mobile, @phone)
+                SET @mid = SCOPE_IDENTITY()
+            END
+            IF NOT EXISTS (SELECT 1 FROM Register_TrainingClassStudent WHERE MemberRegisterTrainingClassID = @MemberRegisterTrainingClassID AND MemberID = @mid)
+                INSERT INTO Register_TrainingClassStudent (MemberRegisterTrainingClassID, MemberID) VALUES (@MemberRegisterTrainingClassID, @mid)
+        END
+    END
     UPDATE Register_MemberRegisterTrainingClass
        SET Amount = (SELECT COUNT(1) FROM Register_TrainingClassStudent S WHERE S.MemberRegisterTrainingClassID = @MemberRegisterTrainingClassID)
      WHERE ID = @MemberRegisterTrainingClassID
@@ -309,23 +364,23 @@ BEGIN
             @taxpayer nvarchar(100), @num int, @money money, @mail nvarchar(200), @rid bigint
     SELECT @rid = MemberRegisterID FROM Register_MemberRegisterTrainingClass WHERE ID = @MemberRegisterTrainingClassID
     IF @rid IS NULL SET @rid = @MemberRegisterTrainingClassID
-    SET @rest = ISNULL(@Students, '')
+    SET @rest = COALESCE(@Students, '')
     WHILE LEN(@rest) > 0
     BEGIN
         EXEC Register_NextItem @rest OUTPUT, '|', @row OUTPUT
         IF LTRIM(RTRIM(@row)) <> ''
         BEGIN
             EXEC Register_NextItem @row OUTPUT, ',', @f OUTPUT
-            SET @iid = CAST(ISNULL(NULLIF(LTRIM(RTRIM(@f)), ''), '0') AS bigint)
+            SET @iid = CAST(COALESCE(NULLIF(LTRIM(RTRIM(@f)), ''), '0') AS bigint)
             EXEC Register_NextItem @row OUTPUT, ',', @type OUTPUT
             EXEC Register_NextItem @row OUTPUT, ',', @company OUTPUT
             EXEC Register_NextItem @row OUTPUT, ',', @taxpayer OUTPUT
             EXEC Register_NextItem @row OUTPUT, ',', @f OUTPUT
-            SET @num = CAST(ISNULL(NULLIF(LTRIM(RTRIM(@f)), ''), '0') AS int)
+            SET @num = CAST(COALESCE(NULLIF(LTRIM(RTRIM(@f)), ''), '0') AS int)
             EXEC Register_NextItem @row OUTPUT, ',', @f OUTPUT
-            SET @money = CAST(ISNULL(NULLIF(LTRIM(RTRIM(@f)), ''), '0') AS money)
+            SET @money = CAST(COALESCE(NULLIF(LTRIM(RTRIM(@f)), ''), '0') AS money)
             EXEC Register_NextItem @row OUTPUT, ',', @mail OUTPUT
-            IF LTRIM(RTRIM(ISNULL(@company, ''))) = ''
+            IF LTRIM(RTRIM(COALESCE(@company, ''))) = ''
             BEGIN
                 RAISERROR(N'开票单位不能为空', 16, 1)
                 RETURN -201
@@ -395,13 +450,13 @@ AS
 BEGIN
     SET NOCOUNT ON
     DECLARE @cid bigint
-    IF ISNULL(@PaidBalance, 0) = 0 AND ISNULL(@BookBalance, 0) = 0
+    IF COALESCE(@PaidBalance, 0) = 0 AND COALESCE(@BookBalance, 0) = 0
     BEGIN
         RAISERROR(N'缴款金额不能为0', 16, 1)
         RETURN -201
     END
     SELECT TOP 1 @cid = ID FROM Register_MemberRegisterTrainingClass
-     WHERE MemberRegisterID = @MemberRegisterID AND (ISNULL(@TrainingClassID, 0) = 0 OR TrainingClassID = @TrainingClassID OR ID = @TrainingClassID)
+     WHERE MemberRegisterID = @MemberRegisterID AND (COALESCE(@TrainingClassID, 0) = 0 OR TrainingClassID = @TrainingClassID OR ID = @TrainingClassID)
      ORDER BY ID
     IF @cid IS NULL
     BEGIN
@@ -411,7 +466,7 @@ BEGIN
     BEGIN TRAN
     INSERT INTO Register_MemberRegisterPayment (MemberRegisterTrainingClassID, MemberRegisterID, OccurBalacne, BookBalance, SquareType, BillNo,
            OccurDate, SubjectCode, SubjectName, Remark, IsCancel, UserID)
-    VALUES (@cid, @MemberRegisterID, ISNULL(@PaidBalance, 0), ISNULL(@BookBalance, 0), @SquareType, @BillNo, ISNULL(@OccurDate, GETDATE()),
+    VALUES (@cid, @MemberRegisterID, COALESCE(@PaidBalance, 0), COALESCE(@BookBalance, 0), @SquareType, @BillNo, COALESCE(@OccurDate, GETDATE()),
            '3001510', N'培训费', @Remark, 0, @UserID)
     EXEC Register_MemberRegister_SumBalance @MemberRegisterID
     UPDATE Register_MemberRegister SET Status = 3
@@ -429,19 +484,19 @@ AS
 BEGIN
     SET NOCOUNT ON
     DECLARE @mobile nvarchar(50), @name nvarchar(200), @status int, @content nvarchar(2000), @rid nvarchar(100)
-    SELECT @mobile = ISNULL(NULLIF(R.ContactMobile, ''), M.Mobile), @name = M.MemberName, @status = R.Status, @rid = R.RegisterID
+    SELECT @mobile = COALESCE(NULLIF(R.ContactMobile, ''), M.Mobile), @name = M.MemberName, @status = R.Status, @rid = R.RegisterID
       FROM Register_MemberRegister R LEFT JOIN Register_Member M ON M.ID = R.MemberID WHERE R.ID = @ID
-    IF LEN(ISNULL(@mobile, '')) <= 5
+    IF LEN(COALESCE(@mobile, '')) <= 5
     BEGIN
         SET @ErrMsg = N'报名人没有登记手机号'
         RETURN -1
     END
-    SET @content = ISNULL(@name, '') + N'您好，您的培训报名（' + ISNULL(@rid, '') + N'）'
+    SET @content = COALESCE(@name, '') + N'您好，您的培训报名（' + COALESCE(@rid, '') + N'）'
         + CASE WHEN @status = 4 THEN N'未通过审核。' WHEN @status IN (2, 3) THEN N'已通过审核。' ELSE N'正在审核中。' END
     INSERT INTO CRM_MessageSend (Destination, MessageContent, MessageType, ReadStatus, MemberRegisterID)
     VALUES (@mobile, @content, 1, 0, @ID)
     INSERT INTO Register_SendMsg (MemberRegisterID, Type, Mobile, MemberName, MsgContent) VALUES (@ID, 1, @mobile, @name, @content)
-    UPDATE Register_MemberRegister SET AuditMsgCount = ISNULL(AuditMsgCount, 0) + 1 WHERE ID = @ID
+    UPDATE Register_MemberRegister SET AuditMsgCount = COALESCE(AuditMsgCount, 0) + 1 WHERE ID = @ID
     SET @ErrMsg = N'短信已发送'
     RETURN 100
 END
@@ -454,20 +509,20 @@ AS
 BEGIN
     SET NOCOUNT ON
     DECLARE @mobile nvarchar(50), @name nvarchar(200), @should money, @paid money, @content nvarchar(2000), @rid nvarchar(100)
-    SELECT @mobile = ISNULL(NULLIF(R.ContactMobile, ''), M.Mobile), @name = M.MemberName, @should = R.ShouldBalance, @paid = R.ActuralBalance,
+    SELECT @mobile = COALESCE(NULLIF(R.ContactMobile, ''), M.Mobile), @name = M.MemberName, @should = R.ShouldBalance, @paid = R.ActuralBalance,
            @rid = R.RegisterID
       FROM Register_MemberRegister R LEFT JOIN Register_Member M ON M.ID = R.MemberID WHERE R.ID = @ID
-    IF LEN(ISNULL(@mobile, '')) <= 5
+    IF LEN(COALESCE(@mobile, '')) <= 5
     BEGIN
         SET @ErrMsg = N'报名人没有登记手机号'
         RETURN -1
     END
-    SET @content = ISNULL(@name, '') + N'您好，您的培训报名（' + ISNULL(@rid, '') + N'）应缴' + CONVERT(varchar(20), CAST(ISNULL(@should, 0) AS decimal(18, 2)))
-        + N'元，已缴' + CONVERT(varchar(20), CAST(ISNULL(@paid, 0) AS decimal(18, 2))) + N'元。'
+    SET @content = COALESCE(@name, '') + N'您好，您的培训报名（' + COALESCE(@rid, '') + N'）应缴' + CONVERT(varchar(20), CAST(COALESCE(@should, 0) AS decimal(18, 2)))
+        + N'元，已缴' + CONVERT(varchar(20), CAST(COALESCE(@paid, 0) AS decimal(18, 2))) + N'元。'
     INSERT INTO CRM_MessageSend (Destination, MessageContent, MessageType, ReadStatus, MemberRegisterID_Pay)
     VALUES (@mobile, @content, 1, 0, @ID)
     INSERT INTO Register_SendMsg (MemberRegisterID, Type, Mobile, MemberName, MsgContent) VALUES (@ID, 2, @mobile, @name, @content)
-    UPDATE Register_MemberRegister SET PayMsgCount = ISNULL(PayMsgCount, 0) + 1 WHERE ID = @ID
+    UPDATE Register_MemberRegister SET PayMsgCount = COALESCE(PayMsgCount, 0) + 1 WHERE ID = @ID
     SET @ErrMsg = N'短信已发送'
     RETURN 100
 END
@@ -486,10 +541,10 @@ BEGIN
         SET @ErrMsg = N'报名记录不存在'
         RETURN -142
     END
-    SELECT ISNULL(NULLIF(R.ContactMobile, ''), M.Mobile) AS Mobile, M.MemberName,
-           ISNULL(M.MemberName, '') + N'您好，您的培训报名（' + ISNULL(R.RegisterID, '') + N'）'
-           + CASE WHEN @Type = 2 THEN N'应缴' + CONVERT(varchar(20), CAST(ISNULL(R.ShouldBalance, 0) AS decimal(18, 2)))
-                                      + N'元，已缴' + CONVERT(varchar(20), CAST(ISNULL(R.ActuralBalance, 0) AS decimal(18, 2))) + N'元。'
+    SELECT COALESCE(NULLIF(R.ContactMobile, ''), M.Mobile) AS Mobile, M.MemberName,
+           COALESCE(M.MemberName, '') + N'您好，您的培训报名（' + COALESCE(R.RegisterID, '') + N'）'
+           + CASE WHEN @Type = 2 THEN N'应缴' + CONVERT(varchar(20), CAST(COALESCE(R.ShouldBalance, 0) AS decimal(18, 2)))
+                                      + N'元，已缴' + CONVERT(varchar(20), CAST(COALESCE(R.ActuralBalance, 0) AS decimal(18, 2))) + N'元。'
                   WHEN R.Status = 4 THEN N'未通过审核。' WHEN R.Status IN (2, 3) THEN N'已通过审核。' ELSE N'正在审核中。' END AS MsgContent
       FROM Register_MemberRegister R LEFT JOIN Register_Member M ON M.ID = R.MemberID
      WHERE R.ID = @ID
@@ -510,14 +565,14 @@ AS
 BEGIN
     SET NOCOUNT ON
     DECLARE @rest nvarchar(max), @phone nvarchar(max), @count int, @name nvarchar(200)
-    IF LTRIM(RTRIM(ISNULL(@Msg, ''))) = ''
+    IF LTRIM(RTRIM(COALESCE(@Msg, ''))) = ''
     BEGIN
         SET @ErrMsg = N'短信内容不能为空'
         RETURN -201
     END
     SELECT @name = M.MemberName FROM Register_MemberRegister R LEFT JOIN Register_Member M ON M.ID = R.MemberID WHERE R.ID = @ID
     SET @count = 0
-    SET @rest = REPLACE(REPLACE(ISNULL(@Phones, ''), N'，', ','), ';', ',')
+    SET @rest = REPLACE(REPLACE(COALESCE(@Phones, ''), N'，', ','), ';', ',')
     WHILE LEN(@rest) > 0
     BEGIN
         EXEC Register_NextItem @rest OUTPUT, ',', @phone OUTPUT
@@ -538,9 +593,9 @@ BEGIN
         RETURN -201
     END
     IF @Type = 2
-        UPDATE Register_MemberRegister SET PayMsgCount = ISNULL(PayMsgCount, 0) + 1 WHERE ID = @ID
+        UPDATE Register_MemberRegister SET PayMsgCount = COALESCE(PayMsgCount, 0) + 1 WHERE ID = @ID
     ELSE
-        UPDATE Register_MemberRegister SET AuditMsgCount = ISNULL(AuditMsgCount, 0) + 1 WHERE ID = @ID
+        UPDATE Register_MemberRegister SET AuditMsgCount = COALESCE(AuditMsgCount, 0) + 1 WHERE ID = @ID
     SET @ErrMsg = N'短信已发送'
     RETURN 100
 END
@@ -553,13 +608,13 @@ AS
 BEGIN
     SET NOCOUNT ON
     DECLARE @sql nvarchar(max)
-    SET @sql = N'Select A.*, S.ID As TrainingStuID, S.StudentNo, A3.MemberRegisterID, A3.TrainingClassID, C.TrainingClassName, P.ParamValueName
+    SET @sql = N'Select A.*, S.ID As TrainingStuID, S.StudentNo, A3.MemberRegisterID, A3.TrainingClassID, C.TrainingClassName, C.ThirdGroupID, P.ParamValueName
         From Register_TrainingClassStudent S
         Inner Join Register_MemberRegisterTrainingClass A3 On A3.ID = S.MemberRegisterTrainingClassID
         Inner Join Register_Member A On A.ID = S.MemberID
         Left Join Register_TrainingClass C On C.ID = A3.TrainingClassID
         Left Join System_ParamValue P On P.ParamTypeID = 10400501 And Cast(P.ParamValueID As nvarchar(50)) = A.JobTitle
-        Where 1=1 ' + ISNULL(@Condition, '') + N' Order By S.ID'
+        Where 1=1 ' + COALESCE(@Condition, '') + N' Order By S.ID'
     EXEC(@sql)
 END
 GO

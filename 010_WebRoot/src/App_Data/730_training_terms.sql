@@ -9,10 +9,10 @@ AS
 BEGIN
     SET NOCOUNT ON
     DECLARE @termNo nvarchar(50), @n int, @s nvarchar(50)
-    SELECT @termNo = ISNULL(TermNo, '') FROM Register_TrainingTerm WHERE ID = @TermID
-    SET @termNo = ISNULL(@termNo, '')
+    SELECT @termNo = COALESCE(TermNo, '') FROM Register_TrainingTerm WHERE ID = @TermID
+    SET @termNo = COALESCE(@termNo, '')
     SELECT @n = COUNT(1) FROM Register_TrainingTermStudent WHERE TermID = @TermID
-    SET @n = ISNULL(@n, 0) + 1
+    SET @n = COALESCE(@n, 0) + 1
     SET @s = @termNo + RIGHT('000' + CAST(@n AS varchar(10)), 3)
     WHILE EXISTS (SELECT 1 FROM Register_TrainingTermStudent WHERE TermID = @TermID AND StudentNo = @s)
     BEGIN
@@ -52,18 +52,18 @@ BEGIN
     SET NOCOUNT ON
     DECLARE @rest nvarchar(max), @item nvarchar(max), @p int, @eid nvarchar(4000), @code nvarchar(4000), @name nvarchar(4000),
             @kind nvarchar(4000), @hours nvarchar(4000), @keep nvarchar(max), @newid bigint, @n int
-    IF LTRIM(RTRIM(ISNULL(@TrainingCode, ''))) = '' OR LTRIM(RTRIM(ISNULL(@TrainingName, ''))) = ''
+    IF LTRIM(RTRIM(COALESCE(@TrainingCode, ''))) = '' OR LTRIM(RTRIM(COALESCE(@TrainingName, ''))) = ''
     BEGIN
         RAISERROR(N'班别编号和名称不能为空', 16, 1)
         RETURN -201
     END
-    IF EXISTS (SELECT 1 FROM Register_TrainingCategory WHERE TrainingCode = @TrainingCode AND ID <> ISNULL(@ID, 0))
+    IF EXISTS (SELECT 1 FROM Register_TrainingCategory WHERE TrainingCode = @TrainingCode AND ID <> COALESCE(@ID, 0))
     BEGIN
         RAISERROR(N'班别编号已存在', 16, 1)
         RETURN -1004
     END
     BEGIN TRAN
-    IF ISNULL(@ID, 0) > 0
+    IF COALESCE(@ID, 0) > 0
         UPDATE Register_TrainingCategory
            SET TrainingCode = @TrainingCode, TrainingName = @TrainingName, TrainingFullName = @TrainingFullName, TrainingEnterprise = @TrainingEnterprise,
                CertificateName = @CertificateName, CertificateNameSecond = @CertificateNameSecond, CertificatePrefix = @CertificatePrefix,
@@ -82,7 +82,7 @@ BEGIN
         SET @ID = SCOPE_IDENTITY()
     END
     SET @keep = ','
-    SET @rest = ISNULL(@ExamXml, '')
+    SET @rest = COALESCE(@ExamXml, '')
     SET @p = CHARINDEX('<item', @rest)
     WHILE @p > 0
     BEGIN
@@ -96,12 +96,12 @@ BEGIN
         EXEC Register_XmlAttr @item, 'StudyHours', @hours OUTPUT
         IF LTRIM(RTRIM(@name)) <> ''
         BEGIN
-            IF ISNULL(NULLIF(LTRIM(RTRIM(@eid)), ''), '0') <> '0'
+            IF COALESCE(NULLIF(LTRIM(RTRIM(@eid)), ''), '0') <> '0'
             BEGIN
                 SET @newid = CAST(@eid AS bigint)
                 UPDATE Register_TrainingCategoryExam
-                   SET ExamName = @name, ExamKind = CAST(ISNULL(NULLIF(@kind, ''), '1') AS int),
-                       StudyHours = CAST(NULLIF(@hours, '') AS decimal(10, 2)), ExamCode = ISNULL(NULLIF(@code, ''), ExamCode)
+                   SET ExamName = @name, ExamKind = CAST(COALESCE(NULLIF(@kind, ''), '1') AS int),
+                       StudyHours = CAST(NULLIF(@hours, '') AS decimal(10, 2)), ExamCode = COALESCE(NULLIF(@code, ''), ExamCode)
                  WHERE ID = @newid AND TrainingCategoryID = @ID
             END
             ELSE
@@ -112,7 +112,7 @@ BEGIN
                     SET @code = @TrainingCode + RIGHT('00' + CAST(@n AS varchar(10)), 2)
                 END
                 INSERT INTO Register_TrainingCategoryExam (TrainingCategoryID, ExamCode, ExamName, ExamKind, StudyHours)
-                VALUES (@ID, @code, @name, CAST(ISNULL(NULLIF(@kind, ''), '1') AS int), CAST(NULLIF(@hours, '') AS decimal(10, 2)))
+                VALUES (@ID, @code, @name, CAST(COALESCE(NULLIF(@kind, ''), '1') AS int), CAST(NULLIF(@hours, '') AS decimal(10, 2)))
                 SET @newid = SCOPE_IDENTITY()
             END
             SET @keep = @keep + CAST(@newid AS nvarchar(20)) + ','
@@ -121,7 +121,7 @@ BEGIN
     END
     DELETE FROM Register_TrainingCategoryExam
      WHERE TrainingCategoryID = @ID AND CHARINDEX(',' + CAST(ID AS nvarchar(20)) + ',', @keep) = 0
-       AND NOT EXISTS (SELECT 1 FROM Register_TrainingExamScore S WHERE S.ExamID = Register_TrainingCategoryExam.ID AND ISNULL(S.ScoreName, '') <> '')
+       AND NOT EXISTS (SELECT 1 FROM Register_TrainingExamScore S WHERE S.ExamID = Register_TrainingCategoryExam.ID AND COALESCE(S.ScoreName, '') <> '')
     DELETE FROM Register_TrainingExamScore
      WHERE NOT EXISTS (SELECT 1 FROM Register_TrainingCategoryExam E WHERE E.ID = Register_TrainingExamScore.ExamID)
     -- 已有学员补上新科目的成绩记录
@@ -164,31 +164,31 @@ BEGIN
     SET NOCOUNT ON
     DECLARE @begin datetime, @end datetime, @close datetime, @rest nvarchar(max), @item nvarchar(max), @p int, @rid nvarchar(4000), @reportID nvarchar(4000),
             @keep nvarchar(max), @newid bigint
-    IF LTRIM(RTRIM(ISNULL(@TermName, ''))) = '' OR ISNULL(@TrainingCategoryID, 0) <= 0
+    IF LTRIM(RTRIM(COALESCE(@TermName, ''))) = '' OR COALESCE(@TrainingCategoryID, 0) <= 0
     BEGIN
         RAISERROR(N'请选择班别并填写期数名称', 16, 1)
         RETURN -201
     END
-    IF ISNULL(@ID, 0) <= 0 AND LTRIM(RTRIM(ISNULL(@TrainingCode, ''))) = ''
+    IF COALESCE(@ID, 0) <= 0 AND LTRIM(RTRIM(COALESCE(@TrainingCode, ''))) = ''
     BEGIN
         RAISERROR(N'期数编号不能为空', 16, 1)
         RETURN -201
     END
-    SET @begin = CASE WHEN ISNULL(@TermBeginDate, '') = '' THEN NULL ELSE CAST(@TermBeginDate AS datetime) END
-    SET @end = CASE WHEN ISNULL(@TermEndDate, '') = '' THEN NULL ELSE CAST(@TermEndDate AS datetime) END
-    SET @close = CASE WHEN ISNULL(@TermCloseDate, '') = '' THEN NULL ELSE CAST(@TermCloseDate AS datetime) END
+    SET @begin = CASE WHEN COALESCE(@TermBeginDate, '') = '' THEN NULL ELSE CAST(@TermBeginDate AS datetime) END
+    SET @end = CASE WHEN COALESCE(@TermEndDate, '') = '' THEN NULL ELSE CAST(@TermEndDate AS datetime) END
+    SET @close = CASE WHEN COALESCE(@TermCloseDate, '') = '' THEN NULL ELSE CAST(@TermCloseDate AS datetime) END
     IF @begin IS NOT NULL AND @end IS NOT NULL AND @begin > @end
     BEGIN
         RAISERROR(N'开始日期不能大于结束日期!', 16, 1)
         RETURN -1105
     END
-    IF ISNULL(@ID, 0) <= 0 AND EXISTS (SELECT 1 FROM Register_TrainingTerm WHERE TrainingCategoryID = @TrainingCategoryID AND TermNo = @TrainingCode)
+    IF COALESCE(@ID, 0) <= 0 AND EXISTS (SELECT 1 FROM Register_TrainingTerm WHERE TrainingCategoryID = @TrainingCategoryID AND TermNo = @TrainingCode)
     BEGIN
         RAISERROR(N'期数编号已存在', 16, 1)
         RETURN -1004
     END
     BEGIN TRAN
-    IF ISNULL(@ID, 0) > 0
+    IF COALESCE(@ID, 0) > 0
         UPDATE Register_TrainingTerm
            SET TrainingCategoryID = @TrainingCategoryID, TrainingClassID = @TrainingClassID, TestPaperID = @TestPaperID, TermName = @TermName,
                TermShortName = @TermShortName, ExamID = @ExamID, TermNameFront = @TermNameFront, TermYear = @TermYear, TermBeginDate = @begin,
@@ -203,7 +203,7 @@ BEGIN
         SET @ID = SCOPE_IDENTITY()
     END
     SET @keep = ','
-    SET @rest = ISNULL(@ReportXml, '')
+    SET @rest = COALESCE(@ReportXml, '')
     SET @p = CHARINDEX('<item', @rest)
     WHILE @p > 0
     BEGIN
@@ -212,15 +212,15 @@ BEGIN
         SET @item = ' ' + LEFT(@rest, CASE WHEN @p > 0 THEN @p ELSE LEN(@rest) END)
         EXEC Register_XmlAttr @item, 'ID', @rid OUTPUT
         EXEC Register_XmlAttr @item, 'ReportID', @reportID OUTPUT
-        IF ISNULL(NULLIF(LTRIM(RTRIM(@rid)), ''), '0') <> '0'
+        IF COALESCE(NULLIF(LTRIM(RTRIM(@rid)), ''), '0') <> '0'
         BEGIN
             SET @newid = CAST(@rid AS bigint)
             UPDATE Register_TrainingTermReport SET ReportID = CAST(NULLIF(@reportID, '') AS bigint) WHERE ID = @newid AND TermID = @ID
         END
-        ELSE IF ISNULL(@reportID, '') <> ''
+        ELSE IF COALESCE(@reportID, '') <> ''
         BEGIN
             INSERT INTO Register_TrainingTermReport (TermID, TrainingReportKind, ReportID, ReportName)
-            SELECT @ID, ISNULL(R.TrainingReportKind, 3), CAST(@reportID AS bigint), R.ReportName
+            SELECT @ID, COALESCE(R.TrainingReportKind, 3), CAST(@reportID AS bigint), R.ReportName
               FROM (SELECT 1 AS X) Y
               LEFT JOIN Register_TrainingCategoryReport R ON R.TrainingCategoryID = @TrainingCategoryID AND R.ReportID = CAST(@reportID AS bigint)
             SET @newid = SCOPE_IDENTITY()
@@ -271,11 +271,11 @@ BEGIN
     END
     SET @count = 0
     BEGIN TRAN
-    SET @rest = ISNULL(@IDs, '')
+    SET @rest = COALESCE(@IDs, '')
     WHILE LEN(@rest) > 0
     BEGIN
         EXEC Register_NextItem @rest OUTPUT, ',', @item OUTPUT
-        SET @sid = CAST(ISNULL(NULLIF(LTRIM(RTRIM(@item)), ''), '0') AS bigint)
+        SET @sid = CAST(COALESCE(NULLIF(LTRIM(RTRIM(@item)), ''), '0') AS bigint)
         SET @mid = NULL
         SELECT @mid = S.MemberID, @rid = C.MemberRegisterID, @status = R.Status
           FROM Register_TrainingClassStudent S
@@ -312,11 +312,11 @@ BEGIN
         RETURN -201
     END
     BEGIN TRAN
-    SET @rest = ISNULL(@IDs, '')
+    SET @rest = COALESCE(@IDs, '')
     WHILE LEN(@rest) > 0
     BEGIN
         EXEC Register_NextItem @rest OUTPUT, ',', @item OUTPUT
-        SET @id = CAST(ISNULL(NULLIF(LTRIM(RTRIM(@item)), ''), '0') AS bigint)
+        SET @id = CAST(COALESCE(NULLIF(LTRIM(RTRIM(@item)), ''), '0') AS bigint)
         SET @mid = NULL
         SELECT @mid = MemberID, @from = TermID FROM Register_TrainingTermStudent WHERE ID = @id
         IF @mid IS NOT NULL AND NOT EXISTS (SELECT 1 FROM Register_TrainingTermStudent WHERE TermID = @ToTermID AND MemberID = @mid)
@@ -341,7 +341,7 @@ AS
 BEGIN
     SET NOCOUNT ON
     DECLARE @id bigint, @no nvarchar(50), @n int, @prefix nvarchar(50), @digits int
-    IF ISNULL(@TermIn, 0) <= 0 OR NOT EXISTS (SELECT 1 FROM Register_TrainingTerm WHERE ID = @TermIn)
+    IF COALESCE(@TermIn, 0) <= 0 OR NOT EXISTS (SELECT 1 FROM Register_TrainingTerm WHERE ID = @TermIn)
     BEGIN
         RAISERROR(N'请选择调入期数', 16, 1)
         RETURN -201
@@ -351,17 +351,17 @@ BEGIN
         RAISERROR(N'调入期数不能与调出期数相同', 16, 1)
         RETURN -201
     END
-    IF ISNULL(@StuNoIn, '') <> '' AND EXISTS (SELECT 1 FROM Register_TrainingTermStudent WHERE TermID = @TermIn AND StudentNo = @StuNoIn)
+    IF COALESCE(@StuNoIn, '') <> '' AND EXISTS (SELECT 1 FROM Register_TrainingTermStudent WHERE TermID = @TermIn AND StudentNo = @StuNoIn)
     BEGIN
         RAISERROR(N'调入学号已存在', 16, 1)
         RETURN -1004
     END
     CREATE TABLE #move (ID bigint, StudentNo nvarchar(50))
-    IF ISNULL(@StudentID, 0) > 0
+    IF COALESCE(@StudentID, 0) > 0
         INSERT INTO #move (ID, StudentNo) SELECT ID, StudentNo FROM Register_TrainingTermStudent WHERE ID = @StudentID
     ELSE
         INSERT INTO #move (ID, StudentNo) SELECT ID, StudentNo FROM Register_TrainingTermStudent
-         WHERE TermID = @TermOut AND StudentNo >= ISNULL(NULLIF(@StuNoOut1, ''), StudentNo) AND StudentNo <= ISNULL(NULLIF(@StuNoOut2, ''), StudentNo)
+         WHERE TermID = @TermOut AND StudentNo >= COALESCE(NULLIF(@StuNoOut1, ''), StudentNo) AND StudentNo <= COALESCE(NULLIF(@StuNoOut2, ''), StudentNo)
     IF NOT EXISTS (SELECT 1 FROM #move)
     BEGIN
         RAISERROR(N'没有要调动的学员', 16, 1)
@@ -371,17 +371,17 @@ BEGIN
     WHILE EXISTS (SELECT 1 FROM #move)
     BEGIN
         SELECT TOP 1 @id = ID FROM #move ORDER BY StudentNo, ID
-        IF ISNULL(@StuNoIn, '') <> '' AND NOT EXISTS (SELECT 1 FROM Register_TrainingTermStudent WHERE TermID = @TermIn AND StudentNo = @StuNoIn)
+        IF COALESCE(@StuNoIn, '') <> '' AND NOT EXISTS (SELECT 1 FROM Register_TrainingTermStudent WHERE TermID = @TermIn AND StudentNo = @StuNoIn)
             SET @no = @StuNoIn
         ELSE
             EXEC Register_TrainingTerm_NextStudentNo @TermIn, @no OUTPUT
         UPDATE Register_TrainingTermStudent SET OrgTermID = TermID, TermID = @TermIn, StudentNo = @no WHERE ID = @id
-        DELETE FROM Register_TrainingExamScore WHERE TermStudentID = @id AND ISNULL(ScoreName, '') = ''
+        DELETE FROM Register_TrainingExamScore WHERE TermStudentID = @id AND COALESCE(ScoreName, '') = ''
         EXEC Register_TrainingTermStudent_AddRecords @id
         DELETE FROM Register_TrainingGroupStudent WHERE TermStudentID = @id
         DELETE FROM #move WHERE ID = @id
         -- 下一个学号：数字结尾的学号加 1
-        IF ISNULL(@StuNoIn, '') <> ''
+        IF COALESCE(@StuNoIn, '') <> ''
         BEGIN
             SET @digits = 0
             WHILE @digits < LEN(@StuNoIn) AND SUBSTRING(@StuNoIn, LEN(@StuNoIn) - @digits, 1) LIKE '[0-9]'
@@ -439,14 +439,14 @@ AS
 BEGIN
     SET NOCOUNT ON
     DECLARE @list nvarchar(max), @rest nvarchar(max), @phone nvarchar(max)
-    IF LTRIM(RTRIM(ISNULL(@Msg, ''))) = ''
+    IF LTRIM(RTRIM(COALESCE(@Msg, ''))) = ''
     BEGIN
         RAISERROR(N'短信内容不能为空', 16, 1)
         RETURN -201
     END
-    SET @list = ',' + ISNULL(@TermStudentIDs, '') + ','
+    SET @list = ',' + COALESCE(@TermStudentIDs, '') + ','
     BEGIN TRAN
-    IF LTRIM(RTRIM(ISNULL(@Phones, ''))) <> ''
+    IF LTRIM(RTRIM(COALESCE(@Phones, ''))) <> ''
     BEGIN
         SET @rest = REPLACE(@Phones, ';', ',')
         WHILE LEN(@rest) > 0
@@ -466,10 +466,10 @@ BEGIN
     BEGIN
         INSERT INTO CRM_MessageSend (Destination, MessageContent, MessageType, ReadStatus)
         SELECT DISTINCT M.Mobile, @Msg, 1, 0 FROM Register_TrainingTermStudent S INNER JOIN Register_Member M ON M.ID = S.MemberID
-         WHERE CHARINDEX(',' + CAST(S.ID AS nvarchar(20)) + ',', @list) > 0 AND LEN(ISNULL(M.Mobile, '')) > 5
+         WHERE CHARINDEX(',' + CAST(S.ID AS nvarchar(20)) + ',', @list) > 0 AND LEN(COALESCE(M.Mobile, '')) > 5
         INSERT INTO Register_TrainingTermStudentMsg (TermStudentID, Mobile, MessageContent, UserID)
         SELECT S.ID, M.Mobile, @Msg, @UserID FROM Register_TrainingTermStudent S INNER JOIN Register_Member M ON M.ID = S.MemberID
-         WHERE CHARINDEX(',' + CAST(S.ID AS nvarchar(20)) + ',', @list) > 0 AND LEN(ISNULL(M.Mobile, '')) > 5
+         WHERE CHARINDEX(',' + CAST(S.ID AS nvarchar(20)) + ',', @list) > 0 AND LEN(COALESCE(M.Mobile, '')) > 5
     END
     UPDATE Register_TrainingTermStudent
        SET MsgCount = (SELECT COUNT(1) FROM Register_TrainingTermStudentMsg G WHERE G.TermStudentID = Register_TrainingTermStudent.ID)
@@ -487,7 +487,7 @@ AS
 BEGIN
     SET NOCOUNT ON
     DECLARE @list nvarchar(max)
-    SET @list = ',' + ISNULL(@IDs, '') + ','
+    SET @list = ',' + COALESCE(@IDs, '') + ','
     INSERT INTO Register_TrainingTermStudentAlter (TermStudentID, MemberID, TrainingClassStudentID, OrgTermID, StudentNo, Status, UserID)
     SELECT S.ID, S.MemberID, S.TrainingClassStudentID, S.TermID, S.StudentNo, 0, @UserID FROM Register_TrainingTermStudent S
      WHERE CHARINDEX(',' + CAST(S.ID AS nvarchar(20)) + ',', @list) > 0
@@ -510,7 +510,7 @@ BEGIN
         RAISERROR(N'请选择转入期数', 16, 1)
         RETURN -201
     END
-    SET @list = ',' + ISNULL(@IDs, '') + ','
+    SET @list = ',' + COALESCE(@IDs, '') + ','
     CREATE TABLE #alter (ID bigint, TermStudentID bigint)
     INSERT INTO #alter (ID, TermStudentID) SELECT ID, TermStudentID FROM Register_TrainingTermStudentAlter
      WHERE CHARINDEX(',' + CAST(ID AS nvarchar(20)) + ',', @list) > 0 AND Status = 0 AND OrgTermID <> @TermID
@@ -520,7 +520,7 @@ BEGIN
         SELECT TOP 1 @id = ID, @tsid = TermStudentID FROM #alter ORDER BY ID
         EXEC Register_TrainingTerm_NextStudentNo @TermID, @no OUTPUT
         UPDATE Register_TrainingTermStudent SET OrgTermID = TermID, TermID = @TermID, StudentNo = @no WHERE ID = @tsid
-        DELETE FROM Register_TrainingExamScore WHERE TermStudentID = @tsid AND ISNULL(ScoreName, '') = ''
+        DELETE FROM Register_TrainingExamScore WHERE TermStudentID = @tsid AND COALESCE(ScoreName, '') = ''
         DELETE FROM Register_TrainingGroupStudent WHERE TermStudentID = @tsid
         EXEC Register_TrainingTermStudent_AddRecords @tsid
         UPDATE Register_TrainingTermStudentAlter SET NewTermID = @TermID, Status = 1 WHERE ID = @id
@@ -541,7 +541,7 @@ BEGIN
     SET NOCOUNT ON
     SELECT * FROM (
         SELECT S.ID, S.StudentNo, M.MemberName, T.TermName, S.MsgCount, S.IsEval, S.EvalDate,
-               CASE WHEN EXISTS (SELECT 1 FROM Register_TrainingExamScore X WHERE X.TermStudentID = S.ID AND ISNULL(X.ScoreName, '') <> '') THEN 1 ELSE 0 END AS IsExam,
+               CASE WHEN EXISTS (SELECT 1 FROM Register_TrainingExamScore X WHERE X.TermStudentID = S.ID AND COALESCE(X.ScoreName, '') <> '') THEN 1 ELSE 0 END AS IsExam,
                (SELECT SUM(CASE WHEN ISNUMERIC(X.ScoreName) = 1 THEN CAST(X.ScoreName AS decimal(10, 2)) ELSE 0 END)
                   FROM Register_TrainingExamScore X WHERE X.TermStudentID = S.ID) AS TotalScore,
                (SELECT MIN(X.UpdateDate) FROM Register_TrainingExamScore X WHERE X.TermStudentID = S.ID) AS ExamBeginDate,
@@ -550,8 +550,8 @@ BEGIN
           LEFT JOIN Register_Member M ON M.ID = S.MemberID
           LEFT JOIN Register_TrainingTerm T ON T.ID = S.TermID
          WHERE S.TermID = @TermID) Q
-     WHERE (ISNULL(@IsExam, '') = '' OR CAST(Q.IsExam AS nvarchar(10)) = @IsExam)
-       AND (ISNULL(@IsEval, '') = '' OR CAST(ISNULL(Q.IsEval, 0) AS nvarchar(10)) = @IsEval)
+     WHERE (COALESCE(@IsExam, '') = '' OR CAST(Q.IsExam AS nvarchar(10)) = @IsExam)
+       AND (COALESCE(@IsEval, '') = '' OR CAST(COALESCE(Q.IsEval, 0) AS nvarchar(10)) = @IsEval)
      ORDER BY Q.StudentNo
 END
 GO
@@ -565,7 +565,7 @@ AS
 BEGIN
     SET NOCOUNT ON
     DECLARE @rest nvarchar(max), @item nvarchar(max), @p int, @id nvarchar(4000), @score nvarchar(4000)
-    SET @rest = ISNULL(@Xml, '')
+    SET @rest = COALESCE(@Xml, '')
     BEGIN TRAN
     SET @p = CHARINDEX('<item', @rest)
     WHILE @p > 0
@@ -581,7 +581,7 @@ BEGIN
             RAISERROR(N'考试成绩须为数字', 16, 1)
             RETURN -201
         END
-        IF ISNULL(NULLIF(LTRIM(RTRIM(@id)), ''), '0') <> '0'
+        IF COALESCE(NULLIF(LTRIM(RTRIM(@id)), ''), '0') <> '0'
             UPDATE Register_TrainingExamScore SET ScoreName = LTRIM(RTRIM(@score)), UserID = @UserID, UpdateDate = GETDATE()
              WHERE ID = CAST(@id AS bigint)
         SET @p = CHARINDEX('<item', @rest)
@@ -600,18 +600,18 @@ AS
 BEGIN
     SET NOCOUNT ON
     DECLARE @prefix nvarchar(50), @len int, @max nvarchar(100), @digits int, @n bigint
-    SELECT @prefix = ISNULL(CertificatePrefix, ''), @len = ISNULL(Certificatelength, 0) FROM Register_TrainingCategory WHERE ID = @CateID
-    SET @prefix = ISNULL(@prefix, '')
-    IF ISNULL(@len, 0) <= 0 SET @len = 6
-    IF ISNULL(@StartCerID, '') <> ''
+    SELECT @prefix = COALESCE(CertificatePrefix, ''), @len = COALESCE(Certificatelength, 0) FROM Register_TrainingCategory WHERE ID = @CateID
+    SET @prefix = COALESCE(@prefix, '')
+    IF COALESCE(@len, 0) <= 0 SET @len = 6
+    IF COALESCE(@StartCerID, '') <> ''
     BEGIN
         SET @CertificateID = @StartCerID
         RETURN 0
     END
     SELECT TOP 1 @max = C.CertificateID FROM Register_TrainingCertificate C
      INNER JOIN Register_TrainingTermStudent S ON S.ID = C.TermStudentID INNER JOIN Register_TrainingTerm T ON T.ID = S.TermID
-     WHERE T.TrainingCategoryID = @CateID AND ISNULL(C.CertificateID, '') <> '' ORDER BY LEN(C.CertificateID) DESC, C.CertificateID DESC
-    IF ISNULL(@max, '') = ''
+     WHERE T.TrainingCategoryID = @CateID AND COALESCE(C.CertificateID, '') <> '' ORDER BY LEN(C.CertificateID) DESC, C.CertificateID DESC
+    IF COALESCE(@max, '') = ''
         SET @CertificateID = @prefix + RIGHT(REPLICATE('0', @len) + '1', @len)
     ELSE
     BEGIN
@@ -652,8 +652,8 @@ AS
 BEGIN
     SET NOCOUNT ON
     DECLARE @list nvarchar(max), @no nvarchar(100), @id bigint, @date datetime
-    SET @list = ',' + ISNULL(@IDs, '') + ','
-    SET @date = CASE WHEN ISNULL(@CertificateDate, '') = '' THEN NULL ELSE CAST(@CertificateDate AS datetime) END
+    SET @list = ',' + COALESCE(@IDs, '') + ','
+    SET @date = CASE WHEN COALESCE(@CertificateDate, '') = '' THEN NULL ELSE CAST(@CertificateDate AS datetime) END
     IF @StartCerID <> '' AND EXISTS (SELECT 1 FROM Register_TrainingCertificate WHERE CertificateID = @StartCerID)
     BEGIN
         RAISERROR(N'证书编号已存在', 16, 1)
@@ -663,14 +663,14 @@ BEGIN
     CREATE TABLE #cer (ID bigint, StudentNo nvarchar(50))
     INSERT INTO #cer (ID, StudentNo) SELECT C.ID, S.StudentNo FROM Register_TrainingCertificate C
      INNER JOIN Register_TrainingTermStudent S ON S.ID = C.TermStudentID
-     WHERE CHARINDEX(',' + CAST(C.ID AS nvarchar(20)) + ',', @list) > 0 AND ISNULL(C.IsLocked, 0) = 0
+     WHERE CHARINDEX(',' + CAST(C.ID AS nvarchar(20)) + ',', @list) > 0 AND COALESCE(C.IsLocked, 0) = 0
     BEGIN TRAN
     WHILE EXISTS (SELECT 1 FROM #cer)
     BEGIN
         SELECT TOP 1 @id = ID FROM #cer ORDER BY StudentNo, ID
         WHILE EXISTS (SELECT 1 FROM Register_TrainingCertificate WHERE CertificateID = @no AND ID <> @id)
             EXEC Register_TrainingCertificate_NextNo @no OUTPUT
-        UPDATE Register_TrainingCertificate SET CertificateID = @no, CertificateDate = ISNULL(@date, CertificateDate), IsLocked = 1 WHERE ID = @id
+        UPDATE Register_TrainingCertificate SET CertificateID = @no, CertificateDate = COALESCE(@date, CertificateDate), IsLocked = 1 WHERE ID = @id
         EXEC Register_TrainingCertificate_NextNo @no OUTPUT
         DELETE FROM #cer WHERE ID = @id
     END
@@ -694,7 +694,7 @@ BEGIN
     SET @ids = ''
     SELECT @ids = @ids + CAST(C.ID AS nvarchar(20)) + ',' FROM Register_TrainingCertificate C
      INNER JOIN Register_TrainingTermStudent S ON S.ID = C.TermStudentID
-     WHERE S.TermID = @TermID AND S.StudentNo >= ISNULL(NULLIF(@StudentNoBegin, ''), S.StudentNo) AND S.StudentNo <= ISNULL(NULLIF(@StudentNoEnd, ''), S.StudentNo)
+     WHERE S.TermID = @TermID AND S.StudentNo >= COALESCE(NULLIF(@StudentNoBegin, ''), S.StudentNo) AND S.StudentNo <= COALESCE(NULLIF(@StudentNoEnd, ''), S.StudentNo)
     IF @ids = ''
     BEGIN
         RAISERROR(N'没有符合条件的学员', 16, 1)
@@ -713,7 +713,7 @@ AS
 BEGIN
     SET NOCOUNT ON
     UPDATE C SET IsLocked = 0 FROM Register_TrainingCertificate C INNER JOIN Register_TrainingTermStudent S ON S.ID = C.TermStudentID
-     WHERE C.ID = @ID AND (ISNULL(@TermID, 0) = 0 OR S.TermID = @TermID)
+     WHERE C.ID = @ID AND (COALESCE(@TermID, 0) = 0 OR S.TermID = @TermID)
     RETURN 100
 END
 GO
@@ -727,11 +727,11 @@ CREATE PROCEDURE Register_TrainingCertificate_UpdateDate
 AS
 BEGIN
     SET NOCOUNT ON
-    UPDATE C SET CertificateDate = CASE WHEN ISNULL(@CertificateDate, '') = '' THEN T.TermEndDate ELSE CAST(@CertificateDate AS datetime) END
+    UPDATE C SET CertificateDate = CASE WHEN COALESCE(@CertificateDate, '') = '' THEN T.TermEndDate ELSE CAST(@CertificateDate AS datetime) END
       FROM Register_TrainingCertificate C
      INNER JOIN Register_TrainingTermStudent S ON S.ID = C.TermStudentID
      INNER JOIN Register_TrainingTerm T ON T.ID = S.TermID
-     WHERE S.TermID = @TermID AND S.StudentNo >= ISNULL(NULLIF(@StudentNoBegin, ''), S.StudentNo) AND S.StudentNo <= ISNULL(NULLIF(@StudentNoEnd, ''), S.StudentNo)
+     WHERE S.TermID = @TermID AND S.StudentNo >= COALESCE(NULLIF(@StudentNoBegin, ''), S.StudentNo) AND S.StudentNo <= COALESCE(NULLIF(@StudentNoEnd, ''), S.StudentNo)
     RETURN 100
 END
 GO
@@ -751,18 +751,18 @@ BEGIN
         RETURN -201
     END
     BEGIN TRAN
-    SET @rest = ISNULL(@SaveStr, '')
+    SET @rest = COALESCE(@SaveStr, '')
     WHILE LEN(@rest) > 0
     BEGIN
         EXEC Register_NextItem @rest OUTPUT, '|', @row OUTPUT
         IF LTRIM(RTRIM(@row)) <> ''
         BEGIN
             EXEC Register_NextItem @row OUTPUT, ',', @f OUTPUT
-            SET @gid = CAST(ISNULL(NULLIF(LTRIM(RTRIM(@f)), ''), '0') AS bigint)
+            SET @gid = CAST(COALESCE(NULLIF(LTRIM(RTRIM(@f)), ''), '0') AS bigint)
             EXEC Register_NextItem @row OUTPUT, ',', @name OUTPUT
             SET @name = LTRIM(RTRIM(@name))
             EXEC Register_NextItem @row OUTPUT, ',', @f OUTPUT
-            SET @order = CAST(ISNULL(NULLIF(LTRIM(RTRIM(@f)), ''), '0') AS int)
+            SET @order = CAST(COALESCE(NULLIF(LTRIM(RTRIM(@f)), ''), '0') AS int)
             IF @name = ''
             BEGIN
                 ROLLBACK TRAN
@@ -796,14 +796,14 @@ BEGIN
     DECLARE @rest nvarchar(max), @row nvarchar(max), @f nvarchar(max), @qid bigint
     BEGIN TRAN
     DELETE FROM Register_TeachingEvalQuestionResult WHERE TeachingEvaluationID = @TeachingEvaluationID
-    SET @rest = ISNULL(@SaveStr, '')
+    SET @rest = COALESCE(@SaveStr, '')
     WHILE LEN(@rest) > 0
     BEGIN
         EXEC Register_NextItem @rest OUTPUT, '|', @row OUTPUT
         IF LTRIM(RTRIM(@row)) <> ''
         BEGIN
             EXEC Register_NextItem @row OUTPUT, ',', @f OUTPUT
-            SET @qid = CAST(ISNULL(NULLIF(LTRIM(RTRIM(@f)), ''), '0') AS bigint)
+            SET @qid = CAST(COALESCE(NULLIF(LTRIM(RTRIM(@f)), ''), '0') AS bigint)
             IF @qid > 0
                 INSERT INTO Register_TeachingEvalQuestionResult (TeachingEvaluationID, QuestionID, Result) VALUES (@TeachingEvaluationID, @qid, @row)
         END
@@ -828,7 +828,7 @@ BEGIN
         Left Join Register_TrainingTerm C On C.ID = B.TermID
         Left Join Register_Member D On D.ID = B.MemberID
         Left Join Register_TrainingCategory E On E.ID = C.TrainingCategoryID
-        Where 1=1 ' + ISNULL(@Condition, '') + N' Group By B.StudentNo, D.MemberName, C.TermName Order By B.StudentNo'
+        Where 1=1 ' + COALESCE(@Condition, '') + N' Group By B.StudentNo, D.MemberName, C.TermName Order By B.StudentNo'
     EXEC(@sql)
 END
 GO
