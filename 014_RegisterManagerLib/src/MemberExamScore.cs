@@ -34,11 +34,11 @@ namespace RegisterManagerLib
         /// </summary>
         public DataTable Query(string Condition, string OrderBy)
         {
-            string sql = "Select A.*,B.MemberID As B_MemberID,B.MemberName,C.TrainingClassName,U.UserName \n"
+            string sql = "Select A.*,B.MemberID As B_MemberID,B.MemberName,C.TrainingClassName,e.UserName \n"
                        + "From Register_MemberExamScore A WITH(NOLOCK) \n"
                        + "Left Join Register_Member B WITH(NOLOCK) On B.ID=A.MemberID \n"
                        + "Left Join Register_TrainingClass C WITH(NOLOCK) On C.ID=A.TrainingClassID \n"
-                       + "Left Join System_Users U WITH(NOLOCK) On U.UserID=A.UserID \n"
+                       + "Left Join System_Users e WITH(NOLOCK) On e.UserID=A.UserID \n"
                        + "Where 1=1 " + Condition + " \nOrder By " + OrderBy;
             DataTable dt = new DataTable();
             DataSource.Query(sql, null, dt);

@@ -131,6 +131,7 @@ CREATE TABLE WEB_Resource (
     Hits int DEFAULT 0,
     ViewState int DEFAULT 0,
     CourseStartDate datetime,
+    fStartData datetime,
     IsRadioTrainingClass int DEFAULT 0
 )
 GO

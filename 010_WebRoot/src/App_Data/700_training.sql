@@ -404,6 +404,9 @@ CREATE TABLE Register_TrainingTerm (
     CourseRemark nvarchar(max),
     IsShow int DEFAULT 1,
     OrderID int DEFAULT 0,
+    EvalStatus int DEFAULT 0,
+    EvalBeginDate datetime,
+    EvalEndDate datetime,
     signDate1 nvarchar(20),
     signDate2 nvarchar(20),
     signDate3 nvarchar(20),
@@ -593,4 +596,20 @@ ALTER TABLE CRM_MessageSend ADD MemberRegisterID bigint
 GO
 
 ALTER TABLE CRM_MessageSend ADD MemberRegisterID_Pay bigint
+GO
+
+-- 用户选择（SystemUsers.findDocCondition，班别的任课老师）读的列（替身的 ALTER TABLE 不换 nvarchar、datetime，故用 varchar、date）
+ALTER TABLE System_Users ADD Post varchar(50)
+GO
+
+ALTER TABLE System_Users ADD SalaryLevel varchar(50)
+GO
+
+ALTER TABLE System_Users ADD OrderID int
+GO
+
+ALTER TABLE System_Users ADD workDate date
+GO
+
+ALTER TABLE System_Department ADD OrderStr varchar(100)
 GO

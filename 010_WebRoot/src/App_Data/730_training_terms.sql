@@ -384,7 +384,7 @@ BEGIN
         IF COALESCE(@StuNoIn, '') <> ''
         BEGIN
             SET @digits = 0
-            WHILE @digits < LEN(@StuNoIn) AND SUBSTRING(@StuNoIn, LEN(@StuNoIn) - @digits, 1) LIKE '[0-9]'
+            WHILE @digits < LEN(@StuNoIn) AND CHARINDEX(SUBSTRING(@StuNoIn, LEN(@StuNoIn) - @digits, 1), '0123456789') > 0
                 SET @digits = @digits + 1
             IF @digits > 0
             BEGIN
@@ -401,30 +401,25 @@ BEGIN
 END
 GO
 
--- 删除期数学员（已分组的学员由外键拒绝）
+-- 删除期数学员（已分组的学员由外键 FK_Register_TrainingGroupStudent_TermStudentID 拒绝，页面据此提示）
 CREATE PROCEDURE Register_TrainingTermStudent_Delete
     @ID bigint
 AS
 BEGIN
     SET NOCOUNT ON
-    BEGIN TRY
-        BEGIN TRAN
-        DELETE FROM Register_TrainingExamScore WHERE TermStudentID = @ID
-        DELETE FROM Register_TrainingCertificate WHERE TermStudentID = @ID
-        DELETE FROM Register_TrainingStudentAttendance WHERE TermStudentID = @ID
-        DELETE FROM Register_TrainingTermStudentMsg WHERE TermStudentID = @ID
-        DELETE FROM Register_TrainingEval WHERE TermStudentID = @ID
-        DELETE FROM Register_TrainingTermStudentAlter WHERE TermStudentID = @ID
-        DELETE FROM Register_TrainingTermStudent WHERE ID = @ID
-        COMMIT TRAN
-    END TRY
-    BEGIN CATCH
-        IF @@TRANCOUNT > 0 ROLLBACK TRAN
-        DECLARE @msg nvarchar(2000)
-        SET @msg = ERROR_MESSAGE()
-        RAISERROR(@msg, 16, 1)
-        RETURN -110
-    END CATCH
+    -- 替身在过程内吞掉语句错误，外键冲突在此按 SQL Server 的提示报出
+    IF EXISTS (SELECT 1 FROM Register_TrainingGroupStudent WHERE TermStudentID = @ID)
+    BEGIN
+        RAISERROR(N'DELETE 语句与 REFERENCE 约束"FK_Register_TrainingGroupStudent_TermStudentID"冲突。', 16, 1)
+        RETURN -1
+    END
+    DELETE FROM Register_TrainingTermStudent WHERE ID = @ID
+    DELETE FROM Register_TrainingExamScore WHERE TermStudentID = @ID
+    DELETE FROM Register_TrainingCertificate WHERE TermStudentID = @ID
+    DELETE FROM Register_TrainingStudentAttendance WHERE TermStudentID = @ID
+    DELETE FROM Register_TrainingTermStudentMsg WHERE TermStudentID = @ID
+    DELETE FROM Register_TrainingEval WHERE TermStudentID = @ID
+    DELETE FROM Register_TrainingTermStudentAlter WHERE TermStudentID = @ID
     RETURN 100
 END
 GO
@@ -616,7 +611,7 @@ BEGIN
     ELSE
     BEGIN
         SET @digits = 0
-        WHILE @digits < LEN(@max) AND SUBSTRING(@max, LEN(@max) - @digits, 1) LIKE '[0-9]'
+        WHILE @digits < LEN(@max) AND CHARINDEX(SUBSTRING(@max, LEN(@max) - @digits, 1), '0123456789') > 0
             SET @digits = @digits + 1
         SET @n = CASE WHEN @digits > 0 THEN CAST(RIGHT(@max, @digits) AS bigint) ELSE 0 END + 1
         SET @CertificateID = LEFT(@max, LEN(@max) - @digits) + RIGHT(REPLICATE('0', @digits) + CAST(@n AS varchar(20)), CASE WHEN @digits > 0 THEN @digits ELSE @len END)
@@ -631,7 +626,7 @@ BEGIN
     SET NOCOUNT ON
     DECLARE @digits int, @n bigint
     SET @digits = 0
-    WHILE @digits < LEN(@No) AND SUBSTRING(@No, LEN(@No) - @digits, 1) LIKE '[0-9]'
+    WHILE @digits < LEN(@No) AND CHARINDEX(SUBSTRING(@No, LEN(@No) - @digits, 1), '0123456789') > 0
         SET @digits = @digits + 1
     IF @digits = 0
         SET @No = @No + '1'

@@ -24,7 +24,7 @@ namespace RegisterManager.Training
             ParameterList p = new ParameterList();
             p.addParameter("@TermID", SqlDbType.BigInt, 0, PublicFuction.CNullToInt64(termID));
             DataTable dt = new DataTable();
-            DataSource.Query("Select A.ID,A.StudentNo From Register_TrainingTermStudent A WITH(NOLOCK) Where A.TermID=@TermID Order By Len(A.StudentNo),A.StudentNo", p, dt);
+            DataSource.Query("Select A.ID,A.StudentNo,M.MemberName From Register_TrainingTermStudent A WITH(NOLOCK) Left Join Register_Member M WITH(NOLOCK) On M.ID=A.MemberID Where A.TermID=@TermID Order By Len(A.StudentNo),A.StudentNo", p, dt);
             return dt;
         }
 

@@ -183,3 +183,7 @@ END $$;
 
 -- tsql_module holds the T-SQL stored procedures' text, as CREATE PROCEDURE gave it (src/Modules.cs runs them)
 GRANT ALL ON tsql_module TO PUBLIC;
+
+-- issue 20
+-- REPLICATE(s, n): s repeated n times (NULL when n is negative, as in SQL Server)
+CREATE OR REPLACE FUNCTION replicate(text, integer) RETURNS text LANGUAGE sql IMMUTABLE STRICT AS $$ SELECT CASE WHEN $2 < 0 THEN NULL ELSE repeat($1, $2) END $$;

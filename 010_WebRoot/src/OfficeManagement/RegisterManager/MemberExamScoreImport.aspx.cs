@@ -202,7 +202,7 @@ namespace WebRoot.OfficeManagement.RegisterManager
             return Microsoft.JScript.GlobalObject.escape(sb.ToString());
         }
 
-        [AjaxPro.AjaxMethod()]
+        [AjaxPro.AjaxMethod(AjaxPro.HttpSessionStateRequirement.ReadWrite)]
         public string Import(long ImportID)
         {
             BelleRia.Base.ReturnCode rc = new RegisterManagerLib.MemberExamScore().Import(ImportID);

@@ -54,7 +54,7 @@ namespace WebRoot.OfficeManagement.RegisterManager
         /// </summary>
         private void InitData(Int64 id)
         {
-            DataTable dt = this.bllTrainingNotice.Get(id);
+            DataTable dt = this.bllTrainingNotice.GetByQuery(1, 0, " and A.ID=" + id, "");
             this.hidTrainingClassRoomId.Value = dt.Rows[0]["TrainingClassRoomId"].ToString();
             this.hidOrgTrainingClassRoomId.Value = dt.Rows[0]["TrainingClassRoomId"].ToString();
             this.txtTrainingClassRoomName.Value = dt.Rows[0]["TrainingClassRoomName"].ToString();

@@ -266,7 +266,7 @@ namespace WebRoot.OfficeManagement.RegisterManager.Training
         public String Delete(String id)
         {
             BelleRia.Base.ReturnCode rtn = bll.TermStudentDelete(id);
-            if (rtn.Summary.Contains("FK_Register_TrainingGroupStudent_TermStudentID"))
+            if (rtn.Summary != null && rtn.Summary.Contains("FK_Register_TrainingGroupStudent_TermStudentID"))
             {
                 rtn.Summary = "已设置学员分组，无法删除";
             }
