@@ -105,7 +105,7 @@ BEGIN
 END
 GO
 
--- 报名明细（按报名班级）：A 报名单、B 会员、C 报名班级、D 培训班、m 报名回执设置
+-- 报名明细（按报名班级、缴款）：a 报名单、b 学员会员、x 报名人会员、c 报名班级、f 培训班、i 缴款（未冲销）、m 报名回执设置
 CREATE PROCEDURE Register_MemberRegister_GetByQuery_TrainingClass
     @PageIndex int = 0, @PageSize int = 20, @Condition nvarchar(4000) = '', @OrderBy nvarchar(250) = ''
 AS
@@ -113,19 +113,24 @@ BEGIN
     SET NOCOUNT ON
     EXEC Register_MemberRegister_RefreshBalance
     DECLARE @From nvarchar(max)
-    SET @From = N' From Register_MemberRegister A
-           Left Join Register_Member B On B.ID = A.MemberID
-           Inner Join Register_MemberRegisterTrainingClass C On C.MemberRegisterID = A.ID
-           Left Join Register_TrainingClass D On D.ID = C.TrainingClassID
-           Left Join Register_ReportPrint m On m.ResourceID = A.ResourceID
-           Left Join System_ParamValue P On P.ParamTypeID = 10400569 And P.ParamValueID = A.Status
+    SET @From = N' From Register_MemberRegister a
+           Inner Join Register_MemberRegisterTrainingClass c On c.MemberRegisterID = a.ID
+           Left Join Register_TrainingClassStudent s On s.MemberRegisterTrainingClassID = c.ID
+           Left Join Register_Member b On b.ID = COALESCE(s.MemberID, a.MemberID)
+           Left Join Register_Member x On x.ID = a.MemberID
+           Left Join Register_TrainingClass f On f.ID = c.TrainingClassID
+           Left Join Register_MemberRegisterPayment i On i.MemberRegisterTrainingClassID = c.ID And COALESCE(i.IsCancel, 0) = 0
+           Left Join Register_ReportPrint m On m.ResourceID = a.ResourceID
+           Left Join System_ParamValue P On P.ParamTypeID = 10400569 And P.ParamValueID = a.Status
+           Left Join System_ParamValue Q On Q.ParamTypeID = 30350002 And Q.ParamValue = i.SquareType
            Where 1=1 ' + COALESCE(@Condition, '')
     EXEC Register_PageQuery
-        N'A.*, B.MemberName, B.WorkCompany, B.Mobile, C.ID As MemberRegisterTrainingClassID, C.TrainingClassID, D.TrainingClassName,
-          C.Amount, C.RegisterFee As ClassRegisterFee, C.ShouldBalance As ClassShouldBalance, C.ActuralBalance As ClassActuralBalance,
-          IsNull(P.ParamValueName, Cast(A.Status As nvarchar(20))) As StatusName',
+        N'a.*, b.MemberName, b.WorkCompany, b.Mobile, b.CardID, x.MemberName As RegisterMemberName, c.ID As MemberRegisterTrainingClassID, c.TrainingClassID,
+          f.TrainingClassName, c.Amount, c.RegisterFee As ClassRegisterFee, c.HotelFee As ClassHotelFee, c.LunchFee As ClassLunchFee,
+          c.ShouldBalance As ClassShouldBalance, c.ActuralBalance As ClassActuralBalance, i.OccurBalacne, i.OccurDate, i.BillNo, Q.ParamValueName As SquareTypeName,
+          COALESCE(P.ParamValueName, Cast(a.Status As nvarchar(20))) As StatusName',
         @From,
-        @OrderBy, N'A.ID Desc', @PageIndex, @PageSize
+        @OrderBy, N'a.ID Desc', @PageIndex, @PageSize
 END
 GO
 

@@ -329,3 +329,21 @@ SELECT M.ID AS MemberID, M.RegisterID, M.MemberName, M.Sex, M.CardID, M.BirthDay
   LEFT JOIN Register_TrainingCertificate X ON X.TermStudentID = S.ID
 )
 GO
+
+-- 班别公共报表（Report/Training/RegisterReport，BB.rdlc）：@BB 班别、@QS 期数；第一结果集为标题，第二结果集为学员
+CREATE PROCEDURE sp_BB_Public
+    @BB nvarchar(50) = '', @QS nvarchar(50) = ''
+AS
+BEGIN
+    SET NOCOUNT ON
+    SELECT COALESCE((SELECT TOP 1 C.TrainingName + ' ' + T.TermName FROM Register_TrainingTerm T LEFT JOIN Register_TrainingCategory C ON C.ID = T.TrainingCategoryID
+                      WHERE CAST(T.ID AS nvarchar(50)) = @QS), (SELECT TOP 1 C.TrainingName FROM Register_TrainingCategory C WHERE CAST(C.ID AS nvarchar(50)) = @BB), N'学员名册') AS Title
+    SELECT S.StudentNo, M.MemberName, M.Sex, M.CardID, M.WorkCompany, M.Mobile, M.Phone, M.Address, T.TermName, C.TrainingName
+      FROM Register_TrainingTermStudent S
+     INNER JOIN Register_TrainingTerm T ON T.ID = S.TermID
+      LEFT JOIN Register_TrainingCategory C ON C.ID = T.TrainingCategoryID
+      LEFT JOIN Register_Member M ON M.ID = S.MemberID
+     WHERE (COALESCE(@QS, '') = '' OR CAST(T.ID AS nvarchar(50)) = @QS) AND (COALESCE(@BB, '') = '' OR CAST(T.TrainingCategoryID AS nvarchar(50)) = @BB)
+     ORDER BY S.StudentNo
+END
+GO

@@ -40,7 +40,7 @@ namespace RegisterManager.Training
             ParameterList p = new ParameterList();
             p.addParameter("@ID", SqlDbType.BigInt, 0, PublicFuction.CNullToInt64(id));
             DataSet ds = new DataSet();
-            DataSource.Query("Select A.* From Register_TrainingTerm A WITH(NOLOCK) Where A.ID=@ID", p, ds);
+            DataSource.Query("Select A.*,C.TrainingCode,C.TrainingName From Register_TrainingTerm A WITH(NOLOCK) Left Join Register_TrainingCategory C WITH(NOLOCK) On C.ID=A.TrainingCategoryID Where A.ID=@ID", p, ds);
             if (ds.Tables.Count == 0)
             {
                 ds.Tables.Add(new DataTable());
