@@ -686,11 +686,11 @@ BEGIN
     SET NOCOUNT ON
     DECLARE @ids nvarchar(max), @cate bigint, @rc int
     SELECT @cate = TrainingCategoryID FROM Register_TrainingTerm WHERE ID = @TermID
-    SET @ids = ''
-    SELECT @ids = @ids + CAST(C.ID AS nvarchar(20)) + ',' FROM Register_TrainingCertificate C
+    SET @ids = (SELECT CAST(C.ID AS nvarchar(20)) + ',' FROM Register_TrainingCertificate C
      INNER JOIN Register_TrainingTermStudent S ON S.ID = C.TermStudentID
      WHERE S.TermID = @TermID AND S.StudentNo >= COALESCE(NULLIF(@StudentNoBegin, ''), S.StudentNo) AND S.StudentNo <= COALESCE(NULLIF(@StudentNoEnd, ''), S.StudentNo)
-    IF @ids = ''
+     FOR XML PATH(''))
+    IF COALESCE(@ids, '') = ''
     BEGIN
         RAISERROR(N'没有符合条件的学员', 16, 1)
         RETURN -141

@@ -1,0 +1,239 @@
+using System;
+using System.Data;
+using System.Linq;
+using System.Text.RegularExpressions;
+using System.Web;
+using BelleRia;
+using BelleRia.Base;
+using Microsoft.JScript;
+using Xunit;
+using RM = WebRoot.OfficeManagement.RegisterManager;
+
+namespace WebRoot.Tests
+{
+    /// <summary>
+    /// Training registration (OfficeManagement/RegisterManager) on the database stand-in with the schema of App_Data/7xx:
+    /// each job through its page methods and library classes as the site calls them, signed in as the administrator.
+    /// Names carry a per-run mark, so runs against a database that already holds rows stay apart.
+    /// </summary>
+    [Collection("site database")]
+    public class TrainingRegisterJobTests
+    {
+        static readonly string Mark = DateTime.Now.ToString("HHmmssfff");
+
+        static void SignIn()
+        {
+            Assert.NotNull(SiteContext.Site);
+            SiteContext.Begin("POST", "/OfficeManagement/RegisterManager/MemberList.aspx");
+            HttpContext.Current.Session["UserID"] = "1";
+            HttpContext.Current.Session["UserName"] = "admin";
+            HttpContext.Current.Session["DepartmentID"] = "1";
+        }
+
+        static string Text(string escaped) { return GlobalObject.unescape(escaped); }
+
+        static DataTable Rows(string sql)
+        {
+            DataTable dt = new DataTable();
+            Assert.True(DataSource.Query(sql, null, dt).Code >= 0, sql);
+            return dt;
+        }
+
+        static long Scalar(string sql) { return PublicFuction.CNullToInt64(Rows(sql).Rows[0][0]); }
+
+        /// <summary>A training notice with one class, through TrainingClassEdit; returns the class ID.</summary>
+        static long NewTrainingClass(string className, decimal price)
+        {
+            string saved = Text(new RM.TrainingClassEdit().Save("0", "0", "1", "通知" + className, "", "2026-12-01", "2026-12-20", "协会", "2026-12-25", "30", "0",
+                0, "", "企业报名表", "个人报名表", 0, 0, 0, 0, "", "1111", 1, "", "", 0, "0", "0"));
+            string resourceId = saved.Split('$')[1];
+            new RM.TrainingClassEdit().InsertUpdateClasses("ResourceID∝" + resourceId + "§TrainingClassName∝'" + className + "'§Price∝" + price + "§Status∝0");
+            return Scalar("SELECT ID FROM Register_TrainingClass WHERE TrainingClassName = N'" + className + "'");
+        }
+
+        /// <summary>One registration of one student in the class, through the upload page's Import; returns the registration ID.</summary>
+        static long NewRegistration(string className, string name, string card, string fee)
+        {
+            long importId = Scalar("INSERT INTO [学员数据样表] ([登录名],[姓名],[身份证号码],[手机],[培训费],[住宿费],[餐费],[培训班名称]) VALUES ('" + card + "', N'" + name
+                + "', '" + card + "', '13900000001', '" + fee + "', '100', '0', N'" + className + "')\nSELECT SCOPE_IDENTITY()");
+            Assert.StartsWith("100#", new RM.MemberRegisterUpload().Import(importId));
+            return Scalar("SELECT R.ID FROM Register_MemberRegister R INNER JOIN Register_Member M ON M.ID = R.MemberID WHERE M.CardID = '" + card + "'");
+        }
+
+        [Fact]
+        public void MembersAreAddedFoundEditedAndDeleted()
+        {
+            SignIn();
+            RM.MemberEdit edit = new RM.MemberEdit();
+            Assert.Equal("100", edit.Save("MemberType∝2§RegisterID∝m" + Mark + "a§MemberName∝会员甲" + Mark + "§Mobile∝13800000001"));
+            Assert.Equal("100", edit.Save("MemberType∝1§RegisterID∝m" + Mark + "b§MemberName∝会员乙" + Mark + "§LinkMan∝联系人"));
+            string grid = Text(new RM.MemberList().Grid(20, 1, "A_MemberName_S_LIKE_" + Mark + "§"));
+            Assert.Contains("<Count>2</Count>", grid);
+            Assert.Contains("单位会员", grid);
+            long id = Scalar("SELECT ID FROM Register_Member WHERE RegisterID = 'm" + Mark + "a'");
+            Assert.Equal("100", edit.Save("ID∝" + id + "§MemberName∝会员丙" + Mark));
+            Assert.Equal("会员丙" + Mark, new RegisterManagerLib.Member().GetMemberById(id.ToString()).Rows[0]["MemberName"].ToString());
+            new RM.MemberList().Del(id.ToString());
+            Assert.Contains("<Count>1</Count>", Text(new RM.MemberList().Grid(20, 1, "A_MemberName_S_LIKE_" + Mark + "§")));
+        }
+
+        [Fact]
+        public void RegistrationIsImportedAuditedPaidAndACancelledPaymentLeavesTheBalance()
+        {
+            SignIn();
+            long classId = NewTrainingClass("班" + Mark, 800);
+            long regId = NewRegistration("班" + Mark, "学员" + Mark, "C" + Mark, "800");
+            DataRow reg = Rows("SELECT * FROM Register_MemberRegister WHERE ID = " + regId).Rows[0];
+            Assert.Equal("1", reg["Status"].ToString());
+            Assert.Equal(900m, PublicFuction.CNullToDec(reg["ShouldBalance"]));
+
+            long linkId = Scalar("SELECT ID FROM Register_MemberRegisterTrainingClass WHERE MemberRegisterID = " + regId);
+            Assert.StartsWith("100#", Text(new RM.MemberRegisterAudit().Audit(regId.ToString(), "2", "通过", "", "R" + Mark, "1", "1", "0", "", "", 0, 1, "1", 0, 1,
+                linkId + ",800,200,0,0", "", "")));
+            Assert.Equal(1000m, PublicFuction.CNullToDec(Scalar("SELECT ShouldBalance FROM Register_MemberRegister WHERE ID = " + regId)));
+
+            RM.MemberRegisterPaymentConfirm pay = new RM.MemberRegisterPaymentConfirm();
+            Assert.StartsWith("-", pay.Pay(regId.ToString(), "0", "0", "0", "1", "", "2026-12-13", ""));
+            Assert.StartsWith("100#", pay.Pay(regId.ToString(), classId.ToString(), "600", "0", "1", "P1", "2026-12-13", ""));
+            Assert.StartsWith("100#", pay.Pay(regId.ToString(), classId.ToString(), "400", "0", "2", "P2", "2026-12-13", ""));
+            Assert.Equal("3", Scalar("SELECT Status FROM Register_MemberRegister WHERE ID = " + regId).ToString());
+
+            long second = Scalar("SELECT MAX(ID) FROM Register_MemberRegisterPayment WHERE MemberRegisterID = " + regId);
+            new RegisterManagerLib.MemberRegisterPayment().Cancel(second.ToString());
+            string list = Text(new RM.MemberRegisterPaymentIndex().Grid(20, 1, "A_RegisterID_S_=_R" + Mark + "§"));
+            Assert.Contains("600.0000", list);
+            Assert.Contains("审核通过", list);
+        }
+
+        [Fact]
+        public void ExamScoresCertificatesAndPermitsAreKeptPerClassAndSummed()
+        {
+            SignIn();
+            long classId = NewTrainingClass("考班" + Mark, 500);
+            NewRegistration("考班" + Mark, "考生甲" + Mark, "E" + Mark + "1", "500");
+            NewRegistration("考班" + Mark, "考生乙" + Mark, "E" + Mark + "2", "500");
+            string students = Text(new RM.TrainingClassStudentSelectMore().QueryForExamScore("", classId.ToString()));
+            string[] ids = Regex.Matches(students, @"(\d+)∝").Cast<Match>().Select(m => m.Groups[1].Value).ToArray();
+            Assert.Equal(2, ids.Length);
+
+            Assert.StartsWith("100#", new RM.MemberExamScoreAdd().Save("0", classId.ToString(), string.Join(",", ids), "期末", "80", "2026-12-22", "1", ""));
+            long scoreId = Scalar("SELECT MIN(ID) FROM Register_MemberExamScore WHERE TrainingClassID = " + classId);
+            Assert.StartsWith("100#", new RM.MemberExamScoreAdd().Save(scoreId.ToString(), classId.ToString(), ids[0], "期末", "40", "2026-12-22", "1", "补考"));
+            DataRow sum = new RegisterManagerLib.MemberExamScore().GetSummary(classId).Rows[0];
+            Assert.Equal("1", sum["PassCount"].ToString());
+            Assert.Equal(50m, PublicFuction.CNullToDec(sum["PassRate"]));
+
+            Assert.StartsWith("100#", new RM.MemberCertificateAdd().Save("0", string.Join(",", ids), "上岗证", "Z" + Mark, "1", "协会", "2026-12-22", "2029-12-21", ""));
+            Assert.Equal(2, new RegisterManagerLib.MemberCertificate().Query(" and A.CertificateID='Z" + Mark + "'").Rows.Count);
+
+            long roomId = Scalar("INSERT INTO Register_TrainingClassRoom (TrainingClassID, ClassRoomName, AMSignInTime) VALUES (" + classId + ", N'一室', '08:30')\nSELECT SCOPE_IDENTITY()");
+            Assert.StartsWith("100#", new RM.MemberClassPermitAdd().Save("0", string.Join(",", ids), "", classId.ToString(), "", roomId, "", System.IO.Path.GetTempPath()));
+            DataTable permits = new RegisterManagerLib.MemberClassPermit().Query(" and A.TrainingClassID=" + classId, "A.StudentID");
+            Assert.Equal("1,2", permits.Rows[0]["StudentID"] + "," + permits.Rows[1]["StudentID"]);
+        }
+
+        [Fact]
+        public void FeedbackIsRepliedAndTeachingEvaluationsListed()
+        {
+            SignIn();
+            long fb = Scalar("INSERT INTO Register_Feedback (FeedbackTitle, IsReply) VALUES (N'反馈" + Mark + "', 0)\nSELECT SCOPE_IDENTITY()");
+            Assert.StartsWith("100#", Text(new RM.FeedbackAdd().Save(fb, 1, 1, "答复", "已处理")));
+            Assert.Contains("已回复", Text(new RM.FeedbackList().Grid(20, 1, "A_FeedbackTitle_S_LIKE_" + Mark + "§")));
+
+            long permit = Scalar("INSERT INTO Register_MemberClassPermit (MemberID, TrainingClassID, StudentID) VALUES (0, 0, 1)\nSELECT SCOPE_IDENTITY()");
+            Assert.StartsWith("100#", new RM.TeachingEvaluationDetail().Save(0, 0, permit, "法规", "张老师" + Mark, "实操", "李老师", "好", ""));
+            Assert.Equal(1, new RegisterManagerLib.TeachingEvaluation().GetByQuery(20, 0, " and V.TheoryTeacher='张老师" + Mark + "'", "").Rows.Count);
+        }
+
+        [Fact]
+        public void AttendanceImportMarksLateSignInsAgainstTheRoomTime()
+        {
+            SignIn();
+            long classId = NewTrainingClass("勤班" + Mark, 100);
+            long roomId = Scalar("INSERT INTO Register_TrainingClassRoom (TrainingClassID, ClassRoomName, AMSignInTime) VALUES (" + classId + ", N'一室', '08:30')\nSELECT SCOPE_IDENTITY()");
+            long permit = Scalar("INSERT INTO Register_MemberClassPermit (MemberID, TrainingClassID, TrainingClassRoomID, StudentID) VALUES (0, " + classId + ", " + roomId + ", 7)\nSELECT SCOPE_IDENTITY()");
+            foreach (string time in new[] { "2026-12-21 08:20", "2026-12-22 08:45" })
+            {
+                long row = Scalar("INSERT INTO [学员考勤样表] ([学号],[学员姓名],[培训班名称],[签到时间]) VALUES ('7', N'甲', N'勤班" + Mark + "', '" + time + "')\nSELECT SCOPE_IDENTITY()");
+                Assert.StartsWith("100#", new RM.StudentAttendanceUpload().Import(row));
+            }
+            DataTable dt = new RegisterManagerLib.StudentAttendance().GetByQuery(20, 0, " and A.MemberClassPermitID=" + permit, "A.SignInTime");
+            Assert.Equal("正常", dt.Rows[0]["SignInStatusName"].ToString());
+            Assert.Equal("迟到", dt.Rows[1]["SignInStatusName"].ToString());
+        }
+
+        [Fact]
+        public void ClassRoomsAndNoticesAreSavedPerClass()
+        {
+            SignIn();
+            long classId = NewTrainingClass("室班" + Mark, 100);
+            Assert.StartsWith("100#", Text(new RM.TrainingClassRoomAdd().Save(0, classId, "教室" + Mark, "一楼", "", "08:30", "12:00", "14:00", "17:30", "", "")));
+            long roomId = Scalar("SELECT ID FROM Register_TrainingClassRoom WHERE ClassRoomName = N'教室" + Mark + "'");
+            RM.TrainingNoticeAdd notice = new RM.TrainingNoticeAdd();
+            Assert.Equal(0, notice.IsExist(roomId, 1));
+            Assert.StartsWith("100#", Text(notice.Save(0, roomId, 1, "开课" + Mark, "2026-12-15", 10, "内容", 1)));
+            Assert.Equal(1, notice.IsExist(roomId, 1));
+            Assert.Contains("教室" + Mark, Text(new RM.TrainingNoticeList().Grid(20, 1, "A_NoticeTitle_S_LIKE_" + Mark + "§")));
+        }
+
+        [Fact]
+        public void TeacherCoursesFollowTheSavedList()
+        {
+            SignIn();
+            long c1 = Scalar("INSERT INTO Register_Course (CourseName, TrainType) VALUES (N'课一" + Mark + "', '1')\nSELECT SCOPE_IDENTITY()");
+            long c2 = Scalar("INSERT INTO Register_Course (CourseName, TrainType) VALUES (N'课二" + Mark + "', '2')\nSELECT SCOPE_IDENTITY()");
+            string teacher = "{\"ID\":0,\"TeacherName\":\"师" + Mark + "\",\"JobTitle\":1}";
+            Assert.Contains("\"Code\":100", Text(new RM.Course.TrainingTeacherAdd().Save(teacher + "§0#" + c1 + "#高级|0#" + c2 + "#中级")));
+            long id = Scalar("SELECT ID FROM Register_TrainingTeacher WHERE TeacherName = N'师" + Mark + "'");
+            var bll = new RegisterManagerLib.Training.TrainingTeacher();
+            Assert.Equal(2, bll.GetCourse(id.ToString()).Rows.Count);
+            long keep = Scalar("SELECT ID FROM Register_TrainingTeacherCourse WHERE TeacherID = " + id + " AND CourseID = " + c2);
+            teacher = "{\"ID\":" + id + ",\"TeacherName\":\"师" + Mark + "\",\"JobTitle\":1}";
+            Assert.Contains("\"Code\":100", Text(new RM.Course.TrainingTeacherAdd().Save(teacher + "§" + keep + "#" + c2 + "#特级")));
+            DataTable courses = bll.GetCourse(id.ToString());
+            Assert.Equal(1, courses.Rows.Count);
+            Assert.Equal("特级", courses.Rows[0]["TeachLevel"].ToString());
+        }
+
+        [Fact]
+        public void TermStudentsAreLoadedNumberedCertifiedAndAGroupedStudentIsNotDeleted()
+        {
+            SignIn();
+            var category = new global::RegisterManager.Training.Category();
+            Assert.Equal(100, category.CategorySave(0, "K" + Mark, "班别" + Mark, "", "", "证书", "", "ZS", 4, "", 1, "", "<root><item ID=\"\" ExamCode=\"\" ExamName=\"考试\" ExamKind=\"1\" StudyHours=\"8\"></item></root>", null).Code);
+            Assert.NotEqual(100, category.CategorySave(0, "K" + Mark, "重复", "", "", "", "", "", 0, "", 1, "", "", null).Code);
+            long cate = Scalar("SELECT ID FROM Register_TrainingCategory WHERE TrainingCode = 'K" + Mark + "'");
+            var term = new global::RegisterManager.Training.Term();
+            Assert.NotEqual(100, term.TermSave(0, "T" + Mark, cate.ToString(), "0", "0", "期", "期", 0, "", "2026", "2026-12-20", "2026-12-01", "", "", 1).Code);
+            Assert.Equal(100, term.TermSave(0, "T" + Mark, cate.ToString(), "0", "0", "期" + Mark, "期", 0, "", "2026", "2026-12-20", "2026-12-25", "", "", 1).Code);
+            long termId = Scalar("SELECT ID FROM Register_TrainingTerm WHERE TermNo = 'T" + Mark + "'");
+
+            long classId = NewTrainingClass("期班" + Mark, 100);
+            foreach (string n in new[] { "1", "2" })
+            {
+                long reg = NewRegistration("期班" + Mark, "期生" + n + Mark, "T" + Mark + n, "100");
+                DataSource.Execute("UPDATE Register_MemberRegister SET Status = 2 WHERE ID = " + reg, null);
+            }
+            string loadable = Text(new RM.Training.StudentLoad().Grid(20, 1, "F_ID_I_=_" + classId + "§~1~" + termId));
+            string ids = string.Join(",", Regex.Matches(loadable, @"value='(\d+)'").Cast<Match>().Select(m => m.Groups[1].Value).ToArray());
+            Assert.StartsWith("100#", Text(new RM.Training.StudentLoad().LoadStu(ids, termId)));
+            DataTable students = new global::RegisterManager.Training.TermStudent().GetStusNoByTermId(termId.ToString());
+            Assert.Equal("T" + Mark + "001", students.Rows[0]["StudentNo"].ToString());
+            Assert.Equal("T" + Mark + "002", students.Rows[1]["StudentNo"].ToString());
+
+            var cert = new global::RegisterManager.Training.Certificate();
+            Assert.Equal(100, cert.CreateCertificateNo(termId, "", "", "", "2026-12-26").Code);
+            string first = cert.GetCerNoByTermStudentId(students.Rows[0]["ID"].ToString()).Rows[0]["CertificateID"].ToString();
+            string second = cert.GetCerNoByTermStudentId(students.Rows[1]["ID"].ToString()).Rows[0]["CertificateID"].ToString();
+            Assert.Matches("^ZS[0-9]{4}$", first);
+            Assert.Equal(int.Parse(first.Substring(2)) + 1, int.Parse(second.Substring(2)));
+
+            Assert.Equal(100, new RegisterManagerLib.Training.TrainingGroup().Save(termId, "0,一组" + Mark + ",1", 1).Code);
+            long group = Scalar("SELECT ID FROM Register_TrainingGroup WHERE TermID = " + termId);
+            Assert.Equal(100, new RegisterManagerLib.Training.TrainingGroup().StudentAdd(group, students.Rows[0]["ID"].ToString()).Code);
+            Assert.Equal("-已设置学员分组，无法删除", Text(new RM.Training.StudentList().Delete(students.Rows[0]["ID"].ToString())).Split('#')[1]);
+            Assert.StartsWith("100#", Text(new RM.Training.StudentList().Delete(students.Rows[1]["ID"].ToString())));
+            Assert.Equal(1, new global::RegisterManager.Training.TermStudent().GetStusNoByTermId(termId.ToString()).Rows.Count);
+        }
+    }
+}
