@@ -67,14 +67,14 @@ namespace WebRoot.Tests
             RM.MemberEdit edit = new RM.MemberEdit();
             Assert.Equal("100", edit.Save("MemberType∝2§RegisterID∝m" + Mark + "a§MemberName∝会员甲" + Mark + "§Mobile∝13800000001"));
             Assert.Equal("100", edit.Save("MemberType∝1§RegisterID∝m" + Mark + "b§MemberName∝会员乙" + Mark + "§LinkMan∝联系人"));
-            string grid = Text(new RM.MemberList().Grid(20, 1, "A_MemberName_S_LIKE_" + Mark + "§"));
+            string grid = Text(new RM.MemberList().Grid(20, 1, "A_RegisterID_S_LIKE_m" + Mark + "§"));
             Assert.Contains("<Count>2</Count>", grid);
             Assert.Contains("单位会员", grid);
             long id = Scalar("SELECT ID FROM Register_Member WHERE RegisterID = 'm" + Mark + "a'");
             Assert.Equal("100", edit.Save("ID∝" + id + "§MemberName∝会员丙" + Mark));
             Assert.Equal("会员丙" + Mark, new RegisterManagerLib.Member().GetMemberById(id.ToString()).Rows[0]["MemberName"].ToString());
             new RM.MemberList().Del(id.ToString());
-            Assert.Contains("<Count>1</Count>", Text(new RM.MemberList().Grid(20, 1, "A_MemberName_S_LIKE_" + Mark + "§")));
+            Assert.Contains("<Count>1</Count>", Text(new RM.MemberList().Grid(20, 1, "A_RegisterID_S_LIKE_m" + Mark + "§")));
         }
 
         [Fact]
@@ -234,6 +234,29 @@ namespace WebRoot.Tests
             Assert.Equal("-已设置学员分组，无法删除", Text(new RM.Training.StudentList().Delete(students.Rows[0]["ID"].ToString())).Split('#')[1]);
             Assert.StartsWith("100#", Text(new RM.Training.StudentList().Delete(students.Rows[1]["ID"].ToString())));
             Assert.Equal(1, new global::RegisterManager.Training.TermStudent().GetStusNoByTermId(termId.ToString()).Rows.Count);
+        }
+        [Fact]
+        public void ExamAndEvaluationReportSumsTheScoresEntered()
+        {
+            SignIn();
+            var category = new global::RegisterManager.Training.Category();
+            Assert.Equal(100, category.CategorySave(0, "S" + Mark, "汇总" + Mark, "", "", "", "", "", 0, "", 1, "",
+                "<root><item ID=\"\" ExamCode=\"\" ExamName=\"理论\" ExamKind=\"1\" StudyHours=\"8\"></item><item ID=\"\" ExamCode=\"\" ExamName=\"实操\" ExamKind=\"1\" StudyHours=\"8\"></item></root>", null).Code);
+            long cate = Scalar("SELECT ID FROM Register_TrainingCategory WHERE TrainingCode = 'S" + Mark + "'");
+            Assert.Equal(100, new global::RegisterManager.Training.Term().TermSave(0, "U" + Mark, cate.ToString(), "0", "0", "汇总期", "期", 0, "", "2026", "2026-12-20", "2026-12-25", "", "", 1).Code);
+            long termId = Scalar("SELECT ID FROM Register_TrainingTerm WHERE TermNo = 'U" + Mark + "'");
+            NewTrainingClass("汇班" + Mark, 100);
+            long reg = NewRegistration("汇班" + Mark, "汇生" + Mark, "U" + Mark, "100");
+            long classStudent = Scalar("SELECT S.ID FROM Register_TrainingClassStudent S INNER JOIN Register_MemberRegisterTrainingClass C ON C.ID = S.MemberRegisterTrainingClassID WHERE C.MemberRegisterID = " + reg);
+            var students = new global::RegisterManager.Training.TermStudent();
+            Assert.Equal(100, students.LoadTermStudent(classStudent.ToString(), termId, 1).Code);
+
+            DataTable scores = Rows("SELECT X.ID FROM Register_TrainingExamScore X INNER JOIN Register_TrainingTermStudent S ON S.ID = X.TermStudentID WHERE S.TermID = " + termId + " ORDER BY X.ID");
+            Assert.Equal(2, scores.Rows.Count);
+            Assert.StartsWith("100#", Text(new RM.Training.ExamScoreIndex().Save(scores.Rows[0][0] + "," + scores.Rows[1][0], "70,85", "1")));
+            DataRow sum = students.ExamEvalSum(termId, "1", "").Rows[0];
+            Assert.Equal(155m, PublicFuction.CNullToDec(sum["TotalScore"]));
+            Assert.Equal(0, students.ExamEvalSum(termId, "0", "").Rows.Count);
         }
     }
 }
