@@ -94,6 +94,7 @@ namespace WebRoot.OfficeManagement.RegisterManager
             }
             else
             {
+                ht.Add("MemberClassPermitID", memberClassPermitID);
                 rc = bllStudentAttendance.Insert(ht, out id);
             }
             return GlobalObject.escape(rc.Code + "#" + rc.Summary);
