@@ -1,5 +1,5 @@
 -- 培训报名（OfficeManagement/RegisterManager）：表。T-SQL，经 SQL Server 替身按名称顺序载入。
--- 会员、报名单、资源、导入错误等共用表在 050_shared_tables.sql（-- issue 20 一节）。
+-- 会员、报名单、资源、培训班及其报名班级与学员、发票、导入错误等共用表在 050_shared_tables.sql。
 
 -- 培训机构
 CREATE TABLE Register_Agency (
@@ -27,42 +27,6 @@ CREATE TABLE Register_ExpertRight (
 )
 GO
 
--- 培训班（属于一条培训通知 WEB_Resource.ResourceID）
-CREATE TABLE Register_TrainingClass (
-    ID bigint IDENTITY(1,1) PRIMARY KEY,
-    ResourceID bigint,
-    TrainingClassName nvarchar(500),
-    TrainingClassType nvarchar(50),
-    OrderID int DEFAULT 0,
-    ClassHour nvarchar(50),
-    Price money DEFAULT 0,
-    DiscountPrice money DEFAULT 0,
-    HotelPrice money DEFAULT 0,
-    HotelPrice2 money DEFAULT 0,
-    HotelMealsPrice money DEFAULT 0,
-    lunchPrice money DEFAULT 0,
-    MealsCount int DEFAULT 0,
-    HotelCount int DEFAULT 0,
-    StudentCount int DEFAULT 0,
-    Status int DEFAULT 0,
-    StudyDate nvarchar(200),
-    StudyPlace nvarchar(500),
-    StudyLink nvarchar(500),
-    RegisterBeginDate datetime,
-    RegisterEndDate datetime,
-    OutsideRegisterBeginDate datetime,
-    OutsideRegisterEndDate datetime,
-    RegisterEndDateContent nvarchar(500),
-    TrainingBeginDate datetime,
-    TrainingEndDate datetime,
-    TrainingEndDateContent nvarchar(500),
-    Remark nvarchar(2000),
-    ThirdGroupID nvarchar(100),
-    CreateUserID bigint,
-    CreateDate datetime DEFAULT getdate()
-)
-GO
-
 -- 报名回执设置（每条培训通知一行）
 CREATE TABLE Register_ReportPrint (
     ID bigint IDENTITY(1,1) PRIMARY KEY,
@@ -82,43 +46,6 @@ CREATE TABLE Register_ReportPrint (
     MemberType int DEFAULT 0,
     ViewDept bigint DEFAULT 0,
     IsShowCerMailAddr int DEFAULT 0
-)
-GO
-
--- 报名单所报的培训班（费用按班计）
-CREATE TABLE Register_MemberRegisterTrainingClass (
-    ID bigint IDENTITY(1,1) PRIMARY KEY,
-    MemberRegisterID bigint,
-    TrainingClassID bigint,
-    Amount int DEFAULT 0,
-    RegisterFee money DEFAULT 0,
-    HotelFee money DEFAULT 0,
-    HotelMealsFee money DEFAULT 0,
-    LunchFee money DEFAULT 0,
-    ShouldBalance money DEFAULT 0,
-    ActuralBalance money DEFAULT 0,
-    BookBalance money DEFAULT 0,
-    Remark nvarchar(2000),
-    CreateDate datetime DEFAULT getdate()
-)
-GO
-
--- 报名单的学员
-CREATE TABLE Register_TrainingClassStudent (
-    ID bigint IDENTITY(1,1) PRIMARY KEY,
-    MemberRegisterTrainingClassID bigint,
-    MemberID bigint,
-    StudentNo nvarchar(50),
-    QRCodeImageName nvarchar(100),
-    Is_Hotel int DEFAULT 0,
-    Is_Meal int DEFAULT 0,
-    Meals_Str nvarchar(50),
-    InDate datetime,
-    OutDate datetime,
-    BankFile nvarchar(500),
-    BillCompanyName nvarchar(200),
-    BillTaxpayer nvarchar(100),
-    CreateDate datetime DEFAULT getdate()
 )
 GO
 
@@ -592,24 +519,31 @@ CREATE TABLE [学员考勤样表] (
 )
 GO
 
-ALTER TABLE CRM_MessageSend ADD MemberRegisterID bigint
+IF NOT EXISTS (SELECT 1 FROM INFORMATION_SCHEMA.COLUMNS WHERE LOWER(TABLE_NAME) = 'crm_messagesend' AND LOWER(COLUMN_NAME) = 'memberregisterid')
+    ALTER TABLE CRM_MessageSend ADD MemberRegisterID bigint
 GO
 
-ALTER TABLE CRM_MessageSend ADD MemberRegisterID_Pay bigint
+IF NOT EXISTS (SELECT 1 FROM INFORMATION_SCHEMA.COLUMNS WHERE LOWER(TABLE_NAME) = 'crm_messagesend' AND LOWER(COLUMN_NAME) = 'memberregisterid_pay')
+    ALTER TABLE CRM_MessageSend ADD MemberRegisterID_Pay bigint
 GO
 
--- 用户选择（SystemUsers.findDocCondition，班别的任课老师）读的列（替身的 ALTER TABLE 不换 nvarchar、datetime，故用 varchar、date）
-ALTER TABLE System_Users ADD Post varchar(50)
+-- 用户选择（SystemUsers.findDocCondition，班别的任课老师）读的列；另一文件已加时不再加（替身的 ALTER TABLE 不换 nvarchar、datetime，故用 varchar、date）
+IF NOT EXISTS (SELECT 1 FROM INFORMATION_SCHEMA.COLUMNS WHERE LOWER(TABLE_NAME) = 'system_users' AND LOWER(COLUMN_NAME) = 'post')
+    ALTER TABLE System_Users ADD Post varchar(50)
 GO
 
-ALTER TABLE System_Users ADD SalaryLevel varchar(50)
+IF NOT EXISTS (SELECT 1 FROM INFORMATION_SCHEMA.COLUMNS WHERE LOWER(TABLE_NAME) = 'system_users' AND LOWER(COLUMN_NAME) = 'salarylevel')
+    ALTER TABLE System_Users ADD SalaryLevel varchar(50)
 GO
 
-ALTER TABLE System_Users ADD OrderID int
+IF NOT EXISTS (SELECT 1 FROM INFORMATION_SCHEMA.COLUMNS WHERE LOWER(TABLE_NAME) = 'system_users' AND LOWER(COLUMN_NAME) = 'orderid')
+    ALTER TABLE System_Users ADD OrderID int
 GO
 
-ALTER TABLE System_Users ADD workDate date
+IF NOT EXISTS (SELECT 1 FROM INFORMATION_SCHEMA.COLUMNS WHERE LOWER(TABLE_NAME) = 'system_users' AND LOWER(COLUMN_NAME) = 'workdate')
+    ALTER TABLE System_Users ADD workDate date
 GO
 
-ALTER TABLE System_Department ADD OrderStr varchar(100)
+IF NOT EXISTS (SELECT 1 FROM INFORMATION_SCHEMA.COLUMNS WHERE LOWER(TABLE_NAME) = 'system_department' AND LOWER(COLUMN_NAME) = 'orderstr')
+    ALTER TABLE System_Department ADD OrderStr varchar(100)
 GO

@@ -222,25 +222,6 @@ BEGIN
 END
 GO
 
--- 报名回执打印（会议报名学员）：报名单、学员
-CREATE PROCEDURE Register_Meeting_MemberRegisterPrint
-    @ID bigint
-AS
-BEGIN
-    SET NOCOUNT ON
-    SELECT D.*, B.MemberName, B.Mobile, B.WorkCompany
-      FROM Register_Meeting_MemberRegister D LEFT JOIN Register_Member B ON B.ID = D.MemberID
-     WHERE D.ID = @ID
-    SELECT A.ID As TrainingStuID, A.MemberID, B.MemberName, B.Mobile, B.WorkCompany, F.TrainingClassName, F.StudyPlace, F.StudyLink, F.TrainingEndDateContent
-      FROM Register_Meeting_TrainingClassStudent A
-      LEFT JOIN Register_Member B ON B.ID = A.MemberID
-      LEFT JOIN Register_Meeting_MemberRegisterTrainingClass C ON C.ID = A.MemberRegisterTrainingClassID
-      LEFT JOIN Register_Meeting_TrainingClass F ON F.ID = C.TrainingClassID
-     WHERE C.MemberRegisterID = @ID
-     ORDER BY A.ID
-END
-GO
-
 -- 市场分析（班别/期数）：资质、单位数、职务、获知途径、单位区域、付费方式、期数概况、人数、省份、评价
 CREATE PROCEDURE Register_Training_MarketAnalysis
     @CategoryID nvarchar(50) = '',
