@@ -51,6 +51,730 @@
 -- Tables that several modules share, written once.
 -- issue 22
 -- the workflow engine's task tables (BPMInst*): tasks, their steps, the routing between steps, drafts
+
+-- Tables that several modules share, written once.
+-- issue 22
+-- the workflow engine's task tables (BPMInst*): tasks, their steps, the routing between steps, drafts
+-- Tables that several modules share, written once.
+-- issue 22
+-- the workflow engine's task tables (BPMInst*): tasks, their steps, the routing between steps, drafts
+-- Tables that several modules share, written once.
+-- issue 22
+-- the workflow engine's task tables (BPMInst*): tasks, their steps, the routing between steps, drafts
+-- Tables that several modules share, written once.
+-- issue 22
+-- the workflow engine's task tables (BPMInst*): tasks, their steps, the routing between steps, drafts
+-- Tables that several modules share, written once.
+-- issue 22
+-- the workflow engine's task tables (BPMInst*): tasks, their steps, the routing between steps, drafts
+-- Tables that several modules share, written once.
+-- issue 22
+-- the workflow engine's task tables (BPMInst*): tasks, their steps, the routing between steps, drafts
+-- Tables that several modules share, written once.
+-- issue 22
+-- the workflow engine's task tables (BPMInst*): tasks, their steps, the routing between steps, drafts
+-- Tables that several modules share, written once.
+-- issue 22
+-- the workflow engine's task tables (BPMInst*): tasks, their steps, the routing between steps, drafts
+-- Tables that several modules share, written once.
+-- issue 22
+-- the workflow engine's task tables (BPMInst*): tasks, their steps, the routing between steps, drafts
+-- Tables that several modules share, written once.
+-- issue 22
+-- the workflow engine's task tables (BPMInst*): tasks, their steps, the routing between steps, drafts
+-- Tables that several modules share, written once.
+-- issue 22
+-- the workflow engine's task tables (BPMInst*): tasks, their steps, the routing between steps, drafts
+-- Tables that several modules share, written once.
+-- issue 22
+-- the workflow engine's task tables (BPMInst*): tasks, their steps, the routing between steps, drafts
+-- Tables that several modules share, written once.
+-- issue 22
+-- the workflow engine's task tables (BPMInst*): tasks, their steps, the routing between steps, drafts
+-- Tables that several modules share, written once.
+-- issue 22
+-- the workflow engine's task tables (BPMInst*): tasks, their steps, the routing between steps, drafts
+-- Tables that several modules share, written once.
+-- issue 22
+-- the workflow engine's task tables (BPMInst*): tasks, their steps, the routing between steps, drafts
+-- Tables that several modules share, written once.
+-- issue 22
+-- the workflow engine's task tables (BPMInst*): tasks, their steps, the routing between steps, drafts
+
+-- Tables that several modules share, written once.
+-- issue 22
+-- the workflow engine's task tables (BPMInst*): tasks, their steps, the routing between steps, drafts
+-- Tables that several modules share, written once.
+-- issue 22
+-- the workflow engine's task tables (BPMInst*): tasks, their steps, the routing between steps, drafts
+-- Tables that several modules share, written once.
+-- issue 22
+-- the workflow engine's task tables (BPMInst*): tasks, their steps, the routing between steps, drafts
+-- Tables that several modules share, written once.
+-- issue 22
+-- the workflow engine's task tables (BPMInst*): tasks, their steps, the routing between steps, drafts
+-- Tables that several modules share, written once.
+-- issue 22
+-- the workflow engine's task tables (BPMInst*): tasks, their steps, the routing between steps, drafts
+-- Tables that several modules share, written once.
+-- issue 22
+-- the workflow engine's task tables (BPMInst*): tasks, their steps, the routing between steps, drafts
+-- Tables that several modules share, written once.
+-- issue 22
+-- the workflow engine's task tables (BPMInst*): tasks, their steps, the routing between steps, drafts
+-- Tables that several modules share, written once.
+-- issue 22
+-- the workflow engine's task tables (BPMInst*): tasks, their steps, the routing between steps, drafts
+-- Tables that several modules share, written once.
+-- issue 22
+-- the workflow engine's task tables (BPMInst*): tasks, their steps, the routing between steps, drafts
+-- Tables that several modules share, written once.
+-- issue 22
+-- the workflow engine's task tables (BPMInst*): tasks, their steps, the routing between steps, drafts
+-- Tables that several modules share, written once.
+-- issue 22
+-- the workflow engine's task tables (BPMInst*): tasks, their steps, the routing between steps, drafts
+-- Tables that several modules share, written once.
+-- issue 22
+-- the workflow engine's task tables (BPMInst*): tasks, their steps, the routing between steps, drafts
+-- Tables that several modules share, written once.
+-- issue 22
+-- the workflow engine's task tables (BPMInst*): tasks, their steps, the routing between steps, drafts
+-- Tables that several modules share, written once.
+-- issue 22
+-- the workflow engine's task tables (BPMInst*): tasks, their steps, the routing between steps, drafts
+-- Tables that several modules share, written once.
+-- issue 22
+-- the workflow engine's task tables (BPMInst*): tasks, their steps, the routing between steps, drafts
+-- Tables that several modules share, written once.
+-- issue 22
+-- the workflow engine's task tables (BPMInst*): tasks, their steps, the routing between steps, drafts
+-- Tables that several modules share, written once.
+-- issue 22
+-- the workflow engine's task tables (BPMInst*): tasks, their steps, the routing between steps, drafts
+-- Tables that several modules share, written once.
+-- issue 22
+-- the workflow engine's task tables (BPMInst*): tasks, their steps, the routing between steps, drafts
+-- Tables that several modules share, written once.
+-- issue 22
+-- the workflow engine's task tables (BPMInst*): tasks, their steps, the routing between steps, drafts
+-- Tables that several modules share, written once.
+-- issue 22
+-- the workflow engine's task tables (BPMInst*): tasks, their steps, the routing between steps, drafts
+-- Tables that several modules share, written once.
+-- issue 22
+-- the workflow engine's task tables (BPMInst*): tasks, their steps, the routing between steps, drafts
+-- Tables that several modules share, written once.
+-- issue 22
+-- the workflow engine's task tables (BPMInst*): tasks, their steps, the routing between steps, drafts
+-- Tables that several modules share, written once.
+-- issue 22
+-- the workflow engine's task tables (BPMInst*): tasks, their steps, the routing between steps, drafts
+-- Tables that several modules share, written once.
+-- issue 22
+-- the workflow engine's task tables (BPMInst*): tasks, their steps, the routing between steps, drafts
+-- Tables that several modules share, written once.
+-- issue 22
+-- the workflow engine's task tables (BPMInst*): tasks, their steps, the routing between steps, drafts
+-- Tables that several modules share, written once.
+-- issue 22
+-- the workflow engine's task tables (BPMInst*): tasks, their steps, the routing between steps, drafts
+-- Tables that several modules share, written once.
+-- issue 22
+-- the workflow engine's task tables (BPMInst*): tasks, their steps, the routing between steps, drafts
+-- Tables that several modules share, written once.
+-- issue 22
+-- the workflow engine's task tables (BPMInst*): tasks, their steps, the routing between steps, drafts
+-- Tables that several modules share, written once.
+-- issue 22
+-- the workflow engine's task tables (BPMInst*): tasks, their steps, the routing between steps, drafts
+-- Tables that several modules share, written once.
+-- issue 22
+-- the workflow engine's task tables (BPMInst*): tasks, their steps, the routing between steps, drafts
+-- Tables that several modules share, written once.
+-- issue 22
+-- the workflow engine's task tables (BPMInst*): tasks, their steps, the routing between steps, drafts
+-- Tables that several modules share, written once.
+-- issue 22
+-- the workflow engine's task tables (BPMInst*): tasks, their steps, the routing between steps, drafts
+
+-- Tables that several modules share, written once.
+-- issue 22
+-- the workflow engine's task tables (BPMInst*): tasks, their steps, the routing between steps, drafts
+-- Tables that several modules share, written once.
+-- issue 22
+-- the workflow engine's task tables (BPMInst*): tasks, their steps, the routing between steps, drafts
+-- Tables that several modules share, written once.
+-- issue 22
+-- the workflow engine's task tables (BPMInst*): tasks, their steps, the routing between steps, drafts
+-- Tables that several modules share, written once.
+-- issue 22
+-- the workflow engine's task tables (BPMInst*): tasks, their steps, the routing between steps, drafts
+-- Tables that several modules share, written once.
+-- issue 22
+-- the workflow engine's task tables (BPMInst*): tasks, their steps, the routing between steps, drafts
+-- Tables that several modules share, written once.
+-- issue 22
+-- the workflow engine's task tables (BPMInst*): tasks, their steps, the routing between steps, drafts
+-- Tables that several modules share, written once.
+-- issue 22
+-- the workflow engine's task tables (BPMInst*): tasks, their steps, the routing between steps, drafts
+-- Tables that several modules share, written once.
+-- issue 22
+-- the workflow engine's task tables (BPMInst*): tasks, their steps, the routing between steps, drafts
+-- Tables that several modules share, written once.
+-- issue 22
+-- the workflow engine's task tables (BPMInst*): tasks, their steps, the routing between steps, drafts
+-- Tables that several modules share, written once.
+-- issue 22
+-- the workflow engine's task tables (BPMInst*): tasks, their steps, the routing between steps, drafts
+-- Tables that several modules share, written once.
+-- issue 22
+-- the workflow engine's task tables (BPMInst*): tasks, their steps, the routing between steps, drafts
+-- Tables that several modules share, written once.
+-- issue 22
+-- the workflow engine's task tables (BPMInst*): tasks, their steps, the routing between steps, drafts
+-- Tables that several modules share, written once.
+-- issue 22
+-- the workflow engine's task tables (BPMInst*): tasks, their steps, the routing between steps, drafts
+-- Tables that several modules share, written once.
+-- issue 22
+-- the workflow engine's task tables (BPMInst*): tasks, their steps, the routing between steps, drafts
+-- Tables that several modules share, written once.
+-- issue 22
+-- the workflow engine's task tables (BPMInst*): tasks, their steps, the routing between steps, drafts
+-- Tables that several modules share, written once.
+-- issue 22
+-- the workflow engine's task tables (BPMInst*): tasks, their steps, the routing between steps, drafts
+-- Tables that several modules share, written once.
+-- issue 22
+-- the workflow engine's task tables (BPMInst*): tasks, their steps, the routing between steps, drafts
+-- Tables that several modules share, written once.
+-- issue 22
+-- the workflow engine's task tables (BPMInst*): tasks, their steps, the routing between steps, drafts
+-- Tables that several modules share, written once.
+-- issue 22
+-- the workflow engine's task tables (BPMInst*): tasks, their steps, the routing between steps, drafts
+-- Tables that several modules share, written once.
+-- issue 22
+-- the workflow engine's task tables (BPMInst*): tasks, their steps, the routing between steps, drafts
+-- Tables that several modules share, written once.
+-- issue 22
+-- the workflow engine's task tables (BPMInst*): tasks, their steps, the routing between steps, drafts
+-- Tables that several modules share, written once.
+-- issue 22
+-- the workflow engine's task tables (BPMInst*): tasks, their steps, the routing between steps, drafts
+-- Tables that several modules share, written once.
+-- issue 22
+-- the workflow engine's task tables (BPMInst*): tasks, their steps, the routing between steps, drafts
+-- Tables that several modules share, written once.
+-- issue 22
+-- the workflow engine's task tables (BPMInst*): tasks, their steps, the routing between steps, drafts
+-- Tables that several modules share, written once.
+-- issue 22
+-- the workflow engine's task tables (BPMInst*): tasks, their steps, the routing between steps, drafts
+-- Tables that several modules share, written once.
+-- issue 22
+-- the workflow engine's task tables (BPMInst*): tasks, their steps, the routing between steps, drafts
+-- Tables that several modules share, written once.
+-- issue 22
+-- the workflow engine's task tables (BPMInst*): tasks, their steps, the routing between steps, drafts
+-- Tables that several modules share, written once.
+-- issue 22
+-- the workflow engine's task tables (BPMInst*): tasks, their steps, the routing between steps, drafts
+-- Tables that several modules share, written once.
+-- issue 22
+-- the workflow engine's task tables (BPMInst*): tasks, their steps, the routing between steps, drafts
+-- Tables that several modules share, written once.
+-- issue 22
+-- the workflow engine's task tables (BPMInst*): tasks, their steps, the routing between steps, drafts
+-- Tables that several modules share, written once.
+-- issue 22
+-- the workflow engine's task tables (BPMInst*): tasks, their steps, the routing between steps, drafts
+-- Tables that several modules share, written once.
+-- issue 22
+-- the workflow engine's task tables (BPMInst*): tasks, their steps, the routing between steps, drafts
+-- Tables that several modules share, written once.
+-- issue 22
+-- the workflow engine's task tables (BPMInst*): tasks, their steps, the routing between steps, drafts
+-- Tables that several modules share, written once.
+-- issue 22
+-- the workflow engine's task tables (BPMInst*): tasks, their steps, the routing between steps, drafts
+-- Tables that several modules share, written once.
+-- issue 22
+-- the workflow engine's task tables (BPMInst*): tasks, their steps, the routing between steps, drafts
+-- Tables that several modules share, written once.
+-- issue 22
+-- the workflow engine's task tables (BPMInst*): tasks, their steps, the routing between steps, drafts
+-- Tables that several modules share, written once.
+-- issue 22
+-- the workflow engine's task tables (BPMInst*): tasks, their steps, the routing between steps, drafts
+-- Tables that several modules share, written once.
+-- issue 22
+-- the workflow engine's task tables (BPMInst*): tasks, their steps, the routing between steps, drafts
+-- Tables that several modules share, written once.
+-- issue 22
+-- the workflow engine's task tables (BPMInst*): tasks, their steps, the routing between steps, drafts
+-- Tables that several modules share, written once.
+-- issue 22
+-- the workflow engine's task tables (BPMInst*): tasks, their steps, the routing between steps, drafts
+-- Tables that several modules share, written once.
+-- issue 22
+-- the workflow engine's task tables (BPMInst*): tasks, their steps, the routing between steps, drafts
+-- Tables that several modules share, written once.
+-- issue 22
+-- the workflow engine's task tables (BPMInst*): tasks, their steps, the routing between steps, drafts
+-- Tables that several modules share, written once.
+-- issue 22
+-- the workflow engine's task tables (BPMInst*): tasks, their steps, the routing between steps, drafts
+-- Tables that several modules share, written once.
+-- issue 22
+-- the workflow engine's task tables (BPMInst*): tasks, their steps, the routing between steps, drafts
+-- Tables that several modules share, written once.
+-- issue 22
+-- the workflow engine's task tables (BPMInst*): tasks, their steps, the routing between steps, drafts
+-- Tables that several modules share, written once.
+-- issue 22
+-- the workflow engine's task tables (BPMInst*): tasks, their steps, the routing between steps, drafts
+-- Tables that several modules share, written once.
+-- issue 22
+-- the workflow engine's task tables (BPMInst*): tasks, their steps, the routing between steps, drafts
+-- Tables that several modules share, written once.
+-- issue 22
+-- the workflow engine's task tables (BPMInst*): tasks, their steps, the routing between steps, drafts
+-- Tables that several modules share, written once.
+-- issue 22
+-- the workflow engine's task tables (BPMInst*): tasks, their steps, the routing between steps, drafts
+-- Tables that several modules share, written once.
+-- issue 22
+-- the workflow engine's task tables (BPMInst*): tasks, their steps, the routing between steps, drafts
+-- Tables that several modules share, written once.
+-- issue 22
+-- the workflow engine's task tables (BPMInst*): tasks, their steps, the routing between steps, drafts
+-- Tables that several modules share, written once.
+-- issue 22
+-- the workflow engine's task tables (BPMInst*): tasks, their steps, the routing between steps, drafts
+-- Tables that several modules share, written once.
+-- issue 22
+-- the workflow engine's task tables (BPMInst*): tasks, their steps, the routing between steps, drafts
+-- Tables that several modules share, written once.
+-- issue 22
+-- the workflow engine's task tables (BPMInst*): tasks, their steps, the routing between steps, drafts
+-- Tables that several modules share, written once.
+-- issue 22
+-- the workflow engine's task tables (BPMInst*): tasks, their steps, the routing between steps, drafts
+-- Tables that several modules share, written once.
+-- issue 22
+-- the workflow engine's task tables (BPMInst*): tasks, their steps, the routing between steps, drafts
+-- Tables that several modules share, written once.
+-- issue 22
+-- the workflow engine's task tables (BPMInst*): tasks, their steps, the routing between steps, drafts
+-- Tables that several modules share, written once.
+-- issue 22
+-- the workflow engine's task tables (BPMInst*): tasks, their steps, the routing between steps, drafts
+-- Tables that several modules share, written once.
+-- issue 22
+-- the workflow engine's task tables (BPMInst*): tasks, their steps, the routing between steps, drafts
+-- Tables that several modules share, written once.
+-- issue 22
+-- the workflow engine's task tables (BPMInst*): tasks, their steps, the routing between steps, drafts
+-- Tables that several modules share, written once.
+-- issue 22
+-- the workflow engine's task tables (BPMInst*): tasks, their steps, the routing between steps, drafts
+-- Tables that several modules share, written once.
+-- issue 22
+-- the workflow engine's task tables (BPMInst*): tasks, their steps, the routing between steps, drafts
+-- Tables that several modules share, written once.
+-- issue 22
+-- the workflow engine's task tables (BPMInst*): tasks, their steps, the routing between steps, drafts
+-- Tables that several modules share, written once.
+-- issue 22
+-- the workflow engine's task tables (BPMInst*): tasks, their steps, the routing between steps, drafts
+
+-- Tables that several modules share, written once.
+-- issue 22
+-- the workflow engine's task tables (BPMInst*): tasks, their steps, the routing between steps, drafts
+-- Tables that several modules share, written once.
+-- issue 22
+-- the workflow engine's task tables (BPMInst*): tasks, their steps, the routing between steps, drafts
+-- Tables that several modules share, written once.
+-- issue 22
+-- the workflow engine's task tables (BPMInst*): tasks, their steps, the routing between steps, drafts
+-- Tables that several modules share, written once.
+-- issue 22
+-- the workflow engine's task tables (BPMInst*): tasks, their steps, the routing between steps, drafts
+-- Tables that several modules share, written once.
+-- issue 22
+-- the workflow engine's task tables (BPMInst*): tasks, their steps, the routing between steps, drafts
+-- Tables that several modules share, written once.
+-- issue 22
+-- the workflow engine's task tables (BPMInst*): tasks, their steps, the routing between steps, drafts
+-- Tables that several modules share, written once.
+-- issue 22
+-- the workflow engine's task tables (BPMInst*): tasks, their steps, the routing between steps, drafts
+-- Tables that several modules share, written once.
+-- issue 22
+-- the workflow engine's task tables (BPMInst*): tasks, their steps, the routing between steps, drafts
+-- Tables that several modules share, written once.
+-- issue 22
+-- the workflow engine's task tables (BPMInst*): tasks, their steps, the routing between steps, drafts
+-- Tables that several modules share, written once.
+-- issue 22
+-- the workflow engine's task tables (BPMInst*): tasks, their steps, the routing between steps, drafts
+-- Tables that several modules share, written once.
+-- issue 22
+-- the workflow engine's task tables (BPMInst*): tasks, their steps, the routing between steps, drafts
+-- Tables that several modules share, written once.
+-- issue 22
+-- the workflow engine's task tables (BPMInst*): tasks, their steps, the routing between steps, drafts
+-- Tables that several modules share, written once.
+-- issue 22
+-- the workflow engine's task tables (BPMInst*): tasks, their steps, the routing between steps, drafts
+-- Tables that several modules share, written once.
+-- issue 22
+-- the workflow engine's task tables (BPMInst*): tasks, their steps, the routing between steps, drafts
+-- Tables that several modules share, written once.
+-- issue 22
+-- the workflow engine's task tables (BPMInst*): tasks, their steps, the routing between steps, drafts
+-- Tables that several modules share, written once.
+-- issue 22
+-- the workflow engine's task tables (BPMInst*): tasks, their steps, the routing between steps, drafts
+-- Tables that several modules share, written once.
+-- issue 22
+-- the workflow engine's task tables (BPMInst*): tasks, their steps, the routing between steps, drafts
+-- Tables that several modules share, written once.
+-- issue 22
+-- the workflow engine's task tables (BPMInst*): tasks, their steps, the routing between steps, drafts
+-- Tables that several modules share, written once.
+-- issue 22
+-- the workflow engine's task tables (BPMInst*): tasks, their steps, the routing between steps, drafts
+-- Tables that several modules share, written once.
+-- issue 22
+-- the workflow engine's task tables (BPMInst*): tasks, their steps, the routing between steps, drafts
+-- Tables that several modules share, written once.
+-- issue 22
+-- the workflow engine's task tables (BPMInst*): tasks, their steps, the routing between steps, drafts
+-- Tables that several modules share, written once.
+-- issue 22
+-- the workflow engine's task tables (BPMInst*): tasks, their steps, the routing between steps, drafts
+-- Tables that several modules share, written once.
+-- issue 22
+-- the workflow engine's task tables (BPMInst*): tasks, their steps, the routing between steps, drafts
+-- Tables that several modules share, written once.
+-- issue 22
+-- the workflow engine's task tables (BPMInst*): tasks, their steps, the routing between steps, drafts
+-- Tables that several modules share, written once.
+-- issue 22
+-- the workflow engine's task tables (BPMInst*): tasks, their steps, the routing between steps, drafts
+-- Tables that several modules share, written once.
+-- issue 22
+-- the workflow engine's task tables (BPMInst*): tasks, their steps, the routing between steps, drafts
+-- Tables that several modules share, written once.
+-- issue 22
+-- the workflow engine's task tables (BPMInst*): tasks, their steps, the routing between steps, drafts
+-- Tables that several modules share, written once.
+-- issue 22
+-- the workflow engine's task tables (BPMInst*): tasks, their steps, the routing between steps, drafts
+-- Tables that several modules share, written once.
+-- issue 22
+-- the workflow engine's task tables (BPMInst*): tasks, their steps, the routing between steps, drafts
+-- Tables that several modules share, written once.
+-- issue 22
+-- the workflow engine's task tables (BPMInst*): tasks, their steps, the routing between steps, drafts
+-- Tables that several modules share, written once.
+-- issue 22
+-- the workflow engine's task tables (BPMInst*): tasks, their steps, the routing between steps, drafts
+-- Tables that several modules share, written once.
+-- issue 22
+-- the workflow engine's task tables (BPMInst*): tasks, their steps, the routing between steps, drafts
+-- Tables that several modules share, written once.
+-- issue 22
+-- the workflow engine's task tables (BPMInst*): tasks, their steps, the routing between steps, drafts
+-- Tables that several modules share, written once.
+-- issue 22
+-- the workflow engine's task tables (BPMInst*): tasks, their steps, the routing between steps, drafts
+-- Tables that several modules share, written once.
+-- issue 22
+-- the workflow engine's task tables (BPMInst*): tasks, their steps, the routing between steps, drafts
+-- Tables that several modules share, written once.
+-- issue 22
+-- the workflow engine's task tables (BPMInst*): tasks, their steps, the routing between steps, drafts
+-- Tables that several modules share, written once.
+-- issue 22
+-- the workflow engine's task tables (BPMInst*): tasks, their steps, the routing between steps, drafts
+-- Tables that several modules share, written once.
+-- issue 22
+-- the workflow engine's task tables (BPMInst*): tasks, their steps, the routing between steps, drafts
+-- Tables that several modules share, written once.
+-- issue 22
+-- the workflow engine's task tables (BPMInst*): tasks, their steps, the routing between steps, drafts
+-- Tables that several modules share, written once.
+-- issue 22
+-- the workflow engine's task tables (BPMInst*): tasks, their steps, the routing between steps, drafts
+-- Tables that several modules share, written once.
+-- issue 22
+-- the workflow engine's task tables (BPMInst*): tasks, their steps, the routing between steps, drafts
+-- Tables that several modules share, written once.
+-- issue 22
+-- the workflow engine's task tables (BPMInst*): tasks, their steps, the routing between steps, drafts
+-- Tables that several modules share, written once.
+-- issue 22
+-- the workflow engine's task tables (BPMInst*): tasks, their steps, the routing between steps, drafts
+-- Tables that several modules share, written once.
+-- issue 22
+-- the workflow engine's task tables (BPMInst*): tasks, their steps, the routing between steps, drafts
+-- Tables that several modules share, written once.
+-- issue 22
+-- the workflow engine's task tables (BPMInst*): tasks, their steps, the routing between steps, drafts
+-- Tables that several modules share, written once.
+-- issue 22
+-- the workflow engine's task tables (BPMInst*): tasks, their steps, the routing between steps, drafts
+-- Tables that several modules share, written once.
+-- issue 22
+-- the workflow engine's task tables (BPMInst*): tasks, their steps, the routing between steps, drafts
+-- Tables that several modules share, written once.
+-- issue 22
+-- the workflow engine's task tables (BPMInst*): tasks, their steps, the routing between steps, drafts
+-- Tables that several modules share, written once.
+-- issue 22
+-- the workflow engine's task tables (BPMInst*): tasks, their steps, the routing between steps, drafts
+-- Tables that several modules share, written once.
+-- issue 22
+-- the workflow engine's task tables (BPMInst*): tasks, their steps, the routing between steps, drafts
+-- Tables that several modules share, written once.
+-- issue 22
+-- the workflow engine's task tables (BPMInst*): tasks, their steps, the routing between steps, drafts
+-- Tables that several modules share, written once.
+-- issue 22
+-- the workflow engine's task tables (BPMInst*): tasks, their steps, the routing between steps, drafts
+-- Tables that several modules share, written once.
+-- issue 22
+-- the workflow engine's task tables (BPMInst*): tasks, their steps, the routing between steps, drafts
+-- Tables that several modules share, written once.
+-- issue 22
+-- the workflow engine's task tables (BPMInst*): tasks, their steps, the routing between steps, drafts
+-- Tables that several modules share, written once.
+-- issue 22
+-- the workflow engine's task tables (BPMInst*): tasks, their steps, the routing between steps, drafts
+-- Tables that several modules share, written once.
+-- issue 22
+-- the workflow engine's task tables (BPMInst*): tasks, their steps, the routing between steps, drafts
+-- Tables that several modules share, written once.
+-- issue 22
+-- the workflow engine's task tables (BPMInst*): tasks, their steps, the routing between steps, drafts
+-- Tables that several modules share, written once.
+-- issue 22
+-- the workflow engine's task tables (BPMInst*): tasks, their steps, the routing between steps, drafts
+-- Tables that several modules share, written once.
+-- issue 22
+-- the workflow engine's task tables (BPMInst*): tasks, their steps, the routing between steps, drafts
+-- Tables that several modules share, written once.
+-- issue 22
+-- the workflow engine's task tables (BPMInst*): tasks, their steps, the routing between steps, drafts
+-- Tables that several modules share, written once.
+-- issue 22
+-- the workflow engine's task tables (BPMInst*): tasks, their steps, the routing between steps, drafts
+-- Tables that several modules share, written once.
+-- issue 22
+-- the workflow engine's task tables (BPMInst*): tasks, their steps, the routing between steps, drafts
+-- Tables that several modules share, written once.
+-- issue 22
+-- the workflow engine's task tables (BPMInst*): tasks, their steps, the routing between steps, drafts
+-- Tables that several modules share, written once.
+-- issue 22
+-- the workflow engine's task tables (BPMInst*): tasks, their steps, the routing between steps, drafts
+-- Tables that several modules share, written once.
+-- issue 22
+-- the workflow engine's task tables (BPMInst*): tasks, their steps, the routing between steps, drafts
+-- Tables that several modules share, written once.
+-- issue 22
+-- the workflow engine's task tables (BPMInst*): tasks, their steps, the routing between steps, drafts
+-- Tables that several modules share, written once.
+-- issue 22
+-- the workflow engine's task tables (BPMInst*): tasks, their steps, the routing between steps, drafts
+-- Tables that several modules share, written once.
+-- issue 22
+-- the workflow engine's task tables (BPMInst*): tasks, their steps, the routing between steps, drafts
+-- Tables that several modules share, written once.
+-- issue 22
+-- the workflow engine's task tables (BPMInst*): tasks, their steps, the routing between steps, drafts
+-- Tables that several modules share, written once.
+-- issue 22
+-- the workflow engine's task tables (BPMInst*): tasks, their steps, the routing between steps, drafts
+-- Tables that several modules share, written once.
+-- issue 22
+-- the workflow engine's task tables (BPMInst*): tasks, their steps, the routing between steps, drafts
+-- Tables that several modules share, written once.
+-- issue 22
+-- the workflow engine's task tables (BPMInst*): tasks, their steps, the routing between steps, drafts
+-- Tables that several modules share, written once.
+-- issue 22
+-- the workflow engine's task tables (BPMInst*): tasks, their steps, the routing between steps, drafts
+-- Tables that several modules share, written once.
+-- issue 22
+-- the workflow engine's task tables (BPMInst*): tasks, their steps, the routing between steps, drafts
+-- Tables that several modules share, written once.
+-- issue 22
+-- the workflow engine's task tables (BPMInst*): tasks, their steps, the routing between steps, drafts
+-- Tables that several modules share, written once.
+-- issue 22
+-- the workflow engine's task tables (BPMInst*): tasks, their steps, the routing between steps, drafts
+-- Tables that several modules share, written once.
+-- issue 22
+-- the workflow engine's task tables (BPMInst*): tasks, their steps, the routing between steps, drafts
+-- Tables that several modules share, written once.
+-- issue 22
+-- the workflow engine's task tables (BPMInst*): tasks, their steps, the routing between steps, drafts
+-- Tables that several modules share, written once.
+-- issue 22
+-- the workflow engine's task tables (BPMInst*): tasks, their steps, the routing between steps, drafts
+-- Tables that several modules share, written once.
+-- issue 22
+-- the workflow engine's task tables (BPMInst*): tasks, their steps, the routing between steps, drafts
+-- Tables that several modules share, written once.
+-- issue 22
+-- the workflow engine's task tables (BPMInst*): tasks, their steps, the routing between steps, drafts
+-- Tables that several modules share, written once.
+-- issue 22
+-- the workflow engine's task tables (BPMInst*): tasks, their steps, the routing between steps, drafts
+-- Tables that several modules share, written once.
+-- issue 22
+-- the workflow engine's task tables (BPMInst*): tasks, their steps, the routing between steps, drafts
+-- Tables that several modules share, written once.
+-- issue 22
+-- the workflow engine's task tables (BPMInst*): tasks, their steps, the routing between steps, drafts
+-- Tables that several modules share, written once.
+-- issue 22
+-- the workflow engine's task tables (BPMInst*): tasks, their steps, the routing between steps, drafts
+-- Tables that several modules share, written once.
+-- issue 22
+-- the workflow engine's task tables (BPMInst*): tasks, their steps, the routing between steps, drafts
+-- Tables that several modules share, written once.
+-- issue 22
+-- the workflow engine's task tables (BPMInst*): tasks, their steps, the routing between steps, drafts
+-- Tables that several modules share, written once.
+-- issue 22
+-- the workflow engine's task tables (BPMInst*): tasks, their steps, the routing between steps, drafts
+-- Tables that several modules share, written once.
+-- issue 22
+-- the workflow engine's task tables (BPMInst*): tasks, their steps, the routing between steps, drafts
+-- Tables that several modules share, written once.
+-- issue 22
+-- the workflow engine's task tables (BPMInst*): tasks, their steps, the routing between steps, drafts
+-- Tables that several modules share, written once.
+-- issue 22
+-- the workflow engine's task tables (BPMInst*): tasks, their steps, the routing between steps, drafts
+-- Tables that several modules share, written once.
+-- issue 22
+-- the workflow engine's task tables (BPMInst*): tasks, their steps, the routing between steps, drafts
+-- Tables that several modules share, written once.
+-- issue 22
+-- the workflow engine's task tables (BPMInst*): tasks, their steps, the routing between steps, drafts
+-- Tables that several modules share, written once.
+-- issue 22
+-- the workflow engine's task tables (BPMInst*): tasks, their steps, the routing between steps, drafts
+-- Tables that several modules share, written once.
+-- issue 22
+-- the workflow engine's task tables (BPMInst*): tasks, their steps, the routing between steps, drafts
+-- Tables that several modules share, written once.
+-- issue 22
+-- the workflow engine's task tables (BPMInst*): tasks, their steps, the routing between steps, drafts
+-- Tables that several modules share, written once.
+-- issue 22
+-- the workflow engine's task tables (BPMInst*): tasks, their steps, the routing between steps, drafts
+-- Tables that several modules share, written once.
+-- issue 22
+-- the workflow engine's task tables (BPMInst*): tasks, their steps, the routing between steps, drafts
+-- Tables that several modules share, written once.
+-- issue 22
+-- the workflow engine's task tables (BPMInst*): tasks, their steps, the routing between steps, drafts
+-- Tables that several modules share, written once.
+-- issue 22
+-- the workflow engine's task tables (BPMInst*): tasks, their steps, the routing between steps, drafts
+-- Tables that several modules share, written once.
+-- issue 22
+-- the workflow engine's task tables (BPMInst*): tasks, their steps, the routing between steps, drafts
+-- Tables that several modules share, written once.
+-- issue 22
+-- the workflow engine's task tables (BPMInst*): tasks, their steps, the routing between steps, drafts
+-- Tables that several modules share, written once.
+-- issue 22
+-- the workflow engine's task tables (BPMInst*): tasks, their steps, the routing between steps, drafts
+-- Tables that several modules share, written once.
+-- issue 22
+-- the workflow engine's task tables (BPMInst*): tasks, their steps, the routing between steps, drafts
+-- Tables that several modules share, written once.
+-- issue 22
+-- the workflow engine's task tables (BPMInst*): tasks, their steps, the routing between steps, drafts
+-- Tables that several modules share, written once.
+-- issue 22
+-- the workflow engine's task tables (BPMInst*): tasks, their steps, the routing between steps, drafts
+-- Tables that several modules share, written once.
+-- issue 22
+-- the workflow engine's task tables (BPMInst*): tasks, their steps, the routing between steps, drafts
+-- Tables that several modules share, written once.
+-- issue 22
+-- the workflow engine's task tables (BPMInst*): tasks, their steps, the routing between steps, drafts
+-- Tables that several modules share, written once.
+-- issue 22
+-- the workflow engine's task tables (BPMInst*): tasks, their steps, the routing between steps, drafts
+-- Tables that several modules share, written once.
+-- issue 22
+-- the workflow engine's task tables (BPMInst*): tasks, their steps, the routing between steps, drafts
+-- Tables that several modules share, written once.
+-- issue 22
+-- the workflow engine's task tables (BPMInst*): tasks, their steps, the routing between steps, drafts
+-- Tables that several modules share, written once.
+-- issue 22
+-- the workflow engine's task tables (BPMInst*): tasks, their steps, the routing between steps, drafts
+-- Tables that several modules share, written once.
+-- issue 22
+-- the workflow engine's task tables (BPMInst*): tasks, their steps, the routing between steps, drafts
+-- Tables that several modules share, written once.
+-- issue 22
+-- the workflow engine's task tables (BPMInst*): tasks, their steps, the routing between steps, drafts
+-- Tables that several modules share, written once.
+-- issue 22
+-- the workflow engine's task tables (BPMInst*): tasks, their steps, the routing between steps, drafts
+-- Tables that several modules share, written once.
+-- issue 22
+-- the workflow engine's task tables (BPMInst*): tasks, their steps, the routing between steps, drafts
+-- Tables that several modules share, written once.
+-- issue 22
+-- the workflow engine's task tables (BPMInst*): tasks, their steps, the routing between steps, drafts
+-- Tables that several modules share, written once.
+-- issue 22
+-- the workflow engine's task tables (BPMInst*): tasks, their steps, the routing between steps, drafts
+-- Tables that several modules share, written once.
+-- issue 22
+-- the workflow engine's task tables (BPMInst*): tasks, their steps, the routing between steps, drafts
+-- Tables that several modules share, written once.
+-- issue 22
+-- the workflow engine's task tables (BPMInst*): tasks, their steps, the routing between steps, drafts
+-- Tables that several modules share, written once.
+-- issue 22
+-- the workflow engine's task tables (BPMInst*): tasks, their steps, the routing between steps, drafts
+-- Tables that several modules share, written once.
+-- issue 22
+-- the workflow engine's task tables (BPMInst*): tasks, their steps, the routing between steps, drafts
+-- Tables that several modules share, written once.
+-- issue 22
+-- the workflow engine's task tables (BPMInst*): tasks, their steps, the routing between steps, drafts
+-- Tables that several modules share, written once.
+-- issue 22
+-- the workflow engine's task tables (BPMInst*): tasks, their steps, the routing between steps, drafts
+-- Tables that several modules share, written once.
+-- issue 22
+-- the workflow engine's task tables (BPMInst*): tasks, their steps, the routing between steps, drafts
+-- Tables that several modules share, written once.
+-- issue 22
+-- the workflow engine's task tables (BPMInst*): tasks, their steps, the routing between steps, drafts
+-- Tables that several modules share, written once.
+-- issue 22
+-- the workflow engine's task tables (BPMInst*): tasks, their steps, the routing between steps, drafts
+-- Tables that several modules share, written once.
+-- issue 22
+-- the workflow engine's task tables (BPMInst*): tasks, their steps, the routing between steps, drafts
 CREATE TABLE BPMInstTasks (
     TaskID int IDENTITY(1,1) PRIMARY KEY,
     ProcessName nvarchar(200),
@@ -949,6 +1673,467 @@ CREATE TABLE Register_TrainingClassStudent (
     CreateDate datetime DEFAULT getdate(),
     IsHotel int DEFAULT 0
 )
+GO
+
+-- issue 19
+-- Tables the storehouse shares with other modules (suppliers, materials and their classes, storehouses, stock balances,
+-- storehouse bills, code rules, NC files, partitions); columns it needs on the houses table above.
+
+-- the project pickers (House_House_DepartmentTree, HouseForSelect) leave deleted houses out and search short names
+ALTER TABLE CRM_HouseInfo ADD IsDelete int DEFAULT 0
+GO
+
+ALTER TABLE CRM_HouseInfo ADD HouseShortName nvarchar(200)
+GO
+
+-- 供应商
+CREATE TABLE CRM_PurveyCompany (
+    ID bigint IDENTITY(1,1) PRIMARY KEY,
+    Code nvarchar(100),
+    CompanyName nvarchar(200),
+    CompanyPhone nvarchar(100),
+    GroupID bigint DEFAULT 0,
+    ParentAreaCode nvarchar(100),
+    IsDel int DEFAULT 0,
+    CreateDate datetime DEFAULT getdate()
+)
+GO
+
+-- 物料分类：ParentID 上级，AncestorID '|祖先ID|...|'，AncestorName 全称
+CREATE TABLE SH_MaterialClass (
+    ID bigint IDENTITY(1,1) PRIMARY KEY,
+    Code nvarchar(100),
+    ClassName nvarchar(200),
+    ParentID bigint DEFAULT 0,
+    AncestorID varchar(1000),
+    AncestorName nvarchar(1000),
+    OrderID int DEFAULT 0,
+    IsDel int DEFAULT 0,
+    CreateUserID bigint,
+    CreateDate datetime DEFAULT getdate()
+)
+GO
+
+-- 物料档案（Unit：参数 1060 的值，CostArithmetic：参数 3050 的值，MaterialAttributeId：参数 30501510 的值）
+CREATE TABLE SH_Material (
+    ID bigint IDENTITY(1,1) PRIMARY KEY,
+    MaterialCode nvarchar(100),
+    MaterialName nvarchar(200),
+    MaterialClassID bigint,
+    Spec nvarchar(200),
+    Model nvarchar(200),
+    Brand nvarchar(200),
+    Unit nvarchar(50),
+    CostArithmetic nvarchar(50),
+    RefPrice decimal(18,4) DEFAULT 0,
+    MaterialType nvarchar(50),
+    MaterialBarCode nvarchar(100),
+    MaterialAttributeId nvarchar(50),
+    NCCode nvarchar(100),
+    SAPCode nvarchar(100),
+    AssistUnit nvarchar(50),
+    AssistToMain decimal(18,4),
+    Package nvarchar(100),
+    MinOrder decimal(18,4) DEFAULT 0,
+    AmountLow decimal(18,4) DEFAULT 0,
+    AmountHigh decimal(18,4) DEFAULT 0,
+    IsDisable int DEFAULT 0,
+    IsCheck int DEFAULT 0,
+    BusinessFlag int DEFAULT 0,
+    FileID bigint DEFAULT 0,
+    Remark nvarchar(1000),
+    IsDel int DEFAULT 0,
+    CreateUserID bigint,
+    CreateDate datetime DEFAULT getdate(),
+    UpdateUserID bigint,
+    UpdateDate datetime DEFAULT getdate()
+)
+GO
+
+-- 物料的供应商及价格
+CREATE TABLE SH_MaterialPurveyCompany (
+    ID bigint IDENTITY(1,1) PRIMARY KEY,
+    MaterialID bigint,
+    PurveyID bigint,
+    Price decimal(18,4) DEFAULT 0,
+    ExpiryDate datetime,
+    CreateUserID bigint,
+    CreateDate datetime DEFAULT getdate()
+)
+GO
+
+-- 仓库（HouseId 所属项目 / 城市，SHManageUserID 仓管员，StoreHouseTypeId 仓库类型）
+CREATE TABLE SH_StoreHouse (
+    ID bigint IDENTITY(1,1) PRIMARY KEY,
+    StoreHouseCode nvarchar(100),
+    StoreHouseName nvarchar(200),
+    HouseId bigint DEFAULT 0,
+    DepartmentID bigint DEFAULT 0,
+    ProjectID bigint DEFAULT 0,
+    CompanyId nvarchar(50),
+    CompanyName nvarchar(200),
+    ManagerUserID bigint DEFAULT 0,
+    SHManageUserID bigint DEFAULT 0,
+    StoreHouseTypeId int DEFAULT 1,
+    HouseType int DEFAULT 0,
+    FinanceCompany nvarchar(200),
+    IsAutoSyncNc int DEFAULT 0,
+    Status int DEFAULT 1,
+    IsDel int DEFAULT 0,
+    Remark nvarchar(1000),
+    CreateUserID bigint,
+    CreateDate datetime DEFAULT getdate(),
+    UpdateUserID bigint,
+    UpdateDate datetime DEFAULT getdate()
+)
+GO
+
+-- 库存结存：每仓库、物料、批次（资产为入库明细 RKDetailId、资产编码 AssetCode）一行；
+-- Amount 结存数量，FreezeAmount 冻结（在途出库）数量，Balance 结存金额
+CREATE TABLE SH_MaterialBalance (
+    ID bigint IDENTITY(1,1) PRIMARY KEY,
+    StoreHouseID bigint,
+    MaterialID bigint,
+    BatchNo nvarchar(100),
+    RKDetailId bigint DEFAULT 0,
+    InStoreHouseBillDetailID bigint DEFAULT 0,
+    AssetCode nvarchar(100),
+    AssetStatus int DEFAULT 1,
+    MaterialType nvarchar(50),
+    MaterialCategory nvarchar(50),
+    Amount decimal(18,4) DEFAULT 0,
+    FreezeAmount decimal(18,4) DEFAULT 0,
+    Price decimal(18,4) DEFAULT 0,
+    Balance decimal(18,4) DEFAULT 0,
+    NoTaxPrice decimal(18,4) DEFAULT 0,
+    NoTaxBalance decimal(18,4) DEFAULT 0,
+    CreateDate datetime DEFAULT getdate(),
+    UpdateUserID bigint,
+    UpdateDate datetime DEFAULT getdate()
+)
+GO
+
+-- 出入库单（旧仓储）：BillType 单据类型，IsCheck 审核
+CREATE TABLE SH_StoreHouseBill (
+    ID bigint IDENTITY(1,1) PRIMARY KEY,
+    BillNo nvarchar(100),
+    ManuBillNo nvarchar(100),
+    BillType int DEFAULT 0,
+    BillSource int DEFAULT 0,
+    BusinessFlag int DEFAULT 0,
+    StoreHouseID bigint,
+    InStoreHouseID bigint,
+    DepartmentID bigint,
+    CostDeparmetID varchar(50),
+    ShareDeptID varchar(50),
+    DrawDepartmentID bigint,
+    DrawUserID bigint,
+    DrawUName nvarchar(100),
+    PurveyID bigint,
+    PurveyCompanyName nvarchar(200),
+    ApplyBillID bigint,
+    ArrivalBillID bigint,
+    BuyBillID bigint,
+    MaterialBuyBillID bigint,
+    MaterialApplyClassify nvarchar(50),
+    MaterialUsage nvarchar(500),
+    RepairOrderNo nvarchar(100),
+    RefID bigint,
+    InvoiceNo nvarchar(100),
+    InvoiceDate datetime,
+    BalanceDate datetime,
+    InOutOpdate datetime,
+    InOutUserID bigint,
+    IsCheck int DEFAULT 0,
+    CheckUserID bigint,
+    CheckDate datetime,
+    LossCheckUserID bigint,
+    IsChange int DEFAULT 0,
+    IsEstimated int DEFAULT 0,
+    IsRed int DEFAULT 0,
+    TaskID nvarchar(100),
+    TaskCheckStatus int DEFAULT 0,
+    NCSyncStatus int DEFAULT 0,
+    NeedReGenerate int DEFAULT 0,
+    FileID bigint DEFAULT 0,
+    FileUploadTime datetime,
+    ReturnBillNo nvarchar(100),
+    ReturnDate datetime,
+    NCBusinessClassCode nvarchar(100),
+    NCBusinessDetailCode nvarchar(100),
+    NCServiceClassCode nvarchar(100),
+    NCService nvarchar(200),
+    NCServiceCode nvarchar(100),
+    NCUsageCode nvarchar(100),
+    CostDeparmetName nvarchar(200),
+    Remark nvarchar(1000),
+    CreateUserID bigint,
+    CreateDate datetime DEFAULT getdate(),
+    UpdateUserID bigint,
+    UpdateDate datetime DEFAULT getdate()
+)
+GO
+
+-- 出入库单明细（旧仓储）
+CREATE TABLE SH_StoreHouseBillDetail (
+    ID bigint IDENTITY(1,1) PRIMARY KEY,
+    StoreHouseBillID bigint,
+    StoreHouseID bigint,
+    MaterialID bigint,
+    MaterialClassID bigint,
+    MaterialCode nvarchar(100),
+    MaterialCategory nvarchar(50),
+    BatchNo nvarchar(100),
+    FromDetialID bigint DEFAULT 0,
+    ApplyBillDetailID bigint DEFAULT 0,
+    BackflushDetailId bigint DEFAULT 0,
+    Amount decimal(18,4) DEFAULT 0,
+    ActualAmount decimal(18,4) DEFAULT 0,
+    ActualUnit nvarchar(50),
+    UnitExchangeRatio decimal(18,4) DEFAULT 1,
+    Price decimal(18,4) DEFAULT 0,
+    ActualPrice decimal(18,4) DEFAULT 0,
+    NoTaxPrice decimal(18,4) DEFAULT 0,
+    ActualNoTaxPrice decimal(18,4) DEFAULT 0,
+    NoTaxAmount decimal(18,4) DEFAULT 0,
+    Balance decimal(18,4) DEFAULT 0,
+    TaxRate decimal(18,4) DEFAULT 0,
+    PurveyID bigint,
+    Purvey nvarchar(200),
+    PurveyPhone nvarchar(100),
+    DrawDepartmentID bigint,
+    DrawUserID bigint,
+    DrawUserName nvarchar(100),
+    CostCheckItemID bigint,
+    Application nvarchar(500),
+    MaterialRemark nvarchar(500),
+    LossCheckResult nvarchar(500),
+    LossMaterialBuyDate datetime,
+    LossMaterialOutDate datetime,
+    ProductDate datetime,
+    ValidDate datetime,
+    NCUniqueIdentifier nvarchar(100),
+    NCUniqueIdentifier2 nvarchar(100),
+    IsCheck int DEFAULT 0,
+    BusinessFlag int DEFAULT 0,
+    OrderID int DEFAULT 0,
+    Remark nvarchar(1000),
+    UpdateUserID bigint,
+    UpdateDate datetime DEFAULT getdate()
+)
+GO
+
+-- 业务编码规则（PublicFuction.GetRoleCode、物料编码）：CodeTypeID 业务类型，Prefix / Postfix 前后缀（可含 {YYYY}{MM}{DD}），
+-- Length 流水号位数，BeginNo 当前流水号，LastGetCodeDate 上次取号时间
+CREATE TABLE System_CodeRole (
+    ID bigint IDENTITY(1,1) PRIMARY KEY,
+    CodeTypeID varchar(50),
+    CodeRole nvarchar(200),
+    Prefix nvarchar(50) DEFAULT '',
+    Postfix nvarchar(50) DEFAULT '',
+    Length int DEFAULT 4,
+    BeginNo int DEFAULT 1,
+    LastGetCodeDate datetime
+)
+GO
+
+-- 推送 NC 的单据附件（收费、仓储）：BatchNo 单据号，BussinessType 业务类型，FileID 附件组
+CREATE TABLE System_NcFile (
+    ID bigint IDENTITY(1,1) PRIMARY KEY,
+    FileID bigint DEFAULT 0,
+    FileName nvarchar(500),
+    AbsUrl nvarchar(1000),
+    FileType nvarchar(50),
+    BatchNo nvarchar(100),
+    BussinessType nvarchar(50),
+    CreateUserID bigint,
+    CreateTime datetime DEFAULT getdate()
+)
+GO
+
+-- 分库：DBType 2 为分区库，DBConn 加密的连接串；项目（PrecinctID）所在的分库（SubConnConfigID = DBAccessID）
+CREATE TABLE System_DBModule (
+    ID bigint IDENTITY(1,1) PRIMARY KEY,
+    DBAccessID bigint,
+    DBType int DEFAULT 2,
+    DBConn nvarchar(2000)
+)
+GO
+
+CREATE TABLE Wygl_System_SubPrecinctConfig (
+    ID bigint IDENTITY(1,1) PRIMARY KEY,
+    PrecinctID bigint,
+    PrecinctShortName nvarchar(100),
+    SubConnConfigID bigint,
+    AllInPay int DEFAULT 0
+)
+GO
+
+-- issue 16
+-- Tables that customer service, messages and the call centre share with other modules: the workflow style catalogue,
+-- the service type tree, the menus.
+-- 流程风格目录：业务表（DBTableName）下的风格类型
+CREATE TABLE WF_CatalogURL (
+    ID bigint IDENTITY(1,1) PRIMARY KEY,
+    DBTableName varchar(100),
+    StyleCatalog varchar(20),
+    TableName nvarchar(100),
+    URL nvarchar(500)
+)
+GO
+
+-- 服务类别树（报事分类）：FatherID 上级，AncestorID '|祖先ID|...|'
+CREATE TABLE SR_ServiceType (
+    ServiceTypeID bigint IDENTITY(1,1) PRIMARY KEY,
+    ServiceTypeName nvarchar(200),
+    FatherID varchar(50) DEFAULT '',
+    AncestorID varchar(1000) DEFAULT '|',
+    AncestorName nvarchar(1000),
+    LayerID int DEFAULT 1,
+    OrderID int DEFAULT 0,
+    Flag varchar(20),
+    Remark nvarchar(500),
+    StyleID varchar(20)
+)
+GO
+
+-- 菜单：MenuID 菜单号，ParentID 上级菜单号
+CREATE TABLE System_Menu (
+    ID bigint IDENTITY(1,1) PRIMARY KEY,
+    MenuID nvarchar(50) NOT NULL,
+    MenuName nvarchar(200),
+    ParentID nvarchar(50),
+    URL nvarchar(500),
+    OrderID int DEFAULT 0
+)
+GO
+
+-- issue 14
+
+-- projects as the pickers read them (HouseInfo.GetPrecinctByUserID: IsDelete, pinyin, py)
+IF NOT EXISTS (SELECT 1 FROM INFORMATION_SCHEMA.COLUMNS WHERE LOWER(TABLE_NAME) = 'crm_houseinfo' AND LOWER(COLUMN_NAME) = 'isdelete')
+    ALTER TABLE CRM_HouseInfo ADD IsDelete int DEFAULT 0
+GO
+
+IF NOT EXISTS (SELECT 1 FROM INFORMATION_SCHEMA.COLUMNS WHERE LOWER(TABLE_NAME) = 'crm_houseinfo' AND LOWER(COLUMN_NAME) = 'pinyin')
+    ALTER TABLE CRM_HouseInfo ADD pinyin nvarchar(500)
+GO
+
+IF NOT EXISTS (SELECT 1 FROM INFORMATION_SCHEMA.COLUMNS WHERE LOWER(TABLE_NAME) = 'crm_houseinfo' AND LOWER(COLUMN_NAME) = 'py')
+    ALTER TABLE CRM_HouseInfo ADD py nvarchar(200)
+GO
+
+-- who may see a record (AdministrationLib.Document.RelateUser): TypeID 0 everyone, 1 users, 2 departments,
+-- 3 roles, 8 posts, 51 training classes; CID the user / department / role / ... id
+CREATE TABLE Office_RelateUser (
+    ID bigint IDENTITY(1,1) PRIMARY KEY,
+    RID bigint,
+    TableName nvarchar(100),
+    RelateID bigint,
+    TypeID nvarchar(50),
+    CID nvarchar(50)
+)
+GO
+
+-- news columns (栏目; HumanResourceLib.Recruitting.Kind; news PublishAdd / PublishEdit, training classes): Parent holds the
+-- parent column's KindId; Status 1 = in use; PowerUsersID: users (comma list) who may publish in the column, empty = everyone.
+-- As issue 20 writes it, with the news page's columns
+CREATE TABLE WEB_ResourceKind (
+    ID bigint IDENTITY(1,1) PRIMARY KEY,
+    KindID nvarchar(50),
+    KindName nvarchar(200),
+    Parent nvarchar(50),
+    Layer int DEFAULT 0,
+    Flag smallint DEFAULT 0,
+    PageUrl nvarchar(500),
+    Status int DEFAULT 1,
+    PowerUsersID varchar(4000)
+)
+GO
+
+-- published items as the news pages write them (PublishAdd / PublishEdit: display options, pictures, precincts)
+IF NOT EXISTS (SELECT 1 FROM INFORMATION_SCHEMA.COLUMNS WHERE LOWER(TABLE_NAME) = 'web_resource' AND LOWER(COLUMN_NAME) = 'contentjson')
+    ALTER TABLE WEB_Resource ADD ContentJson nvarchar(max)
+GO
+
+IF NOT EXISTS (SELECT 1 FROM INFORMATION_SCHEMA.COLUMNS WHERE LOWER(TABLE_NAME) = 'web_resource' AND LOWER(COLUMN_NAME) = 'imgfileid')
+    ALTER TABLE WEB_Resource ADD ImgFileID bigint DEFAULT 0
+GO
+
+IF NOT EXISTS (SELECT 1 FROM INFORMATION_SCHEMA.COLUMNS WHERE LOWER(TABLE_NAME) = 'web_resource' AND LOWER(COLUMN_NAME) = 'mobileimgfileid')
+    ALTER TABLE WEB_Resource ADD MobileImgFileID bigint DEFAULT 0
+GO
+
+IF NOT EXISTS (SELECT 1 FROM INFORMATION_SCHEMA.COLUMNS WHERE LOWER(TABLE_NAME) = 'web_resource' AND LOWER(COLUMN_NAME) = 'isscroll')
+    ALTER TABLE WEB_Resource ADD IsScroll int DEFAULT 0
+GO
+
+IF NOT EXISTS (SELECT 1 FROM INFORMATION_SCHEMA.COLUMNS WHERE LOWER(TABLE_NAME) = 'web_resource' AND LOWER(COLUMN_NAME) = 'isnew')
+    ALTER TABLE WEB_Resource ADD IsNew int DEFAULT 0
+GO
+
+IF NOT EXISTS (SELECT 1 FROM INFORMATION_SCHEMA.COLUMNS WHERE LOWER(TABLE_NAME) = 'web_resource' AND LOWER(COLUMN_NAME) = 'isboldred')
+    ALTER TABLE WEB_Resource ADD IsBoldRed int DEFAULT 0
+GO
+
+IF NOT EXISTS (SELECT 1 FROM INFORMATION_SCHEMA.COLUMNS WHERE LOWER(TABLE_NAME) = 'web_resource' AND LOWER(COLUMN_NAME) = 'newlastdays')
+    ALTER TABLE WEB_Resource ADD NewLastDays int
+GO
+
+IF NOT EXISTS (SELECT 1 FROM INFORMATION_SCHEMA.COLUMNS WHERE LOWER(TABLE_NAME) = 'web_resource' AND LOWER(COLUMN_NAME) = 'toppoint')
+    ALTER TABLE WEB_Resource ADD TopPoint int DEFAULT 0
+GO
+
+IF NOT EXISTS (SELECT 1 FROM INFORMATION_SCHEMA.COLUMNS WHERE LOWER(TABLE_NAME) = 'web_resource' AND LOWER(COLUMN_NAME) = 'ishomepic')
+    ALTER TABLE WEB_Resource ADD IsHomePic int DEFAULT 0
+GO
+
+IF NOT EXISTS (SELECT 1 FROM INFORMATION_SCHEMA.COLUMNS WHERE LOWER(TABLE_NAME) = 'web_resource' AND LOWER(COLUMN_NAME) = 'isbar')
+    ALTER TABLE WEB_Resource ADD IsBar int DEFAULT 0
+GO
+
+IF NOT EXISTS (SELECT 1 FROM INFORMATION_SCHEMA.COLUMNS WHERE LOWER(TABLE_NAME) = 'web_resource' AND LOWER(COLUMN_NAME) = 'ishometext')
+    ALTER TABLE WEB_Resource ADD IsHomeText int DEFAULT 0
+GO
+
+IF NOT EXISTS (SELECT 1 FROM INFORMATION_SCHEMA.COLUMNS WHERE LOWER(TABLE_NAME) = 'web_resource' AND LOWER(COLUMN_NAME) = 'ismobilehomepic')
+    ALTER TABLE WEB_Resource ADD IsMobileHomePic int DEFAULT 0
+GO
+
+IF NOT EXISTS (SELECT 1 FROM INFORMATION_SCHEMA.COLUMNS WHERE LOWER(TABLE_NAME) = 'web_resource' AND LOWER(COLUMN_NAME) = 'isuseurl')
+    ALTER TABLE WEB_Resource ADD IsUseURL int DEFAULT 0
+GO
+
+IF NOT EXISTS (SELECT 1 FROM INFORMATION_SCHEMA.COLUMNS WHERE LOWER(TABLE_NAME) = 'web_resource' AND LOWER(COLUMN_NAME) = 'url')
+    ALTER TABLE WEB_Resource ADD URL nvarchar(1000)
+GO
+
+IF NOT EXISTS (SELECT 1 FROM INFORMATION_SCHEMA.COLUMNS WHERE LOWER(TABLE_NAME) = 'web_resource' AND LOWER(COLUMN_NAME) = 'iscomment')
+    ALTER TABLE WEB_Resource ADD IsComment int DEFAULT 1
+GO
+
+IF NOT EXISTS (SELECT 1 FROM INFORMATION_SCHEMA.COLUMNS WHERE LOWER(TABLE_NAME) = 'web_resource' AND LOWER(COLUMN_NAME) = 'scrolldays')
+    ALTER TABLE WEB_Resource ADD ScrollDays int
+GO
+
+IF NOT EXISTS (SELECT 1 FROM INFORMATION_SCHEMA.COLUMNS WHERE LOWER(TABLE_NAME) = 'web_resource' AND LOWER(COLUMN_NAME) = 'isrelease')
+    ALTER TABLE WEB_Resource ADD IsRelease int DEFAULT 1
+GO
+
+IF NOT EXISTS (SELECT 1 FROM INFORMATION_SCHEMA.COLUMNS WHERE LOWER(TABLE_NAME) = 'web_resource' AND LOWER(COLUMN_NAME) = 'isdownfile')
+    ALTER TABLE WEB_Resource ADD IsDownFile int DEFAULT 0
+GO
+
+IF NOT EXISTS (SELECT 1 FROM INFORMATION_SCHEMA.COLUMNS WHERE LOWER(TABLE_NAME) = 'web_resource' AND LOWER(COLUMN_NAME) = 'precinctid')
+    ALTER TABLE WEB_Resource ADD PrecinctID varchar(4000)
+GO
+
+IF NOT EXISTS (SELECT 1 FROM INFORMATION_SCHEMA.COLUMNS WHERE LOWER(TABLE_NAME) = 'web_resource' AND LOWER(COLUMN_NAME) = 'ispush')
+    ALTER TABLE WEB_Resource ADD IsPush int DEFAULT 0
+GO
+
+IF NOT EXISTS (SELECT 1 FROM INFORMATION_SCHEMA.COLUMNS WHERE LOWER(TABLE_NAME) = 'web_resource' AND LOWER(COLUMN_NAME) = 'colorsize')
+    ALTER TABLE WEB_Resource ADD ColorSize varchar(100)
 GO
 
 -- issue 20

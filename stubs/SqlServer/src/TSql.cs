@@ -237,6 +237,11 @@ namespace SqlServer
                     if (u == "@@IDENTITY") { t[i] = W("scope_identity()"); t[i].Space = k.Space; }
                     continue;
                 }
+                if (k.Kind == TK.Str && k.Text == "''" && i > 0 && (t[i - 1].IsSym("=") || t[i - 1].IsSym("<>") || t[i - 1].IsSym("!=")) && !(i > 1 && t[i - 2].Kind == TK.Var))
+                {
+                    k.Text = "''::text";   // col = '': a number column compares with 0, as T-SQL converts '' (see tsql_num)
+                    continue;
+                }
                 if (k.Kind != TK.Word || k.IsType) continue;
                 if (k.Is("FOR") && i + 5 < t.Count && t[i + 1].Is("XML") && t[i + 2].Is("PATH") && t[i + 3].IsSym("(") && t[i + 4].Kind == TK.Str && t[i + 5].IsSym(")"))
                 { i = RewriteForXmlPath(t, i); continue; }
@@ -578,7 +583,7 @@ namespace SqlServer
                     if (insertAfterWith) { insertAfterWith = false; continue; }   // WITH ... INSERT INTO t SELECT
                 }
                 else if ((k.Is("EXEC") || k.Is("EXECUTE")) && k0.Is("INSERT") && !seenMain) { seenMain = true; continue; }
-                else if (k.Is("SET") && k0.Is("UPDATE") && !seenSet) { seenSet = true; continue; }
+                else if (k.Is("SET") && (k0.Is("UPDATE") || (k0.Is("WITH") && prev.Kind == TK.Word && t.Take(j).Any(x => x.Is("UPDATE")))) && !seenSet) { seenSet = true; continue; }   // [WITH ...] UPDATE t SET
                 else if ((k.Is("INSERT") || k.Is("UPDATE") || k.Is("DELETE")) && (k0.Is("MERGE") || (k0.Is("WITH") && !seenMain))) { seenMain = true; insertAfterWith = k.Is("INSERT") && k0.Is("WITH"); continue; }
                 else if (k.Is("DELETE") && prev.Is("ON")) continue;
                 else if (k.Is("ALTER") && k0.Is("ALTER") && j + 1 < t.Count && t[j + 1].Is("COLUMN")) continue;   // ALTER TABLE t ALTER COLUMN
