@@ -207,3 +207,7 @@ CREATE OR REPLACE FUNCTION object_schema_name(integer) RETURNS text LANGUAGE sql
 CREATE OR REPLACE FUNCTION object_name(integer) RETURNS text LANGUAGE sql STABLE STRICT AS $$
   SELECT coalesce((SELECT relname::text FROM pg_class WHERE oid = $1::oid), (SELECT m.name FROM tsql_module m WHERE -abs(hashtext(m.name)) = $1)) $$;
 CREATE OR REPLACE FUNCTION quotename(text) RETURNS text LANGUAGE sql IMMUTABLE STRICT AS $$ SELECT '[' || replace($1, ']', ']]') || ']' $$;
+
+-- issue 20
+-- REPLICATE(s, n): s repeated n times (NULL when n is negative, as in SQL Server)
+CREATE OR REPLACE FUNCTION replicate(text, integer) RETURNS text LANGUAGE sql IMMUTABLE STRICT AS $$ SELECT CASE WHEN $2 < 0 THEN NULL ELSE repeat($1, $2) END $$;
