@@ -21,7 +21,9 @@
 //   * INSERT [INTO] t [(cols)] EXEC ... puts the rows of the result sets into t. CREATE VIEW v AS SELECT
 //     is handed on. CREATE / ALTER FUNCTION (scalar, or RETURNS @t TABLE (...)) becomes a PL/pgSQL
 //     function of the same name, so statements can call it (src/Functions.cs says what its body holds).
-//   * An error ends the request; a transaction a statement began is then rolled back.
+//   * An error ends the request; a transaction a statement began is then rolled back. The result sets
+//     the request gave before the error are withdrawn, so the error is the first thing the client
+//     reads (Mono's SqlClient loses an error that follows a result set a DataAdapter has filled).
 //   * Cursors are not supported. A PostgreSQL function of the procedure's name (no T-SQL one) is
 //     still called as before: parameters by name without the @, RETURNS TABLE / refcursors as result
 //     sets, OUT parameters as output parameters, an integer result or OUT returnvalue as the return
@@ -218,6 +220,7 @@ namespace SqlServer
                 if (more) r.Byte();
                 var ctx = new BatchContext { InProc = true };
                 bool failed = false;
+                long mark = w.Mark;
                 try
                 {
                     if (name == "sp_executesql") RunExecuteSql(ps, ctx, w);
@@ -231,6 +234,7 @@ namespace SqlServer
                 }
                 catch (Exception ex)
                 {
+                    w.Truncate(mark);   // the result sets given before the error are withdrawn: the error comes first
                     WriteError(w, ex);
                     EndFailedTransaction();
                     failed = true;
@@ -330,6 +334,7 @@ namespace SqlServer
                 Done(w, ctx, TokenWriter.DoneError | TokenWriter.DoneMore, 0, 0);
                 return;
             }
+            long mark = w.Mark;
             try
             {
                 RunList(stmts, ctx, w);
@@ -337,6 +342,7 @@ namespace SqlServer
             catch (Exception ex)
             {
                 if (!ctx.Top) throw;
+                w.Truncate(mark);
                 WriteError(w, ex);
                 EndFailedTransaction();
                 Done(w, ctx, TokenWriter.DoneError | TokenWriter.DoneMore, 0, 0);

@@ -64,6 +64,10 @@ namespace SqlServer
             U16(s.Length); Raw(Encoding.Unicode.GetBytes(s));
         }
 
+        /// <summary>The position to go back to with Truncate.</summary>
+        public long Mark { get { return ms.Length; } }
+        public void Truncate(long mark) { ms.SetLength(mark); ms.Position = mark; if (lastDone >= mark) lastDone = -1; }
+
         public void Done(ushort status, ushort curCmd, long rows) { DoneToken(0xFD, status, curCmd, rows); }
         public void DoneInProc(ushort status, ushort curCmd, long rows) { DoneToken(0xFF, status, curCmd, rows); }
         public void DoneProc(ushort status, ushort curCmd, long rows) { DoneToken(0xFE, status, curCmd, rows); }
