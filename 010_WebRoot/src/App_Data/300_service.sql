@@ -883,7 +883,7 @@ BEGIN
     BEGIN
         IF @ID IS NULL
         BEGIN
-            SELECT @NewLogID = ISNULL(MAX(LogID), 0) + 1 FROM CRM_CallInOut
+            SELECT @NewLogID = ISNULL(MAX(LogID), 0) + 1 FROM CRM_CallInOut WHERE LogID > 0   -- records written without a call log carry negative LogIDs
             INSERT INTO CRM_CallInOut (LogID, UserID, AgentID, CallerNum, StartTime, CallsheetId, CallerType, RecordFileName, Flag)
             VALUES (@NewLogID, @UserID, @AgentID, @CallerNum, CASE WHEN @StartTime = '' THEN GETDATE() ELSE CAST(@StartTime AS datetime) END,
                 @CallsheetId, @CallerType, @RecordFileName, 1)
