@@ -104,6 +104,9 @@ namespace WebRoot.Tests
             Assert.Equal(2, programs.Rows.Count);
             Assert.Equal("一次性缴纳24个月车位费" + tag + ",赠送3个月车位费" + tag, Rows("SELECT ActivityRemark FROM ActivityTypes WHERE DiscountProgramID = "
                 + programs.Rows[0][0] + " AND ActivityType = '24|3'").Rows[0][0].ToString());
+            string list = Microsoft.JScript.GlobalObject.unescape(new PropertyManagement.charge.ChargeSet.ChargeDiscountProgram().GridDiscountProgram(20, 1, "|" + parking + "|1"));
+            Assert.Contains("<Count>2</Count>", list);
+            Assert.Contains("年缴" + tag, list);
             Assert.Equal("删除成功", new PropertyManagement.charge.ChargeSet.ChargeDiscountProgram().DeleteByIds(programs.Rows[1][0].ToString()));
             Assert.Equal(1, Rows("SELECT ID FROM ChargeDiscountProgram WHERE HouseID = " + parking).Rows.Count);
         }
