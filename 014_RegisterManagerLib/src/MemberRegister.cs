@@ -25,7 +25,8 @@ namespace RegisterManagerLib
         /// </summary>
         public DataTable Query(string Condition)
         {
-            string sql = "Select A.*,B.MemberName,B.WorkCompany,B.Mobile,B.Email \n"
+            string sql = "Select A.*,B.MemberName,B.WorkCompany,B.Mobile,B.Email, \n"
+                       + "(Select Top 1 C.TrainingClassID From Register_MemberRegisterTrainingClass C WITH(NOLOCK) Where C.MemberRegisterID=A.ID Order By C.ID) As TID \n"
                        + "From Register_MemberRegister A WITH(NOLOCK) \n"
                        + "Left Join Register_Member B WITH(NOLOCK) On B.ID=A.MemberID \n"
                        + "Where 1=1 " + Condition + " \nOrder By A.ID Desc";

@@ -763,12 +763,29 @@ namespace SqlServer
                     outp.Add(W(alias));
                     changed = true;
                 }
+                else if (item.Count > 1 && item[item.Count - 1].Kind == TK.Str && StringAliasAfter(item[item.Count - 2]))
+                {
+                    // expr 'alias' (a string as the column's name)
+                    outp.AddRange(item.Take(item.Count - 1));
+                    outp.Add(W("AS"));
+                    outp.Add(W("\"" + StringValue(item[item.Count - 1]).Replace("\"", "\"\"") + "\""));
+                    changed = true;
+                }
                 else outp.AddRange(item);
             }
             if (!changed) return;
             if (outp.Count > 0) outp[0].Space = true;
             t.RemoveRange(start, end - start);
             t.InsertRange(start, outp);
+        }
+
+        static readonly HashSet<string> BeforeStringValue = new HashSet<string>(StringComparer.OrdinalIgnoreCase) {
+            "THEN","ELSE","WHEN","AND","OR","NOT","IN","LIKE","ILIKE","IS","AS","ESCAPE","SELECT","DISTINCT","ALL","TOP","RETURN","COLLATE" };
+
+        /// <summary>Whether a string after t ends a select-list item as its alias: after ), a number, a name or END.</summary>
+        static bool StringAliasAfter(Tok t)
+        {
+            return t.IsSym(")") || t.Kind == TK.Num || (t.Kind == TK.Word && !t.IsType && !BeforeStringValue.Contains(t.Text));
         }
 
         public static string StringValue(Tok k)
