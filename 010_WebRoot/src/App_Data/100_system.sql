@@ -545,16 +545,23 @@ GO
 -- given, keeps only those projects
 CREATE PROCEDURE CRM_HouseInfo_GetProjByUserID
     @UserID bigint,
-    @PrecinctIDs varchar(8000) = ''
+    @PrecinctIDs varchar(8000) = '',
+    @DepartmentID varchar(50) = ''
 AS
 BEGIN
     SET NOCOUNT ON
+    -- @DepartmentID (the storehouse picker's chosen department): only the projects of that department and those under it
+    DECLARE @Dept bigint
+    SET @Dept = 0
+    IF ISNULL(@DepartmentID, '') <> ''
+        SET @Dept = CAST(@DepartmentID AS bigint)
     SELECT H.ID, H.HouseName, ISNULL(H.ResName, H.HouseName) AS ResName, H.HouseCode, H.ParentID, H.AncestorID,
         H.PrecinctID, H.DepartmentID, H.pinyin, H.py, H.OrderID
     FROM CRM_HouseInfo H
     WHERE H.ResKind = 1 AND ISNULL(H.IsDelete, 0) = 0
       AND EXISTS (SELECT 1 FROM CRM_OperatorHouse O WHERE O.OperatorCode = @UserID AND O.HouseID = H.ID)
       AND (ISNULL(CAST(@PrecinctIDs AS nvarchar(4000)), '') = '' OR CHARINDEX(',' + CAST(H.ID AS varchar(20)) + ',', ',' + CAST(@PrecinctIDs AS nvarchar(4000)) + ',') > 0)
+      AND (@Dept = 0 OR H.DepartmentID IN (SELECT CAST(C.DepartmentID AS varchar(50)) FROM dbo.FN_System_Department_Children(@Dept) C))
     ORDER BY H.OrderID, H.ID
 END
 GO

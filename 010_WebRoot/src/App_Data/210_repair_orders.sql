@@ -218,7 +218,7 @@ BEGIN
     SET NOCOUNT ON
     SELECT r.*, ISNULL(p.HouseName, '') AS PrecinctName, ISNULL(rm.HouseName, '') AS CustomerRoomName, ISNULL(c.CustomerName, '') AS CustomerName,
         ISNULL(ru.UserName, '') AS ReceptionUserName, ISNULL(uu.UserName, '') AS UpdateUserName,
-        CASE WHEN r.IsDiscard = 1 THEN '4' ELSE '' END AS ServiceState
+        COALESCE((SELECT s.ServiceState FROM SR_Services s WHERE s.ID = r.ServiceID), CASE WHEN r.IsDiscard = 1 THEN '4' ELSE '' END) AS ServiceState
     FROM SR_Repair r
     LEFT JOIN House p ON p.ID = r.PrecinctID
     LEFT JOIN House rm ON rm.ID = r.CustomerRoomID

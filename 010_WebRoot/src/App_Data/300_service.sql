@@ -359,10 +359,17 @@ CREATE PROCEDURE Services_SearchServicePaging
     @Title varchar(8000) = '',
     @UserID bigint = 0,
     @WyglEquipID varchar(8000) = '',
-    @TableName varchar(8000) = ''
+    @TableName varchar(8000) = '',
+    @handleUserID varchar(8000) = '',
+    @handledepartmentId varchar(8000) = '',
+    @DistributeDateBegin varchar(8000) = '',
+    @DistributeDateEnd varchar(8000) = '',
+    @bUrgencyTimes varchar(8000) = '',
+    @eUrgencyTimes varchar(8000) = ''
 AS
 BEGIN
     SET NOCOUNT ON
+    DECLARE @sql nvarchar(4000)
     CREATE TABLE #ids (ID bigint, RowNum int)
     INSERT INTO #ids (ID, RowNum)
     SELECT a.ID, ROW_NUMBER() OVER (ORDER BY a.ID DESC) FROM SR_Services_View a
@@ -392,6 +399,26 @@ BEGIN
       AND (@Site = '' OR ',' + @Site + ',' LIKE '%,' + COALESCE(a.Site, '') + ',%')
       AND (@IsChargePay = '' OR CONVERT(varchar(10), a.IsChargePay) = @IsChargePay)
       AND (@IsIncludeCancel = 1 OR a.ServiceState <> '4')
+      AND (@IsIncludeComplete = 1 OR a.ServiceState NOT IN ('3', '5'))
+      AND (@CustomerRoomID = '' OR ',' + @CustomerRoomID + ',' LIKE '%,' + CONVERT(varchar(20), a.CustomerRoomID) + ',%')
+      AND (@ReceptionUserID = '' OR ',' + @ReceptionUserID + ',' LIKE '%,' + CONVERT(varchar(20), a.ReceptionUserID) + ',%')
+      AND (@ServiceKind = '' OR CONVERT(varchar(20), a.ServiceKind) = @ServiceKind)
+      AND (@Satisfaction = '' OR ',' + @Satisfaction + ',' LIKE '%,' + CONVERT(varchar(20), a.Satisfaction) + ',%')
+      AND (@IsAcceptance = '' OR CONVERT(varchar(20), a.IsAcceptance) = @IsAcceptance)
+      AND (@WyglEquipID = '' OR CONVERT(varchar(20), a.WyglEquipID) = @WyglEquipID)
+      AND (@CurrentStep = 0 OR a.CurrentStep = @CurrentStep)
+      AND (@ProgressStatus = -1 OR a.ProgressStatus = @ProgressStatus)
+      AND (@OrderUserName = '' OR a.OrderUserName LIKE '%' + @OrderUserName + '%')
+      AND (@OrderDepartmentName = '' OR a.OrderDepartmentName LIKE '%' + @OrderDepartmentName + '%')
+      AND (@LastFollowProcessInfo = '' OR a.LastFollowProcessInfo LIKE '%' + @LastFollowProcessInfo + '%')
+      AND (@LastFeedBackContent = '' OR a.LastFeedBackContent LIKE '%' + @LastFeedBackContent + '%')
+    -- the caller's order (its text, on the view as a)
+    IF COALESCE(@OrderBy, '') <> ''
+    BEGIN
+        SET @sql = N'UPDATE #ids SET RowNum = o.n FROM (SELECT a.ID, ROW_NUMBER() OVER (ORDER BY ' + @OrderBy
+            + N') AS n FROM SR_Services_View a INNER JOIN #ids i2 ON i2.ID = a.ID) o WHERE #ids.ID = o.ID'
+        EXEC (@sql)
+    END
     SELECT a.*, i.RowNum AS RowNumber FROM SR_Services_View a INNER JOIN #ids i ON i.ID = a.ID
     WHERE i.RowNum BETWEEN @BeginIndex AND @EndIndex ORDER BY i.RowNum
     SELECT COUNT(1) AS Total FROM #ids

@@ -267,6 +267,7 @@ BEGIN
       AND (@EndDate = '' OR COALESCE(c.StartTime, c.CreateTime) < DATEADD(day, 1, CAST(@EndDate AS datetime)))
       AND (@Phone = '' OR c.CallerNum LIKE '%' + @Phone + '%')
       AND (@PrecinctID <= 0 OR c.PrecinctID = @PrecinctID)
+      AND (@DepartmentID <= 0 OR c.PrecinctID IN (SELECT h.ID FROM CRM_HouseInfo h WHERE h.DepartmentID = CONVERT(varchar(50), @DepartmentID)))
     SELECT CAST(CASE WHEN COALESCE(SUM(1 - IsKnown), 0) = 0 THEN 0 ELSE SUM(CASE WHEN IsKnown = 0 AND ServiceCount > 0 THEN 1 ELSE 0 END) * 100.0 / SUM(1 - IsKnown) END AS decimal(18,2)) AS PhoneConversionRate,
         COALESCE(SUM(IsKnown), 0) AS CustomerInfoNumber,
         COALESCE(SUM(1 - IsKnown), 0) AS InCallNumber,

@@ -340,7 +340,7 @@ BEGIN
         FROM Wygl_Charge_DevelopReturnMoney WHERE DevelopChargeDetailID = @ID AND ISNULL(IsCanceled, 0) = 0
     SELECT ID, DevelopDetailID, Amount, CreateTime, IsDayClosing, IsFrozen, RefDevelopPaymentID, SubjectName, type
     FROM (SELECT *, ROW_NUMBER() OVER (ORDER BY ID) AS RowID FROM #Ops) t
-    WHERE RowID BETWEEN @BeginIndex AND @EndIndex ORDER BY RowID
+    WHERE RowID > @BeginIndex AND RowID <= @EndIndex ORDER BY RowID   -- @BeginIndex = PageSize * CurrentPage (rows before the page)
     SELECT COUNT(1) AS TotalCount FROM #Ops
 END
 GO
@@ -587,7 +587,7 @@ CREATE PROCEDURE Charge_DevelopCarCharge
 AS
 BEGIN
     SET NOCOUNT ON
-    SELECT d.PrecinctID, d.HouseID, h.HouseName AS HouseShortName, '' AS CarNum,
+    SELECT d.PrecinctID, d.HouseID, h.HouseName AS HouseShortName, (SELECT TOP 1 a.AutoID FROM Wygl_Tenement_AutoRecord a WHERE a.ParkingSpaceID = d.HouseID AND a.IsUsing = 1 ORDER BY a.ID DESC) AS CarNum,
         CONVERT(varchar(10), ISNULL(c.CalcStartDate, GETDATE()), 120) AS CalcStartDate,
         CONVERT(varchar(10), ISNULL(c.CalcEndDate, GETDATE()), 120) AS CalcEndDate, ISNULL(c.ActualChargeSum, 0) AS ActualChargeSum
     FROM Wygl_Charge_DevelpChargeDetail d
@@ -728,9 +728,10 @@ CREATE PROCEDURE Charge_Calc_BindChargeDetailList_Develop
 AS
 BEGIN
     SET NOCOUNT ON
-    SELECT c.ID, h.PrecinctID, c.HouseID, c.CustomerID, c.ChargeItemID, c.LackChargeSum AS ShouldPay, 0 AS DelayShouldPay,
+    SELECT c.ID, h.PrecinctID, c.HouseID, c.CustomerID, c.ChargeItemID, c.LackChargeSum AS ShouldPay, ISNULL(c.DelaySum, 0) AS DelayShouldPay,
         CONVERT(varchar(10), c.CalcStartDate, 120) AS CalcStartDate, CONVERT(varchar(10), c.CalcEndDate, 120) AS CalcEndDate,
-        CASE WHEN h.ResKind = 9 THEN 1 ELSE 0 END AS IsCarInterface, 0 AS IsCarPush, '' AS CarNum, h.HouseName AS HouseShortName
+        CASE WHEN h.ResKind = 9 THEN 1 ELSE 0 END AS IsCarInterface, ISNULL(c.IsCarPush, 0) AS IsCarPush,
+        (SELECT TOP 1 a.AutoID FROM Wygl_Tenement_AutoRecord a WHERE a.ParkingSpaceID = c.HouseID AND a.IsUsing = 1 ORDER BY a.ID DESC) AS CarNum, h.HouseName AS HouseShortName
     FROM Wygl_Charge_CustomerChargeDetail c
     INNER JOIN CRM_HouseInfo h ON h.ID = c.HouseID
     WHERE c.LackChargeSum > 0 AND (CAST(h.PrecinctID AS varchar(20)) = @PrecinctID OR h.AncestorID LIKE '%|' + @PrecinctID + '|%')

@@ -477,6 +477,8 @@ BEGIN
       AND NOT EXISTS(SELECT 1 FROM CRM_HouseInfo x WHERE x.ParentID = h.ID)
       AND NOT EXISTS(SELECT 1 FROM Wygl_Charge_CustomerChargeDetail c WHERE c.HouseID = h.ID
                        AND c.ShouldChargeDate >= CONVERT(datetime, @StartDate) AND c.ShouldChargeDate < DATEADD(day, 1, CONVERT(datetime, @EndDate))
+                       AND c.CalcStartDate >= CONVERT(datetime, COALESCE(NULLIF(CONVERT(varchar(20), @BeginChargeDate), ''), '1900-01-01'))
+                       AND c.CalcEndDate < DATEADD(day, 1, CONVERT(datetime, COALESCE(NULLIF(CONVERT(varchar(20), @EndChargeDate), ''), '9999-12-30')))
                        AND (@ChargeItemID = '' OR CHARINDEX(',' + CONVERT(varchar(20), c.ChargeItemID) + ',', ',' + @ChargeItemID + ',') > 0))
       AND (@HouseKind = '' OR CHARINDEX(',' + ISNULL(h.HouseKind, '') + ',', ',' + @HouseKind + ',') > 0)
       AND (@HouseType = '' OR CHARINDEX(',' + ISNULL(h.HouseType, '') + ',', ',' + @HouseType + ',') > 0)

@@ -1888,7 +1888,7 @@ GO
 -- ===================================================================================== 仓库
 
 CREATE VIEW SH_V_StoreHouse AS
-SELECT s.*, dp.DepartmentName, ch.HouseName, ch.HouseName AS ResName, su.UserName AS SHManageUserName,
+SELECT s.*, dp.DepartmentName, ch.HouseName, ch.HouseName AS ResName, su.UserName AS SHManageUserName, su.MobilePhone AS Contacts,
        CASE s.StoreHouseTypeId WHEN 1 THEN '资产仓库' WHEN 2 THEN '物料仓库' ELSE '' END AS StoreHouseType
 FROM SH_StoreHouse s
 LEFT JOIN System_Department dp ON dp.DepartmentID = s.DepartmentID
@@ -2535,11 +2535,11 @@ SELECT i.ID, i.PlanDetailID, i.RKDetailId, i.MaterialID, i.AssetCode, i.AccountA
        i.AdjustAmount * i.AccountPrice AS AdjuestBalance, i.DiffReason, i.IRemark, i.IRemark AS Remark, i.IsAddRow, i.IsInventory,
        i.DrawUserID, i.DrawUserName, i.UpdateDate AS InventoryDate, su.UserName AS UpdateUserName,
        pd.PlanName, pd.PlanBeginDate, pd.PlanEndDate, pd.StoreHouseID, pd.StoreHouseName, pd.HouseId, pd.HouseName, pd.CompanyName,
-       pd.SchemeStatus, pd.InventoryMode,
+       pd.SchemeStatus, pd.InventoryMode, pd.InventoryType, pd.ActualOpeningUser, pd.CompanyName AS ActualOpeningDept, pd.HouseId AS SHouseId,
        CASE pd.StoreHouseTypeId WHEN 1 THEN '资产仓库' WHEN 2 THEN '物料仓库' ELSE '' END AS StoreHouseTypeName,
        m.MaterialCode, m.MaterialName, m.MaterialType, CASE m.MaterialType WHEN '0' THEN '合同内部物料' WHEN '1' THEN '一般内部物料' WHEN '2' THEN '地方物料' WHEN '3' THEN '领用品' ELSE '' END AS MaterialTypeName,
        st.AssetClass, st.NCCode, st.Brand, st.Spec, st.Model, st.MinUnitName, st.StockPrice, st.IBInvoice, st.IBInvoice AS Invoice, st.Warranty, st.WarrantyPeriod,
-       st.ProductionDate, st.FILEID AS FileID, st.AssetStatusName, st.AssetStatusValue AS AssetStatus, st.OBApplyUserName, st.ODUsePlace,
+       st.ProductionDate, st.FILEID AS FileID, st.FILEID AS PicFileID, st.AssetStatusName, st.AssetStatusValue AS AssetStatus, st.OBApplyUserName, st.ODUsePlace,
        st.ODUsePlace AS UsePlace, st.InOutStockDate AS StockDate, st.InOutStockDate AS BuyDate, i.RKDetailId AS ODID, i.ActualAmount AS UseAmount,
        st.AssetClass AS AssetClassValue, i.RKDetailId AS FromDetailID, st.BillNo, st.ClassName,
        CASE WHEN i.AdjustAmount < 0 THEN -i.AdjustAmount ELSE 0 END - ISNULL(cp.Amount, 0) AS LeftCompensationAmount,

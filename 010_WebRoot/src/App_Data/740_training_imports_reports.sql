@@ -255,8 +255,9 @@ BEGIN
     SELECT COUNT(1) AS num FROM #stu
     SELECT M.Province AS address1, COUNT(1) AS num FROM #stu S INNER JOIN Register_Member M ON M.ID = S.MemberID
      WHERE COALESCE(M.Province, '') <> '' GROUP BY M.Province
-    SELECT CAST(1 AS int) AS GroupIndex, E.EvalRemark AS QA FROM Register_TrainingEval E INNER JOIN #stu S ON S.TermStudentID = E.TermStudentID
-     WHERE 1 = 0
+    SELECT CAST(ROW_NUMBER() OVER (ORDER BY E.ID) AS int) AS GroupIndex, E.EvalRemark AS QA
+      FROM Register_TrainingEval E INNER JOIN #stu S ON S.TermStudentID = E.TermStudentID
+     WHERE COALESCE(E.EvalRemark, '') <> ''
 END
 GO
 

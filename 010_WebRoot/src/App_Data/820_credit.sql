@@ -626,6 +626,8 @@ BEGIN
     SET NOCOUNT ON
     DECLARE @from nvarchar(4000), @sql nvarchar(4000)
     SET @from = N' FROM Register_CreditInfoProject A LEFT JOIN WEB_Resource R ON R.ResourceID = A.ResourceID WHERE 1=1 ' + COALESCE(@Condition, '')
+        -- the reports the authority audits (as Register_CreditInfoProject_Pass takes them): the province status 0, the association 0 and 1
+        + CASE COALESCE(@AuditAuthCode, '') WHEN '2' THEN N' AND A.ReportingStatus = 0' WHEN '1' THEN N' AND A.ReportingStatus IN (0, 1)' ELSE N' AND 1 = 0' END
     SET @sql = N'SELECT * FROM (SELECT A.*, R.Title, ROW_NUMBER() OVER (ORDER BY A.ID DESC) AS RowNum' + @from + ') X WHERE X.RowNum > '
         + CAST(@PageIndex * @PageSize AS nvarchar(20)) + ' AND X.RowNum <= ' + CAST((@PageIndex + 1) * @PageSize AS nvarchar(20)) + ' ORDER BY X.RowNum'
     EXEC (@sql)
