@@ -24,6 +24,7 @@ namespace WebRoot.Tests
         {
             Assert.NotNull(SiteContext.Site);
             DataSource.Execute("DELETE FROM Wygl_Charge_CustomerChargeDetail WHERE HouseID IN (SELECT ID FROM CRM_HouseInfo WHERE HouseName LIKE N'T18报表%')\n" +
+                "DELETE FROM Wygl_Charge_DevelpChargeDetail WHERE HouseID IN (SELECT ID FROM CRM_HouseInfo WHERE HouseName LIKE N'T18报表%')\n" +
                 "DELETE FROM CRM_HouseInfo WHERE HouseName LIKE N'T18报表%'", null);
             long precinct = Insert("INSERT INTO CRM_HouseInfo (HouseName, ParentID, PrecinctID) VALUES (N'T18报表项目', 0, 0)");
             DataSource.Execute("UPDATE CRM_HouseInfo SET PrecinctID = ID WHERE ID = " + precinct, null);
@@ -65,6 +66,26 @@ namespace WebRoot.Tests
             Assert.Equal(300m, PublicFuction.CNullToDec(sum.Rows[0]["NewCharge"]));
             Assert.Equal(20m, PublicFuction.CNullToDec(sum.Rows[0]["Discount"]));
             Assert.Equal(100m, PublicFuction.CNullToDec(sum.Rows[0]["ChargePaid"]));
+
+            // ChargeDevelopReportL: the developer's gifts up to the end date, per house and customer
+            DataSource.Execute("INSERT INTO Wygl_Charge_DevelpChargeDetail (PrecinctID, HouseID, CustomerID, DevelopType, ShouldCharge, ChargePaid, PreChargePaid, OperatorDate) VALUES " +
+                "(" + precinct + ", " + room + ", " + customer + ", '1', 500, 200, 50, '2025-01-10'), (" + precinct + ", " + room + ", " + customer + ", '1', 100, 100, 0, '2025-03-10')", null);
+            ParameterList dev = new ParameterList();
+            dev.addParameter("@EndDate", SqlDbType.VarChar, 20, "2025-02-28");
+            dev.addParameter("@PreSettingIDs", SqlDbType.VarChar, 500, "");
+            dev.addParameter("@GiveType", SqlDbType.VarChar, 500, "");
+            dev.addParameter("@CustomerName", SqlDbType.VarChar, 500, "");
+            dev.addParameter("@Type", SqlDbType.Int, 0, 0);
+            dev.addParameter("@AreaIds", SqlDbType.VarChar, 500, "");
+            dev.addParameter("@UserID", SqlDbType.Int, 0, "1");
+            dev.addParameter("@HouseID", SqlDbType.VarChar, 0, precinct.ToString());
+            DataTable gifts = new DataTable();
+            Assert.Equal(100, DataSource.RunProc("Charge_Develop_Report", dev, gifts).Code);
+            Assert.Equal(1, gifts.Rows.Count);
+            Assert.Equal("T18客户", gifts.Rows[0]["CustomerName"].ToString());
+            Assert.Equal(500m, PublicFuction.CNullToDec(gifts.Rows[0]["TotalMoney"]));
+            Assert.Equal(300m, PublicFuction.CNullToDec(gifts.Rows[0]["RestChargePaid"]));
+            Assert.Equal(50m, PublicFuction.CNullToDec(gifts.Rows[0]["TotalPreChargePaid"]));
         }
     }
 }

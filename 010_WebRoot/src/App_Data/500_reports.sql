@@ -191,7 +191,9 @@ BEGIN
 END
 GO
 
--- 开发商（赠送）预收统计：按项目、预收款项目统计截至 @EndDate 的预收余额；@Type 1 明细（按房屋客户）
+-- 开发商赠送情况统计（Wygl_Charge_DevelpChargeDetail，截至 @EndDate 的赠送应收、已付、未付、已冲抵）：
+-- @Type 0 按项目、房屋、客户、预交方案、赠送类型（参数 30353600）；1 按地区（项目所属部门）、项目、预交方案、赠送类型；
+-- @AreaIds 地区（部门）、@HouseID 项目或房屋，均为逗号分隔
 CREATE PROCEDURE Charge_Develop_Report
     @EndDate varchar(20) = '',
     @PreSettingIDs varchar(500) = '',
@@ -204,32 +206,39 @@ CREATE PROCEDURE Charge_Develop_Report
 AS
 BEGIN
     SET NOCOUNT ON
-    IF ISNULL(CONVERT(varchar(8000), @EndDate), '') = '' SET @EndDate = '9999-12-31'
+    IF ISNULL(CONVERT(varchar(8000), @EndDate), '') = '' SET @EndDate = '9999-12-30'
     IF ISNULL(CONVERT(varchar(8000), @PreSettingIDs), '') = '' SET @PreSettingIDs = ''
     IF ISNULL(CONVERT(varchar(8000), @GiveType), '') = '' SET @GiveType = ''
     IF ISNULL(CONVERT(varchar(8000), @CustomerName), '') = '' SET @CustomerName = ''
+    IF ISNULL(CONVERT(varchar(8000), @AreaIds), '') = '' SET @AreaIds = ''
     IF ISNULL(CONVERT(varchar(8000), @HouseID), '') = '' SET @HouseID = ''
-    SELECT p.HouseName AS [项目],
-           CASE WHEN @Type = 1 THEN h.HouseName ELSE '' END AS [房产],
-           CASE WHEN @Type = 1 THEN cu.CustomerName ELSE '' END AS [客户],
-           s.PreSettingName AS [预收款项目],
-           SUM(CASE WHEN a.Amount > 0 THEN a.Amount ELSE 0 END) AS [预收金额],
-           SUM(CASE WHEN a.Amount < 0 THEN -a.Amount ELSE 0 END) AS [冲抵金额],
-           SUM(a.Amount) AS [余额]
-    FROM Wygl_Charge_PrePayment a
-    INNER JOIN CRM_HouseInfo h ON h.ID = a.HouseID
-    LEFT JOIN CRM_HouseInfo p ON p.ID = h.PrecinctID
-    LEFT JOIN Wygl_Tenement_CustomerInfo cu ON cu.ID = a.CustomerID
-    LEFT JOIN Wygl_Charge_PrePaymentSetting s ON s.ID = a.PreSettingID
-    WHERE a.IsDevelop = 1 AND a.OperatorDate < DATEADD(day, 1, CONVERT(datetime, @EndDate))
-      AND (@PreSettingIDs = '' OR CHARINDEX(',' + CONVERT(varchar(20), a.PreSettingID) + ',', ',' + @PreSettingIDs + ',') > 0)
-      AND (@GiveType = '' OR CHARINDEX(',' + ISNULL(a.GiveType, '') + ',', ',' + @GiveType + ',') > 0)
+    SELECT ISNULL(dp.DepartmentName, '') AS DepartmentName, ISNULL(p.HouseName, '') AS PrecinctName,
+           CASE WHEN @Type = 0 THEN ISNULL(h.HouseName, '') ELSE '' END AS HouseName,
+           CASE WHEN @Type = 0 THEN ISNULL(cu.CustomerName, '') ELSE '' END AS CustomerName,
+           ISNULL(s.PreSettingName, '') AS PreSettingName, ISNULL(pv.ParamValueName, ISNULL(d.DevelopType, '')) AS GiveTypeName,
+           d.ShouldCharge, d.ChargePaid, d.PreChargePaid
+    INTO #d
+    FROM Wygl_Charge_DevelpChargeDetail d
+    INNER JOIN CRM_HouseInfo h ON h.ID = d.HouseID
+    LEFT JOIN CRM_HouseInfo p ON p.ID = d.PrecinctID
+    LEFT JOIN System_Department dp ON CONVERT(varchar(50), dp.DepartmentID) = p.DepartmentID
+    LEFT JOIN Wygl_Tenement_CustomerInfo cu ON cu.ID = d.CustomerID
+    LEFT JOIN Wygl_Charge_PrePaymentSetting s ON s.ID = d.PreSettingID
+    LEFT JOIN System_ParamValue pv ON pv.ParamTypeID = 30353600 AND pv.ParamValue = d.DevelopType
+    WHERE ISNULL(d.IsCanceled, 0) = 0 AND d.OperatorDate < DATEADD(day, 1, CONVERT(datetime, @EndDate))
+      AND (@PreSettingIDs = '' OR CHARINDEX(',' + CONVERT(varchar(20), d.PreSettingID) + ',', ',' + @PreSettingIDs + ',') > 0)
+      AND (@GiveType = '' OR CHARINDEX(',' + ISNULL(d.DevelopType, '') + ',', ',' + @GiveType + ',') > 0)
       AND (@CustomerName = '' OR cu.CustomerName LIKE '%' + @CustomerName + '%')
-      AND (@HouseID = '' OR CHARINDEX(',' + CONVERT(varchar(20), a.HouseID) + ',', ',' + @HouseID + ',') > 0
-           OR CHARINDEX(',' + CONVERT(varchar(20), h.PrecinctID) + ',', ',' + @HouseID + ',') > 0
+      AND (@AreaIds = '' OR CHARINDEX(',' + ISNULL(p.DepartmentID, '') + ',', ',' + @AreaIds + ',') > 0)
+      AND (@HouseID = '' OR CHARINDEX(',' + CONVERT(varchar(20), d.HouseID) + ',', ',' + @HouseID + ',') > 0
+           OR CHARINDEX(',' + CONVERT(varchar(20), d.PrecinctID) + ',', ',' + @HouseID + ',') > 0
            OR CHARINDEX(',' + CONVERT(varchar(20), h.ParentID) + ',', ',' + @HouseID + ',') > 0)
-    GROUP BY p.HouseName, CASE WHEN @Type = 1 THEN h.HouseName ELSE '' END, CASE WHEN @Type = 1 THEN cu.CustomerName ELSE '' END, s.PreSettingName
-    ORDER BY p.HouseName
+    SELECT DepartmentName, PrecinctName, HouseName, CustomerName, PreSettingName, GiveTypeName,
+           SUM(ShouldCharge) AS TotalMoney, SUM(ChargePaid) AS TotalChargePaid, SUM(ShouldCharge - ChargePaid) AS RestChargePaid,
+           SUM(PreChargePaid) AS TotalPreChargePaid
+    FROM #d
+    GROUP BY DepartmentName, PrecinctName, HouseName, CustomerName, PreSettingName, GiveTypeName
+    ORDER BY DepartmentName, PrecinctName, HouseName
     RETURN 100
 END
 GO

@@ -2000,17 +2000,20 @@ GO
 CREATE PROCEDURE SH_AssetBuyBill_QueryList
     @PageNum int = 0, @PageSize int = 20, @SearchUserID bigint = 0, @ViewRight varchar(20) = NULL, @BillNo nvarchar(100) = NULL,
     @MaterialName nvarchar(200) = NULL, @CheckStatus varchar(20) = NULL, @HouseId varchar(50) = NULL, @Condition nvarchar(max) = NULL,
-    @OrderBy nvarchar(500) = NULL
+    @OrderBy nvarchar(500) = NULL, @SearchUnInStock int = 0
 AS
 BEGIN
     SET NOCOUNT ON
     DECLARE @from nvarchar(max), @sql nvarchar(max), @Total int, @params nvarchar(1000)
+    -- @SearchUnInStock 1: only bills with lines not yet all in stock
     SET @from = N' FROM SH_V_AssetBuyBill b
         WHERE ISNULL(b.ISDel, 0) = 0
           AND (COALESCE(@BillNo, '''') = '''' OR b.BillNo LIKE ''%'' + @BillNo + ''%'')
           AND (COALESCE(@MaterialName, '''') = '''' OR EXISTS (SELECT 1 FROM SH_V_AssetBuyBillDetail d WHERE d.BuyBillID = b.ID AND d.MaterialName LIKE ''%'' + @MaterialName + ''%''))
           AND (COALESCE(@CheckStatus, '''') = '''' OR CONVERT(varchar(20), b.CheckStatus) = @CheckStatus)
-          AND (COALESCE(@HouseId, '''') = '''' OR b.HouseId = @HouseId) ' + COALESCE(@Condition, N'')
+          AND (COALESCE(@HouseId, '''') = '''' OR b.HouseId = @HouseId) '
+        + CASE WHEN @SearchUnInStock = 1 THEN N' AND EXISTS (SELECT 1 FROM SH_AssetBuyBillDetail x WHERE x.BuyBillID = b.ID AND x.Amount > ISNULL(x.InStockAmount, 0))' ELSE N'' END
+        + COALESCE(@Condition, N'')
     SET @params = N'@PageNum int, @PageSize int, @BillNo nvarchar(100), @MaterialName nvarchar(200), @CheckStatus varchar(20), @HouseId varchar(50)'
     SET @sql = N'SELECT * FROM (SELECT ROW_NUMBER() OVER (ORDER BY ' + COALESCE(NULLIF(@OrderBy, N''), N'b.ID DESC') + N') AS RowNum, b.*, b.ID AS OrderSn'
         + @from + N') t WHERE RowNum > @PageNum * @PageSize AND RowNum <= (@PageNum + 1) * @PageSize ORDER BY RowNum'
@@ -2905,23 +2908,26 @@ GO
 -- 盘亏资产（已完成盘点的盘亏行）：@OnlyShowCanCompensation 1 只列还可赔偿的
 CREATE PROCEDURE SH_AssetInventory_QueryDeficitList
     @PageNum int = 0, @PageSize int = 20, @SearchUserID bigint = 0, @ViewRight varchar(20) = NULL, @OnlyShowCanCompensation varchar(10) = NULL,
-    @PlanName nvarchar(200) = NULL, @MaterialName nvarchar(200) = NULL, @StoreHouseID varchar(20) = NULL, @Condition nvarchar(max) = NULL
+    @PlanName nvarchar(200) = NULL, @MaterialName nvarchar(200) = NULL, @StoreHouseID varchar(20) = NULL, @Condition nvarchar(max) = NULL,
+    @InventoryIDs nvarchar(max) = NULL
 AS
 BEGIN
     SET NOCOUNT ON
     DECLARE @from nvarchar(max), @sql nvarchar(max), @Total int, @params nvarchar(1000)
+    -- @InventoryIDs: the shortfall rows the compensation bill was opened for (comma list)
     SET @from = N' FROM SH_V_AssetInventoryDetail t WHERE t.AdjustAmount < 0 AND t.SchemeStatus = 3
+          AND (COALESCE(@InventoryIDs, '''') = '''' OR CHARINDEX('','' + CAST(t.ID AS varchar(20)) + '','', '','' + @InventoryIDs + '','') > 0)
           AND (COALESCE(@OnlyShowCanCompensation, '''') <> ''1'' OR t.LeftCompensationAmount > 0)
           AND (COALESCE(@PlanName, '''') = '''' OR t.PlanName LIKE ''%'' + @PlanName + ''%'')
           AND (COALESCE(@MaterialName, '''') = '''' OR t.MaterialName LIKE ''%'' + @MaterialName + ''%'')
           AND (COALESCE(@StoreHouseID, '''') = '''' OR CONVERT(varchar(20), t.StoreHouseID) = @StoreHouseID) ' + COALESCE(@Condition, N'')
-    SET @params = N'@PageNum int, @PageSize int, @OnlyShowCanCompensation varchar(10), @PlanName nvarchar(200), @MaterialName nvarchar(200), @StoreHouseID varchar(20)'
+    SET @params = N'@PageNum int, @PageSize int, @OnlyShowCanCompensation varchar(10), @PlanName nvarchar(200), @MaterialName nvarchar(200), @StoreHouseID varchar(20), @InventoryIDs nvarchar(max)'
     SET @sql = N'SELECT * FROM (SELECT ROW_NUMBER() OVER (ORDER BY t.ID DESC) AS RowNum, t.*, 1 AS rows' + @from
         + N') r WHERE RowNum > @PageNum * @PageSize AND RowNum <= (@PageNum + 1) * @PageSize ORDER BY RowNum'
-    EXEC sp_executesql @sql, @params, @PageNum, @PageSize, @OnlyShowCanCompensation, @PlanName, @MaterialName, @StoreHouseID
+    EXEC sp_executesql @sql, @params, @PageNum, @PageSize, @OnlyShowCanCompensation, @PlanName, @MaterialName, @StoreHouseID, @InventoryIDs
     SET @sql = N'SELECT @Total = COUNT(*)' + @from
     SET @params = @params + N', @Total int OUTPUT'
-    EXEC sp_executesql @sql, @params, @PageNum, @PageSize, @OnlyShowCanCompensation, @PlanName, @MaterialName, @StoreHouseID, @Total OUTPUT
+    EXEC sp_executesql @sql, @params, @PageNum, @PageSize, @OnlyShowCanCompensation, @PlanName, @MaterialName, @StoreHouseID, @InventoryIDs, @Total OUTPUT
     SELECT @Total AS TotalCount
 END
 GO
