@@ -1,4 +1,5 @@
 <%@ Page Language="C#" AutoEventWireup="true" CodeBehind="InvoicePushAdd.aspx.cs" Inherits="WebRoot.OfficeManagement.MeetingRegister.InvoicePushAdd" %>
+<%@ Register TagPrefix="web45" Namespace="WebForms45" Assembly="WebForms45" %>
 <!DOCTYPE html>
 <html>
 <head runat="server">
@@ -12,7 +13,7 @@
         <input type="hidden" id="hidTId" runat="server" />
         <input type="hidden" id="hidId" runat="server" />
         <input type="hidden" id="hidImageFileID" runat="server" />
-        <asp:FileUpload ID="ImageFile" runat="server" />
+        <web45:FileUpload ID="ImageFile" runat="server" />
     </form>
 </body>
 </html>

@@ -24,7 +24,7 @@ namespace WebRoot.OfficeManagement.MeetingRegister
 		protected System.Web.UI.HtmlControls.HtmlInputHidden hidId;
 		protected System.Web.UI.HtmlControls.HtmlInputHidden hidImageFileID;
 
-		protected System.Web.UI.WebControls.FileUpload ImageFile;
+		protected WebForms45.FileUpload ImageFile;
 
 		protected void Page_Load(object sender, System.EventArgs e)
 		{

@@ -1,4 +1,5 @@
 <%@ Page Language="C#" AutoEventWireup="true" CodeBehind="FeeInvoicingSituation.aspx.cs" Inherits="WebRoot.OfficeManagement.MemberManager.FeeInvoicingSituation" %>
+<%@ Register TagPrefix="web45" Namespace="WebForms45" Assembly="WebForms45" %>
 <!DOCTYPE html>
 <html>
 <head runat="server">
@@ -13,7 +14,7 @@
         <input type="hidden" id="hidMemberID" runat="server" />
         <input type="text" id="txtExpressDate" runat="server" />
         <input type="hidden" id="hidAnnexFileID" runat="server" />
-        <asp:FileUpload ID="AnnexFile" runat="server" />
+        <web45:FileUpload AllowMultiple="true" ID="AnnexFile" runat="server" />
         <input type="text" id="txtRemark" runat="server" />
     </form>
 </body>

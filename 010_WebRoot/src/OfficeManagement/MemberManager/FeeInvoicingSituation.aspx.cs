@@ -27,7 +27,7 @@ namespace WebRoot.OfficeManagement.MemberManager
         protected System.Web.UI.HtmlControls.HtmlInputHidden hidMemberID;
         protected System.Web.UI.HtmlControls.HtmlInputText txtExpressDate;
         protected System.Web.UI.HtmlControls.HtmlInputHidden hidAnnexFileID;
-        protected System.Web.UI.WebControls.FileUpload AnnexFile;
+        protected WebForms45.FileUpload AnnexFile;
         protected System.Web.UI.HtmlControls.HtmlInputText txtRemark;
 
         CompanyMember_Status bllStatus = new CompanyMember_Status();

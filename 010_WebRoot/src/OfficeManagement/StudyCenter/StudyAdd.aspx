@@ -1,4 +1,5 @@
 <%@ Page Language="C#" AutoEventWireup="true" CodeBehind="StudyAdd.aspx.cs" Inherits="WebRoot.OfficeManagement.StudyCenter.StudyAdd" %>
+<%@ Register TagPrefix="web45" Namespace="WebForms45" Assembly="WebForms45" %>
 <!DOCTYPE html>
 <html>
 <head runat="server">
@@ -20,9 +21,9 @@
         <input type="radio" id="rdoMemberType2" runat="server" />
         <input type="radio" id="rdoMemberType3" runat="server" />
         <input type="hidden" id="hidFileID" runat="server" />
-        <asp:FileUpload ID="InfoFile" runat="server" />
+        <web45:FileUpload AllowMultiple="true" ID="InfoFile" runat="server" />
         <input type="hidden" id="hidAnnexFileID" runat="server" />
-        <asp:FileUpload ID="AnnexFile" runat="server" />
+        <web45:FileUpload AllowMultiple="true" ID="AnnexFile" runat="server" />
     </form>
 </body>
 </html>

@@ -39,9 +39,9 @@ namespace WebRoot.OfficeManagement.StudyCenter
         protected HtmlInputRadioButton rdoMemberType2;     //会员类型（非会员）
         protected HtmlInputRadioButton rdoMemberType3;     //会员类型（不限）
         protected HtmlInputHidden hidFileID;               //文件ID
-        protected FileUpload InfoFile;                     //文件上传控件
+        protected WebForms45.FileUpload InfoFile;                     //文件上传控件
         protected HtmlInputHidden hidAnnexFileID;          //附件ID
-        protected FileUpload AnnexFile;                    //附件上传控件
+        protected WebForms45.FileUpload AnnexFile;                    //附件上传控件
 
 
 
