@@ -23,7 +23,10 @@
         <asp:Label ID="OrderIDLab" runat="server" />
         <asp:TextBox ID="OrderID" runat="server" />
         <asp:CompareValidator ID="cvrOrderID" runat="server" ControlToValidate="OrderID" Operator="DataTypeCheck" />
-        <asp:RadioButtonList ID="Isdel" runat="server" />
+        <asp:RadioButtonList ID="Isdel" runat="server" RepeatDirection="Horizontal">
+            <asp:ListItem Value="0" Selected="True">否</asp:ListItem>
+            <asp:ListItem Value="1">是</asp:ListItem>
+        </asp:RadioButtonList>
         <asp:Label ID="remarkLab" runat="server" />
         <asp:TextBox ID="Remark" runat="server" />
     </form>
