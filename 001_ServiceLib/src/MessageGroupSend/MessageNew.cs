@@ -168,13 +168,17 @@ namespace ServiceLib.MessageGroupSend
         }
 
         /// <summary>
-        /// 删除预生成明细（id 为逗号分隔的明细ID）
+        /// 删除预生成明细（id 为逗号分隔的明细ID，即生成时写入的预发送短信 crm_messagesendpre）连同其与房间的关联
         /// </summary>
         public ReturnCode DeleteDetailPre(string messageGroupID, string id)
         {
             ParameterList paramList = new ParameterList();
             paramList.addParameter("@MessageGroupID", SqlDbType.BigInt, 8, PublicFuction.CNullToInt64(messageGroupID));
-            return DataSource.Execute("DELETE FROM CRM_MessageGroupDetailPre WHERE MessageGroupID=@MessageGroupID AND ID IN(" + Service.ToIdList(id) + ")", paramList);
+            string ids = Service.ToIdList(id);
+            string sql = "DELETE FROM crm_messagesendpre WHERE ID IN(" + ids + ") AND ID IN(SELECT r.MessageSendPreID FROM crm_messagegrouproomsendpre r"
+                + " INNER JOIN CRM_MessageGroupRoomPre p ON p.ID=r.MessageGroupRoomPreID WHERE p.MessageGroupID=@MessageGroupID) \n"
+                + "DELETE FROM crm_messagegrouproomsendpre WHERE MessageSendPreID IN(" + ids + ") AND MessageSendPreID NOT IN(SELECT ID FROM crm_messagesendpre)";
+            return DataSource.Execute(sql, paramList);
         }
         #endregion
 
