@@ -26,7 +26,9 @@ namespace AjaxPro
     [AttributeUsage(AttributeTargets.Method, AllowMultiple = false)]
     public class AjaxMethodAttribute : Attribute
     {
-        private HttpSessionStateRequirement requireSessionState = HttpSessionStateRequirement.NotSupported;
+        // As AjaxPro: a method that names no requirement gets the session read and written
+        // (web.config sets no ajaxNet oldStyle "sessionStateDefaultNone").
+        private HttpSessionStateRequirement requireSessionState = HttpSessionStateRequirement.ReadWrite;
 
         public AjaxMethodAttribute()
         {
