@@ -422,7 +422,9 @@ BEGIN
 END
 GO
 
--- 发送统计分页：@Condition 为页面条件的 JSON（Destination、BeginSendDate、EndSendDate、MessageGroupKind）；第一张表当页，第二张总数
+-- 发送统计分页：@Condition 为页面条件的 JSON（Destination、BeginSendDate、EndSendDate、MessageGroupKind）；第一张表当页，第二张总数。
+-- ReplyContent 回复报告为该短信的回复内容；SendMessage 发送报告、ArriveMessage 回执报告是短信网关（外部主机）回写的报告，
+-- 本系统无表保存，为空
 CREATE PROCEDURE CRM_MessageSend_GetStatistics
     @PageIndex int = 0,
     @PageSize int = 20,
@@ -458,7 +460,8 @@ BEGIN
         CASE WHEN COALESCE(s.SendStatus, 0) = 1 THEN '已发送' ELSE '待发送' END AS SendStatus,
         CASE WHEN COALESCE(s.ReadStatus, 0) = 1 THEN '已到达' ELSE '未到达' END AS ArriveStatus,
         '' AS SendMessage, '' AS ArriveMessage, '' AS MenuName, d.DepartmentName AS dqCompany, d.DepartmentID,
-        (SELECT COUNT(1) FROM CRM_MessageReply r WHERE r.MessageSendID = s.ID) AS ReplyCount, uo.UserName AS OperatorName
+        (SELECT COUNT(1) FROM CRM_MessageReply r WHERE r.MessageSendID = s.ID) AS ReplyCount, uo.UserName AS OperatorName,
+        ISNULL(SUBSTRING((SELECT ';' + r.Content FROM CRM_MessageReply r WHERE r.MessageSendID = s.ID ORDER BY r.ReplyDate FOR XML PATH('')), 2, 4000), '') AS ReplyContent
     FROM #st x
     INNER JOIN CRM_MessageSend s ON s.ID = x.ID
     LEFT JOIN CRM_MessageSendPreUpload u ON u.MessageSendID = s.ID
