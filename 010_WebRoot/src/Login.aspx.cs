@@ -94,6 +94,7 @@ namespace WebRoot
             session["Phone"] = Column(row, "MobilePhone");
             session["Certificatename"] = Column(row, "CertificateName");
             session["SpecialFunction"] = Column(row, "SpecialFunction");
+            session["companyName"] = new SystemUtil().GetCompanyName();
             if (row.Table.Columns.Contains("ManageDepartmentsID"))
                 session["ManageDepartmentsID"] = Column(row, "ManageDepartmentsID");
             if (PublicFuction.CNullToInt64(Column(row, "DBAccessID")) > 0)
