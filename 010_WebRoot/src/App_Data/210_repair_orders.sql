@@ -735,14 +735,20 @@ GO
 
 -- ============================================================ 登记时带出的客户
 
--- 房屋的客户（维保修登记选房后带出客户、电话）：CustomerID、CustomerName、LinkPhone
+-- 房屋的客户（维保修登记选房后带出客户、电话）：CustomerID、CustomerName、LinkPhone；
+-- Flag 业主（房屋的在售业主 Wygl_Tenement_Sales）/ 租户（在租承租人 Wygl_Tenement_RentMaster），选房弹窗据此提示
 CREATE PROCEDURE Tenement_Customer_FindByHouse @SelfID int
 AS
 BEGIN
     SET NOCOUNT ON
-    SELECT c.ID AS CustomerID, c.CustomerName, ISNULL(c.LinkPhone, c.Mobile) AS LinkPhone
+    SELECT c.ID AS CustomerID, c.CustomerName, ISNULL(c.LinkPhone, c.Mobile) AS LinkPhone,
+           CASE WHEN EXISTS(SELECT 1 FROM Wygl_Tenement_Sales s WHERE s.HouseID = @SelfID AND s.CustomerID = c.ID AND s.TenementStatus = '1') THEN '业主'
+                WHEN EXISTS(SELECT 1 FROM Wygl_Tenement_RentMaster r WHERE r.HouseID = @SelfID AND r.RentCustomerID = c.ID AND r.IsCeased = 1) THEN '租户'
+                ELSE '' END AS Flag
     FROM Wygl_Tenement_CustomerInfo c
     WHERE c.HouseID = @SelfID
+       OR EXISTS(SELECT 1 FROM Wygl_Tenement_Sales s WHERE s.HouseID = @SelfID AND s.CustomerID = c.ID AND s.TenementStatus = '1')
+       OR EXISTS(SELECT 1 FROM Wygl_Tenement_RentMaster r WHERE r.HouseID = @SelfID AND r.RentCustomerID = c.ID AND r.IsCeased = 1)
     ORDER BY c.ID
 END
 GO

@@ -277,12 +277,16 @@ CREATE PROCEDURE Charge_Develop_PaidChargeDetailSum
 AS
 BEGIN
     SET NOCOUNT ON
-    DECLARE @rest varchar(8000), @p int, @HouseID varchar(50), @Name nvarchar(200)
+    DECLARE @rest varchar(8000), @p int, @HouseID varchar(50), @CustomerID varchar(50), @PreSettingID varchar(50),
+        @Name nvarchar(200), @Types varchar(500), @DevelopChargeID varchar(50)
     SET @rest = COALESCE(@Condition, '') + '||||||'
     SET @p = CHARINDEX('|', @rest)  SET @HouseID = LEFT(@rest, @p - 1)  SET @rest = SUBSTRING(@rest, @p + 1, 8000)
-    SET @p = CHARINDEX('|', @rest)  SET @rest = SUBSTRING(@rest, @p + 1, 8000)
-    SET @p = CHARINDEX('|', @rest)  SET @rest = SUBSTRING(@rest, @p + 1, 8000)
-    SET @p = CHARINDEX('|', @rest)  SET @Name = LEFT(@rest, @p - 1)
+    SET @p = CHARINDEX('|', @rest)  SET @CustomerID = LEFT(@rest, @p - 1)  SET @rest = SUBSTRING(@rest, @p + 1, 8000)
+    SET @p = CHARINDEX('|', @rest)  SET @PreSettingID = LEFT(@rest, @p - 1)  SET @rest = SUBSTRING(@rest, @p + 1, 8000)
+    SET @p = CHARINDEX('|', @rest)  SET @Name = LEFT(@rest, @p - 1)  SET @rest = SUBSTRING(@rest, @p + 1, 8000)
+    SET @p = CHARINDEX('|', @rest)  SET @Types = LEFT(@rest, @p - 1)  SET @rest = SUBSTRING(@rest, @p + 1, 8000)
+    SET @p = CHARINDEX('|', @rest)  SET @DevelopChargeID = LEFT(@rest, @p - 1)
+    SET @Types = ',' + COALESCE(@Types, '') + ','
 
     SELECT d.PrecinctID, d.HouseID, d.CustomerID, d.PreSettingID, d.DevelopType,
         SUM(d.ShouldCharge) AS ShouldCharge, SUM(d.ChargePaid) AS HasChargePaid, SUM(d.PreChargePaid) AS HasPreChargePaid,
@@ -293,7 +297,11 @@ BEGIN
     LEFT JOIN Wygl_Tenement_CustomerInfo c ON c.ID = d.CustomerID
     WHERE ISNULL(d.IsCanceled, 0) = 0
       AND (ISNUMERIC(@HouseID) = 0 OR h.ID = CAST(@HouseID AS bigint) OR h.AncestorID LIKE '%|' + @HouseID + '|%')
+      AND (ISNUMERIC(@CustomerID) = 0 OR d.CustomerID = CAST(@CustomerID AS bigint))
+      AND (ISNUMERIC(@PreSettingID) = 0 OR d.PreSettingID = CAST(@PreSettingID AS int))
       AND (COALESCE(@Name, '') = '' OR h.HouseName LIKE '%' + @Name + '%' OR c.CustomerName LIKE '%' + @Name + '%')
+      AND (@Types = ',,' OR CHARINDEX(',' + d.DevelopType + ',', @Types) > 0)
+      AND (ISNUMERIC(@DevelopChargeID) = 0 OR CAST(@DevelopChargeID AS bigint) = 0 OR d.DevelopChargeID = CAST(@DevelopChargeID AS bigint))
     GROUP BY d.PrecinctID, d.HouseID, d.CustomerID, d.PreSettingID, d.DevelopType
 
     SELECT s.MinID, p.HouseName AS PrecinctName, h.HouseName, c.CustomerName, ISNULL(g.Licence, i.IDNumber) AS IDNumber,

@@ -604,8 +604,9 @@ BEGIN
                c.DiscountSum AS DiscountTotal, 0 AS SquareChargePaid116,
                CASE WHEN c.IsDevelopCharge = 1 THEN 0 ELSE c.ChargePaid END AS NotDevelopPaid,
                CASE WHEN c.IsDevelopCharge = 1 THEN c.ChargePaid ELSE 0 END AS DevelopPaid,
-               c.DelaySum, 0 AS DelayDiscountTotal, 0 AS DelayPaidSum, c.DelaySum AS DelayShouldPay,
-               '' AS Source
+               c.DelaySum, ISNULL((SELECT SUM(x.Discount) FROM Wygl_BPM_ShouldChargeDelayDiscountInfoDetail x WHERE x.ChargeDetailID = c.ID AND x.ErrorMsg = '成功'), 0) AS DelayDiscountTotal, 0 AS DelayPaidSum,
+               c.DelaySum - ISNULL((SELECT SUM(x.Discount) FROM Wygl_BPM_ShouldChargeDelayDiscountInfoDetail x WHERE x.ChargeDetailID = c.ID AND x.ErrorMsg = '成功'), 0) AS DelayShouldPay,
+               (SELECT TOP 1 m.Source FROM Wygl_Charge_ChargeModifyLog m WHERE m.ChargeDetailID = c.ID ORDER BY m.ID) AS Source
         FROM #ShouldGet t
         INNER JOIN Wygl_Charge_CustomerChargeDetail c ON c.ID = t.ID
         INNER JOIN CRM_HouseInfo h ON h.ID = c.HouseID
@@ -621,7 +622,7 @@ BEGIN
                c.ChargeSum AS ChargeSumTotal, c.DiscountSum AS DiscountTotal,
                CASE WHEN m.ModifyType = 1 THEN m.OccurBalance ELSE 0 END AS OccurBalance,
                CASE WHEN m.ModifyType = 2 THEN m.OccurBalance ELSE 0 END AS OccurDiscount,
-               c.ShouldCharge AS AfterBalance, 0 AS SquareChargePaid116, c.DelaySum, 0 AS DelayDiscountTotal,
+               c.ShouldCharge AS AfterBalance, 0 AS SquareChargePaid116, c.DelaySum, ISNULL((SELECT SUM(x.Discount) FROM Wygl_BPM_ShouldChargeDelayDiscountInfoDetail x WHERE x.ChargeDetailID = c.ID AND x.ErrorMsg = '成功'), 0) AS DelayDiscountTotal,
                CONVERT(varchar(19), m.OperatorDate, 120) AS OperatorDate, u.UserName, m.Source,
                CASE m.ModifyType WHEN 1 THEN '调整' WHEN 2 THEN '减免' ELSE '' END AS TZInfo,
                m.Remark AS BPMRemark, m.OldCustomerName, m.NewCustomerName
@@ -773,14 +774,21 @@ BEGIN
     IF ISNULL(CONVERT(varchar(8000), @RentCustomerType), '') = '' SET @RentCustomerType = ''
     IF ISNULL(CONVERT(varchar(8000), @IsRent), '') = '' SET @IsRent = ''
     SELECT ISNULL(d.DepartmentName, '') AS DepartmentName, p.HouseName AS PrecinctName, h.HouseName, h.HouseKind, h.HouseType,
+           CONVERT(varchar(10), h.ContractGetHouseDate, 120) AS ContractGetHouseDate,
            cu.ID AS FirstCustomerID, cu.CustomerName,
            CASE cu.CustomerKind WHEN 1 THEN '个人' ELSE '单位' END AS CustomerKind,
            CASE ind.Gender WHEN 1 THEN '男' WHEN 2 THEN '女' ELSE '' END AS Sex,
            ind.IDNumber AS IDCardNumber, ind.MobilePhone,
            cu2.ID AS SecondCustomerID, cu2.CustomerName AS CustomerName2, ind2.MobilePhone AS MobilePhone2,
+           CASE WHEN cu2.ID IS NULL THEN '' WHEN cu2.CustomerKind = 1 THEN '个人' ELSE '单位' END AS SecondCustomerKind,
+           CASE ind2.Gender WHEN 1 THEN '男' WHEN 2 THEN '女' ELSE '' END AS SecondSex, ind2.IDNumber AS SecondIDCardNumber,
            rc.ID AS RentCustomerID, rc.CustomerName AS RentCustomerName, rind.MobilePhone AS RentMobilePhone,
+           CASE WHEN rc.ID IS NULL THEN '' WHEN rc.CustomerKind = 1 THEN '个人' ELSE '单位' END AS RentCustomerKind,
+           CASE rind.Gender WHEN 1 THEN '男' WHEN 2 THEN '女' ELSE '' END AS RentSex, rind.IDNumber AS RentIDCardNumber,
            (SELECT TOP 1 m.MemberName FROM Wygl_Tenement_ResidentMember m WHERE m.HouseID = h.ID ORDER BY m.ID) AS FamilyCustomerName,
            (SELECT TOP 1 m.MobilePhone FROM Wygl_Tenement_ResidentMember m WHERE m.HouseID = h.ID ORDER BY m.ID) AS FamilyMobilePhone,
+           (SELECT TOP 1 CASE m.IsCz WHEN 1 THEN '是' ELSE '否' END FROM Wygl_Tenement_ResidentMember m WHERE m.HouseID = h.ID ORDER BY m.ID) AS FamilyPermanentResidence,
+           (SELECT CONVERT(varchar(19), MAX(m.CreateDate), 120) FROM Wygl_Tenement_ResidentMember m WHERE m.HouseID = h.ID) AS LastUpdate,
            (SELECT COUNT(1) FROM Wygl_Tenement_ResidentMember m WHERE m.HouseID = h.ID AND m.IsCz = 1) AS FamilyCount,
            CONVERT(varchar(10), cu.ReceiveDate, 120) AS MoveInDate
     FROM CRM_HouseInfo h
