@@ -87,5 +87,26 @@ namespace WebRoot.Tests
             Assert.Equal(300m, PublicFuction.CNullToDec(gifts.Rows[0]["RestChargePaid"]));
             Assert.Equal(50m, PublicFuction.CNullToDec(gifts.Rows[0]["TotalPreChargePaid"]));
         }
+
+        [Fact]
+        public void ReceivableDetailsGiveTheBookedLateFeeDiscountAndTheSourceOfTheReceivable()
+        {
+            Assert.NotNull(SiteContext.Site);
+            DataSource.Execute("DELETE FROM Wygl_Charge_CustomerChargeDetail WHERE HouseID IN (SELECT ID FROM CRM_HouseInfo WHERE HouseName LIKE N'T18违约%')\n" +
+                "DELETE FROM CRM_HouseInfo WHERE HouseName LIKE N'T18违约%'", null);
+            long room = Insert("INSERT INTO CRM_HouseInfo (HouseName, ParentID, PrecinctID) VALUES (N'T18违约-101', 0, 0)");
+            long detail = Insert("INSERT INTO Wygl_Charge_CustomerChargeDetail (HouseID, CalcStartDate, CalcEndDate, ShouldChargeDate, ChargeSum, ShouldCharge, DelaySum) VALUES (" +
+                room + ", '2025-05-01', '2025-05-31', '2025-05-31', 200, 200, 30)");
+            DataSource.Execute("INSERT INTO Wygl_Charge_ChargeModifyLog (ChargeDetailID, ModifyType, OccurBalance, Source) VALUES (" + detail + ", 1, 10, N'导入')\n" +
+                "INSERT INTO Wygl_BPM_ShouldChargeDelayDiscountInfoDetail (ChargeDetailID, Discount, ErrorMsg) VALUES (" + detail + ", 12, N'成功'), (" + detail + ", 5, N'减免金额大于欠费金额')", null);
+            ParameterList pl = new ParameterList();
+            pl.addParameter("@HouseArray", SqlDbType.VarChar, 0, room.ToString());
+            pl.addParameter("@ReportType", SqlDbType.Int, 0, 1);
+            DataTable dt = new DataTable();
+            Assert.Equal(100, DataSource.RunProc("Charge_ShouldGet_HD", pl, dt).Code);
+            Assert.Equal(12m, PublicFuction.CNullToDec(dt.Rows[0]["DelayDiscountTotal"]));
+            Assert.Equal(18m, PublicFuction.CNullToDec(dt.Rows[0]["DelayShouldPay"]));
+            Assert.Equal("导入", dt.Rows[0]["Source"].ToString());
+        }
     }
 }

@@ -177,5 +177,15 @@ namespace WebRoot.Tests
             Assert.Equal(300.5m, PublicFuction.CNullToDec(dt.Rows[0]["Amount"]));
             Assert.Equal(2, PublicFuction.CNullToInt(dt.Rows[0]["BillCount"]));
         }
+
+        [Fact]
+        public void RoomPickerTipsTheOwnerAndTheTenantOfTheRoom()
+        {
+            Assert.NotNull(SiteContext.Site);
+            long owner;
+            long room = Room("T18选房", out owner);
+            string tip = new WebRoot.StoreHouseManagementNew.Common.ShowSelect.QueryChildren().GetCustomerInfo(room.ToString(), "5", 1);
+            Assert.Equal("(业主 T18选房业主)(租户 T18选房租户)", tip);
+        }
     }
 }
