@@ -5,7 +5,8 @@
 --           3 = the members' site address (this machine)
 -- 105513: member types (ParamFlag 0 = the association's own types); 1055400511..15: certificate types, archive types,
 -- education, community types, political status; 10751001: activity types; 10971001: practitioners' information types;
--- 10551601: third parties' entrust types
+-- 10551601: third parties' entrust types; 2010: the folder uploaded attachments are saved under (SelectFilePath(2010):
+-- fee invoices, meeting invoices, star-rating audits; a folder on this machine, ending in '/')
 
 CREATE TABLE #pt (ParamTypeID bigint, ParamTypeName nvarchar(200))
 INSERT INTO #pt VALUES (10403015, N'协会设置')
@@ -18,6 +19,7 @@ INSERT INTO #pt VALUES (1055400515, N'政治面貌')
 INSERT INTO #pt VALUES (10751001, N'活动类型')
 INSERT INTO #pt VALUES (10971001, N'从业人员信息类型')
 INSERT INTO #pt VALUES (10551601, N'委托类型')
+INSERT INTO #pt VALUES (2010, N'文件保存路径')
 INSERT INTO System_ParamType (ParamTypeID, ParamTypeName, ManageLevel)
 SELECT P.ParamTypeID, P.ParamTypeName, 0 FROM #pt P WHERE NOT EXISTS (SELECT 1 FROM System_ParamType T WHERE T.ParamTypeID = P.ParamTypeID)
 DROP TABLE #pt
@@ -47,6 +49,7 @@ INSERT INTO #pv VALUES (10971001, 1, '1', N'物业服务企业从业人员', 1, 
 INSERT INTO #pv VALUES (10971001, 2, '2', N'项目经理', 2, 0)
 INSERT INTO #pv VALUES (10551601, 1, '1', N'保洁', 1, 0)
 INSERT INTO #pv VALUES (10551601, 2, '2', N'秩序维护', 2, 0)
+INSERT INTO #pv VALUES (2010, 1, '/tmp/wygl-files/', N'附件保存目录', 1, 0)
 INSERT INTO System_ParamValue (ParamTypeID, ParamValueID, ParamValue, ParamValueName, OrderID, ParamFlag, Status)
 SELECT P.ParamTypeID, P.ParamValueID, P.ParamValue, P.ParamValueName, P.OrderID, P.ParamFlag, 1 FROM #pv P
  WHERE NOT EXISTS (SELECT 1 FROM System_ParamValue V WHERE V.ParamTypeID = P.ParamTypeID AND V.ParamValueID = P.ParamValueID)

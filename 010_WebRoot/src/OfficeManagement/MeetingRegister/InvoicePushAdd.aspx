@@ -8,7 +8,7 @@
 </head>
 <body>
     <form id="form1" runat="server">
-        <input type="submit" id="btnSave1" runat="server" />
+        <input type="submit" id="btnSave1" runat="server" onserverclick="save_ServerClick" />
         <input type="hidden" id="hidKind" runat="server" />
         <input type="hidden" id="hidTId" runat="server" />
         <input type="hidden" id="hidId" runat="server" />

@@ -8,7 +8,7 @@
 </head>
 <body>
     <form id="form1" runat="server">
-        <input type="submit" id="btnSave1" runat="server" />
+        <input type="submit" id="btnSave1" runat="server" onserverclick="save_ServerClick" />
         <input type="button" id="btnSave" runat="server" />
         <input type="hidden" id="hidExpressID" runat="server" />
         <input type="hidden" id="hidMemberID" runat="server" />
