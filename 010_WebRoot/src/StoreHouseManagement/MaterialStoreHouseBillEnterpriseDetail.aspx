@@ -14,7 +14,15 @@
         <asp:Label ID="lbl_BillNo" runat="server" />
         <input type="text" id="BillNo" runat="server" />
         <asp:Label ID="lbl_BusType" runat="server" />
-        <select id="BusType" runat="server"></select>
+        <select id="BusType" runat="server">
+            <option value="">请选择</option>
+            <option value="9103">赠品礼品入库</option>
+            <option value="9102">盘盈入库</option>
+            <option value="9104">自有资产入库</option>
+            <option value="9105">回收入库</option>
+            <option value="9106">归还入库</option>
+            <option value="9302">调拨入库</option>
+        </select>
         <asp:Label ID="lbl_House" runat="server" />
         <input type="text" id="HouseName" runat="server" />
         <input type="hidden" id="hidHouseId" runat="server" />

@@ -83,12 +83,16 @@ namespace WyglClass.StoreHouseNew.Entity.Enums
     }
 
     /// <summary>
-    /// 出入库业务类型（SH_AssetInOutStockBill.BusType）
+    /// 出入库业务类型（SH_AssetInOutStockBill.BusType）；非购置入库的类型为 9102～9106（盘盈入库单为 9102）
     /// </summary>
     public enum BusType
     {
         购置入库 = 9101,
-        非购置入库 = 9102,
+        盘盈入库 = 9102,
+        赠品礼品入库 = 9103,
+        自有资产入库 = 9104,
+        回收入库 = 9105,
+        归还入库 = 9106,
         客户服务类 = 9201,
         秩序维护类 = 9202,
         案场服务类 = 9203,
