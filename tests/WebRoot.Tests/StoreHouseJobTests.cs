@@ -321,13 +321,38 @@ namespace WebRoot.Tests
         }
 
         [Fact]
-        public void CompensationBillIsSavedListedAndOnlyAnUnsubmittedOneDeleted()
+        public void CompensationBillSavesItsDeficitLinesRefusesMoreThanTheDeficitAndOnlyAnUnsubmittedOneIsDeleted()
         {
+            // a closed count that found 2 of 3 chairs missing: the deficit line the bills compensate
+            long material = NewMaterial("PC" + Run, "椅子" + Run);
+            long inBill;
+            long rk = StockIn(material, 3, 50, out inBill);
+            DataSource.Execute("INSERT INTO SH_AssetInventoryPlan (PlanName, PlanBeginDate, PlanEndDate, CreateUserID) VALUES (N'赔偿" + Run + "', GETDATE(), GETDATE(), 1)", null);
+            long plan = Scalar("SELECT MAX(ID) FROM SH_AssetInventoryPlan");
+            DataSource.Execute("INSERT INTO SH_AssetInventoryPlanDetail (PlanID, StoreHouseID, SchemeStatus) VALUES (" + plan + ", 1, 3)", null);
+            long task = Scalar("SELECT MAX(ID) FROM SH_AssetInventoryPlanDetail");
+            DataSource.Execute("INSERT INTO SH_AssetInventoryDetail (PlanDetailID, RKDetailId, MaterialID, AccountAmount, ActualAmount, AdjustAmount, AccountPrice) VALUES ("
+                + task + ", " + rk + ", " + material + ", 3, 1, -2, 50)", null);
+            long inv = Scalar("SELECT MAX(ID) FROM SH_AssetInventoryDetail");
+
             const string page = "StoreHouseManagementNew.CompensationDetail";
-            Assert.True((int)JObject.Parse(Ajax(page, "Save", new { BillJson = JsonConvert.SerializeObject(new { Remark = "丢失" + Run }), DetailListJson = "[]" }))["Code"] > 0);
+            Func<string, decimal, JObject> save = (who, amount) => JObject.Parse(Ajax(page, "Save", new
+            {
+                BillJson = JsonConvert.SerializeObject(new { Title = "赔偿" + Run, StoreHouseId = 1, CompensatorUserName = who }),
+                DetailListJson = JsonConvert.SerializeObject(new[] { new { MaterialID = material, AssetClass = 1, Amount = amount, AccountPrice = 50m,
+                    CompensatorGap = 30m, CompensatorReason = "丢失", RKDetailID = rk, InventoryDetailID = inv } })
+            }));
+            Assert.Contains("超过盘亏未赔偿数量", (string)save("张三", 3)["Summary"]);
+            Assert.True((int)save("张三", 1)["Code"] > 0);
             long first = Scalar("SELECT MAX(ID) FROM SH_AssetCompensationBill");
-            Assert.True((int)JObject.Parse(Ajax(page, "Save", new { BillJson = JsonConvert.SerializeObject(new { Remark = "损坏" + Run }), DetailListJson = "[]" }))["Code"] > 0);
+            Assert.True((int)save("王五", 1)["Code"] > 0);
             long second = Scalar("SELECT MAX(ID) FROM SH_AssetCompensationBill");
+            Assert.Contains("超过盘亏未赔偿数量", (string)save("赵六", 1)["Summary"]);
+
+            string lines = Ajax(page, "GridDataBand", new { PageSize = 0, CurrentPage = 0, Condition = first + "#" });
+            Assert.Equal(1, Count(lines));
+            Assert.Contains("丢失", lines);
+            Assert.Equal(50m, PublicFuction.CNullToDec(Query("SELECT TotalMoney FROM SH_AssetCompensationBillDetail WHERE BillID = @p0", first).Rows[0][0]));
             string billNo = Query("SELECT BillNo FROM SH_AssetCompensationBill WHERE ID = @p0", first).Rows[0][0].ToString();
             Assert.Equal(1, Count(Grid("StoreHouseManagementNew.CompensationManageList", "@BillNo∝" + billNo)));
 
@@ -376,6 +401,9 @@ namespace WebRoot.Tests
             long inBill;
             long rk = StockIn(material, 5, 20, out inBill);
             Assert.True((int)Save("StoreHouseManagement.OutStoreHouseBillEnterpriseDetail", Bill("9201"), Line(material, 2, 20, rk))["Code"] > 0);
+            // a gift stock-in (9103) through the non-purchase stock-in page: listed under its kind's name, summed in its own column
+            Assert.True((int)Save("StoreHouseManagement.MaterialStoreHouseBillEnterpriseDetail", Bill("9103"), Line(material, 4, 20))["Code"] > 0);
+            Assert.Contains("赠品礼品入库", Grid("StoreHouseManagement.MaterialStoreHouseBillEnterpriseList", "@BusType∝9103§@MaterialName∝打孔机" + Run));
 
             ParameterList pl = new ParameterList();
             foreach (string name in new[] { "@CompanyId", "@HouseID", "@StoreHouseTypeId", "@MaterialCode", "@AssetName", "@MaterialType", "@MaterialClassID", "@StartDate", "@EndDate" })
@@ -384,8 +412,9 @@ namespace WebRoot.Tests
             ReturnCode rc = DataSource.RunProc(SegmentCommandRule.Instance().CreateSegmentCommandList("Report_MaterialUseSummary", pl, "@HouseID"), dt);
             Assert.True(rc.Code >= 0, rc.Summary);
             Assert.Equal(1, dt.Rows.Count);
-            Assert.Equal(5m, PublicFuction.CNullToDec(dt.Rows[0]["TotalInAmount"]));
-            Assert.Equal(100m, PublicFuction.CNullToDec(dt.Rows[0]["TotalInMoney"]));
+            Assert.Equal(4m, PublicFuction.CNullToDec(dt.Rows[0]["ZPInAmount"]));
+            Assert.Equal(9m, PublicFuction.CNullToDec(dt.Rows[0]["TotalInAmount"]));
+            Assert.Equal(180m, PublicFuction.CNullToDec(dt.Rows[0]["TotalInMoney"]));
             Assert.Equal(2m, PublicFuction.CNullToDec(dt.Rows[0]["TotalOutAmount"]));
         }
 

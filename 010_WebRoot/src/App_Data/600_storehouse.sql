@@ -8,12 +8,12 @@
 --     (<Rows><Row Prop="value" .../></Rows>), @OperatorID, and @ErrMsg OUTPUT (non-empty = refused, its text is shown);
 --   * deletes: @IDS (comma list), @UserID; the rows returned are the bills not deleted, with the reason.
 -- Bill status (CheckStatus, Entity/Enums.cs): 0 not submitted, 1 in approval, 2 approved, 3 rejected, 4 abandoned.
--- Stock (SH_MaterialBalance): an in-bill (9101, 9102, 9302) records goods received, so saving it adds a balance row per
+-- Stock (SH_MaterialBalance): an in-bill (91xx, 9302) records goods received, so saving it adds a balance row per
 -- detail line (RKDetailId = the line); an out-bill (92xx, 9301, 9401) takes its lines from balance rows (FromDetailID =
 -- RKDetailId): while it is not approved its amounts are frozen (FreezeAmount, recounted from the open out-bills), when
 -- it is approved (2, written back by the workflow) they leave the stock; a return (9501) approved puts them back.
 
--- 资产出入库单（购置入库 9101、非购置入库 9102、领用出库 92xx、调拨 9301/9302、报废 9401、报废处置 9402、退库 9501）
+-- 资产出入库单（购置入库 9101、非购置入库 9102 盘盈 / 9103 赠品礼品 / 9104 自有资产 / 9105 回收 / 9106 归还、领用出库 92xx、调拨 9301/9302、报废 9401、报废处置 9402、退库 9501）
 CREATE TABLE SH_AssetInOutStockBill (
     ID bigint IDENTITY(1,1) PRIMARY KEY,
     BillNo nvarchar(100),
@@ -293,7 +293,21 @@ CREATE TABLE SH_AssetCompensationBillDetail (
     AccountPrice decimal(18,4) DEFAULT 0,
     DepreciatedWorth decimal(18,4) DEFAULT 0,
     TotalMoney decimal(18,4) DEFAULT 0,
-    Remark nvarchar(1000)
+    Remark nvarchar(1000),
+    AssetClass int DEFAULT 0,
+    UseAgeLimit int DEFAULT 0,
+    UsedAge int DEFAULT 0,
+    HasInsuranceClaims int DEFAULT 0,
+    InsuranceClaimsBalance decimal(18,4) DEFAULT 0,
+    CompensatorGap decimal(18,4) DEFAULT 0,
+    PunishBalance decimal(18,4) DEFAULT 0,
+    Invoice nvarchar(200),
+    DrawUserID nvarchar(50),
+    DrawUserName nvarchar(100),
+    CompensatorReason nvarchar(1000),
+    RKDetailID bigint DEFAULT 0,
+    FromTypeID int DEFAULT 0,
+    InventoryDetailID bigint DEFAULT 0
 )
 GO
 
@@ -940,7 +954,7 @@ AS
 BEGIN
     SET NOCOUNT ON
     DECLARE @StoreHouseId bigint
-    SELECT @StoreHouseId = StoreHouseId FROM SH_AssetInOutStockBill WHERE ID = @BillID AND BusType IN ('9101', '9102', '9302')
+    SELECT @StoreHouseId = StoreHouseId FROM SH_AssetInOutStockBill WHERE ID = @BillID AND (BusType LIKE '91%' OR BusType = '9302')
     IF @StoreHouseId IS NULL RETURN 0
     INSERT INTO SH_MaterialBalance (StoreHouseID, MaterialID, BatchNo, RKDetailId, InStoreHouseBillDetailID, AssetCode, AssetStatus,
         Amount, FreezeAmount, Price, Balance, CreateDate, UpdateUserID, UpdateDate)
@@ -1405,7 +1419,7 @@ BEGIN
       AND (b.CheckStatus NOT IN (0, 3) OR CHARINDEX(',' + b.BusType + ',', ',' + @Types + ',') = 0
            OR EXISTS (SELECT 1 FROM SH_AssetInOutStockBillDetail d INNER JOIN SH_AssetInOutStockBillDetail o ON o.FromDetailID = d.ID
                       INNER JOIN SH_AssetInOutStockBill ob ON ob.ID = o.BillID AND ISNULL(ob.IsDel, 0) = 0 AND ob.ID <> b.ID
-                      WHERE d.BillID = b.ID AND b.BusType IN ('9101', '9102', '9302')))
+                      WHERE d.BillID = b.ID AND (b.BusType LIKE '91%' OR b.BusType = '9302')))
     CREATE TABLE #Del (ID bigint)
     INSERT INTO #Del (ID) SELECT ID FROM SH_AssetInOutStockBill
     WHERE CHARINDEX(',' + CAST(ID AS varchar(20)) + ',', @List) > 0 AND ISNULL(IsDel, 0) = 0 AND ID NOT IN (SELECT ID FROM #Refused)
@@ -1435,7 +1449,7 @@ GO
 CREATE PROCEDURE SH_AssetInOutStockBill_DeleteUnBuyIn @IDS nvarchar(max), @UserID bigint
 AS
 BEGIN
-    EXEC SH_AssetInOutStockBill_DeleteCore @IDS, @UserID, '9102,9302'
+    EXEC SH_AssetInOutStockBill_DeleteCore @IDS, @UserID, '9102,9103,9104,9105,9106,9302'
 END
 GO
 
@@ -1641,7 +1655,7 @@ BEGIN
 END
 GO
 
--- 跨分区调拨：在调入分区按调拨单生成调拨入库单（9302，已审核），记库存
+-- 跨分区调拨：在调入分区按调拨单生成调拨入库单（9302，待审核 0：调入方在非购置入库列表发起调拨入库审批），记库存
 CREATE PROCEDURE SH_AssetInOutStockBill_CreateCrossAreaUnBuyRK
     @FromBillID bigint, @InHouseId int, @OutHouseId int, @BillNo nvarchar(100), @DetailXml nvarchar(max) = NULL, @ErrMsg nvarchar(500) = NULL OUTPUT
 AS
@@ -2553,7 +2567,7 @@ LEFT JOIN SH_Material m ON m.ID = i.MaterialID
 LEFT JOIN SH_V_AssetStock st ON st.RKDetailId = i.RKDetailId
 LEFT JOIN System_Users su ON su.UserID = i.UpdateUserID
 OUTER APPLY (SELECT SUM(cd.Amount) AS Amount FROM SH_AssetCompensationBillDetail cd INNER JOIN SH_AssetCompensationBill cb ON cb.ID = cd.BillID
-             WHERE cb.InventoryDetailID = i.ID AND ISNULL(cb.IsDel, 0) = 0 AND cb.CheckStatus <> 4) cp
+             WHERE cd.InventoryDetailID = i.ID AND ISNULL(cb.IsDel, 0) = 0 AND cb.CheckStatus <> 4) cp
 GO
 
 -- 盘点任务列表：@PlanName 模糊，@SchemeStatus，@StoreHouseID
@@ -2922,7 +2936,11 @@ BEGIN
           AND (COALESCE(@MaterialName, '''') = '''' OR t.MaterialName LIKE ''%'' + @MaterialName + ''%'')
           AND (COALESCE(@StoreHouseID, '''') = '''' OR CONVERT(varchar(20), t.StoreHouseID) = @StoreHouseID) ' + COALESCE(@Condition, N'')
     SET @params = N'@PageNum int, @PageSize int, @OnlyShowCanCompensation varchar(10), @PlanName nvarchar(200), @MaterialName nvarchar(200), @StoreHouseID varchar(20), @InventoryIDs nvarchar(max)'
-    SET @sql = N'SELECT * FROM (SELECT ROW_NUMBER() OVER (ORDER BY t.ID DESC) AS RowNum, t.*, 1 AS rows' + @from
+    -- 赔偿单新开时的明细行（CompensationDetail）：盘亏行即 InventoryDetailID，可赔数量 LeftAmount，赔偿金额各项待填
+    SET @sql = N'SELECT * FROM (SELECT ROW_NUMBER() OVER (ORDER BY t.ID DESC) AS RowNum, t.*, 1 AS rows, t.ID AS InventoryDetailID,
+        t.LeftCompensationAmount AS LeftAmount, 0 AS FromTypeID, 0 AS HasInsuranceClaims, 0 AS InsuranceClaimsBalance, 0 AS CompensatorGap,
+        0 AS PunishBalance, '''' AS CompensatorReason,
+        CASE t.AssetClass WHEN 1 THEN ''固定资产'' WHEN 2 THEN ''低值易耗品'' ELSE '''' END AS AssetClassName' + @from
         + N') r WHERE RowNum > @PageNum * @PageSize AND RowNum <= (@PageNum + 1) * @PageSize ORDER BY RowNum'
     EXEC sp_executesql @sql, @params, @PageNum, @PageSize, @OnlyShowCanCompensation, @PlanName, @MaterialName, @StoreHouseID, @InventoryIDs
     SET @sql = N'SELECT @Total = COUNT(*)' + @from
@@ -2963,17 +2981,12 @@ AS
 BEGIN
     SET NOCOUNT ON
     DECLARE @from nvarchar(max), @sql nvarchar(max), @Total int, @params nvarchar(1000)
-    SET @from = N' FROM SH_V_AssetCompensationBill b LEFT JOIN SH_AssetCompensationBillDetail d ON d.BillID = b.ID
-        LEFT JOIN SH_V_AssetInventoryDetail i ON i.ID = b.InventoryDetailID
-        LEFT JOIN SH_Material m ON m.ID = d.MaterialID
+    SET @from = N' FROM SH_V_AssetCompensationBill b
         WHERE ISNULL(b.IsDel, 0) = 0
           AND (COALESCE(@BillNo, '''') = '''' OR b.BillNo LIKE ''%'' + @BillNo + ''%'')
           AND (COALESCE(@CheckStatus, '''') = '''' OR CONVERT(varchar(20), b.CheckStatus) = @CheckStatus) ' + COALESCE(@Condition, N'')
     SET @params = N'@PageNum int, @PageSize int, @BillNo nvarchar(100), @CheckStatus varchar(20)'
-    SET @sql = N'SELECT * FROM (SELECT ROW_NUMBER() OVER (ORDER BY b.ID DESC) AS RowNum, b.*, d.Amount, d.Price, d.DepreciatedWorth, d.AccountPrice,
-        d.AssetCode, m.MaterialCode, m.MaterialName, i.Brand, i.Spec, i.Model, i.NCCode, i.MinUnitName, i.Invoice, i.BuyDate, i.AssetClass,
-        CASE i.AssetClass WHEN 1 THEN ''固定资产'' WHEN 2 THEN ''低值易耗品'' ELSE '''' END AS AssetClassName, i.DrawUserName,
-        i.StockAmount, 0 AS UseAgeLimit, 0 AS UsedAge, b.CompensatorUserName AS ApplyUserName' + @from
+    SET @sql = N'SELECT * FROM (SELECT ROW_NUMBER() OVER (ORDER BY b.ID DESC) AS RowNum, b.*' + @from
         + N') r WHERE RowNum > @PageNum * @PageSize AND RowNum <= (@PageNum + 1) * @PageSize ORDER BY RowNum'
     EXEC sp_executesql @sql, @params, @PageNum, @PageSize, @BillNo, @CheckStatus
     SET @sql = N'SELECT @Total = COUNT(*)' + @from
@@ -2995,24 +3008,36 @@ CREATE PROCEDURE SH_AssetCompensationBillDetail_GetByBillID @BillID bigint
 AS
 BEGIN
     SET NOCOUNT ON
-    SELECT d.*, i.MaterialCode, i.MaterialName, i.Brand, i.Spec, i.Model, i.NCCode, i.MinUnitName, i.Invoice, i.BuyDate, i.AssetClass,
-        CASE i.AssetClass WHEN 1 THEN '固定资产' WHEN 2 THEN '低值易耗品' ELSE '' END AS AssetClassName, i.DrawUserID, i.DrawUserName,
-        i.LeftCompensationAmount + d.Amount AS LeftAmount, i.LeftCompensationAmount, b.InventoryDetailID
+    SELECT d.*, i.MaterialCode, i.MaterialName, i.Brand, i.Spec, i.Model, i.NCCode, i.MinUnitName, i.BuyDate, i.StockAmount,
+        CASE d.AssetClass WHEN 1 THEN '固定资产' WHEN 2 THEN '低值易耗品' ELSE '' END AS AssetClassName,
+        i.LeftCompensationAmount + d.Amount AS LeftAmount, i.LeftCompensationAmount, b.CheckStatus
     FROM SH_AssetCompensationBillDetail d
     INNER JOIN SH_AssetCompensationBill b ON b.ID = d.BillID
-    LEFT JOIN SH_V_AssetInventoryDetail i ON i.ID = b.InventoryDetailID
+    LEFT JOIN SH_V_AssetInventoryDetail i ON i.ID = d.InventoryDetailID
     WHERE d.BillID = @BillID ORDER BY d.ID
 END
 GO
 
--- 保存赔偿单（AssetCompensationBillE：BillNo；明细 AssetCompensationBillDetailE）
+-- 保存赔偿单（AssetCompensationBillE 表头；明细 AssetCompensationBillDetailE 以 @DetailXml 传入，每行一条盘亏资产）：
+-- 新单生成单号，改单（未提交 0 / 被回退 3）时表头更新、明细整体重写；总金额 = 数量 × 账面单价（页面未算时）
 CREATE PROCEDURE SH_AssetCompensationBill_Save
-    @ID bigint = 0, @Remark nvarchar(2000) = NULL, @UpdateUserID bigint = 0, @BillNo nvarchar(100) = NULL, @DetailXml nvarchar(max) = NULL,
-    @OperatorID bigint = 0, @ErrMsg nvarchar(500) = NULL OUTPUT
+    @ID bigint = 0, @Remark nvarchar(2000) = NULL, @UpdateUserID bigint = 0, @BillNo nvarchar(100) = NULL,
+    @Title nvarchar(500) = NULL, @KeyLock int = 0, @CompanyId nvarchar(50) = NULL,
+    @HouseId nvarchar(50) = NULL, @HouseType int = 0, @StoreHouseId bigint = 0,
+    @ApplyDeptId nvarchar(50) = NULL, @ApplyUserID bigint = 0, @ApplyUserName nvarchar(100) = NULL,
+    @IsContainFixedAsset int = 0, @IsContainFinanceAccountAsset int = 0, @InvoiceType int = 0,
+    @CompensatorUserID bigint = 0, @CompensatorUserName nvarchar(100) = NULL, @HasEMSAccount int = 0,
+    @CompensatorDeptID nvarchar(50) = NULL, @CompensatorDeptName nvarchar(200) = NULL, @CompensatorDeptManagerAccount nvarchar(100) = NULL,
+    @CompensatorDeptManagerName nvarchar(100) = NULL, @CompensationWay int = 0, @SalarySpecialistAccount nvarchar(100) = NULL,
+    @SalarySpecialistName nvarchar(100) = NULL, @FinanceDeptAssetACCTAccount nvarchar(100) = NULL, @FinanceDeptAssetACCTName nvarchar(100) = NULL,
+    @ServiceCenterManagerAccount nvarchar(100) = NULL, @ServiceCenterManagerName nvarchar(100) = NULL, @AreaMaintainerAccount nvarchar(100) = NULL,
+    @AreaMaintainerName nvarchar(100) = NULL, @AreaLeaderAccount nvarchar(100) = NULL, @AreaLeaderName nvarchar(100) = NULL,
+    @GroupLeaderAccount nvarchar(100) = NULL, @GroupLeaderName nvarchar(100) = NULL, @FileID bigint = 0,
+    @DetailXml nvarchar(max) = NULL, @OperatorID bigint = 0, @ErrMsg nvarchar(500) = NULL OUTPUT
 AS
 BEGIN
     SET NOCOUNT ON
-    DECLARE @Old int
+    DECLARE @Old int, @n int, @bad nvarchar(200)
     SET @ErrMsg = ''
     IF COALESCE(@ID, 0) > 0
     BEGIN
@@ -3027,13 +3052,90 @@ BEGIN
             SET @ErrMsg = '单据已提交审批，不能修改!'
             RETURN -2
         END
-        UPDATE SH_AssetCompensationBill SET Remark = @Remark, UpdateUserID = @OperatorID, UpdateDate = GETDATE() WHERE ID = @ID
-        RETURN 1
     END
-    IF COALESCE(@BillNo, '') = ''
-        EXEC SH_NewBillNo 'PC', @BillNo OUTPUT
-    INSERT INTO SH_AssetCompensationBill (BillNo, CheckStatus, ApplyUserID, ApplyUserName, Remark, CreateUserID, UpdateUserID)
-    SELECT @BillNo, 0, @OperatorID, UserName, @Remark, @OperatorID, @OperatorID FROM System_Users WHERE UserID = @OperatorID
+    CREATE TABLE #XmlAttr (RowNo int, Name nvarchar(200), Value nvarchar(4000))
+    EXEC SH_XmlToRows @DetailXml
+    CREATE TABLE #Line (RowNo int, MaterialID bigint, AssetClass int, AssetCode nvarchar(100), Amount decimal(18,4), Price decimal(18,4), AccountPrice decimal(18,4), TotalMoney decimal(18,4), UseAgeLimit int, UsedAge int, DepreciatedWorth decimal(18,4), HasInsuranceClaims int, InsuranceClaimsBalance decimal(18,4), CompensatorGap decimal(18,4), PunishBalance decimal(18,4), Invoice nvarchar(200), DrawUserID nvarchar(50), DrawUserName nvarchar(100), CompensatorReason nvarchar(1000), Remark nvarchar(1000), RKDetailID bigint, FromTypeID int, InventoryDetailID bigint)
+    INSERT INTO #Line (RowNo, MaterialID, AssetClass, AssetCode, Amount, Price, AccountPrice, TotalMoney, UseAgeLimit, UsedAge, DepreciatedWorth, HasInsuranceClaims, InsuranceClaimsBalance, CompensatorGap, PunishBalance, Invoice, DrawUserID, DrawUserName, CompensatorReason, Remark, RKDetailID, FromTypeID, InventoryDetailID)
+    SELECT RowNo,
+        CAST(ISNULL(NULLIF(MAX(CASE WHEN Name = 'MaterialID' THEN Value END), ''), '0') AS bigint),
+        CAST(ISNULL(NULLIF(MAX(CASE WHEN Name = 'AssetClass' THEN Value END), ''), '0') AS int),
+        MAX(CASE WHEN Name = 'AssetCode' THEN Value END),
+        CAST(ISNULL(NULLIF(MAX(CASE WHEN Name = 'Amount' THEN Value END), ''), '0') AS decimal(18,4)),
+        CAST(ISNULL(NULLIF(MAX(CASE WHEN Name = 'Price' THEN Value END), ''), '0') AS decimal(18,4)),
+        CAST(ISNULL(NULLIF(MAX(CASE WHEN Name = 'AccountPrice' THEN Value END), ''), '0') AS decimal(18,4)),
+        CAST(ISNULL(NULLIF(MAX(CASE WHEN Name = 'TotalMoney' THEN Value END), ''), '0') AS decimal(18,4)),
+        CAST(ISNULL(NULLIF(MAX(CASE WHEN Name = 'UseAgeLimit' THEN Value END), ''), '0') AS int),
+        CAST(ISNULL(NULLIF(MAX(CASE WHEN Name = 'UsedAge' THEN Value END), ''), '0') AS int),
+        CAST(ISNULL(NULLIF(MAX(CASE WHEN Name = 'DepreciatedWorth' THEN Value END), ''), '0') AS decimal(18,4)),
+        CAST(ISNULL(NULLIF(MAX(CASE WHEN Name = 'HasInsuranceClaims' THEN Value END), ''), '0') AS int),
+        CAST(ISNULL(NULLIF(MAX(CASE WHEN Name = 'InsuranceClaimsBalance' THEN Value END), ''), '0') AS decimal(18,4)),
+        CAST(ISNULL(NULLIF(MAX(CASE WHEN Name = 'CompensatorGap' THEN Value END), ''), '0') AS decimal(18,4)),
+        CAST(ISNULL(NULLIF(MAX(CASE WHEN Name = 'PunishBalance' THEN Value END), ''), '0') AS decimal(18,4)),
+        MAX(CASE WHEN Name = 'Invoice' THEN Value END),
+        MAX(CASE WHEN Name = 'DrawUserID' THEN Value END),
+        MAX(CASE WHEN Name = 'DrawUserName' THEN Value END),
+        MAX(CASE WHEN Name = 'CompensatorReason' THEN Value END),
+        MAX(CASE WHEN Name = 'Remark' THEN Value END),
+        CAST(ISNULL(NULLIF(MAX(CASE WHEN Name = 'RKDetailID' THEN Value END), ''), '0') AS bigint),
+        CAST(ISNULL(NULLIF(MAX(CASE WHEN Name = 'FromTypeID' THEN Value END), ''), '0') AS int),
+        CAST(ISNULL(NULLIF(MAX(CASE WHEN Name = 'InventoryDetailID' THEN Value END), ''), '0') AS bigint)
+    FROM #XmlAttr GROUP BY RowNo
+    SELECT @n = COUNT(*) FROM #Line
+    IF @n = 0
+    BEGIN
+        SET @ErrMsg = '请添加明细!'
+        RETURN -1
+    END
+    SELECT TOP 1 @bad = ISNULL(AssetCode, CONVERT(varchar(20), MaterialID)) FROM #Line WHERE Amount <= 0
+    IF @bad IS NOT NULL
+    BEGIN
+        SET @ErrMsg = '赔偿数量须大于0:' + @bad
+        RETURN -1
+    END
+    SELECT TOP 1 @bad = ISNULL(l.AssetCode, CONVERT(varchar(20), l.MaterialID)) FROM #Line l
+    INNER JOIN SH_V_AssetInventoryDetail i ON i.ID = l.InventoryDetailID
+    WHERE l.Amount > i.LeftCompensationAmount + ISNULL((SELECT SUM(x.Amount) FROM SH_AssetCompensationBillDetail x
+                                                       WHERE x.BillID = @ID AND x.InventoryDetailID = l.InventoryDetailID), 0)
+    IF @bad IS NOT NULL
+    BEGIN
+        SET @ErrMsg = '赔偿数量超过盘亏未赔偿数量:' + @bad
+        RETURN -1
+    END
+    UPDATE #Line SET TotalMoney = Amount * CASE WHEN AccountPrice > 0 THEN AccountPrice ELSE Price END WHERE ISNULL(TotalMoney, 0) = 0
+    IF COALESCE(@ID, 0) > 0
+    BEGIN
+        UPDATE SH_AssetCompensationBill SET Title = @Title, KeyLock = @KeyLock, CompanyId = @CompanyId,
+            HouseId = @HouseId, HouseType = @HouseType, StoreHouseId = @StoreHouseId,
+            ApplyDeptId = @ApplyDeptId, ApplyUserID = @ApplyUserID, ApplyUserName = @ApplyUserName,
+            IsContainFixedAsset = @IsContainFixedAsset, IsContainFinanceAccountAsset = @IsContainFinanceAccountAsset, InvoiceType = @InvoiceType,
+            CompensatorUserID = @CompensatorUserID, CompensatorUserName = @CompensatorUserName, HasEMSAccount = @HasEMSAccount,
+            CompensatorDeptID = @CompensatorDeptID, CompensatorDeptName = @CompensatorDeptName, CompensatorDeptManagerAccount = @CompensatorDeptManagerAccount,
+            CompensatorDeptManagerName = @CompensatorDeptManagerName, CompensationWay = @CompensationWay, SalarySpecialistAccount = @SalarySpecialistAccount,
+            SalarySpecialistName = @SalarySpecialistName, FinanceDeptAssetACCTAccount = @FinanceDeptAssetACCTAccount, FinanceDeptAssetACCTName = @FinanceDeptAssetACCTName,
+            ServiceCenterManagerAccount = @ServiceCenterManagerAccount, ServiceCenterManagerName = @ServiceCenterManagerName, AreaMaintainerAccount = @AreaMaintainerAccount,
+            AreaMaintainerName = @AreaMaintainerName, AreaLeaderAccount = @AreaLeaderAccount, AreaLeaderName = @AreaLeaderName,
+            GroupLeaderAccount = @GroupLeaderAccount, GroupLeaderName = @GroupLeaderName, FileID = @FileID,
+            Remark = @Remark, UpdateUserID = @OperatorID, UpdateDate = GETDATE()
+        WHERE ID = @ID
+        DELETE FROM SH_AssetCompensationBillDetail WHERE BillID = @ID
+    END
+    ELSE
+    BEGIN
+        IF COALESCE(@BillNo, '') = ''
+            EXEC SH_NewBillNo 'PC', @BillNo OUTPUT
+        IF COALESCE(@ApplyUserID, 0) = 0
+            SELECT @ApplyUserID = UserID, @ApplyUserName = COALESCE(NULLIF(@ApplyUserName, ''), UserName) FROM System_Users WHERE UserID = @OperatorID
+        INSERT INTO SH_AssetCompensationBill (BillNo, CheckStatus, Title, KeyLock, CompanyId, HouseId, HouseType, StoreHouseId, ApplyDeptId, ApplyUserID, ApplyUserName, IsContainFixedAsset, IsContainFinanceAccountAsset, InvoiceType, CompensatorUserID, CompensatorUserName, HasEMSAccount, CompensatorDeptID, CompensatorDeptName, CompensatorDeptManagerAccount, CompensatorDeptManagerName, CompensationWay, SalarySpecialistAccount, SalarySpecialistName, FinanceDeptAssetACCTAccount, FinanceDeptAssetACCTName, ServiceCenterManagerAccount, ServiceCenterManagerName, AreaMaintainerAccount, AreaMaintainerName, AreaLeaderAccount, AreaLeaderName, GroupLeaderAccount, GroupLeaderName, FileID,
+            InventoryDetailID, Remark, SubmitDate, CreateUserID, CreateDate, UpdateUserID, UpdateDate)
+        VALUES (@BillNo, 0, @Title, @KeyLock, @CompanyId, @HouseId, @HouseType, @StoreHouseId, @ApplyDeptId, @ApplyUserID, @ApplyUserName, @IsContainFixedAsset, @IsContainFinanceAccountAsset, @InvoiceType, @CompensatorUserID, @CompensatorUserName, @HasEMSAccount, @CompensatorDeptID, @CompensatorDeptName, @CompensatorDeptManagerAccount, @CompensatorDeptManagerName, @CompensationWay, @SalarySpecialistAccount, @SalarySpecialistName, @FinanceDeptAssetACCTAccount, @FinanceDeptAssetACCTName, @ServiceCenterManagerAccount, @ServiceCenterManagerName, @AreaMaintainerAccount, @AreaMaintainerName, @AreaLeaderAccount, @AreaLeaderName, @GroupLeaderAccount, @GroupLeaderName, @FileID,
+            (SELECT MIN(InventoryDetailID) FROM #Line), @Remark, GETDATE(), @OperatorID, GETDATE(), @OperatorID, GETDATE())
+        SET @ID = SCOPE_IDENTITY()
+    END
+    INSERT INTO SH_AssetCompensationBillDetail (BillID, MaterialID, AssetClass, AssetCode, Amount, Price, AccountPrice, TotalMoney, UseAgeLimit, UsedAge, DepreciatedWorth, HasInsuranceClaims, InsuranceClaimsBalance, CompensatorGap, PunishBalance, Invoice, DrawUserID, DrawUserName, CompensatorReason, Remark, RKDetailID, FromTypeID, InventoryDetailID)
+    SELECT @ID, MaterialID, AssetClass, AssetCode, Amount, Price, AccountPrice, TotalMoney, UseAgeLimit, UsedAge, DepreciatedWorth, HasInsuranceClaims, InsuranceClaimsBalance, CompensatorGap, PunishBalance, Invoice, DrawUserID, DrawUserName, CompensatorReason, Remark, RKDetailID, FromTypeID, InventoryDetailID FROM #Line ORDER BY RowNo
+    DROP TABLE #Line
+    DROP TABLE #XmlAttr
     RETURN 1
 END
 GO
@@ -3296,7 +3398,7 @@ GO
 -- 共同条件：@CompanyId 地区公司、@HouseID 项目（逗号分隔）、@StoreHouseTypeId 仓库类型、@AssetName 资产名称或编码、
 -- @MaterialClassID 资产类别（逗号分隔）、@StartDate / @EndDate 单据日期；统计未删除、未废弃（4）的单据
 
--- 资产购置明细表（已审核的购置单明细）：@BuyType 采购方式，@ApplyDepartmentId 申请部门，@SupplyType 供货类型（物料类型）
+-- 资产购置明细表（未废弃的购置单明细）：@BuyType 采购方式，@ApplyDepartmentId 申请部门，@SupplyType 供货类型（物料类型）
 CREATE PROCEDURE Report_MaterialBuyBillDetail
     @CompanyId varchar(8000) = '', @HouseID varchar(8000) = '', @StoreHouseTypeId varchar(20) = '', @SupplyType varchar(20) = '',
     @BuyType varchar(20) = '', @AssetName nvarchar(200) = '', @MaterialClassID varchar(8000) = '', @ApplyDepartmentId varchar(50) = '',
@@ -3326,7 +3428,7 @@ END
 GO
 
 
--- 入库明细表（已审核的购置入库、非购置入库、调拨入库）：@BusType 入库类型，@InvoiceType 发票类型，@MaterialType / @SupplyType 物料类型
+-- 入库明细表（未废弃的购置入库、非购置入库、调拨入库）：@BusType 入库类型，@InvoiceType 发票类型，@MaterialType / @SupplyType 物料类型
 CREATE PROCEDURE Report_InHouseBillDetail
     @CompanyId varchar(8000) = '', @HouseID varchar(8000) = '', @StoreHouseTypeId varchar(20) = '', @SupplyType varchar(20) = '', @InvoiceType varchar(20) = '', @MaterialType varchar(20) = '', @BusType varchar(100) = '',
     @AssetName nvarchar(200) = '', @MaterialClassID varchar(8000) = '', @StartDate varchar(30) = '', @EndDate varchar(30) = ''
@@ -3343,7 +3445,7 @@ BEGIN
     LEFT JOIN SH_Material m ON m.ID = d.MaterialID
     LEFT JOIN SH_MaterialClass mc ON mc.ID = m.MaterialClassID
     LEFT JOIN SH_StoreHouse s ON s.ID = b.StoreHouseId
-    WHERE ISNULL(b.IsDel, 0) = 0 AND b.CheckStatus <> 4 AND b.BusType IN ('9101','9102','9302')
+    WHERE ISNULL(b.IsDel, 0) = 0 AND b.CheckStatus <> 4 AND (b.BusType LIKE '91%' OR b.BusType = '9302')
       AND (COALESCE(@BusType, '') = '' OR CHARINDEX(',' + b.BusType + ',', ',' + @BusType + ',') > 0)
       AND (COALESCE(@MaterialType, '') = '' OR m.MaterialType = @MaterialType)
       AND (COALESCE(@SupplyType, '') = '' OR m.MaterialType = @SupplyType)
@@ -3359,7 +3461,7 @@ BEGIN
 END
 GO
 
--- 报废明细表（已审核的报废出库单）
+-- 报废明细表（未废弃的报废出库单）
 CREATE PROCEDURE Report_MaterialScrapBillDetail
     @CompanyId varchar(8000) = '', @HouseID varchar(8000) = '', @StoreHouseTypeId varchar(20) = '', @MaterialType varchar(20) = '',
     @AssetName nvarchar(200) = '', @MaterialClassID varchar(8000) = '', @StartDate varchar(30) = '', @EndDate varchar(30) = ''
@@ -3389,7 +3491,7 @@ BEGIN
 END
 GO
 
--- 报废处置明细表（已审核的报废处置单）：@HandleType 处置方式
+-- 报废处置明细表（未废弃的报废处置单）：@HandleType 处置方式
 CREATE PROCEDURE Report_MaterialScrapDisposalBillDetail
     @CompanyId varchar(8000) = '', @HouseID varchar(8000) = '', @StoreHouseTypeId varchar(20) = '', @MaterialType varchar(20) = '', @HandleType varchar(20) = '',
     @AssetName nvarchar(200) = '', @MaterialClassID varchar(8000) = '', @StartDate varchar(30) = '', @EndDate varchar(30) = ''
@@ -3457,7 +3559,7 @@ BEGIN
 END
 GO
 
--- 资产台账（统计到 @StatisDate）：已入库的每项资产及其当前状态；@AssetStatus 1 在库 2 已领用 3 已报废，@InvoiceType 发票类型，@SupplyType / @MaterialType 物料类型
+-- 资产台账（统计到 @StatisDate）：统计日以前入库的每项资产及其统计日当时的状态；@AssetStatus 1 在库 2 已领用 3 已报废，@InvoiceType 发票类型，@SupplyType / @MaterialType 物料类型
 CREATE PROCEDURE Report_MaterialStandingBook_Statis
     @CompanyId varchar(8000) = '', @HouseID varchar(8000) = '', @StoreHouseTypeId varchar(20) = '', @SupplyType varchar(20) = '',
     @AssetName nvarchar(200) = '', @MaterialClassID varchar(8000) = '', @MaterialType varchar(20) = '', @InvoiceType int = 0,
@@ -3468,7 +3570,9 @@ BEGIN
     SELECT ROW_NUMBER() OVER (ORDER BY t.RKDetailId) AS ID, t.DepartmentName, t.ResName,
         CASE s.StoreHouseTypeId WHEN 1 THEN '资产仓库' WHEN 2 THEN '物料仓库' ELSE '' END AS StoreHouseType, t.StoreHouseName,
         t.MaterialCode, t.MaterialName, t.MaterialType, t.MaterialClassName, t.AssetCode, t.NCCode, t.Brand, t.Spec, t.Model,
-        ad.MinUnitAmount AS Amount, t.MinUnitName, t.StockPrice, ad.TotalMoney, t.AssetStatusName, t.AssetStatusValue, t.OBApplyUserName, t.ApplyDeptName,
+        ad.MinUnitAmount AS Amount, t.MinUnitName, t.StockPrice, ad.TotalMoney,
+        CASE WHEN ob.BusType IS NULL THEN '在库' WHEN ob.BusType = '9401' THEN '已报废' ELSE '已领用' END AS AssetStatusName,
+        CASE WHEN ob.BusType IS NULL THEN 1 WHEN ob.BusType = '9401' THEN 3 ELSE 2 END AS AssetStatusValue, t.OBApplyUserName, t.ApplyDeptName,
         t.ODUsePlace, dp.DepartmentName AS BuyDeptName, t.InOutStockDate, t.IBInvoice, t.DepartmentName AS IBInvoiceUnit, mc.Code AS AssetClassCode,
         ad.Remark
     FROM SH_V_AssetStock t
@@ -3478,8 +3582,13 @@ BEGIN
     LEFT JOIN SH_Material m ON m.ID = t.MaterialID
     LEFT JOIN SH_MaterialClass mc ON mc.ID = m.MaterialClassID
     LEFT JOIN System_Department dp ON CONVERT(varchar(50), dp.DepartmentID) = ib.ApplyDeptId
+    -- 统计日当时的状态：统计日及以前已审核的领用、调拨、报废出库单取走的为已领用 / 已报废，其余在库
+    OUTER APPLY (SELECT TOP 1 x.BusType FROM SH_AssetInOutStockBill x INNER JOIN SH_AssetInOutStockBillDetail xd ON xd.BillID = x.ID
+                 WHERE xd.FromDetailID = t.RKDetailId AND x.CheckStatus = 2 AND ISNULL(x.IsDel, 0) = 0
+                   AND (x.BusType LIKE '92%' OR x.BusType IN ('9301', '9401')) AND x.InOutStockDate <= @StatisDate
+                 ORDER BY x.InOutStockDate DESC, x.ID DESC) ob
     WHERE 1 = 1
-      AND (COALESCE(@AssetStatus, '') = '' OR CONVERT(varchar(10), t.AssetStatusValue) = @AssetStatus)
+      AND (COALESCE(@AssetStatus, '') = '' OR CONVERT(varchar(10), CASE WHEN ob.BusType IS NULL THEN 1 WHEN ob.BusType = '9401' THEN 3 ELSE 2 END) = @AssetStatus)
       AND (COALESCE(@MaterialType, '') = '' OR m.MaterialType = @MaterialType)
       AND (COALESCE(@SupplyType, '') = '' OR m.MaterialType = @SupplyType)
       AND (COALESCE(@InvoiceType, 0) = 0 OR ib.InvoiceType = @InvoiceType)
@@ -3495,7 +3604,7 @@ BEGIN
 END
 GO
 
--- 资产收发汇总：每种物料（每个仓库）的期间入库、出库数量及金额（按入库类型、出库类型分列），只计已审核的单据
+-- 资产收发汇总：每种物料（每个仓库）的期间入库、出库数量及金额（按入库类型、出库类型分列），计未删除、未废弃的单据
 CREATE PROCEDURE Report_MaterialUseSummary
     @CompanyId varchar(8000) = '', @HouseID varchar(8000) = '', @StoreHouseTypeId varchar(20) = '', @MaterialCode nvarchar(200) = '',
     @AssetName nvarchar(200) = '', @MaterialType varchar(20) = '', @MaterialClassID varchar(8000) = '', @StartDate varchar(30) = '', @EndDate varchar(30) = ''
@@ -3507,16 +3616,16 @@ BEGIN
         m.MaterialCode, MAX(m.MaterialName) AS MaterialName, MAX(m.MaterialType) AS MaterialType, MAX(d.AssetCode) AS AssetsCode, MAX(d.Brand) AS Brand,
         MAX(d.Spec) AS Spec, MAX(d.Model) AS Model, MAX(d.MinUnitName) AS MinUnitName, MAX(CASE WHEN d.StockPrice > 0 THEN d.StockPrice ELSE d.Price END) AS Price,
         SUM(CASE WHEN b.BusType = '9101' THEN q.Amt ELSE 0 END) AS BuyInAmount, SUM(CASE WHEN b.BusType = '9101' THEN d.TotalMoney ELSE 0 END) AS BuyInMoney,
-        SUM(CASE WHEN b.BusType = '9102' AND b.InventoryPlanDetailId = 0 THEN q.Amt ELSE 0 END) AS ZPInAmount,
-        SUM(CASE WHEN b.BusType = '9102' AND b.InventoryPlanDetailId = 0 THEN d.TotalMoney ELSE 0 END) AS ZPInMoney,
-        SUM(CASE WHEN b.BusType = '9102' AND b.InventoryPlanDetailId > 0 THEN q.Amt ELSE 0 END) AS PYInAmount,
-        SUM(CASE WHEN b.BusType = '9102' AND b.InventoryPlanDetailId > 0 THEN d.TotalMoney ELSE 0 END) AS PYInMoney,
-        0 AS ZYInAmount, 0 AS ZYInMoney,
+        SUM(CASE WHEN b.BusType = '9103' THEN q.Amt ELSE 0 END) AS ZPInAmount,
+        SUM(CASE WHEN b.BusType = '9103' THEN d.TotalMoney ELSE 0 END) AS ZPInMoney,
+        SUM(CASE WHEN b.BusType = '9102' THEN q.Amt ELSE 0 END) AS PYInAmount,
+        SUM(CASE WHEN b.BusType = '9102' THEN d.TotalMoney ELSE 0 END) AS PYInMoney,
+        SUM(CASE WHEN b.BusType = '9104' THEN q.Amt ELSE 0 END) AS ZYInAmount, SUM(CASE WHEN b.BusType = '9104' THEN d.TotalMoney ELSE 0 END) AS ZYInMoney,
         SUM(CASE WHEN b.BusType = '9302' THEN q.Amt ELSE 0 END) AS DBInAmount, SUM(CASE WHEN b.BusType = '9302' THEN d.TotalMoney ELSE 0 END) AS DBInMoney,
-        0 AS HSInAmount, 0 AS HSInMoney,
-        SUM(CASE WHEN b.BusType = '9501' THEN q.Amt ELSE 0 END) AS GHInAmount, SUM(CASE WHEN b.BusType = '9501' THEN d.TotalMoney ELSE 0 END) AS GHInMoney,
-        SUM(CASE WHEN b.BusType IN ('9101', '9102', '9302', '9501') THEN q.Amt ELSE 0 END) AS TotalInAmount,
-        SUM(CASE WHEN b.BusType IN ('9101', '9102', '9302', '9501') THEN d.TotalMoney ELSE 0 END) AS TotalInMoney,
+        SUM(CASE WHEN b.BusType = '9105' THEN q.Amt ELSE 0 END) AS HSInAmount, SUM(CASE WHEN b.BusType = '9105' THEN d.TotalMoney ELSE 0 END) AS HSInMoney,
+        SUM(CASE WHEN b.BusType IN ('9106', '9501') THEN q.Amt ELSE 0 END) AS GHInAmount, SUM(CASE WHEN b.BusType IN ('9106', '9501') THEN d.TotalMoney ELSE 0 END) AS GHInMoney,
+        SUM(CASE WHEN b.BusType LIKE '91%' OR b.BusType IN ('9302', '9501') THEN q.Amt ELSE 0 END) AS TotalInAmount,
+        SUM(CASE WHEN b.BusType LIKE '91%' OR b.BusType IN ('9302', '9501') THEN d.TotalMoney ELSE 0 END) AS TotalInMoney,
         SUM(CASE WHEN b.BusType LIKE '92%' AND b.BusType <> '9209' THEN q.Amt ELSE 0 END) AS LYOutAmount,
         SUM(CASE WHEN b.BusType LIKE '92%' AND b.BusType <> '9209' THEN d.TotalMoney ELSE 0 END) AS LYOutMoney,
         SUM(CASE WHEN b.BusType = '9301' THEN q.Amt ELSE 0 END) AS DBOutAmount, SUM(CASE WHEN b.BusType = '9301' THEN d.TotalMoney ELSE 0 END) AS DBOutMoney,
