@@ -1079,11 +1079,12 @@ BEGIN
         CAST(ISNULL(MAX(CASE WHEN Name = 'UnitConvertRate' THEN Value END), '1') AS decimal(18,4)),
         CAST(ISNULL(MAX(CASE WHEN Name = 'TotalMoney' THEN Value END), '0') AS decimal(18,4)),
         MAX(CASE WHEN Name = 'Invoice' THEN Value END),
-        MAX(CASE WHEN Name = 'Warranty' THEN Value END),
-        MAX(CASE WHEN Name = 'WarrantyPeriod' THEN Value END),
-        MAX(CASE WHEN Name = 'ProductionDate' THEN Value END),
+        ISNULL(NULLIF(MAX(CASE WHEN Name = 'Warranty' THEN Value END), ''), '1900-01-01'),
+        ISNULL(NULLIF(MAX(CASE WHEN Name = 'WarrantyPeriod' THEN Value END), ''), '1900-01-01'),
+        ISNULL(NULLIF(MAX(CASE WHEN Name = 'ProductionDate' THEN Value END), ''), '1900-01-01'),
         CAST(ISNULL(MAX(CASE WHEN Name = 'PicFileID' THEN Value END), '0') AS bigint),
         CAST(ISNULL(MAX(CASE WHEN Name = 'FromDetailID' THEN Value END), '0') AS bigint)
+    -- 保修、质保、生产日期未填的记 1900-01-01（SQL Server 的 datetime 收空串即此值，流程表单据此显示为空）
     FROM #XmlAttr GROUP BY RowNo
     -- 物料编码补物料ID
     UPDATE l SET MaterialID = m.ID FROM #Line l INNER JOIN SH_Material m ON m.MaterialCode = l.MaterialCode WHERE ISNULL(l.MaterialID, 0) = 0
@@ -1395,7 +1396,8 @@ CREATE PROCEDURE SH_AssetInOutStockBillDetail_GetWithFile @BillID bigint
 AS
 BEGIN
     SET NOCOUNT ON
-    SELECT d.*, f.FileName, f.URL
+    -- 流程表单（StoreHouseBPMHandler）按 单位 / 数量 / 单价 读购置单位的数量及单价
+    SELECT d.*, f.FileName, f.URL, d.UnitName AS 单位, d.Amount AS 数量, d.Price AS 单价
     FROM SH_V_AssetInOutStockBillDetail d
     OUTER APPLY (SELECT TOP 1 x.FileName, x.URL FROM System_File x WHERE x.FileID = d.PicFileID AND d.PicFileID > 0 ORDER BY x.ID) f
     WHERE d.BillID = @BillID ORDER BY d.ID
@@ -3728,6 +3730,8 @@ INSERT INTO System_ParamValue (ParamTypeID, ParamValueID, ParamValue, ParamValue
 INSERT INTO System_ParamValue (ParamTypeID, ParamValueID, ParamValue, ParamValueName, OrderID) VALUES (30501510, 2, '2', N'物料', 2)
 INSERT INTO System_ParamValue (ParamTypeID, ParamValueID, ParamValue, ParamValueName, OrderID) VALUES (305017, 1, '1', N'主材', 1)
 INSERT INTO System_ParamValue (ParamTypeID, ParamValueID, ParamValue, ParamValueName, OrderID) VALUES (305017, 2, '2', N'辅材', 2)
+-- 流程引擎 WebService 地址（StoreHouseBPMHandler 发起、撤回、作废审批）：引擎是外部系统，地址指向本机，调用被拒时页面收到错误信息、单据不变
+INSERT INTO System_ParamValue (ParamTypeID, ParamValueID, ParamValue, ParamValueName, OrderID) VALUES (305001, 1, 'http://127.0.0.1:6891/', N'流程引擎WebService地址', 1)
 GO
 
 -- 出库单号规则（StoreHouseBill.CreateStoreHouseBillNo 305020252，手工单号确认 30502025）
