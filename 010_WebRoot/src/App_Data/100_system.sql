@@ -605,3 +605,146 @@ CREATE TABLE System_UserRoleRight (
     RoleID bigint NOT NULL
 )
 GO
+
+-- ===================================================================================================
+-- Data panel (OfficeManagement/DataPanel/AjaxData.aspx?method=GetItemData): Norsalix_GetTotalData, twenty result
+-- sets read by place. Projects are the top nodes of the house tree (CRM_HouseInfo ParentID 0, not deleted), houses
+-- the nodes with a build area (their project = PrecinctID), a purchase a row of Wygl_Tenement_Sales (SalesDate), a
+-- house completed (竣工) the month of its DeliverDate; amounts by assessment method are the member companies'
+-- projects (Register_CompanyProject: CostType 1 包干制, 2 酬金制, YearCapital, by CreateDate). Investment and budget
+-- of the projects have no table in the schema: Norsalix_ProjectInvest below holds them.
+-- ===================================================================================================
+
+-- 项目投资与预算（数据面板：已投资额、总预算额、超额百分比，各项目预算差额）
+CREATE TABLE Norsalix_ProjectInvest (
+    ID bigint IDENTITY(1,1) PRIMARY KEY,
+    PrecinctID bigint DEFAULT 0,
+    ProjectName nvarchar(200),
+    BudgetAmount money DEFAULT 0,
+    InvestAmount money DEFAULT 0,
+    CreateDate datetime DEFAULT getdate()
+)
+GO
+
+CREATE PROCEDURE Norsalix_GetTotalData
+AS
+BEGIN
+    SET NOCOUNT ON
+    DECLARE @Year int, @Month int, @m int
+    SET @Year = YEAR(getdate())
+    SET @Month = MONTH(getdate())
+    CREATE TABLE #M (MonthNo int)
+    SET @m = 1
+    WHILE @m <= 12
+    BEGIN
+        INSERT INTO #M (MonthNo) VALUES (@m)
+        SET @m = @m + 1
+    END
+    SELECT ID, HouseName INTO #P FROM CRM_HouseInfo WHERE ParentID = 0 AND ISNULL(IsDelete, 0) = 0
+    SELECT ID, PrecinctID, BuildArea, DeliverDate INTO #H FROM CRM_HouseInfo
+        WHERE ParentID <> 0 AND ISNULL(BuildArea, 0) > 0 AND ISNULL(IsDelete, 0) = 0
+    SELECT s.HouseID, s.SalesDate, h.PrecinctID, h.BuildArea INTO #S
+        FROM Wygl_Tenement_Sales s INNER JOIN #H h ON h.ID = s.HouseID
+        WHERE s.TenementStatus = '1'
+
+    -- 0-4: 项目数、房屋数、已售房屋数、客户数、已交付房屋数
+    SELECT COUNT(*) AS ProjectCount FROM #P
+    SELECT COUNT(*) AS HouseCount FROM #H
+    SELECT COUNT(DISTINCT HouseID) AS SaledCount FROM #S
+    SELECT COUNT(*) AS CustomerCount FROM Wygl_Tenement_CustomerInfo
+    SELECT COUNT(*) AS DeliverCount FROM #H WHERE DeliverDate IS NOT NULL
+    -- 5: 建筑面积前五的项目；6: 项目按已售面积排名
+    SELECT TOP 5 p.HouseName AS ProjectName,
+        (SELECT COUNT(*) FROM #H h WHERE h.PrecinctID = p.ID) AS HouseCount,
+        CAST((SELECT ISNULL(SUM(h.BuildArea), 0) FROM #H h WHERE h.PrecinctID = p.ID) AS int) AS BuildArea,
+        (SELECT COUNT(DISTINCT s.HouseID) FROM #S s WHERE s.PrecinctID = p.ID) AS SaledCount
+    FROM #P p
+    ORDER BY 3 DESC, p.ID
+    SELECT ROW_NUMBER() OVER (ORDER BY ISNULL(SUM(s.BuildArea), 0) DESC, p.ID) AS Ranking, p.HouseName AS ProjectName,
+        CAST(ISNULL(SUM(s.BuildArea), 0) AS int) AS SaledArea
+    FROM #P p LEFT JOIN #S s ON s.PrecinctID = p.ID
+    GROUP BY p.ID, p.HouseName
+    ORDER BY 1
+    -- 7: 购买量前十的项目
+    SELECT TOP 10 p.HouseName AS ProjectName, COUNT(*) AS BuyCount
+    FROM #S s INNER JOIN #P p ON p.ID = s.PrecinctID
+    GROUP BY p.ID, p.HouseName
+    ORDER BY 2 DESC, p.ID
+    -- 8: 本月购买量较上月（环比）、较去年同月（同比）的增减
+    SELECT
+        (SELECT COUNT(*) FROM #S WHERE YEAR(SalesDate) = @Year AND MONTH(SalesDate) = @Month)
+        - (SELECT COUNT(*) FROM #S WHERE YEAR(SalesDate) = YEAR(DATEADD(month, -1, getdate())) AND MONTH(SalesDate) = MONTH(DATEADD(month, -1, getdate()))) AS CountVar,
+        (SELECT COUNT(*) FROM #S WHERE YEAR(SalesDate) = @Year AND MONTH(SalesDate) = @Month)
+        - (SELECT COUNT(*) FROM #S WHERE YEAR(SalesDate) = @Year - 1 AND MONTH(SalesDate) = @Month) AS CountYOY
+    -- 9: 本年各月销售面积；10: 本年各月竣工面积
+    SELECT CAST((SELECT ISNULL(SUM(s.BuildArea), 0) FROM #S s WHERE YEAR(s.SalesDate) = @Year AND MONTH(s.SalesDate) = m.MonthNo) AS int) AS SaledArea
+    FROM #M m ORDER BY m.MonthNo
+    SELECT CAST((SELECT ISNULL(SUM(h.BuildArea), 0) FROM #H h WHERE YEAR(h.DeliverDate) = @Year AND MONTH(h.DeliverDate) = m.MonthNo) AS int) AS CompletedArea
+    FROM #M m ORDER BY m.MonthNo
+    -- 11: 总建筑面积；12: 已售建筑面积
+    SELECT CAST(ISNULL(SUM(BuildArea), 0) AS int) AS BuildArea FROM #H
+    SELECT CAST(ISNULL(SUM(h.BuildArea), 0) AS int) AS SaledBuildArea FROM #H h WHERE h.ID IN (SELECT HouseID FROM #S)
+    -- 13: 本年各月包干制项目金额；14: 本年各月酬金制项目金额
+    SELECT (SELECT ISNULL(SUM(c.YearCapital), 0) FROM Register_CompanyProject c
+            WHERE c.CostType = 1 AND ISDATE(c.CreateDate) = 1 AND YEAR(CONVERT(datetime, c.CreateDate)) = @Year AND MONTH(CONVERT(datetime, c.CreateDate)) = m.MonthNo) AS Amount
+    FROM #M m ORDER BY m.MonthNo
+    SELECT (SELECT ISNULL(SUM(c.YearCapital), 0) FROM Register_CompanyProject c
+            WHERE c.CostType = 2 AND ISDATE(c.CreateDate) = 1 AND YEAR(CONVERT(datetime, c.CreateDate)) = @Year AND MONTH(CONVERT(datetime, c.CreateDate)) = m.MonthNo) AS Amount
+    FROM #M m ORDER BY m.MonthNo
+    -- 15: 本年首次售出的建筑面积；16: 会员企业项目数；17: 本年执行的收费标准均价较此前的变动
+    SELECT CAST(ISNULL(SUM(h.BuildArea), 0) AS int) AS FirstArea FROM #H h
+    WHERE (SELECT MIN(s.SalesDate) FROM #S s WHERE s.HouseID = h.ID) >= CONVERT(datetime, CAST(@Year AS varchar(4)) + '-01-01')
+    SELECT COUNT(*) AS CompanyProjectCount FROM Register_CompanyProject
+    SELECT ISNULL((SELECT AVG(Price) FROM Wygl_Charge_ChargeStandard WHERE YEAR(ExecuteDate) = @Year)
+                - (SELECT AVG(Price) FROM Wygl_Charge_ChargeStandard WHERE YEAR(ExecuteDate) < @Year), 0) AS PriceChange
+    -- 18: 已投资额、总预算额、超额百分比；19: 各项目预算余额（预算 - 已投资）
+    DECLARE @Invest money, @Budget money
+    SELECT @Invest = ISNULL(SUM(InvestAmount), 0), @Budget = ISNULL(SUM(BudgetAmount), 0) FROM Norsalix_ProjectInvest
+    SELECT '已投资额' AS Name, CAST(@Invest AS int) AS Amount
+    UNION ALL SELECT '总预算额', CAST(@Budget AS int)
+    UNION ALL SELECT '超额百分比', CASE WHEN @Budget > 0 THEN CAST((@Invest - @Budget) * 100 / @Budget AS int) ELSE 0 END
+    SELECT ProjectName AS Name, CAST(BudgetAmount - InvestAmount AS int) AS GapAmount FROM Norsalix_ProjectInvest ORDER BY ID
+END
+GO
+
+-- ===================================================================================================
+-- Charge-object picker (publicInfo/OfficeManagement/ShowSelect/ChargeObject, AjaxMethod ChargeStandChange): the chosen
+-- charge objects (@CID: Wygl_Charge_HouseChargeStandardCustomer IDs, comma list) of the charge standard @oChargeID (the
+-- page's ChargeStandardID; 0 = every standard) are handed to the customer @hCustomerID at the rate @Rate; each change
+-- is logged in Wygl_Charge_HouseChargeStandardLog (old and new customer, ChargeStandardCustomerLog lists it).
+-- No such charge object: an error (the page answers 没有房间收费对象).
+-- ===================================================================================================
+CREATE PROCEDURE Charge_StandCustomer
+    @CID varchar(max),
+    @Rate decimal(9,2),
+    @hCustomerID bigint,
+    @oChargeID bigint,
+    @UserID bigint
+AS
+BEGIN
+    SET NOCOUNT ON
+    SELECT E.ID AS EID, E.CustomerID AS OldCustomerID, A.HouseID, A.ChargeID
+    INTO #C
+    FROM Wygl_Charge_HouseChargeStandardCustomer E
+    INNER JOIN Wygl_Charge_HouseChargeStandard A ON A.ID = E.HouseChargeID
+    WHERE CHARINDEX(',' + CAST(E.ID AS varchar(20)) + ',', ',' + ISNULL(@CID, '') + ',') > 0
+      AND (ISNULL(@oChargeID, 0) = 0 OR A.ChargeID = @oChargeID)
+    IF NOT EXISTS (SELECT 1 FROM #C)
+    BEGIN
+        RAISERROR('没有房间收费对象', 16, 1)
+        RETURN
+    END
+    BEGIN TRAN
+    INSERT INTO Wygl_Charge_HouseChargeStandardLog (PrecinctID, HouseID, HouseKind, CustomerID, ChargeStandardID,
+        OldCustomerName, NewCustomerName, AddDate, ContractGetHouseDate, MoveInDate, UserID)
+    SELECT H.PrecinctID, C.HouseID, H.HouseKind, @hCustomerID, C.ChargeID, O.CustomerName, N.CustomerName, getdate(),
+        H.ContractGetHouseDate, H.ContractMoveInDate, @UserID
+    FROM #C C
+    LEFT JOIN CRM_HouseInfo H ON H.ID = C.HouseID
+    LEFT JOIN Wygl_Tenement_CustomerInfo O ON O.ID = C.OldCustomerID
+    LEFT JOIN Wygl_Tenement_CustomerInfo N ON N.ID = @hCustomerID
+    UPDATE Wygl_Charge_HouseChargeStandardCustomer SET CustomerID = @hCustomerID, Rate = @Rate
+    WHERE ID IN (SELECT EID FROM #C)
+    COMMIT
+END
+GO
