@@ -4450,3 +4450,47 @@ GO
 IF NOT EXISTS (SELECT 1 FROM INFORMATION_SCHEMA.COLUMNS WHERE LOWER(TABLE_NAME) = 'web_resource' AND LOWER(COLUMN_NAME) = 'fstartdata')
     ALTER TABLE WEB_Resource ADD fStartData date
 GO
+
+-- issue 14
+-- the charge objects as the charge-object picker (publicInfo/OfficeManagement/ShowSelect/ChargeObject) and
+-- WyglClass.Charge.ChargeCustomer / HouseMeter read and write them: the house's charge standard (ChargeID) and meter
+-- (MeterID), the object's rate and remark, and the house meters (RefMeterID: the main meter of a sub-meter)
+IF NOT EXISTS (SELECT 1 FROM INFORMATION_SCHEMA.COLUMNS WHERE LOWER(TABLE_NAME) = 'wygl_charge_housechargestandard' AND LOWER(COLUMN_NAME) = 'chargeid')
+    ALTER TABLE Wygl_Charge_HouseChargeStandard ADD ChargeID bigint
+GO
+IF NOT EXISTS (SELECT 1 FROM INFORMATION_SCHEMA.COLUMNS WHERE LOWER(TABLE_NAME) = 'wygl_charge_housechargestandard' AND LOWER(COLUMN_NAME) = 'meterid')
+    ALTER TABLE Wygl_Charge_HouseChargeStandard ADD MeterID bigint DEFAULT 0
+GO
+IF NOT EXISTS (SELECT 1 FROM INFORMATION_SCHEMA.COLUMNS WHERE LOWER(TABLE_NAME) = 'wygl_charge_housechargestandard' AND LOWER(COLUMN_NAME) = 'begindate')
+    ALTER TABLE Wygl_Charge_HouseChargeStandard ADD BeginDate timestamp
+GO
+IF NOT EXISTS (SELECT 1 FROM INFORMATION_SCHEMA.COLUMNS WHERE LOWER(TABLE_NAME) = 'wygl_charge_housechargestandardcustomer' AND LOWER(COLUMN_NAME) = 'rate')
+    ALTER TABLE Wygl_Charge_HouseChargeStandardCustomer ADD Rate decimal(9,2) DEFAULT 1
+GO
+IF NOT EXISTS (SELECT 1 FROM INFORMATION_SCHEMA.COLUMNS WHERE LOWER(TABLE_NAME) = 'wygl_charge_housechargestandardcustomer' AND LOWER(COLUMN_NAME) = 'remark')
+    ALTER TABLE Wygl_Charge_HouseChargeStandardCustomer ADD Remark varchar(250)
+GO
+IF NOT EXISTS (SELECT 1 FROM INFORMATION_SCHEMA.COLUMNS WHERE LOWER(TABLE_NAME) = 'wygl_charge_housechargestandardcustomer' AND LOWER(COLUMN_NAME) = 'paidcustomertype')
+    ALTER TABLE Wygl_Charge_HouseChargeStandardCustomer ADD PaidCustomerType varchar(10)
+GO
+IF NOT EXISTS (SELECT 1 FROM INFORMATION_SCHEMA.TABLES WHERE LOWER(TABLE_NAME) = 'wygl_charge_housemeter')
+CREATE TABLE Wygl_Charge_HouseMeter (
+    ID bigint IDENTITY(1,1) PRIMARY KEY,
+    MeterID varchar(100),
+    HouseID bigint,
+    MeterTypeID varchar(50),
+    ChargeID bigint,
+    InstallDate datetime,
+    Specification nvarchar(100),
+    Position nvarchar(200),
+    Dynameter decimal(18,4) DEFAULT 1,
+    BaseDegree decimal(18,4) DEFAULT 0,
+    MaxDegree decimal(18,4) DEFAULT 0,
+    MeterKindID int DEFAULT 1,
+    IsUsing int DEFAULT 1,
+    Remark nvarchar(500),
+    OrderID int DEFAULT 0,
+    MenuType int DEFAULT 0,
+    RefMeterID bigint DEFAULT 0
+)
+GO
