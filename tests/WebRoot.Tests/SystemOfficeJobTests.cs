@@ -1,6 +1,7 @@
 using System;
 using System.Collections;
 using System.Data;
+using System.Linq;
 using System.IO;
 using System.Web;
 using BelleRia;
@@ -314,6 +315,57 @@ namespace WebRoot.Tests
             DataRow[] admin = roles.Select("RoleID=1");
             Assert.Single(admin);
             Assert.Equal("总部-系统管理员", admin[0]["DepartmentRoleName"].ToString());
+        }
+
+        [Fact]
+        public void DataPanelSumsTheProjectsHousesSalesAndBudgets()
+        {
+            Exec("DELETE FROM Wygl_Tenement_Sales WHERE HouseID IN (SELECT ID FROM CRM_HouseInfo WHERE HouseName LIKE N'面板%')");
+            Exec("DELETE FROM CRM_HouseInfo WHERE HouseName LIKE N'面板%'");
+            Exec("DELETE FROM Norsalix_ProjectInvest WHERE ProjectName LIKE N'面板%'");
+            Exec("INSERT INTO CRM_HouseInfo (HouseName, ParentID, BuildArea) VALUES (N'面板项目', 0, 0)");
+            long p = Scalar("SELECT ID FROM CRM_HouseInfo WHERE HouseName=N'面板项目'");
+            Exec("INSERT INTO CRM_HouseInfo (HouseName, ParentID, PrecinctID, BuildArea) VALUES (N'面板-1', @P, @P, 90), (N'面板-2', @P, @P, 60)", "@P", p);
+            Exec("INSERT INTO Wygl_Tenement_Sales (HouseID, CustomerID, TenementStatus, SalesDate) SELECT ID, 1, '1', getdate() FROM CRM_HouseInfo WHERE HouseName=N'面板-1'");
+            Exec("INSERT INTO Norsalix_ProjectInvest (ProjectName, BudgetAmount, InvestAmount) VALUES (N'面板项目', 500, 650)");
+
+            // AjaxData.aspx?method=GetItemData as the site serves it
+            FakeWorkerRequest wr = SiteContext.Begin("POST", "/OfficeManagement/DataPanel/AjaxData.aspx", "method=GetItemData",
+                new System.Collections.Generic.Dictionary<string, string> { { "Content-Type", "application/x-www-form-urlencoded" } });
+            HttpContext.Current.Session["UserID"] = "1";
+            new OfficeManagement.DataPanel.AjaxData().ProcessRequest(HttpContext.Current);
+            Newtonsoft.Json.Linq.JObject data = Newtonsoft.Json.Linq.JObject.Parse(wr.ResponseJson);
+            Newtonsoft.Json.Linq.JToken rank = data["TProjectRanking"].First(t => (string)t["ProjectName"] == "面板项目");
+            Assert.Equal(90, (int)rank["SaledArea"]);
+            Assert.Equal(1, (int)data["StockItemCount"].First(t => (string)t["ProjectName"] == "面板项目")["BuyCount"]);
+            Assert.True((int)data["CSArea"][DateTime.Now.Month - 1] >= 90);
+            Assert.Equal(-150, (int)data["TargetTable"].First(t => (string)t["Name"] == "面板项目")["GapAmount"]);
+        }
+
+        [Fact]
+        public void ChargeObjectPickerHandsTheChosenStandardsObjectsToTheNewCustomer()
+        {
+            SignedIn("/publicInfo/OfficeManagement/ShowSelect/ChargeObject.aspx");
+            Exec("DELETE FROM Wygl_Charge_HouseChargeStandardCustomer WHERE Remark='t914'");
+            Exec("INSERT INTO Wygl_Tenement_CustomerInfo (CustomerName) VALUES (N'对象旧户'), (N'对象新户')");
+            long oldCust = Scalar("SELECT MAX(ID) FROM Wygl_Tenement_CustomerInfo WHERE CustomerName=N'对象旧户'");
+            long newCust = Scalar("SELECT MAX(ID) FROM Wygl_Tenement_CustomerInfo WHERE CustomerName=N'对象新户'");
+            Exec("INSERT INTO Wygl_Charge_ChargeStandard (ChargeName, Price) VALUES (N'对象标准甲', 1), (N'对象标准乙', 2)");
+            long a = Scalar("SELECT MAX(ID) FROM Wygl_Charge_ChargeStandard WHERE ChargeName=N'对象标准甲'");
+            long b = Scalar("SELECT MAX(ID) FROM Wygl_Charge_ChargeStandard WHERE ChargeName=N'对象标准乙'");
+            Exec("INSERT INTO Wygl_Charge_HouseChargeStandard (HouseID, ChargeID) VALUES (914, @A), (914, @B)", "@A", a, "@B", b);
+            Exec("INSERT INTO Wygl_Charge_HouseChargeStandardCustomer (HouseChargeID, CustomerID, Rate, Remark) SELECT ID, @C, 1, 't914' FROM Wygl_Charge_HouseChargeStandard WHERE HouseID=914 AND ChargeID IN (@A, @B)",
+                "@C", oldCust, "@A", a, "@B", b);
+            DataTable objects = Rows("SELECT E.ID, A.ChargeID FROM Wygl_Charge_HouseChargeStandardCustomer E INNER JOIN Wygl_Charge_HouseChargeStandard A ON A.ID=E.HouseChargeID WHERE E.Remark='t914'");
+            string cid = objects.Rows[0]["ID"] + "," + objects.Rows[1]["ID"] + ",";
+
+            Assert.Equal("0", new publicInfo.OfficeManagement.ShowSelect.ChargeObject().ChargeStandChange(0.8f, newCust, (int)a, 0, cid, ""));
+            // only the objects of the chosen standard change hands, each change logged
+            DataTable after = Rows("SELECT A.ChargeID, E.CustomerID, E.Rate FROM Wygl_Charge_HouseChargeStandardCustomer E INNER JOIN Wygl_Charge_HouseChargeStandard A ON A.ID=E.HouseChargeID WHERE E.Remark='t914'");
+            Assert.Equal(newCust, PublicFuction.CNullToInt64(after.Select("ChargeID=" + a)[0]["CustomerID"]));
+            Assert.Equal(0.8m, Convert.ToDecimal(after.Select("ChargeID=" + a)[0]["Rate"]));
+            Assert.Equal(oldCust, PublicFuction.CNullToInt64(after.Select("ChargeID=" + b)[0]["CustomerID"]));
+            Assert.Equal("对象旧户", Rows("SELECT OldCustomerName FROM Wygl_Charge_HouseChargeStandardLog WHERE ChargeStandardID=@A AND CustomerID=@C", "@A", a, "@C", newCust).Rows[0][0].ToString());
         }
     }
 }
