@@ -15,11 +15,11 @@
         <textarea id="txtIntroduction" runat="server"></textarea>
         <input type="text" id="txtStartDate" runat="server" />
         <input type="text" id="txtValidDays" runat="server" />
-        <input type="radio" id="rdoIsDownload1" runat="server" />
-        <input type="radio" id="rdoIsDownload2" runat="server" />
-        <input type="radio" id="rdoMemberType1" runat="server" />
-        <input type="radio" id="rdoMemberType2" runat="server" />
-        <input type="radio" id="rdoMemberType3" runat="server" />
+        <input type="radio" id="rdoIsDownload1" name="rdoIsDownload" value="1" runat="server" />
+        <input type="radio" id="rdoIsDownload2" name="rdoIsDownload" value="0" runat="server" />
+        <input type="radio" id="rdoMemberType1" name="rdoMemberType" value="2" runat="server" />
+        <input type="radio" id="rdoMemberType2" name="rdoMemberType" value="1" runat="server" />
+        <input type="radio" id="rdoMemberType3" name="rdoMemberType" value="0" runat="server" />
         <input type="hidden" id="hidFileID" runat="server" />
         <web45:FileUpload AllowMultiple="true" ID="InfoFile" runat="server" />
         <input type="hidden" id="hidAnnexFileID" runat="server" />
