@@ -754,3 +754,12 @@ BEGIN
     COMMIT
 END
 GO
+
+-- 30502007: the NC interface addresses the NC picker (publicInfo/OfficeManagement/ShowSelect/NCProjectMono) posts its
+-- SOAP queries to (2 projects with their keys, 3 suppliers / customers); NC is an outside host and no page of the build
+-- sets them: addresses on this machine
+IF NOT EXISTS (SELECT 1 FROM System_ParamValue WHERE ParamTypeID = 30502007 AND ParamValueID = 2)
+    INSERT INTO System_ParamValue (ParamTypeID, ParamValueID, ParamValue, ParamValueName) VALUES (30502007, 2, 'http://127.0.0.1:6888/uapws/service/project', N'NC项目接口')
+IF NOT EXISTS (SELECT 1 FROM System_ParamValue WHERE ParamTypeID = 30502007 AND ParamValueID = 3)
+    INSERT INTO System_ParamValue (ParamTypeID, ParamValueID, ParamValue, ParamValueName) VALUES (30502007, 3, 'http://127.0.0.1:6888/uapws/service/customer', N'NC客商接口')
+GO
