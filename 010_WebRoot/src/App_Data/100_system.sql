@@ -349,11 +349,7 @@ BEGIN
 END
 GO
 
--- 2010: the folder uploaded files are saved under (StudyAdd saves its videos and annexes under upload/file/public/ in it);
--- no page of the build sets it: a folder on this machine
-IF NOT EXISTS (SELECT 1 FROM System_ParamValue WHERE ParamTypeID = 2010)
-    INSERT INTO System_ParamValue (ParamTypeID, ParamValueID, ParamValue, ParamValueName) VALUES (2010, 1, '/tmp/wygl-files/', N'文件保存目录')
-GO
+-- 2010, the folder StudyAdd saves its videos and annexes under (upload/file/public/ in it), is seeded in 890_members_seed.sql
 
 -- ===================================================================================================
 -- Exam paper export (OfficeManagement/ExamManager/ExamTestPaperExport; ExamManagerLib): papers, questions, the

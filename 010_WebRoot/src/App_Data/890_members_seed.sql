@@ -6,7 +6,7 @@
 -- 105513: member types (ParamFlag 0 = the association's own types); 1055400511..15: certificate types, archive types,
 -- education, community types, political status; 10751001: activity types; 10971001: practitioners' information types;
 -- 10551601: third parties' entrust types; 2010: the folder uploaded attachments are saved under (SelectFilePath(2010):
--- fee invoices, meeting invoices, star-rating audits; a folder on this machine, ending in '/')
+-- fee invoices, meeting invoices, star-rating audits, the study centre; a folder on this machine, ending in '/')
 
 CREATE TABLE #pt (ParamTypeID bigint, ParamTypeName nvarchar(200))
 INSERT INTO #pt VALUES (10403015, N'协会设置')
