@@ -65,3 +65,11 @@ SELECT P.ParamTypeID, P.ParamValueID, P.ParamValue, P.ParamValueName, P.OrderID,
  WHERE NOT EXISTS (SELECT 1 FROM System_ParamValue V WHERE V.ParamTypeID = P.ParamTypeID AND V.ParamValueID = P.ParamValueID)
 DROP TABLE #pv
 GO
+
+-- 培训日程表打印（Course/TrainingCoursePrint 按菜单 1060 和报表名取模板，未设置则提示"自定义报表未设置！"）：
+-- 没有页面建报表模板，这里写入其模板；日程数据（dataJson）和课程备注由页面给出。
+INSERT INTO System_ReportDefinition (MenuID, ReportName, IsSql, ReportContent, IsDefault)
+SELECT '1060', N'2013全国物业管理项目经理岗位技能培训班日程表', 0,
+       N'<table id=''tbCourse'' border=''1'' style=''border-collapse:collapse;width:100%''><tr><td colspan=''5'' align=''center''><b>2013全国物业管理项目经理岗位技能培训班日程表</b></td></tr><tr><td>日期</td><td>星期</td><td>时间</td><td>课程</td><td>授课老师</td></tr></table>', 1
+ WHERE NOT EXISTS (SELECT 1 FROM System_ReportDefinition WHERE MenuID = '1060' AND ReportName = N'2013全国物业管理项目经理岗位技能培训班日程表')
+GO
