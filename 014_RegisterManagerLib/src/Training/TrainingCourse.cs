@@ -127,21 +127,22 @@ namespace RegisterManagerLib.Training
 
     /// <summary>
     /// 期次课程安排实体
+    /// 库中为空的字段读出为空串（页面对其调用 ToString()）
     /// </summary>
     [Serializable]
     public class TrainingCourseEntity : NSEntityBase
     {
         public long TermID { get; set; }
-        public string TermName { get; set; }
+        public string TermName { get; set; } = "";
         public long CourseID { get; set; }
-        public string CourseName { get; set; }
+        public string CourseName { get; set; } = "";
         public long TeacherID { get; set; }
-        public string TeacherName { get; set; }
+        public string TeacherName { get; set; } = "";
         public DateTime? CourseDate { get; set; }
-        public string DayOfWeek { get; set; }
-        public string TimeName { get; set; }
+        public string DayOfWeek { get; set; } = "";
+        public string TimeName { get; set; } = "";
         public int OrderID { get; set; }
-        public string TrainingCourseUnit { get; set; }
+        public string TrainingCourseUnit { get; set; } = "";
         public int MsgCount { get; set; }
     }
 }

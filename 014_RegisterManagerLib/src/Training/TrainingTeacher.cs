@@ -142,22 +142,23 @@ namespace RegisterManagerLib.Training
 
     /// <summary>
     /// 培训教师实体
+    /// 库中为空的字段读出为空串（页面对其调用 ToString()）
     /// </summary>
     [Serializable]
     public class TrainingTeacherEntity : NSEntityBase
     {
-        public string TeacherName { get; set; }
-        public string Sex { get; set; }
+        public string TeacherName { get; set; } = "";
+        public string Sex { get; set; } = "";
         public DateTime? BirthDate { get; set; }
-        public string WorkDept { get; set; }
-        public string ShortWorkDept { get; set; }
-        public string MobilePhone { get; set; }
-        public string Phone { get; set; }
-        public string Summary { get; set; }
-        public string Attachment { get; set; }
-        public string CardNo { get; set; }
-        public string BankCardNo { get; set; }
+        public string WorkDept { get; set; } = "";
+        public string ShortWorkDept { get; set; } = "";
+        public string MobilePhone { get; set; } = "";
+        public string Phone { get; set; } = "";
+        public string Summary { get; set; } = "";
+        public string Attachment { get; set; } = "";
+        public string CardNo { get; set; } = "";
+        public string BankCardNo { get; set; } = "";
         public int JobTitle { get; set; }
-        public string OtherJobTitle { get; set; }
+        public string OtherJobTitle { get; set; } = "";
     }
 }
