@@ -21,13 +21,16 @@ namespace RegisterManagerLib
 
         #region 查询
         /// <summary>
-        /// 查询报名（A 报名、B 会员）
+        /// 查询报名（A 报名、B 会员、T 所报第一个培训班的培训起止日期）
         /// </summary>
         public DataTable Query(string Condition)
         {
             string sql = "Select A.*,B.MemberName,B.WorkCompany,B.Mobile,B.Email, \n"
-                       + "(Select Top 1 C.TrainingClassID From Register_MemberRegisterTrainingClass C WITH(NOLOCK) Where C.MemberRegisterID=A.ID Order By C.ID) As TID \n"
+                       + "(Select Top 1 C.TrainingClassID From Register_MemberRegisterTrainingClass C WITH(NOLOCK) Where C.MemberRegisterID=A.ID Order By C.ID) As TID, \n"
+                       + "T.TrainingBeginDate,T.TrainingEndDate \n"
                        + "From Register_MemberRegister A WITH(NOLOCK) \n"
+                       + "Outer Apply (Select Top 1 X.TrainingBeginDate,X.TrainingEndDate From Register_MemberRegisterTrainingClass C WITH(NOLOCK) \n"
+                       + "  Inner Join Register_TrainingClass X WITH(NOLOCK) On X.ID=C.TrainingClassID Where C.MemberRegisterID=A.ID Order By C.ID) T \n"
                        + "Left Join Register_Member B WITH(NOLOCK) On B.ID=A.MemberID \n"
                        + "Where 1=1 " + Condition + " \nOrder By A.ID Desc";
             DataTable dt = new DataTable();
