@@ -3794,7 +3794,8 @@ CREATE TABLE Register_Resource_MeetDatePlaces (
     HotelDate datetime,
     type int DEFAULT 0,
     SingRoomSum int DEFAULT 0,
-    StandRoomSum int DEFAULT 0
+    StandRoomSum int DEFAULT 0,
+    StateID int DEFAULT 1
 )
 GO
 
