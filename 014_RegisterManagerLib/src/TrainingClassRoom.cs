@@ -15,6 +15,19 @@ namespace RegisterManagerLib
         }
 
         /// <summary>
+        /// 按ID取班级及其培训班名称
+        /// </summary>
+        public new DataTable Get(long id)
+        {
+            ParameterList p = new ParameterList();
+            p.addParameter("@ID", SqlDbType.BigInt, 0, id);
+            DataTable dt = new DataTable();
+            DataSource.Query("Select A.*,B.TrainingClassName From Register_TrainingClassRoom A WITH(NOLOCK) \n"
+                + "Left Join Register_TrainingClass B WITH(NOLOCK) On B.ID=A.TrainingClassID Where A.ID=@ID", p, dt);
+            return dt;
+        }
+
+        /// <summary>
         /// 培训班的创建年份（树的第一层）
         /// </summary>
         public DataTable GetCreateYear()
