@@ -86,6 +86,8 @@ namespace WebRoot.Tests
             DataRow reg = Rows("SELECT * FROM Register_MemberRegister WHERE ID = " + regId).Rows[0];
             Assert.Equal("1", reg["Status"].ToString());
             Assert.Equal(900m, PublicFuction.CNullToDec(reg["ShouldBalance"]));
+            Scalar("UPDATE Register_TrainingClass SET TrainingBeginDate = '2026-12-25' WHERE ID = " + classId + "\nSELECT 0");
+            Assert.Equal(new DateTime(2026, 12, 25), new RegisterManagerLib.MemberRegister().Query(" and a.ID = " + regId).Rows[0]["TrainingBeginDate"]);
 
             long linkId = Scalar("SELECT ID FROM Register_MemberRegisterTrainingClass WHERE MemberRegisterID = " + regId);
             Assert.StartsWith("100#", Text(new RM.MemberRegisterAudit().Audit(regId.ToString(), "2", "通过", "", "R" + Mark, "1", "1", "0", "", "", 0, 1, "1", 0, 1,
@@ -169,6 +171,7 @@ namespace WebRoot.Tests
             long classId = NewTrainingClass("室班" + Mark, 100);
             Assert.StartsWith("100#", Text(new RM.TrainingClassRoomAdd().Save(0, classId, "教室" + Mark, "一楼", "", "08:30", "12:00", "14:00", "17:30", "", "")));
             long roomId = Scalar("SELECT ID FROM Register_TrainingClassRoom WHERE ClassRoomName = N'教室" + Mark + "'");
+            Assert.Equal("室班" + Mark, new RegisterManagerLib.TrainingClassRoom().Get(roomId).Rows[0]["TrainingClassName"].ToString());
             RM.TrainingNoticeAdd notice = new RM.TrainingNoticeAdd();
             Assert.Equal(0, notice.IsExist(roomId, 1));
             Assert.StartsWith("100#", Text(notice.Save(0, roomId, 1, "开课" + Mark, "2026-12-15", 10, "内容", 1)));
@@ -187,6 +190,7 @@ namespace WebRoot.Tests
             long id = Scalar("SELECT ID FROM Register_TrainingTeacher WHERE TeacherName = N'师" + Mark + "'");
             var bll = new RegisterManagerLib.Training.TrainingTeacher();
             Assert.Equal(2, bll.GetCourse(id.ToString()).Rows.Count);
+            Assert.Equal("", bll.GetEntity(id).Phone);
             long keep = Scalar("SELECT ID FROM Register_TrainingTeacherCourse WHERE TeacherID = " + id + " AND CourseID = " + c2);
             teacher = "{\"ID\":" + id + ",\"TeacherName\":\"师" + Mark + "\",\"JobTitle\":1}";
             Assert.Contains("\"Code\":100", Text(new RM.Course.TrainingTeacherAdd().Save(teacher + "§" + keep + "#" + c2 + "#特级")));
