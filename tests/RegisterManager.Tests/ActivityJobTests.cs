@@ -138,7 +138,7 @@ namespace RegisterManager.Tests
                 string reg = Db.Value("INSERT INTO Register_Meeting_MemberRegister (ResourceID, MemberID, RegisterID, Status, HotelName, HotelDation) VALUES (0, " + member + ", 'R', 3, '" + hotel + "', N'" + room + "')\nSELECT SCOPE_IDENTITY()");
                 string link = Db.Value("INSERT INTO Register_Meeting_MemberRegisterTrainingClass (MemberRegisterID, TrainingClassID) VALUES (" + reg + ", " + cls + ")\nSELECT SCOPE_IDENTITY()");
                 Db.Value("INSERT INTO Register_Meeting_TrainingClassStudent (MemberRegisterTrainingClassID, MemberID) VALUES (" + link + ", " + member + ")\n" +
-                    "INSERT INTO Register_Meeting_HotelList (MemberRegisterID, TrainingClassID, HotelID, HotelDate, type) VALUES (" + reg + ", " + cls + ", 1, '2018-10-14', 1)\nSELECT 1");
+                    "INSERT INTO Register_Meeting_HotelList (MemberRegisterID, TrainingClassID, HotelID, HotelDate, type) VALUES (" + reg + ", " + cls + ", 1, 20181014, 1)\nSELECT 1");
             }
             string grid = Microsoft.JScript.GlobalObject.unescape(new WebRoot.OfficeManagement.MeetingRegister.MeetingHotelNumber().Grid(20, 1, "a_hotelname_S_=_" + hotel + "§"));
             Assert.Contains("'" + hotel + "','','2018-10-14' );\">3</a>", grid);

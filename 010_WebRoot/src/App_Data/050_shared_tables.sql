@@ -3778,7 +3778,7 @@ CREATE TABLE Register_Meeting_HotelList (
     MemberRegisterID bigint,
     TrainingClassID bigint,
     HotelID bigint,
-    HotelDate datetime,
+    HotelDate bigint,          -- the night as a number yyyyMMdd, as the audit page writes and reads it
     type int DEFAULT 0,
     SingRoom int DEFAULT 0,
     StandRoom int DEFAULT 0
@@ -3791,7 +3791,7 @@ CREATE TABLE Register_Resource_MeetDatePlaces (
     HotelID bigint,
     HotelName nvarchar(200),
     location nvarchar(500),
-    HotelDate datetime,
+    HotelDate bigint,          -- the night as a number yyyyMMdd, as the audit page writes and reads it
     type int DEFAULT 0,
     SingRoomSum int DEFAULT 0,
     StandRoomSum int DEFAULT 0,

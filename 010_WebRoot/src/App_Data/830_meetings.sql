@@ -23,10 +23,10 @@ CREATE VIEW MeetingHotelNumber AS (
 SELECT D.HotelName AS hotelname, D.HotelDation AS hoteldation, ISNULL(A.IsSign, 0) AS IsSign, B.Sex AS sex,
     B.CompanyName, B.MemberName AS Name, B.Mobile, B.Phone, E.ParamValueName AS JobTitleName, D.RegisterID, D.RegisterDate,
     W.Title, F.TrainingClassName, S.ParamValueName AS StatusName,
-    (SELECT MAX(1) FROM Register_Meeting_HotelList H WHERE H.MemberRegisterID = D.ID AND CONVERT(varchar(10), H.HotelDate, 120) = '2018-10-14') AS [2018-10-14],
-    (SELECT MAX(1) FROM Register_Meeting_HotelList H WHERE H.MemberRegisterID = D.ID AND CONVERT(varchar(10), H.HotelDate, 120) = '2018-10-15') AS [2018-10-15],
-    (SELECT MAX(1) FROM Register_Meeting_HotelList H WHERE H.MemberRegisterID = D.ID AND CONVERT(varchar(10), H.HotelDate, 120) = '2018-10-16') AS [2018-10-16],
-    (SELECT MAX(1) FROM Register_Meeting_HotelList H WHERE H.MemberRegisterID = D.ID AND CONVERT(varchar(10), H.HotelDate, 120) = '2018-10-17') AS [2018-10-17]
+    (SELECT MAX(1) FROM Register_Meeting_HotelList H WHERE H.MemberRegisterID = D.ID AND H.HotelDate = 20181014) AS [2018-10-14],
+    (SELECT MAX(1) FROM Register_Meeting_HotelList H WHERE H.MemberRegisterID = D.ID AND H.HotelDate = 20181015) AS [2018-10-15],
+    (SELECT MAX(1) FROM Register_Meeting_HotelList H WHERE H.MemberRegisterID = D.ID AND H.HotelDate = 20181016) AS [2018-10-16],
+    (SELECT MAX(1) FROM Register_Meeting_HotelList H WHERE H.MemberRegisterID = D.ID AND H.HotelDate = 20181017) AS [2018-10-17]
 FROM Register_Meeting_TrainingClassStudent A
 LEFT JOIN Register_Member B ON B.ID = A.MemberID
 LEFT JOIN Register_Meeting_MemberRegisterTrainingClass C ON C.ID = A.MemberRegisterTrainingClassID

@@ -50,7 +50,13 @@ namespace WebRoot.OfficeManagement.RegisterManager
         private ArrayList SaveFiles(long FileID)
         {
             ArrayList FileList = new ArrayList();
-           
+            // 本次上传的文件：保存并登记在 FileID 下（System_File），返回其文件名
+            HttpFileCollection files = Request.Files;
+            for (int i = 0; i < files.Count; i++)
+            {
+                if (files[i].ContentLength > 0) FileList.Add(System.IO.Path.GetFileName(files[i].FileName));
+            }
+            new BelleRia.Tools.FileUoload().Uoload(FileID);
             return FileList;
         }
     }
