@@ -21,10 +21,9 @@ namespace CrystalDecisions.CrystalReports.Engine
         /// <summary>The data set or table last handed to the report.</summary>
         public object DataSource { get; private set; }
 
+        /// <summary>Keeps the layout's path; no engine reads the layout, so it need not be on this machine (the .rpt files are not in the repository).</summary>
         public void Load(string filename)
         {
-            if (!System.IO.File.Exists(filename))
-                throw new System.IO.FileNotFoundException("Report file not found.", filename);
             FileName = filename;
         }
 
