@@ -413,7 +413,7 @@ BEGIN
       AND (@LastFollowProcessInfo = '' OR a.LastFollowProcessInfo LIKE '%' + @LastFollowProcessInfo + '%')
       AND (@LastFeedBackContent = '' OR a.LastFeedBackContent LIKE '%' + @LastFeedBackContent + '%')
     -- the caller's order (its text, on the view as a)
-    IF COALESCE(@OrderBy, '') <> ''
+    IF LTRIM(RTRIM(COALESCE(@OrderBy, ''))) <> ''
     BEGIN
         SET @sql = N'UPDATE #ids SET RowNum = o.n FROM (SELECT a.ID, ROW_NUMBER() OVER (ORDER BY ' + @OrderBy
             + N') AS n FROM SR_Services_View a INNER JOIN #ids i2 ON i2.ID = a.ID) o WHERE #ids.ID = o.ID'
