@@ -281,6 +281,103 @@ BEGIN
 END
 GO
 
+-- a member company's newly taken-over projects (Ajax.aspx Code=2002 saves, 2003 deletes; RegisterManager.CompanyMember
+-- SaveNewProjectItems writes the posted fields under these names)
+CREATE TABLE Register_CompanyMemberProject (
+    ID bigint IDENTITY(1,1) PRIMARY KEY,
+    companyMemberId bigint,
+    Province nvarchar(50),
+    City nvarchar(50),
+    ProjectName nvarchar(200),
+    PropertyType nvarchar(50),
+    buildArea decimal(18,2),
+    CostStandard decimal(18,2),
+    CostPercent decimal(18,2),
+    CostType nvarchar(50),
+    QwnersCommittee nvarchar(50)
+)
+GO
+
+-- applications to be a council / standing council member (Ajax.aspx Code=3001 saves, 3002 submits: Status 1,
+-- 3003 attaches the recommendation file)
+CREATE TABLE Register_CompanyMemberRecommen (
+    ID bigint IDENTITY(1,1) PRIMARY KEY,
+    MemberId bigint,
+    MemberType nvarchar(50),
+    CompanyName nvarchar(200),
+    ContactAddress nvarchar(500),
+    PostCode nvarchar(20),
+    RecommendRemark nvarchar(2000),
+    ContactName nvarchar(50),
+    ContactMail nvarchar(100),
+    ContactTelePhone nvarchar(50),
+    ContactMobile nvarchar(50),
+    DutyName nvarchar(50),
+    DutyMail nvarchar(100),
+    DutyEducation nvarchar(50),
+    DutyResume nvarchar(2000),
+    Technical nvarchar(100),
+    Phone nvarchar(50),
+    Mobile nvarchar(50),
+    JobTitle nvarchar(50),
+    OtherJobTitle nvarchar(100),
+    Fax nvarchar(50),
+    RecommenFile nvarchar(1000),
+    Status int DEFAULT 0,
+    SubmitDate datetime,
+    UpdateUserID bigint,
+    UpdateDate datetime
+)
+GO
+
+-- a developer's tax bills, one per company (Ajax.aspx Code=4001 saves, 4002 deletes)
+CREATE TABLE Register_CompanyDeveloperBill (
+    ID bigint IDENTITY(1,1) PRIMARY KEY,
+    RegisterID bigint,
+    CompanyName nvarchar(200),
+    TaxID nvarchar(200),
+    VAT decimal(18,2), BIT decimal(18,2), BT decimal(18,2), UMCT decimal(18,2), AEF decimal(18,2), LES decimal(18,2),
+    PT decimal(18,2), ULUT decimal(18,2), LVAT decimal(18,2), VVF decimal(18,2), SD decimal(18,2), DT decimal(18,2),
+    CUCF decimal(18,2),
+    TotalTax decimal(18,2),
+    Creator bigint,
+    CreateDate datetime DEFAULT getdate()
+)
+GO
+
+-- saves a tax bill (@id 0: new) and answers the developer's total tax of all its bills (Ajax.aspx reads it as totalfee)
+CREATE PROCEDURE Register_CompanyDeveloperInfo_SaveBill
+    @id bigint, @Creator bigint, @CompanyName varchar(200), @RegisterID bigint, @TaxID varchar(200),
+    @VAT decimal(18,2), @BIT decimal(18,2), @BT decimal(18,2), @UMCT decimal(18,2), @AEF decimal(18,2), @LES decimal(18,2),
+    @PT decimal(18,2), @ULUT decimal(18,2), @LVAT decimal(18,2), @VVF decimal(18,2), @SD decimal(18,2), @DT decimal(18,2),
+    @CUCF decimal(18,2), @TotalTax decimal(18,2)
+AS
+BEGIN
+    SET NOCOUNT ON
+    IF ISNULL(@id, 0) > 0
+        UPDATE Register_CompanyDeveloperBill SET CompanyName = @CompanyName, TaxID = @TaxID, VAT = @VAT, BIT = @BIT, BT = @BT,
+            UMCT = @UMCT, AEF = @AEF, LES = @LES, PT = @PT, ULUT = @ULUT, LVAT = @LVAT, VVF = @VVF, SD = @SD, DT = @DT,
+            CUCF = @CUCF, TotalTax = @TotalTax
+        WHERE ID = @id
+    ELSE
+        INSERT INTO Register_CompanyDeveloperBill (RegisterID, CompanyName, TaxID, VAT, BIT, BT, UMCT, AEF, LES, PT, ULUT, LVAT,
+            VVF, SD, DT, CUCF, TotalTax, Creator)
+        VALUES (@RegisterID, @CompanyName, @TaxID, @VAT, @BIT, @BT, @UMCT, @AEF, @LES, @PT, @ULUT, @LVAT,
+            @VVF, @SD, @DT, @CUCF, @TotalTax, @Creator)
+    SELECT ISNULL(SUM(TotalTax), 0) AS totalfee FROM Register_CompanyDeveloperBill WHERE RegisterID = @RegisterID
+END
+GO
+
+-- Ajax.aspx answers the ReturnCode the procedure's return value gives (100: done)
+CREATE PROCEDURE Register_CompanyDeveloperInfo_DelBill
+    @ID bigint
+AS
+BEGIN
+    DELETE FROM Register_CompanyDeveloperBill WHERE ID = @ID
+    RETURN 100
+END
+GO
+
 -- ===================================================================================================
 -- News publishing (OfficeManagement/RoutinelyManager/News/PublishAdd, PublishEdit; HumanResourceLib.Recruitting
 -- Resource and Kind; tables WEB_ResourceKind, WEB_Resource in 050_shared_tables.sql): who may read an item is in
