@@ -367,5 +367,25 @@ namespace WebRoot.Tests
             Assert.Equal(oldCust, PublicFuction.CNullToInt64(after.Select("ChargeID=" + b)[0]["CustomerID"]));
             Assert.Equal("对象旧户", Rows("SELECT OldCustomerName FROM Wygl_Charge_HouseChargeStandardLog WHERE ChargeStandardID=@A AND CustomerID=@C", "@A", a, "@C", newCust).Rows[0][0].ToString());
         }
+
+        [Fact]
+        public void DeveloperTaxBillsAreSavedAndTotalledThroughAjaxAspx()
+        {
+            Exec("DELETE FROM Register_CompanyDeveloperBill WHERE RegisterID=914");
+            Func<string, string> post = form =>
+            {
+                FakeWorkerRequest wr = SiteContext.Begin("POST", "/Ajax.aspx", form,
+                    new System.Collections.Generic.Dictionary<string, string> { { "Content-Type", "application/x-www-form-urlencoded" } });
+                HttpContext.Current.Session["UserID"] = "1";
+                new webroot.OfficeManagement.CreditManager.Ajax().ProcessRequest(HttpContext.Current);
+                return wr.ResponseJson;
+            };
+            string bill = "&RegisterID=914&CompanyName=x&TaxID=T&VAT=1&BIT=0&BT=0&UMCT=0&AEF=0&LES=0&PT=0&ULUT=0&LVAT=0&VVF=0&SD=0&DT=0&CUCF=0";
+            Assert.Contains("\"totalfee\":3", post("Code=4001&pid=" + bill + "&TotalTax=3"));
+            Assert.Contains("\"totalfee\":7.5", post("Code=4001&pid=" + bill + "&TotalTax=4.5"));
+            long id = Scalar("SELECT MIN(ID) FROM Register_CompanyDeveloperBill WHERE RegisterID=914");
+            Assert.Contains("\"Code\":100", post("Code=4002&pid=" + id));
+            Assert.Equal(1L, Scalar("SELECT COUNT(*) FROM Register_CompanyDeveloperBill WHERE RegisterID=914"));
+        }
     }
 }
