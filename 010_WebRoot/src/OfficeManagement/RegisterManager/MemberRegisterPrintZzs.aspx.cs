@@ -64,7 +64,7 @@ namespace WebRoot.OfficeManagement.RegisterManager
                 encoder.QRCodeVersion = 7;
                 encoder.QRCodeErrorCorrect = QRCodeEncoder.ERROR_CORRECTION.M;
                 Bitmap image = encoder.Encode(content, Encoding.UTF8);
-                image.Save(path);
+                image.Save(path.Replace('\\', System.IO.Path.DirectorySeparatorChar));
                 return true;
             }
             catch (Exception)
