@@ -1,9 +1,11 @@
 using System.Collections;
 using System.Data;
+using System.IO;
 using BelleRia;
 using BelleRia.Base;
 using RegisterManager.Activity;
 using RegisterManager.CompanyMember;
+using NPOI.XWPF.UserModel;
 using Xunit;
 
 namespace RegisterManager.Tests
@@ -53,6 +55,32 @@ namespace RegisterManager.Tests
             Assert.Equal("系统管理员", entity.EndCheckerUserName);
             Assert.Equal(100, bll.CancelAudit(int.Parse(id), 5).Code);
             Assert.Equal(3, (int)bll.GetEntity(long.Parse(id)).status);
+        }
+
+        [Fact]
+        public void DeclarationExportedToWordIsComparedWithTheMembersEarlierOne()
+        {
+            string mark = Db.Mark(), current = "";
+            string member = Db.Value("INSERT INTO Register_Member (RegisterID, MemberName) VALUES ('" + mark + "', N'" + mark + "')\nSELECT SCOPE_IDENTITY()");
+            foreach (int employees in new[] { 100, 120 })
+            {
+                current = Db.Value("INSERT INTO Register_WebResourceActivity (ResourceID, MemberID, TypeID, status) VALUES (0, " + member + ", 1, 5)\nSELECT SCOPE_IDENTITY()");
+                Db.Value("INSERT INTO Register_CompanyDeveloperInfo (WebResourceActivityID, CompanyName, EmployeeNum) VALUES (" + current + ", N'" + mark + "', " + employees + ")\nSELECT 1");
+            }
+            Db.SignedIn();
+            System.Web.HttpContext.Current.RewritePath("/ajaxpro/WebRoot.OfficeManagement.ActivityRegister.WebResourceActivityList_bellato,WebRoot.ashx"); // as the page's script calls it
+            Assert.Equal("({ErrCode:1})", new WebRoot.OfficeManagement.ActivityRegister.WebResourceActivityList_bellato().Import(long.Parse(current)));
+            string file = System.Web.HttpContext.Current.Server.MapPath("~/upload/DevelopInfoChange/" + mark + ".docx");
+            try
+            {
+                using (FileStream fs = File.OpenRead(file))
+                {
+                    XWPFTableRow row = new XWPFDocument(fs).Tables[0].Rows.Find(r => r.GetCell(0).GetText() == "企业从业人员总数(人)");
+                    Assert.Equal("100", row.GetCell(1).GetText());
+                    Assert.Equal("120↑", row.GetCell(2).GetText());
+                }
+            }
+            finally { File.Delete(file); }
         }
 
         [Fact]
