@@ -16,6 +16,7 @@
         <asp:FormView ID="fvMember" runat="server" />
         <asp:FormView ID="fvMemberC" runat="server" />
         <asp:Literal ID="litAuditInfo" runat="server" />
+        <select id="selHotel"><%= HotelHtml %></select>
         <asp:Literal ID="litAgency" runat="server" />
         <input type="text" id="txtRegisterID" runat="server" />
         <input type="text" id="ContactName" runat="server" />

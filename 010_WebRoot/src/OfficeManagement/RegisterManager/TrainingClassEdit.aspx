@@ -27,7 +27,7 @@
         <input type="radio" id="rdoMemberType2" runat="server" />
         <input type="radio" id="rdoMemberType3" runat="server" />
         <asp:Label ID="Label3" runat="server" />
-        <asp:Repeater ID="rptAttach" runat="server" />
+        <asp:Repeater ID="rptAttach" runat="server"><ItemTemplate><span title="<%# Eval("FileName") %>"><%# Eval("serverFileName") %></span></ItemTemplate></asp:Repeater>
         <asp:Label ID="Label7" runat="server" />
         <asp:TextBox ID="txtViewDept" runat="server" />
         <input type="text" id="txtPublicDate" runat="server" />

@@ -24,6 +24,7 @@
         <input type="file" id="File1" runat="server" />
         <input type="file" id="File2" runat="server" />
         <asp:Panel ID="affixLab" runat="server" />
+        <div id="divFileList"><%= GetEditFileList1(attFileId) %></div>
         <asp:Label ID="Label8" runat="server" />
         <input type="file" id="File3" runat="server" />
         <input type="file" id="File4" runat="server" />
