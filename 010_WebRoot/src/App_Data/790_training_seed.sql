@@ -15,6 +15,7 @@ INSERT INTO #pt VALUES (10604501, N'培训证书')
 INSERT INTO #pt VALUES (10604534, N'培训班类型')
 INSERT INTO #pt VALUES (30350002, N'结算方式')
 INSERT INTO #pt VALUES (10403015, N'地区')
+INSERT INTO #pt VALUES (105511, N'会费标准')
 INSERT INTO System_ParamType (ParamTypeID, ParamTypeName, ManageLevel)
 SELECT P.ParamTypeID, P.ParamTypeName, 0 FROM #pt P WHERE NOT EXISTS (SELECT 1 FROM System_ParamType T WHERE T.ParamTypeID = P.ParamTypeID)
 DROP TABLE #pt
@@ -60,6 +61,8 @@ INSERT INTO #pv VALUES (10403015, 0, '1', N'通知书编号开始值', 0)
 INSERT INTO #pv VALUES (30350002, 1, '1', N'现金', 1)
 INSERT INTO #pv VALUES (30350002, 2, '2', N'转账', 2)
 INSERT INTO #pv VALUES (30350002, 3, '3', N'刷卡', 3)
+-- 转为会员（MemberSet）取 105511 值 2 的参数值为会费单价（没有页面设置它）
+INSERT INTO #pv VALUES (105511, 2, '1000', N'单位会员会费', 2)
 INSERT INTO System_ParamValue (ParamTypeID, ParamValueID, ParamValue, ParamValueName, OrderID, Status)
 SELECT P.ParamTypeID, P.ParamValueID, P.ParamValue, P.ParamValueName, P.OrderID, 1 FROM #pv P
  WHERE NOT EXISTS (SELECT 1 FROM System_ParamValue V WHERE V.ParamTypeID = P.ParamTypeID AND V.ParamValueID = P.ParamValueID)
