@@ -56,7 +56,8 @@ namespace RegisterManagerLib
             p.addParameter("@MemberRegisterID", SqlDbType.BigInt, 0, PublicFuction.CNullToInt64(MemberRegisterID));
             DataTable dt = new DataTable();
             string sql = "Select A.*,S.ID As TrainingStuID,S.StudentNo,S.QRCodeImageName,S.MemberRegisterTrainingClassID,C.TrainingClassID, \n"
-                       + "S.Is_Hotel,S.Is_Meal,S.Meals_Str,S.InDate,S.OutDate,S.BankFile,T.MealsCount,P.ParamValueName As JobTitleName \n"
+                       + "S.Is_Hotel,S.Is_Meal,S.Meals_Str,S.InDate,S.OutDate,S.BankFile,T.MealsCount,P.ParamValueName As JobTitleName, \n"
+                       + "T.Price,Case When IsNull(A.TaxRegistNo,'')<>'' Then 1 Else 0 End As IsTaxRegist \n"
                        + "From Register_TrainingClassStudent S WITH(NOLOCK) \n"
                        + "Inner Join Register_MemberRegisterTrainingClass C WITH(NOLOCK) On C.ID=S.MemberRegisterTrainingClassID \n"
                        + "Inner Join Register_Member A WITH(NOLOCK) On A.ID=S.MemberID \n"
