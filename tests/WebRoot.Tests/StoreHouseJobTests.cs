@@ -287,6 +287,48 @@ namespace WebRoot.Tests
             DataTable qr = new WyglClass.StoreHouseNew.AssetManage().GetAssetInfoByRKIDS(rk.ToString());
             Assert.Equal("空调" + Run, qr.Rows[0]["MaterialName"].ToString());
             Assert.Equal("台", qr.Rows[0]["UnitName"].ToString());
+            Assert.Contains("GZRK", Grid("StoreHouseManagementNew.AssetInOutLog", rk.ToString()));
+        }
+
+        [Fact]
+        public void MoveBillFreezesTheStockItMovesAndItsDeletionReleasesIt()
+        {
+            long material = NewMaterial("MV" + Run, "档案柜" + Run);
+            long inBill;
+            long rk = StockIn(material, 3, 600, out inBill);
+            Assert.True((int)Save("StoreHouseManagement.MoveStoreHouseBillEnterpriseDetail", Bill("9301"), Line(material, 2, 600, rk))["Code"] > 0);
+            long id = Scalar("SELECT MAX(ID) FROM SH_AssetInOutStockBill WHERE BusType = '9301'");
+            Assert.Equal(1, Count(Grid("StoreHouseManagement.MoveStoreHouseBillEnterpriseList", "@BusType∝9301§@MaterialName∝档案柜" + Run)));
+            Assert.Equal(2m, PublicFuction.CNullToDec(Query("SELECT FreezeAmount FROM SH_MaterialBalance WHERE RKDetailId = @p0", rk).Rows[0][0]));
+
+            Assert.Equal("[]", Ajax("StoreHouseManagement.MoveStoreHouseBillEnterpriseList", "Delete", new { ids = id.ToString() }));
+            Assert.Equal(0m, PublicFuction.CNullToDec(Query("SELECT FreezeAmount FROM SH_MaterialBalance WHERE RKDetailId = @p0", rk).Rows[0][0]));
+        }
+
+        [Fact]
+        public void InventorySurplusMakesAProfitInBillThatItsPageEdits()
+        {
+            long material = NewMaterial("PY" + Run, "保险柜" + Run);
+            long inBill;
+            long rk = StockIn(material, 1, 900, out inBill);
+            DataSource.Execute("INSERT INTO SH_AssetInventoryPlan (PlanName, PlanBeginDate, PlanEndDate, CreateUserID) VALUES (N'盘盈" + Run + "', GETDATE(), GETDATE(), 1)", null);
+            long plan = Scalar("SELECT MAX(ID) FROM SH_AssetInventoryPlan");
+            DataSource.Execute("INSERT INTO SH_AssetInventoryPlanDetail (PlanID, StoreHouseID, SchemeStatus) VALUES (" + plan + ", 1, 0)", null);
+            long task = Scalar("SELECT MAX(ID) FROM SH_AssetInventoryPlanDetail");
+            const string page = "StoreHouseManagementNew.InventoryDetail";
+            Grid(page, "@PlanDetailID∝" + task + "§@Action∝Edit", "GridDataBand");
+            var counts = new List<object>();
+            foreach (DataRow dr in Query("SELECT ID, RKDetailId, AccountAmount FROM SH_AssetInventoryDetail WHERE PlanDetailID = @p0", task).Rows)
+                counts.Add(new { ID = PublicFuction.CNullToInt64(dr["ID"]), ActualAmount = PublicFuction.CNullToInt64(dr["RKDetailId"]) == rk ? 2 : PublicFuction.CNullToDec(dr["AccountAmount"]) });
+            Ajax(page, "Save", new { PlanDetailID = task, Action = "Edit", DetailListJson = JsonConvert.SerializeObject(counts) });
+            Ajax(page, "SaveAdjuestBill", new { PlanDetailID = task });
+
+            long profit = Scalar("SELECT MAX(b.ID) FROM SH_AssetInOutStockBill b INNER JOIN SH_AssetInOutStockBillDetail d ON d.BillID = b.ID WHERE b.BusType = '9102' AND d.MaterialID = @p0", material);
+            Assert.Equal(1m, PublicFuction.CNullToDec(Query("SELECT Amount FROM SH_AssetInOutStockBillDetail WHERE BillID = @p0", profit).Rows[0][0]));
+            Assert.Equal(1, Count(Grid("StoreHouseManagementNew.InventoryProfitManageList", "@BusType∝9102§@MaterialName∝保险柜" + Run)));
+            JObject rc = JObject.Parse(Ajax("StoreHouseManagementNew.InventoryProfitManageDetail", "Save", new { BillJson = JsonConvert.SerializeObject(new { ID = profit, Remark = "盘盈" + Run }) }));
+            Assert.True((int)rc["Code"] > 0, (string)rc["Summary"]);
+            Assert.Equal("盘盈" + Run, Query("SELECT Remark FROM SH_AssetInOutStockBill WHERE ID = @p0", profit).Rows[0][0].ToString());
         }
 
         [Fact]
@@ -392,6 +434,28 @@ namespace WebRoot.Tests
             string grid = Grid("StoreHouseManagementNew.Common.ShowSelect.StoreHouseSelectMore", "");
             Assert.True(Count(grid) >= 1);
             Assert.Contains("总部资产仓库", grid);
+        }
+
+        [Fact]
+        public void BuyBillReportSumsTheLinesOfTheBuyBillsEntered()
+        {
+            long material = NewMaterial("BR" + Run, "碎纸机" + Run);
+            foreach (int amount in new[] { 2, 3 })
+                Ajax("StoreHouseManagement.MaterialApplyBuyBillEnterpriseDetail", "Save", new
+                {
+                    DataJson = JsonConvert.SerializeObject(new { HouseId = "1", CheckStatus = 0 }),
+                    DetailDataJson = JsonConvert.SerializeObject(new[] { new { MaterialID = material, Amount = amount, Price = 150m } })
+                });
+            ParameterList pl = new ParameterList();
+            foreach (string name in new[] { "@CompanyId", "@HouseID", "@StoreHouseTypeId", "@SupplyType", "@BuyType", "@AssetName", "@MaterialClassID", "@ApplyDepartmentId", "@StartDate", "@EndDate" })
+                pl.addParameter(name, SqlDbType.VarChar, 0, name == "@AssetName" ? "碎纸机" + Run : "");
+            DataTable dt = new DataTable();
+            ReturnCode rc = DataSource.RunProc(SegmentCommandRule.Instance().CreateSegmentCommandList("Report_MaterialBuyBillDetail", pl, "@HouseID"), dt);
+            Assert.True(rc.Code >= 0, rc.Summary);
+            Assert.Equal(2, dt.Rows.Count);
+            decimal total = 0;
+            foreach (DataRow dr in dt.Rows) total += PublicFuction.CNullToDec(dr["TotalMoney"]);
+            Assert.Equal(750m, total);
         }
 
         [Fact]

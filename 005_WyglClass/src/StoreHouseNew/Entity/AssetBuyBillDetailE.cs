@@ -8,5 +8,14 @@ namespace WyglClass.StoreHouseNew.Entity
     /// </summary>
     public class AssetBuyBillDetailE : NSEntityBase
     {
+        public long MaterialID { get; set; }
+        public string MaterialCode { get; set; }
+        public decimal Amount { get; set; }
+        public decimal Price { get; set; }
+        public string Brand { get; set; }
+        public string Spec { get; set; }
+        public string Model { get; set; }
+        public string Unit { get; set; }
+        public string Supplier { get; set; }
     }
 }
