@@ -437,6 +437,24 @@ namespace WebRoot.Tests
         }
 
         [Fact]
+        public void OutBillSentToTheOutsideWorkflowEngineGetsItsRefusalAndStaysUnsubmitted()
+        {
+            long material = NewMaterial("LL" + Run, "扫描枪" + Run);
+            long inBill;
+            long rk = StockIn(material, 1, 80, out inBill);
+            Assert.True((int)Save("StoreHouseManagement.OutStoreHouseBillEnterpriseDetail", Bill("9201"), Line(material, 1, 80, rk))["Code"] > 0);
+            long outBill = Scalar("SELECT MAX(ID) FROM SH_AssetInOutStockBill WHERE BusType = '9201'");
+
+            // the engine's address (parameter 305020201016) is this machine, where no engine answers
+            FakeWorkerRequest wr = SiteContext.Begin("POST", "/StoreHouseManagementNew/Common/StoreHouseLanLingBPMHandler.ashx",
+                "Action=SendOutStockBPM&HouseId=1&userAccount=admin&CID=" + outBill, new Dictionary<string, string> { { "Content-Type", "application/x-www-form-urlencoded" } });
+            HttpContext.Current.Session["UserID"] = "1";
+            new StoreHouseManagementNew.Common.StoreHouseLanLingBPMHandler().ProcessRequest(HttpContext.Current);
+            Assert.Contains("ConnectFailure", wr.ResponseJson);
+            Assert.Equal(0L, Scalar("SELECT CheckStatus FROM SH_AssetInOutStockBill WHERE ID = @p0", outBill));
+        }
+
+        [Fact]
         public void BuyBillReportSumsTheLinesOfTheBuyBillsEntered()
         {
             long material = NewMaterial("BR" + Run, "碎纸机" + Run);

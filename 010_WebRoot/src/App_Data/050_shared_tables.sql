@@ -4495,3 +4495,14 @@ CREATE TABLE Wygl_Charge_HouseMeter (
     RefMeterID bigint DEFAULT 0
 )
 GO
+
+-- issue 19
+-- the project's sub-database (StoreHouseBPMHandler / StoreHouseLanLingBPMHandler .WyglConn): the sub-connection
+-- (Wygl_System_SubPrecinctConfig.SubConnConfigID) and the precinct in that sub-database; empty in this one-database program
+IF NOT EXISTS (SELECT 1 FROM INFORMATION_SCHEMA.COLUMNS WHERE LOWER(TABLE_NAME) = 'crm_houseinfo' AND LOWER(COLUMN_NAME) = 'dbid')
+    ALTER TABLE CRM_HouseInfo ADD DBID bigint
+GO
+
+IF NOT EXISTS (SELECT 1 FROM INFORMATION_SCHEMA.COLUMNS WHERE LOWER(TABLE_NAME) = 'crm_houseinfo' AND LOWER(COLUMN_NAME) = 'subhouseid')
+    ALTER TABLE CRM_HouseInfo ADD SubHouseID bigint
+GO

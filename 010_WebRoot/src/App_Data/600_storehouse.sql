@@ -186,6 +186,8 @@ CREATE TABLE SH_AssetBuyBill (
     PropertyCenterManagerAccount nvarchar(100),
     PropertyManagement nvarchar(100),
     PropertyManagementName nvarchar(100),
+    CompanyEngineering nvarchar(100),
+    CompanyEngineeringName nvarchar(100),
     FileID bigint DEFAULT 0,
     BPMIncident nvarchar(100),
     LanLingBPMIncident nvarchar(100),
@@ -3732,6 +3734,9 @@ INSERT INTO System_ParamValue (ParamTypeID, ParamValueID, ParamValue, ParamValue
 INSERT INTO System_ParamValue (ParamTypeID, ParamValueID, ParamValue, ParamValueName, OrderID) VALUES (305017, 2, '2', N'辅材', 2)
 -- 流程引擎 WebService 地址（StoreHouseBPMHandler 发起、撤回、作废审批）：引擎是外部系统，地址指向本机，调用被拒时页面收到错误信息、单据不变
 INSERT INTO System_ParamValue (ParamTypeID, ParamValueID, ParamValue, ParamValueName, OrderID) VALUES (305001, 1, 'http://127.0.0.1:6891/', N'流程引擎WebService地址', 1)
+-- 蓝凌流程 WebService 地址（StoreHouseLanLingBPMHandler 发起、撤回、作废审批；1 与 11 按单据流程地址选用）：外部系统，地址指向本机
+INSERT INTO System_ParamValue (ParamTypeID, ParamValueID, ParamValue, ParamValueName, OrderID) VALUES (305020201016, 1, 'http://127.0.0.1:6892/', N'蓝凌流程WebService地址', 1)
+INSERT INTO System_ParamValue (ParamTypeID, ParamValueID, ParamValue, ParamValueName, OrderID) VALUES (305020201016, 11, 'http://127.0.0.1:6892/', N'蓝凌流程WebService地址(oa)', 11)
 GO
 
 -- 出库单号规则（StoreHouseBill.CreateStoreHouseBillNo 305020252，手工单号确认 30502025）
