@@ -24,7 +24,7 @@ namespace WebRoot.Tests
         static readonly string Run = DateTime.Now.Ticks.ToString().Substring(8);
 
         /// <summary>Invokes an [AjaxMethod] of a page class as the site does; answers the method's value (unescaped when escaped).</summary>
-        static string Ajax(string pageClass, string method, object args)
+        static string Ajax(string pageClass, string method, object args, string sessionKey = null, object sessionValue = null)
         {
             string url = "/ajaxpro/WebRoot." + pageClass + ",WebRoot.ashx";
             FakeWorkerRequest wr = SiteContext.Begin("POST", url, JsonConvert.SerializeObject(args),
@@ -33,6 +33,7 @@ namespace WebRoot.Tests
             HttpContext.Current.Session["UserName"] = "系统管理员";
             HttpContext.Current.Session["Account"] = "admin";
             HttpContext.Current.Session["DepartmentID"] = "1";
+            if (sessionKey != null) HttpContext.Current.Session[sessionKey] = sessionValue;
             IHttpHandler handler = new AjaxHandlerFactory().GetHandler(HttpContext.Current, "POST", url, null);
             handler.ProcessRequest(HttpContext.Current);
             JToken value = JObject.Parse(wr.ResponseJson)["value"];
@@ -426,6 +427,24 @@ namespace WebRoot.Tests
             Assert.True((int)JObject.Parse(Ajax(partyA, "Save", new { PartyAMaterialJson = json }))["Code"] > 0);
             Assert.Contains("已存在", (string)JObject.Parse(Ajax(partyA, "Save", new { PartyAMaterialJson = json }))["Summary"]);
             Assert.Equal(1, Count(Grid("StoreHouseManagementNew.PartyAMaterialList", "@SAPCode∝SAP" + Run)));
+        }
+
+        [Fact]
+        public void PartyAMaterialImportSavesTheRowsOfKnownAssetCodesAndRefusesTheOthers()
+        {
+            NewMaterial("IM" + Run, "地砖" + Run);
+            // the uploaded sheet as PartyAMaterialUpload.2 keeps it in the session (its template's columns)
+            DataTable sheet = new DataTable("dt0");
+            string[] columns = { "甲供材类型", "材料类别", "资产分类编码", "SAP物料编码", "资产名称", "品牌", "规格", "型号", "色号", "单位", "单价", "单位/最小单位换算比例", "供应商编码", "供应商", "供应商版本", "供货周期", "使用位置", "备注" };
+            foreach (string c in columns) sheet.Columns.Add(c);
+            foreach (string code in new[] { "IM" + Run, "NO" + Run })
+                sheet.Rows.Add("主材", "瓷砖", code, "SAPI" + code, "地砖", "东鹏", "600x600", "M1", "白", "片", "45", "1", "S1", "建材公司", "V1", "7", "大堂", "");
+            DataSet ds = new DataSet();
+            ds.Tables.Add(sheet);
+
+            Assert.Equal("1,1", Ajax("StoreHouseManagementNew.PartyAMaterialUploadFull", "SaveList", new { startIndex = 1, PageSize = 10 }, "PartyAMaterialS", ds));
+            Assert.Equal(1, Count(Grid("StoreHouseManagementNew.PartyAMaterialList", "@SAPCode∝SAPIIM" + Run)));
+            Assert.Equal(0, Count(Grid("StoreHouseManagementNew.PartyAMaterialList", "@SAPCode∝SAPINO" + Run)));
         }
 
         [Fact]
