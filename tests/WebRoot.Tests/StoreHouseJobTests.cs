@@ -24,7 +24,7 @@ namespace WebRoot.Tests
         static readonly string Run = DateTime.Now.Ticks.ToString().Substring(8);
 
         /// <summary>Invokes an [AjaxMethod] of a page class as the site does; answers the method's value (unescaped when escaped).</summary>
-        static string Ajax(string pageClass, string method, object args)
+        static string Ajax(string pageClass, string method, object args, string sessionKey = null, object sessionValue = null)
         {
             string url = "/ajaxpro/WebRoot." + pageClass + ",WebRoot.ashx";
             FakeWorkerRequest wr = SiteContext.Begin("POST", url, JsonConvert.SerializeObject(args),
@@ -33,6 +33,7 @@ namespace WebRoot.Tests
             HttpContext.Current.Session["UserName"] = "系统管理员";
             HttpContext.Current.Session["Account"] = "admin";
             HttpContext.Current.Session["DepartmentID"] = "1";
+            if (sessionKey != null) HttpContext.Current.Session[sessionKey] = sessionValue;
             IHttpHandler handler = new AjaxHandlerFactory().GetHandler(HttpContext.Current, "POST", url, null);
             handler.ProcessRequest(HttpContext.Current);
             JToken value = JObject.Parse(wr.ResponseJson)["value"];
@@ -287,6 +288,48 @@ namespace WebRoot.Tests
             DataTable qr = new WyglClass.StoreHouseNew.AssetManage().GetAssetInfoByRKIDS(rk.ToString());
             Assert.Equal("空调" + Run, qr.Rows[0]["MaterialName"].ToString());
             Assert.Equal("台", qr.Rows[0]["UnitName"].ToString());
+            Assert.Contains("GZRK", Grid("StoreHouseManagementNew.AssetInOutLog", rk.ToString()));
+        }
+
+        [Fact]
+        public void MoveBillFreezesTheStockItMovesAndItsDeletionReleasesIt()
+        {
+            long material = NewMaterial("MV" + Run, "档案柜" + Run);
+            long inBill;
+            long rk = StockIn(material, 3, 600, out inBill);
+            Assert.True((int)Save("StoreHouseManagement.MoveStoreHouseBillEnterpriseDetail", Bill("9301"), Line(material, 2, 600, rk))["Code"] > 0);
+            long id = Scalar("SELECT MAX(ID) FROM SH_AssetInOutStockBill WHERE BusType = '9301'");
+            Assert.Equal(1, Count(Grid("StoreHouseManagement.MoveStoreHouseBillEnterpriseList", "@BusType∝9301§@MaterialName∝档案柜" + Run)));
+            Assert.Equal(2m, PublicFuction.CNullToDec(Query("SELECT FreezeAmount FROM SH_MaterialBalance WHERE RKDetailId = @p0", rk).Rows[0][0]));
+
+            Assert.Equal("[]", Ajax("StoreHouseManagement.MoveStoreHouseBillEnterpriseList", "Delete", new { ids = id.ToString() }));
+            Assert.Equal(0m, PublicFuction.CNullToDec(Query("SELECT FreezeAmount FROM SH_MaterialBalance WHERE RKDetailId = @p0", rk).Rows[0][0]));
+        }
+
+        [Fact]
+        public void InventorySurplusMakesAProfitInBillThatItsPageEdits()
+        {
+            long material = NewMaterial("PY" + Run, "保险柜" + Run);
+            long inBill;
+            long rk = StockIn(material, 1, 900, out inBill);
+            DataSource.Execute("INSERT INTO SH_AssetInventoryPlan (PlanName, PlanBeginDate, PlanEndDate, CreateUserID) VALUES (N'盘盈" + Run + "', GETDATE(), GETDATE(), 1)", null);
+            long plan = Scalar("SELECT MAX(ID) FROM SH_AssetInventoryPlan");
+            DataSource.Execute("INSERT INTO SH_AssetInventoryPlanDetail (PlanID, StoreHouseID, SchemeStatus) VALUES (" + plan + ", 1, 0)", null);
+            long task = Scalar("SELECT MAX(ID) FROM SH_AssetInventoryPlanDetail");
+            const string page = "StoreHouseManagementNew.InventoryDetail";
+            Grid(page, "@PlanDetailID∝" + task + "§@Action∝Edit", "GridDataBand");
+            var counts = new List<object>();
+            foreach (DataRow dr in Query("SELECT ID, RKDetailId, AccountAmount FROM SH_AssetInventoryDetail WHERE PlanDetailID = @p0", task).Rows)
+                counts.Add(new { ID = PublicFuction.CNullToInt64(dr["ID"]), ActualAmount = PublicFuction.CNullToInt64(dr["RKDetailId"]) == rk ? 2 : PublicFuction.CNullToDec(dr["AccountAmount"]) });
+            Ajax(page, "Save", new { PlanDetailID = task, Action = "Edit", DetailListJson = JsonConvert.SerializeObject(counts) });
+            Ajax(page, "SaveAdjuestBill", new { PlanDetailID = task });
+
+            long profit = Scalar("SELECT MAX(b.ID) FROM SH_AssetInOutStockBill b INNER JOIN SH_AssetInOutStockBillDetail d ON d.BillID = b.ID WHERE b.BusType = '9102' AND d.MaterialID = @p0", material);
+            Assert.Equal(1m, PublicFuction.CNullToDec(Query("SELECT Amount FROM SH_AssetInOutStockBillDetail WHERE BillID = @p0", profit).Rows[0][0]));
+            Assert.Equal(1, Count(Grid("StoreHouseManagementNew.InventoryProfitManageList", "@BusType∝9102§@MaterialName∝保险柜" + Run)));
+            JObject rc = JObject.Parse(Ajax("StoreHouseManagementNew.InventoryProfitManageDetail", "Save", new { BillJson = JsonConvert.SerializeObject(new { ID = profit, Remark = "盘盈" + Run }) }));
+            Assert.True((int)rc["Code"] > 0, (string)rc["Summary"]);
+            Assert.Equal("盘盈" + Run, Query("SELECT Remark FROM SH_AssetInOutStockBill WHERE ID = @p0", profit).Rows[0][0].ToString());
         }
 
         [Fact]
@@ -387,11 +430,69 @@ namespace WebRoot.Tests
         }
 
         [Fact]
+        public void PartyAMaterialImportSavesTheRowsOfKnownAssetCodesAndRefusesTheOthers()
+        {
+            NewMaterial("IM" + Run, "地砖" + Run);
+            // the uploaded sheet as PartyAMaterialUpload.2 keeps it in the session (its template's columns)
+            DataTable sheet = new DataTable("dt0");
+            string[] columns = { "甲供材类型", "材料类别", "资产分类编码", "SAP物料编码", "资产名称", "品牌", "规格", "型号", "色号", "单位", "单价", "单位/最小单位换算比例", "供应商编码", "供应商", "供应商版本", "供货周期", "使用位置", "备注" };
+            foreach (string c in columns) sheet.Columns.Add(c);
+            foreach (string code in new[] { "IM" + Run, "NO" + Run })
+                sheet.Rows.Add("主材", "瓷砖", code, "SAPI" + code, "地砖", "东鹏", "600x600", "M1", "白", "片", "45", "1", "S1", "建材公司", "V1", "7", "大堂", "");
+            DataSet ds = new DataSet();
+            ds.Tables.Add(sheet);
+
+            Assert.Equal("1,1", Ajax("StoreHouseManagementNew.PartyAMaterialUploadFull", "SaveList", new { startIndex = 1, PageSize = 10 }, "PartyAMaterialS", ds));
+            Assert.Equal(1, Count(Grid("StoreHouseManagementNew.PartyAMaterialList", "@SAPCode∝SAPIIM" + Run)));
+            Assert.Equal(0, Count(Grid("StoreHouseManagementNew.PartyAMaterialList", "@SAPCode∝SAPINO" + Run)));
+        }
+
+        [Fact]
         public void StoreHousePickerListsTheStorehousesTheUserManages()
         {
             string grid = Grid("StoreHouseManagementNew.Common.ShowSelect.StoreHouseSelectMore", "");
             Assert.True(Count(grid) >= 1);
             Assert.Contains("总部资产仓库", grid);
+        }
+
+        [Fact]
+        public void OutBillSentToTheOutsideWorkflowEngineGetsItsRefusalAndStaysUnsubmitted()
+        {
+            long material = NewMaterial("LL" + Run, "扫描枪" + Run);
+            long inBill;
+            long rk = StockIn(material, 1, 80, out inBill);
+            Assert.True((int)Save("StoreHouseManagement.OutStoreHouseBillEnterpriseDetail", Bill("9201"), Line(material, 1, 80, rk))["Code"] > 0);
+            long outBill = Scalar("SELECT MAX(ID) FROM SH_AssetInOutStockBill WHERE BusType = '9201'");
+
+            // the engine's address (parameter 305020201016) is this machine, where no engine answers
+            FakeWorkerRequest wr = SiteContext.Begin("POST", "/StoreHouseManagementNew/Common/StoreHouseLanLingBPMHandler.ashx",
+                "Action=SendOutStockBPM&HouseId=1&userAccount=admin&CID=" + outBill, new Dictionary<string, string> { { "Content-Type", "application/x-www-form-urlencoded" } });
+            HttpContext.Current.Session["UserID"] = "1";
+            new StoreHouseManagementNew.Common.StoreHouseLanLingBPMHandler().ProcessRequest(HttpContext.Current);
+            Assert.Contains("ConnectFailure", wr.ResponseJson);
+            Assert.Equal(0L, Scalar("SELECT CheckStatus FROM SH_AssetInOutStockBill WHERE ID = @p0", outBill));
+        }
+
+        [Fact]
+        public void BuyBillReportSumsTheLinesOfTheBuyBillsEntered()
+        {
+            long material = NewMaterial("BR" + Run, "碎纸机" + Run);
+            foreach (int amount in new[] { 2, 3 })
+                Ajax("StoreHouseManagement.MaterialApplyBuyBillEnterpriseDetail", "Save", new
+                {
+                    DataJson = JsonConvert.SerializeObject(new { HouseId = "1", CheckStatus = 0 }),
+                    DetailDataJson = JsonConvert.SerializeObject(new[] { new { MaterialID = material, Amount = amount, Price = 150m } })
+                });
+            ParameterList pl = new ParameterList();
+            foreach (string name in new[] { "@CompanyId", "@HouseID", "@StoreHouseTypeId", "@SupplyType", "@BuyType", "@AssetName", "@MaterialClassID", "@ApplyDepartmentId", "@StartDate", "@EndDate" })
+                pl.addParameter(name, SqlDbType.VarChar, 0, name == "@AssetName" ? "碎纸机" + Run : "");
+            DataTable dt = new DataTable();
+            ReturnCode rc = DataSource.RunProc(SegmentCommandRule.Instance().CreateSegmentCommandList("Report_MaterialBuyBillDetail", pl, "@HouseID"), dt);
+            Assert.True(rc.Code >= 0, rc.Summary);
+            Assert.Equal(2, dt.Rows.Count);
+            decimal total = 0;
+            foreach (DataRow dr in dt.Rows) total += PublicFuction.CNullToDec(dr["TotalMoney"]);
+            Assert.Equal(750m, total);
         }
 
         [Fact]
