@@ -221,7 +221,7 @@ BEGIN
     FROM Wygl_Charge_DevelpChargeDetail d
     INNER JOIN CRM_HouseInfo h ON h.ID = d.HouseID
     LEFT JOIN CRM_HouseInfo p ON p.ID = d.PrecinctID
-    LEFT JOIN System_Department dp ON CONVERT(varchar(50), dp.DepartmentID) = p.DepartmentID
+    LEFT JOIN System_Department dp ON CONVERT(varchar(50), dp.ID) = p.DepartmentID
     LEFT JOIN Wygl_Tenement_CustomerInfo cu ON cu.ID = d.CustomerID
     LEFT JOIN Wygl_Charge_PrePaymentSetting s ON s.ID = d.PreSettingID
     LEFT JOIN System_ParamValue pv ON pv.ParamTypeID = 30353600 AND pv.ParamValue = d.DevelopType
@@ -876,6 +876,8 @@ BEGIN
     IF ISNULL(CONVERT(varchar(8000), @BatchGuid), '') = '' SET @BatchGuid = ''
     IF ISNULL(CONVERT(varchar(8000), @VoucherNo), '') = '' SET @VoucherNo = ''
     IF ISNULL(CONVERT(varchar(8000), @CompanyList), '') = '' SET @CompanyList = ''
+    -- 页面把公司列表写成 'C01','C02'（IN 列表的写法）：去掉引号再按逗号比较
+    SET @CompanyList = REPLACE(@CompanyList, '''', '')
     IF ISNULL(CONVERT(varchar(8000), @SquareTypeLsit), '') = '' SET @SquareTypeLsit = ''
     IF ISNULL(CONVERT(varchar(8000), @ReturnUserName), '') = '' SET @ReturnUserName = ''
     IF ISNULL(CONVERT(varchar(8000), @ReturnReason), '') = '' SET @ReturnReason = ''
