@@ -108,5 +108,27 @@ namespace WebRoot.Tests
             Assert.Equal(18m, PublicFuction.CNullToDec(dt.Rows[0]["DelayShouldPay"]));
             Assert.Equal("导入", dt.Rows[0]["Source"].ToString());
         }
+
+        [Fact]
+        public void VoucherReceiptReportTakesThePagesQuotedCompanyListAndSumsTheBatchLines()
+        {
+            Assert.NotNull(SiteContext.Site);
+            DataSource.Execute("DELETE FROM Wygl_Charge_CW_Interface_Detail WHERE VoucherBatchGuid LIKE 'T18ESB%'\n" +
+                "DELETE FROM Wygl_Charge_CW_Interface_Main WHERE VoucherBatchGuid LIKE 'T18ESB%'", null);
+            DataSource.Execute("INSERT INTO Wygl_Charge_CW_Interface_Main (VoucherBatchGuid, VoucherNo, CompanyCode, VoucherDate, NcState) VALUES " +
+                "('T18ESB1', 'T18V1', 'T18C1', '2024-06-05', 3), ('T18ESB2', 'T18V2', 'T18C2', '2024-06-06', 2)\n" +
+                "INSERT INTO Wygl_Charge_CW_Interface_Detail (VoucherBatchGuid, ChargeItemID, Amount) VALUES ('T18ESB1', 1, 120), ('T18ESB1', 2, 30), ('T18ESB2', 1, 80)", null);
+            ParameterList pl = new ParameterList();
+            pl.addParameter("@BeginDate", SqlDbType.VarChar, 10, "2024-06-01");
+            pl.addParameter("@EndDate", SqlDbType.VarChar, 10, "2024-06-30");
+            // ESBReceiptReport 把所选公司写成 'T18C1','X'
+            pl.addParameter("@CompanyList", SqlDbType.VarChar, -1, "'T18C1','X'");
+            DataTable dt = new DataTable();
+            Assert.Equal(100, DataSource.RunProc("Charge_API_GetESBReceiptList", pl, dt).Code);
+            Assert.Equal(1, dt.Rows.Count);
+            Assert.Equal("T18V1", dt.Rows[0]["凭证号"].ToString());
+            Assert.Equal(150m, PublicFuction.CNullToDec(dt.Rows[0]["金额"]));
+            Assert.Equal("已退单", dt.Rows[0]["状态"].ToString());
+        }
     }
 }
