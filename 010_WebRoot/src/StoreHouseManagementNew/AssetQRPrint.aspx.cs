@@ -78,16 +78,16 @@ namespace WebRoot.StoreHouseManagementNew
                 // re-encoded until that file is removed.
                 if (!System.IO.File.Exists(finalFilePath))
                 {
-                    qr.EncodeAndSave(codeValue, finalFilePath);
+                    qr.EncodeAndSave(codeValue, finalFilePath.Replace('\\', System.IO.Path.DirectorySeparatorChar));
 
 
                     //合并二维图
                     string headImgPath = Server.MapPath("..") + @"\StoreHouseManagementNew\HDLogo.png";
                     WyglClass.StoreHouseNew.ImageUtility utility = new WyglClass.StoreHouseNew.ImageUtility();
-                    System.Drawing.Bitmap QRBitmap = new System.Drawing.Bitmap(finalFilePath);
+                    System.Drawing.Bitmap QRBitmap = new System.Drawing.Bitmap(finalFilePath.Replace('\\', System.IO.Path.DirectorySeparatorChar));
 
                     // The logo is merged in at a factor of 0.23 of the QR image.
-                    System.Drawing.Bitmap newbitmap = utility.MergeQrImg(QRBitmap, new System.Drawing.Bitmap(headImgPath), 0.23);
+                    System.Drawing.Bitmap newbitmap = utility.MergeQrImg(QRBitmap, new System.Drawing.Bitmap(headImgPath.Replace('\\', System.IO.Path.DirectorySeparatorChar)), 0.23);
 
                     // The source bitmap holds a lock on the file, so it must be disposed before
                     // the file can be deleted and overwritten.
@@ -98,7 +98,7 @@ namespace WebRoot.StoreHouseManagementNew
                         System.IO.File.Delete(finalFilePath);
                     }
 
-                    newbitmap.Save(finalFilePath);
+                    newbitmap.Save(finalFilePath.Replace('\\', System.IO.Path.DirectorySeparatorChar));
                 }
 
                 return QR_PATH + shortfileName;
