@@ -3439,16 +3439,22 @@ CREATE PROCEDURE Report_InHouseBillDetail
 AS
 BEGIN
     SET NOCOUNT ON
-    SELECT ROW_NUMBER() OVER (ORDER BY b.ID, d.ID) AS ID, b.BillNo, b.BusType, b.CompanyName, b.HouseName AS ResName, b.StoreHouseName,
+    SELECT ROW_NUMBER() OVER (ORDER BY b.ID, d.ID) AS ID, b.BillNo,
+        CASE b.BusType WHEN '9101' THEN '购置入库' WHEN '9102' THEN '盘盈入库' WHEN '9103' THEN '赠品礼品入库' WHEN '9104' THEN '自有资产入库'
+            WHEN '9105' THEN '回收入库' WHEN '9106' THEN '归还入库' WHEN '9302' THEN '调拨入库' ELSE b.BusType END AS BusType,
+        b.CompanyName, b.CompanyName AS DepartmentName, b.HouseName AS ResName, b.StoreHouseName,
         CASE s.StoreHouseTypeId WHEN 1 THEN '资产仓库' WHEN 2 THEN '物料仓库' ELSE '' END AS StoreHouseType, b.InOutStockDate, b.ApplyUserName, b.DeptName,
         m.MaterialCode, m.MaterialName, m.MaterialType, mc.ClassName AS MaterialClassName, d.AssetCode, d.NCCode, d.Brand, d.Spec, d.Model, d.MinUnitName,
-        CASE WHEN d.MinUnitAmount > 0 THEN d.MinUnitAmount ELSE d.Amount END AS Amount, CASE WHEN d.StockPrice > 0 THEN d.StockPrice ELSE d.Price END AS Price,
-        d.TotalMoney, b.HandleType, b.HandleTypeName, b.HandleMony, b.Invoice AS IBInvoice, b.CompanyName AS IBInvoiceUnit, b.Remark
-    FROM SH_V_AssetInOutStockBill b
+        CASE WHEN d.MinUnitAmount > 0 THEN d.MinUnitAmount ELSE d.Amount END AS Amount, CASE WHEN d.StockPrice > 0 THEN d.StockPrice ELSE d.Price END AS StockPrice,
+        d.TotalMoney, b.Invoice AS IBInvoice, b.CompanyName AS IBInvoiceUnit, gb.DeptName AS ApplyDeptName,
+        gb.BillNo AS GZBillNo, CASE WHEN b.BusType = '9302' THEN b.FromBillNo ELSE '' END AS DBBillNo, gb.CreateDate, gb.ApplyDate,
+        b.ReceptionTime, b.CreateDate AS BPMStartDate, d.Supplier, gb.BuyReason AS Reason, b.Remark
+FROM SH_V_AssetInOutStockBill b
     INNER JOIN SH_V_AssetInOutStockBillDetail d ON d.BillID = b.ID
     LEFT JOIN SH_Material m ON m.ID = d.MaterialID
     LEFT JOIN SH_MaterialClass mc ON mc.ID = m.MaterialClassID
     LEFT JOIN SH_StoreHouse s ON s.ID = b.StoreHouseId
+    LEFT JOIN SH_V_AssetBuyBill gb ON gb.ID = b.FromBuyBillId
     WHERE ISNULL(b.IsDel, 0) = 0 AND b.CheckStatus <> 4 AND (b.BusType LIKE '91%' OR b.BusType = '9302')
       AND (COALESCE(@BusType, '') = '' OR CHARINDEX(',' + b.BusType + ',', ',' + @BusType + ',') > 0)
       AND (COALESCE(@MaterialType, '') = '' OR m.MaterialType = @MaterialType)
@@ -3476,7 +3482,8 @@ BEGIN
         CASE s.StoreHouseTypeId WHEN 1 THEN '资产仓库' WHEN 2 THEN '物料仓库' ELSE '' END AS StoreHouseType, b.InOutStockDate, b.ApplyUserName, b.DeptName,
         m.MaterialCode, m.MaterialName, m.MaterialType, mc.ClassName AS MaterialClassName, d.AssetCode, d.NCCode, d.Brand, d.Spec, d.Model, d.MinUnitName,
         CASE WHEN d.MinUnitAmount > 0 THEN d.MinUnitAmount ELSE d.Amount END AS Amount, CASE WHEN d.StockPrice > 0 THEN d.StockPrice ELSE d.Price END AS Price,
-        d.TotalMoney, b.HandleType, b.HandleTypeName, b.HandleMony, b.Invoice AS IBInvoice, b.CompanyName AS IBInvoiceUnit, b.Remark
+        d.TotalMoney, b.HandleType, b.HandleTypeName, b.HandleMony, b.Invoice AS IBInvoice, b.CompanyName AS IBInvoiceUnit, b.Remark,
+        d.RKDate, b.SubmitDate, b.UseTime, b.BFReason AS BFReasON
     FROM SH_V_AssetInOutStockBill b
     INNER JOIN SH_V_AssetInOutStockBillDetail d ON d.BillID = b.ID
     LEFT JOIN SH_Material m ON m.ID = d.MaterialID
@@ -3506,7 +3513,7 @@ BEGIN
         CASE s.StoreHouseTypeId WHEN 1 THEN '资产仓库' WHEN 2 THEN '物料仓库' ELSE '' END AS StoreHouseType, b.InOutStockDate, b.ApplyUserName, b.DeptName,
         m.MaterialCode, m.MaterialName, m.MaterialType, mc.ClassName AS MaterialClassName, d.AssetCode, d.NCCode, d.Brand, d.Spec, d.Model, d.MinUnitName,
         CASE WHEN d.MinUnitAmount > 0 THEN d.MinUnitAmount ELSE d.Amount END AS Amount, CASE WHEN d.StockPrice > 0 THEN d.StockPrice ELSE d.Price END AS Price,
-        d.TotalMoney, b.HandleType, b.HandleTypeName, b.HandleMony, b.Invoice AS IBInvoice, b.CompanyName AS IBInvoiceUnit, b.Remark
+        d.TotalMoney, b.HandleTypeName AS HandleType, b.HandleTypeName, b.HandleMony, b.Invoice AS IBInvoice, b.CompanyName AS IBInvoiceUnit, b.Remark
     FROM SH_V_AssetInOutStockBill b
     INNER JOIN SH_V_AssetInOutStockBillDetail d ON d.BillID = b.ID
     LEFT JOIN SH_Material m ON m.ID = d.MaterialID
