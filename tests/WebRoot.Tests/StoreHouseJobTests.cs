@@ -519,5 +519,26 @@ namespace WebRoot.Tests
             Assert.Equal(2m, PublicFuction.CNullToDec(dt.Rows[0]["TotalOutAmount"]));
         }
 
+        [Fact]
+        public void ScrapAndDisposalReportsEachSumTheirOwnBills()
+        {
+            long material = NewMaterial("SR" + Run, "旧沙发" + Run);
+            long inBill;
+            long rk = StockIn(material, 3, 400, out inBill);
+            Assert.True((int)Save("StoreHouseManagement.LossStoreHouseBillEnterpriseDetail", Bill("9401"), Line(material, 2, 400, rk))["Code"] > 0);
+            Assert.True((int)Save("StoreHouseManagement.ScrapDisposalDetail", Bill("9402"), Line(material, 1, 400, rk))["Code"] > 0);
+            foreach (string proc in new[] { "Report_MaterialScrapBillDetail", "Report_MaterialScrapDisposalBillDetail" })
+            {
+                ParameterList pl = new ParameterList();
+                foreach (string name in new[] { "@CompanyId", "@HouseID", "@StoreHouseTypeId", "@AssetName", "@MaterialType", "@HandleType", "@MaterialClassID", "@StartDate", "@EndDate" })
+                    if (name != "@HandleType" || proc.Contains("Disposal"))
+                        pl.addParameter(name, SqlDbType.VarChar, 0, name == "@AssetName" ? "旧沙发" + Run : "");
+                DataTable dt = new DataTable();
+                ReturnCode rc = DataSource.RunProc(SegmentCommandRule.Instance().CreateSegmentCommandList(proc, pl, "@HouseID"), dt);
+                Assert.True(rc.Code >= 0, rc.Summary);
+                Assert.Equal(1, dt.Rows.Count);
+                Assert.Equal(proc.Contains("Disposal") ? 400m : 800m, PublicFuction.CNullToDec(dt.Rows[0]["TotalMoney"]));
+            }
+        }
     }
 }
