@@ -130,5 +130,49 @@ namespace WebRoot.Tests
             Assert.Equal(150m, PublicFuction.CNullToDec(dt.Rows[0]["金额"]));
             Assert.Equal("已退单", dt.Rows[0]["状态"].ToString());
         }
+
+        // TrustPayReport / ChargeRemittingBankToNc: the bank trust-pay batches of the month (by their creation date) and their lines;
+        // the NC report counts only returned batches (KStatus 2) and sums as success what Charge_TrustPayBack booked.
+        [Fact]
+        public void TrustPayReportsSumTheBatchLinesOfTheMonth()
+        {
+            Assert.NotNull(SiteContext.Site);
+            DataSource.Execute("DELETE FROM Wygl_Charge_KftRemittingBankDetail WHERE KftID IN (SELECT ID FROM Wygl_Charge_KftRemittingBank WHERE BatNo LIKE 'T18TP%')\n" +
+                "DELETE FROM Wygl_Charge_KftRemittingBank WHERE BatNo LIKE 'T18TP%'", null);
+            long precinct = Insert("INSERT INTO CRM_HouseInfo (HouseName, ParentID, PrecinctID) VALUES (N'T18托收项目', 0, 0)");
+            long room = Insert("INSERT INTO CRM_HouseInfo (HouseName, ParentID, PrecinctID) VALUES (N'T18托收-101', " + precinct + ", " + precinct + ")");
+            long detail = Insert("INSERT INTO Wygl_Charge_CustomerChargeDetail (HouseID, ChargeSum, ShouldCharge, ChargePaid, LackChargeSum) VALUES (" + room + ", 100, 100, 0, 100)");
+            long returned = Insert("INSERT INTO Wygl_Charge_KftRemittingBank (HouseID, BankType, BatNo, KStatus, CreateTime) VALUES (" + precinct + ", 1, 'T18TP1', 2, '2024-07-10')");
+            long sent = Insert("INSERT INTO Wygl_Charge_KftRemittingBank (HouseID, BankType, BatNo, KStatus, CreateTime) VALUES (" + precinct + ", 1, 'T18TP2', 1, '2024-07-20')");
+            // 银行回执：第一笔成功、第二笔失败；另一批次待回盘
+            DataSource.Execute("INSERT INTO Wygl_Charge_KftRemittingBankDetail (KftID, HouseID, ChargeDetailID, Money, KStatus) VALUES (" +
+                returned + ", " + room + ", " + detail + ", 100, 3), (" + returned + ", " + room + ", 0, 60, 5), (" + sent + ", " + room + ", 0, 40, 4)\n" +
+                "EXEC Charge_TrustPayBack @KftID = " + returned + ", @BankType = 1, @UserID = 1", null);
+            ParameterList pl = new ParameterList();
+            pl.addParameter("@BankType", SqlDbType.VarChar, 0, "1");
+            pl.addParameter("@EndMonth", SqlDbType.VarChar, 7, "2024-07");
+            pl.addParameter("@BeginMonth", SqlDbType.VarChar, 7, "2024-07");
+            pl.addParameter("@DeptName", SqlDbType.VarChar, 0, "");
+            pl.addParameter("@UserID", SqlDbType.BigInt, 0, 1);
+            pl.addParameter("@HouseID", SqlDbType.VarChar, 0, precinct.ToString());
+            DataTable dt = new DataTable();
+            Assert.Equal(100, DataSource.RunProc("Wygl_Charge_TrustPayReport", pl, dt).Code);
+            Assert.Equal("2024-07", dt.Rows[0]["ChargeMonth"].ToString());
+            Assert.Equal(3, PublicFuction.CNullToInt(dt.Rows[0]["TrustCount"]));
+            Assert.Equal(200m, PublicFuction.CNullToDec(dt.Rows[0]["TrustAmount"]));
+            Assert.Equal(100m, PublicFuction.CNullToDec(dt.Rows[0]["SuccessAmount"]));
+
+            ParameterList toNc = new ParameterList();
+            toNc.addParameter("@BankType", SqlDbType.VarChar, 0, "1");
+            toNc.addParameter("@EndMonth", SqlDbType.VarChar, 7, "2024-07");
+            toNc.addParameter("@BeginMonth", SqlDbType.VarChar, 7, "2024-07");
+            toNc.addParameter("@UserID", SqlDbType.BigInt, 0, 1);
+            toNc.addParameter("@HouseID", SqlDbType.VarChar, 0, room.ToString());
+            DataTable nc = new DataTable();
+            Assert.Equal(100, DataSource.RunProc("Wygl_Charge_TrustPayToNcReport", toNc, nc).Code);
+            Assert.Equal(2, PublicFuction.CNullToInt(nc.Rows[0]["笔数"]));
+            Assert.Equal(160m, PublicFuction.CNullToDec(nc.Rows[0]["托收金额"]));
+            Assert.Equal(100m, PublicFuction.CNullToDec(nc.Rows[0]["成功金额"]));
+        }
     }
 }

@@ -55,20 +55,6 @@ CREATE TABLE Wygl_Charge_CW_Interface_Detail (
 )
 GO
 
--- 托收（银行代扣）：BankType 银行，ChargeMonth 所属月份 yyyy-MM，Amount 托收金额，SuccessAmount 成功金额，IsToNc 已传财务
-CREATE TABLE Wygl_Charge_TrustPay (
-    ID bigint IDENTITY(1,1) PRIMARY KEY,
-    HouseID bigint,
-    CustomerID bigint,
-    BankType varchar(20),
-    ChargeMonth varchar(7),
-    Amount money DEFAULT 0,
-    SuccessAmount money DEFAULT 0,
-    IsToNc int DEFAULT 0,
-    CreateDate datetime DEFAULT getdate()
-)
-GO
-
 -- 收据（电子收据流程：SerialNum 收据号，IsShare 共享，State 状态）
 CREATE TABLE Wygl_Charge_Receipt (
     ID bigint IDENTITY(1,1) PRIMARY KEY,
@@ -299,7 +285,10 @@ BEGIN
 END
 GO
 
--- 托收传财务（NC）：期间内各项目、银行的托收与成功金额（已传财务的）
+-- 托收传财务（NC）：银行托收批次（Wygl_Charge_KftRemittingBank，明细 Wygl_Charge_KftRemittingBankDetail，ChargeTrustPayBankList）
+-- 期间内各项目、银行、月份的托收笔数、托收金额与成功金额；月份取批次的创建日期（托收列表按它查询）。
+-- 程序推送 NC 时对托收批次、明细不作任何记录，“已传财务”取最近的已记事实：批次已回盘（KStatus 2），
+-- 其成功明细已由 Charge_TrustPayBack 入账（IsPaid 1），成功金额为已入账明细的金额
 CREATE PROCEDURE Wygl_Charge_TrustPayToNcReport
     @BankType varchar(8000) = '',
     @EndMonth varchar(7) = '',
@@ -313,22 +302,24 @@ BEGIN
     IF ISNULL(CONVERT(varchar(8000), @HouseID), '') = '' SET @HouseID = ''
     IF ISNULL(CONVERT(varchar(8000), @BeginMonth), '') = '' SET @BeginMonth = '1900-01'
     IF ISNULL(CONVERT(varchar(8000), @EndMonth), '') = '' SET @EndMonth = '9999-12'
-    SELECT p.HouseName AS [项目], t.BankType AS [银行], t.ChargeMonth AS [月份],
-           COUNT(1) AS [笔数], SUM(t.Amount) AS [托收金额], SUM(t.SuccessAmount) AS [成功金额]
-    FROM Wygl_Charge_TrustPay t
-    INNER JOIN CRM_HouseInfo h ON h.ID = t.HouseID
-    LEFT JOIN CRM_HouseInfo p ON p.ID = h.PrecinctID
-    WHERE t.IsToNc = 1 AND t.ChargeMonth >= @BeginMonth AND t.ChargeMonth <= @EndMonth
-      AND (@BankType = '' OR CHARINDEX(',' + ISNULL(t.BankType, '') + ',', ',' + @BankType + ',') > 0)
-      AND (@HouseID = '' OR CHARINDEX(',' + CONVERT(varchar(20), t.HouseID) + ',', ',' + @HouseID + ',') > 0
-           OR CHARINDEX(',' + CONVERT(varchar(20), h.PrecinctID) + ',', ',' + @HouseID + ',') > 0)
-    GROUP BY p.HouseName, t.BankType, t.ChargeMonth
-    ORDER BY p.HouseName, t.ChargeMonth
+    SELECT p.HouseName AS [项目], CONVERT(varchar(20), b.BankType) AS [银行], CONVERT(varchar(7), b.CreateTime, 120) AS [月份],
+           COUNT(1) AS [笔数], SUM(k.Money) AS [托收金额], SUM(CASE WHEN k.IsPaid = 1 THEN k.Money ELSE 0 END) AS [成功金额]
+    FROM Wygl_Charge_KftRemittingBankDetail k
+    INNER JOIN Wygl_Charge_KftRemittingBank b ON b.ID = k.KftID
+    LEFT JOIN CRM_HouseInfo p ON p.ID = b.HouseID
+    WHERE b.KStatus = 2
+      AND CONVERT(varchar(7), b.CreateTime, 120) >= @BeginMonth AND CONVERT(varchar(7), b.CreateTime, 120) <= @EndMonth
+      AND (@BankType = '' OR CHARINDEX(',' + CONVERT(varchar(20), b.BankType) + ',', ',' + @BankType + ',') > 0)
+      AND (@HouseID = '' OR CHARINDEX(',' + CONVERT(varchar(20), k.HouseID) + ',', ',' + @HouseID + ',') > 0
+           OR CHARINDEX(',' + CONVERT(varchar(20), b.HouseID) + ',', ',' + @HouseID + ',') > 0)
+    GROUP BY p.HouseName, b.BankType, CONVERT(varchar(7), b.CreateTime, 120)
+    ORDER BY p.HouseName, CONVERT(varchar(7), b.CreateTime, 120)
     RETURN 100
 END
 GO
 
--- 托收报表：期间内各项目、银行、月份的托收笔数、金额、成功金额与成功率；@DeptName 部门名称（模糊）
+-- 托收报表：银行托收批次（未删除的，KStatus >= 0）期间内各部门、项目、银行、月份的托收笔数、金额，
+-- 扣款成功（明细 KStatus 3）的笔数与金额；月份取批次的创建日期；@DeptName 部门名称（模糊）
 CREATE PROCEDURE Wygl_Charge_TrustPayReport
     @BankType varchar(8000) = '',
     @EndMonth varchar(7) = '',
@@ -344,20 +335,22 @@ BEGIN
     IF ISNULL(CONVERT(varchar(8000), @DeptName), '') = '' SET @DeptName = ''
     IF ISNULL(CONVERT(varchar(8000), @BeginMonth), '') = '' SET @BeginMonth = '1900-01'
     IF ISNULL(CONVERT(varchar(8000), @EndMonth), '') = '' SET @EndMonth = '9999-12'
-    SELECT ISNULL(d.DepartmentName, '') AS DeptName, p.HouseName AS PrecinctName, t.BankType, t.ChargeMonth,
-           COUNT(1) AS TrustCount, SUM(t.Amount) AS TrustAmount, SUM(t.SuccessAmount) AS SuccessAmount,
-           SUM(CASE WHEN t.SuccessAmount > 0 THEN 1 ELSE 0 END) AS SuccessCount
-    FROM Wygl_Charge_TrustPay t
-    INNER JOIN CRM_HouseInfo h ON h.ID = t.HouseID
-    LEFT JOIN CRM_HouseInfo p ON p.ID = h.PrecinctID
+    SELECT ISNULL(d.DepartmentName, '') AS DeptName, p.HouseName AS PrecinctName, CONVERT(varchar(20), b.BankType) AS BankType,
+           CONVERT(varchar(7), b.CreateTime, 120) AS ChargeMonth,
+           COUNT(1) AS TrustCount, SUM(k.Money) AS TrustAmount, SUM(CASE WHEN k.KStatus = 3 THEN k.Money ELSE 0 END) AS SuccessAmount,
+           SUM(CASE WHEN k.KStatus = 3 THEN 1 ELSE 0 END) AS SuccessCount
+    FROM Wygl_Charge_KftRemittingBankDetail k
+    INNER JOIN Wygl_Charge_KftRemittingBank b ON b.ID = k.KftID
+    LEFT JOIN CRM_HouseInfo p ON p.ID = b.HouseID
     LEFT JOIN System_Department d ON d.ID = p.DepartmentID
-    WHERE t.ChargeMonth >= @BeginMonth AND t.ChargeMonth <= @EndMonth
-      AND (@BankType = '' OR CHARINDEX(',' + ISNULL(t.BankType, '') + ',', ',' + @BankType + ',') > 0)
+    WHERE b.KStatus >= 0
+      AND CONVERT(varchar(7), b.CreateTime, 120) >= @BeginMonth AND CONVERT(varchar(7), b.CreateTime, 120) <= @EndMonth
+      AND (@BankType = '' OR CHARINDEX(',' + CONVERT(varchar(20), b.BankType) + ',', ',' + @BankType + ',') > 0)
       AND (@DeptName = '' OR ISNULL(d.DepartmentName, '') LIKE '%' + @DeptName + '%')
-      AND (@HouseID = '' OR CHARINDEX(',' + CONVERT(varchar(20), t.HouseID) + ',', ',' + @HouseID + ',') > 0
-           OR CHARINDEX(',' + CONVERT(varchar(20), h.PrecinctID) + ',', ',' + @HouseID + ',') > 0)
-    GROUP BY ISNULL(d.DepartmentName, ''), p.HouseName, t.BankType, t.ChargeMonth
-    ORDER BY p.HouseName, t.ChargeMonth
+      AND (@HouseID = '' OR CHARINDEX(',' + CONVERT(varchar(20), k.HouseID) + ',', ',' + @HouseID + ',') > 0
+           OR CHARINDEX(',' + CONVERT(varchar(20), b.HouseID) + ',', ',' + @HouseID + ',') > 0)
+    GROUP BY ISNULL(d.DepartmentName, ''), p.HouseName, b.BankType, CONVERT(varchar(7), b.CreateTime, 120)
+    ORDER BY p.HouseName, CONVERT(varchar(7), b.CreateTime, 120)
     RETURN 100
 END
 GO
