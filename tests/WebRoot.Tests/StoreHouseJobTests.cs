@@ -525,8 +525,13 @@ namespace WebRoot.Tests
             long material = NewMaterial("SR" + Run, "旧沙发" + Run);
             long inBill;
             long rk = StockIn(material, 3, 400, out inBill);
-            Assert.True((int)Save("StoreHouseManagement.LossStoreHouseBillEnterpriseDetail", Bill("9401"), Line(material, 2, 400, rk))["Code"] > 0);
-            Assert.True((int)Save("StoreHouseManagement.ScrapDisposalDetail", Bill("9402"), Line(material, 1, 400, rk))["Code"] > 0);
+            JObject scrap = JObject.FromObject(Line(material, 2, 400, rk));
+            scrap["BFReason"] = "腿断了";
+            Assert.True((int)Save("StoreHouseManagement.LossStoreHouseBillEnterpriseDetail", Bill("9401"), scrap)["Code"] > 0);
+            JObject disposal = JObject.FromObject(Line(material, 1, 400, rk));
+            disposal["HandleType"] = "1";
+            disposal["HandleMony"] = "50";
+            Assert.True((int)Save("StoreHouseManagement.ScrapDisposalDetail", Bill("9402"), disposal)["Code"] > 0);
             foreach (string proc in new[] { "Report_MaterialScrapBillDetail", "Report_MaterialScrapDisposalBillDetail" })
             {
                 ParameterList pl = new ParameterList();
@@ -538,6 +543,9 @@ namespace WebRoot.Tests
                 Assert.True(rc.Code >= 0, rc.Summary);
                 Assert.Equal(1, dt.Rows.Count);
                 Assert.Equal(proc.Contains("Disposal") ? 400m : 800m, PublicFuction.CNullToDec(dt.Rows[0]["TotalMoney"]));
+                // 每行的报废原因、处置款随明细保存，报表按行读出
+                Assert.Equal(proc.Contains("Disposal") ? "50.0000" : "腿断了",
+                    proc.Contains("Disposal") ? PublicFuction.KeepFourDec(PublicFuction.CNullToDec(dt.Rows[0]["HandleMony"])) : PublicFuction.CNullToStr(dt.Rows[0]["BFReasON"]));
             }
         }
     }

@@ -137,7 +137,13 @@ CREATE TABLE SH_AssetInOutStockBillDetail (
     UsePlace nvarchar(500),
     Supplier nvarchar(200),
     SupplierContact nvarchar(200),
-    Remark nvarchar(1000)
+    Remark nvarchar(1000),
+    -- 报废单每行：使用年限、已用年限、报废原因；报废处置单每行：处置方式（参数 30502036）、处置款
+    UseTime nvarchar(50),
+    HasUseTime nvarchar(50),
+    BFReason nvarchar(1000),
+    HandleType int DEFAULT 0,
+    HandleMony decimal(18,4) DEFAULT 0
 )
 GO
 
@@ -902,9 +908,9 @@ SELECT d.*, d.ID AS DetailID, m.MaterialName, m.MaterialClassID, mc.ClassName AS
        ISNULL(mb.Amount, 0) AS RemainAmount,
        d.MinUnitAmount - d.BackAmount AS BuyUnInStockAmount,
        d.MinUnitAmount AS InStockAmount, u.ParamValue, u.ParamValueName,
-       hb.BillNo, hb.CheckStatus, hb.BusType, hb.HouseId, hb.StoreHouseId, sh.StoreHouseName, hb.FromBillNo, hb.InvoiceType, hb.BFReason,
-       hb.HandleType, CASE hb.HandleType WHEN 1 THEN '变卖' WHEN 2 THEN '捐赠' WHEN 3 THEN '销毁' ELSE '' END AS HandleTypeName, hb.HandleMony,
-       hb.UseTime, hb.HasUseTime, hb.RepairNo, hb.UsedTo,
+       hb.BillNo, hb.CheckStatus, hb.BusType, hb.HouseId, hb.StoreHouseId, sh.StoreHouseName, hb.FromBillNo, hb.InvoiceType,
+       ISNULL(ht.ParamValueName, CASE d.HandleType WHEN 1 THEN '变卖' WHEN 2 THEN '捐赠' WHEN 3 THEN '销毁' ELSE '' END) AS HandleTypeName,
+       hb.RepairNo, hb.UsedTo,
        (SELECT TOP 1 x.ID FROM System_File x WHERE x.FileID = d.PicFileID AND d.PicFileID > 0 ORDER BY x.ID) AS FID
 FROM SH_AssetInOutStockBillDetail d
 INNER JOIN SH_AssetInOutStockBill hb ON hb.ID = d.BillID
@@ -912,6 +918,7 @@ LEFT JOIN SH_StoreHouse sh ON sh.ID = hb.StoreHouseId
 LEFT JOIN SH_Material m ON m.ID = d.MaterialID
 LEFT JOIN SH_MaterialClass mc ON mc.ID = m.MaterialClassID
 LEFT JOIN System_ParamValue u ON u.ParamTypeID = 1060 AND CONVERT(varchar(20), u.ParamValueID) = d.Unit
+LEFT JOIN System_ParamValue ht ON ht.ParamTypeID = 30502036 AND ht.ParamValue = CONVERT(varchar(20), d.HandleType) AND d.HandleType <> 0
 LEFT JOIN SH_AssetInOutStockBillDetail rd ON rd.ID = d.FromDetailID
 LEFT JOIN SH_AssetInOutStockBill rb ON rb.ID = rd.BillID
 LEFT JOIN SH_MaterialBalance mb ON mb.RKDetailId = CASE WHEN d.FromDetailID > 0 THEN d.FromDetailID ELSE d.ID END
@@ -1061,9 +1068,11 @@ BEGIN
     CREATE TABLE #Line (RowNo int, MaterialID bigint, MaterialCode nvarchar(100), AssetClass int, NCCode nvarchar(100), AssetCode nvarchar(100),
         Brand nvarchar(200), Spec nvarchar(200), Model nvarchar(200), Unit nvarchar(50), Amount decimal(18,4), Price decimal(18,4),
         MinUnitAmount decimal(18,4), StockPrice decimal(18,4), UnitConvertRate decimal(18,4), TotalMoney decimal(18,4), Invoice nvarchar(200),
-        Warranty nvarchar(50), WarrantyPeriod nvarchar(50), ProductionDate nvarchar(30), PicFileID bigint, FromDetailID bigint)
+        Warranty nvarchar(50), WarrantyPeriod nvarchar(50), ProductionDate nvarchar(30), PicFileID bigint, FromDetailID bigint,
+        Remark nvarchar(1000), UseTime nvarchar(50), HasUseTime nvarchar(50), BFReason nvarchar(1000), HandleType int, HandleMony decimal(18,4))
     INSERT INTO #Line (RowNo, MaterialID, MaterialCode, AssetClass, NCCode, AssetCode, Brand, Spec, Model, Unit, Amount, Price, MinUnitAmount,
-        StockPrice, UnitConvertRate, TotalMoney, Invoice, Warranty, WarrantyPeriod, ProductionDate, PicFileID, FromDetailID)
+        StockPrice, UnitConvertRate, TotalMoney, Invoice, Warranty, WarrantyPeriod, ProductionDate, PicFileID, FromDetailID,
+        Remark, UseTime, HasUseTime, BFReason, HandleType, HandleMony)
     SELECT RowNo,
         CAST(ISNULL(MAX(CASE WHEN Name = 'MaterialID' THEN Value END), '0') AS bigint),
         MAX(CASE WHEN Name = 'MaterialCode' THEN Value END),
@@ -1085,7 +1094,13 @@ BEGIN
         ISNULL(NULLIF(MAX(CASE WHEN Name = 'WarrantyPeriod' THEN Value END), ''), '1900-01-01'),
         ISNULL(NULLIF(MAX(CASE WHEN Name = 'ProductionDate' THEN Value END), ''), '1900-01-01'),
         CAST(ISNULL(MAX(CASE WHEN Name = 'PicFileID' THEN Value END), '0') AS bigint),
-        CAST(ISNULL(MAX(CASE WHEN Name = 'FromDetailID' THEN Value END), '0') AS bigint)
+        CAST(ISNULL(MAX(CASE WHEN Name = 'FromDetailID' THEN Value END), '0') AS bigint),
+        MAX(CASE WHEN Name = 'Remark' THEN Value END),
+        MAX(CASE WHEN Name = 'UseTime' THEN Value END),
+        MAX(CASE WHEN Name = 'HasUseTime' THEN Value END),
+        MAX(CASE WHEN Name = 'BFReason' THEN Value END),
+        CAST(ISNULL(NULLIF(MAX(CASE WHEN Name = 'HandleType' THEN Value END), ''), '0') AS int),
+        CAST(ISNULL(NULLIF(MAX(CASE WHEN Name = 'HandleMony' THEN Value END), ''), '0') AS decimal(18,4))
     -- 保修、质保、生产日期未填的记 1900-01-01（SQL Server 的 datetime 收空串即此值，流程表单据此显示为空）
     FROM #XmlAttr GROUP BY RowNo
     -- 物料编码补物料ID
@@ -1154,9 +1169,11 @@ BEGIN
         SET @ID = SCOPE_IDENTITY()
     END
     INSERT INTO SH_AssetInOutStockBillDetail (BillID, MaterialID, MaterialCode, AssetClass, NCCode, AssetCode, Brand, Spec, Model, Unit, Amount, Price,
-        MinUnitAmount, StockPrice, UnitConvertRate, TotalMoney, Invoice, Warranty, WarrantyPeriod, ProductionDate, PicFileID, FromDetailID)
+        MinUnitAmount, StockPrice, UnitConvertRate, TotalMoney, Invoice, Warranty, WarrantyPeriod, ProductionDate, PicFileID, FromDetailID,
+        Remark, UseTime, HasUseTime, BFReason, HandleType, HandleMony)
     SELECT @ID, MaterialID, MaterialCode, AssetClass, NCCode, AssetCode, Brand, Spec, Model, Unit, Amount, Price,
-        MinUnitAmount, StockPrice, UnitConvertRate, TotalMoney, Invoice, Warranty, WarrantyPeriod, ProductionDate, PicFileID, FromDetailID
+        MinUnitAmount, StockPrice, UnitConvertRate, TotalMoney, Invoice, Warranty, WarrantyPeriod, ProductionDate, PicFileID, FromDetailID,
+        Remark, UseTime, HasUseTime, BFReason, HandleType, HandleMony
     FROM #Line ORDER BY RowNo
     UPDATE SH_AssetInOutStockBill SET CheckStatus = 0 WHERE ID = @ID
     EXEC SH_AssetInOutStockBill_PostIn @ID
@@ -3482,8 +3499,8 @@ BEGIN
         CASE s.StoreHouseTypeId WHEN 1 THEN '资产仓库' WHEN 2 THEN '物料仓库' ELSE '' END AS StoreHouseType, b.InOutStockDate, b.ApplyUserName, b.DeptName,
         m.MaterialCode, m.MaterialName, m.MaterialType, mc.ClassName AS MaterialClassName, d.AssetCode, d.NCCode, d.Brand, d.Spec, d.Model, d.MinUnitName,
         CASE WHEN d.MinUnitAmount > 0 THEN d.MinUnitAmount ELSE d.Amount END AS Amount, CASE WHEN d.StockPrice > 0 THEN d.StockPrice ELSE d.Price END AS Price,
-        d.TotalMoney, b.HandleType, b.HandleTypeName, b.HandleMony, b.Invoice AS IBInvoice, b.CompanyName AS IBInvoiceUnit, b.Remark,
-        d.RKDate, b.SubmitDate, b.UseTime, b.BFReason AS BFReasON
+        d.TotalMoney, d.HandleType, d.HandleTypeName, d.HandleMony, b.Invoice AS IBInvoice, b.CompanyName AS IBInvoiceUnit, b.Remark,
+        d.RKDate, b.SubmitDate, d.UseTime, d.BFReason AS BFReasON
     FROM SH_V_AssetInOutStockBill b
     INNER JOIN SH_V_AssetInOutStockBillDetail d ON d.BillID = b.ID
     LEFT JOIN SH_Material m ON m.ID = d.MaterialID
@@ -3513,7 +3530,7 @@ BEGIN
         CASE s.StoreHouseTypeId WHEN 1 THEN '资产仓库' WHEN 2 THEN '物料仓库' ELSE '' END AS StoreHouseType, b.InOutStockDate, b.ApplyUserName, b.DeptName,
         m.MaterialCode, m.MaterialName, m.MaterialType, mc.ClassName AS MaterialClassName, d.AssetCode, d.NCCode, d.Brand, d.Spec, d.Model, d.MinUnitName,
         CASE WHEN d.MinUnitAmount > 0 THEN d.MinUnitAmount ELSE d.Amount END AS Amount, CASE WHEN d.StockPrice > 0 THEN d.StockPrice ELSE d.Price END AS Price,
-        d.TotalMoney, b.HandleTypeName AS HandleType, b.HandleTypeName, b.HandleMony, b.Invoice AS IBInvoice, b.CompanyName AS IBInvoiceUnit, b.Remark
+        d.TotalMoney, d.HandleTypeName AS HandleType, d.HandleTypeName, d.HandleMony, b.Invoice AS IBInvoice, b.CompanyName AS IBInvoiceUnit, b.Remark
     FROM SH_V_AssetInOutStockBill b
     INNER JOIN SH_V_AssetInOutStockBillDetail d ON d.BillID = b.ID
     LEFT JOIN SH_Material m ON m.ID = d.MaterialID
@@ -3521,7 +3538,7 @@ BEGIN
     LEFT JOIN SH_StoreHouse s ON s.ID = b.StoreHouseId
     WHERE ISNULL(b.IsDel, 0) = 0 AND b.CheckStatus <> 4 AND b.BusType IN ('9402')
       AND (COALESCE(@MaterialType, '') = '' OR m.MaterialType = @MaterialType)
-      AND (COALESCE(@HandleType, '') = '' OR CONVERT(varchar(20), b.HandleType) = @HandleType)
+      AND (COALESCE(@HandleType, '') = '' OR CHARINDEX(',' + CONVERT(varchar(20), d.HandleType) + ',', ',' + @HandleType + ',') > 0)
       AND (COALESCE(@CompanyId, '') = '' OR CHARINDEX(',' + CONVERT(varchar(50), b.CompanyId) + ',', ',' + @CompanyId + ',') > 0)
       AND (COALESCE(@HouseID, '') = '' OR CHARINDEX(',' + CONVERT(varchar(50), b.HouseId) + ',', ',' + @HouseID + ',') > 0)
       AND (COALESCE(@StoreHouseTypeId, '') = '' OR CONVERT(varchar(10), s.StoreHouseTypeId) = @StoreHouseTypeId)

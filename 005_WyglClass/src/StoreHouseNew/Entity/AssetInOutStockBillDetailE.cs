@@ -29,5 +29,15 @@ namespace WyglClass.StoreHouseNew.Entity
         public string ProductionDate { get; set; }
         public long PicFileID { get; set; }
         public long FromDetailID { get; set; }
+        /// <summary>使用年限（报废单）</summary>
+        public string UseTime { get; set; }
+        /// <summary>已用年限（报废单）</summary>
+        public string HasUseTime { get; set; }
+        /// <summary>报废原因（报废单）</summary>
+        public string BFReason { get; set; }
+        /// <summary>处置方式（报废处置单，参数 30502036）</summary>
+        public int HandleType { get; set; }
+        /// <summary>处置款（报废处置单，处置方式为变卖时填）</summary>
+        public decimal? HandleMony { get; set; }
     }
 }
