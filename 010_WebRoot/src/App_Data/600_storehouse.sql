@@ -3756,6 +3756,10 @@ INSERT INTO System_ParamValue (ParamTypeID, ParamValueID, ParamValue, ParamValue
 INSERT INTO System_ParamValue (ParamTypeID, ParamValueID, ParamValue, ParamValueName, OrderID) VALUES (30501510, 2, '2', N'物料', 2)
 INSERT INTO System_ParamValue (ParamTypeID, ParamValueID, ParamValue, ParamValueName, OrderID) VALUES (305017, 1, '1', N'主材', 1)
 INSERT INTO System_ParamValue (ParamTypeID, ParamValueID, ParamValue, ParamValueName, OrderID) VALUES (305017, 2, '2', N'辅材', 2)
+-- 报废处置方式（报废单、报废处置单每行的下拉；1 变卖时填处置款）：没有页面维护这些参数值
+INSERT INTO System_ParamValue (ParamTypeID, ParamValueID, ParamValue, ParamValueName, OrderID) VALUES (30502036, 1, '1', N'变卖', 1)
+INSERT INTO System_ParamValue (ParamTypeID, ParamValueID, ParamValue, ParamValueName, OrderID) VALUES (30502036, 2, '2', N'捐赠', 2)
+INSERT INTO System_ParamValue (ParamTypeID, ParamValueID, ParamValue, ParamValueName, OrderID) VALUES (30502036, 3, '3', N'销毁', 3)
 -- 流程引擎 WebService 地址（StoreHouseBPMHandler 发起、撤回、作废审批）：引擎是外部系统，地址指向本机，调用被拒时页面收到错误信息、单据不变
 INSERT INTO System_ParamValue (ParamTypeID, ParamValueID, ParamValue, ParamValueName, OrderID) VALUES (305001, 1, 'http://127.0.0.1:6891/', N'流程引擎WebService地址', 1)
 -- 蓝凌流程 WebService 地址（StoreHouseLanLingBPMHandler 发起、撤回、作废审批；1 与 11 按单据流程地址选用）：外部系统，地址指向本机
