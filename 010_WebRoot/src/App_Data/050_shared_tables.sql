@@ -4463,7 +4463,7 @@ IF NOT EXISTS (SELECT 1 FROM INFORMATION_SCHEMA.COLUMNS WHERE LOWER(TABLE_NAME) 
     ALTER TABLE Wygl_Charge_HouseChargeStandard ADD MeterID bigint DEFAULT 0
 GO
 IF NOT EXISTS (SELECT 1 FROM INFORMATION_SCHEMA.COLUMNS WHERE LOWER(TABLE_NAME) = 'wygl_charge_housechargestandard' AND LOWER(COLUMN_NAME) = 'begindate')
-    ALTER TABLE Wygl_Charge_HouseChargeStandard ADD BeginDate timestamp
+    ALTER TABLE Wygl_Charge_HouseChargeStandard ADD BeginDate datetime
 GO
 IF NOT EXISTS (SELECT 1 FROM INFORMATION_SCHEMA.COLUMNS WHERE LOWER(TABLE_NAME) = 'wygl_charge_housechargestandardcustomer' AND LOWER(COLUMN_NAME) = 'rate')
     ALTER TABLE Wygl_Charge_HouseChargeStandardCustomer ADD Rate decimal(9,2) DEFAULT 1

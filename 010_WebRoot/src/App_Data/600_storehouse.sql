@@ -3466,7 +3466,7 @@ BEGIN
         d.TotalMoney, b.Invoice AS IBInvoice, b.CompanyName AS IBInvoiceUnit, gb.DeptName AS ApplyDeptName,
         gb.BillNo AS GZBillNo, CASE WHEN b.BusType = '9302' THEN b.FromBillNo ELSE '' END AS DBBillNo, gb.CreateDate, gb.ApplyDate,
         b.ReceptionTime, b.CreateDate AS BPMStartDate, d.Supplier, gb.BuyReason AS Reason, b.Remark
-FROM SH_V_AssetInOutStockBill b
+    FROM SH_V_AssetInOutStockBill b
     INNER JOIN SH_V_AssetInOutStockBillDetail d ON d.BillID = b.ID
     LEFT JOIN SH_Material m ON m.ID = d.MaterialID
     LEFT JOIN SH_MaterialClass mc ON mc.ID = m.MaterialClassID
