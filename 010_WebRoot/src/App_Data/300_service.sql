@@ -285,7 +285,7 @@ END
 GO
 
 -- 服务单查询（服务中心导出、按状态页签 602035..602038）：@ServiceState 为逗号分隔的状态，@HouseID 为项目，
--- 其余为页面的查询条件；第一张表为 @BeginIndex..@EndIndex 行，第二张为总数
+-- 其余为页面的查询条件（@CurrentStep -1、@ProgressStatus 0 为不限，页面默认即此）；第一张表为 @BeginIndex..@EndIndex 行，第二张为总数
 CREATE PROCEDURE Services_SearchServicePaging
     @AccomplishTimeBegin varchar(8000) = '',
     @AccomplishTimeEnd varchar(8000) = '',
@@ -299,7 +299,7 @@ CREATE PROCEDURE Services_SearchServicePaging
     @CreateDateTimeBegin varchar(8000) = '',
     @CreateUserName varchar(8000) = '',
     @CurrHandleUserID varchar(8000) = '',
-    @CurrentStep int = 0,
+    @CurrentStep int = -1,
     @CustomerName varchar(8000) = '',
     @CustomerRoomID varchar(8000) = '',
     @CustomerRoomName varchar(8000) = '',
@@ -336,7 +336,7 @@ CREATE PROCEDURE Services_SearchServicePaging
     @OrderUserID bigint = 0,
     @OrderUserName varchar(8000) = '',
     @PrecinctID bigint = 0,
-    @ProgressStatus int = -1,
+    @ProgressStatus int = 0,
     @QueryType bigint = 0,
     @ReceptionUserID varchar(8000) = '',
     @ReceptionUserName varchar(8000) = '',
@@ -406,8 +406,8 @@ BEGIN
       AND (@Satisfaction = '' OR ',' + @Satisfaction + ',' LIKE '%,' + CONVERT(varchar(20), a.Satisfaction) + ',%')
       AND (@IsAcceptance = '' OR CONVERT(varchar(20), a.IsAcceptance) = @IsAcceptance)
       AND (@WyglEquipID = '' OR CONVERT(varchar(20), a.WyglEquipID) = @WyglEquipID)
-      AND (@CurrentStep = 0 OR a.CurrentStep = @CurrentStep)
-      AND (@ProgressStatus = -1 OR a.ProgressStatus = @ProgressStatus)
+      AND (@CurrentStep = -1 OR a.CurrentStep = @CurrentStep)
+      AND (@ProgressStatus = 0 OR a.ProgressStatus = @ProgressStatus)
       AND (@OrderUserName = '' OR a.OrderUserName LIKE '%' + @OrderUserName + '%')
       AND (@OrderDepartmentName = '' OR a.OrderDepartmentName LIKE '%' + @OrderDepartmentName + '%')
       AND (@LastFollowProcessInfo = '' OR a.LastFollowProcessInfo LIKE '%' + @LastFollowProcessInfo + '%')
