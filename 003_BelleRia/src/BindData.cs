@@ -67,12 +67,13 @@ namespace BelleRia
         }
 
         /// <summary>
-        /// 用 SQL 查询结果绑定控件
+        /// 用 SQL 查询结果绑定控件，首项为空
         /// </summary>
         public void BindDataForHtml(object control, string textField, string valueField, string sql)
         {
             DataTable dt = new DataTable();
             DataSource.Query(sql, null, dt);
+            dt.Rows.InsertAt(dt.NewRow(), 0);
             Bind(control, dt, textField, valueField, null);
         }
 
