@@ -422,7 +422,8 @@ BEGIN
 END
 GO
 
--- 发送统计分页：@Condition 为页面条件的 JSON（Destination、BeginSendDate、EndSendDate、MessageGroupKind）；第一张表当页，第二张总数。
+-- 发送统计分页：@Condition 为页面条件的 JSON（Destination、BeginSendDate、EndSendDate、MessageGroupKind：类别菜单ID，逗号分隔，
+-- 按页面的对照 1-8 为 70201205..70201240）；第一张表当页，第二张总数；未记发送时间的短信（培训、投诉等）以建立时间为 SendTime。
 -- ReplyContent 回复报告为该短信的回复内容；SendMessage 发送报告、ArriveMessage 回执报告是短信网关（外部主机）回写的报告，
 -- 本系统无表保存，为空
 CREATE PROCEDURE CRM_MessageSend_GetStatistics
@@ -433,7 +434,7 @@ CREATE PROCEDURE CRM_MessageSend_GetStatistics
 AS
 BEGIN
     SET NOCOUNT ON
-    DECLARE @Destination varchar(50), @Begin varchar(30), @End varchar(30), @Kind varchar(20), @p int, @q int
+    DECLARE @Destination varchar(50), @Begin varchar(30), @End varchar(30), @Kind varchar(4000), @p int, @q int
     SET @Destination = ''
     SET @Begin = ''
     SET @End = ''
@@ -454,8 +455,8 @@ BEGIN
     WHERE (@Destination = '' OR s.Destination LIKE '%' + @Destination + '%')
       AND (@Begin = '' OR s.CreateTime >= CAST(@Begin AS datetime))
       AND (@End = '' OR s.CreateTime < DATEADD(day, 1, CAST(@End AS datetime)))
-      AND (@Kind = '' OR g.MessageGroupKind = @Kind)
-    SELECT s.ID, s.Destination, s.MessageContent, s.SendTime, p.HouseName, h.HouseName AS PrecinctName, s.ToUserName AS CustomerName,
+      AND (@Kind = '' OR ',' + @Kind + ',' LIKE '%,' + CASE g.MessageGroupKind WHEN '1' THEN '70201205' WHEN '2' THEN '70201210' WHEN '3' THEN '70201215' WHEN '4' THEN '70201220' WHEN '5' THEN '70201225' WHEN '6' THEN '70201230' WHEN '7' THEN '70201235' WHEN '8' THEN '70201240' END + ',%')
+    SELECT s.ID, s.Destination, s.MessageContent, COALESCE(s.SendTime, s.CreateTime) AS SendTime, p.HouseName, h.HouseName AS PrecinctName, s.ToUserName AS CustomerName,
         g.MessageGroupKind, LEN(s.MessageContent) AS MessageContentLength, (LEN(s.MessageContent) + 69) / 70 AS MessageContentCount,
         CASE WHEN COALESCE(s.SendStatus, 0) = 1 THEN '已发送' ELSE '待发送' END AS SendStatus,
         CASE WHEN COALESCE(s.ReadStatus, 0) = 1 THEN '已到达' ELSE '未到达' END AS ArriveStatus,
@@ -476,7 +477,7 @@ BEGIN
 END
 GO
 
--- 发送汇总：按项目、群发类别、发送日期、操作人汇总发送数量；房屋、项目为 '0'（页面未选）时为全部
+-- 发送汇总：按项目、群发类别、发送日期、操作人汇总发送数量；房屋、项目为 '0'（页面未选）时为全部；@MessageGroupKinds 为类别菜单ID（同上）
 CREATE PROCEDURE CRM_MessageSend_GetCollect
     @HouseIDs nvarchar(4000) = '',
     @Precincts nvarchar(4000) = '',
@@ -498,7 +499,7 @@ BEGIN
     LEFT JOIN System_Users u ON u.UserID = g.CreateUserID
     WHERE (@HouseIDs IN ('', '0') OR ',' + @HouseIDs + ',' LIKE '%,' + CONVERT(varchar(20), p.HouseID) + ',%')
       AND (@Precincts IN ('', '0') OR ',' + @Precincts + ',' LIKE '%,' + CONVERT(varchar(20), p.PrecinctID) + ',%')
-      AND (@MessageGroupKinds = '' OR ',' + @MessageGroupKinds + ',' LIKE '%,' + g.MessageGroupKind + ',%')
+      AND (@MessageGroupKinds = '' OR ',' + @MessageGroupKinds + ',' LIKE '%,' + CASE g.MessageGroupKind WHEN '1' THEN '70201205' WHEN '2' THEN '70201210' WHEN '3' THEN '70201215' WHEN '4' THEN '70201220' WHEN '5' THEN '70201225' WHEN '6' THEN '70201230' WHEN '7' THEN '70201235' WHEN '8' THEN '70201240' END + ',%')
       AND (@BeginSendDate = '' OR s.CreateTime >= CAST(@BeginSendDate AS datetime))
       AND (@EndSendDate = '' OR s.CreateTime < DATEADD(day, 1, CAST(@EndSendDate AS datetime)))
       AND (@OperatorID = 0 OR g.CreateUserID = @OperatorID)
