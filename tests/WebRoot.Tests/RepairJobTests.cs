@@ -164,6 +164,19 @@ namespace WebRoot.Tests
         }
 
         [Fact]
+        public void DeletingATopConstructionUnitRemovesItsTeamsFromTheListAndThePicker()
+        {
+            long unit = TreeCode(new RepairConstructionAddTop().Save(0, 0, "D" + tag, "删单位" + tag, 0, 1, "", 1, 0));
+            Assert.True(TreeCode(new RepairConstructionAdd().Save(0, precinctID, "DG" + tag, "删班组" + tag, unit, 1, "", 1, 0, "")) > 0);
+            RepairConstructionList list = new RepairConstructionList();
+            Assert.Contains("<Count>2</Count>", GlobalObject.unescape(list.Grid(20, 1, "a_AncestorName_S_LIKE_删单位" + tag + "§")));
+            // the list deletes the checked unit's row first, then its teams by the unit's name
+            list.Delete(unit.ToString());
+            Assert.Contains("<Count>0</Count>", GlobalObject.unescape(list.Grid(20, 1, "a_AncestorName_S_LIKE_删单位" + tag + "§")));
+            Assert.DoesNotContain("删班组" + tag, GlobalObject.unescape(new RepairConstructionSelect().GetByKeyword(10, precinctID, tag)));
+        }
+
+        [Fact]
         public void PersonsRegionsCoefficientsAndTaxRatesAreAddedListedEditedAndDeleted()
         {
             RepairPersonAdd person = new RepairPersonAdd();

@@ -534,13 +534,13 @@ BEGIN
 END
 GO
 
--- 按名称删除一级施工单位及其班组
+-- 按名称删除一级施工单位及其班组；班组按其 AncestorName（上级名称-班组名称）找，列表页先已删去所选的一级施工单位
 CREATE PROCEDURE SR_RepairConstruction_DeleteByName @AncestorName nvarchar(max) = ''
 AS
 BEGIN
     SET NOCOUNT ON
     IF COALESCE(@AncestorName, '') = '' RETURN 1
-    DELETE FROM SR_RepairConstruction WHERE ParentID IN (SELECT ID FROM SR_RepairConstruction WHERE ParentID = 0 AND CHARINDEX(',' + ConstructionName + ',', ',' + @AncestorName + ',') > 0)
+    DELETE FROM SR_RepairConstruction WHERE ParentID <> 0 AND CHARINDEX(',' + LEFT(AncestorName, LEN(AncestorName) - LEN(ConstructionName) - 1) + ',', ',' + @AncestorName + ',') > 0
     DELETE FROM SR_RepairConstruction WHERE ParentID = 0 AND CHARINDEX(',' + ConstructionName + ',', ',' + @AncestorName + ',') > 0
     RETURN 1
 END
