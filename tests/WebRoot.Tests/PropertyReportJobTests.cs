@@ -174,5 +174,36 @@ namespace WebRoot.Tests
             Assert.Equal(160m, PublicFuction.CNullToDec(nc.Rows[0]["托收金额"]));
             Assert.Equal(100m, PublicFuction.CNullToDec(nc.Rows[0]["成功金额"]));
         }
+
+        // Charge_Permanent_ResidenceReport (ToExcel=1): the owners' and the tenant's residence and remark come from their own
+        // resident rows in the house (by name), the family's remark from the house's first resident row, as its other family columns.
+        [Fact]
+        public void ResidenceReportGivesTheOwnersTenantsAndFamilysResidenceAndRemark()
+        {
+            Assert.NotNull(SiteContext.Site);
+            long precinct = Insert("INSERT INTO CRM_HouseInfo (HouseName, ParentID, PrecinctID) VALUES (N'T28常住项目', 0, 0)");
+            DataSource.Execute("UPDATE CRM_HouseInfo SET PrecinctID = ID WHERE ID = " + precinct, null);
+            long room = Insert("INSERT INTO CRM_HouseInfo (HouseName, ParentID, PrecinctID) VALUES (N'T28常住-101', " + precinct + ", " + precinct + ")");
+            long first = Insert("INSERT INTO Wygl_Tenement_CustomerInfo (CustomerName, CustomerKind) VALUES (N'T28甲', 1)");
+            long second = Insert("INSERT INTO Wygl_Tenement_CustomerInfo (CustomerName, CustomerKind) VALUES (N'T28乙', 1)");
+            long tenant = Insert("INSERT INTO Wygl_Tenement_CustomerInfo (CustomerName, CustomerKind) VALUES (N'T28丙', 1)");
+            DataSource.Execute("INSERT INTO Wygl_Tenement_Sales (HouseID, CustomerID, TenementStatus) VALUES (" + room + ", " + first + ", '1'), (" + room + ", " + second + ", '1')\n" +
+                "INSERT INTO Wygl_Tenement_RentMaster (HouseID, RentCustomerID, IsCeased) VALUES (" + room + ", " + tenant + ", 1)\n" +
+                "INSERT INTO Wygl_Tenement_ResidentMember (HouseID, CustomerID, MemberName, IsCz, Remark) VALUES (" + room + ", " + first + ", N'T28丁', 1, N'家属'), (" +
+                room + ", " + first + ", N'T28甲', 1, N'甲住'), (" + room + ", " + second + ", N'T28乙', 0, N'乙外地'), (" + room + ", " + tenant + ", N'T28丙', 1, N'丙租住')", null);
+            ParameterList pl = new ParameterList();
+            pl.addParameter("@HouseKind", SqlDbType.VarChar, 100, "");
+            pl.addParameter("@DepartmentID", SqlDbType.VarChar, 8000, "");
+            pl.addParameter("@HouseID", SqlDbType.VarChar, 8000, precinct.ToString());
+            pl.addParameter("@HouseType", SqlDbType.VarChar, 100, "");
+            pl.addParameter("@CustomerType", SqlDbType.VarChar, 100, "");
+            pl.addParameter("@RentCustomerType", SqlDbType.VarChar, 100, "");
+            pl.addParameter("@UserID", SqlDbType.Int, 0, "1");
+            DataTable dt = new DataTable();
+            Assert.Equal(100, DataSource.RunProc("Charge_Permanent_Residence", pl, dt).Code);
+            DataRow row = dt.Rows[0];
+            Assert.Equal(new object[] { "是", "甲住", "否", "乙外地", "是", "丙租住", "家属" }, new[] { row["PermanentResidence"], row["Remark"],
+                row["PermanentResidence2"], row["Remark2"], row["RentPermanentResidence"], row["RentRemark"], row["FamilyRemark"] });
+        }
     }
 }

@@ -79,7 +79,8 @@ CREATE TABLE Wygl_Tenement_ResidentMember (
     Relation nvarchar(50),
     MobilePhone varchar(200),
     IsCz int DEFAULT 1,
-    CreateDate datetime DEFAULT getdate()
+    CreateDate datetime DEFAULT getdate(),
+    Remark nvarchar(500)
 )
 GO
 
@@ -781,6 +782,13 @@ BEGIN
            (SELECT TOP 1 m.MemberName FROM Wygl_Tenement_ResidentMember m WHERE m.HouseID = h.ID ORDER BY m.ID) AS FamilyCustomerName,
            (SELECT TOP 1 m.MobilePhone FROM Wygl_Tenement_ResidentMember m WHERE m.HouseID = h.ID ORDER BY m.ID) AS FamilyMobilePhone,
            (SELECT TOP 1 CASE m.IsCz WHEN 1 THEN '是' ELSE '否' END FROM Wygl_Tenement_ResidentMember m WHERE m.HouseID = h.ID ORDER BY m.ID) AS FamilyPermanentResidence,
+           (SELECT TOP 1 m.Remark FROM Wygl_Tenement_ResidentMember m WHERE m.HouseID = h.ID ORDER BY m.ID) AS FamilyRemark,
+           (SELECT TOP 1 CASE m.IsCz WHEN 1 THEN '是' ELSE '否' END FROM Wygl_Tenement_ResidentMember m WHERE m.HouseID = h.ID AND m.MemberName = cu.CustomerName ORDER BY m.ID) AS PermanentResidence,
+           (SELECT TOP 1 m.Remark FROM Wygl_Tenement_ResidentMember m WHERE m.HouseID = h.ID AND m.MemberName = cu.CustomerName ORDER BY m.ID) AS Remark,
+           (SELECT TOP 1 CASE m.IsCz WHEN 1 THEN '是' ELSE '否' END FROM Wygl_Tenement_ResidentMember m WHERE m.HouseID = h.ID AND m.MemberName = cu2.CustomerName ORDER BY m.ID) AS PermanentResidence2,
+           (SELECT TOP 1 m.Remark FROM Wygl_Tenement_ResidentMember m WHERE m.HouseID = h.ID AND m.MemberName = cu2.CustomerName ORDER BY m.ID) AS Remark2,
+           (SELECT TOP 1 CASE m.IsCz WHEN 1 THEN '是' ELSE '否' END FROM Wygl_Tenement_ResidentMember m WHERE m.HouseID = h.ID AND m.MemberName = rc.CustomerName ORDER BY m.ID) AS RentPermanentResidence,
+           (SELECT TOP 1 m.Remark FROM Wygl_Tenement_ResidentMember m WHERE m.HouseID = h.ID AND m.MemberName = rc.CustomerName ORDER BY m.ID) AS RentRemark,
            (SELECT CONVERT(varchar(19), MAX(m.CreateDate), 120) FROM Wygl_Tenement_ResidentMember m WHERE m.HouseID = h.ID) AS LastUpdate,
            (SELECT COUNT(1) FROM Wygl_Tenement_ResidentMember m WHERE m.HouseID = h.ID AND m.IsCz = 1) AS FamilyCount,
            CONVERT(varchar(10), cu.ReceiveDate, 120) AS MoveInDate
