@@ -1,12 +1,1 @@
 <%@ Page Language="C#" AutoEventWireup="true" CodeBehind="ChargeItemClassTreeChildren.aspx.cs" Inherits="WebRoot.OfficeManagement.Tree.ChargeItemClassTreeChildren" %>
-<!DOCTYPE html>
-<html>
-<head runat="server">
-    <meta charset="utf-8" />
-    <title></title>
-</head>
-<body>
-    <form id="form1" runat="server">
-    </form>
-</body>
-</html>
