@@ -48,8 +48,8 @@
         <asp:TextBox ID="txtResourceKind" runat="server" />
         <input type="hidden" id="txtResourceKindID" runat="server" />
         <asp:RequiredFieldValidator ID="RequiredFieldValidator3" runat="server" ControlToValidate="txtResourceKind" />
-        <input type="radio" id="IsRelease_0" runat="server" />
-        <input type="radio" id="IsRelease_1" runat="server" />
+        <input type="radio" id="IsRelease_0" name="IsRelease" value="0" runat="server" />
+        <input type="radio" id="IsRelease_1" name="IsRelease" value="1" runat="server" />
         <table><tr id="ShowPrecinctID" runat="server"><td></td></tr></table>
         <cc1:NewseeComboBox ID="Precincts" runat="server" />
         <table><tr id="ShowLine" runat="server"><td></td></tr></table>
@@ -69,6 +69,12 @@
         <input type="hidden" id="FileID" runat="server" />
         <input type="hidden" id="imgFileID" runat="server" />
         <input type="hidden" id="mobileFileID" runat="server" />
+        <input type="radio" name="PowerType" value="0" checked="checked" />
+        <input type="radio" name="PowerType" value="1" />
+        <input type="radio" name="PowerType" value="2" />
+        <input type="radio" name="PowerType" value="3" />
+        <input type="radio" name="PowerType" value="8" />
+        <input type="radio" name="PowerType" value="51" />
         <asp:Panel ID="Pan_Type_51" runat="server" />
         <textarea id="PowerUser" runat="server"></textarea>
         <input type="hidden" id="iJobLevel" runat="server" />

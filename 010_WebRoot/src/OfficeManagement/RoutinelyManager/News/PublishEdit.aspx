@@ -50,8 +50,8 @@
         <asp:TextBox ID="txtResourceKind" runat="server" />
         <input type="hidden" id="txtResourceKindID" runat="server" />
         <asp:RequiredFieldValidator ID="RequiredFieldValidator3" runat="server" ControlToValidate="txtResourceKind" />
-        <input type="radio" id="IsRelease_0" runat="server" />
-        <input type="radio" id="IsRelease_1" runat="server" />
+        <input type="radio" id="IsRelease_0" name="IsRelease" value="0" runat="server" />
+        <input type="radio" id="IsRelease_1" name="IsRelease" value="1" runat="server" />
         <table><tr id="ShowPrecinctID" runat="server"><td></td></tr></table>
         <cc1:NewseeComboBox ID="Precincts" runat="server" />
         <table><tr id="ShowLine" runat="server"><td></td></tr></table>
@@ -82,12 +82,12 @@
         <asp:Label ID="Label7" runat="server" />
         <input type="hidden" id="mobileFileID" runat="server" />
         <div id="BtnUpLoadForMobile" runat="server"></div>
-        <input type="radio" id="Type_0" runat="server" />
-        <input type="radio" id="Type_1" runat="server" />
-        <input type="radio" id="Type_2" runat="server" />
-        <input type="radio" id="Type_3" runat="server" />
-        <input type="radio" id="Type_8" runat="server" />
-        <input type="radio" id="Type_51" runat="server" />
+        <input type="radio" id="Type_0" name="PowerType" value="0" runat="server" />
+        <input type="radio" id="Type_1" name="PowerType" value="1" runat="server" />
+        <input type="radio" id="Type_2" name="PowerType" value="2" runat="server" />
+        <input type="radio" id="Type_3" name="PowerType" value="3" runat="server" />
+        <input type="radio" id="Type_8" name="PowerType" value="8" runat="server" />
+        <input type="radio" id="Type_51" name="PowerType" value="51" runat="server" />
         <textarea id="PowerUser" runat="server"></textarea>
         <input type="hidden" id="iJobLevel" runat="server" />
         <input type="hidden" id="iJobLevelName" runat="server" />
