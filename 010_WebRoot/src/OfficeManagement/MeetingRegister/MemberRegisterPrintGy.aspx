@@ -7,6 +7,15 @@
 </head>
 <body>
     <form id="form1" runat="server">
+        <div><%= Title %></div>
+        <div><%= MemberName %></div>
+        <div><%= StudyPlace %></div>
+        <div><%= TrainingEndDateContent %></div>
+        <div><%= StudyLink %></div>
+        <div><%= HotelName %> <%= Location %></div>
+        <% if (dtTrainStudent != null) foreach (System.Data.DataRow row in dtTrainStudent.Rows) { %>
+        <div><%= row["MemberName"] %> <img src="QCodeImg/<%= row["QRCodeImageName2"] %>" alt="" /></div>
+        <% } %>
     </form>
 </body>
 </html>

@@ -8,7 +8,7 @@
 <body>
     <form id="form1" runat="server">
         <input type="button" id="btnSave" runat="server" />
-        <asp:Repeater ID="rptFeedback" runat="server" />
+        <asp:Repeater ID="rptFeedback" runat="server"><ItemTemplate><div><%# Eval("FeedbackTitle") %></div><div><%# Eval("FeedbackContent") %></div><div><%# Eval("ReplyTitle") %></div><div><%# Eval("ReplyContent") %></div></ItemTemplate></asp:Repeater>
     </form>
 </body>
 </html>

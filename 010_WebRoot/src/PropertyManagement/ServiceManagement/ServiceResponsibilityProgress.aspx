@@ -8,6 +8,8 @@
 <body>
     <form id="form1" runat="server">
         <asp:PlaceHolder ID="dataHolder" runat="server" />
+        <div><%= CustomerCount %></div>
+        <div><%= ErrorCount %></div>
     </form>
 </body>
 </html>

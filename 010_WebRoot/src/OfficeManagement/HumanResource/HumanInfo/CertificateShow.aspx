@@ -9,7 +9,18 @@
     <form id="myForm" runat="server">
         <table><tr><td id="TdShow" runat="server"></td></tr></table>
         <table id="PicShow" runat="server"></table>
-        <div id="ProjectManagement" runat="server"></div>
+        <div id="ProjectManagement" runat="server">
+            <img src="<%= IPATH %>/<%= HeadPic %>" alt="" />
+            <div><%= Name %></div>
+            <div><%= Sex %></div>
+            <div><%= PostTitle %></div>
+            <div><%= CertType %></div>
+            <div><%= CertLevel %></div>
+            <div><%= CertNo %></div>
+            <div><%= CertValidDate %></div>
+            <div><%= CertCreateDate %></div>
+            <img src="../Upload/Certificate/CertQRCode/<%= QRCode %>" alt="" />
+        </div>
     </form>
 </body>
 </html>

@@ -15,6 +15,7 @@
         <asp:TextBox ID="txt_code" runat="server" />
         <input type="text" id="txt_order" runat="server" />
         <asp:TextBox ID="txt_Remark" runat="server" />
+        <div><%= Message %></div>
     </form>
 </body>
 </html>
