@@ -311,5 +311,48 @@ namespace WebRoot.Tests
             page.EditMergeSelct(e[5] + "∝40§" + e[6] + "∝60", guid);
             Assert.Equal(100m, PublicFuction.CNullToDec(Rows("SELECT SUM(Discount) FROM Wygl_BPM_ShouldChargeDiscountInfoDetail WHERE DefGuid = '" + guid + "'").Rows[0][0]));
         }
+
+        /// <summary>The class edit page opened to add a class (its controls as the markup declares them), then its button clicked.</summary>
+        class ClassEdit : PropertyManagement.charge.ChargeSet.ChargeItemClassEdit
+        {
+            public string Add(string name, string code, long parent)
+            {
+                SiteContext.Begin("GET", "/PropertyManagement/charge/ChargeSet/Charge_ChargeItemClass_Edit.aspx");
+                System.Web.HttpContext.Current.Session["UserID"] = "1";
+                btnSave = new System.Web.UI.WebControls.Button();
+                txt_parentID = new System.Web.UI.WebControls.TextBox();
+                ProcessRequest(System.Web.HttpContext.Current);
+                hd_parentid = new System.Web.UI.HtmlControls.HtmlInputHidden { Value = parent.ToString() };
+                txt_order = new System.Web.UI.HtmlControls.HtmlInputText { Value = "1" };
+                txt_ClassName = new System.Web.UI.WebControls.TextBox { Text = name };
+                txt_code = new System.Web.UI.WebControls.TextBox { Text = code };
+                txt_Remark = new System.Web.UI.WebControls.TextBox();
+                btnSave_Click(null, EventArgs.Empty);
+                return Message;
+            }
+        }
+
+        // Charge-item classes: a class added under a parent keeps the chain of ancestors with their own IDs, digits in order,
+        // and its own ID; a class with a charge item under it or under a class below it is not deleted, an empty one is.
+        [Fact]
+        public void ChargeItemClassesKeepTheirChainAndAreDeletedOnlyWhenEmpty()
+        {
+            SignedIn();
+            long top = Id("SELECT ISNULL(MAX(ID), 0) + 10 FROM Wygl_Charge_ChargeItem_Class");
+            DataSource.Execute("SET IDENTITY_INSERT Wygl_Charge_ChargeItem_Class ON\nINSERT INTO Wygl_Charge_ChargeItem_Class (ID, ClassCode, ClassName, ParentClassID, LayerID, AncestorID) VALUES ("
+                + top + ", 'T" + tag + "', N'顶" + tag + "', 0, 0, '|0|" + top + "|')\nSET IDENTITY_INSERT Wygl_Charge_ChargeItem_Class OFF", null);
+            Assert.Equal("添加成功", new ClassEdit().Add("中" + tag, "M" + tag, top));
+            long middle = Id("SELECT ID FROM Wygl_Charge_ChargeItem_Class WHERE ClassCode = 'M" + tag + "'");
+            Assert.Equal("添加成功", new ClassEdit().Add("底" + tag, "B" + tag, middle));
+            long bottom = Id("SELECT ID FROM Wygl_Charge_ChargeItem_Class WHERE ClassCode = 'B" + tag + "'");
+            Assert.Equal("|" + top + "|" + middle + "|" + bottom + "|", Rows("SELECT AncestorID FROM Wygl_Charge_ChargeItem_Class WHERE ID = " + bottom).Rows[0][0]);
+
+            DataSource.Execute("INSERT INTO Wygl_Charge_ChargeItem (ChargeItemName, ParentClassID) VALUES (N'项" + tag + "', " + middle + ")", null);
+            var page = new PropertyManagement.charge.ChargeSet.ChargeItemClassEdit();
+            Assert.Equal("0", page.del(top.ToString()));
+            Assert.Equal("0", page.del(middle.ToString()));
+            Assert.Equal("1", page.del(bottom.ToString()));
+            Assert.Equal(2, Rows("SELECT ID FROM Wygl_Charge_ChargeItem_Class WHERE ID IN (" + top + ", " + middle + ", " + bottom + ")").Rows.Count);
+        }
     }
 }

@@ -37,12 +37,13 @@ namespace WyglClass.Charge
         }
 
         /// <summary>
-        /// 新增分类
+        /// 新增分类（祖先串与修改时一样，末尾加上新分类自己的ID："|0|id|"）
         /// </summary>
         public Result Add(string code, string name, string parentID, string layerID, string orderID, string ancestorID, string remark, int userID, DateTime createDate)
         {
             string strSql = @"insert into Wygl_Charge_ChargeItem_Class(ClassCode,ClassName,ParentClassID,LayerID,OrderID,AncestorID,Remark,CreateUserID,CreateDate)
-                              values(@ClassCode,@ClassName,@ParentClassID,@LayerID,@OrderID,@AncestorID,@Remark,@CreateUserID,@CreateDate)";
+                              values(@ClassCode,@ClassName,@ParentClassID,@LayerID,@OrderID,@AncestorID,@Remark,@CreateUserID,@CreateDate)
+                              update Wygl_Charge_ChargeItem_Class set AncestorID=@AncestorID+'|'+cast(ID as varchar(20))+'|' where ID=SCOPE_IDENTITY()";
             ParameterList pl = new ParameterList();
             pl.addParameter("@ClassCode", SqlDbType.VarChar, 50, code);
             pl.addParameter("@ClassName", SqlDbType.VarChar, 100, name);

@@ -95,7 +95,7 @@ namespace WebRoot.PropertyManagement.charge.ChargeSet
             if (pid > 0)
             {
                 GetAncestorID(parentid);              
-                var arry = AncestorID.Reverse();
+                var arry = string.Join("|", Enumerable.Reverse(AncestorID.Split('|')));
                 string temp = "";
                 foreach (char ss in arry)
                 {
