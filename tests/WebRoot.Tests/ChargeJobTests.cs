@@ -354,5 +354,39 @@ namespace WebRoot.Tests
             Assert.Equal("1", page.del(bottom.ToString()));
             Assert.Equal(2, Rows("SELECT ID FROM Wygl_Charge_ChargeItem_Class WHERE ID IN (" + top + ", " + middle + ", " + bottom + ")").Rows.Count);
         }
+
+        /// <summary>A developer batch as the import leaves it: the project's summary row and a should row of 1200 and 800 for its rooms.</summary>
+        long[] DevelopBatch()
+        {
+            long[] e = Estate(0, 0);
+            DataSource.Execute("INSERT INTO System_DataImportBatch (BatchName, DataFlag, CreateUserID) VALUES ('" + tag + "', 1000, 1)", null);
+            long batch = Id("SELECT ID FROM System_DataImportBatch WHERE BatchName = '" + tag + "'");
+            DataSource.Execute("INSERT INTO Wygl_Charge_DevelpCharge (BatchID, PrecinctID, UserID) VALUES (" + batch + ", " + e[0] + ", 1)", null);
+            long charge = Id("SELECT ID FROM Wygl_Charge_DevelpCharge WHERE BatchID = " + batch);
+            for (int i = 1; i <= 2; i++)
+                DataSource.Execute("INSERT INTO Wygl_Charge_DevelpChargeDetail (DevelopChargeID, BatchID, ChargeBatchID, PrecinctID, HouseID, CustomerID, ShouldCharge) VALUES ("
+                    + charge + ", " + batch + ", " + batch + ", " + e[0] + ", " + e[i] + ", " + e[i + 2] + ", " + (i == 1 ? 1200 : 800) + ")", null);
+            return new[] { batch, charge };
+        }
+
+        // Developer batch payments: each payment is recorded on the paid row it makes, so that row's payment list shows it.
+        [Fact]
+        public void DeveloperBatchPaymentsAreListedOnTheRowsPaid()
+        {
+            SignedIn();
+            long[] d = DevelopBatch();
+            var pay = new PropertyManagement.charge.Develop.BatchPaidMoney();
+            Assert.Equal("100", pay.SavePaidMoney("1000", "2026-12-13", d[0].ToString(), "2", "6222", "0"));
+            Assert.Equal("100", pay.SavePaidMoney("500", "2026-12-14", d[0].ToString(), "2", "6222", "0"));
+            DataTable paid = Rows("SELECT ID, ChargePaid FROM Wygl_Charge_DevelpChargeDetail WHERE DevelopChargeID = " + d[1] + " AND ShouldDevelopID > 0 ORDER BY ID");
+            Assert.Equal(3, paid.Rows.Count);
+            var list = new PropertyManagement.charge.Develop.DevelopOperationDetail();
+            foreach (DataRow row in paid.Rows)
+            {
+                string payments = Microsoft.JScript.GlobalObject.unescape(list.Query(20, 1, row["ID"] + "|1"));
+                Assert.Contains("<Count>1</Count>", payments);
+                Assert.Contains("\n" + row["ChargePaid"] + "\n", payments);
+            }
+        }
     }
 }

@@ -618,7 +618,7 @@ CREATE PROCEDURE Wygl_System_TransDataForDevelopPaidCharge
 AS
 BEGIN
     SET NOCOUNT ON
-    DECLARE @BatchID bigint, @Left money, @DetailID bigint, @Rest money, @Pay money
+    DECLARE @BatchID bigint, @Left money, @DetailID bigint, @Rest money, @Pay money, @PaidDetailID bigint
     SET @BatchID = CASE WHEN ISNUMERIC(@BatchName) = 1 THEN CAST(@BatchName AS bigint) ELSE 0 END
     IF COALESCE(@PaidMoney, 0) <= 0
         RETURN -1
@@ -642,8 +642,9 @@ BEGIN
             DevelopType, ShouldCharge, ChargePaid, PreChargePaid, ShouldDevelopID, UserID, OperatorDate)
         SELECT DevelopChargeID, @BatchID, @BatchID, PrecinctID, HouseID, CustomerID, PreSettingID, DevelopType, 0, @Pay, 0, ID, @UserID, GETDATE()
         FROM Wygl_Charge_DevelpChargeDetail WHERE ID = @DetailID
+        SET @PaidDetailID = SCOPE_IDENTITY()
         INSERT INTO Wygl_Charge_DevelopPayment (DevelopChargeDetailID, BatchID, Amount, PaidDate, SquareTypeID, PayBankNo, SubjectName, UserID, CreateTime)
-        VALUES (SCOPE_IDENTITY(), @ID, @Pay, CASE WHEN ISDATE(@PaidDate) = 1 THEN CAST(@PaidDate AS datetime) ELSE GETDATE() END, @SquareTypeID, @PayBankNo, '开发商付款', @UserID, GETDATE())
+        VALUES (@PaidDetailID, @ID, @Pay, CASE WHEN ISDATE(@PaidDate) = 1 THEN CAST(@PaidDate AS datetime) ELSE GETDATE() END, @SquareTypeID, @PayBankNo, '开发商付款', @UserID, GETDATE())
         UPDATE #Rest SET Rest = Rest - @Pay WHERE ID = @DetailID
         SET @Left = @Left - @Pay
     END
@@ -670,7 +671,7 @@ BEGIN
     DECLARE @PrecinctName nvarchar(200), @HouseName nvarchar(200), @CustomerName nvarchar(200), @TypeName nvarchar(100),
         @SettingName nvarchar(200), @Should money, @Paid money, @DevelopID bigint, @Err nvarchar(500)
     DECLARE @PrecinctID bigint, @HouseID bigint, @CustomerID bigint, @DevelopType varchar(50), @PreSettingID int,
-        @BatchID bigint, @DevelopChargeID bigint, @Remark nvarchar(500)
+        @BatchID bigint, @DevelopChargeID bigint, @Remark nvarchar(500), @PaidDetailID bigint
     SELECT @PrecinctName = 项目名称, @HouseName = 房产名称, @CustomerName = 客户姓名, @TypeName = 赠送类型, @SettingName = 预交方案,
         @Should = 开发商赠送应付金额, @Paid = 已付金额, @DevelopID = DevelopID, @Remark = 备注
     FROM 开发商赠送导入中间表 WHERE ID = @ID
@@ -707,8 +708,9 @@ BEGIN
             DevelopType, ShouldCharge, ChargePaid, PreChargePaid, ShouldDevelopID, UserID, OperatorDate)
         SELECT DevelopChargeID, BatchID, ChargeBatchID, PrecinctID, HouseID, CustomerID, PreSettingID, DevelopType, 0, @Paid, 0, ID, @UserID, GETDATE()
         FROM Wygl_Charge_DevelpChargeDetail WHERE ID = @DevelopID
+        SET @PaidDetailID = SCOPE_IDENTITY()
         INSERT INTO Wygl_Charge_DevelopPayment (DevelopChargeDetailID, BatchID, Amount, PaidDate, SquareTypeID, PayBankNo, SubjectName, UserID, CreateTime)
-        VALUES (SCOPE_IDENTITY(), @BatchID, @Paid, GETDATE(), @SquareTypeID, @PayBankNo, '开发商已付导入', @UserID, GETDATE())
+        VALUES (@PaidDetailID, @BatchID, @Paid, GETDATE(), @SquareTypeID, @PayBankNo, '开发商已付导入', @UserID, GETDATE())
     END
     ELSE
     BEGIN
