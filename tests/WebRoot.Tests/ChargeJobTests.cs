@@ -388,5 +388,23 @@ namespace WebRoot.Tests
                 Assert.Contains("\n" + row["ChargePaid"] + "\n", payments);
             }
         }
+
+        // Developer refunds: a should-refund lowers the batch's should total in the summary, and reversing it puts the total back.
+        [Fact]
+        public void DeveloperShouldRefundReversedPutsTheShouldTotalBack()
+        {
+            SignedIn();
+            long[] d = DevelopBatch();
+            Assert.Equal("100", new PropertyManagement.charge.Develop.BatchPaidMoney().SavePaidMoney("1500", "2026-12-13", d[0].ToString(), "2", "6222", "0"));
+            long should2 = Id("SELECT MAX(ID) FROM Wygl_Charge_DevelpChargeDetail WHERE DevelopChargeID = " + d[1] + " AND ShouldDevelopID = 0");
+            var summary = new PropertyManagement.charge.Develop.DevelopSummary();
+            Func<string> list = () => Microsoft.JScript.GlobalObject.unescape(summary.Query(20, 1, " and a.ID = " + d[1]));
+            Assert.Contains(">2000.0000<", list());
+            Assert.Equal("100", new PropertyManagement.charge.Develop.DevelopBack().BackMoneyOperation("200", (int)should2, 0, "", ""));
+            Assert.Contains(">1800.0000<", list());
+            long back = Id("SELECT ID FROM Wygl_Charge_DevelopReturnMoney WHERE DevelopChargeDetailID = " + should2);
+            Assert.Equal("", new PropertyManagement.charge.Develop.DevelopOperationDetail().CancelBackMoney((int)back));
+            Assert.Contains(">2000.0000<", list());
+        }
     }
 }

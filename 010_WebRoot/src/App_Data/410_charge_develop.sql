@@ -71,7 +71,7 @@ CREATE TABLE Wygl_Charge_DevelopPayment (
 )
 GO
 
--- 开发商退款（Type 0 应付退款：减应付；1 已付退款：减已付），Amount 记为负数（撤销时取反加回）
+-- 开发商退款（Type 0 应付退款：减应付；1 已付退款：减已付），Amount 记为负数（撤销时取反加回）；应付合计只计应付行（ShouldDevelopID 0）
 CREATE TABLE Wygl_Charge_DevelopReturnMoney (
     ID bigint IDENTITY(1,1) PRIMARY KEY,
     DevelopChargeDetailID bigint,
@@ -163,7 +163,7 @@ BEGIN
     SET @Begin = @PageSize * @CurrentPage + 1
     SET @End = @PageSize * (@CurrentPage + 1)
     SET @sql = 'SELECT a.ID, h.HouseName, b.BatchName AS DevelopBatchName, a.CreateDate, a.FileID,
-        ISNULL((SELECT SUM(d.ShouldCharge) FROM Wygl_Charge_DevelpChargeDetail d WHERE d.DevelopChargeID = a.ID AND ISNULL(d.IsCanceled,0) = 0), 0) AS ActualShouldCharge,
+        ISNULL((SELECT SUM(d.ShouldCharge) FROM Wygl_Charge_DevelpChargeDetail d WHERE d.DevelopChargeID = a.ID AND ISNULL(d.IsCanceled,0) = 0 AND ISNULL(d.ShouldDevelopID,0) = 0), 0) AS ActualShouldCharge,
         ISNULL((SELECT SUM(d.ChargePaid) FROM Wygl_Charge_DevelpChargeDetail d WHERE d.DevelopChargeID = a.ID AND ISNULL(d.IsCanceled,0) = 0), 0) AS ActualChargePaid,
         ISNULL((SELECT SUM(d.PreChargePaid) FROM Wygl_Charge_DevelpChargeDetail d WHERE d.DevelopChargeID = a.ID AND ISNULL(d.IsCanceled,0) = 0), 0) AS ActualPreChargePaid,
         ROW_NUMBER() OVER (ORDER BY a.ID DESC) AS RowID
@@ -289,7 +289,7 @@ BEGIN
     SET @Types = ',' + COALESCE(@Types, '') + ','
 
     SELECT d.PrecinctID, d.HouseID, d.CustomerID, d.PreSettingID, d.DevelopType,
-        SUM(d.ShouldCharge) AS ShouldCharge, SUM(d.ChargePaid) AS HasChargePaid, SUM(d.PreChargePaid) AS HasPreChargePaid,
+        SUM(CASE WHEN ISNULL(d.ShouldDevelopID, 0) = 0 THEN d.ShouldCharge ELSE 0 END) AS ShouldCharge, SUM(d.ChargePaid) AS HasChargePaid, SUM(d.PreChargePaid) AS HasPreChargePaid,
         MIN(d.ID) AS MinID, COUNT(1) AS Cnt
     INTO #SumDetail
     FROM Wygl_Charge_DevelpChargeDetail d
@@ -550,7 +550,7 @@ BEGIN
 END
 GO
 
--- 退款（@Type 0 应付退款：应付减少；1 已付退款：已付减少）。返回 100 成功；-1 金额无效；-2 超过可退金额
+-- 退款（@Type 0 应付退款：应付行与其已付行的应付同减，DevelopOperationDetail 冲销时同加回；1 已付退款：已付减少）。返回 100 成功；-1 金额无效；-2 超过可退金额
 CREATE PROCEDURE Wygl_Charge_DevelopChargeBack
     @money varchar(50),
     @DevelopDetailID int,
@@ -580,7 +580,7 @@ BEGIN
     VALUES (@DevelopDetailID, @Type, -@Amount, @SquareTypeID, @sPayBank, CASE WHEN @Type = 0 THEN '30100302' ELSE '30100301' END,
         CASE WHEN @Type = 0 THEN '应付退款' ELSE '已付退款' END, @UserID, GETDATE())
     IF @Type = 0
-        UPDATE Wygl_Charge_DevelpChargeDetail SET ShouldCharge = ShouldCharge - @Amount, OperatorDate = GETDATE() WHERE ID = @DevelopDetailID
+        UPDATE Wygl_Charge_DevelpChargeDetail SET ShouldCharge = ShouldCharge - @Amount, OperatorDate = GETDATE() WHERE ID = @DevelopDetailID OR ShouldDevelopID = @DevelopDetailID
     ELSE
         UPDATE Wygl_Charge_DevelpChargeDetail SET ChargePaid = ChargePaid - @Amount, OperatorDate = GETDATE() WHERE ID = @DevelopDetailID
     COMMIT
@@ -784,8 +784,8 @@ BEGIN
     SET @CalcMonth = CONVERT(varchar(7), @b, 120) + '~' + CONVERT(varchar(7), @e, 120)
     SET @List = ',' + REPLACE(COALESCE(@HouseID, ''), ' ', '') + ','
 
-    SELECT d.PrecinctID, d.HouseID, d.CustomerID, SUM(d.ShouldCharge) AS OldChargeSum, SUM(d.PreChargePaid) AS Discount,
-        SUM(d.ShouldCharge - d.PreChargePaid) AS restCharge, SUM(d.ChargePaid) AS HasPay
+    SELECT d.PrecinctID, d.HouseID, d.CustomerID, SUM(CASE WHEN ISNULL(d.ShouldDevelopID, 0) = 0 THEN d.ShouldCharge ELSE 0 END) AS OldChargeSum, SUM(d.PreChargePaid) AS Discount,
+        SUM(CASE WHEN ISNULL(d.ShouldDevelopID, 0) = 0 THEN d.ShouldCharge ELSE 0 END - d.PreChargePaid) AS restCharge, SUM(d.ChargePaid) AS HasPay
     INTO #Acc
     FROM Wygl_Charge_DevelpChargeDetail d
     WHERE ISNULL(d.IsCanceled, 0) = 0 AND d.OperatorDate >= @b AND d.OperatorDate < DATEADD(day, 1, @e)
