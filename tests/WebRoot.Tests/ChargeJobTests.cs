@@ -406,5 +406,20 @@ namespace WebRoot.Tests
             Assert.Equal("", new PropertyManagement.charge.Develop.DevelopOperationDetail().CancelBackMoney((int)back));
             Assert.Contains(">2000.0000<", list());
         }
+
+        // Paid corrections: a correction waiting for its check can be ticked in the list and passed.
+        [Fact]
+        public void PendingPaidCorrectionIsTickedAndPassed()
+        {
+            SignedIn();
+            long[] e = Estate(0, 0);
+            DataSource.Execute("INSERT INTO Wygl_Charge_ChargePayment (HouseID, CustomerID, ChargeItemID, ChargePaid, SubjectCode) VALUES (" + e[1] + ", " + e[3] + ", 1, 150, '1001')", null);
+            DataSource.Execute("INSERT INTO Charge_Calc_ChargePaymentCheckInfo (ChargePaymentID, States, AddUserID) VALUES (" + Id("SELECT ID FROM Wygl_Charge_ChargePayment WHERE HouseID = " + e[1]) + ", 0, 1)", null);
+            long check = Id("SELECT MAX(ID) FROM Charge_Calc_ChargePaymentCheckInfo");
+            var page = new PropertyManagement.charge.ChargePay.ChargePaidCorrectCheckList();
+            Assert.Contains("<input type=checkbox  id='" + check + "'", Microsoft.JScript.GlobalObject.unescape(page.ChargePaidCheckQuery(20, 1, "&" + e[1] + "&")));
+            Assert.Equal("", page.ChargeCorrectCheckCancel((int)check, 0, "同意"));
+            Assert.Contains("<States CLASS=\"ColC\">审核通过</States>", Microsoft.JScript.GlobalObject.unescape(page.ChargePaidCheckQuery(20, 1, "&" + e[1] + "&")));
+        }
     }
 }

@@ -82,7 +82,7 @@ CREATE TABLE Bill_BillDetailBusiness (
 )
 GO
 
--- 红冲审核列表：@States 为空则全部，否则为状态（逗号分隔）；结果一为当前页，结果二为总条数
+-- 红冲审核列表：@States 为空则全部，否则为状态（逗号分隔）；结果一为当前页（States 为状态名，页面按“待审核”放开勾选），结果二为总条数
 CREATE PROCEDURE Charge_Calc_BindChargePaidCorrectCheckList
     @CustomerID varchar(20) = '',
     @HouseID varchar(20) = '',
@@ -95,7 +95,7 @@ BEGIN
     SET NOCOUNT ON
     SELECT a.ID, h.HouseName, c.CustomerName, i.ChargeItemName, p.ChargePaid, p.SubjectCode, p.SubjectName, a.BillNum,
         CONVERT(varchar(10), d.CalcStartDate, 120) + '~' + CONVERT(varchar(10), d.CalcEndDate, 120) AS CalcDate,
-        a.States, a.Remark, u.UserName, CONVERT(varchar(19), a.AddTime, 120) AS AddTime, cu.UserName AS CheckUserName,
+        CASE a.States WHEN 0 THEN '待审核' WHEN 1 THEN '审核通过' ELSE '审核不通过' END AS States, a.Remark, u.UserName, CONVERT(varchar(19), a.AddTime, 120) AS AddTime, cu.UserName AS CheckUserName,
         CONVERT(varchar(19), a.CheckTime, 120) AS CheckTime, ROW_NUMBER() OVER (ORDER BY a.ID DESC) AS RowID
     INTO #CheckList
     FROM Charge_Calc_ChargePaymentCheckInfo a
