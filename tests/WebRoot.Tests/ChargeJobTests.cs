@@ -421,5 +421,22 @@ namespace WebRoot.Tests
             Assert.Equal("", page.ChargeCorrectCheckCancel((int)check, 0, "同意"));
             Assert.Contains("<States CLASS=\"ColC\">审核通过</States>", Microsoft.JScript.GlobalObject.unescape(page.ChargePaidCheckQuery(20, 1, "&" + e[1] + "&")));
         }
+
+        // K3 monthly bill rule: the charge items saved with a project's rule are read back as its items.
+        [Fact]
+        public void MonthlyRuleItemsAreReadBackAsSaved()
+        {
+            SignedIn();
+            long[] e = Estate(0, 0);
+            DataSource.Execute("INSERT INTO Wygl_Charge_ChargeItem (ChargeItemName) VALUES (N'水费" + tag + "')", null);
+            DataSource.Execute("INSERT INTO Wygl_Charge_ChargeItem (ChargeItemName) VALUES (N'电费" + tag + "')", null);
+            long water = Id("SELECT ID FROM Wygl_Charge_ChargeItem WHERE ChargeItemName = N'水费" + tag + "'");
+            long power = Id("SELECT ID FROM Wygl_Charge_ChargeItem WHERE ChargeItemName = N'电费" + tag + "'");
+            var page = new PropertyManagement.FinancialInterface.K3.MonthlyChargeRuleSet();
+            Assert.Contains("Code:100", PublicFunction.unescape(page.DoSave("HouseID∝" + e[0] + "§IsNatural∝1§ChargeItemIDs∝" + water + "," + power)));
+            string items = PublicFunction.unescape(page.GetMonthlyChargeItem(e[0]));
+            Assert.Contains("水费" + tag, items);
+            Assert.Contains("电费" + tag, items);
+        }
     }
 }

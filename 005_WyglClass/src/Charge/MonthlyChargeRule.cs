@@ -11,7 +11,7 @@ namespace WyglClass.Charge
     /// <summary>
     /// 月度账单规则设置（金蝶K3接口，页面 FinancialInterface/K3/MonthlyChargeRuleSet 调用）
     /// 规则按房间（管理处）保存：Wygl_Charge_MonthlyChargeRule 一行一房间；
-    /// 规则的收费项目：Wygl_Charge_MonthlyChargeRuleItem；按月配置：Wygl_Charge_MonthlyChargeRuleMonthConfig
+    /// 规则的收费项目：规则行的 ChargeItemIDs（逗号分隔）；按月配置：Wygl_Charge_MonthlyChargeRuleMonthConfig
     /// </summary>
     public static class MonthlyChargeRule
     {
@@ -60,12 +60,12 @@ namespace WyglClass.Charge
         }
 
         /// <summary>
-        /// 得到房间月度账单规则的收费项目
+        /// 得到房间月度账单规则的收费项目（保存时记在规则的 ChargeItemIDs）
         /// </summary>
         public static DataTable GetMonthlyChargeItem(long houseID)
         {
-            return QueryByHouse(@"select a.*,b.ChargeItemName from Wygl_Charge_MonthlyChargeRuleItem a with(nolock)
-                                  inner join Wygl_Charge_ChargeItem b with(nolock) on b.ID=a.ChargeItemID
+            return QueryByHouse(@"select a.HouseID,b.ID as ChargeItemID,b.ChargeItemName from Wygl_Charge_MonthlyChargeRule a with(nolock)
+                                  inner join Wygl_Charge_ChargeItem b with(nolock) on charindex(','+cast(b.ID as varchar(20))+',',','+a.ChargeItemIDs+',')>0
                                   where a.HouseID=@HouseID", houseID);
         }
 

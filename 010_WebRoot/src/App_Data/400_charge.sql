@@ -135,7 +135,7 @@ BEGIN
 END
 GO
 
--- 月度账单规则（MonthlyChargeRule，一房间一行；其余列为页面提交的规则项）：IsNatural 1 按自然月出账单
+-- 月度账单规则（MonthlyChargeRule，一房间一行；其余列为页面提交的规则项）：IsNatural 1 按自然月出账单，ChargeItemIDs 规则的收费项目（逗号分隔）
 CREATE TABLE Wygl_Charge_MonthlyChargeRule (
     ID bigint IDENTITY(1,1) PRIMARY KEY,
     HouseID bigint,
@@ -149,14 +149,6 @@ CREATE TABLE Wygl_Charge_MonthlyChargeRule (
     Remark nvarchar(500),
     UpdateUserID bigint,
     UpdateDate datetime
-)
-GO
-
--- 月度账单规则的收费项目
-CREATE TABLE Wygl_Charge_MonthlyChargeRuleItem (
-    ID bigint IDENTITY(1,1) PRIMARY KEY,
-    HouseID bigint,
-    ChargeItemID bigint
 )
 GO
 
