@@ -311,5 +311,132 @@ namespace WebRoot.Tests
             page.EditMergeSelct(e[5] + "∝40§" + e[6] + "∝60", guid);
             Assert.Equal(100m, PublicFuction.CNullToDec(Rows("SELECT SUM(Discount) FROM Wygl_BPM_ShouldChargeDiscountInfoDetail WHERE DefGuid = '" + guid + "'").Rows[0][0]));
         }
+
+        /// <summary>The class edit page opened to add a class (its controls as the markup declares them), then its button clicked.</summary>
+        class ClassEdit : PropertyManagement.charge.ChargeSet.ChargeItemClassEdit
+        {
+            public string Add(string name, string code, long parent)
+            {
+                SiteContext.Begin("GET", "/PropertyManagement/charge/ChargeSet/Charge_ChargeItemClass_Edit.aspx");
+                System.Web.HttpContext.Current.Session["UserID"] = "1";
+                btnSave = new System.Web.UI.WebControls.Button();
+                txt_parentID = new System.Web.UI.WebControls.TextBox();
+                ProcessRequest(System.Web.HttpContext.Current);
+                hd_parentid = new System.Web.UI.HtmlControls.HtmlInputHidden { Value = parent.ToString() };
+                txt_order = new System.Web.UI.HtmlControls.HtmlInputText { Value = "1" };
+                txt_ClassName = new System.Web.UI.WebControls.TextBox { Text = name };
+                txt_code = new System.Web.UI.WebControls.TextBox { Text = code };
+                txt_Remark = new System.Web.UI.WebControls.TextBox();
+                btnSave_Click(null, EventArgs.Empty);
+                return Message;
+            }
+        }
+
+        // Charge-item classes: a class added under a parent keeps the chain of ancestors with their own IDs, digits in order,
+        // and its own ID; a class with a charge item under it or under a class below it is not deleted, an empty one is.
+        [Fact]
+        public void ChargeItemClassesKeepTheirChainAndAreDeletedOnlyWhenEmpty()
+        {
+            SignedIn();
+            long top = Id("SELECT ISNULL(MAX(ID), 0) + 10 FROM Wygl_Charge_ChargeItem_Class");
+            DataSource.Execute("SET IDENTITY_INSERT Wygl_Charge_ChargeItem_Class ON\nINSERT INTO Wygl_Charge_ChargeItem_Class (ID, ClassCode, ClassName, ParentClassID, LayerID, AncestorID) VALUES ("
+                + top + ", 'T" + tag + "', N'顶" + tag + "', 0, 0, '|0|" + top + "|')\nSET IDENTITY_INSERT Wygl_Charge_ChargeItem_Class OFF", null);
+            Assert.Equal("添加成功", new ClassEdit().Add("中" + tag, "M" + tag, top));
+            long middle = Id("SELECT ID FROM Wygl_Charge_ChargeItem_Class WHERE ClassCode = 'M" + tag + "'");
+            Assert.Equal("添加成功", new ClassEdit().Add("底" + tag, "B" + tag, middle));
+            long bottom = Id("SELECT ID FROM Wygl_Charge_ChargeItem_Class WHERE ClassCode = 'B" + tag + "'");
+            Assert.Equal("|" + top + "|" + middle + "|" + bottom + "|", Rows("SELECT AncestorID FROM Wygl_Charge_ChargeItem_Class WHERE ID = " + bottom).Rows[0][0]);
+
+            DataSource.Execute("INSERT INTO Wygl_Charge_ChargeItem (ChargeItemName, ParentClassID) VALUES (N'项" + tag + "', " + middle + ")", null);
+            var page = new PropertyManagement.charge.ChargeSet.ChargeItemClassEdit();
+            Assert.Equal("0", page.del(top.ToString()));
+            Assert.Equal("0", page.del(middle.ToString()));
+            Assert.Equal("1", page.del(bottom.ToString()));
+            Assert.Equal(2, Rows("SELECT ID FROM Wygl_Charge_ChargeItem_Class WHERE ID IN (" + top + ", " + middle + ", " + bottom + ")").Rows.Count);
+        }
+
+        /// <summary>A developer batch as the import leaves it: the project's summary row and a should row of 1200 and 800 for its rooms.</summary>
+        long[] DevelopBatch()
+        {
+            long[] e = Estate(0, 0);
+            DataSource.Execute("INSERT INTO System_DataImportBatch (BatchName, DataFlag, CreateUserID) VALUES ('" + tag + "', 1000, 1)", null);
+            long batch = Id("SELECT ID FROM System_DataImportBatch WHERE BatchName = '" + tag + "'");
+            DataSource.Execute("INSERT INTO Wygl_Charge_DevelpCharge (BatchID, PrecinctID, UserID) VALUES (" + batch + ", " + e[0] + ", 1)", null);
+            long charge = Id("SELECT ID FROM Wygl_Charge_DevelpCharge WHERE BatchID = " + batch);
+            for (int i = 1; i <= 2; i++)
+                DataSource.Execute("INSERT INTO Wygl_Charge_DevelpChargeDetail (DevelopChargeID, BatchID, ChargeBatchID, PrecinctID, HouseID, CustomerID, ShouldCharge) VALUES ("
+                    + charge + ", " + batch + ", " + batch + ", " + e[0] + ", " + e[i] + ", " + e[i + 2] + ", " + (i == 1 ? 1200 : 800) + ")", null);
+            return new[] { batch, charge };
+        }
+
+        // Developer batch payments: each payment is recorded on the paid row it makes, so that row's payment list shows it.
+        [Fact]
+        public void DeveloperBatchPaymentsAreListedOnTheRowsPaid()
+        {
+            SignedIn();
+            long[] d = DevelopBatch();
+            var pay = new PropertyManagement.charge.Develop.BatchPaidMoney();
+            Assert.Equal("100", pay.SavePaidMoney("1000", "2026-12-13", d[0].ToString(), "2", "6222", "0"));
+            Assert.Equal("100", pay.SavePaidMoney("500", "2026-12-14", d[0].ToString(), "2", "6222", "0"));
+            DataTable paid = Rows("SELECT ID, ChargePaid FROM Wygl_Charge_DevelpChargeDetail WHERE DevelopChargeID = " + d[1] + " AND ShouldDevelopID > 0 ORDER BY ID");
+            Assert.Equal(3, paid.Rows.Count);
+            var list = new PropertyManagement.charge.Develop.DevelopOperationDetail();
+            foreach (DataRow row in paid.Rows)
+            {
+                string payments = Microsoft.JScript.GlobalObject.unescape(list.Query(20, 1, row["ID"] + "|1"));
+                Assert.Contains("<Count>1</Count>", payments);
+                Assert.Contains("\n" + row["ChargePaid"] + "\n", payments);
+            }
+        }
+
+        // Developer refunds: a should-refund lowers the batch's should total in the summary, and reversing it puts the total back.
+        [Fact]
+        public void DeveloperShouldRefundReversedPutsTheShouldTotalBack()
+        {
+            SignedIn();
+            long[] d = DevelopBatch();
+            Assert.Equal("100", new PropertyManagement.charge.Develop.BatchPaidMoney().SavePaidMoney("1500", "2026-12-13", d[0].ToString(), "2", "6222", "0"));
+            long should2 = Id("SELECT MAX(ID) FROM Wygl_Charge_DevelpChargeDetail WHERE DevelopChargeID = " + d[1] + " AND ShouldDevelopID = 0");
+            var summary = new PropertyManagement.charge.Develop.DevelopSummary();
+            Func<string> list = () => Microsoft.JScript.GlobalObject.unescape(summary.Query(20, 1, " and a.ID = " + d[1]));
+            Assert.Contains(">2000.0000<", list());
+            Assert.Equal("100", new PropertyManagement.charge.Develop.DevelopBack().BackMoneyOperation("200", (int)should2, 0, "", ""));
+            Assert.Contains(">1800.0000<", list());
+            long back = Id("SELECT ID FROM Wygl_Charge_DevelopReturnMoney WHERE DevelopChargeDetailID = " + should2);
+            Assert.Equal("", new PropertyManagement.charge.Develop.DevelopOperationDetail().CancelBackMoney((int)back));
+            Assert.Contains(">2000.0000<", list());
+        }
+
+        // Paid corrections: a correction waiting for its check can be ticked in the list and passed.
+        [Fact]
+        public void PendingPaidCorrectionIsTickedAndPassed()
+        {
+            SignedIn();
+            long[] e = Estate(0, 0);
+            DataSource.Execute("INSERT INTO Wygl_Charge_ChargePayment (HouseID, CustomerID, ChargeItemID, ChargePaid, SubjectCode) VALUES (" + e[1] + ", " + e[3] + ", 1, 150, '1001')", null);
+            DataSource.Execute("INSERT INTO Charge_Calc_ChargePaymentCheckInfo (ChargePaymentID, States, AddUserID) VALUES (" + Id("SELECT ID FROM Wygl_Charge_ChargePayment WHERE HouseID = " + e[1]) + ", 0, 1)", null);
+            long check = Id("SELECT MAX(ID) FROM Charge_Calc_ChargePaymentCheckInfo");
+            var page = new PropertyManagement.charge.ChargePay.ChargePaidCorrectCheckList();
+            Assert.Contains("<input type=checkbox  id='" + check + "'", Microsoft.JScript.GlobalObject.unescape(page.ChargePaidCheckQuery(20, 1, "&" + e[1] + "&")));
+            Assert.Equal("", page.ChargeCorrectCheckCancel((int)check, 0, "同意"));
+            Assert.Contains("<States CLASS=\"ColC\">审核通过</States>", Microsoft.JScript.GlobalObject.unescape(page.ChargePaidCheckQuery(20, 1, "&" + e[1] + "&")));
+        }
+
+        // K3 monthly bill rule: the charge items saved with a project's rule are read back as its items.
+        [Fact]
+        public void MonthlyRuleItemsAreReadBackAsSaved()
+        {
+            SignedIn();
+            long[] e = Estate(0, 0);
+            DataSource.Execute("INSERT INTO Wygl_Charge_ChargeItem (ChargeItemName) VALUES (N'水费" + tag + "')", null);
+            DataSource.Execute("INSERT INTO Wygl_Charge_ChargeItem (ChargeItemName) VALUES (N'电费" + tag + "')", null);
+            long water = Id("SELECT ID FROM Wygl_Charge_ChargeItem WHERE ChargeItemName = N'水费" + tag + "'");
+            long power = Id("SELECT ID FROM Wygl_Charge_ChargeItem WHERE ChargeItemName = N'电费" + tag + "'");
+            var page = new PropertyManagement.FinancialInterface.K3.MonthlyChargeRuleSet();
+            Assert.Contains("Code:100", PublicFunction.unescape(page.DoSave("HouseID∝" + e[0] + "§IsNatural∝1§ChargeItemIDs∝" + water + "," + power)));
+            string items = PublicFunction.unescape(page.GetMonthlyChargeItem(e[0]));
+            Assert.Contains("水费" + tag, items);
+            Assert.Contains("电费" + tag, items);
+        }
     }
 }

@@ -71,7 +71,7 @@ CREATE TABLE Wygl_Charge_DevelopPayment (
 )
 GO
 
--- 开发商退款（Type 0 应付退款：减应付；1 已付退款：减已付），Amount 记为负数（撤销时取反加回）
+-- 开发商退款（Type 0 应付退款：减应付；1 已付退款：减已付），Amount 记为负数（撤销时取反加回）；应付合计只计应付行（ShouldDevelopID 0）
 CREATE TABLE Wygl_Charge_DevelopReturnMoney (
     ID bigint IDENTITY(1,1) PRIMARY KEY,
     DevelopChargeDetailID bigint,
@@ -163,7 +163,7 @@ BEGIN
     SET @Begin = @PageSize * @CurrentPage + 1
     SET @End = @PageSize * (@CurrentPage + 1)
     SET @sql = 'SELECT a.ID, h.HouseName, b.BatchName AS DevelopBatchName, a.CreateDate, a.FileID,
-        ISNULL((SELECT SUM(d.ShouldCharge) FROM Wygl_Charge_DevelpChargeDetail d WHERE d.DevelopChargeID = a.ID AND ISNULL(d.IsCanceled,0) = 0), 0) AS ActualShouldCharge,
+        ISNULL((SELECT SUM(d.ShouldCharge) FROM Wygl_Charge_DevelpChargeDetail d WHERE d.DevelopChargeID = a.ID AND ISNULL(d.IsCanceled,0) = 0 AND ISNULL(d.ShouldDevelopID,0) = 0), 0) AS ActualShouldCharge,
         ISNULL((SELECT SUM(d.ChargePaid) FROM Wygl_Charge_DevelpChargeDetail d WHERE d.DevelopChargeID = a.ID AND ISNULL(d.IsCanceled,0) = 0), 0) AS ActualChargePaid,
         ISNULL((SELECT SUM(d.PreChargePaid) FROM Wygl_Charge_DevelpChargeDetail d WHERE d.DevelopChargeID = a.ID AND ISNULL(d.IsCanceled,0) = 0), 0) AS ActualPreChargePaid,
         ROW_NUMBER() OVER (ORDER BY a.ID DESC) AS RowID
@@ -289,7 +289,7 @@ BEGIN
     SET @Types = ',' + COALESCE(@Types, '') + ','
 
     SELECT d.PrecinctID, d.HouseID, d.CustomerID, d.PreSettingID, d.DevelopType,
-        SUM(d.ShouldCharge) AS ShouldCharge, SUM(d.ChargePaid) AS HasChargePaid, SUM(d.PreChargePaid) AS HasPreChargePaid,
+        SUM(CASE WHEN ISNULL(d.ShouldDevelopID, 0) = 0 THEN d.ShouldCharge ELSE 0 END) AS ShouldCharge, SUM(d.ChargePaid) AS HasChargePaid, SUM(d.PreChargePaid) AS HasPreChargePaid,
         MIN(d.ID) AS MinID, COUNT(1) AS Cnt
     INTO #SumDetail
     FROM Wygl_Charge_DevelpChargeDetail d
@@ -550,7 +550,7 @@ BEGIN
 END
 GO
 
--- 退款（@Type 0 应付退款：应付减少；1 已付退款：已付减少）。返回 100 成功；-1 金额无效；-2 超过可退金额
+-- 退款（@Type 0 应付退款：应付行与其已付行的应付同减，DevelopOperationDetail 冲销时同加回；1 已付退款：已付减少）。返回 100 成功；-1 金额无效；-2 超过可退金额
 CREATE PROCEDURE Wygl_Charge_DevelopChargeBack
     @money varchar(50),
     @DevelopDetailID int,
@@ -580,7 +580,7 @@ BEGIN
     VALUES (@DevelopDetailID, @Type, -@Amount, @SquareTypeID, @sPayBank, CASE WHEN @Type = 0 THEN '30100302' ELSE '30100301' END,
         CASE WHEN @Type = 0 THEN '应付退款' ELSE '已付退款' END, @UserID, GETDATE())
     IF @Type = 0
-        UPDATE Wygl_Charge_DevelpChargeDetail SET ShouldCharge = ShouldCharge - @Amount, OperatorDate = GETDATE() WHERE ID = @DevelopDetailID
+        UPDATE Wygl_Charge_DevelpChargeDetail SET ShouldCharge = ShouldCharge - @Amount, OperatorDate = GETDATE() WHERE ID = @DevelopDetailID OR ShouldDevelopID = @DevelopDetailID
     ELSE
         UPDATE Wygl_Charge_DevelpChargeDetail SET ChargePaid = ChargePaid - @Amount, OperatorDate = GETDATE() WHERE ID = @DevelopDetailID
     COMMIT
@@ -618,7 +618,7 @@ CREATE PROCEDURE Wygl_System_TransDataForDevelopPaidCharge
 AS
 BEGIN
     SET NOCOUNT ON
-    DECLARE @BatchID bigint, @Left money, @DetailID bigint, @Rest money, @Pay money
+    DECLARE @BatchID bigint, @Left money, @DetailID bigint, @Rest money, @Pay money, @PaidDetailID bigint
     SET @BatchID = CASE WHEN ISNUMERIC(@BatchName) = 1 THEN CAST(@BatchName AS bigint) ELSE 0 END
     IF COALESCE(@PaidMoney, 0) <= 0
         RETURN -1
@@ -642,8 +642,9 @@ BEGIN
             DevelopType, ShouldCharge, ChargePaid, PreChargePaid, ShouldDevelopID, UserID, OperatorDate)
         SELECT DevelopChargeID, @BatchID, @BatchID, PrecinctID, HouseID, CustomerID, PreSettingID, DevelopType, 0, @Pay, 0, ID, @UserID, GETDATE()
         FROM Wygl_Charge_DevelpChargeDetail WHERE ID = @DetailID
+        SET @PaidDetailID = SCOPE_IDENTITY()
         INSERT INTO Wygl_Charge_DevelopPayment (DevelopChargeDetailID, BatchID, Amount, PaidDate, SquareTypeID, PayBankNo, SubjectName, UserID, CreateTime)
-        VALUES (SCOPE_IDENTITY(), @ID, @Pay, CASE WHEN ISDATE(@PaidDate) = 1 THEN CAST(@PaidDate AS datetime) ELSE GETDATE() END, @SquareTypeID, @PayBankNo, '开发商付款', @UserID, GETDATE())
+        VALUES (@PaidDetailID, @ID, @Pay, CASE WHEN ISDATE(@PaidDate) = 1 THEN CAST(@PaidDate AS datetime) ELSE GETDATE() END, @SquareTypeID, @PayBankNo, '开发商付款', @UserID, GETDATE())
         UPDATE #Rest SET Rest = Rest - @Pay WHERE ID = @DetailID
         SET @Left = @Left - @Pay
     END
@@ -670,7 +671,7 @@ BEGIN
     DECLARE @PrecinctName nvarchar(200), @HouseName nvarchar(200), @CustomerName nvarchar(200), @TypeName nvarchar(100),
         @SettingName nvarchar(200), @Should money, @Paid money, @DevelopID bigint, @Err nvarchar(500)
     DECLARE @PrecinctID bigint, @HouseID bigint, @CustomerID bigint, @DevelopType varchar(50), @PreSettingID int,
-        @BatchID bigint, @DevelopChargeID bigint, @Remark nvarchar(500)
+        @BatchID bigint, @DevelopChargeID bigint, @Remark nvarchar(500), @PaidDetailID bigint
     SELECT @PrecinctName = 项目名称, @HouseName = 房产名称, @CustomerName = 客户姓名, @TypeName = 赠送类型, @SettingName = 预交方案,
         @Should = 开发商赠送应付金额, @Paid = 已付金额, @DevelopID = DevelopID, @Remark = 备注
     FROM 开发商赠送导入中间表 WHERE ID = @ID
@@ -707,8 +708,9 @@ BEGIN
             DevelopType, ShouldCharge, ChargePaid, PreChargePaid, ShouldDevelopID, UserID, OperatorDate)
         SELECT DevelopChargeID, BatchID, ChargeBatchID, PrecinctID, HouseID, CustomerID, PreSettingID, DevelopType, 0, @Paid, 0, ID, @UserID, GETDATE()
         FROM Wygl_Charge_DevelpChargeDetail WHERE ID = @DevelopID
+        SET @PaidDetailID = SCOPE_IDENTITY()
         INSERT INTO Wygl_Charge_DevelopPayment (DevelopChargeDetailID, BatchID, Amount, PaidDate, SquareTypeID, PayBankNo, SubjectName, UserID, CreateTime)
-        VALUES (SCOPE_IDENTITY(), @BatchID, @Paid, GETDATE(), @SquareTypeID, @PayBankNo, '开发商已付导入', @UserID, GETDATE())
+        VALUES (@PaidDetailID, @BatchID, @Paid, GETDATE(), @SquareTypeID, @PayBankNo, '开发商已付导入', @UserID, GETDATE())
     END
     ELSE
     BEGIN
@@ -782,8 +784,8 @@ BEGIN
     SET @CalcMonth = CONVERT(varchar(7), @b, 120) + '~' + CONVERT(varchar(7), @e, 120)
     SET @List = ',' + REPLACE(COALESCE(@HouseID, ''), ' ', '') + ','
 
-    SELECT d.PrecinctID, d.HouseID, d.CustomerID, SUM(d.ShouldCharge) AS OldChargeSum, SUM(d.PreChargePaid) AS Discount,
-        SUM(d.ShouldCharge - d.PreChargePaid) AS restCharge, SUM(d.ChargePaid) AS HasPay
+    SELECT d.PrecinctID, d.HouseID, d.CustomerID, SUM(CASE WHEN ISNULL(d.ShouldDevelopID, 0) = 0 THEN d.ShouldCharge ELSE 0 END) AS OldChargeSum, SUM(d.PreChargePaid) AS Discount,
+        SUM(CASE WHEN ISNULL(d.ShouldDevelopID, 0) = 0 THEN d.ShouldCharge ELSE 0 END - d.PreChargePaid) AS restCharge, SUM(d.ChargePaid) AS HasPay
     INTO #Acc
     FROM Wygl_Charge_DevelpChargeDetail d
     WHERE ISNULL(d.IsCanceled, 0) = 0 AND d.OperatorDate >= @b AND d.OperatorDate < DATEADD(day, 1, @e)
