@@ -187,5 +187,20 @@ namespace WebRoot.Tests
             string tip = new WebRoot.StoreHouseManagementNew.Common.ShowSelect.QueryChildren().GetCustomerInfo(room.ToString(), "5", 1);
             Assert.Equal("(业主 T18选房业主)(租户 T18选房租户)", tip);
         }
+
+        // The house tree picker (QueryChildren?ParentID=...) lists a project's buildings; its query reads CRM_HouseInfo.ResIcon.
+        [Fact]
+        public void HouseTreePickerListsTheBuildingsOfAProject()
+        {
+            Assert.NotNull(SiteContext.Site);
+            DataSource.Execute("DELETE FROM CRM_HouseInfo WHERE HouseName LIKE N'T31树%'", null);
+            long project = Insert("INSERT INTO CRM_HouseInfo (HouseName, ResName, ResKind, ParentID, AncestorID) VALUES (N'T31树', N'T31树', 1, 0, '|0|')");
+            Insert("INSERT INTO CRM_HouseInfo (HouseName, ResName, ResKind, ParentID, AncestorID, PrecinctID) VALUES (N'T31树1栋', N'T31树1栋', 3, "
+                + project + ", '|0|" + project + "|', " + project + ")");
+            FakeWorkerRequest wr = SiteContext.Begin("GET", "/StoreHouseManagementNew/Common/ShowSelect/QueryChildren.aspx?ParentID=" + project + "&NoPower=1");
+            HttpContext.Current.Session["UserID"] = "1";
+            new WebRoot.StoreHouseManagementNew.Common.ShowSelect.QueryChildren().ProcessRequest(HttpContext.Current);
+            Assert.Contains("text=\"T31树1栋\"", wr.ResponseJson);
+        }
     }
 }

@@ -61,7 +61,7 @@ namespace WebRoot.Tests
 
     public class FakeWorkerRequest : HttpWorkerRequest
     {
-        readonly string verb, path;
+        readonly string verb, path, query;
         readonly byte[] body;
         readonly Dictionary<string, string> headers = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);
         readonly MemoryStream output = new MemoryStream();
@@ -69,7 +69,9 @@ namespace WebRoot.Tests
         public FakeWorkerRequest(string verb, string path, string body, IDictionary<string, string> headers)
         {
             this.verb = verb;
-            this.path = path;
+            int q = path.IndexOf('?');
+            this.path = q < 0 ? path : path.Substring(0, q);
+            this.query = q < 0 ? string.Empty : path.Substring(q + 1);
             this.body = Encoding.UTF8.GetBytes(body ?? string.Empty);
             if (headers != null) foreach (KeyValuePair<string, string> kv in headers) this.headers[kv.Key] = kv.Value;
             this.headers["Content-Length"] = this.body.Length.ToString();
@@ -88,8 +90,8 @@ namespace WebRoot.Tests
         }
 
         public override string GetUriPath() { return path; }
-        public override string GetQueryString() { return string.Empty; }
-        public override string GetRawUrl() { return path; }
+        public override string GetQueryString() { return query; }
+        public override string GetRawUrl() { return query.Length == 0 ? path : path + "?" + query; }
         public override string GetHttpVerbName() { return verb; }
         public override string GetHttpVersion() { return "HTTP/1.1"; }
         public override string GetRemoteAddress() { return "127.0.0.1"; }

@@ -3159,6 +3159,7 @@ CREATE TABLE CRM_HouseInfo (
     ContractGetHouseDate datetime,
     RefuseGetHouseDate datetime,
     ResName nvarchar(200),
+    ResIcon varchar(200),
     OrderID int DEFAULT 0,
     RelationHouseID bigint DEFAULT 0,
     ERPProjectID nvarchar(100),
