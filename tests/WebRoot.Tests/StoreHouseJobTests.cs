@@ -127,6 +127,26 @@ namespace WebRoot.Tests
         }
 
         [Fact]
+        public void MaterialsKeepTheClassUnitAndPriceTheyAreSavedWith()
+        {
+            foreach (var m in new[] { new { Code = "MC" + Run, ClassID = 2L, Unit = "2", Price = 2999.5m }, new { Code = "MD" + Run, ClassID = 3L, Unit = "1", Price = 320m } })
+            {
+                JObject rc = JObject.Parse(Ajax("StoreHouseManagementNew.MaterialAdd", "SaveMaterial", new { MaterialJson = JsonConvert.SerializeObject(new
+                    { MaterialCode = m.Code, MaterialName = "带价物料" + Run, MaterialClassID = m.ClassID, MaterialAttributeId = "1", Unit = m.Unit, RefPrice = m.Price, MinOrder = 2 }) }));
+                Assert.True((int)rc["Code"] > 0, (string)rc["Summary"]);
+            }
+            string grid = Grid("StoreHouseManagementNew.MaterialList", "@MaterialName∝带价物料" + Run);
+            Assert.Equal(2, Count(grid));
+            Assert.Contains("资产-办公设备", grid);
+            Assert.Contains("资产-办公家具", grid);
+            // MaterialAdd.aspx?ID= reads the material back through QueryMaterialInfoById
+            DataRow edit = new WyglClass.StoreHouseNew.Material().QueryMaterialInfoById(Scalar("SELECT ID FROM SH_Material WHERE MaterialCode = @p0", "MD" + Run)).Rows[0];
+            Assert.Equal("办公家具", edit["ClassName"].ToString());
+            Assert.Equal("个", edit["UnitName"].ToString());
+            Assert.Equal(320m, PublicFuction.CNullToDec(edit["RefPrice"]));
+        }
+
+        [Fact]
         public void EnterpriseMaterialIsAddedAndFoundByItsConditionAndADuplicateCodeIsRefused()
         {
             Func<string, string> add = code => Ajax("StoreHouseManagement.MaterialAddEnterprise", "SaveMaterial", new

@@ -771,10 +771,12 @@ BEGIN
 END
 GO
 
--- 新增 / 修改物料（ID 为 0 新增）：编码、名称必填，编码不能重复
+-- 新增 / 修改物料（ID 为 0 新增）：编码、名称必填，编码不能重复；分类、属性、单位、参考价、最小订货量、库存上下限、停用随之保存
 CREATE PROCEDURE SH_AssetMaterial_Save
     @ID bigint = 0, @Remark nvarchar(1000) = NULL, @UpdateUserID bigint = 0, @MaterialCode nvarchar(100) = NULL,
-    @MaterialName nvarchar(200) = NULL, @FileID bigint = 0, @OperatorID bigint = 0, @ErrMsg nvarchar(500) = NULL OUTPUT
+    @MaterialName nvarchar(200) = NULL, @FileID bigint = 0, @MaterialClassID bigint = 0, @MaterialAttributeId nvarchar(50) = NULL,
+    @Unit nvarchar(50) = NULL, @RefPrice decimal(18,4) = 0, @MinOrder decimal(18,4) = 0, @AmountLow decimal(18,4) = 0,
+    @AmountHigh decimal(18,4) = 0, @IsDisable int = 0, @OperatorID bigint = 0, @ErrMsg nvarchar(500) = NULL OUTPUT
 AS
 BEGIN
     SET NOCOUNT ON
@@ -797,12 +799,15 @@ BEGIN
     IF COALESCE(@ID, 0) > 0
     BEGIN
         UPDATE SH_Material SET MaterialCode = @MaterialCode, MaterialName = @MaterialName, FileID = @FileID, Remark = @Remark,
-            UpdateUserID = @OperatorID, UpdateDate = GETDATE()
+            MaterialClassID = @MaterialClassID, MaterialAttributeId = @MaterialAttributeId, Unit = @Unit, RefPrice = @RefPrice, MinOrder = @MinOrder,
+            AmountLow = @AmountLow, AmountHigh = @AmountHigh, IsDisable = @IsDisable, UpdateUserID = @OperatorID, UpdateDate = GETDATE()
         WHERE ID = @ID
         RETURN 1
     END
-    INSERT INTO SH_Material (MaterialCode, MaterialName, MaterialBarCode, FileID, Remark, IsDisable, CreateUserID, CreateDate, UpdateUserID, UpdateDate)
-    VALUES (@MaterialCode, @MaterialName, @MaterialCode, @FileID, @Remark, 0, @OperatorID, GETDATE(), @OperatorID, GETDATE())
+    INSERT INTO SH_Material (MaterialCode, MaterialName, MaterialBarCode, FileID, Remark, MaterialClassID, MaterialAttributeId, Unit, RefPrice, MinOrder,
+        AmountLow, AmountHigh, IsDisable, CreateUserID, CreateDate, UpdateUserID, UpdateDate)
+    VALUES (@MaterialCode, @MaterialName, @MaterialCode, @FileID, @Remark, @MaterialClassID, @MaterialAttributeId, @Unit, @RefPrice, @MinOrder,
+        @AmountLow, @AmountHigh, @IsDisable, @OperatorID, GETDATE(), @OperatorID, GETDATE())
     RETURN 1
 END
 GO
@@ -810,7 +815,9 @@ GO
 -- 修改物料及其供应商（@DetailXml：MaterialPurveyCompanyDto 行，PurveyID / Price / ExpiryDate）
 CREATE PROCEDURE SH_AssetMaterial_Update
     @ID bigint = 0, @Remark nvarchar(1000) = NULL, @UpdateUserID bigint = 0, @MaterialCode nvarchar(100) = NULL,
-    @MaterialName nvarchar(200) = NULL, @FileID bigint = 0, @DetailXml nvarchar(max) = NULL, @OperatorID bigint = 0,
+    @MaterialName nvarchar(200) = NULL, @FileID bigint = 0, @MaterialClassID bigint = 0, @MaterialAttributeId nvarchar(50) = NULL,
+    @Unit nvarchar(50) = NULL, @RefPrice decimal(18,4) = 0, @MinOrder decimal(18,4) = 0, @AmountLow decimal(18,4) = 0,
+    @AmountHigh decimal(18,4) = 0, @IsDisable int = 0, @DetailXml nvarchar(max) = NULL, @OperatorID bigint = 0,
     @ErrMsg nvarchar(500) = NULL OUTPUT
 AS
 BEGIN
@@ -835,7 +842,9 @@ BEGIN
     EXEC SH_XmlToRows @DetailXml
     BEGIN TRAN
     UPDATE SH_Material SET MaterialCode = COALESCE(NULLIF(@MaterialCode, ''), MaterialCode), MaterialName = @MaterialName,
-        FileID = @FileID, Remark = @Remark, UpdateUserID = @OperatorID, UpdateDate = GETDATE()
+        FileID = @FileID, Remark = @Remark, MaterialClassID = @MaterialClassID, MaterialAttributeId = @MaterialAttributeId, Unit = @Unit,
+        RefPrice = @RefPrice, MinOrder = @MinOrder, AmountLow = @AmountLow, AmountHigh = @AmountHigh, IsDisable = @IsDisable,
+        UpdateUserID = @OperatorID, UpdateDate = GETDATE()
     WHERE ID = @ID
     IF @DetailXml IS NOT NULL
     BEGIN
