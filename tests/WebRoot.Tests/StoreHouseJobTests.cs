@@ -494,15 +494,21 @@ namespace WebRoot.Tests
         }
 
         [Fact]
-        public void BuyBillReportSumsTheLinesOfTheBuyBillsEntered()
+        public void BuyBillKeepsItsBuyTypeInvoiceAndReceiverAndTheReportSumsTheLinesOfTheBuyBillsEntered()
         {
             long material = NewMaterial("BR" + Run, "碎纸机" + Run);
             foreach (int amount in new[] { 2, 3 })
                 Ajax("StoreHouseManagement.MaterialApplyBuyBillEnterpriseDetail", "Save", new
                 {
-                    DataJson = JsonConvert.SerializeObject(new { HouseId = "1", CheckStatus = 0 }),
+                    DataJson = JsonConvert.SerializeObject(new { HouseId = "1", CheckStatus = 0, BuyType = "1,3", InvoiceType = 1, Invoice = "地产公司",
+                        ReceiveName = "系统管理员", ReceiveAccount = "admin", ReceiveContact = "13800000000", ReceiveAddress = "一楼库房" }),
                     DetailDataJson = JsonConvert.SerializeObject(new[] { new { MaterialID = material, Amount = amount, Price = 150m } })
                 });
+            // the page's edit form reads them back (MaterialApplyBuyBillEnterpriseDetail.InitForm)
+            DataRow bill = new WyglClass.StoreHouseNew.AssetBuy().QueryBillInfo(Scalar("SELECT MAX(ID) FROM SH_AssetBuyBill")).Rows[0];
+            Assert.Equal("1,3", bill["BuyType"].ToString());
+            Assert.Equal("地产公司", bill["Invoice"].ToString());
+            Assert.Equal("系统管理员|admin|一楼库房", bill["ReceiveName"] + "|" + bill["ReceiveAccount"] + "|" + bill["ReceiveAddress"]);
             ParameterList pl = new ParameterList();
             foreach (string name in new[] { "@CompanyId", "@HouseID", "@StoreHouseTypeId", "@SupplyType", "@BuyType", "@AssetName", "@MaterialClassID", "@ApplyDepartmentId", "@StartDate", "@EndDate" })
                 pl.addParameter(name, SqlDbType.VarChar, 0, name == "@AssetName" ? "碎纸机" + Run : "");
@@ -513,6 +519,8 @@ namespace WebRoot.Tests
             decimal total = 0;
             foreach (DataRow dr in dt.Rows) total += PublicFuction.CNullToDec(dr["TotalMoney"]);
             Assert.Equal(750m, total);
+            // the columns the export (MaterialBuyBillDetailView) reads
+            Assert.Equal("集中采购,常规采购|总部|0.0000", dt.Rows[0]["BusinessType"] + "|" + dt.Rows[0]["ApplyDep"] + "|" + PublicFuction.KeepFourDec(PublicFuction.CNullToDec(dt.Rows[0]["HasInAmount"])));
         }
 
         [Fact]

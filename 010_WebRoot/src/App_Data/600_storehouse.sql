@@ -159,7 +159,7 @@ CREATE TABLE SH_AssetBuyBill (
     ApplyUserAccount nvarchar(100),
     ApplyUserName nvarchar(100),
     ApplyDeptId nvarchar(50),
-    BuyType int DEFAULT 0,
+    BuyType nvarchar(100),
     BuyReason nvarchar(1000),
     InvoiceType int DEFAULT 0,
     Invoice nvarchar(200),
@@ -1931,6 +1931,20 @@ GO
 
 -- ===================================================================================== 仓库
 
+-- 购置单的收货人取项目仓库的仓管员（SystemUsers.QuerySmartAdv 读的列；另一文件已加时不再加，替身的 ALTER TABLE 不换 nvarchar，故用 varchar）
+-- 及仓库的收货地址 Place
+IF NOT EXISTS (SELECT 1 FROM INFORMATION_SCHEMA.COLUMNS WHERE LOWER(TABLE_NAME) = 'system_users' AND LOWER(COLUMN_NAME) = 'posttitle')
+    ALTER TABLE System_Users ADD PostTitle varchar(100)
+GO
+IF NOT EXISTS (SELECT 1 FROM INFORMATION_SCHEMA.COLUMNS WHERE LOWER(TABLE_NAME) = 'system_users' AND LOWER(COLUMN_NAME) = 'email')
+    ALTER TABLE System_Users ADD Email varchar(200)
+GO
+IF NOT EXISTS (SELECT 1 FROM INFORMATION_SCHEMA.COLUMNS WHERE LOWER(TABLE_NAME) = 'system_users' AND LOWER(COLUMN_NAME) = 'isdifficulty')
+    ALTER TABLE System_Users ADD IsDifficulty int
+GO
+ALTER TABLE SH_StoreHouse ADD Place varchar(500)
+GO
+
 CREATE VIEW SH_V_StoreHouse AS
 SELECT s.*, dp.DepartmentName, ch.HouseName, ch.HouseName AS ResName, su.UserName AS SHManageUserName, su.MobilePhone AS Contacts,
        CASE s.StoreHouseTypeId WHEN 1 THEN '资产仓库' WHEN 2 THEN '物料仓库' ELSE '' END AS StoreHouseType
@@ -2017,7 +2031,8 @@ GO
 CREATE VIEW SH_V_AssetBuyBill AS
 SELECT b.*, ch.HouseName, cp.DepartmentName AS CompanyName, dp.DepartmentName AS DeptName,
        b.ApplyDeptId AS DepartmentID, dp.DepartmentName AS DepartmentName,
-       CASE b.BuyType WHEN 1 THEN '集中采购' WHEN 2 THEN '自行采购' ELSE '常规采购' END AS BuyTypeName,
+       STUFF((SELECT ',' + p.ParamValueName FROM System_ParamValue p WHERE p.ParamTypeID = 3050200501
+              AND CHARINDEX(',' + p.ParamValue + ',', ',' + b.BuyType + ',') > 0 ORDER BY p.OrderID FOR XML PATH('')), 1, 1, '') AS BuyTypeName,
        CASE b.InvoiceType WHEN 1 THEN '增值税专用发票' ELSE '普通发票' END AS InvoiceTypeName,
        '资产购置' AS Title,
        (SELECT ISNULL(SUM(x.TotalMoney), 0) FROM SH_AssetBuyBillDetail x WHERE x.BuyBillID = b.ID) AS BillTotalMoney
@@ -2096,10 +2111,12 @@ BEGIN
 END
 GO
 
--- 保存购置单（AssetBuyBillE：BillNo、HouseId、CheckStatus；明细 AssetBuyBillDetailE），@IsSubmit 1 同时提交审批（1）
+-- 保存购置单（AssetBuyBillE：BillNo、HouseId、CheckStatus、采购类型（逗号分隔）、发票、收货人；明细 AssetBuyBillDetailE），@IsSubmit 1 同时提交审批（1）
 CREATE PROCEDURE SH_AssetBuyBill_Save
     @ID bigint = 0, @Remark nvarchar(2000) = NULL, @UpdateUserID bigint = 0, @BillNo nvarchar(100) = NULL, @HouseId nvarchar(50) = NULL,
-    @CheckStatus int = 0, @DetailXml nvarchar(max) = NULL, @IsSubmit bit = 0, @OperatorID bigint = 0, @ErrMsg nvarchar(500) = NULL OUTPUT
+    @CheckStatus int = 0, @BuyType nvarchar(100) = NULL, @InvoiceType int = 0, @Invoice nvarchar(200) = NULL, @ReceiveName nvarchar(100) = NULL,
+    @ReceiveAccount nvarchar(100) = NULL, @ReceiveContact nvarchar(100) = NULL, @ReceiveAddress nvarchar(500) = NULL,
+    @DetailXml nvarchar(max) = NULL, @IsSubmit bit = 0, @OperatorID bigint = 0, @ErrMsg nvarchar(500) = NULL OUTPUT
 AS
 BEGIN
     SET NOCOUNT ON
@@ -2136,14 +2153,18 @@ BEGIN
     BEGIN TRAN
     IF COALESCE(@ID, 0) > 0
         UPDATE SH_AssetBuyBill SET HouseId = @HouseId, Remark = @Remark, CheckStatus = CASE WHEN @IsSubmit = 1 THEN 1 ELSE COALESCE(@CheckStatus, 0) END,
+            BuyType = @BuyType, InvoiceType = @InvoiceType, Invoice = @Invoice, ReceiveName = @ReceiveName, ReceiveAccount = @ReceiveAccount,
+            ReceiveContact = @ReceiveContact, ReceiveAddress = @ReceiveAddress,
             SubmitDate = CASE WHEN @IsSubmit = 1 THEN GETDATE() ELSE SubmitDate END, UpdateUserID = @OperatorID, UpdateDate = GETDATE()
         WHERE ID = @ID
     ELSE
     BEGIN
         IF COALESCE(@BillNo, '') = ''
             EXEC SH_NewBillNo 'GZ', @BillNo OUTPUT
-        INSERT INTO SH_AssetBuyBill (BillNo, HouseId, CheckStatus, CompanyId, ApplyUserAccount, ApplyUserName, ApplyDeptId, Remark, CreateUserID, UpdateUserID)
-        VALUES (@BillNo, @HouseId, CASE WHEN @IsSubmit = 1 THEN 1 ELSE COALESCE(@CheckStatus, 0) END, @Dept, @Account, @UserName, @Dept, @Remark, @OperatorID, @OperatorID)
+        INSERT INTO SH_AssetBuyBill (BillNo, HouseId, CheckStatus, CompanyId, ApplyUserAccount, ApplyUserName, ApplyDeptId, BuyType, InvoiceType, Invoice,
+            ReceiveName, ReceiveAccount, ReceiveContact, ReceiveAddress, Remark, CreateUserID, UpdateUserID)
+        VALUES (@BillNo, @HouseId, CASE WHEN @IsSubmit = 1 THEN 1 ELSE COALESCE(@CheckStatus, 0) END, @Dept, @Account, @UserName, @Dept, @BuyType, @InvoiceType, @Invoice,
+            @ReceiveName, @ReceiveAccount, @ReceiveContact, @ReceiveAddress, @Remark, @OperatorID, @OperatorID)
         SET @ID = SCOPE_IDENTITY()
     END
     IF COALESCE(@n, 0) > 0
@@ -3436,16 +3457,16 @@ CREATE PROCEDURE Report_MaterialBuyBillDetail
 AS
 BEGIN
     SET NOCOUNT ON
-    SELECT ROW_NUMBER() OVER (ORDER BY b.ID, d.ID) AS ID, b.BillNo, b.CompanyName, b.HouseName AS ResName, b.DeptName AS ApplyDeptName, b.ApplyUserName,
-        b.ApplyDate, b.BuyTypeName, m.MaterialCode, m.MaterialName, mc.ClassName AS MaterialClassName, d.Brand, d.Spec, d.Model, d.MinUnitName,
-        d.Amount, d.Price, d.TotalMoney, d.InStockAmount, d.Amount - d.InStockAmount AS UnInStockAmount, d.Supplier, b.Remark
+    SELECT ROW_NUMBER() OVER (ORDER BY b.ID, d.ID) AS ID, b.BillNo, b.CompanyName, b.HouseName AS ResName, b.DeptName AS ApplyDep, b.ApplyUserName,
+        b.ApplyDate, b.BuyTypeName AS BusinessType, m.MaterialCode, m.MaterialName, mc.ClassName AS MaterialClassName, d.Brand, d.Spec, d.Model, d.MinUnitName,
+        d.Amount, d.Price, d.TotalMoney, d.InStockAmount AS HasInAmount, d.Amount - d.InStockAmount AS UnInStockAmount, d.Supplier, b.Remark
     FROM SH_V_AssetBuyBill b
     INNER JOIN SH_V_AssetBuyBillDetail d ON d.BuyBillID = b.ID
     LEFT JOIN SH_Material m ON m.ID = d.MaterialID
     LEFT JOIN SH_MaterialClass mc ON mc.ID = m.MaterialClassID
     WHERE ISNULL(b.ISDel, 0) = 0 AND b.CheckStatus <> 4
       AND (COALESCE(@SupplyType, '') = '' OR CONVERT(varchar(20), d.MaterialType) = @SupplyType)
-      AND (COALESCE(@BuyType, '') = '' OR CONVERT(varchar(20), b.BuyType) = @BuyType)
+      AND (COALESCE(@BuyType, '') = '' OR CHARINDEX(',' + @BuyType + ',', ',' + b.BuyType + ',') > 0)
       AND (COALESCE(@ApplyDepartmentId, '') = '' OR b.ApplyDeptId = @ApplyDepartmentId)
       AND (COALESCE(@CompanyId, '') = '' OR CHARINDEX(',' + CONVERT(varchar(50), b.CompanyId) + ',', ',' + @CompanyId + ',') > 0)
       AND (COALESCE(@HouseID, '') = '' OR CHARINDEX(',' + CONVERT(varchar(50), b.HouseId) + ',', ',' + @HouseID + ',') > 0)
@@ -3751,6 +3772,8 @@ INSERT INTO System_ParamType (ParamTypeID, ParamTypeName, ManageLevel) VALUES (3
 INSERT INTO System_ParamType (ParamTypeID, ParamTypeName, ManageLevel) VALUES (30501501, N'物料类型', 0)
 INSERT INTO System_ParamType (ParamTypeID, ParamTypeName, ManageLevel) VALUES (30501510, N'物料属性', 0)
 INSERT INTO System_ParamType (ParamTypeID, ParamTypeName, ManageLevel) VALUES (305017, N'甲供材类型', 0)
+INSERT INTO System_ParamType (ParamTypeID, ParamTypeName, ManageLevel) VALUES (3050200501, N'采购类型', 0)
+INSERT INTO System_ParamType (ParamTypeID, ParamTypeName, ManageLevel) VALUES (30501530, N'发票抬头', 0)
 GO
 INSERT INTO System_ParamValue (ParamTypeID, ParamValueID, ParamValue, ParamValueName, OrderID) VALUES (1060, 1, '1', N'个', 1)
 INSERT INTO System_ParamValue (ParamTypeID, ParamValueID, ParamValue, ParamValueName, OrderID) VALUES (1060, 2, '2', N'台', 2)
@@ -3765,6 +3788,12 @@ INSERT INTO System_ParamValue (ParamTypeID, ParamValueID, ParamValue, ParamValue
 INSERT INTO System_ParamValue (ParamTypeID, ParamValueID, ParamValue, ParamValueName, OrderID) VALUES (30501510, 2, '2', N'物料', 2)
 INSERT INTO System_ParamValue (ParamTypeID, ParamValueID, ParamValue, ParamValueName, OrderID) VALUES (305017, 1, '1', N'主材', 1)
 INSERT INTO System_ParamValue (ParamTypeID, ParamValueID, ParamValue, ParamValueName, OrderID) VALUES (305017, 2, '2', N'辅材', 2)
+-- 采购类型（购置单的复选列表，单据存所选值的逗号列表）、发票抬头（购置单的发票下拉，值为发票类型：0 物业 / 1 地产）：没有页面维护这些参数值
+INSERT INTO System_ParamValue (ParamTypeID, ParamValueID, ParamValue, ParamValueName, OrderID) VALUES (3050200501, 1, '1', N'集中采购', 1)
+INSERT INTO System_ParamValue (ParamTypeID, ParamValueID, ParamValue, ParamValueName, OrderID) VALUES (3050200501, 2, '2', N'自行采购', 2)
+INSERT INTO System_ParamValue (ParamTypeID, ParamValueID, ParamValue, ParamValueName, OrderID) VALUES (3050200501, 3, '3', N'常规采购', 3)
+INSERT INTO System_ParamValue (ParamTypeID, ParamValueID, ParamValue, ParamValueName, OrderID) VALUES (30501530, 1, '0', N'物业公司', 1)
+INSERT INTO System_ParamValue (ParamTypeID, ParamValueID, ParamValue, ParamValueName, OrderID) VALUES (30501530, 2, '1', N'地产公司', 2)
 -- 报废处置方式（报废单、报废处置单每行的下拉；1 变卖时填处置款）：没有页面维护这些参数值
 INSERT INTO System_ParamValue (ParamTypeID, ParamValueID, ParamValue, ParamValueName, OrderID) VALUES (30502036, 1, '1', N'变卖', 1)
 INSERT INTO System_ParamValue (ParamTypeID, ParamValueID, ParamValue, ParamValueName, OrderID) VALUES (30502036, 2, '2', N'捐赠', 2)

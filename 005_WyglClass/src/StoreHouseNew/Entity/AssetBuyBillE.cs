@@ -11,5 +11,12 @@ namespace WyglClass.StoreHouseNew.Entity
         public string BillNo { get; set; }
         public string HouseId { get; set; }
         public int CheckStatus { get; set; }
+        public string BuyType { get; set; }
+        public int InvoiceType { get; set; }
+        public string Invoice { get; set; }
+        public string ReceiveName { get; set; }
+        public string ReceiveAccount { get; set; }
+        public string ReceiveContact { get; set; }
+        public string ReceiveAddress { get; set; }
     }
 }
