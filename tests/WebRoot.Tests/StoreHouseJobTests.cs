@@ -450,6 +450,32 @@ namespace WebRoot.Tests
         }
 
         [Fact]
+        public void EditedContractKeepsItsLinesAndItsGridListsThemWithAnEmptySearch()
+        {
+            const string page = "StoreHouseManagementNew.ContractMaterialDetail";
+            var lines = new List<Dictionary<string, object>>();
+            foreach (string name in new[] { "合同椅", "合同桌" })
+                lines.Add(new Dictionary<string, object> { { "MaterialCode", "HM" + Run }, { "ContractMaterialName", name + Run }, { "Price", 300m } });
+            Func<long, JObject> save = id => JObject.Parse(Ajax(page, "Save", new
+            {
+                ContractInfoJson = JsonConvert.SerializeObject(new { ID = id, ContractCode = "HL" + Run, ContractBeginDate = "2026-01-01", ContractEndDate = "2026-12-31" }),
+                ContractMaterialJson = JsonConvert.SerializeObject(lines)
+            }));
+            Assert.True((int)save(0)["Code"] > 0);
+            long contract = Scalar("SELECT ID FROM SH_Contract WHERE ContractCode = @p0", "HL" + Run);
+            Func<string> grid = () => Ajax(page, "Grid", new { PageSize = 20, CurrentPage = 1, Condition = "@CID∝" + contract + "§@MaterialName∝" });
+            Assert.Equal(2, Count(grid()));
+
+            // the page posts its grid's lines back with their IDs
+            DataTable saved = Query("SELECT ID FROM SH_ContractMaterial WHERE ContractID = @p0 ORDER BY ID", contract);
+            for (int i = 0; i < 2; i++) lines[i]["ID"] = saved.Rows[i]["ID"];
+            lines[1]["Price"] = 280m;
+            Assert.True((int)save(contract)["Code"] > 0);
+            Assert.Equal(2, Count(grid()));
+            Assert.Equal(280m, PublicFuction.CNullToDec(Query("SELECT Price FROM SH_ContractMaterial WHERE ID = @p0", saved.Rows[1]["ID"]).Rows[0][0]));
+        }
+
+        [Fact]
         public void PartyAMaterialImportSavesTheRowsOfKnownAssetCodesAndRefusesTheOthers()
         {
             NewMaterial("IM" + Run, "地砖" + Run);

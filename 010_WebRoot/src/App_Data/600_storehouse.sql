@@ -2495,15 +2495,20 @@ BEGIN
 END
 GO
 
+-- 合同的物料行（合同详情的表格，ID 为合同物料ID，ISDel 为该行停用）：@MaterialName 为空列出全部，否则模糊查
 CREATE PROCEDURE SH_ContractMaterial_GetByContractIDAndName @ContractID bigint, @MaterialName nvarchar(200) = NULL
 AS
 BEGIN
     SET NOCOUNT ON
-    SELECT * FROM SH_V_ContractMaterial WHERE ID = @ContractID AND (MaterialName = @MaterialName OR ContractMaterialName = @MaterialName)
+    SELECT cm.*, ISNULL(m.MaterialName, cm.ContractMaterialName) AS MaterialName
+    FROM SH_ContractMaterial cm LEFT JOIN SH_Material m ON m.MaterialCode = cm.MaterialCode
+    WHERE cm.ContractID = @ContractID
+      AND (COALESCE(@MaterialName, '') = '' OR m.MaterialName LIKE '%' + @MaterialName + '%' OR cm.ContractMaterialName LIKE '%' + @MaterialName + '%')
+    ORDER BY cm.ID
 END
 GO
 
--- 保存合同及其物料（ContractInfo；明细 ContractMaterialE：ContractID、MaterialCode 及导入的其他列）：合同编号必填且不重复
+-- 保存合同及其物料（ContractInfo；明细 ContractMaterialE：ID 大于 0 的行修改该合同物料，其余新增）：合同编号必填且不重复
 CREATE PROCEDURE SH_ContractMaterial_Save
     @ID bigint = 0, @Remark nvarchar(1000) = NULL, @UpdateUserID bigint = 0, @ContractCode nvarchar(100) = NULL, @ContractBeginDate nvarchar(30) = NULL,
     @ContractEndDate nvarchar(30) = NULL, @DepartmentID nvarchar(50) = NULL, @DepartmentName nvarchar(200) = NULL, @HouseIds nvarchar(2000) = NULL,
@@ -2545,15 +2550,22 @@ BEGIN
             @Supplier, @SupplierContact, @SupplierContactPerson, @Remark, @UserID, @UserID)
         SET @ID = SCOPE_IDENTITY()
     END
+    SELECT CAST(ISNULL(MAX(CASE WHEN Name = 'ID' THEN Value END), '0') AS bigint) AS LineID, MAX(CASE WHEN Name = 'MaterialCode' THEN Value END) AS MaterialCode,
+        MAX(CASE WHEN Name = 'ContractMaterialCode' THEN Value END) AS ContractMaterialCode, MAX(CASE WHEN Name = 'ContractMaterialName' THEN Value END) AS ContractMaterialName,
+        MAX(CASE WHEN Name = 'Brand' THEN Value END) AS Brand, MAX(CASE WHEN Name = 'Spec' THEN Value END) AS Spec,
+        MAX(CASE WHEN Name = 'Model' THEN Value END) AS Model, MAX(CASE WHEN Name = 'Unit' THEN Value END) AS Unit,
+        CAST(ISNULL(MAX(CASE WHEN Name = 'Price' THEN Value END), '0') AS decimal(18,4)) AS Price, CAST(ISNULL(MAX(CASE WHEN Name = 'MinOrder' THEN Value END), '0') AS decimal(18,4)) AS MinOrder,
+        MAX(CASE WHEN Name = 'SupplyCycle' THEN Value END) AS SupplyCycle, MAX(CASE WHEN Name = 'Remark' THEN Value END) AS Remark,
+        CAST(ISNULL(MAX(CASE WHEN Name = 'ISDel' THEN Value END), '0') AS int) AS ISDel
+    INTO #Line FROM #XmlAttr GROUP BY RowNo
+    UPDATE cm SET MaterialCode = l.MaterialCode, ContractMaterialCode = l.ContractMaterialCode, ContractMaterialName = l.ContractMaterialName, Brand = l.Brand,
+        Spec = l.Spec, Model = l.Model, Unit = l.Unit, Price = l.Price, MinOrder = l.MinOrder, SupplyCycle = l.SupplyCycle, Remark = l.Remark, ISDel = l.ISDel
+    FROM SH_ContractMaterial cm INNER JOIN #Line l ON l.LineID = cm.ID AND cm.ContractID = @ID
     INSERT INTO SH_ContractMaterial (ContractID, MaterialCode, ContractMaterialCode, ContractMaterialName, Brand, Spec, Model, Unit, Price, MinOrder, SupplyCycle, Remark)
-    SELECT @ID, MAX(CASE WHEN Name = 'MaterialCode' THEN Value END), MAX(CASE WHEN Name = 'ContractMaterialCode' THEN Value END),
-        MAX(CASE WHEN Name = 'ContractMaterialName' THEN Value END), MAX(CASE WHEN Name = 'Brand' THEN Value END), MAX(CASE WHEN Name = 'Spec' THEN Value END),
-        MAX(CASE WHEN Name = 'Model' THEN Value END), MAX(CASE WHEN Name = 'Unit' THEN Value END),
-        CAST(ISNULL(MAX(CASE WHEN Name = 'Price' THEN Value END), '0') AS decimal(18,4)), CAST(ISNULL(MAX(CASE WHEN Name = 'MinOrder' THEN Value END), '0') AS decimal(18,4)),
-        MAX(CASE WHEN Name = 'SupplyCycle' THEN Value END), MAX(CASE WHEN Name = 'Remark' THEN Value END)
-    FROM #XmlAttr GROUP BY RowNo
-    HAVING ISNULL(MAX(CASE WHEN Name = 'MaterialCode' THEN Value END), '') <> ''
+    SELECT @ID, MaterialCode, ContractMaterialCode, ContractMaterialName, Brand, Spec, Model, Unit, Price, MinOrder, SupplyCycle, Remark
+    FROM #Line WHERE LineID = 0 AND ISNULL(MaterialCode, '') <> ''
     COMMIT
+    DROP TABLE #Line
     DROP TABLE #XmlAttr
     RETURN 1
 END
