@@ -42,6 +42,15 @@ namespace WebRoot.Tests
             return text.Contains("%") ? Microsoft.JScript.GlobalObject.unescape(text) : text;
         }
 
+        /// <summary>Posts a form to a handler (made under the request, as its fields read it) for the signed-in administrator; answers its reply.</summary>
+        static string PostForm(string path, string form, Func<IHttpHandler> handler)
+        {
+            FakeWorkerRequest wr = SiteContext.Begin("POST", path, form, new Dictionary<string, string> { { "Content-Type", "application/x-www-form-urlencoded" } });
+            HttpContext.Current.Session["UserID"] = "1";
+            handler().ProcessRequest(HttpContext.Current);
+            return wr.ResponseJson;
+        }
+
         static string Grid(string pageClass, string condition, string method = "Grid")
         {
             return Ajax(pageClass, method, new { PageSize = 100, CurrentPage = 1, Condition = condition });
@@ -384,6 +393,39 @@ namespace WebRoot.Tests
         }
 
         [Fact]
+        public void ClosedCountIsOfferedForApprovalAndMakesItsDeficitOutBillAndNamesItsSurplusBill()
+        {
+            long lost = NewMaterial("KA" + Run, "文件架" + Run), found = NewMaterial("KB" + Run, "台灯" + Run);
+            long inBill;
+            long rkLost = StockIn(lost, 2, 500, out inBill), rkFound = StockIn(found, 3, 100, out inBill);
+            DataSource.Execute("INSERT INTO SH_AssetInventoryPlan (PlanName, PlanBeginDate, PlanEndDate, CreateUserID) VALUES (N'结盘" + Run + "', GETDATE(), GETDATE(), 1)", null);
+            DataSource.Execute("INSERT INTO SH_AssetInventoryPlanDetail (PlanID, StoreHouseID, SchemeStatus) VALUES (" + Scalar("SELECT MAX(ID) FROM SH_AssetInventoryPlan") + ", 1, 0)", null);
+            long task = Scalar("SELECT MAX(ID) FROM SH_AssetInventoryPlanDetail");
+            const string page = "StoreHouseManagementNew.InventoryDetail";
+            Grid(page, "@PlanDetailID∝" + task + "§@Action∝Edit", "GridDataBand");
+            var counts = new List<object>();
+            foreach (DataRow dr in Query("SELECT ID, RKDetailId, AccountAmount FROM SH_AssetInventoryDetail WHERE PlanDetailID = @p0", task).Rows)
+            {
+                long rk = PublicFuction.CNullToInt64(dr["RKDetailId"]);
+                counts.Add(new { ID = PublicFuction.CNullToInt64(dr["ID"]), ActualAmount = rk == rkLost ? 1 : rk == rkFound ? 4 : PublicFuction.CNullToDec(dr["AccountAmount"]) });
+            }
+            Ajax(page, "Save", new { PlanDetailID = task, Action = "Edit", DetailListJson = JsonConvert.SerializeObject(counts) });
+            Assert.True((int)JObject.Parse(Ajax(page, "CloseInventory", new { PlanDetailID = task, Action = "Edit" }))["Code"] > 0);
+            Assert.Contains("发起审批", Ajax("StoreHouseManagementNew.InventoryList", "GridDetail", new { PageSize = 100, CurrentPage = 1, Condition = "@PlanName∝结盘" + Run }));
+
+            string made = Ajax(page, "SaveAdjuestBill", new { PlanDetailID = task });
+            DataTable deficit = Query("SELECT b.BillNo, d.FromDetailID FROM SH_AssetInOutStockBill b INNER JOIN SH_AssetInOutStockBillDetail d ON d.BillID = b.ID WHERE b.BusType = '9209' AND b.InventoryPlanDetailId = @p0", task);
+            Assert.Equal(rkLost, PublicFuction.CNullToInt64(deficit.Rows[0]["FromDetailID"]));
+            Assert.Contains("盘亏出库单:" + deficit.Rows[0]["BillNo"], made);
+            Assert.Contains("盘盈入库单:" + Query("SELECT b.BillNo FROM SH_AssetInOutStockBill b INNER JOIN SH_AssetInOutStockBillDetail d ON d.BillID = b.ID WHERE b.BusType = '9102' AND d.MaterialID = @p0", found).Rows[0][0], made);
+
+            // sent for approval: the engine's address (parameter 305020201016) is this machine, where no engine answers
+            Assert.Contains("ConnectFailure", PostForm("/StoreHouseManagementNew/Common/StoreHouseLanLingBPMHandler.ashx",
+                "Action=SendInventoryBPM&HouseId=0&userAccount=admin&CID=" + task, () => new StoreHouseManagementNew.Common.StoreHouseLanLingBPMHandler()));
+            Assert.Equal(2L, Scalar("SELECT SchemeStatus FROM SH_AssetInventoryPlanDetail WHERE ID = @p0", task));
+        }
+
+        [Fact]
         public void CompensationBillSavesItsDeficitLinesRefusesMoreThanTheDeficitAndOnlyAnUnsubmittedOneIsDeleted()
         {
             // a closed count that found 2 of 3 chairs missing: the deficit line the bills compensate
@@ -511,11 +553,8 @@ namespace WebRoot.Tests
             long outBill = Scalar("SELECT MAX(ID) FROM SH_AssetInOutStockBill WHERE BusType = '9201'");
 
             // the engine's address (parameter 305020201016) is this machine, where no engine answers
-            FakeWorkerRequest wr = SiteContext.Begin("POST", "/StoreHouseManagementNew/Common/StoreHouseLanLingBPMHandler.ashx",
-                "Action=SendOutStockBPM&HouseId=1&userAccount=admin&CID=" + outBill, new Dictionary<string, string> { { "Content-Type", "application/x-www-form-urlencoded" } });
-            HttpContext.Current.Session["UserID"] = "1";
-            new StoreHouseManagementNew.Common.StoreHouseLanLingBPMHandler().ProcessRequest(HttpContext.Current);
-            Assert.Contains("ConnectFailure", wr.ResponseJson);
+            Assert.Contains("ConnectFailure", PostForm("/StoreHouseManagementNew/Common/StoreHouseLanLingBPMHandler.ashx",
+                "Action=SendOutStockBPM&HouseId=1&userAccount=admin&CID=" + outBill, () => new StoreHouseManagementNew.Common.StoreHouseLanLingBPMHandler()));
             Assert.Equal(0L, Scalar("SELECT CheckStatus FROM SH_AssetInOutStockBill WHERE ID = @p0", outBill));
         }
 

@@ -209,7 +209,7 @@ namespace WyglClass.StoreHouseNew
         }
 
         /// <summary>
-        /// 盘盈生成入库单（conn 不为空时在分库上执行），msgInfo 返回处理说明
+        /// 盘盈生成入库单（conn 不为空时在分库上执行），msgInfo 返回生成的单号或失败原因
         /// </summary>
         public ReturnCode AddBuyBillInStock(AssetInOutStockBillE bill, List<AssetInOutStockBillDetailE> details, ref string msgInfo, SqlConnection conn)
         {
@@ -229,8 +229,10 @@ namespace WyglClass.StoreHouseNew
             ParameterList pl = StoreHouseNewData.EntityParameters(bill);
             pl.addParameter("@DetailXml", SqlDbType.NVarChar, 0, StoreHouseNewData.ToXml(details));
             pl.addParameter("@OperatorID", SqlDbType.BigInt, 8, SystemUsers.UserID);
+            pl.addParameter("@NewBillNo", SqlDbType.NVarChar, 100);
+            int billNoIndex = pl.ParametersCount - 1;
             ReturnCode rc = StoreHouseNewData.Run(procName, pl, conn);
-            if (rc.Code < 0) msgInfo = rc.Summary;
+            msgInfo = rc.Code < 0 ? rc.Summary : PublicFuction.CNullToStr(pl.getParameter(billNoIndex).Value);
             return rc;
         }
 

@@ -1630,14 +1630,14 @@ BEGIN
 END
 GO
 
--- 盘盈生成入库单 / 盘亏生成出库单（盘点结束时）
+-- 盘盈生成入库单 / 盘亏生成出库单（盘点结束时）：@NewBillNo 返回生成的单号
 CREATE PROCEDURE SH_AssetInOutStockBill_AddIn
     @ID bigint = 0, @Remark nvarchar(2000) = NULL, @UpdateUserID bigint = 0, @BillNo nvarchar(100) = NULL, @CheckStatus int = 0,
     @CompanyId nvarchar(50) = NULL, @HouseId nvarchar(50) = NULL, @InOutStockDate nvarchar(30) = NULL, @IsContainFixedAsset int = 0,
     @BusType varchar(20) = NULL, @StoreHouseId bigint = 0, @HouseType int = 0, @StockManager nvarchar(100) = NULL,
     @StockManagerUserID nvarchar(50) = NULL, @StockManagerContact nvarchar(100) = NULL, @ApplyUserAccount nvarchar(100) = NULL,
     @ApplyUserName nvarchar(100) = NULL, @ApplyDeptId nvarchar(50) = NULL, @InventoryPlanDetailId bigint = 0,
-    @DetailXml nvarchar(max) = NULL, @OperatorID bigint = 0, @ErrMsg nvarchar(500) = NULL OUTPUT
+    @DetailXml nvarchar(max) = NULL, @OperatorID bigint = 0, @NewBillNo nvarchar(100) = NULL OUTPUT, @ErrMsg nvarchar(500) = NULL OUTPUT
 AS
 BEGIN
     SET NOCOUNT ON
@@ -1648,6 +1648,7 @@ BEGIN
         @StockManagerContact = @StockManagerContact, @ApplyUserAccount = @ApplyUserAccount, @ApplyUserName = @ApplyUserName,
         @ApplyDeptId = @ApplyDeptId, @InventoryPlanDetailId = @InventoryPlanDetailId, @DetailXml = @DetailXml, @OperatorID = @OperatorID,
         @Prefix = 'PYRK', @DefaultBusType = '9102', @IsOut = 0, @NewID = @NewID OUTPUT, @ErrMsg = @ErrMsg OUTPUT
+    SELECT @NewBillNo = BillNo FROM SH_AssetInOutStockBill WHERE ID = @NewID
     RETURN @rc
 END
 GO
@@ -1658,7 +1659,7 @@ CREATE PROCEDURE SH_AssetInOutStockBill_AddOut
     @BusType varchar(20) = NULL, @StoreHouseId bigint = 0, @HouseType int = 0, @StockManager nvarchar(100) = NULL,
     @StockManagerUserID nvarchar(50) = NULL, @StockManagerContact nvarchar(100) = NULL, @ApplyUserAccount nvarchar(100) = NULL,
     @ApplyUserName nvarchar(100) = NULL, @ApplyDeptId nvarchar(50) = NULL, @InventoryPlanDetailId bigint = 0,
-    @DetailXml nvarchar(max) = NULL, @OperatorID bigint = 0, @ErrMsg nvarchar(500) = NULL OUTPUT
+    @DetailXml nvarchar(max) = NULL, @OperatorID bigint = 0, @NewBillNo nvarchar(100) = NULL OUTPUT, @ErrMsg nvarchar(500) = NULL OUTPUT
 AS
 BEGIN
     SET NOCOUNT ON
@@ -1669,6 +1670,7 @@ BEGIN
         @StockManagerContact = @StockManagerContact, @ApplyUserAccount = @ApplyUserAccount, @ApplyUserName = @ApplyUserName,
         @ApplyDeptId = @ApplyDeptId, @InventoryPlanDetailId = @InventoryPlanDetailId, @DetailXml = @DetailXml, @OperatorID = @OperatorID,
         @Prefix = 'PKCK', @DefaultBusType = '9209', @IsOut = 1, @NewID = @NewID OUTPUT, @ErrMsg = @ErrMsg OUTPUT
+    SELECT @NewBillNo = BillNo FROM SH_AssetInOutStockBill WHERE ID = @NewID
     RETURN @rc
 END
 GO
@@ -2595,7 +2597,7 @@ END
 GO
 
 -- ===================================================================================== 资产盘点
--- 盘点任务（SH_AssetInventoryPlanDetail.SchemeStatus）：0 已登记，1 待盘点（已取账面数），2 盘点中（提交审批），3 已完成
+-- 盘点任务（SH_AssetInventoryPlanDetail.SchemeStatus）：0 已登记，1 待盘点（已取账面数），2 已结盘（可发起审批、反结盘），3 审批中（流程发起时写入）
 
 CREATE VIEW SH_V_AssetInventoryPlanDetail AS
 SELECT pd.*, p.PlanName, p.PlanBeginDate, p.PlanEndDate, p.InventoryType, p.InventoryMold, p.InventoryMode, p.MaterialType,
@@ -2609,6 +2611,10 @@ LEFT JOIN CRM_HouseInfo ch ON ch.ID = s.HouseId
 LEFT JOIN System_Department dp ON dp.DepartmentID = s.DepartmentID
 GO
 
+-- 盘点任务表在流程发起（StoreHouseLanLingBPMHandler.SendBPM / UpdateIncident）的 SQL 里名为 InventoryPlanDetail
+CREATE VIEW InventoryPlanDetail AS SELECT * FROM SH_AssetInventoryPlanDetail
+GO
+
 -- 盘点明细及资产信息；AdjustAmount = 实盘 - 账面（正为盘盈，负为盘亏）
 CREATE VIEW SH_V_AssetInventoryDetail AS
 SELECT i.ID, i.PlanDetailID, i.RKDetailId, i.MaterialID, i.AssetCode, i.AccountAmount, i.ActualAmount, i.AdjustAmount, i.AccountPrice,
@@ -2616,6 +2622,7 @@ SELECT i.ID, i.PlanDetailID, i.RKDetailId, i.MaterialID, i.AssetCode, i.AccountA
        i.DrawUserID, i.DrawUserName, i.UpdateDate AS InventoryDate, su.UserName AS UpdateUserName,
        pd.PlanName, pd.PlanBeginDate, pd.PlanEndDate, pd.StoreHouseID, pd.StoreHouseName, pd.HouseId, pd.HouseName, pd.CompanyName,
        pd.SchemeStatus, pd.InventoryMode, pd.InventoryType, pd.ActualOpeningUser, pd.CompanyName AS ActualOpeningDept, pd.HouseId AS SHouseId,
+       pd.LanLingBPMIncident, pd.BPMURL,
        CASE pd.StoreHouseTypeId WHEN 1 THEN '资产仓库' WHEN 2 THEN '物料仓库' ELSE '' END AS StoreHouseTypeName,
        m.MaterialCode, m.MaterialName, m.MaterialType, CASE m.MaterialType WHEN '0' THEN '合同内部物料' WHEN '1' THEN '一般内部物料' WHEN '2' THEN '地方物料' WHEN '3' THEN '领用品' ELSE '' END AS MaterialTypeName,
        st.AssetClass, st.NCCode, st.Brand, st.Spec, st.Model, st.MinUnitName, st.StockPrice, st.IBInvoice, st.IBInvoice AS Invoice, st.Warranty, st.WarrantyPeriod,
@@ -2815,11 +2822,14 @@ BEGIN
 END
 GO
 
+-- 盘亏资产：ID 为所出的入库明细（盘亏出库单明细的来源库存）
 CREATE PROCEDURE SH_AssetInventory_GetDeficitAsset @PlanDetailID bigint
 AS
 BEGIN
     SET NOCOUNT ON
-    SELECT *, -AdjustAmount AS DeficitAmount FROM SH_V_AssetInventoryDetail WHERE PlanDetailID = @PlanDetailID AND AdjustAmount < 0
+    SELECT RKDetailId AS ID, StoreHouseID, MaterialID, MaterialCode, AssetClass, NCCode, AssetCode, Brand, Spec, Model, MinUnitName, AdjustAmount,
+        -AdjustAmount AS DeficitAmount, StockPrice, Invoice, Warranty, WarrantyPeriod, ProductionDate, PicFileID, IRemark
+    FROM SH_V_AssetInventoryDetail WHERE PlanDetailID = @PlanDetailID AND AdjustAmount < 0
 END
 GO
 
@@ -2831,7 +2841,8 @@ BEGIN
 END
 GO
 
--- 盘点结果：账面数量及金额（Total*）、盘盈（PY*）、盘亏（PK*）数量、金额及占账面数量的比例（%），已盘项数占比（SamplingRatio %）
+-- 盘点结果（发起审批的表单按资产类别 MaterialType 各一行：1 固定资产、2 低值易耗品）：账面数量及金额（Total*）、盘盈（PY*）、盘亏（PK*）数量、
+-- 金额及占账面数量的比例（%），已盘项数占比（SamplingRatio %）
 CREATE PROCEDURE SH_AssetInventory_GetResult @PlanDetailID bigint
 AS
 BEGIN
@@ -2839,18 +2850,18 @@ BEGIN
     SELECT t.*, CASE WHEN t.TotalAmount = 0 THEN 0 ELSE CAST(t.PYAmount * 100 / t.TotalAmount AS decimal(18,2)) END AS PYRatio,
         CASE WHEN t.TotalAmount = 0 THEN 0 ELSE CAST(t.PKAmount * 100 / t.TotalAmount AS decimal(18,2)) END AS PKRatio,
         CASE WHEN t.TotalCount = 0 THEN 0 ELSE CAST(t.CountedCount * 100.0 / t.TotalCount AS decimal(18,2)) END AS SamplingRatio
-    FROM (SELECT COUNT(*) AS TotalCount, SUM(CASE WHEN IsInventory = 1 THEN 1 ELSE 0 END) AS CountedCount,
+    FROM (SELECT AssetClass AS MaterialType, COUNT(*) AS TotalCount, SUM(CASE WHEN IsInventory = 1 THEN 1 ELSE 0 END) AS CountedCount,
             ISNULL(SUM(AccountAmount), 0) AS TotalAmount, ISNULL(SUM(AccountAmount * AccountPrice), 0) AS TotalBalance,
             ISNULL(SUM(ActualAmount), 0) AS ActualAmount,
             ISNULL(SUM(CASE WHEN AdjustAmount > 0 THEN AdjustAmount ELSE 0 END), 0) AS PYAmount,
             ISNULL(SUM(CASE WHEN AdjustAmount > 0 THEN AdjustAmount * AccountPrice ELSE 0 END), 0) AS PYBalance,
             ISNULL(SUM(CASE WHEN AdjustAmount < 0 THEN -AdjustAmount ELSE 0 END), 0) AS PKAmount,
             ISNULL(SUM(CASE WHEN AdjustAmount < 0 THEN -AdjustAmount * AccountPrice ELSE 0 END), 0) AS PKBalance
-          FROM SH_AssetInventoryDetail WHERE PlanDetailID = @PlanDetailID) t
+          FROM SH_V_AssetInventoryDetail WHERE PlanDetailID = @PlanDetailID GROUP BY AssetClass) t
 END
 GO
 
--- 结束盘点：未盘的资产不能结束；完成（3）
+-- 结束盘点：未盘的资产不能结束；已结盘（2）
 CREATE PROCEDURE SH_AssetInventory_Close @PlanDetailID bigint, @Action nvarchar(50) = NULL, @UserID bigint = 0, @ErrMsg nvarchar(500) = NULL OUTPUT
 AS
 BEGIN
@@ -2861,7 +2872,7 @@ BEGIN
         SET @ErrMsg = '还有未盘点的资产，不能结束盘点!'
         RETURN -1
     END
-    UPDATE SH_AssetInventoryPlanDetail SET SchemeStatus = 3, InventoryDate = GETDATE(), UpdateUserID = @UserID, UpdateDate = GETDATE() WHERE ID = @PlanDetailID
+    UPDATE SH_AssetInventoryPlanDetail SET SchemeStatus = 2, InventoryDate = GETDATE(), UpdateUserID = @UserID, UpdateDate = GETDATE() WHERE ID = @PlanDetailID
     RETURN 1
 END
 GO
@@ -2970,19 +2981,19 @@ BEGIN
 END
 GO
 
--- 蓝凌流程回写盘点任务：2 通过则完成（3），3 / 4 退回待盘点（1）
+-- 蓝凌流程回写盘点任务：2 通过（4），3 / 4 退回待盘点（1）
 CREATE PROCEDURE SH_AssetInventory_BillCheck @CheckStatus int, @LanLingBPMIncident nvarchar(100), @ErrMsg nvarchar(500) = NULL OUTPUT
 AS
 BEGIN
     SET NOCOUNT ON
     SET @ErrMsg = ''
-    UPDATE SH_AssetInventoryPlanDetail SET SchemeStatus = CASE WHEN @CheckStatus = 2 THEN 3 WHEN @CheckStatus IN (3, 4) THEN 1 ELSE 2 END, UpdateDate = GETDATE()
+    UPDATE SH_AssetInventoryPlanDetail SET SchemeStatus = CASE WHEN @CheckStatus = 2 THEN 4 WHEN @CheckStatus IN (3, 4) THEN 1 ELSE 2 END, UpdateDate = GETDATE()
     WHERE LanLingBPMIncident = @LanLingBPMIncident
     RETURN 1
 END
 GO
 
--- 盘亏资产（已完成盘点的盘亏行）：@OnlyShowCanCompensation 1 只列还可赔偿的
+-- 盘亏资产（已结盘的盘点的盘亏行）：@OnlyShowCanCompensation 1 只列还可赔偿的
 CREATE PROCEDURE SH_AssetInventory_QueryDeficitList
     @PageNum int = 0, @PageSize int = 20, @SearchUserID bigint = 0, @ViewRight varchar(20) = NULL, @OnlyShowCanCompensation varchar(10) = NULL,
     @PlanName nvarchar(200) = NULL, @MaterialName nvarchar(200) = NULL, @StoreHouseID varchar(20) = NULL, @Condition nvarchar(max) = NULL,
@@ -2992,7 +3003,7 @@ BEGIN
     SET NOCOUNT ON
     DECLARE @from nvarchar(max), @sql nvarchar(max), @Total int, @params nvarchar(1000)
     -- @InventoryIDs: the shortfall rows the compensation bill was opened for (comma list)
-    SET @from = N' FROM SH_V_AssetInventoryDetail t WHERE t.AdjustAmount < 0 AND t.SchemeStatus = 3
+    SET @from = N' FROM SH_V_AssetInventoryDetail t WHERE t.AdjustAmount < 0 AND t.SchemeStatus >= 2
           AND (COALESCE(@InventoryIDs, '''') = '''' OR CHARINDEX('','' + CAST(t.ID AS varchar(20)) + '','', '','' + @InventoryIDs + '','') > 0)
           AND (COALESCE(@OnlyShowCanCompensation, '''') <> ''1'' OR t.LeftCompensationAmount > 0)
           AND (COALESCE(@PlanName, '''') = '''' OR t.PlanName LIKE ''%'' + @PlanName + ''%'')

@@ -135,8 +135,8 @@ namespace WyglClass.StoreHouseNew.Entity.Enums
     {
         已登记 = 0,
         待盘点 = 1,
-        盘点中 = 2,
-        已完成 = 3
+        已结盘 = 2,
+        审批中 = 3
     }
 
     /// <summary>
