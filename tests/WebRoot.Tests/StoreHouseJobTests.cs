@@ -641,5 +641,43 @@ namespace WebRoot.Tests
                     proc.Contains("Disposal") ? PublicFuction.KeepFourDec(PublicFuction.CNullToDec(dt.Rows[0]["HandleMony"])) : PublicFuction.CNullToStr(dt.Rows[0]["BFReasON"]));
             }
         }
+
+        [Fact]
+        public void NCHandlerWithItsSwitchOnSendsTheApprovedBillsAndReportsAndRecordsTheNCRefusal()
+        {
+            Assert.NotNull(SiteContext.Site);
+            // old-storehouse bills approved in a storehouse synced per storehouse (IsAutoSyncNc 1): their pages are not in the build
+            DataSource.Execute("INSERT INTO SH_StoreHouse (StoreHouseCode, StoreHouseName, IsAutoSyncNc, Status) VALUES ('NC" + Run + "', N'NC仓库', 1, 0)", null);
+            long store = Scalar("SELECT MAX(ID) FROM SH_StoreHouse");
+            Func<string, string, long> bill = (no, flag) =>
+            {
+                DataSource.Execute("INSERT INTO SH_StoreHouseBill (BillNo, BusinessFlag, StoreHouseID, InOutOpdate, IsCheck, NCSyncStatus) VALUES ('" + no + "', " + flag + ", " + store + ", DATEADD(day, -1, GETDATE()), 1, 0)", null);
+                long id = Scalar("SELECT MAX(ID) FROM SH_StoreHouseBill");
+                DataSource.Execute("INSERT INTO SH_StoreHouseBillDetail (StoreHouseBillID, StoreHouseID, BatchNo, Amount) VALUES (" + id + ", " + store + ", 'NA" + Run + "', 2)", null);
+                return id;
+            };
+            string list = bill("NA" + Run, "9001") + "," + bill("NB" + Run, "9001"), reversal = bill("NH" + Run, "9011").ToString();
+            // the switch is a deployment setting (parameter 30502007 / 1); the NC address (NCStoreHouseSyncUrl) is this machine, where no NC answers
+            DataSource.Execute("INSERT INTO System_ParamValue (ParamTypeID, ParamValueID, ParamValue, ParamValueName) VALUES (30502007, 1, '1', N'NC对接开关')", null);
+            Func<string, JObject> sync = ids => JObject.Parse(PostForm("/StoreHouseManagement/Common/StoreHouseNCHandler.ashx", "Type=1%2C3&IDs=" + ids,
+                () => new StoreHouseManagement.Common.StoreHouseNCHandler()));
+            JObject output, reversed;
+            try
+            {
+                output = sync(list);
+                reversed = sync(reversal);
+            }
+            finally
+            {
+                DataSource.Execute("DELETE FROM System_ParamValue WHERE ParamTypeID = 30502007 AND ParamValueID = 1", null);
+            }
+            Assert.Equal("0", (string)output["SuccessCode"]);
+            Assert.Contains("【NA" + Run + "】", (string)output["Message"]);
+            Assert.Contains("【NB" + Run + "】", (string)output["Message"]);
+            Assert.Equal(2L, Scalar("SELECT COUNT(*) FROM SH_InterfaceLog WHERE IsSuccess = 0 AND BillID IN (" + list + ")"));
+            Assert.Equal(2L, Scalar("SELECT COUNT(*) FROM SH_StoreHouseBill WHERE NCSyncStatus = 5 AND ID IN (" + list + ")"));
+            // a reversal waits for the in-bill it reverses (its lines' BatchNo) to reach NC
+            Assert.Equal("请将入库单先同步NC后，再同步红冲的入库单。", (string)reversed["Message"]);
+        }
     }
 }

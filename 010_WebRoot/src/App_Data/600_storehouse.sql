@@ -3468,6 +3468,41 @@ BEGIN
 END
 GO
 
+-- ===================================================================================== NC 同步（旧仓储出入库单、退料单）
+
+-- 待同步 NC 的单据（StoreHouseNCHandler、StoreHouseNCSync.SubmitReturnToNC）：@BillIDs 单据ID（逗号分隔），@BillType NC 单据类型
+-- （1 入库、2 出库、3 红冲入库、4 退料、5 调拨入库 9009、6 调拨出库 9008）。已审核、未同步成功（NCSyncStatus 0/5/6/8）、不需重新生成附件的单据
+-- 每张一行：BillID、BillNo、PushBillNo 推送 NC 的单号（出入库单为单号，退料单为退料单号）、StoreHouseID、BillDetailIDs 推送的明细ID
+-- （逗号分隔，推送前回写其 NCUniqueIdentifier；出库单不含资产类 MaterialCategory 1/4/5 的明细），及单据日期、业务标志
+CREATE PROCEDURE SH_NCSyncQuery @BillIDs varchar(8000), @BillType int
+AS
+BEGIN
+    SET NOCOUNT ON
+    IF @BillType = 4
+    BEGIN
+        SELECT r.ID AS BillID, r.ReturnBillNo AS BillNo, r.ReturnBillNo AS PushBillNo, hb.StoreHouseID, r.ReturnDate AS BillDate, 0 AS BusinessFlag,
+            STUFF((SELECT ',' + CAST(x.ID AS varchar(20)) FROM SH_Material_Returned_Detail x WHERE x.ReturnedID = r.ID ORDER BY x.ID FOR XML PATH('')), 1, 1, '') AS BillDetailIDs
+        FROM SH_Material_Returned r
+        OUTER APPLY (SELECT TOP 1 b.StoreHouseID FROM SH_Material_Returned_Detail rd INNER JOIN SH_StoreHouseBillDetail d ON d.ID = rd.StoreHouseBillDetailID
+                     INNER JOIN SH_StoreHouseBill b ON b.ID = d.StoreHouseBillID WHERE rd.ReturnedID = r.ID) hb
+        WHERE CHARINDEX(',' + CAST(r.ID AS varchar(20)) + ',', ',' + @BillIDs + ',') > 0 AND r.BillType = 1 AND r.IsCheck = 1
+          AND r.NCSyncStatus IN (0, 5, 6, 8) AND ISNULL(r.NeedReGenerate, 0) = 0
+        ORDER BY r.ID
+        RETURN
+    END
+    SELECT b.ID AS BillID, b.BillNo, b.BillNo AS PushBillNo, b.StoreHouseID, b.InOutOpdate AS BillDate, b.BusinessFlag,
+        STUFF((SELECT ',' + CAST(d.ID AS varchar(20)) FROM SH_StoreHouseBillDetail d
+               WHERE d.StoreHouseBillID = b.ID AND (@BillType <> 2 OR ISNULL(d.MaterialCategory, 0) NOT IN (1, 4, 5)) ORDER BY d.ID FOR XML PATH('')), 1, 1, '') AS BillDetailIDs
+    FROM SH_StoreHouseBill b
+    WHERE CHARINDEX(',' + CAST(b.ID AS varchar(20)) + ',', ',' + @BillIDs + ',') > 0 AND b.IsCheck = 1
+      AND b.NCSyncStatus IN (0, 5, 6, 8) AND ISNULL(b.NeedReGenerate, 0) = 0
+      AND ((@BillType = 1 AND b.BusinessFlag IN (9001, 9003, 9004, 9020, 9021, 9025, 9027))
+        OR (@BillType = 2 AND b.BusinessFlag IN (9005, 9006, 9007, 9016, 9017))
+        OR (@BillType = 3 AND b.BusinessFlag = 9011) OR (@BillType = 5 AND b.BusinessFlag = 9009) OR (@BillType = 6 AND b.BusinessFlag = 9008))
+    ORDER BY b.ID
+END
+GO
+
 -- ===================================================================================== 仓储报表
 -- 共同条件：@CompanyId 地区公司、@HouseID 项目（逗号分隔）、@StoreHouseTypeId 仓库类型、@AssetName 资产名称或编码、
 -- @MaterialClassID 资产类别（逗号分隔）、@StartDate / @EndDate 单据日期；统计未删除、未废弃（4）的单据
