@@ -42,6 +42,15 @@ namespace WebRoot.Tests
             return text.Contains("%") ? Microsoft.JScript.GlobalObject.unescape(text) : text;
         }
 
+        /// <summary>Posts a form to a handler (made under the request, as its fields read it) for the signed-in administrator; answers its reply.</summary>
+        static string PostForm(string path, string form, Func<IHttpHandler> handler)
+        {
+            FakeWorkerRequest wr = SiteContext.Begin("POST", path, form, new Dictionary<string, string> { { "Content-Type", "application/x-www-form-urlencoded" } });
+            HttpContext.Current.Session["UserID"] = "1";
+            handler().ProcessRequest(HttpContext.Current);
+            return wr.ResponseJson;
+        }
+
         static string Grid(string pageClass, string condition, string method = "Grid")
         {
             return Ajax(pageClass, method, new { PageSize = 100, CurrentPage = 1, Condition = condition });
@@ -124,6 +133,26 @@ namespace WebRoot.Tests
 
             Assert.Equal("[]", Ajax("StoreHouseManagementNew.MaterialList", "Delete", new { ids = id.ToString() }));
             Assert.Equal(0, Count(Grid("StoreHouseManagementNew.MaterialList", "@MaterialCode∝NM" + Run)));
+        }
+
+        [Fact]
+        public void MaterialsKeepTheClassUnitAndPriceTheyAreSavedWith()
+        {
+            foreach (var m in new[] { new { Code = "MC" + Run, ClassID = 2L, Unit = "2", Price = 2999.5m }, new { Code = "MD" + Run, ClassID = 3L, Unit = "1", Price = 320m } })
+            {
+                JObject rc = JObject.Parse(Ajax("StoreHouseManagementNew.MaterialAdd", "SaveMaterial", new { MaterialJson = JsonConvert.SerializeObject(new
+                    { MaterialCode = m.Code, MaterialName = "带价物料" + Run, MaterialClassID = m.ClassID, MaterialAttributeId = "1", Unit = m.Unit, RefPrice = m.Price, MinOrder = 2 }) }));
+                Assert.True((int)rc["Code"] > 0, (string)rc["Summary"]);
+            }
+            string grid = Grid("StoreHouseManagementNew.MaterialList", "@MaterialName∝带价物料" + Run);
+            Assert.Equal(2, Count(grid));
+            Assert.Contains("资产-办公设备", grid);
+            Assert.Contains("资产-办公家具", grid);
+            // MaterialAdd.aspx?ID= reads the material back through QueryMaterialInfoById
+            DataRow edit = new WyglClass.StoreHouseNew.Material().QueryMaterialInfoById(Scalar("SELECT ID FROM SH_Material WHERE MaterialCode = @p0", "MD" + Run)).Rows[0];
+            Assert.Equal("办公家具", edit["ClassName"].ToString());
+            Assert.Equal("个", edit["UnitName"].ToString());
+            Assert.Equal(320m, PublicFuction.CNullToDec(edit["RefPrice"]));
         }
 
         [Fact]
@@ -364,6 +393,39 @@ namespace WebRoot.Tests
         }
 
         [Fact]
+        public void ClosedCountIsOfferedForApprovalAndMakesItsDeficitOutBillAndNamesItsSurplusBill()
+        {
+            long lost = NewMaterial("KA" + Run, "文件架" + Run), found = NewMaterial("KB" + Run, "台灯" + Run);
+            long inBill;
+            long rkLost = StockIn(lost, 2, 500, out inBill), rkFound = StockIn(found, 3, 100, out inBill);
+            DataSource.Execute("INSERT INTO SH_AssetInventoryPlan (PlanName, PlanBeginDate, PlanEndDate, CreateUserID) VALUES (N'结盘" + Run + "', GETDATE(), GETDATE(), 1)", null);
+            DataSource.Execute("INSERT INTO SH_AssetInventoryPlanDetail (PlanID, StoreHouseID, SchemeStatus) VALUES (" + Scalar("SELECT MAX(ID) FROM SH_AssetInventoryPlan") + ", 1, 0)", null);
+            long task = Scalar("SELECT MAX(ID) FROM SH_AssetInventoryPlanDetail");
+            const string page = "StoreHouseManagementNew.InventoryDetail";
+            Grid(page, "@PlanDetailID∝" + task + "§@Action∝Edit", "GridDataBand");
+            var counts = new List<object>();
+            foreach (DataRow dr in Query("SELECT ID, RKDetailId, AccountAmount FROM SH_AssetInventoryDetail WHERE PlanDetailID = @p0", task).Rows)
+            {
+                long rk = PublicFuction.CNullToInt64(dr["RKDetailId"]);
+                counts.Add(new { ID = PublicFuction.CNullToInt64(dr["ID"]), ActualAmount = rk == rkLost ? 1 : rk == rkFound ? 4 : PublicFuction.CNullToDec(dr["AccountAmount"]) });
+            }
+            Ajax(page, "Save", new { PlanDetailID = task, Action = "Edit", DetailListJson = JsonConvert.SerializeObject(counts) });
+            Assert.True((int)JObject.Parse(Ajax(page, "CloseInventory", new { PlanDetailID = task, Action = "Edit" }))["Code"] > 0);
+            Assert.Contains("发起审批", Ajax("StoreHouseManagementNew.InventoryList", "GridDetail", new { PageSize = 100, CurrentPage = 1, Condition = "@PlanName∝结盘" + Run }));
+
+            string made = Ajax(page, "SaveAdjuestBill", new { PlanDetailID = task });
+            DataTable deficit = Query("SELECT b.BillNo, d.FromDetailID FROM SH_AssetInOutStockBill b INNER JOIN SH_AssetInOutStockBillDetail d ON d.BillID = b.ID WHERE b.BusType = '9209' AND b.InventoryPlanDetailId = @p0", task);
+            Assert.Equal(rkLost, PublicFuction.CNullToInt64(deficit.Rows[0]["FromDetailID"]));
+            Assert.Contains("盘亏出库单:" + deficit.Rows[0]["BillNo"], made);
+            Assert.Contains("盘盈入库单:" + Query("SELECT b.BillNo FROM SH_AssetInOutStockBill b INNER JOIN SH_AssetInOutStockBillDetail d ON d.BillID = b.ID WHERE b.BusType = '9102' AND d.MaterialID = @p0", found).Rows[0][0], made);
+
+            // sent for approval: the engine's address (parameter 305020201016) is this machine, where no engine answers
+            Assert.Contains("ConnectFailure", PostForm("/StoreHouseManagementNew/Common/StoreHouseLanLingBPMHandler.ashx",
+                "Action=SendInventoryBPM&HouseId=0&userAccount=admin&CID=" + task, () => new StoreHouseManagementNew.Common.StoreHouseLanLingBPMHandler()));
+            Assert.Equal(2L, Scalar("SELECT SchemeStatus FROM SH_AssetInventoryPlanDetail WHERE ID = @p0", task));
+        }
+
+        [Fact]
         public void CompensationBillSavesItsDeficitLinesRefusesMoreThanTheDeficitAndOnlyAnUnsubmittedOneIsDeleted()
         {
             // a closed count that found 2 of 3 chairs missing: the deficit line the bills compensate
@@ -430,6 +492,32 @@ namespace WebRoot.Tests
         }
 
         [Fact]
+        public void EditedContractKeepsItsLinesAndItsGridListsThemWithAnEmptySearch()
+        {
+            const string page = "StoreHouseManagementNew.ContractMaterialDetail";
+            var lines = new List<Dictionary<string, object>>();
+            foreach (string name in new[] { "合同椅", "合同桌" })
+                lines.Add(new Dictionary<string, object> { { "MaterialCode", "HM" + Run }, { "ContractMaterialName", name + Run }, { "Price", 300m } });
+            Func<long, JObject> save = id => JObject.Parse(Ajax(page, "Save", new
+            {
+                ContractInfoJson = JsonConvert.SerializeObject(new { ID = id, ContractCode = "HL" + Run, ContractBeginDate = "2026-01-01", ContractEndDate = "2026-12-31" }),
+                ContractMaterialJson = JsonConvert.SerializeObject(lines)
+            }));
+            Assert.True((int)save(0)["Code"] > 0);
+            long contract = Scalar("SELECT ID FROM SH_Contract WHERE ContractCode = @p0", "HL" + Run);
+            Func<string> grid = () => Ajax(page, "Grid", new { PageSize = 20, CurrentPage = 1, Condition = "@CID∝" + contract + "§@MaterialName∝" });
+            Assert.Equal(2, Count(grid()));
+
+            // the page posts its grid's lines back with their IDs
+            DataTable saved = Query("SELECT ID FROM SH_ContractMaterial WHERE ContractID = @p0 ORDER BY ID", contract);
+            for (int i = 0; i < 2; i++) lines[i]["ID"] = saved.Rows[i]["ID"];
+            lines[1]["Price"] = 280m;
+            Assert.True((int)save(contract)["Code"] > 0);
+            Assert.Equal(2, Count(grid()));
+            Assert.Equal(280m, PublicFuction.CNullToDec(Query("SELECT Price FROM SH_ContractMaterial WHERE ID = @p0", saved.Rows[1]["ID"]).Rows[0][0]));
+        }
+
+        [Fact]
         public void PartyAMaterialImportSavesTheRowsOfKnownAssetCodesAndRefusesTheOthers()
         {
             NewMaterial("IM" + Run, "地砖" + Run);
@@ -465,24 +553,27 @@ namespace WebRoot.Tests
             long outBill = Scalar("SELECT MAX(ID) FROM SH_AssetInOutStockBill WHERE BusType = '9201'");
 
             // the engine's address (parameter 305020201016) is this machine, where no engine answers
-            FakeWorkerRequest wr = SiteContext.Begin("POST", "/StoreHouseManagementNew/Common/StoreHouseLanLingBPMHandler.ashx",
-                "Action=SendOutStockBPM&HouseId=1&userAccount=admin&CID=" + outBill, new Dictionary<string, string> { { "Content-Type", "application/x-www-form-urlencoded" } });
-            HttpContext.Current.Session["UserID"] = "1";
-            new StoreHouseManagementNew.Common.StoreHouseLanLingBPMHandler().ProcessRequest(HttpContext.Current);
-            Assert.Contains("ConnectFailure", wr.ResponseJson);
+            Assert.Contains("ConnectFailure", PostForm("/StoreHouseManagementNew/Common/StoreHouseLanLingBPMHandler.ashx",
+                "Action=SendOutStockBPM&HouseId=1&userAccount=admin&CID=" + outBill, () => new StoreHouseManagementNew.Common.StoreHouseLanLingBPMHandler()));
             Assert.Equal(0L, Scalar("SELECT CheckStatus FROM SH_AssetInOutStockBill WHERE ID = @p0", outBill));
         }
 
         [Fact]
-        public void BuyBillReportSumsTheLinesOfTheBuyBillsEntered()
+        public void BuyBillKeepsItsBuyTypeInvoiceAndReceiverAndTheReportSumsTheLinesOfTheBuyBillsEntered()
         {
             long material = NewMaterial("BR" + Run, "碎纸机" + Run);
             foreach (int amount in new[] { 2, 3 })
                 Ajax("StoreHouseManagement.MaterialApplyBuyBillEnterpriseDetail", "Save", new
                 {
-                    DataJson = JsonConvert.SerializeObject(new { HouseId = "1", CheckStatus = 0 }),
+                    DataJson = JsonConvert.SerializeObject(new { HouseId = "1", CheckStatus = 0, BuyType = "1,3", InvoiceType = 1, Invoice = "地产公司",
+                        ReceiveName = "系统管理员", ReceiveAccount = "admin", ReceiveContact = "13800000000", ReceiveAddress = "一楼库房" }),
                     DetailDataJson = JsonConvert.SerializeObject(new[] { new { MaterialID = material, Amount = amount, Price = 150m } })
                 });
+            // the page's edit form reads them back (MaterialApplyBuyBillEnterpriseDetail.InitForm)
+            DataRow bill = new WyglClass.StoreHouseNew.AssetBuy().QueryBillInfo(Scalar("SELECT MAX(ID) FROM SH_AssetBuyBill")).Rows[0];
+            Assert.Equal("1,3", bill["BuyType"].ToString());
+            Assert.Equal("地产公司", bill["Invoice"].ToString());
+            Assert.Equal("系统管理员|admin|一楼库房", bill["ReceiveName"] + "|" + bill["ReceiveAccount"] + "|" + bill["ReceiveAddress"]);
             ParameterList pl = new ParameterList();
             foreach (string name in new[] { "@CompanyId", "@HouseID", "@StoreHouseTypeId", "@SupplyType", "@BuyType", "@AssetName", "@MaterialClassID", "@ApplyDepartmentId", "@StartDate", "@EndDate" })
                 pl.addParameter(name, SqlDbType.VarChar, 0, name == "@AssetName" ? "碎纸机" + Run : "");
@@ -493,6 +584,8 @@ namespace WebRoot.Tests
             decimal total = 0;
             foreach (DataRow dr in dt.Rows) total += PublicFuction.CNullToDec(dr["TotalMoney"]);
             Assert.Equal(750m, total);
+            // the columns the export (MaterialBuyBillDetailView) reads
+            Assert.Equal("集中采购,常规采购|总部|0.0000", dt.Rows[0]["BusinessType"] + "|" + dt.Rows[0]["ApplyDep"] + "|" + PublicFuction.KeepFourDec(PublicFuction.CNullToDec(dt.Rows[0]["HasInAmount"])));
         }
 
         [Fact]
@@ -547,6 +640,44 @@ namespace WebRoot.Tests
                 Assert.Equal(proc.Contains("Disposal") ? "50.0000" : "腿断了",
                     proc.Contains("Disposal") ? PublicFuction.KeepFourDec(PublicFuction.CNullToDec(dt.Rows[0]["HandleMony"])) : PublicFuction.CNullToStr(dt.Rows[0]["BFReasON"]));
             }
+        }
+
+        [Fact]
+        public void NCHandlerWithItsSwitchOnSendsTheApprovedBillsAndReportsAndRecordsTheNCRefusal()
+        {
+            Assert.NotNull(SiteContext.Site);
+            // old-storehouse bills approved in a storehouse synced per storehouse (IsAutoSyncNc 1): their pages are not in the build
+            DataSource.Execute("INSERT INTO SH_StoreHouse (StoreHouseCode, StoreHouseName, IsAutoSyncNc, Status) VALUES ('NC" + Run + "', N'NC仓库', 1, 0)", null);
+            long store = Scalar("SELECT MAX(ID) FROM SH_StoreHouse");
+            Func<string, string, long> bill = (no, flag) =>
+            {
+                DataSource.Execute("INSERT INTO SH_StoreHouseBill (BillNo, BusinessFlag, StoreHouseID, InOutOpdate, IsCheck, NCSyncStatus) VALUES ('" + no + "', " + flag + ", " + store + ", DATEADD(day, -1, GETDATE()), 1, 0)", null);
+                long id = Scalar("SELECT MAX(ID) FROM SH_StoreHouseBill");
+                DataSource.Execute("INSERT INTO SH_StoreHouseBillDetail (StoreHouseBillID, StoreHouseID, BatchNo, Amount) VALUES (" + id + ", " + store + ", 'NA" + Run + "', 2)", null);
+                return id;
+            };
+            string list = bill("NA" + Run, "9001") + "," + bill("NB" + Run, "9001"), reversal = bill("NH" + Run, "9011").ToString();
+            // the switch is a deployment setting (parameter 30502007 / 1); the NC address (NCStoreHouseSyncUrl) is this machine, where no NC answers
+            DataSource.Execute("INSERT INTO System_ParamValue (ParamTypeID, ParamValueID, ParamValue, ParamValueName) VALUES (30502007, 1, '1', N'NC对接开关')", null);
+            Func<string, JObject> sync = ids => JObject.Parse(PostForm("/StoreHouseManagement/Common/StoreHouseNCHandler.ashx", "Type=1%2C3&IDs=" + ids,
+                () => new StoreHouseManagement.Common.StoreHouseNCHandler()));
+            JObject output, reversed;
+            try
+            {
+                output = sync(list);
+                reversed = sync(reversal);
+            }
+            finally
+            {
+                DataSource.Execute("DELETE FROM System_ParamValue WHERE ParamTypeID = 30502007 AND ParamValueID = 1", null);
+            }
+            Assert.Equal("0", (string)output["SuccessCode"]);
+            Assert.Contains("【NA" + Run + "】", (string)output["Message"]);
+            Assert.Contains("【NB" + Run + "】", (string)output["Message"]);
+            Assert.Equal(2L, Scalar("SELECT COUNT(*) FROM SH_InterfaceLog WHERE IsSuccess = 0 AND BillID IN (" + list + ")"));
+            Assert.Equal(2L, Scalar("SELECT COUNT(*) FROM SH_StoreHouseBill WHERE NCSyncStatus = 5 AND ID IN (" + list + ")"));
+            // a reversal waits for the in-bill it reverses (its lines' BatchNo) to reach NC
+            Assert.Equal("请将入库单先同步NC后，再同步红冲的入库单。", (string)reversed["Message"]);
         }
     }
 }

@@ -159,7 +159,7 @@ CREATE TABLE SH_AssetBuyBill (
     ApplyUserAccount nvarchar(100),
     ApplyUserName nvarchar(100),
     ApplyDeptId nvarchar(50),
-    BuyType int DEFAULT 0,
+    BuyType nvarchar(100),
     BuyReason nvarchar(1000),
     InvoiceType int DEFAULT 0,
     Invoice nvarchar(200),
@@ -771,10 +771,12 @@ BEGIN
 END
 GO
 
--- 新增 / 修改物料（ID 为 0 新增）：编码、名称必填，编码不能重复
+-- 新增 / 修改物料（ID 为 0 新增）：编码、名称必填，编码不能重复；分类、属性、单位、参考价、最小订货量、库存上下限、停用随之保存
 CREATE PROCEDURE SH_AssetMaterial_Save
     @ID bigint = 0, @Remark nvarchar(1000) = NULL, @UpdateUserID bigint = 0, @MaterialCode nvarchar(100) = NULL,
-    @MaterialName nvarchar(200) = NULL, @FileID bigint = 0, @OperatorID bigint = 0, @ErrMsg nvarchar(500) = NULL OUTPUT
+    @MaterialName nvarchar(200) = NULL, @FileID bigint = 0, @MaterialClassID bigint = 0, @MaterialAttributeId nvarchar(50) = NULL,
+    @Unit nvarchar(50) = NULL, @RefPrice decimal(18,4) = 0, @MinOrder decimal(18,4) = 0, @AmountLow decimal(18,4) = 0,
+    @AmountHigh decimal(18,4) = 0, @IsDisable int = 0, @OperatorID bigint = 0, @ErrMsg nvarchar(500) = NULL OUTPUT
 AS
 BEGIN
     SET NOCOUNT ON
@@ -797,12 +799,15 @@ BEGIN
     IF COALESCE(@ID, 0) > 0
     BEGIN
         UPDATE SH_Material SET MaterialCode = @MaterialCode, MaterialName = @MaterialName, FileID = @FileID, Remark = @Remark,
-            UpdateUserID = @OperatorID, UpdateDate = GETDATE()
+            MaterialClassID = @MaterialClassID, MaterialAttributeId = @MaterialAttributeId, Unit = @Unit, RefPrice = @RefPrice, MinOrder = @MinOrder,
+            AmountLow = @AmountLow, AmountHigh = @AmountHigh, IsDisable = @IsDisable, UpdateUserID = @OperatorID, UpdateDate = GETDATE()
         WHERE ID = @ID
         RETURN 1
     END
-    INSERT INTO SH_Material (MaterialCode, MaterialName, MaterialBarCode, FileID, Remark, IsDisable, CreateUserID, CreateDate, UpdateUserID, UpdateDate)
-    VALUES (@MaterialCode, @MaterialName, @MaterialCode, @FileID, @Remark, 0, @OperatorID, GETDATE(), @OperatorID, GETDATE())
+    INSERT INTO SH_Material (MaterialCode, MaterialName, MaterialBarCode, FileID, Remark, MaterialClassID, MaterialAttributeId, Unit, RefPrice, MinOrder,
+        AmountLow, AmountHigh, IsDisable, CreateUserID, CreateDate, UpdateUserID, UpdateDate)
+    VALUES (@MaterialCode, @MaterialName, @MaterialCode, @FileID, @Remark, @MaterialClassID, @MaterialAttributeId, @Unit, @RefPrice, @MinOrder,
+        @AmountLow, @AmountHigh, @IsDisable, @OperatorID, GETDATE(), @OperatorID, GETDATE())
     RETURN 1
 END
 GO
@@ -810,7 +815,9 @@ GO
 -- 修改物料及其供应商（@DetailXml：MaterialPurveyCompanyDto 行，PurveyID / Price / ExpiryDate）
 CREATE PROCEDURE SH_AssetMaterial_Update
     @ID bigint = 0, @Remark nvarchar(1000) = NULL, @UpdateUserID bigint = 0, @MaterialCode nvarchar(100) = NULL,
-    @MaterialName nvarchar(200) = NULL, @FileID bigint = 0, @DetailXml nvarchar(max) = NULL, @OperatorID bigint = 0,
+    @MaterialName nvarchar(200) = NULL, @FileID bigint = 0, @MaterialClassID bigint = 0, @MaterialAttributeId nvarchar(50) = NULL,
+    @Unit nvarchar(50) = NULL, @RefPrice decimal(18,4) = 0, @MinOrder decimal(18,4) = 0, @AmountLow decimal(18,4) = 0,
+    @AmountHigh decimal(18,4) = 0, @IsDisable int = 0, @DetailXml nvarchar(max) = NULL, @OperatorID bigint = 0,
     @ErrMsg nvarchar(500) = NULL OUTPUT
 AS
 BEGIN
@@ -835,7 +842,9 @@ BEGIN
     EXEC SH_XmlToRows @DetailXml
     BEGIN TRAN
     UPDATE SH_Material SET MaterialCode = COALESCE(NULLIF(@MaterialCode, ''), MaterialCode), MaterialName = @MaterialName,
-        FileID = @FileID, Remark = @Remark, UpdateUserID = @OperatorID, UpdateDate = GETDATE()
+        FileID = @FileID, Remark = @Remark, MaterialClassID = @MaterialClassID, MaterialAttributeId = @MaterialAttributeId, Unit = @Unit,
+        RefPrice = @RefPrice, MinOrder = @MinOrder, AmountLow = @AmountLow, AmountHigh = @AmountHigh, IsDisable = @IsDisable,
+        UpdateUserID = @OperatorID, UpdateDate = GETDATE()
     WHERE ID = @ID
     IF @DetailXml IS NOT NULL
     BEGIN
@@ -1621,14 +1630,14 @@ BEGIN
 END
 GO
 
--- 盘盈生成入库单 / 盘亏生成出库单（盘点结束时）
+-- 盘盈生成入库单 / 盘亏生成出库单（盘点结束时）：@NewBillNo 返回生成的单号
 CREATE PROCEDURE SH_AssetInOutStockBill_AddIn
     @ID bigint = 0, @Remark nvarchar(2000) = NULL, @UpdateUserID bigint = 0, @BillNo nvarchar(100) = NULL, @CheckStatus int = 0,
     @CompanyId nvarchar(50) = NULL, @HouseId nvarchar(50) = NULL, @InOutStockDate nvarchar(30) = NULL, @IsContainFixedAsset int = 0,
     @BusType varchar(20) = NULL, @StoreHouseId bigint = 0, @HouseType int = 0, @StockManager nvarchar(100) = NULL,
     @StockManagerUserID nvarchar(50) = NULL, @StockManagerContact nvarchar(100) = NULL, @ApplyUserAccount nvarchar(100) = NULL,
     @ApplyUserName nvarchar(100) = NULL, @ApplyDeptId nvarchar(50) = NULL, @InventoryPlanDetailId bigint = 0,
-    @DetailXml nvarchar(max) = NULL, @OperatorID bigint = 0, @ErrMsg nvarchar(500) = NULL OUTPUT
+    @DetailXml nvarchar(max) = NULL, @OperatorID bigint = 0, @NewBillNo nvarchar(100) = NULL OUTPUT, @ErrMsg nvarchar(500) = NULL OUTPUT
 AS
 BEGIN
     SET NOCOUNT ON
@@ -1639,6 +1648,7 @@ BEGIN
         @StockManagerContact = @StockManagerContact, @ApplyUserAccount = @ApplyUserAccount, @ApplyUserName = @ApplyUserName,
         @ApplyDeptId = @ApplyDeptId, @InventoryPlanDetailId = @InventoryPlanDetailId, @DetailXml = @DetailXml, @OperatorID = @OperatorID,
         @Prefix = 'PYRK', @DefaultBusType = '9102', @IsOut = 0, @NewID = @NewID OUTPUT, @ErrMsg = @ErrMsg OUTPUT
+    SELECT @NewBillNo = BillNo FROM SH_AssetInOutStockBill WHERE ID = @NewID
     RETURN @rc
 END
 GO
@@ -1649,7 +1659,7 @@ CREATE PROCEDURE SH_AssetInOutStockBill_AddOut
     @BusType varchar(20) = NULL, @StoreHouseId bigint = 0, @HouseType int = 0, @StockManager nvarchar(100) = NULL,
     @StockManagerUserID nvarchar(50) = NULL, @StockManagerContact nvarchar(100) = NULL, @ApplyUserAccount nvarchar(100) = NULL,
     @ApplyUserName nvarchar(100) = NULL, @ApplyDeptId nvarchar(50) = NULL, @InventoryPlanDetailId bigint = 0,
-    @DetailXml nvarchar(max) = NULL, @OperatorID bigint = 0, @ErrMsg nvarchar(500) = NULL OUTPUT
+    @DetailXml nvarchar(max) = NULL, @OperatorID bigint = 0, @NewBillNo nvarchar(100) = NULL OUTPUT, @ErrMsg nvarchar(500) = NULL OUTPUT
 AS
 BEGIN
     SET NOCOUNT ON
@@ -1660,6 +1670,7 @@ BEGIN
         @StockManagerContact = @StockManagerContact, @ApplyUserAccount = @ApplyUserAccount, @ApplyUserName = @ApplyUserName,
         @ApplyDeptId = @ApplyDeptId, @InventoryPlanDetailId = @InventoryPlanDetailId, @DetailXml = @DetailXml, @OperatorID = @OperatorID,
         @Prefix = 'PKCK', @DefaultBusType = '9209', @IsOut = 1, @NewID = @NewID OUTPUT, @ErrMsg = @ErrMsg OUTPUT
+    SELECT @NewBillNo = BillNo FROM SH_AssetInOutStockBill WHERE ID = @NewID
     RETURN @rc
 END
 GO
@@ -1922,6 +1933,20 @@ GO
 
 -- ===================================================================================== 仓库
 
+-- 购置单的收货人取项目仓库的仓管员（SystemUsers.QuerySmartAdv 读的列；另一文件已加时不再加，替身的 ALTER TABLE 不换 nvarchar，故用 varchar）
+-- 及仓库的收货地址 Place
+IF NOT EXISTS (SELECT 1 FROM INFORMATION_SCHEMA.COLUMNS WHERE LOWER(TABLE_NAME) = 'system_users' AND LOWER(COLUMN_NAME) = 'posttitle')
+    ALTER TABLE System_Users ADD PostTitle varchar(100)
+GO
+IF NOT EXISTS (SELECT 1 FROM INFORMATION_SCHEMA.COLUMNS WHERE LOWER(TABLE_NAME) = 'system_users' AND LOWER(COLUMN_NAME) = 'email')
+    ALTER TABLE System_Users ADD Email varchar(200)
+GO
+IF NOT EXISTS (SELECT 1 FROM INFORMATION_SCHEMA.COLUMNS WHERE LOWER(TABLE_NAME) = 'system_users' AND LOWER(COLUMN_NAME) = 'isdifficulty')
+    ALTER TABLE System_Users ADD IsDifficulty int
+GO
+ALTER TABLE SH_StoreHouse ADD Place varchar(500)
+GO
+
 CREATE VIEW SH_V_StoreHouse AS
 SELECT s.*, dp.DepartmentName, ch.HouseName, ch.HouseName AS ResName, su.UserName AS SHManageUserName, su.MobilePhone AS Contacts,
        CASE s.StoreHouseTypeId WHEN 1 THEN '资产仓库' WHEN 2 THEN '物料仓库' ELSE '' END AS StoreHouseType
@@ -2008,7 +2033,8 @@ GO
 CREATE VIEW SH_V_AssetBuyBill AS
 SELECT b.*, ch.HouseName, cp.DepartmentName AS CompanyName, dp.DepartmentName AS DeptName,
        b.ApplyDeptId AS DepartmentID, dp.DepartmentName AS DepartmentName,
-       CASE b.BuyType WHEN 1 THEN '集中采购' WHEN 2 THEN '自行采购' ELSE '常规采购' END AS BuyTypeName,
+       STUFF((SELECT ',' + p.ParamValueName FROM System_ParamValue p WHERE p.ParamTypeID = 3050200501
+              AND CHARINDEX(',' + p.ParamValue + ',', ',' + b.BuyType + ',') > 0 ORDER BY p.OrderID FOR XML PATH('')), 1, 1, '') AS BuyTypeName,
        CASE b.InvoiceType WHEN 1 THEN '增值税专用发票' ELSE '普通发票' END AS InvoiceTypeName,
        '资产购置' AS Title,
        (SELECT ISNULL(SUM(x.TotalMoney), 0) FROM SH_AssetBuyBillDetail x WHERE x.BuyBillID = b.ID) AS BillTotalMoney
@@ -2087,10 +2113,12 @@ BEGIN
 END
 GO
 
--- 保存购置单（AssetBuyBillE：BillNo、HouseId、CheckStatus；明细 AssetBuyBillDetailE），@IsSubmit 1 同时提交审批（1）
+-- 保存购置单（AssetBuyBillE：BillNo、HouseId、CheckStatus、采购类型（逗号分隔）、发票、收货人；明细 AssetBuyBillDetailE），@IsSubmit 1 同时提交审批（1）
 CREATE PROCEDURE SH_AssetBuyBill_Save
     @ID bigint = 0, @Remark nvarchar(2000) = NULL, @UpdateUserID bigint = 0, @BillNo nvarchar(100) = NULL, @HouseId nvarchar(50) = NULL,
-    @CheckStatus int = 0, @DetailXml nvarchar(max) = NULL, @IsSubmit bit = 0, @OperatorID bigint = 0, @ErrMsg nvarchar(500) = NULL OUTPUT
+    @CheckStatus int = 0, @BuyType nvarchar(100) = NULL, @InvoiceType int = 0, @Invoice nvarchar(200) = NULL, @ReceiveName nvarchar(100) = NULL,
+    @ReceiveAccount nvarchar(100) = NULL, @ReceiveContact nvarchar(100) = NULL, @ReceiveAddress nvarchar(500) = NULL,
+    @DetailXml nvarchar(max) = NULL, @IsSubmit bit = 0, @OperatorID bigint = 0, @ErrMsg nvarchar(500) = NULL OUTPUT
 AS
 BEGIN
     SET NOCOUNT ON
@@ -2127,14 +2155,18 @@ BEGIN
     BEGIN TRAN
     IF COALESCE(@ID, 0) > 0
         UPDATE SH_AssetBuyBill SET HouseId = @HouseId, Remark = @Remark, CheckStatus = CASE WHEN @IsSubmit = 1 THEN 1 ELSE COALESCE(@CheckStatus, 0) END,
+            BuyType = @BuyType, InvoiceType = @InvoiceType, Invoice = @Invoice, ReceiveName = @ReceiveName, ReceiveAccount = @ReceiveAccount,
+            ReceiveContact = @ReceiveContact, ReceiveAddress = @ReceiveAddress,
             SubmitDate = CASE WHEN @IsSubmit = 1 THEN GETDATE() ELSE SubmitDate END, UpdateUserID = @OperatorID, UpdateDate = GETDATE()
         WHERE ID = @ID
     ELSE
     BEGIN
         IF COALESCE(@BillNo, '') = ''
             EXEC SH_NewBillNo 'GZ', @BillNo OUTPUT
-        INSERT INTO SH_AssetBuyBill (BillNo, HouseId, CheckStatus, CompanyId, ApplyUserAccount, ApplyUserName, ApplyDeptId, Remark, CreateUserID, UpdateUserID)
-        VALUES (@BillNo, @HouseId, CASE WHEN @IsSubmit = 1 THEN 1 ELSE COALESCE(@CheckStatus, 0) END, @Dept, @Account, @UserName, @Dept, @Remark, @OperatorID, @OperatorID)
+        INSERT INTO SH_AssetBuyBill (BillNo, HouseId, CheckStatus, CompanyId, ApplyUserAccount, ApplyUserName, ApplyDeptId, BuyType, InvoiceType, Invoice,
+            ReceiveName, ReceiveAccount, ReceiveContact, ReceiveAddress, Remark, CreateUserID, UpdateUserID)
+        VALUES (@BillNo, @HouseId, CASE WHEN @IsSubmit = 1 THEN 1 ELSE COALESCE(@CheckStatus, 0) END, @Dept, @Account, @UserName, @Dept, @BuyType, @InvoiceType, @Invoice,
+            @ReceiveName, @ReceiveAccount, @ReceiveContact, @ReceiveAddress, @Remark, @OperatorID, @OperatorID)
         SET @ID = SCOPE_IDENTITY()
     END
     IF COALESCE(@n, 0) > 0
@@ -2465,15 +2497,20 @@ BEGIN
 END
 GO
 
+-- 合同的物料行（合同详情的表格，ID 为合同物料ID，ISDel 为该行停用）：@MaterialName 为空列出全部，否则模糊查
 CREATE PROCEDURE SH_ContractMaterial_GetByContractIDAndName @ContractID bigint, @MaterialName nvarchar(200) = NULL
 AS
 BEGIN
     SET NOCOUNT ON
-    SELECT * FROM SH_V_ContractMaterial WHERE ID = @ContractID AND (MaterialName = @MaterialName OR ContractMaterialName = @MaterialName)
+    SELECT cm.*, ISNULL(m.MaterialName, cm.ContractMaterialName) AS MaterialName
+    FROM SH_ContractMaterial cm LEFT JOIN SH_Material m ON m.MaterialCode = cm.MaterialCode
+    WHERE cm.ContractID = @ContractID
+      AND (COALESCE(@MaterialName, '') = '' OR m.MaterialName LIKE '%' + @MaterialName + '%' OR cm.ContractMaterialName LIKE '%' + @MaterialName + '%')
+    ORDER BY cm.ID
 END
 GO
 
--- 保存合同及其物料（ContractInfo；明细 ContractMaterialE：ContractID、MaterialCode 及导入的其他列）：合同编号必填且不重复
+-- 保存合同及其物料（ContractInfo；明细 ContractMaterialE：ID 大于 0 的行修改该合同物料，其余新增）：合同编号必填且不重复
 CREATE PROCEDURE SH_ContractMaterial_Save
     @ID bigint = 0, @Remark nvarchar(1000) = NULL, @UpdateUserID bigint = 0, @ContractCode nvarchar(100) = NULL, @ContractBeginDate nvarchar(30) = NULL,
     @ContractEndDate nvarchar(30) = NULL, @DepartmentID nvarchar(50) = NULL, @DepartmentName nvarchar(200) = NULL, @HouseIds nvarchar(2000) = NULL,
@@ -2515,15 +2552,22 @@ BEGIN
             @Supplier, @SupplierContact, @SupplierContactPerson, @Remark, @UserID, @UserID)
         SET @ID = SCOPE_IDENTITY()
     END
+    SELECT CAST(ISNULL(MAX(CASE WHEN Name = 'ID' THEN Value END), '0') AS bigint) AS LineID, MAX(CASE WHEN Name = 'MaterialCode' THEN Value END) AS MaterialCode,
+        MAX(CASE WHEN Name = 'ContractMaterialCode' THEN Value END) AS ContractMaterialCode, MAX(CASE WHEN Name = 'ContractMaterialName' THEN Value END) AS ContractMaterialName,
+        MAX(CASE WHEN Name = 'Brand' THEN Value END) AS Brand, MAX(CASE WHEN Name = 'Spec' THEN Value END) AS Spec,
+        MAX(CASE WHEN Name = 'Model' THEN Value END) AS Model, MAX(CASE WHEN Name = 'Unit' THEN Value END) AS Unit,
+        CAST(ISNULL(MAX(CASE WHEN Name = 'Price' THEN Value END), '0') AS decimal(18,4)) AS Price, CAST(ISNULL(MAX(CASE WHEN Name = 'MinOrder' THEN Value END), '0') AS decimal(18,4)) AS MinOrder,
+        MAX(CASE WHEN Name = 'SupplyCycle' THEN Value END) AS SupplyCycle, MAX(CASE WHEN Name = 'Remark' THEN Value END) AS Remark,
+        CAST(ISNULL(MAX(CASE WHEN Name = 'ISDel' THEN Value END), '0') AS int) AS ISDel
+    INTO #Line FROM #XmlAttr GROUP BY RowNo
+    UPDATE cm SET MaterialCode = l.MaterialCode, ContractMaterialCode = l.ContractMaterialCode, ContractMaterialName = l.ContractMaterialName, Brand = l.Brand,
+        Spec = l.Spec, Model = l.Model, Unit = l.Unit, Price = l.Price, MinOrder = l.MinOrder, SupplyCycle = l.SupplyCycle, Remark = l.Remark, ISDel = l.ISDel
+    FROM SH_ContractMaterial cm INNER JOIN #Line l ON l.LineID = cm.ID AND cm.ContractID = @ID
     INSERT INTO SH_ContractMaterial (ContractID, MaterialCode, ContractMaterialCode, ContractMaterialName, Brand, Spec, Model, Unit, Price, MinOrder, SupplyCycle, Remark)
-    SELECT @ID, MAX(CASE WHEN Name = 'MaterialCode' THEN Value END), MAX(CASE WHEN Name = 'ContractMaterialCode' THEN Value END),
-        MAX(CASE WHEN Name = 'ContractMaterialName' THEN Value END), MAX(CASE WHEN Name = 'Brand' THEN Value END), MAX(CASE WHEN Name = 'Spec' THEN Value END),
-        MAX(CASE WHEN Name = 'Model' THEN Value END), MAX(CASE WHEN Name = 'Unit' THEN Value END),
-        CAST(ISNULL(MAX(CASE WHEN Name = 'Price' THEN Value END), '0') AS decimal(18,4)), CAST(ISNULL(MAX(CASE WHEN Name = 'MinOrder' THEN Value END), '0') AS decimal(18,4)),
-        MAX(CASE WHEN Name = 'SupplyCycle' THEN Value END), MAX(CASE WHEN Name = 'Remark' THEN Value END)
-    FROM #XmlAttr GROUP BY RowNo
-    HAVING ISNULL(MAX(CASE WHEN Name = 'MaterialCode' THEN Value END), '') <> ''
+    SELECT @ID, MaterialCode, ContractMaterialCode, ContractMaterialName, Brand, Spec, Model, Unit, Price, MinOrder, SupplyCycle, Remark
+    FROM #Line WHERE LineID = 0 AND ISNULL(MaterialCode, '') <> ''
     COMMIT
+    DROP TABLE #Line
     DROP TABLE #XmlAttr
     RETURN 1
 END
@@ -2553,7 +2597,7 @@ END
 GO
 
 -- ===================================================================================== 资产盘点
--- 盘点任务（SH_AssetInventoryPlanDetail.SchemeStatus）：0 已登记，1 待盘点（已取账面数），2 盘点中（提交审批），3 已完成
+-- 盘点任务（SH_AssetInventoryPlanDetail.SchemeStatus）：0 已登记，1 待盘点（已取账面数），2 已结盘（可发起审批、反结盘），3 审批中（流程发起时写入）
 
 CREATE VIEW SH_V_AssetInventoryPlanDetail AS
 SELECT pd.*, p.PlanName, p.PlanBeginDate, p.PlanEndDate, p.InventoryType, p.InventoryMold, p.InventoryMode, p.MaterialType,
@@ -2567,6 +2611,10 @@ LEFT JOIN CRM_HouseInfo ch ON ch.ID = s.HouseId
 LEFT JOIN System_Department dp ON dp.DepartmentID = s.DepartmentID
 GO
 
+-- 盘点任务表在流程发起（StoreHouseLanLingBPMHandler.SendBPM / UpdateIncident）的 SQL 里名为 InventoryPlanDetail
+CREATE VIEW InventoryPlanDetail AS SELECT * FROM SH_AssetInventoryPlanDetail
+GO
+
 -- 盘点明细及资产信息；AdjustAmount = 实盘 - 账面（正为盘盈，负为盘亏）
 CREATE VIEW SH_V_AssetInventoryDetail AS
 SELECT i.ID, i.PlanDetailID, i.RKDetailId, i.MaterialID, i.AssetCode, i.AccountAmount, i.ActualAmount, i.AdjustAmount, i.AccountPrice,
@@ -2574,6 +2622,7 @@ SELECT i.ID, i.PlanDetailID, i.RKDetailId, i.MaterialID, i.AssetCode, i.AccountA
        i.DrawUserID, i.DrawUserName, i.UpdateDate AS InventoryDate, su.UserName AS UpdateUserName,
        pd.PlanName, pd.PlanBeginDate, pd.PlanEndDate, pd.StoreHouseID, pd.StoreHouseName, pd.HouseId, pd.HouseName, pd.CompanyName,
        pd.SchemeStatus, pd.InventoryMode, pd.InventoryType, pd.ActualOpeningUser, pd.CompanyName AS ActualOpeningDept, pd.HouseId AS SHouseId,
+       pd.LanLingBPMIncident, pd.BPMURL,
        CASE pd.StoreHouseTypeId WHEN 1 THEN '资产仓库' WHEN 2 THEN '物料仓库' ELSE '' END AS StoreHouseTypeName,
        m.MaterialCode, m.MaterialName, m.MaterialType, CASE m.MaterialType WHEN '0' THEN '合同内部物料' WHEN '1' THEN '一般内部物料' WHEN '2' THEN '地方物料' WHEN '3' THEN '领用品' ELSE '' END AS MaterialTypeName,
        st.AssetClass, st.NCCode, st.Brand, st.Spec, st.Model, st.MinUnitName, st.StockPrice, st.IBInvoice, st.IBInvoice AS Invoice, st.Warranty, st.WarrantyPeriod,
@@ -2773,11 +2822,14 @@ BEGIN
 END
 GO
 
+-- 盘亏资产：ID 为所出的入库明细（盘亏出库单明细的来源库存）
 CREATE PROCEDURE SH_AssetInventory_GetDeficitAsset @PlanDetailID bigint
 AS
 BEGIN
     SET NOCOUNT ON
-    SELECT *, -AdjustAmount AS DeficitAmount FROM SH_V_AssetInventoryDetail WHERE PlanDetailID = @PlanDetailID AND AdjustAmount < 0
+    SELECT RKDetailId AS ID, StoreHouseID, MaterialID, MaterialCode, AssetClass, NCCode, AssetCode, Brand, Spec, Model, MinUnitName, AdjustAmount,
+        -AdjustAmount AS DeficitAmount, StockPrice, Invoice, Warranty, WarrantyPeriod, ProductionDate, PicFileID, IRemark
+    FROM SH_V_AssetInventoryDetail WHERE PlanDetailID = @PlanDetailID AND AdjustAmount < 0
 END
 GO
 
@@ -2789,7 +2841,8 @@ BEGIN
 END
 GO
 
--- 盘点结果：账面数量及金额（Total*）、盘盈（PY*）、盘亏（PK*）数量、金额及占账面数量的比例（%），已盘项数占比（SamplingRatio %）
+-- 盘点结果（发起审批的表单按资产类别 MaterialType 各一行：1 固定资产、2 低值易耗品）：账面数量及金额（Total*）、盘盈（PY*）、盘亏（PK*）数量、
+-- 金额及占账面数量的比例（%），已盘项数占比（SamplingRatio %）
 CREATE PROCEDURE SH_AssetInventory_GetResult @PlanDetailID bigint
 AS
 BEGIN
@@ -2797,18 +2850,18 @@ BEGIN
     SELECT t.*, CASE WHEN t.TotalAmount = 0 THEN 0 ELSE CAST(t.PYAmount * 100 / t.TotalAmount AS decimal(18,2)) END AS PYRatio,
         CASE WHEN t.TotalAmount = 0 THEN 0 ELSE CAST(t.PKAmount * 100 / t.TotalAmount AS decimal(18,2)) END AS PKRatio,
         CASE WHEN t.TotalCount = 0 THEN 0 ELSE CAST(t.CountedCount * 100.0 / t.TotalCount AS decimal(18,2)) END AS SamplingRatio
-    FROM (SELECT COUNT(*) AS TotalCount, SUM(CASE WHEN IsInventory = 1 THEN 1 ELSE 0 END) AS CountedCount,
+    FROM (SELECT AssetClass AS MaterialType, COUNT(*) AS TotalCount, SUM(CASE WHEN IsInventory = 1 THEN 1 ELSE 0 END) AS CountedCount,
             ISNULL(SUM(AccountAmount), 0) AS TotalAmount, ISNULL(SUM(AccountAmount * AccountPrice), 0) AS TotalBalance,
             ISNULL(SUM(ActualAmount), 0) AS ActualAmount,
             ISNULL(SUM(CASE WHEN AdjustAmount > 0 THEN AdjustAmount ELSE 0 END), 0) AS PYAmount,
             ISNULL(SUM(CASE WHEN AdjustAmount > 0 THEN AdjustAmount * AccountPrice ELSE 0 END), 0) AS PYBalance,
             ISNULL(SUM(CASE WHEN AdjustAmount < 0 THEN -AdjustAmount ELSE 0 END), 0) AS PKAmount,
             ISNULL(SUM(CASE WHEN AdjustAmount < 0 THEN -AdjustAmount * AccountPrice ELSE 0 END), 0) AS PKBalance
-          FROM SH_AssetInventoryDetail WHERE PlanDetailID = @PlanDetailID) t
+          FROM SH_V_AssetInventoryDetail WHERE PlanDetailID = @PlanDetailID GROUP BY AssetClass) t
 END
 GO
 
--- 结束盘点：未盘的资产不能结束；完成（3）
+-- 结束盘点：未盘的资产不能结束；已结盘（2）
 CREATE PROCEDURE SH_AssetInventory_Close @PlanDetailID bigint, @Action nvarchar(50) = NULL, @UserID bigint = 0, @ErrMsg nvarchar(500) = NULL OUTPUT
 AS
 BEGIN
@@ -2819,7 +2872,7 @@ BEGIN
         SET @ErrMsg = '还有未盘点的资产，不能结束盘点!'
         RETURN -1
     END
-    UPDATE SH_AssetInventoryPlanDetail SET SchemeStatus = 3, InventoryDate = GETDATE(), UpdateUserID = @UserID, UpdateDate = GETDATE() WHERE ID = @PlanDetailID
+    UPDATE SH_AssetInventoryPlanDetail SET SchemeStatus = 2, InventoryDate = GETDATE(), UpdateUserID = @UserID, UpdateDate = GETDATE() WHERE ID = @PlanDetailID
     RETURN 1
 END
 GO
@@ -2928,19 +2981,19 @@ BEGIN
 END
 GO
 
--- 蓝凌流程回写盘点任务：2 通过则完成（3），3 / 4 退回待盘点（1）
+-- 蓝凌流程回写盘点任务：2 通过（4），3 / 4 退回待盘点（1）
 CREATE PROCEDURE SH_AssetInventory_BillCheck @CheckStatus int, @LanLingBPMIncident nvarchar(100), @ErrMsg nvarchar(500) = NULL OUTPUT
 AS
 BEGIN
     SET NOCOUNT ON
     SET @ErrMsg = ''
-    UPDATE SH_AssetInventoryPlanDetail SET SchemeStatus = CASE WHEN @CheckStatus = 2 THEN 3 WHEN @CheckStatus IN (3, 4) THEN 1 ELSE 2 END, UpdateDate = GETDATE()
+    UPDATE SH_AssetInventoryPlanDetail SET SchemeStatus = CASE WHEN @CheckStatus = 2 THEN 4 WHEN @CheckStatus IN (3, 4) THEN 1 ELSE 2 END, UpdateDate = GETDATE()
     WHERE LanLingBPMIncident = @LanLingBPMIncident
     RETURN 1
 END
 GO
 
--- 盘亏资产（已完成盘点的盘亏行）：@OnlyShowCanCompensation 1 只列还可赔偿的
+-- 盘亏资产（已结盘的盘点的盘亏行）：@OnlyShowCanCompensation 1 只列还可赔偿的
 CREATE PROCEDURE SH_AssetInventory_QueryDeficitList
     @PageNum int = 0, @PageSize int = 20, @SearchUserID bigint = 0, @ViewRight varchar(20) = NULL, @OnlyShowCanCompensation varchar(10) = NULL,
     @PlanName nvarchar(200) = NULL, @MaterialName nvarchar(200) = NULL, @StoreHouseID varchar(20) = NULL, @Condition nvarchar(max) = NULL,
@@ -2950,7 +3003,7 @@ BEGIN
     SET NOCOUNT ON
     DECLARE @from nvarchar(max), @sql nvarchar(max), @Total int, @params nvarchar(1000)
     -- @InventoryIDs: the shortfall rows the compensation bill was opened for (comma list)
-    SET @from = N' FROM SH_V_AssetInventoryDetail t WHERE t.AdjustAmount < 0 AND t.SchemeStatus = 3
+    SET @from = N' FROM SH_V_AssetInventoryDetail t WHERE t.AdjustAmount < 0 AND t.SchemeStatus >= 2
           AND (COALESCE(@InventoryIDs, '''') = '''' OR CHARINDEX('','' + CAST(t.ID AS varchar(20)) + '','', '','' + @InventoryIDs + '','') > 0)
           AND (COALESCE(@OnlyShowCanCompensation, '''') <> ''1'' OR t.LeftCompensationAmount > 0)
           AND (COALESCE(@PlanName, '''') = '''' OR t.PlanName LIKE ''%'' + @PlanName + ''%'')
@@ -3415,6 +3468,41 @@ BEGIN
 END
 GO
 
+-- ===================================================================================== NC 同步（旧仓储出入库单、退料单）
+
+-- 待同步 NC 的单据（StoreHouseNCHandler、StoreHouseNCSync.SubmitReturnToNC）：@BillIDs 单据ID（逗号分隔），@BillType NC 单据类型
+-- （1 入库、2 出库、3 红冲入库、4 退料、5 调拨入库 9009、6 调拨出库 9008）。已审核、未同步成功（NCSyncStatus 0/5/6/8）、不需重新生成附件的单据
+-- 每张一行：BillID、BillNo、PushBillNo 推送 NC 的单号（出入库单为单号，退料单为退料单号）、StoreHouseID、BillDetailIDs 推送的明细ID
+-- （逗号分隔，推送前回写其 NCUniqueIdentifier；出库单不含资产类 MaterialCategory 1/4/5 的明细），及单据日期、业务标志
+CREATE PROCEDURE SH_NCSyncQuery @BillIDs varchar(8000), @BillType int
+AS
+BEGIN
+    SET NOCOUNT ON
+    IF @BillType = 4
+    BEGIN
+        SELECT r.ID AS BillID, r.ReturnBillNo AS BillNo, r.ReturnBillNo AS PushBillNo, hb.StoreHouseID, r.ReturnDate AS BillDate, 0 AS BusinessFlag,
+            STUFF((SELECT ',' + CAST(x.ID AS varchar(20)) FROM SH_Material_Returned_Detail x WHERE x.ReturnedID = r.ID ORDER BY x.ID FOR XML PATH('')), 1, 1, '') AS BillDetailIDs
+        FROM SH_Material_Returned r
+        OUTER APPLY (SELECT TOP 1 b.StoreHouseID FROM SH_Material_Returned_Detail rd INNER JOIN SH_StoreHouseBillDetail d ON d.ID = rd.StoreHouseBillDetailID
+                     INNER JOIN SH_StoreHouseBill b ON b.ID = d.StoreHouseBillID WHERE rd.ReturnedID = r.ID) hb
+        WHERE CHARINDEX(',' + CAST(r.ID AS varchar(20)) + ',', ',' + @BillIDs + ',') > 0 AND r.BillType = 1 AND r.IsCheck = 1
+          AND r.NCSyncStatus IN (0, 5, 6, 8) AND ISNULL(r.NeedReGenerate, 0) = 0
+        ORDER BY r.ID
+        RETURN
+    END
+    SELECT b.ID AS BillID, b.BillNo, b.BillNo AS PushBillNo, b.StoreHouseID, b.InOutOpdate AS BillDate, b.BusinessFlag,
+        STUFF((SELECT ',' + CAST(d.ID AS varchar(20)) FROM SH_StoreHouseBillDetail d
+               WHERE d.StoreHouseBillID = b.ID AND (@BillType <> 2 OR ISNULL(d.MaterialCategory, 0) NOT IN (1, 4, 5)) ORDER BY d.ID FOR XML PATH('')), 1, 1, '') AS BillDetailIDs
+    FROM SH_StoreHouseBill b
+    WHERE CHARINDEX(',' + CAST(b.ID AS varchar(20)) + ',', ',' + @BillIDs + ',') > 0 AND b.IsCheck = 1
+      AND b.NCSyncStatus IN (0, 5, 6, 8) AND ISNULL(b.NeedReGenerate, 0) = 0
+      AND ((@BillType = 1 AND b.BusinessFlag IN (9001, 9003, 9004, 9020, 9021, 9025, 9027))
+        OR (@BillType = 2 AND b.BusinessFlag IN (9005, 9006, 9007, 9016, 9017))
+        OR (@BillType = 3 AND b.BusinessFlag = 9011) OR (@BillType = 5 AND b.BusinessFlag = 9009) OR (@BillType = 6 AND b.BusinessFlag = 9008))
+    ORDER BY b.ID
+END
+GO
+
 -- ===================================================================================== 仓储报表
 -- 共同条件：@CompanyId 地区公司、@HouseID 项目（逗号分隔）、@StoreHouseTypeId 仓库类型、@AssetName 资产名称或编码、
 -- @MaterialClassID 资产类别（逗号分隔）、@StartDate / @EndDate 单据日期；统计未删除、未废弃（4）的单据
@@ -3427,16 +3515,16 @@ CREATE PROCEDURE Report_MaterialBuyBillDetail
 AS
 BEGIN
     SET NOCOUNT ON
-    SELECT ROW_NUMBER() OVER (ORDER BY b.ID, d.ID) AS ID, b.BillNo, b.CompanyName, b.HouseName AS ResName, b.DeptName AS ApplyDeptName, b.ApplyUserName,
-        b.ApplyDate, b.BuyTypeName, m.MaterialCode, m.MaterialName, mc.ClassName AS MaterialClassName, d.Brand, d.Spec, d.Model, d.MinUnitName,
-        d.Amount, d.Price, d.TotalMoney, d.InStockAmount, d.Amount - d.InStockAmount AS UnInStockAmount, d.Supplier, b.Remark
+    SELECT ROW_NUMBER() OVER (ORDER BY b.ID, d.ID) AS ID, b.BillNo, b.CompanyName, b.HouseName AS ResName, b.DeptName AS ApplyDep, b.ApplyUserName,
+        b.ApplyDate, b.BuyTypeName AS BusinessType, m.MaterialCode, m.MaterialName, mc.ClassName AS MaterialClassName, d.Brand, d.Spec, d.Model, d.MinUnitName,
+        d.Amount, d.Price, d.TotalMoney, d.InStockAmount AS HasInAmount, d.Amount - d.InStockAmount AS UnInStockAmount, d.Supplier, b.Remark
     FROM SH_V_AssetBuyBill b
     INNER JOIN SH_V_AssetBuyBillDetail d ON d.BuyBillID = b.ID
     LEFT JOIN SH_Material m ON m.ID = d.MaterialID
     LEFT JOIN SH_MaterialClass mc ON mc.ID = m.MaterialClassID
     WHERE ISNULL(b.ISDel, 0) = 0 AND b.CheckStatus <> 4
       AND (COALESCE(@SupplyType, '') = '' OR CONVERT(varchar(20), d.MaterialType) = @SupplyType)
-      AND (COALESCE(@BuyType, '') = '' OR CONVERT(varchar(20), b.BuyType) = @BuyType)
+      AND (COALESCE(@BuyType, '') = '' OR CHARINDEX(',' + @BuyType + ',', ',' + b.BuyType + ',') > 0)
       AND (COALESCE(@ApplyDepartmentId, '') = '' OR b.ApplyDeptId = @ApplyDepartmentId)
       AND (COALESCE(@CompanyId, '') = '' OR CHARINDEX(',' + CONVERT(varchar(50), b.CompanyId) + ',', ',' + @CompanyId + ',') > 0)
       AND (COALESCE(@HouseID, '') = '' OR CHARINDEX(',' + CONVERT(varchar(50), b.HouseId) + ',', ',' + @HouseID + ',') > 0)
@@ -3742,6 +3830,8 @@ INSERT INTO System_ParamType (ParamTypeID, ParamTypeName, ManageLevel) VALUES (3
 INSERT INTO System_ParamType (ParamTypeID, ParamTypeName, ManageLevel) VALUES (30501501, N'物料类型', 0)
 INSERT INTO System_ParamType (ParamTypeID, ParamTypeName, ManageLevel) VALUES (30501510, N'物料属性', 0)
 INSERT INTO System_ParamType (ParamTypeID, ParamTypeName, ManageLevel) VALUES (305017, N'甲供材类型', 0)
+INSERT INTO System_ParamType (ParamTypeID, ParamTypeName, ManageLevel) VALUES (3050200501, N'采购类型', 0)
+INSERT INTO System_ParamType (ParamTypeID, ParamTypeName, ManageLevel) VALUES (30501530, N'发票抬头', 0)
 GO
 INSERT INTO System_ParamValue (ParamTypeID, ParamValueID, ParamValue, ParamValueName, OrderID) VALUES (1060, 1, '1', N'个', 1)
 INSERT INTO System_ParamValue (ParamTypeID, ParamValueID, ParamValue, ParamValueName, OrderID) VALUES (1060, 2, '2', N'台', 2)
@@ -3756,6 +3846,12 @@ INSERT INTO System_ParamValue (ParamTypeID, ParamValueID, ParamValue, ParamValue
 INSERT INTO System_ParamValue (ParamTypeID, ParamValueID, ParamValue, ParamValueName, OrderID) VALUES (30501510, 2, '2', N'物料', 2)
 INSERT INTO System_ParamValue (ParamTypeID, ParamValueID, ParamValue, ParamValueName, OrderID) VALUES (305017, 1, '1', N'主材', 1)
 INSERT INTO System_ParamValue (ParamTypeID, ParamValueID, ParamValue, ParamValueName, OrderID) VALUES (305017, 2, '2', N'辅材', 2)
+-- 采购类型（购置单的复选列表，单据存所选值的逗号列表）、发票抬头（购置单的发票下拉，值为发票类型：0 物业 / 1 地产）：没有页面维护这些参数值
+INSERT INTO System_ParamValue (ParamTypeID, ParamValueID, ParamValue, ParamValueName, OrderID) VALUES (3050200501, 1, '1', N'集中采购', 1)
+INSERT INTO System_ParamValue (ParamTypeID, ParamValueID, ParamValue, ParamValueName, OrderID) VALUES (3050200501, 2, '2', N'自行采购', 2)
+INSERT INTO System_ParamValue (ParamTypeID, ParamValueID, ParamValue, ParamValueName, OrderID) VALUES (3050200501, 3, '3', N'常规采购', 3)
+INSERT INTO System_ParamValue (ParamTypeID, ParamValueID, ParamValue, ParamValueName, OrderID) VALUES (30501530, 1, '0', N'物业公司', 1)
+INSERT INTO System_ParamValue (ParamTypeID, ParamValueID, ParamValue, ParamValueName, OrderID) VALUES (30501530, 2, '1', N'地产公司', 2)
 -- 报废处置方式（报废单、报废处置单每行的下拉；1 变卖时填处置款）：没有页面维护这些参数值
 INSERT INTO System_ParamValue (ParamTypeID, ParamValueID, ParamValue, ParamValueName, OrderID) VALUES (30502036, 1, '1', N'变卖', 1)
 INSERT INTO System_ParamValue (ParamTypeID, ParamValueID, ParamValue, ParamValueName, OrderID) VALUES (30502036, 2, '2', N'捐赠', 2)
