@@ -96,6 +96,28 @@ namespace SqlServer.Tests
         }
 
         [Fact]
+        public void EmptyStringWrittenToAnIntegerColumnIsZero()
+        {
+            // StudyAdd saves FileID '' into System_File (bigint), as SQL Server converts '' to 0
+            var dt = new DataTable();
+            ReturnCode rc = DataSource.Query("CREATE TABLE #SqlServerTest_Ints (A bigint, B int, Name nvarchar(10))\n"
+                + "INSERT INTO #SqlServerTest_Ints (A, B, Name) VALUES ('', '7', '')\nUPDATE #SqlServerTest_Ints SET B = ''\nSELECT A, B, Name FROM #SqlServerTest_Ints", new ParameterList(), dt);
+            Assert.Equal(100, rc.Code);
+            Assert.Equal(0L, dt.Rows[0]["A"]);
+            Assert.Equal(0, dt.Rows[0]["B"]);
+            Assert.Equal("", dt.Rows[0]["Name"]);
+        }
+
+        [Fact]
+        public void TinyintColumnIsReadAsAByte()
+        {
+            // MemberDirectoryList looks its member types up by byte, as SQL Server gives a tinyint column
+            var dt = new DataTable();
+            DataSource.Query("CREATE TABLE #SqlServerTest_Tiny (T tinyint)\nINSERT INTO #SqlServerTest_Tiny VALUES (3)\nSELECT T FROM #SqlServerTest_Tiny", new ParameterList(), dt);
+            Assert.Equal((byte)3, dt.Rows[0]["T"]);
+        }
+
+        [Fact]
         public void BadStatementGivesTheErrorCodeAndMessage()
         {
             var dt = new DataTable();

@@ -211,3 +211,19 @@ CREATE OR REPLACE FUNCTION quotename(text) RETURNS text LANGUAGE sql IMMUTABLE S
 -- issue 20
 -- REPLICATE(s, n): s repeated n times (NULL when n is negative, as in SQL Server)
 CREATE OR REPLACE FUNCTION replicate(text, integer) RETURNS text LANGUAGE sql IMMUTABLE STRICT AS $$ SELECT CASE WHEN $2 < 0 THEN NULL ELSE repeat($1, $2) END $$;
+
+-- issue 27
+-- text written to an integer column (INSERT / UPDATE) is converted as SQL Server converts it: '' is 0 (StudyAdd saves
+-- FileID ''); src/TSql.cs hands a VALUES item '' on as text
+CREATE OR REPLACE FUNCTION tsql_int2(text) RETURNS smallint LANGUAGE sql IMMUTABLE STRICT AS $$ SELECT CASE WHEN trim($1) = '' THEN 0 ELSE int2in(textout($1)) END $$;
+CREATE OR REPLACE FUNCTION tsql_int4(text) RETURNS integer LANGUAGE sql IMMUTABLE STRICT AS $$ SELECT CASE WHEN trim($1) = '' THEN 0 ELSE int4in(textout($1)) END $$;
+CREATE OR REPLACE FUNCTION tsql_int8(text) RETURNS bigint LANGUAGE sql IMMUTABLE STRICT AS $$ SELECT CASE WHEN trim($1) = '' THEN 0 ELSE int8in(textout($1)) END $$;
+DROP CAST IF EXISTS (text AS smallint);
+DROP CAST IF EXISTS (text AS integer);
+DROP CAST IF EXISTS (text AS bigint);
+CREATE CAST (text AS smallint) WITH FUNCTION tsql_int2(text) AS ASSIGNMENT;
+CREATE CAST (text AS integer) WITH FUNCTION tsql_int4(text) AS ASSIGNMENT;
+CREATE CAST (text AS bigint) WITH FUNCTION tsql_int8(text) AS ASSIGNMENT;
+-- a tinyint column: smallint under its own name, so that a result gives it back as tinyint (src/Session.cs)
+DROP DOMAIN IF EXISTS tinyint;
+CREATE DOMAIN tinyint AS smallint;

@@ -29,7 +29,10 @@
 //     sets, OUT parameters as output parameters, an integer result or OUT returnvalue as the return
 //     status (used by the stand-in's own helpers only).
 //   * Types: bit -> boolean (0/1 compare and assign with it, see sql/tsql-helpers.sql), datetime ->
-//     timestamp, money -> numeric(19,4), nvarchar -> varchar / text, uniqueidentifier -> uuid.
+//     timestamp, money -> numeric(19,4), nvarchar -> varchar / text, uniqueidentifier -> uuid, tinyint ->
+//     smallint (a column: the domain tinyint, whose values a result gives back as tinyint, a byte).
+//     '' written to an integer column by INSERT ... VALUES or UPDATE ... SET is 0, as SQL Server converts
+//     it (a literal '' only: a variable holding '' is refused there).
 //     A name that is a PostgreSQL reserved word (User, Order, ...) is kept quoted in lower case.
 //   * Datetime strings are read as SQL Server reads them, 'yyyy-MM-dd HH:mm:ss:fff' included.
 using System;
@@ -941,6 +944,7 @@ namespace SqlServer
                 }
                 rows.Add(row);
             }
+            System.Collections.ObjectModel.ReadOnlyCollection<Npgsql.Schema.NpgsqlDbColumn> schema = null;
             for (int i = 0; i < n; i++)
             {
                 Type type;
@@ -948,9 +952,32 @@ namespace SqlServer
                 string name = reader.GetName(i);
                 string spelled = NameCase.Spell(name, names);
                 if (spelled == name && sessionNames.ContainsKey(name)) spelled = sessionNames[name];
-                cols.Add(new ResultColumn { Name = spelled, Type = TdsType.ForColumn(type, rows, i, -1) });
+                var col = new ResultColumn { Name = spelled, Type = TdsType.ForColumn(type, rows, i, -1) };
+                if (type == typeof(short))
+                {
+                    schema = schema ?? reader.GetColumnSchema();
+                    if (schema[i].TableOID != 0) col.Origin = schema[i].TableOID * 65536L + (schema[i].ColumnAttributeNumber ?? 0);
+                }
+                cols.Add(col);
             }
             return rows;
+        }
+
+        /// <summary>
+        /// Columns of a table declared tinyint (the domain, which PostgreSQL describes in a result as smallint) go to
+        /// the client as tinyint, a byte, as SQL Server gives them. Looked up once the result's reader is closed.
+        /// </summary>
+        void TinyintColumns(List<ResultColumn> cols)
+        {
+            var origins = cols.Where(c => c.Origin != 0).Select(c => c.Origin).ToArray();
+            if (origins.Length == 0) return;
+            var tinyint = new HashSet<long>();
+            using (var cmd = new NpgsqlCommand("SELECT attrelid::bigint * 65536 + attnum FROM pg_attribute WHERE atttypid = to_regtype('tinyint') AND attrelid::bigint * 65536 + attnum = ANY(@origins)", pg))
+            {
+                cmd.Parameters.AddWithValue("origins", origins);
+                using (var r = cmd.ExecuteReader()) while (r.Read()) tinyint.Add(r.GetInt64(0));
+            }
+            foreach (var c in cols) if (tinyint.Contains(c.Origin)) c.Type = TdsType.Int(1);
         }
 
         void WriteResult(TokenWriter w, BatchContext ctx, List<ResultColumn> cols, List<object[]> rows)
@@ -967,6 +994,7 @@ namespace SqlServer
             var names = new Dictionary<string, string>();
             foreach (var k in t) if (k.Kind == TK.Word) { NameCase.AddAll(names, k.Text); NameCase.AddAll(sessionNames, k.Text); }
             if (t[0].Is("CREATE") || t[0].Is("ALTER")) NameCase.AddSchemaText(TSql.Join(t));
+            var results = new List<Tuple<List<ResultColumn>, List<object[]>>>();
             using (var cmd = Command(t, ctx))
             using (var reader = Open(cmd))
             {
@@ -977,7 +1005,7 @@ namespace SqlServer
                         List<ResultColumn> cols;
                         var rows = ReadRows(reader, names, out cols);
                         ctx.RowCount = rows.Count;
-                        if (emit) WriteResult(w, ctx, cols, rows);
+                        if (emit) results.Add(Tuple.Create(cols, rows));
                     }
                     else
                     {
@@ -990,6 +1018,11 @@ namespace SqlServer
                 } while (reader.NextResult());
             }
             Release();
+            foreach (var result in results)
+            {
+                TinyintColumns(result.Item1);
+                WriteResult(w, ctx, result.Item1, result.Item2);
+            }
         }
 
         void Release()

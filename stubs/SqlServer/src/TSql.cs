@@ -242,6 +242,11 @@ namespace SqlServer
                     k.Text = "''::text";   // col = '': a number column compares with 0, as T-SQL converts '' (see tsql_num)
                     continue;
                 }
+                if (k.Kind == TK.Str && k.Text == "''" && InValues(t, i))
+                {
+                    k.Text = "''::text";   // VALUES (''): an integer column takes 0, as T-SQL converts '' (the text casts of tsql-helpers.sql)
+                    continue;
+                }
                 if (k.Kind != TK.Word || k.IsType) continue;
                 if (k.Is("FOR") && i + 5 < t.Count && t[i + 1].Is("XML") && t[i + 2].Is("PATH") && t[i + 3].IsSym("(") && t[i + 4].Kind == TK.Str && t[i + 5].IsSym(")"))
                 { i = RewriteForXmlPath(t, i); continue; }
@@ -346,7 +351,7 @@ namespace SqlServer
             if (t[at].Is("ADD") && at + 2 < end && !t[at + 1].Is("CONSTRAINT") && !t[at + 1].Is("PRIMARY") && !t[at + 1].Is("UNIQUE") && !t[at + 1].Is("FOREIGN") && !t[at + 1].Is("CHECK"))
             {
                 int j = at + 1, depth = 0;
-                MapType(t, j + 1);
+                MapType(t, j + 1, true);
                 for (j = at + 1; j < StatementEnd(t, i); j++)
                 {
                     if (t[j].IsSym("(")) depth++;
@@ -354,7 +359,7 @@ namespace SqlServer
                     else if (depth == 0 && t[j].IsSym(",") && j + 2 < t.Count)
                     {
                         t.Insert(j + 1, W("ADD"));
-                        MapType(t, j + 3);
+                        MapType(t, j + 3, true);
                         j++;
                     }
                 }
@@ -362,7 +367,7 @@ namespace SqlServer
             else if (t[at].Is("ALTER") && at + 3 < end && t[at + 1].Is("COLUMN"))
             {
                 t.Insert(at + 3, W("TYPE"));
-                MapType(t, at + 4);
+                MapType(t, at + 4, true);
             }
         }
 
@@ -380,6 +385,24 @@ namespace SqlServer
                 for (int m = k + 2; m < close; m++) if (t[m].Kind == TK.Word && t[m].Text.Equals(name, StringComparison.OrdinalIgnoreCase)) return true;
                 if (close + 1 >= t.Count || !t[close + 1].IsSym(",")) return false;
                 j = close + 2;
+            }
+            return false;
+        }
+
+        /// <summary>Whether t[i] is a whole value of a VALUES list: VALUES (a, t[i]), (...).</summary>
+        static bool InValues(List<Tok> t, int i)
+        {
+            if (i == 0 || i + 1 >= t.Count || !(t[i - 1].IsSym("(") || t[i - 1].IsSym(",")) || !(t[i + 1].IsSym(",") || t[i + 1].IsSym(")"))) return false;
+            int depth = 1;
+            for (int j = i - 1; j > 0; j--)
+            {
+                if (t[j].IsSym(")")) depth++;
+                else if (t[j].IsSym("(") && --depth == 0)
+                {
+                    if (t[j - 1].Is("VALUES")) return true;
+                    if (j < 2 || !t[j - 1].IsSym(",") || !t[j - 2].IsSym(")")) return false;
+                    j--;        // the row before it
+                }
             }
             return false;
         }
@@ -480,8 +503,11 @@ namespace SqlServer
             t.InsertRange(open, outp);
         }
 
-        /// <summary>Maps the T-SQL type starting at t[i] to its PostgreSQL name, in place; returns the index after it.</summary>
-        public static int MapType(List<Tok> t, int i)
+        /// <summary>
+        /// Maps the T-SQL type starting at t[i] to its PostgreSQL name, in place; returns the index after it. A column's
+        /// tinyint is the domain tinyint (sql/tsql-helpers.sql), which Session gives back as tinyint.
+        /// </summary>
+        public static int MapType(List<Tok> t, int i, bool column = false)
         {
             if (i >= t.Count || t[i].Kind != TK.Word) return i;
             string name = t[i].Text.ToLowerInvariant();
@@ -497,7 +523,7 @@ namespace SqlServer
                 case "datetime": case "smalldatetime": case "datetime2": case "datetimeoffset": mapped = "timestamp"; break;
                 case "date": mapped = "date"; break;
                 case "time": mapped = "time"; break;
-                case "tinyint": mapped = "smallint"; break;
+                case "tinyint": mapped = column ? "tinyint" : "smallint"; break;
                 case "int": case "integer": mapped = "integer"; break;
                 case "bigint": mapped = "bigint"; break;
                 case "smallint": mapped = "smallint"; break;
@@ -534,7 +560,7 @@ namespace SqlServer
                 {
                     atColumnStart = false;
                     if (t[j].Is("PRIMARY") || t[j].Is("CONSTRAINT") || t[j].Is("UNIQUE") || t[j].Is("INDEX") || t[j].Is("CHECK") || t[j].Is("FOREIGN")) continue;
-                    MapType(t, j + 1);
+                    MapType(t, j + 1, true);
                     close = Close(t, i - 1);
                 }
             }

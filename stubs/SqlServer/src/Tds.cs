@@ -168,6 +168,7 @@ namespace SqlServer
     {
         public string Name;
         public TdsType Type;
+        public long Origin;     // a table's column it reads: table oid * 65536 + column number (smallint columns only)
     }
 
     /// <summary>A TDS data type (TYPE_INFO) with the reading and writing of its values.</summary>
