@@ -19,6 +19,7 @@ command -v fastcgi-mono-server4 >/dev/null 2>&1 || missing="$missing mono-fastcg
 command -v nginx >/dev/null 2>&1 || [ -x /usr/sbin/nginx ] || missing="$missing nginx"
 ls /usr/lib/postgresql/*/bin/initdb >/dev/null 2>&1 || missing="$missing postgresql"
 command -v curl >/dev/null 2>&1 || missing="$missing curl"
+dpkg -s fonts-arphic-gbsn00lp >/dev/null 2>&1 || missing="$missing fonts-arphic-gbsn00lp"   # Chinese font of the PDF exports
 if [ -n "$missing" ]; then
     SUDO=""; [ "$(id -u)" != 0 ] && SUDO="sudo"
     $SUDO apt-get update

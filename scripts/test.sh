@@ -5,7 +5,7 @@ cd "$(dirname "$0")/.."
 export MONO_IOMAP=all
 
 need=""
-for p in mono-complete mono-fastcgi-server4 nginx postgresql; do
+for p in mono-complete mono-fastcgi-server4 nginx postgresql fonts-arphic-gbsn00lp; do
   dpkg -s "$p" >/dev/null 2>&1 || need="$need $p"
 done
 if [ -n "$need" ]; then
