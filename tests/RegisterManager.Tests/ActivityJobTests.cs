@@ -37,6 +37,7 @@ namespace RegisterManager.Tests
             Assert.Contains("<Count>2</Count>", grid);
             Assert.Contains("ChangeStatus(" + open + ",'正常')", grid);
             Assert.Contains("ChangeStatus(" + expired + ",'过期')", grid);
+            Assert.Contains(System.DateTime.Today.AddDays(-10).ToString("yyyy-MM-dd"), grid);   // each one's start date
 
             Assert.StartsWith("-9011#", page.Delete(open));
             Assert.StartsWith("100#", page.Delete(expired));

@@ -177,6 +177,7 @@ namespace WebRoot.Tests
             Assert.StartsWith("100#", Text(notice.Save(0, roomId, 1, "开课" + Mark, "2026-12-15", 10, "内容", 1)));
             Assert.Equal(1, notice.IsExist(roomId, 1));
             Assert.Contains("教室" + Mark, Text(new RM.TrainingNoticeList().Grid(20, 1, "A_NoticeTitle_S_LIKE_" + Mark + "§")));
+            Assert.Contains("<fStartData><![CDATA[\n2026-12-25", Text(new RM.TrainingClassIndex().Grid(20, 1, "a_Title_S_LIKE_通知室班" + Mark + "§")));   // the notice's start date
         }
 
         [Fact]

@@ -4446,11 +4446,6 @@ GO
 -- issue 20
 -- (the training-registration tables this issue shares — members, registrations, resources, training classes and their
 -- students, invoices, meeting tables, import errors — stand above as the sections of issues 15 and 21 hold them)
--- the start date of a published resource, read by the training-notice list (TrainingClassIndex) and the activity lists
--- (date: the stand-in maps no types in ALTER TABLE ADD)
-IF NOT EXISTS (SELECT 1 FROM INFORMATION_SCHEMA.COLUMNS WHERE LOWER(TABLE_NAME) = 'web_resource' AND LOWER(COLUMN_NAME) = 'fstartdata')
-    ALTER TABLE WEB_Resource ADD fStartData date
-GO
 
 -- issue 14
 -- the charge objects as the charge-object picker (publicInfo/OfficeManagement/ShowSelect/ChargeObject) and

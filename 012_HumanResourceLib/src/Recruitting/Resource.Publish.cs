@@ -68,12 +68,12 @@ namespace HumanResourceLib.Recruitting
         }
 
         /// <summary>
-        /// 按条件查询资源列表，sTable 为页面给的查询表（空时为 WEB_Resource），别名 a；结果放入 Datatable
+        /// 按条件查询资源列表，sTable 为页面给的查询表（空时为 WEB_Resource），别名 a，带开始日期 fStartData；结果放入 Datatable
         /// </summary>
         public int find(string Condition, string sTable)
         {
             string table = string.IsNullOrEmpty(sTable) ? TableName : sTable;
-            return submit("SELECT a.* FROM " + table + " a WHERE 1=1 " + (Condition ?? ""));
+            return submit("SELECT a.*, a.StartDate AS fStartData FROM " + table + " a WHERE 1=1 " + (Condition ?? ""));
         }
 
         /// <summary>
