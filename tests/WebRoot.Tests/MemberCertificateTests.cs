@@ -41,7 +41,10 @@ namespace WebRoot.Tests
             Assert.Equal("3", row.Rows[0]["KindId"].ToString());
             Assert.Equal(System.DBNull.Value, row.Rows[0]["HeadFileID"]);
 
-            cc.DeleteCertificate(id);
+            // the edit page's Delete reads the id its request carries
+            SiteContext.Begin("POST", "/ajaxpro/WebRoot.OfficeManagement.MemberManager.CertificateAdd,WebRoot.ashx", "id=" + id,
+                new System.Collections.Generic.Dictionary<string, string> { { "Content-Type", "application/x-www-form-urlencoded" } });
+            Assert.Contains("100", new OfficeManagement.MemberManager.CertificateAdd().Delete());
             Assert.Equal(0, cc.GetCertificateById(id).Rows.Count);
         }
 

@@ -86,7 +86,7 @@ namespace WebRoot.OfficeManagement.MemberManager
         [AjaxPro.AjaxMethod(AjaxPro.HttpSessionStateRequirement.Read)]
         public string Delete()
         {
-            string id = PublicFuction.CNullToStr(Request["id"]);
+            string id = PublicFuction.CNullToStr(HttpContext.Current.Request["id"]);
             string result = cc.DeleteCertificate(id);
 
             return result;
