@@ -88,5 +88,23 @@ namespace RegisterManager.Tests
             int count = 0;
             Assert.Equal(1, credit.GetCreditScoreReleaseByQuery(20, 0, " and A.CompanyName='" + mark + "'", ref count).Rows.Count);
         }
+
+        [Fact]
+        public void ReportOpensForAuditWithItsLinesAndTheirScores()
+        {
+            // the report, its lines and their scores as the members' site writes them; ActivityAudit reads them
+            string report = Db.Value("INSERT INTO Register_CreditInfoProject (ResourceID, MemberID, CompanyName, ReportingStatus, EvaluationApplyForJob) VALUES (0, 0, N'" + Db.Mark() + "', 0, N'总经理')\nSELECT SCOPE_IDENTITY()");
+            Db.Value("INSERT INTO Register_CreditInfoWork (MainID, WorkType, WorkName, WorkLevel, Score1_WorkLevel, Score3_CreditWork) VALUES (" + report + ", 1, N'标准', 2, 3, 4)\n"
+                + "INSERT INTO Register_CreditInfoAward (MainID, AwardName, AwardLevel, Score2_AwardLevel, Score3_CreditAward) VALUES (" + report + ", N'优秀', 1, 2, 2)\n"
+                + "INSERT INTO Register_CreditInfoBad (MainID, BadName, Score1_Bad, Score2_CreditBadCredit) VALUES (" + report + ", N'投诉', 1, 1)\nSELECT 0");
+            CreditInfoProject credit = new CreditInfoProject();
+            Assert.Equal("总经理", credit.GetCreditInfoReportingInfoById(report).Rows[0]["EvaluationApplyForJob"].ToString());
+            DataRow work = credit.GetCreditInfoWorkByMainId(report).Rows[0], award = credit.GetCreditInfoAwardByMainId(report).Rows[0];
+            Assert.True(work["WorkType"].Equals(1) && work["WorkLevel"].Equals(2) && award["AwardLevel"].Equals(1));   // the page's radio checks
+            Assert.Equal(3m, work["Score1_WorkLevel"]);
+            Assert.Equal(4m, work["Score3_CreditWork"]);
+            Assert.Equal(2m, award["Score3_CreditAward"]);
+            Assert.Equal(1m, credit.GetBadCreditByMainId(report).Rows[0]["Score2_CreditBadCredit"]);
+        }
     }
 }

@@ -519,6 +519,7 @@ CREATE TABLE Register_CreditInfoProject (
     PartyOrganizationFile bigint DEFAULT 0,
     PublicityFile bigint DEFAULT 0,
     FormData nvarchar(4000),
+    EvaluationApplyForJob nvarchar(50),
     AuditUserID bigint,
     AuditDate datetime
 )
@@ -528,16 +529,23 @@ GO
 CREATE VIEW CreditReportingMain AS (SELECT * FROM Register_CreditInfoProject)
 GO
 
--- a report's work results, awards and bad records (MainID = Register_CreditInfoProject.ID)
+-- a report's work results, awards and bad records (MainID = Register_CreditInfoProject.ID), each line with its scores
+-- by the system (Score1_), the province (Score2_) and the association (Score3_), and the part's score (Score*_Credit*)
 CREATE TABLE Register_CreditInfoWork (
     ID bigint IDENTITY(1,1) PRIMARY KEY,
     MainID bigint,
-    WorkType nvarchar(50),
+    WorkType int,
     WorkName nvarchar(200),
-    WorkLevel nvarchar(50),
+    WorkLevel int,
     WorkAchievement nvarchar(500),
     WorkObtainDate nvarchar(20),
-    WorkFile bigint DEFAULT 0
+    WorkFile bigint DEFAULT 0,
+    Score1_WorkLevel decimal(18,2),
+    Score2_WorkLevel decimal(18,2),
+    Score3_WorkLevel decimal(18,2),
+    Score1_CreditWork decimal(18,2),
+    Score2_CreditWork decimal(18,2),
+    Score3_CreditWork decimal(18,2)
 )
 GO
 
@@ -546,10 +554,16 @@ CREATE TABLE Register_CreditInfoAward (
     MainID bigint,
     AwardType nvarchar(50),
     AwardName nvarchar(200),
-    AwardLevel nvarchar(50),
+    AwardLevel int,
     AwardParty nvarchar(200),
     AwardDate nvarchar(20),
-    AwardFile bigint DEFAULT 0
+    AwardFile bigint DEFAULT 0,
+    Score1_AwardLevel decimal(18,2),
+    Score2_AwardLevel decimal(18,2),
+    Score3_AwardLevel decimal(18,2),
+    Score1_CreditAward decimal(18,2),
+    Score2_CreditAward decimal(18,2),
+    Score3_CreditAward decimal(18,2)
 )
 GO
 
@@ -563,7 +577,12 @@ CREATE TABLE Register_CreditInfoBad (
     BadProcessingDate nvarchar(20),
     BadProcessingValidityPeriod nvarchar(50),
     BadDeduction decimal(18,2) DEFAULT 0,
-    BadFile bigint DEFAULT 0
+    BadFile bigint DEFAULT 0,
+    Score1_Bad decimal(18,2),
+    Score2_Bad decimal(18,2),
+    Score3_Bad decimal(18,2),
+    Score2_CreditBadCredit decimal(18,2),
+    Score3_CreditBadCredit decimal(18,2)
 )
 GO
 
