@@ -53,8 +53,8 @@ namespace RegisterManager.Tests
         public void DirectoryIsOrderedAndTakenDownAndAFeeInvoiceIsRecordedOnce()
         {
             string mark = Db.Mark();
-            string first = Db.Value("INSERT INTO Register_CompanyMemberDirectory (MemberNo, CompanyName, DirectoryNum, DirectoryStatus) VALUES ('" + mark + "1', N'甲" + mark + "', 1, 1)\nSELECT SCOPE_IDENTITY()");
-            string second = Db.Value("INSERT INTO Register_CompanyMemberDirectory (MemberNo, CompanyName, DirectoryNum, DirectoryStatus) VALUES ('" + mark + "2', N'乙" + mark + "', 2, 1)\nSELECT SCOPE_IDENTITY()");
+            string first = Db.Value("INSERT INTO Register_CompanyMemberDirectory (MemberNo, CompanyName, MemberType, DirectoryNum, DirectoryStatus) VALUES ('" + mark + "1', N'甲" + mark + "', 1, 1, 1)\nSELECT SCOPE_IDENTITY()");
+            string second = Db.Value("INSERT INTO Register_CompanyMemberDirectory (MemberNo, CompanyName, MemberType, DirectoryNum, DirectoryStatus) VALUES ('" + mark + "2', N'乙" + mark + "', 3, 2, 1)\nSELECT SCOPE_IDENTITY()");
             global::RegisterManager.CompanyMember.CompanyMember member = new global::RegisterManager.CompanyMember.CompanyMember();
             System.Collections.Hashtable ht = new System.Collections.Hashtable();
             ht["DirectoryNum"] = 0;
@@ -67,6 +67,10 @@ namespace RegisterManager.Tests
             Assert.Equal(second, dt.Rows[0]["ID"].ToString());
             Assert.Equal("0", dt.Rows[1]["DirectoryStatus"].ToString());
             Assert.NotEqual(System.DBNull.Value, dt.Rows[1]["DirectoryDownDate"]);
+            Db.SignedIn();
+            string grid = Microsoft.JScript.GlobalObject.unescape(new MemberDirectoryList().Grid(20, 1, "a_MemberNo_S_LIKE_" + mark + "§"));
+            Assert.Contains("常务理事单位", grid);   // each member's type, by the byte its tinyint column gives
+            Assert.Contains("会员单位", grid);
 
             string fee = Db.Value("INSERT INTO Register_CompanyMemberFee (MemberID, FeeYear, Cost, status, FeePrice, FeeType) VALUES (0, 2026, 1000, 1, 1000, 2)\nSELECT SCOPE_IDENTITY()");
             CompanyMemberFee fees = new CompanyMemberFee();

@@ -110,14 +110,15 @@ CREATE TABLE Register_Practicing_Audit (
 )
 GO
 
--- the member directory (MemberNo, CompanyName, DirectoryNum order, DirectoryStatus 1 on shelf / 0 off)
+-- the member directory (MemberNo, CompanyName, DirectoryNum order, DirectoryStatus 1 on shelf / 0 off; MemberType a
+-- tinyint, parameter 105513, which MemberDirectoryList looks up by byte)
 CREATE TABLE Register_CompanyMemberDirectory (
     ID bigint IDENTITY(1,1) PRIMARY KEY,
     MemberID bigint,
     MemberNo nvarchar(50),
     CompanyName nvarchar(200),
     RegisterType nvarchar(100),
-    MemberType int,
+    MemberType tinyint,
     DirectoryNum int DEFAULT 0,
     DirectoryStatus int DEFAULT 1,
     DirectoryUpDate datetime,
