@@ -280,6 +280,13 @@ namespace WebRoot.Tests
             Assert.Equal("upload/head/h.jpg", dt.Rows[0]["HeadURL"].ToString());
             Assert.Equal("C-914", dt.Rows[0]["CertificateNumber"].ToString());
             Assert.Equal("2026-01-01", dt.Rows[0]["CertificateValidBeginDate"].ToString());
+
+            // its QR code image, written under the page's folder (../Upload/Certificate/CertQRCode/) where the page shows it
+            string qr = Path.Combine(SiteContext.Site, "OfficeManagement", "HumanResource", "Upload", "Certificate", "CertQRCode", id + "C-914.jpg");
+            if (File.Exists(qr)) File.Delete(qr);
+            typeof(OfficeManagement.HumanResource.HumanInfo.CertificateShow).GetMethod("CreateQRCode", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)
+                .Invoke(new OfficeManagement.HumanResource.HumanInfo.CertificateShow(), new object[] { "https://certificates.example/CertificateShow.asp?CertID=" + id, "C-914", id.ToString() });
+            Assert.True(File.Exists(qr), qr);
         }
             [Fact]
         public void ProjectPickerListsTheUsersProjectsNarrowedToTheAskedOnes()

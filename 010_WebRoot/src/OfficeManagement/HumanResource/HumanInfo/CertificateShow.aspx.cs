@@ -149,7 +149,7 @@ namespace WebRoot.OfficeManagement.HumanResource.HumanInfo
             try
             {
 
-                string savePath = Server.MapPath("..") + "/Upload/Certificate/CertQRCode/".Replace("/", "\\");
+                string savePath = Server.MapPath("..") + "/Upload/Certificate/CertQRCode/".Replace('/', Path.DirectorySeparatorChar);
 
                 System.IO.DirectoryInfo dir = new System.IO.DirectoryInfo(savePath);
                 if (!dir.Exists)
