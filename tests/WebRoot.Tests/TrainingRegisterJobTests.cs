@@ -227,11 +227,14 @@ namespace WebRoot.Tests
             Assert.Equal("T" + Mark + "002", students.Rows[1]["StudentNo"].ToString());
 
             var cert = new global::RegisterManager.Training.Certificate();
-            Assert.Equal(100, cert.CreateCertificateNo(termId, "", "", "", "2026-12-26").Code);
+            string created = Text(new RM.Training.CertificateIndex().CreateAll(cate, termId, "", "", "", "2026-12-26"));
             string first = cert.GetCerNoByTermStudentId(students.Rows[0]["ID"].ToString()).Rows[0]["CertificateID"].ToString();
             string second = cert.GetCerNoByTermStudentId(students.Rows[1]["ID"].ToString()).Rows[0]["CertificateID"].ToString();
             Assert.Matches("^ZS[0-9]{4}$", first);
             Assert.Equal(int.Parse(first.Substring(2)) + 1, int.Parse(second.Substring(2)));
+            Assert.Matches("^1#.*#" + second + "$", created);   // the category's highest number
+            long secondCert = Scalar("SELECT ID FROM Register_TrainingCertificate WHERE TermStudentID = " + students.Rows[1]["ID"]);
+            Assert.Matches("^1#.*#" + second + "$", Text(new RM.Training.CertificateIndex().Unlock(secondCert.ToString(), termId.ToString(), cate.ToString())));
 
             Assert.Equal(100, new RegisterManagerLib.Training.TrainingGroup().Save(termId, "0,一组" + Mark + ",1", 1).Code);
             long group = Scalar("SELECT ID FROM Register_TrainingGroup WHERE TermID = " + termId);

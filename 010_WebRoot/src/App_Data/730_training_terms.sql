@@ -670,7 +670,7 @@ BEGIN
         DELETE FROM #cer WHERE ID = @id
     END
     COMMIT TRAN
-    RETURN 100
+    RETURN 1
 END
 GO
 
@@ -709,7 +709,7 @@ BEGIN
     SET NOCOUNT ON
     UPDATE C SET IsLocked = 0 FROM Register_TrainingCertificate C INNER JOIN Register_TrainingTermStudent S ON S.ID = C.TermStudentID
      WHERE C.ID = @ID AND (COALESCE(@TermID, 0) = 0 OR S.TermID = @TermID)
-    RETURN 100
+    RETURN 1
 END
 GO
 
