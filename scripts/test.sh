@@ -17,10 +17,10 @@ dotnet build PropertyManagement.slnx -nologo -v q || exit 1
 passed=0; failed=0; rc=0
 for proj in $(find tests -name '*.csproj' | sort); do
   out=$(dotnet test "$proj" -nologo 2>&1); r=$?
-  # Mono's test host now and then dies in native code before any test fails, or loads a test assembly's
-  # dependency wrongly so that each test fails with "Method has zero rva": run that project again (twice at most)
+  # Mono's test host now and then dies in native code (the tests it was running then count as failed), or loads a
+  # test assembly's dependency wrongly so that each test fails with "Method has zero rva": run that project again (twice at most)
   for again in 1 2; do
-    if [ $r -ne 0 ] && { { echo "$out" | grep -q "Test Run Aborted" && ! echo "$out" | grep -qE "Failed: +[1-9]"; } ||
+    if [ $r -ne 0 ] && { echo "$out" | grep -q "Test Run Aborted" ||
         { z=$(echo "$out" | grep -c "Method has zero rva"); [ "$z" -gt 0 ] && [ "$(echo "$out" | grep -c "Error Message:")" = "$z" ]; }; }; then
       echo "$proj: test host aborted or misloaded, running it again"
       out=$(dotnet test "$proj" -nologo 2>&1); r=$?

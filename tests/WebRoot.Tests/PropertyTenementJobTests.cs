@@ -190,17 +190,23 @@ namespace WebRoot.Tests
 
         // The house tree picker (QueryChildren?ParentID=...) lists a project's buildings; its query reads CRM_HouseInfo.ResIcon.
         [Fact]
-        public void HouseTreePickerListsTheBuildingsOfAProject()
+        public void HouseTreePickerListsTheRoomsOfABuildingInTheOperatorsProject()
         {
             Assert.NotNull(SiteContext.Site);
             DataSource.Execute("DELETE FROM CRM_HouseInfo WHERE HouseName LIKE N'T31树%'", null);
+            DataSource.Execute("DELETE FROM CRM_OperatorHouse WHERE OperatorCode = 9031", null);
             long project = Insert("INSERT INTO CRM_HouseInfo (HouseName, ResName, ResKind, ParentID, AncestorID) VALUES (N'T31树', N'T31树', 1, 0, '|0|')");
-            Insert("INSERT INTO CRM_HouseInfo (HouseName, ResName, ResKind, ParentID, AncestorID, PrecinctID) VALUES (N'T31树1栋', N'T31树1栋', 3, "
+            long building = Insert("INSERT INTO CRM_HouseInfo (HouseName, ResName, ResKind, ParentID, AncestorID, PrecinctID) VALUES (N'T31树1栋', N'T31树1栋', 3, "
                 + project + ", '|0|" + project + "|', " + project + ")");
-            FakeWorkerRequest wr = SiteContext.Begin("GET", "/StoreHouseManagementNew/Common/ShowSelect/QueryChildren.aspx?ParentID=" + project + "&NoPower=1");
-            HttpContext.Current.Session["UserID"] = "1";
+            Insert("INSERT INTO CRM_HouseInfo (HouseName, ResName, ResKind, ParentID, AncestorID, PrecinctID) VALUES (N'T31树101', N'T31树101', 5, "
+                + building + ", '|0|" + project + "|" + building + "|', " + project + ")");
+            Insert("INSERT INTO CRM_OperatorHouse (OperatorCode, HouseID, AncestorID) VALUES (9031, " + project + ", '|0|')");
+            // 非超级管理员：按操作员的项目（CRM_OperatorHouse）取下级；房间的图标按 RoomStatus 的状态位
+            FakeWorkerRequest wr = SiteContext.Begin("GET", "/StoreHouseManagementNew/Common/ShowSelect/QueryChildren.aspx?ParentID=" + building);
+            HttpContext.Current.Session["UserID"] = "9031";
             new WebRoot.StoreHouseManagementNew.Common.ShowSelect.QueryChildren().ProcessRequest(HttpContext.Current);
-            Assert.Contains("text=\"T31树1栋\"", wr.ResponseJson);
+            Assert.Contains("text=\"T31树101\"", wr.ResponseJson);
+            Assert.Contains("room1.gif", wr.ResponseJson);
         }
     }
 }

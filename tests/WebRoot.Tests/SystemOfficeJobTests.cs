@@ -335,6 +335,9 @@ namespace WebRoot.Tests
             Exec("INSERT INTO CRM_HouseInfo (HouseName, ParentID, PrecinctID, BuildArea) VALUES (N'面板-1', @P, @P, 90), (N'面板-2', @P, @P, 60)", "@P", p);
             Exec("INSERT INTO Wygl_Tenement_Sales (HouseID, CustomerID, TenementStatus, SalesDate) SELECT ID, 1, '1', getdate() FROM CRM_HouseInfo WHERE HouseName=N'面板-1'");
             Exec("INSERT INTO Norsalix_ProjectInvest (ProjectName, BudgetAmount, InvestAmount) VALUES (N'面板项目', 500, 650)");
+            // a member project as ProjectAudit saves it: CreateDate "yyyy-MM", which is no date to convert
+            Exec("DELETE FROM Register_CompanyProject WHERE ProjectName=N'面板项目'");
+            Exec("INSERT INTO Register_CompanyProject (ProjectName, CostType, YearCapital, CreateDate) VALUES (N'面板项目', 1, 100, @D)", "@D", DateTime.Now.ToString("yyyy-MM"));
 
             // AjaxData.aspx?method=GetItemData as the site serves it
             FakeWorkerRequest wr = SiteContext.Begin("POST", "/OfficeManagement/DataPanel/AjaxData.aspx", "method=GetItemData",

@@ -37,8 +37,6 @@ namespace BelleRia.Tools
             private static readonly string[] Candidates =
             {
                 "/usr/share/fonts/truetype/arphic-gbsn00lp/gbsn00lp.ttf",
-                "/usr/share/fonts/opentype/noto/NotoSansCJK-Regular.ttc",
-                "/usr/share/fonts/truetype/wqy/wqy-microhei.ttc",
                 "/usr/share/fonts/truetype/dejavu/DejaVuSans.ttf",
                 @"C:\Windows\Fonts\simsun.ttc"
             };

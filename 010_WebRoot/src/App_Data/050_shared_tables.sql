@@ -3258,14 +3258,14 @@ CREATE TABLE System_UserDepartmentRight (
 )
 GO
 
--- 房间资料（所属项目）(as issue 18 writes it in 500_reports; added: RoomStatus 房间状态, ChargeArea 计费面积, read by
--- ShouldChargeRoomDiscountForBPM; here because the charge and report pages both read it)
+-- 房间资料（所属项目）(as issue 18 writes it in 500_reports; added: RoomStatus 房间状态 (ten status flags, as RoomInfo
+-- writes it and the house pickers read it), ChargeArea 计费面积, read by ShouldChargeRoomDiscountForBPM; here because the charge and report pages both read it)
 CREATE TABLE CRM_RoomInfo (
     ID bigint IDENTITY(1,1) PRIMARY KEY,
     HouseID bigint,
     PrecinctID bigint,
     RoomCode varchar(100),
-    RoomStatus int DEFAULT 0,
+    RoomStatus char(10) DEFAULT '0000000000',
     ChargeArea money DEFAULT 0
 )
 GO

@@ -785,10 +785,12 @@ BEGIN
     SELECT CAST(ISNULL(SUM(h.BuildArea), 0) AS int) AS SaledBuildArea FROM #H h WHERE h.ID IN (SELECT HouseID FROM #S)
     -- 13: 本年各月包干制项目金额；14: 本年各月酬金制项目金额
     SELECT (SELECT ISNULL(SUM(c.YearCapital), 0) FROM Register_CompanyProject c
-            WHERE c.CostType = 1 AND ISDATE(c.CreateDate) = 1 AND YEAR(CONVERT(datetime, c.CreateDate)) = @Year AND MONTH(CONVERT(datetime, c.CreateDate)) = m.MonthNo) AS Amount
+            WHERE c.CostType = 1 AND ISDATE(c.CreateDate) = 1 AND YEAR(CASE WHEN ISDATE(c.CreateDate) = 1 THEN CONVERT(datetime, c.CreateDate) END) = @Year
+              AND MONTH(CASE WHEN ISDATE(c.CreateDate) = 1 THEN CONVERT(datetime, c.CreateDate) END) = m.MonthNo) AS Amount
     FROM #M m ORDER BY m.MonthNo
     SELECT (SELECT ISNULL(SUM(c.YearCapital), 0) FROM Register_CompanyProject c
-            WHERE c.CostType = 2 AND ISDATE(c.CreateDate) = 1 AND YEAR(CONVERT(datetime, c.CreateDate)) = @Year AND MONTH(CONVERT(datetime, c.CreateDate)) = m.MonthNo) AS Amount
+            WHERE c.CostType = 2 AND ISDATE(c.CreateDate) = 1 AND YEAR(CASE WHEN ISDATE(c.CreateDate) = 1 THEN CONVERT(datetime, c.CreateDate) END) = @Year
+              AND MONTH(CASE WHEN ISDATE(c.CreateDate) = 1 THEN CONVERT(datetime, c.CreateDate) END) = m.MonthNo) AS Amount
     FROM #M m ORDER BY m.MonthNo
     -- 15: 本年首次售出的建筑面积；16: 会员企业项目数；17: 本年执行的收费标准均价较此前的变动
     SELECT CAST(ISNULL(SUM(h.BuildArea), 0) AS int) AS FirstArea FROM #H h

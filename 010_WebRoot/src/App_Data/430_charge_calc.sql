@@ -434,7 +434,7 @@ END
 GO
 
 -- 房间状态名（ShouldChargeRoomDiscountForBPM 的列表）：房间状态参数 90100635 的名称
-CREATE FUNCTION Get_RoomStatusName(@RoomStatus int)
+CREATE FUNCTION Get_RoomStatusName(@RoomStatus varchar(10))
 RETURNS nvarchar(100)
 AS
 BEGIN

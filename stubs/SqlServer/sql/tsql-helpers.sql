@@ -6,6 +6,10 @@
 CREATE OR REPLACE FUNCTION tsql_concat(text, text) RETURNS text LANGUAGE sql IMMUTABLE STRICT AS $$ SELECT $1 || $2 $$;
 DROP OPERATOR IF EXISTS + (text, text);
 CREATE OPERATOR + (LEFTARG = text, RIGHTARG = text, FUNCTION = tsql_concat);
+-- a unary + before a string (like +'%|'+...) leaves it as it is
+CREATE OR REPLACE FUNCTION tsql_plus(text) RETURNS text LANGUAGE sql IMMUTABLE STRICT AS $$ SELECT $1 $$;
+DROP OPERATOR IF EXISTS + (none, text);
+CREATE OPERATOR + (RIGHTARG = text, FUNCTION = tsql_plus);
 
 -- datetime + n / datetime - n add or subtract days
 CREATE OR REPLACE FUNCTION tsql_add_days(timestamp, numeric) RETURNS timestamp LANGUAGE sql IMMUTABLE STRICT AS $$ SELECT $1 + $2 * interval '1 day' $$;
