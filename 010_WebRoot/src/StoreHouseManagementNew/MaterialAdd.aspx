@@ -16,6 +16,8 @@
         <input type="text" id="MaterialClassName" runat="server" />
         <input type="text" id="hidMaterialClassID" runat="server" />
         <asp:DropDownList ID="dMaterialAttributeList" runat="server" />
+        <input type="hidden" id="Unit" value="<%= Unit %>" />
+        <input type="text" id="UnitName" value="<%= UnitName %>" />
         <input type="radio" id="rd_IsDisable0" runat="server" />
         <input type="radio" id="rd_IsDisable1" runat="server" />
         <asp:Label ID="lbl_Remark" runat="server" />

@@ -26,6 +26,8 @@
         <asp:Label ID="Label7" runat="server" />
         <asp:TextBox ID="MaterialBarCode" runat="server" />
         <select id="IsDisable" runat="server"></select>
+        <input type="hidden" id="Unit" value="<%= Unit %>" />
+        <input type="text" id="UnitName" value="<%= UnitName %>" />
         <asp:DropDownList ID="dAssistUnit" runat="server" />
         <asp:TextBox ID="AssistToMain" runat="server" />
         <asp:Label ID="Label8" runat="server" />
