@@ -1933,7 +1933,7 @@ GO
 
 -- ===================================================================================== 仓库
 
--- 购置单的收货人取项目仓库的仓管员（SystemUsers.QuerySmartAdv 读的列；另一文件已加时不再加，替身的 ALTER TABLE 不换 nvarchar，故用 varchar）
+-- 购置单的收货人取项目仓库的仓管员（SystemUsers.QuerySmartAdv 读的列，如 100 加 System_Users 列的写法）
 -- 及仓库的收货地址 Place
 IF NOT EXISTS (SELECT 1 FROM INFORMATION_SCHEMA.COLUMNS WHERE LOWER(TABLE_NAME) = 'system_users' AND LOWER(COLUMN_NAME) = 'posttitle')
     ALTER TABLE System_Users ADD PostTitle varchar(100)
