@@ -81,14 +81,17 @@ namespace RegisterManagerLib
         }
 
         /// <summary>
-        /// 一次报名的开票（税务登记）信息
+        /// 一次报名的开票（税务登记）信息，带报名会员的名称、单位电话（B）
         /// </summary>
         public DataTable QueryTaxRegistByMRID(string MemberRegisterID)
         {
             ParameterList p = new ParameterList();
             p.addParameter("@MemberRegisterID", SqlDbType.BigInt, 0, PublicFuction.CNullToInt64(MemberRegisterID));
             DataTable dt = new DataTable();
-            DataSource.Query("Select A.* From Register_Invoice A WITH(NOLOCK) Where A.RegisterID=@MemberRegisterID Order By A.ID", p, dt);
+            DataSource.Query("Select A.*,B.MemberName,B.EntPhone From Register_Invoice A WITH(NOLOCK) \n"
+                + "Left Join Register_MemberRegister M WITH(NOLOCK) On M.ID=A.RegisterID \n"
+                + "Left Join Register_Member B WITH(NOLOCK) On B.ID=M.MemberID \n"
+                + "Where A.RegisterID=@MemberRegisterID Order By A.ID", p, dt);
             return dt;
         }
 

@@ -220,15 +220,18 @@ namespace RegisterManagerLib
         }
 
         /// <summary>
-        /// 删除报名的一个培训班及其学员
+        /// 删除报名的一个培训班及其学员，并重计报名单金额（存储过程 Register_MemberRegister_SumBalance）
         /// </summary>
         public ReturnCode DeleteRegisterTrainingClass(string Id)
         {
             ParameterList p = new ParameterList();
             p.addParameter("@ID", SqlDbType.BigInt, 0, PublicFuction.CNullToInt64(Id));
-            return DataSource.Execute("Begin Transaction\n"
+            return DataSource.Execute("Declare @MemberRegisterID bigint\n"
+                + "Select @MemberRegisterID=MemberRegisterID From Register_MemberRegisterTrainingClass Where ID=@ID\n"
+                + "Begin Transaction\n"
                 + "Delete From Register_TrainingClassStudent Where MemberRegisterTrainingClassID=@ID\n"
                 + "Delete From Register_MemberRegisterTrainingClass Where ID=@ID\n"
+                + "Exec Register_MemberRegister_SumBalance @MemberRegisterID\n"
                 + "Commit Transaction", p);
         }
 

@@ -7,7 +7,7 @@ using BelleRia.Base;
 namespace RegisterManagerLib
 {
     /// <summary>
-    /// 报名缴费（表 Register_MemberRegisterPayment，按报名培训班 Register_MemberRegisterTrainingClass 记收款，IsCancel=1 为已作废）
+    /// 报名缴费（表 Register_MemberRegisterPayment，按报名培训班 Register_MemberRegisterTrainingClass 记收款，IsCancel=1 为已作废（冲销）、2 为已退款，均不计入已收）
     /// </summary>
     public class MemberRegisterPayment : RegisterBase
     {
@@ -77,11 +77,11 @@ namespace RegisterManagerLib
         }
 
         /// <summary>
-        /// 恢复已作废的收款，Condition 为收款记录ID（逗号分隔）；返回 代码#提示
+        /// 退款，Condition 为收款记录ID（逗号分隔）：记为已退款（IsCancel=2，与作废分开），报名单已收随之减少；返回 代码#提示
         /// </summary>
         public string RePay(string Condition)
         {
-            return SetCancel(Condition, 0);
+            return SetCancel(Condition, 2);
         }
 
         private string SetCancel(string ids, int isCancel)

@@ -41,14 +41,15 @@ namespace RegisterManagerLib
         }
 
         /// <summary>
-        /// 从报名培训班中删除学员
+        /// 从报名培训班中删除学员，并重计该班学员人数（Amount）
         /// </summary>
         public ReturnCode Delete(string MemberID, string MemberRegisterTrainingClassID)
         {
             ParameterList p = new ParameterList();
             p.addParameter("@MemberID", SqlDbType.BigInt, 0, PublicFuction.CNullToInt64(MemberID));
             p.addParameter("@MemberRegisterTrainingClassID", SqlDbType.BigInt, 0, PublicFuction.CNullToInt64(MemberRegisterTrainingClassID));
-            return DataSource.Execute("Delete From Register_TrainingClassStudent Where MemberID=@MemberID And MemberRegisterTrainingClassID=@MemberRegisterTrainingClassID", p);
+            return DataSource.Execute("Delete From Register_TrainingClassStudent Where MemberID=@MemberID And MemberRegisterTrainingClassID=@MemberRegisterTrainingClassID\n"
+                + "Update Register_MemberRegisterTrainingClass Set Amount=(Select Count(1) From Register_TrainingClassStudent Where MemberRegisterTrainingClassID=@MemberRegisterTrainingClassID) Where ID=@MemberRegisterTrainingClassID", p);
         }
     }
 }
