@@ -364,7 +364,7 @@ namespace WebRoot.Tests
             DataSource.Execute("INSERT INTO Wygl_Charge_DevelpCharge (BatchID, PrecinctID, UserID) VALUES (" + batch + ", " + e[0] + ", 1)", null);
             long charge = Id("SELECT ID FROM Wygl_Charge_DevelpCharge WHERE BatchID = " + batch);
             for (int i = 1; i <= 2; i++)
-                DataSource.Execute("INSERT INTO Wygl_Charge_DevelpChargeDetail (DevelopChargeID, BatchID, ChargeBatchID, PrecinctID, HouseID, CustomerID, ShouldCharge) VALUES ("
+                DataSource.Execute("INSERT INTO Wygl_Charge_DevelpChargeDetail (DevelpChargeID, BatchID, ChargeBatchID, PrecinctID, HouseID, CustomerID, ShouldCharge) VALUES ("
                     + charge + ", " + batch + ", " + batch + ", " + e[0] + ", " + e[i] + ", " + e[i + 2] + ", " + (i == 1 ? 1200 : 800) + ")", null);
             return new[] { batch, charge };
         }
@@ -378,7 +378,7 @@ namespace WebRoot.Tests
             var pay = new PropertyManagement.charge.Develop.BatchPaidMoney();
             Assert.Equal("100", pay.SavePaidMoney("1000", "2026-12-13", d[0].ToString(), "2", "6222", "0"));
             Assert.Equal("100", pay.SavePaidMoney("500", "2026-12-14", d[0].ToString(), "2", "6222", "0"));
-            DataTable paid = Rows("SELECT ID, ChargePaid FROM Wygl_Charge_DevelpChargeDetail WHERE DevelopChargeID = " + d[1] + " AND ShouldDevelopID > 0 ORDER BY ID");
+            DataTable paid = Rows("SELECT ID, ChargePaid FROM Wygl_Charge_DevelpChargeDetail WHERE DevelpChargeID = " + d[1] + " AND ShouldDevelopID > 0 ORDER BY ID");
             Assert.Equal(3, paid.Rows.Count);
             var list = new PropertyManagement.charge.Develop.DevelopOperationDetail();
             foreach (DataRow row in paid.Rows)
@@ -396,7 +396,7 @@ namespace WebRoot.Tests
             SignedIn();
             long[] d = DevelopBatch();
             Assert.Equal("100", new PropertyManagement.charge.Develop.BatchPaidMoney().SavePaidMoney("1500", "2026-12-13", d[0].ToString(), "2", "6222", "0"));
-            long should2 = Id("SELECT MAX(ID) FROM Wygl_Charge_DevelpChargeDetail WHERE DevelopChargeID = " + d[1] + " AND ShouldDevelopID = 0");
+            long should2 = Id("SELECT MAX(ID) FROM Wygl_Charge_DevelpChargeDetail WHERE DevelpChargeID = " + d[1] + " AND ShouldDevelopID = 0");
             var summary = new PropertyManagement.charge.Develop.DevelopSummary();
             Func<string> list = () => Microsoft.JScript.GlobalObject.unescape(summary.Query(20, 1, " and a.ID = " + d[1]));
             Assert.Contains(">2000.0000<", list());

@@ -27,7 +27,7 @@ namespace WyglClass.Charge
             sb.AppendLine("FROM Wygl_BPM_ShouldChargeModifyInfoDetail a with (nolock)");
             sb.AppendLine("LEFT JOIN dbo.Wygl_Tenement_CustomerInfo b with (nolock) ON a.CustomerID = b.ID");
             sb.AppendLine("LEFT JOIN dbo.Wygl_Charge_ChargeStandard c with (nolock) ON c.ID = a.ChargeID");
-            sb.AppendLine("LEFT JOIN dbo.CRM_HouseInfo h with (nolock) ON h.ID = c.HouseID");
+            sb.AppendLine("LEFT JOIN dbo.CRM_HouseInfo h with (nolock) ON h.ID = a.HouseID");
             sb.AppendLine("WHERE a.ErrorMsg <> '成功'");
             if (!string.IsNullOrEmpty(condition))
             {

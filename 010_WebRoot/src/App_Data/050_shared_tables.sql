@@ -3462,6 +3462,7 @@ CREATE TABLE System_DataImportBatch (
     FileID bigint DEFAULT 0,
     Remark nvarchar(500),
     DataFlag int DEFAULT 0,
+    IsCanceled int DEFAULT 0,
     CreateUserID bigint,
     CreateDate datetime DEFAULT getdate()
 )

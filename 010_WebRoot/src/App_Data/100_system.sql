@@ -858,3 +858,21 @@ IF NOT EXISTS (SELECT 1 FROM System_ParamValue WHERE ParamTypeID = 30502007 AND 
 IF NOT EXISTS (SELECT 1 FROM System_ParamValue WHERE ParamTypeID = 30502007 AND ParamValueID = 3)
     INSERT INTO System_ParamValue (ParamTypeID, ParamValueID, ParamValue, ParamValueName) VALUES (30502007, 3, 'http://127.0.0.1:6888/uapws/service/customer', N'NC客商接口')
 GO
+
+-- System_Configs: the database's own settings, one row per database (BelleRia.Ado.SystemConfigs, DBDataSync, HouseInfo):
+-- IsMainDB 1 the main database (data sync skips it), DBPartitionID its partition (System_ParamValue 90100585), the sync
+-- state (DataSyncState Stoped / Running, DataSyncBeginTime) and the last sync times. This single database is the main one,
+-- partition 1.
+CREATE TABLE System_Configs (
+    ID int IDENTITY(1,1) PRIMARY KEY,
+    IsMainDB int DEFAULT 0,
+    DBPartitionID int DEFAULT 0,
+    DataSyncState varchar(20) DEFAULT 'Stoped',
+    DataSyncBeginTime datetime,
+    PrecinctLastSyncDateTime datetime,
+    CustomerLastSyncDateTime datetime,
+    SystemDataLastSyncDateTime datetime
+)
+GO
+INSERT INTO System_Configs (IsMainDB, DBPartitionID, DataSyncState) VALUES (1, 1, 'Stoped')
+GO

@@ -31,7 +31,7 @@ GO
 
 CREATE TABLE Wygl_Charge_DevelpChargeDetail (
     ID bigint IDENTITY(1,1) PRIMARY KEY,
-    DevelopChargeID bigint,
+    DevelpChargeID bigint,
     BatchID bigint,
     ChargeBatchID bigint,
     PrecinctID bigint,
@@ -92,7 +92,7 @@ CREATE TABLE Wygl_Charge_DevelopReturnMoney (
 )
 GO
 
--- 地产支付 / 已付数据导入的中间表（DevelopImport：列名即 Excel 表头；UserID 导入人，BatchType 0 应付 1 已付）
+-- 地产支付 / 已付数据导入的中间表（DevelopImport：列名即 Excel 表头；UserID 导入人，BatchType 0 应付 1 已付；FileID 导入的文件，UpdateFileID 写入）
 CREATE TABLE 开发商赠送导入中间表 (
     ID bigint IDENTITY(1,1) PRIMARY KEY,
     项目名称 nvarchar(200),
@@ -107,17 +107,19 @@ CREATE TABLE 开发商赠送导入中间表 (
     备注 nvarchar(500),
     本次导入批次号 varchar(50),
     BatchType int DEFAULT 0,
-    UserID bigint
+    UserID bigint,
+    FileID bigint
 )
 GO
 
--- 中间表逐行导入的结果（MonthClosingBPMLog 列出失败行）
+-- 中间表逐行导入的结果（MonthClosingBPMLog 列出失败行；FileID 为所导入的文件，GetNoBPM 以之判断文件是否已有导入任务）
 CREATE TABLE 开发商赠送导入中间表_TaskDetail (
     ID bigint IDENTITY(1,1) PRIMARY KEY,
     TaskID varchar(50),
     ImportID bigint,
     IsSuccess int DEFAULT 0,
     ErrorMsg nvarchar(1000),
+    FileID bigint,
     OpDate datetime DEFAULT getdate()
 )
 GO
@@ -163,9 +165,9 @@ BEGIN
     SET @Begin = @PageSize * @CurrentPage + 1
     SET @End = @PageSize * (@CurrentPage + 1)
     SET @sql = 'SELECT a.ID, h.HouseName, b.BatchName AS DevelopBatchName, a.CreateDate, a.FileID,
-        ISNULL((SELECT SUM(d.ShouldCharge) FROM Wygl_Charge_DevelpChargeDetail d WHERE d.DevelopChargeID = a.ID AND ISNULL(d.IsCanceled,0) = 0 AND ISNULL(d.ShouldDevelopID,0) = 0), 0) AS ActualShouldCharge,
-        ISNULL((SELECT SUM(d.ChargePaid) FROM Wygl_Charge_DevelpChargeDetail d WHERE d.DevelopChargeID = a.ID AND ISNULL(d.IsCanceled,0) = 0), 0) AS ActualChargePaid,
-        ISNULL((SELECT SUM(d.PreChargePaid) FROM Wygl_Charge_DevelpChargeDetail d WHERE d.DevelopChargeID = a.ID AND ISNULL(d.IsCanceled,0) = 0), 0) AS ActualPreChargePaid,
+        ISNULL((SELECT SUM(d.ShouldCharge) FROM Wygl_Charge_DevelpChargeDetail d WHERE d.DevelpChargeID = a.ID AND ISNULL(d.IsCanceled,0) = 0 AND ISNULL(d.ShouldDevelopID,0) = 0), 0) AS ActualShouldCharge,
+        ISNULL((SELECT SUM(d.ChargePaid) FROM Wygl_Charge_DevelpChargeDetail d WHERE d.DevelpChargeID = a.ID AND ISNULL(d.IsCanceled,0) = 0), 0) AS ActualChargePaid,
+        ISNULL((SELECT SUM(d.PreChargePaid) FROM Wygl_Charge_DevelpChargeDetail d WHERE d.DevelpChargeID = a.ID AND ISNULL(d.IsCanceled,0) = 0), 0) AS ActualPreChargePaid,
         ROW_NUMBER() OVER (ORDER BY a.ID DESC) AS RowID
         INTO #DevelopList
         FROM Wygl_Charge_DevelpCharge a
@@ -209,7 +211,7 @@ BEGIN
     LEFT JOIN Wygl_Tenement_GroupInfo g ON g.CustomerID = d.CustomerID
     LEFT JOIN Wygl_Charge_PrePaymentSetting s ON s.ID = d.PreSettingID
     LEFT JOIN System_ParamValue pv ON pv.ParamTypeID = 30353600 AND pv.ParamValue = d.DevelopType
-    WHERE ISNULL(d.IsCanceled, 0) = 0 AND (@DevelopChargeID = 0 OR d.DevelopChargeID = @DevelopChargeID)
+    WHERE ISNULL(d.IsCanceled, 0) = 0 AND (@DevelopChargeID = 0 OR d.DevelpChargeID = @DevelopChargeID)
       AND (COALESCE(@Name, '') = '' OR h.HouseName LIKE '%' + @Name + '%' OR c.CustomerName LIKE '%' + @Name + '%')
 
     SELECT ID, PrecinctName, HouseName, CustomerName, IDNumber, ParamValueName, PreSettingName, ShouldCharge, HasChargePaid,
@@ -259,7 +261,7 @@ BEGIN
       AND (ISNUMERIC(@PreSettingID) = 0 OR d.PreSettingID = CAST(@PreSettingID AS int))
       AND (COALESCE(@Name, '') = '' OR h.HouseName LIKE '%' + @Name + '%' OR c.CustomerName LIKE '%' + @Name + '%')
       AND (@Types = ',,' OR CHARINDEX(',' + d.DevelopType + ',', @Types) > 0)
-      AND (ISNUMERIC(@DevelopChargeID) = 0 OR CAST(@DevelopChargeID AS bigint) = 0 OR d.DevelopChargeID = CAST(@DevelopChargeID AS bigint))
+      AND (ISNUMERIC(@DevelopChargeID) = 0 OR CAST(@DevelopChargeID AS bigint) = 0 OR d.DevelpChargeID = CAST(@DevelopChargeID AS bigint))
 
     SELECT ID, HouseID, CustomerID, PreSettingID, ShouldDevelopID, PrecinctName, HouseName, CustomerName, IDNumber, ParamValueName,
         PreSettingName, ShouldCharge, HasChargePaid, HasPreChargePaid, IsDayClosing, IsFrozen, OperatorDate
@@ -301,7 +303,7 @@ BEGIN
       AND (ISNUMERIC(@PreSettingID) = 0 OR d.PreSettingID = CAST(@PreSettingID AS int))
       AND (COALESCE(@Name, '') = '' OR h.HouseName LIKE '%' + @Name + '%' OR c.CustomerName LIKE '%' + @Name + '%')
       AND (@Types = ',,' OR CHARINDEX(',' + d.DevelopType + ',', @Types) > 0)
-      AND (ISNUMERIC(@DevelopChargeID) = 0 OR CAST(@DevelopChargeID AS bigint) = 0 OR d.DevelopChargeID = CAST(@DevelopChargeID AS bigint))
+      AND (ISNUMERIC(@DevelopChargeID) = 0 OR CAST(@DevelopChargeID AS bigint) = 0 OR d.DevelpChargeID = CAST(@DevelopChargeID AS bigint))
     GROUP BY d.PrecinctID, d.HouseID, d.CustomerID, d.PreSettingID, d.DevelopType
 
     SELECT s.MinID, p.HouseName AS PrecinctName, h.HouseName, c.CustomerName, ISNULL(g.Licence, i.IDNumber) AS IDNumber,
@@ -388,19 +390,19 @@ CREATE PROCEDURE Charge_Develop_DelByID
 AS
 BEGIN
     SET NOCOUNT ON
-    IF EXISTS (SELECT 1 FROM Wygl_Charge_DevelpChargeDetail WHERE DevelopChargeID = @ID AND ISNULL(IsCanceled, 0) = 0
+    IF EXISTS (SELECT 1 FROM Wygl_Charge_DevelpChargeDetail WHERE DevelpChargeID = @ID AND ISNULL(IsCanceled, 0) = 0
                AND (ChargePaid <> 0 OR PreChargePaid <> 0))
     BEGIN
         RAISERROR('已有付款或冲抵，不能删除', 16, 1)
         RETURN -1
     END
-    DELETE FROM Wygl_Charge_DevelpChargeDetail WHERE DevelopChargeID = @ID
+    DELETE FROM Wygl_Charge_DevelpChargeDetail WHERE DevelpChargeID = @ID
     DELETE FROM Wygl_Charge_DevelpCharge WHERE ID = @ID
     RETURN 0
 END
 GO
 
--- 按汇总行ID（逗号分隔）删除
+-- 按明细行ID（逗号分隔，列表勾选的行）删除；所选行已有付款或冲抵（含其已付行）则不删
 CREATE PROCEDURE Charge_Develop_DelByIds
     @IDs varchar(8000),
     @UserID bigint = 0
@@ -409,33 +411,50 @@ BEGIN
     SET NOCOUNT ON
     DECLARE @List varchar(8000)
     SET @List = ',' + REPLACE(COALESCE(@IDs, ''), ' ', '') + ','
-    IF EXISTS (SELECT 1 FROM Wygl_Charge_DevelpChargeDetail WHERE CHARINDEX(',' + CAST(DevelopChargeID AS varchar(20)) + ',', @List) > 0
-               AND ISNULL(IsCanceled, 0) = 0 AND (ChargePaid <> 0 OR PreChargePaid <> 0))
+    IF EXISTS (SELECT 1 FROM Wygl_Charge_DevelpChargeDetail WHERE ISNULL(IsCanceled, 0) = 0 AND (ChargePaid <> 0 OR PreChargePaid <> 0)
+               AND (CHARINDEX(',' + CAST(ID AS varchar(20)) + ',', @List) > 0 OR CHARINDEX(',' + CAST(ShouldDevelopID AS varchar(20)) + ',', @List) > 0))
     BEGIN
         RAISERROR('所选数据已有付款或冲抵，不能删除', 16, 1)
         RETURN -1
     END
-    DELETE FROM Wygl_Charge_DevelpChargeDetail WHERE CHARINDEX(',' + CAST(DevelopChargeID AS varchar(20)) + ',', @List) > 0
-    DELETE FROM Wygl_Charge_DevelpCharge WHERE CHARINDEX(',' + CAST(ID AS varchar(20)) + ',', @List) > 0
+    DELETE FROM Wygl_Charge_DevelpChargeDetail WHERE CHARINDEX(',' + CAST(ID AS varchar(20)) + ',', @List) > 0
     RETURN 0
 END
 GO
 
--- 按条件（以 and 开头，别名 a 为 Wygl_Charge_DevelpCharge）删除没有付款和冲抵的汇总行
+-- 按列表的条件（同 Charge_Develop_PaidChargeDetail：'HouseID|CustomerID|PreSettingID|房产或客户名称|赠送类型列表|DevelopChargeID'）
+-- 删除列表中没有付款和冲抵（含其已付行）的明细行
 CREATE PROCEDURE Charge_Develop_DelBatchAll
     @Condition varchar(8000) = '',
     @UserID bigint = 0
 AS
 BEGIN
     SET NOCOUNT ON
-    DECLARE @sql varchar(8000)
-    CREATE TABLE #DelIDs (ID bigint)
-    SET @sql = 'INSERT INTO #DelIDs (ID) SELECT a.ID FROM Wygl_Charge_DevelpCharge a LEFT JOIN CRM_HouseInfo h ON h.ID = a.PrecinctID WHERE 1 = 1 '
-        + COALESCE(@Condition, '') + ' AND NOT EXISTS (SELECT 1 FROM Wygl_Charge_DevelpChargeDetail d WHERE d.DevelopChargeID = a.ID
-        AND ISNULL(d.IsCanceled, 0) = 0 AND (d.ChargePaid <> 0 OR d.PreChargePaid <> 0))'
-    EXEC(@sql)
-    DELETE FROM Wygl_Charge_DevelpChargeDetail WHERE DevelopChargeID IN (SELECT ID FROM #DelIDs)
-    DELETE FROM Wygl_Charge_DevelpCharge WHERE ID IN (SELECT ID FROM #DelIDs)
+    DECLARE @rest varchar(8000), @p int, @HouseID varchar(50), @CustomerID varchar(50), @PreSettingID varchar(50),
+        @Name nvarchar(200), @Types varchar(500), @DevelopChargeID varchar(50)
+    SET @rest = COALESCE(@Condition, '') + '||||||'
+    SET @p = CHARINDEX('|', @rest)  SET @HouseID = LEFT(@rest, @p - 1)  SET @rest = SUBSTRING(@rest, @p + 1, 8000)
+    SET @p = CHARINDEX('|', @rest)  SET @CustomerID = LEFT(@rest, @p - 1)  SET @rest = SUBSTRING(@rest, @p + 1, 8000)
+    SET @p = CHARINDEX('|', @rest)  SET @PreSettingID = LEFT(@rest, @p - 1)  SET @rest = SUBSTRING(@rest, @p + 1, 8000)
+    SET @p = CHARINDEX('|', @rest)  SET @Name = LEFT(@rest, @p - 1)  SET @rest = SUBSTRING(@rest, @p + 1, 8000)
+    SET @p = CHARINDEX('|', @rest)  SET @Types = LEFT(@rest, @p - 1)  SET @rest = SUBSTRING(@rest, @p + 1, 8000)
+    SET @p = CHARINDEX('|', @rest)  SET @DevelopChargeID = LEFT(@rest, @p - 1)
+    SET @Types = ',' + COALESCE(@Types, '') + ','
+
+    DELETE FROM Wygl_Charge_DevelpChargeDetail WHERE ID IN (
+        SELECT d.ID
+        FROM Wygl_Charge_DevelpChargeDetail d
+        LEFT JOIN CRM_HouseInfo h ON h.ID = d.HouseID
+        LEFT JOIN Wygl_Tenement_CustomerInfo c ON c.ID = d.CustomerID
+        WHERE ISNULL(d.IsCanceled, 0) = 0 AND d.ChargePaid = 0 AND d.PreChargePaid = 0
+          AND NOT EXISTS (SELECT 1 FROM Wygl_Charge_DevelpChargeDetail x WHERE x.ShouldDevelopID = d.ID AND ISNULL(x.IsCanceled, 0) = 0
+                          AND (x.ChargePaid <> 0 OR x.PreChargePaid <> 0))
+          AND (ISNUMERIC(@HouseID) = 0 OR h.ID = CAST(@HouseID AS bigint) OR h.AncestorID LIKE '%|' + @HouseID + '|%')
+          AND (ISNUMERIC(@CustomerID) = 0 OR d.CustomerID = CAST(@CustomerID AS bigint))
+          AND (ISNUMERIC(@PreSettingID) = 0 OR d.PreSettingID = CAST(@PreSettingID AS int))
+          AND (COALESCE(@Name, '') = '' OR h.HouseName LIKE '%' + @Name + '%' OR c.CustomerName LIKE '%' + @Name + '%')
+          AND (@Types = ',,' OR CHARINDEX(',' + d.DevelopType + ',', @Types) > 0)
+          AND (ISNUMERIC(@DevelopChargeID) = 0 OR CAST(@DevelopChargeID AS bigint) = 0 OR d.DevelpChargeID = CAST(@DevelopChargeID AS bigint)))
     RETURN 0
 END
 GO
@@ -638,9 +657,9 @@ BEGIN
         IF @DetailID IS NULL
             BREAK
         SET @Pay = CASE WHEN @Rest < @Left THEN @Rest ELSE @Left END
-        INSERT INTO Wygl_Charge_DevelpChargeDetail (DevelopChargeID, BatchID, ChargeBatchID, PrecinctID, HouseID, CustomerID, PreSettingID,
+        INSERT INTO Wygl_Charge_DevelpChargeDetail (DevelpChargeID, BatchID, ChargeBatchID, PrecinctID, HouseID, CustomerID, PreSettingID,
             DevelopType, ShouldCharge, ChargePaid, PreChargePaid, ShouldDevelopID, UserID, OperatorDate)
-        SELECT DevelopChargeID, @BatchID, @BatchID, PrecinctID, HouseID, CustomerID, PreSettingID, DevelopType, 0, @Pay, 0, ID, @UserID, GETDATE()
+        SELECT DevelpChargeID, @BatchID, @BatchID, PrecinctID, HouseID, CustomerID, PreSettingID, DevelopType, 0, @Pay, 0, ID, @UserID, GETDATE()
         FROM Wygl_Charge_DevelpChargeDetail WHERE ID = @DetailID
         SET @PaidDetailID = SCOPE_IDENTITY()
         INSERT INTO Wygl_Charge_DevelopPayment (DevelopChargeDetailID, BatchID, Amount, PaidDate, SquareTypeID, PayBankNo, SubjectName, UserID, CreateTime)
@@ -693,8 +712,8 @@ BEGIN
         SET @Err = '应付数据不存在'
     IF @Err <> ''
     BEGIN
-        INSERT INTO 开发商赠送导入中间表_TaskDetail (TaskID, ImportID, IsSuccess, ErrorMsg, OpDate)
-        VALUES (@BatchName, @ID, 0, '行' + CAST(@DoIndex AS varchar(10)) + '：' + @Err, GETDATE())
+        INSERT INTO 开发商赠送导入中间表_TaskDetail (TaskID, ImportID, IsSuccess, ErrorMsg, FileID, OpDate)
+        VALUES (@BatchName, @ID, 0, '行' + CAST(@DoIndex AS varchar(10)) + '：' + @Err, @fileID, GETDATE())
         INSERT INTO Wygl_Charge_CalcError (UserID, ChargeItemTypeID, Content, OpDate)
         VALUES (@UserID, '9999', '行' + CAST(@DoIndex AS varchar(10)) + '：' + @Err, GETDATE())
         RETURN -1
@@ -704,9 +723,9 @@ BEGIN
     BEGIN TRAN
     IF @DataFlag = '1001'
     BEGIN
-        INSERT INTO Wygl_Charge_DevelpChargeDetail (DevelopChargeID, BatchID, ChargeBatchID, PrecinctID, HouseID, CustomerID, PreSettingID,
+        INSERT INTO Wygl_Charge_DevelpChargeDetail (DevelpChargeID, BatchID, ChargeBatchID, PrecinctID, HouseID, CustomerID, PreSettingID,
             DevelopType, ShouldCharge, ChargePaid, PreChargePaid, ShouldDevelopID, UserID, OperatorDate)
-        SELECT DevelopChargeID, BatchID, ChargeBatchID, PrecinctID, HouseID, CustomerID, PreSettingID, DevelopType, 0, @Paid, 0, ID, @UserID, GETDATE()
+        SELECT DevelpChargeID, BatchID, ChargeBatchID, PrecinctID, HouseID, CustomerID, PreSettingID, DevelopType, 0, @Paid, 0, ID, @UserID, GETDATE()
         FROM Wygl_Charge_DevelpChargeDetail WHERE ID = @DevelopID
         SET @PaidDetailID = SCOPE_IDENTITY()
         INSERT INTO Wygl_Charge_DevelopPayment (DevelopChargeDetailID, BatchID, Amount, PaidDate, SquareTypeID, PayBankNo, SubjectName, UserID, CreateTime)
@@ -721,12 +740,12 @@ BEGIN
             VALUES (@BatchID, @PrecinctID, @fileID, @UserID, GETDATE())
             SET @DevelopChargeID = SCOPE_IDENTITY()
         END
-        INSERT INTO Wygl_Charge_DevelpChargeDetail (DevelopChargeID, BatchID, ChargeBatchID, PrecinctID, HouseID, CustomerID, PreSettingID,
+        INSERT INTO Wygl_Charge_DevelpChargeDetail (DevelpChargeID, BatchID, ChargeBatchID, PrecinctID, HouseID, CustomerID, PreSettingID,
             DevelopType, ShouldCharge, ChargePaid, PreChargePaid, Remark, UserID, OperatorDate)
         VALUES (@DevelopChargeID, @BatchID, @BatchID, @PrecinctID, @HouseID, @CustomerID, @PreSettingID, @DevelopType, @Should,
             0, 0, @Remark, @UserID, GETDATE())
     END
-    INSERT INTO 开发商赠送导入中间表_TaskDetail (TaskID, ImportID, IsSuccess, ErrorMsg, OpDate) VALUES (@BatchName, @ID, 1, '', GETDATE())
+    INSERT INTO 开发商赠送导入中间表_TaskDetail (TaskID, ImportID, IsSuccess, ErrorMsg, FileID, OpDate) VALUES (@BatchName, @ID, 1, '', @fileID, GETDATE())
     COMMIT
     RETURN 1
 END

@@ -208,7 +208,7 @@ CREATE TABLE Wygl_Charge_BankWaterClaimBill (
 )
 GO
 
--- 银行流水列表：条件为各参数（空为不限）；结果一为当前页，结果二为总条数
+-- 银行流水列表：条件为各参数（空为不限）；结果一为当前页（Guid 为认领批次 ClaimGuid），结果二为总条数
 CREATE PROCEDURE Wygl_Charge_ChargeBankWaterBillList
     @BeginDate varchar(10) = '',
     @EndDate varchar(10) = '',
@@ -230,7 +230,7 @@ AS
 BEGIN
     SET NOCOUNT ON
     SELECT a.ID, a.BillNo, a.AccountNo, a.AccountBank, a.Name, a.PartyAccountNo, a.PartyName, a.TradeDate, a.DfAmount, a.DfAmount AS Amount,
-        a.Purpose, a.Remark, a.IsClaim, CASE WHEN a.IsClaim = 1 THEN '已认领' ELSE '未认领' END AS ClaimStatus, a.ClaimGuid, a.Guid,
+        a.Purpose, a.Remark, a.IsClaim, CASE WHEN a.IsClaim = 1 THEN '已认领' ELSE '未认领' END AS ClaimStatus, a.ClaimGuid AS Guid,
         u.UserName AS ClaimUserName, ROW_NUMBER() OVER (ORDER BY a.TradeDate DESC, a.ID DESC) AS RowID
     INTO #Water
     FROM Wygl_Charge_BankWaterBill a
@@ -248,7 +248,7 @@ BEGIN
       AND (COALESCE(@Remark, '') = '' OR a.Remark LIKE '%' + @Remark + '%' OR a.Purpose LIKE '%' + @Remark + '%')
       AND (COALESCE(@PayBankNo, '') = '' OR CHARINDEX(',' + a.AccountNo + ',', ',' + @PayBankNo + ',') > 0)
     SELECT ID, BillNo, AccountNo, AccountBank, Name, PartyAccountNo, PartyName, TradeDate, DfAmount, Amount, Purpose, Remark, IsClaim,
-        ClaimStatus, ClaimGuid, Guid, ClaimUserName
+        ClaimStatus, Guid, ClaimUserName
     FROM #Water WHERE RowID BETWEEN @PageSize * @CurPage + 1 AND @PageSize * (@CurPage + 1) ORDER BY RowID
     SELECT COUNT(1) AS TotalCount FROM #Water
 END

@@ -259,7 +259,7 @@ namespace Webroot.PropertyManagement.Build.Build
             int R = 0;
             try
             {
-                string P = Server.MapPath("..").ToString() + QR_PATH.Replace("/", "\\");
+                string P = Server.MapPath("..").ToString() + QR_PATH.Replace('/', System.IO.Path.DirectorySeparatorChar);
                 System.IO.DirectoryInfo DI = new System.IO.DirectoryInfo(P);
                 if (!DI.Exists)
                 {

@@ -507,7 +507,7 @@ namespace WebRoot.PropertyManagement.charge.ChargeCalc
         [AjaxPro.AjaxMethod(AjaxPro.HttpSessionStateRequirement.Read)]
         public string CheckHouse(string HouseIDs)
         {
-            string sql = ";with cte as(select ID,ParentID,ResKind from CRM_HouseInfo with (nolock)  where ID IN(SELECT F1 FROM dbo.f_splitstr(@IDS,','))) " +
+            string sql = ";with cte as(select ID,ParentID,ResKind from CRM_HouseInfo with (nolock)  where ID IN(SELECT F1 FROM dbo.f_splitstr(@IDS,',')) " +
                                 " union all" +
                                 " select b.ID,b.ParentID,b.ResKind from CRM_HouseInfo b  with (nolock) inner join cte c on b.ID = c.ParentID" +
                                 "\t) select distinct * from  cte where ResKind=1 ";
