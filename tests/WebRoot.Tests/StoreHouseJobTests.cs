@@ -19,7 +19,7 @@ namespace WebRoot.Tests
     /// The storehouse (ID 1), material classes and the inventory plan are the schema's base rows.
     /// </summary>
     [Collection("site database")]
-    public class StoreHouseJobTests
+    public partial class StoreHouseJobTests
     {
         static readonly string Run = DateTime.Now.Ticks.ToString().Substring(8);
 
@@ -271,8 +271,8 @@ namespace WebRoot.Tests
             JObject refused = Save(page, JsonConvert.SerializeObject(new { Remark = "调往集团" + Run }), Line(material, 3, 1500, rk));
             Assert.Contains("库存不足", (string)refused["Summary"]);
             Assert.True((int)Save(page, JsonConvert.SerializeObject(new { Remark = "调往集团" + Run }), Line(material, 2, 1500, rk))["Code"] > 0);
-            long id = Scalar("SELECT MAX(ID) FROM SH_AssetCrossGroupBill");
-            string billNo = Query("SELECT BillNo FROM SH_AssetCrossGroupBill WHERE ID = @p0", id).Rows[0][0].ToString();
+            long id = Scalar("SELECT MAX(ID) FROM SH_AssetCrossGroupStockBill");
+            string billNo = Query("SELECT BillNo FROM SH_AssetCrossGroupStockBill WHERE ID = @p0", id).Rows[0][0].ToString();
             Assert.Equal(1, Count(Grid("StoreHouseManagement.CrossGroupMoveStoreHouseList", "@BillNo∝" + billNo)));
 
             Assert.True(new WyglClass.StoreHouseNew.InOutStock().UpdateCrossGroupMoveStatus(2, "CG-" + Run, id.ToString(), "").Code > 0);

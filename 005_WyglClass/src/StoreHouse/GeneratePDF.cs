@@ -14,7 +14,7 @@ namespace WyglClass.StoreHouse
 {
     /// <summary>
     /// 生成单据PDF附件（出入库、调拨、退料单），保存为单据批次附件（System_NcFile，附件类型1）并记入 SH_GeneratePDF。
-    /// 文件存于项目文件上传路径（参数 90100511）的 NcFile 目录；字体文件由 appSettings 的 PdfFontFile 指定（中文需中文字体）
+    /// 文件存于站点上传目录 upload/file/NcFile（附件 URL 即此）；字体文件由 appSettings 的 PdfFontFile 指定（中文需中文字体）
     /// </summary>
     public class GeneratePDF
     {
@@ -116,14 +116,13 @@ namespace WyglClass.StoreHouse
         private void SaveBillPdf(long BillID, int Type, DataRow head, DataTable detail)
         {
             string billNo = PublicFuction.CNullToStr(head["BillNo"]);
-            string savePath = BelleRia.Tools.FileUoload.FormatPath(new BelleRia.Ado.SystemParamValue().getParamValue("90100511", "1")); //项目文件上传路径
-            string folderPath = savePath + "NcFile\\";
+            string folderPath = Path.Combine(BelleRia.Tools.FileUoload.ServerPath, "upload", "file", "NcFile"); //站点上传目录（附件 URL 所指）
             if (!Directory.Exists(folderPath))
             {
                 Directory.CreateDirectory(folderPath);
             }
             string fileName = DateTime.Now.ToString("yyyyMMddHHmmssfff") + "_" + BillID + ".pdf";
-            string saveFullName = folderPath + fileName;
+            string saveFullName = Path.Combine(folderPath, fileName);
             Write(GetTitle(Type), head, detail, saveFullName);
 
             //删除之前生成的单据PDF

@@ -320,7 +320,7 @@ CREATE TABLE SH_AssetCompensationBillDetail (
 GO
 
 -- 跨集团调拨单
-CREATE TABLE SH_AssetCrossGroupBill (
+CREATE TABLE SH_AssetCrossGroupStockBill (
     ID bigint IDENTITY(1,1) PRIMARY KEY,
     BillNo nvarchar(100),
     CheckStatus int DEFAULT 0,
@@ -944,7 +944,7 @@ BEGIN
             WHERE x.FromDetailID = SH_MaterialBalance.RKDetailId AND ISNULL(xb.IsDel, 0) = 0 AND xb.CheckStatus IN (0, 1, 3)
               AND (xb.BusType LIKE '92%' OR xb.BusType IN ('9301', '9401'))), 0)
             + ISNULL((SELECT SUM(CASE WHEN c.MinUnitAmount > 0 THEN c.MinUnitAmount ELSE c.Amount END)
-            FROM SH_AssetCrossGroupBillDetail c INNER JOIN SH_AssetCrossGroupBill cb ON cb.ID = c.BillID
+            FROM SH_AssetCrossGroupBillDetail c INNER JOIN SH_AssetCrossGroupStockBill cb ON cb.ID = c.BillID
             WHERE c.FromDetailID = SH_MaterialBalance.RKDetailId AND ISNULL(cb.IsDel, 0) = 0 AND cb.CheckStatus IN (0, 1, 3)), 0)
     WHERE RKDetailId IN (SELECT FromDetailID FROM #OldFrom)
 END
@@ -960,7 +960,7 @@ BEGIN
             WHERE x.FromDetailID = SH_MaterialBalance.RKDetailId AND ISNULL(xb.IsDel, 0) = 0 AND xb.CheckStatus IN (0, 1, 3)
               AND (xb.BusType LIKE '92%' OR xb.BusType IN ('9301', '9401'))), 0)
             + ISNULL((SELECT SUM(CASE WHEN c.MinUnitAmount > 0 THEN c.MinUnitAmount ELSE c.Amount END)
-            FROM SH_AssetCrossGroupBillDetail c INNER JOIN SH_AssetCrossGroupBill cb ON cb.ID = c.BillID
+            FROM SH_AssetCrossGroupBillDetail c INNER JOIN SH_AssetCrossGroupStockBill cb ON cb.ID = c.BillID
             WHERE c.FromDetailID = SH_MaterialBalance.RKDetailId AND ISNULL(cb.IsDel, 0) = 0 AND cb.CheckStatus IN (0, 1, 3)), 0)
     WHERE RKDetailId IN (SELECT FromDetailID FROM SH_AssetInOutStockBillDetail WHERE BillID = @BillID AND FromDetailID > 0)
 END
@@ -1195,7 +1195,7 @@ BEGIN
             WHERE x.FromDetailID = SH_MaterialBalance.RKDetailId AND ISNULL(xb.IsDel, 0) = 0 AND xb.CheckStatus IN (0, 1, 3)
               AND (xb.BusType LIKE '92%' OR xb.BusType IN ('9301', '9401'))), 0)
             + ISNULL((SELECT SUM(CASE WHEN c.MinUnitAmount > 0 THEN c.MinUnitAmount ELSE c.Amount END)
-            FROM SH_AssetCrossGroupBillDetail c INNER JOIN SH_AssetCrossGroupBill cb ON cb.ID = c.BillID
+            FROM SH_AssetCrossGroupBillDetail c INNER JOIN SH_AssetCrossGroupStockBill cb ON cb.ID = c.BillID
             WHERE c.FromDetailID = SH_MaterialBalance.RKDetailId AND ISNULL(cb.IsDel, 0) = 0 AND cb.CheckStatus IN (0, 1, 3)), 0)
     WHERE RKDetailId IN (SELECT FromDetailID FROM #OldFrom)
     COMMIT
@@ -1214,6 +1214,7 @@ CREATE PROCEDURE SH_AssetInOutStockBill_SaveBuyIn
     @BusType varchar(20) = NULL, @StoreHouseId bigint = 0, @HouseType int = 0, @StockManager nvarchar(100) = NULL,
     @StockManagerUserID nvarchar(50) = NULL, @StockManagerContact nvarchar(100) = NULL, @ApplyUserAccount nvarchar(100) = NULL,
     @ApplyUserName nvarchar(100) = NULL, @ApplyDeptId nvarchar(50) = NULL, @InventoryPlanDetailId bigint = 0,
+    @InCompanyId nvarchar(50) = NULL, @InCompanyName nvarchar(200) = NULL, @InHouseId bigint = 0, @InStoreHouseId bigint = 0,
     @DetailXml nvarchar(max) = NULL, @OperatorID bigint = 0, @ErrMsg nvarchar(500) = NULL OUTPUT
 AS
 BEGIN
@@ -1236,6 +1237,7 @@ CREATE PROCEDURE SH_AssetInOutStockBill_SaveUnBuyIn
     @BusType varchar(20) = NULL, @StoreHouseId bigint = 0, @HouseType int = 0, @StockManager nvarchar(100) = NULL,
     @StockManagerUserID nvarchar(50) = NULL, @StockManagerContact nvarchar(100) = NULL, @ApplyUserAccount nvarchar(100) = NULL,
     @ApplyUserName nvarchar(100) = NULL, @ApplyDeptId nvarchar(50) = NULL, @InventoryPlanDetailId bigint = 0,
+    @InCompanyId nvarchar(50) = NULL, @InCompanyName nvarchar(200) = NULL, @InHouseId bigint = 0, @InStoreHouseId bigint = 0,
     @DetailXml nvarchar(max) = NULL, @OperatorID bigint = 0, @ErrMsg nvarchar(500) = NULL OUTPUT
 AS
 BEGIN
@@ -1258,6 +1260,7 @@ CREATE PROCEDURE SH_AssetInOutStockBill_SaveOut
     @BusType varchar(20) = NULL, @StoreHouseId bigint = 0, @HouseType int = 0, @StockManager nvarchar(100) = NULL,
     @StockManagerUserID nvarchar(50) = NULL, @StockManagerContact nvarchar(100) = NULL, @ApplyUserAccount nvarchar(100) = NULL,
     @ApplyUserName nvarchar(100) = NULL, @ApplyDeptId nvarchar(50) = NULL, @InventoryPlanDetailId bigint = 0,
+    @InCompanyId nvarchar(50) = NULL, @InCompanyName nvarchar(200) = NULL, @InHouseId bigint = 0, @InStoreHouseId bigint = 0,
     @DetailXml nvarchar(max) = NULL, @OperatorID bigint = 0, @ErrMsg nvarchar(500) = NULL OUTPUT
 AS
 BEGIN
@@ -1273,13 +1276,14 @@ BEGIN
 END
 GO
 
--- 调拨单（调拨出库）
+-- 调拨单（调拨出库）：调入公司、项目、仓库记在单据上（审批通过后调入该仓库）
 CREATE PROCEDURE SH_AssetInOutStockBill_SaveMove
     @ID bigint = 0, @Remark nvarchar(2000) = NULL, @UpdateUserID bigint = 0, @BillNo nvarchar(100) = NULL, @CheckStatus int = 0,
     @CompanyId nvarchar(50) = NULL, @HouseId nvarchar(50) = NULL, @InOutStockDate nvarchar(30) = NULL, @IsContainFixedAsset int = 0,
     @BusType varchar(20) = NULL, @StoreHouseId bigint = 0, @HouseType int = 0, @StockManager nvarchar(100) = NULL,
     @StockManagerUserID nvarchar(50) = NULL, @StockManagerContact nvarchar(100) = NULL, @ApplyUserAccount nvarchar(100) = NULL,
     @ApplyUserName nvarchar(100) = NULL, @ApplyDeptId nvarchar(50) = NULL, @InventoryPlanDetailId bigint = 0,
+    @InCompanyId nvarchar(50) = NULL, @InCompanyName nvarchar(200) = NULL, @InHouseId bigint = 0, @InStoreHouseId bigint = 0,
     @DetailXml nvarchar(max) = NULL, @OperatorID bigint = 0, @ErrMsg nvarchar(500) = NULL OUTPUT
 AS
 BEGIN
@@ -1291,6 +1295,9 @@ BEGIN
         @StockManagerContact = @StockManagerContact, @ApplyUserAccount = @ApplyUserAccount, @ApplyUserName = @ApplyUserName,
         @ApplyDeptId = @ApplyDeptId, @InventoryPlanDetailId = @InventoryPlanDetailId, @DetailXml = @DetailXml, @OperatorID = @OperatorID,
         @Prefix = 'DB', @DefaultBusType = '9301', @IsOut = 1, @NewID = @NewID OUTPUT, @ErrMsg = @ErrMsg OUTPUT
+    IF @rc > 0
+        UPDATE SH_AssetInOutStockBill SET InCompanyId = @InCompanyId, InCompanyName = @InCompanyName, InHouseId = @InHouseId, InStoreHouseId = @InStoreHouseId
+        WHERE ID = @NewID
     RETURN @rc
 END
 GO
@@ -1302,6 +1309,7 @@ CREATE PROCEDURE SH_AssetInOutStockBill_SaveScrap
     @BusType varchar(20) = NULL, @StoreHouseId bigint = 0, @HouseType int = 0, @StockManager nvarchar(100) = NULL,
     @StockManagerUserID nvarchar(50) = NULL, @StockManagerContact nvarchar(100) = NULL, @ApplyUserAccount nvarchar(100) = NULL,
     @ApplyUserName nvarchar(100) = NULL, @ApplyDeptId nvarchar(50) = NULL, @InventoryPlanDetailId bigint = 0,
+    @InCompanyId nvarchar(50) = NULL, @InCompanyName nvarchar(200) = NULL, @InHouseId bigint = 0, @InStoreHouseId bigint = 0,
     @DetailXml nvarchar(max) = NULL, @OperatorID bigint = 0, @ErrMsg nvarchar(500) = NULL OUTPUT
 AS
 BEGIN
@@ -1324,6 +1332,7 @@ CREATE PROCEDURE SH_AssetInOutStockBill_SaveScrapDisposal
     @BusType varchar(20) = NULL, @StoreHouseId bigint = 0, @HouseType int = 0, @StockManager nvarchar(100) = NULL,
     @StockManagerUserID nvarchar(50) = NULL, @StockManagerContact nvarchar(100) = NULL, @ApplyUserAccount nvarchar(100) = NULL,
     @ApplyUserName nvarchar(100) = NULL, @ApplyDeptId nvarchar(50) = NULL, @InventoryPlanDetailId bigint = 0,
+    @InCompanyId nvarchar(50) = NULL, @InCompanyName nvarchar(200) = NULL, @InHouseId bigint = 0, @InStoreHouseId bigint = 0,
     @DetailXml nvarchar(max) = NULL, @OperatorID bigint = 0, @ErrMsg nvarchar(500) = NULL OUTPUT
 AS
 BEGIN
@@ -1346,6 +1355,7 @@ CREATE PROCEDURE SH_AssetInOutStockBill_SaveBack
     @BusType varchar(20) = NULL, @StoreHouseId bigint = 0, @HouseType int = 0, @StockManager nvarchar(100) = NULL,
     @StockManagerUserID nvarchar(50) = NULL, @StockManagerContact nvarchar(100) = NULL, @ApplyUserAccount nvarchar(100) = NULL,
     @ApplyUserName nvarchar(100) = NULL, @ApplyDeptId nvarchar(50) = NULL, @InventoryPlanDetailId bigint = 0,
+    @InCompanyId nvarchar(50) = NULL, @InCompanyName nvarchar(200) = NULL, @InHouseId bigint = 0, @InStoreHouseId bigint = 0,
     @DetailXml nvarchar(max) = NULL, @OperatorID bigint = 0, @ErrMsg nvarchar(500) = NULL OUTPUT
 AS
 BEGIN
@@ -1460,7 +1470,7 @@ BEGIN
             WHERE x.FromDetailID = SH_MaterialBalance.RKDetailId AND ISNULL(xb.IsDel, 0) = 0 AND xb.CheckStatus IN (0, 1, 3)
               AND (xb.BusType LIKE '92%' OR xb.BusType IN ('9301', '9401'))), 0)
             + ISNULL((SELECT SUM(CASE WHEN c.MinUnitAmount > 0 THEN c.MinUnitAmount ELSE c.Amount END)
-            FROM SH_AssetCrossGroupBillDetail c INNER JOIN SH_AssetCrossGroupBill cb ON cb.ID = c.BillID
+            FROM SH_AssetCrossGroupBillDetail c INNER JOIN SH_AssetCrossGroupStockBill cb ON cb.ID = c.BillID
             WHERE c.FromDetailID = SH_MaterialBalance.RKDetailId AND ISNULL(cb.IsDel, 0) = 0 AND cb.CheckStatus IN (0, 1, 3)), 0)
     WHERE RKDetailId IN (SELECT d.FromDetailID FROM SH_AssetInOutStockBillDetail d WHERE d.BillID IN (SELECT ID FROM #Del))
     DROP TABLE #Del
@@ -1604,6 +1614,7 @@ CREATE PROCEDURE SH_AssetInOutStockBill_UpdateInventoryProfit
     @BusType varchar(20) = NULL, @StoreHouseId bigint = 0, @HouseType int = 0, @StockManager nvarchar(100) = NULL,
     @StockManagerUserID nvarchar(50) = NULL, @StockManagerContact nvarchar(100) = NULL, @ApplyUserAccount nvarchar(100) = NULL,
     @ApplyUserName nvarchar(100) = NULL, @ApplyDeptId nvarchar(50) = NULL, @InventoryPlanDetailId bigint = 0,
+    @InCompanyId nvarchar(50) = NULL, @InCompanyName nvarchar(200) = NULL, @InHouseId bigint = 0, @InStoreHouseId bigint = 0,
     @OperatorID bigint = 0, @ErrMsg nvarchar(500) = NULL OUTPUT
 AS
 BEGIN
@@ -1637,6 +1648,7 @@ CREATE PROCEDURE SH_AssetInOutStockBill_AddIn
     @BusType varchar(20) = NULL, @StoreHouseId bigint = 0, @HouseType int = 0, @StockManager nvarchar(100) = NULL,
     @StockManagerUserID nvarchar(50) = NULL, @StockManagerContact nvarchar(100) = NULL, @ApplyUserAccount nvarchar(100) = NULL,
     @ApplyUserName nvarchar(100) = NULL, @ApplyDeptId nvarchar(50) = NULL, @InventoryPlanDetailId bigint = 0,
+    @InCompanyId nvarchar(50) = NULL, @InCompanyName nvarchar(200) = NULL, @InHouseId bigint = 0, @InStoreHouseId bigint = 0,
     @DetailXml nvarchar(max) = NULL, @OperatorID bigint = 0, @NewBillNo nvarchar(100) = NULL OUTPUT, @ErrMsg nvarchar(500) = NULL OUTPUT
 AS
 BEGIN
@@ -1659,6 +1671,7 @@ CREATE PROCEDURE SH_AssetInOutStockBill_AddOut
     @BusType varchar(20) = NULL, @StoreHouseId bigint = 0, @HouseType int = 0, @StockManager nvarchar(100) = NULL,
     @StockManagerUserID nvarchar(50) = NULL, @StockManagerContact nvarchar(100) = NULL, @ApplyUserAccount nvarchar(100) = NULL,
     @ApplyUserName nvarchar(100) = NULL, @ApplyDeptId nvarchar(50) = NULL, @InventoryPlanDetailId bigint = 0,
+    @InCompanyId nvarchar(50) = NULL, @InCompanyName nvarchar(200) = NULL, @InHouseId bigint = 0, @InStoreHouseId bigint = 0,
     @DetailXml nvarchar(max) = NULL, @OperatorID bigint = 0, @NewBillNo nvarchar(100) = NULL OUTPUT, @ErrMsg nvarchar(500) = NULL OUTPUT
 AS
 BEGIN
@@ -2113,7 +2126,7 @@ BEGIN
 END
 GO
 
--- 保存购置单（AssetBuyBillE：BillNo、HouseId、CheckStatus、采购类型（逗号分隔）、发票、收货人；明细 AssetBuyBillDetailE），@IsSubmit 1 同时提交审批（1）
+-- 保存购置单（AssetBuyBillE：BillNo、HouseId、CheckStatus、采购类型（逗号分隔）、发票、收货人；明细 AssetBuyBillDetailE，含物料类型及物料标准 Code），@IsSubmit 1 同时提交审批（1）
 CREATE PROCEDURE SH_AssetBuyBill_Save
     @ID bigint = 0, @Remark nvarchar(2000) = NULL, @UpdateUserID bigint = 0, @BillNo nvarchar(100) = NULL, @HouseId nvarchar(50) = NULL,
     @CheckStatus int = 0, @BuyType nvarchar(100) = NULL, @InvoiceType int = 0, @Invoice nvarchar(200) = NULL, @ReceiveName nvarchar(100) = NULL,
@@ -2172,8 +2185,9 @@ BEGIN
     IF COALESCE(@n, 0) > 0
     BEGIN
         DELETE FROM SH_AssetBuyBillDetail WHERE BuyBillID = @ID
-        INSERT INTO SH_AssetBuyBillDetail (BuyBillID, MaterialID, MaterialCode, Amount, Price, TotalMoney, Brand, Spec, Model, Unit, Supplier, Remark)
+        INSERT INTO SH_AssetBuyBillDetail (BuyBillID, MaterialID, MaterialCode, MaterialType, Code, Amount, Price, TotalMoney, Brand, Spec, Model, Unit, Supplier, Remark)
         SELECT @ID, CAST(ISNULL(MAX(CASE WHEN Name = 'MaterialID' THEN Value END), '0') AS bigint), MAX(CASE WHEN Name = 'MaterialCode' THEN Value END),
+            CAST(ISNULL(NULLIF(MAX(CASE WHEN Name = 'MaterialType' THEN Value END), ''), '0') AS int), MAX(CASE WHEN Name = 'Code' THEN Value END),
             CAST(ISNULL(MAX(CASE WHEN Name = 'Amount' THEN Value END), '0') AS decimal(18,4)),
             CAST(ISNULL(MAX(CASE WHEN Name = 'Price' THEN Value END), '0') AS decimal(18,4)),
             CAST(ISNULL(MAX(CASE WHEN Name = 'Amount' THEN Value END), '0') AS decimal(18,4)) * CAST(ISNULL(MAX(CASE WHEN Name = 'Price' THEN Value END), '0') AS decimal(18,4)),
@@ -3252,14 +3266,15 @@ GO
 -- ===================================================================================== 跨集团调拨
 
 CREATE VIEW SH_V_AssetCrossGroupBill AS
-SELECT b.*, ch.HouseName, s.StoreHouseName, cp.DepartmentName AS CompanyName, dp.DepartmentName AS DeptName, b.ApplyDeptId AS DepartmentID,
+SELECT b.*, ch.HouseName, s.StoreHouseName, cp.DepartmentName AS CompanyName, od.DepartmentName AS DeptName, b.ApplyDeptId AS DepartmentID,
        dp.DepartmentName AS DepartmentName,
        (SELECT ISNULL(SUM(x.TotalMoney), 0) FROM SH_AssetCrossGroupBillDetail x WHERE x.BillID = b.ID) AS TotalMoney
-FROM SH_AssetCrossGroupBill b
+FROM SH_AssetCrossGroupStockBill b
 LEFT JOIN CRM_HouseInfo ch ON CONVERT(varchar(50), ch.ID) = b.HouseId
 LEFT JOIN SH_StoreHouse s ON s.ID = b.StoreHouseId
 LEFT JOIN System_Department cp ON CONVERT(varchar(50), cp.DepartmentID) = b.CompanyId
 LEFT JOIN System_Department dp ON CONVERT(varchar(50), dp.DepartmentID) = b.ApplyDeptId
+LEFT JOIN System_Department od ON CONVERT(varchar(50), od.DepartmentID) = b.OutDeptId
 GO
 
 CREATE PROCEDURE SH_AssetCrossGroupBill_QueryList
@@ -3276,14 +3291,13 @@ BEGIN
           AND (COALESCE(@BillNo, '''') = '''' OR b.BillNo LIKE ''%'' + @BillNo + ''%'')
           AND (COALESCE(@CheckStatus, '''') = '''' OR CONVERT(varchar(20), b.CheckStatus) = @CheckStatus) ' + COALESCE(@Condition, N'')
     SET @params = N'@PageNum int, @PageSize int, @BillNo nvarchar(100), @CheckStatus varchar(20)'
-    SET @sql = N'SELECT * FROM (SELECT ROW_NUMBER() OVER (ORDER BY b.ID DESC, d.ID) AS RowNum, b.ID, b.BillNo, b.CheckStatus, b.CompanyName, b.HouseName,
+    -- 每张单据一行：明细只用于 @Condition 的筛选
+    SET @sql = N'SELECT * FROM (SELECT ROW_NUMBER() OVER (ORDER BY b.ID DESC) AS RowNum, b.ID, b.BillNo, b.CheckStatus, b.CompanyName, b.HouseName,
         b.StoreHouseName, b.ApplyUserName, b.InGroupName, b.InCompanyName, b.InDeptName, b.InvoiceName, b.ProcessTaskID, b.DBID, b.InOutStockDate,
-        b.CreateDate, b.CreateUserID, b.Remark, d.MaterialCode, m.MaterialName, d.AssetCode, d.NCCode, d.Brand, d.Spec, d.Model, d.MinUnitAmount,
-        ISNULL(u.ParamValueName, d.Unit) AS MinUnitName, d.StockPrice, d.TotalMoney, rb.InOutStockDate AS RKDate,
-        CASE d.AssetClass WHEN 1 THEN ''固定资产'' WHEN 2 THEN ''低值易耗品'' ELSE '''' END AS AssetClassName' + @from
-        + N') r WHERE RowNum > @PageNum * @PageSize AND RowNum <= (@PageNum + 1) * @PageSize ORDER BY RowNum'
+        b.CreateDate, b.CreateUserID, b.Remark FROM SH_V_AssetCrossGroupBill b WHERE b.ID IN (SELECT b.ID' + @from
+        + N')) r WHERE RowNum > @PageNum * @PageSize AND RowNum <= (@PageNum + 1) * @PageSize ORDER BY RowNum'
     EXEC sp_executesql @sql, @params, @PageNum, @PageSize, @BillNo, @CheckStatus
-    SET @sql = N'SELECT @Total = COUNT(*)' + @from
+    SET @sql = N'SELECT @Total = COUNT(DISTINCT b.ID)' + @from
     SET @params = @params + N', @Total int OUTPUT'
     EXEC sp_executesql @sql, @params, @PageNum, @PageSize, @BillNo, @CheckStatus, @Total OUTPUT
     SELECT @Total AS TotalCount
@@ -3311,7 +3325,7 @@ CREATE PROCEDURE SH_AssetCrossGroupBillDetail_GetByBillID @BillID bigint
 AS
 BEGIN
     SET NOCOUNT ON
-    SELECT d.*, m.MaterialName, ISNULL(u.ParamValueName, d.Unit) AS MinUnitName, rb.InOutStockDate AS RKDate,
+    SELECT d.*, m.MaterialName, ISNULL(u.ParamValueName, d.Unit) AS MinUnitName, rb.InOutStockDate AS RKDate, rb.InvoiceType,
         CASE d.AssetClass WHEN 1 THEN '固定资产' WHEN 2 THEN '低值易耗品' ELSE '' END AS AssetClassName,
         ISNULL(mb.Amount, 0) - ISNULL(mb.FreezeAmount, 0) AS StockAmount
     FROM SH_AssetCrossGroupBillDetail d
@@ -3324,10 +3338,20 @@ BEGIN
 END
 GO
 
--- 保存跨集团调拨单（AssetCrossGroupBillE：BillNo；明细同出入库单明细，FromDetailID 为所调出的入库明细）：来源库存须足够
+-- 保存跨集团调拨单（AssetCrossGroupBillE：BillNo、标题、调出部门及其负责人、调入集团 / 公司 / 部门 / 项目及原因和负责人、财务、附件；
+-- 明细同出入库单明细，FromDetailID 为所调出的入库明细）：来源库存须足够
 CREATE PROCEDURE SH_AssetCrossGroupBill_Save
-    @ID bigint = 0, @Remark nvarchar(2000) = NULL, @UpdateUserID bigint = 0, @BillNo nvarchar(100) = NULL, @DetailXml nvarchar(max) = NULL,
-    @OperatorID bigint = 0, @ErrMsg nvarchar(500) = NULL OUTPUT
+    @ID bigint = 0, @Remark nvarchar(2000) = NULL, @UpdateUserID bigint = 0, @BillNo nvarchar(100) = NULL, @Title nvarchar(500) = NULL,
+    @IsContainFixedAsset int = 0, @IsContainFinancialAccountAsset int = 0, @FinancialName nvarchar(100) = NULL, @FinancialAccount nvarchar(100) = NULL,
+    @FileID bigint = 0, @MoveOutHouse nvarchar(200) = NULL, @InvoiceBelongHouse nvarchar(200) = NULL, @OutDeptId nvarchar(50) = NULL,
+    @InGroupName nvarchar(200) = NULL, @InCompanyName nvarchar(200) = NULL, @InDeptName nvarchar(200) = NULL, @InHouseName nvarchar(200) = NULL,
+    @InReason nvarchar(1000) = NULL, @InDeptAssetManager nvarchar(100) = NULL, @InDeptAssetManagerAccount nvarchar(100) = NULL,
+    @InDeptChargePerson nvarchar(100) = NULL, @InDeptChargePersonName nvarchar(100) = NULL, @InDeptCheckAccount nvarchar(100) = NULL,
+    @InDeptCheckName nvarchar(100) = NULL, @InDeptFixManage nvarchar(100) = NULL, @InDeptFixManageName nvarchar(100) = NULL,
+    @InDeptHeadPerson nvarchar(100) = NULL, @InDeptHeadPersonName nvarchar(100) = NULL, @OutDeptChargePerson nvarchar(100) = NULL,
+    @OutDeptChargePersonName nvarchar(100) = NULL, @OutDeptCheckAccount nvarchar(100) = NULL, @OutDeptCheckName nvarchar(100) = NULL,
+    @OutDeptFixManage nvarchar(100) = NULL, @OutDeptFixManageName nvarchar(100) = NULL, @OutDeptHeadPerson nvarchar(100) = NULL,
+    @OutDeptHeadPersonName nvarchar(100) = NULL, @DetailXml nvarchar(max) = NULL, @OperatorID bigint = 0, @ErrMsg nvarchar(500) = NULL OUTPUT
 AS
 BEGIN
     SET NOCOUNT ON
@@ -3335,7 +3359,7 @@ BEGIN
     SET @ErrMsg = ''
     IF COALESCE(@ID, 0) > 0
     BEGIN
-        SELECT @Old = CheckStatus FROM SH_AssetCrossGroupBill WHERE ID = @ID AND ISNULL(IsDel, 0) = 0
+        SELECT @Old = CheckStatus FROM SH_AssetCrossGroupStockBill WHERE ID = @ID AND ISNULL(IsDel, 0) = 0
         IF @Old IS NULL
         BEGIN
             SET @ErrMsg = '单据不存在!'
@@ -3381,7 +3405,17 @@ BEGIN
     BEGIN TRAN
     IF COALESCE(@ID, 0) > 0
     BEGIN
-        UPDATE SH_AssetCrossGroupBill SET Remark = @Remark, StoreHouseId = @StoreHouseId, UpdateUserID = @OperatorID, UpdateDate = GETDATE() WHERE ID = @ID
+        UPDATE SH_AssetCrossGroupStockBill SET Remark = @Remark, StoreHouseId = @StoreHouseId, Title = @Title, IsContainFixedAsset = @IsContainFixedAsset,
+            IsContainFinancialAccountAsset = @IsContainFinancialAccountAsset, FinancialName = @FinancialName, FinancialAccount = @FinancialAccount,
+            FileID = @FileID, MoveOutHouse = @MoveOutHouse, InvoiceBelongHouse = @InvoiceBelongHouse, OutDeptId = @OutDeptId,
+            InGroupName = @InGroupName, InCompanyName = @InCompanyName, InDeptName = @InDeptName, InHouseName = @InHouseName, InReason = @InReason,
+            InDeptAssetManager = @InDeptAssetManager, InDeptAssetManagerAccount = @InDeptAssetManagerAccount, InDeptChargePerson = @InDeptChargePerson,
+            InDeptChargePersonName = @InDeptChargePersonName, InDeptCheckAccount = @InDeptCheckAccount, InDeptCheckName = @InDeptCheckName,
+            InDeptFixManage = @InDeptFixManage, InDeptFixManageName = @InDeptFixManageName, InDeptHeadPerson = @InDeptHeadPerson,
+            InDeptHeadPersonName = @InDeptHeadPersonName, OutDeptChargePerson = @OutDeptChargePerson, OutDeptChargePersonName = @OutDeptChargePersonName,
+            OutDeptCheckAccount = @OutDeptCheckAccount, OutDeptCheckName = @OutDeptCheckName, OutDeptFixManage = @OutDeptFixManage,
+            OutDeptFixManageName = @OutDeptFixManageName, OutDeptHeadPerson = @OutDeptHeadPerson, OutDeptHeadPersonName = @OutDeptHeadPersonName,
+            UpdateUserID = @OperatorID, UpdateDate = GETDATE() WHERE ID = @ID
         INSERT INTO #OldFrom (FromDetailID) SELECT FromDetailID FROM SH_AssetCrossGroupBillDetail WHERE BillID = @ID AND FromDetailID > 0
         DELETE FROM SH_AssetCrossGroupBillDetail WHERE BillID = @ID
     END
@@ -3389,11 +3423,19 @@ BEGIN
     BEGIN
         IF COALESCE(@BillNo, '') = ''
             EXEC SH_NewBillNo 'KJTDB', @BillNo OUTPUT
-        INSERT INTO SH_AssetCrossGroupBill (BillNo, CheckStatus, StoreHouseId, HouseId, CompanyId, ApplyUserAccount, ApplyUserName, ApplyDeptId,
-            InOutStockDate, Remark, CreateUserID, UpdateUserID)
+        INSERT INTO SH_AssetCrossGroupStockBill (BillNo, CheckStatus, StoreHouseId, HouseId, CompanyId, ApplyUserAccount, ApplyUserName, ApplyDeptId,
+            InOutStockDate, Remark, Title, IsContainFixedAsset, IsContainFinancialAccountAsset, FinancialName, FinancialAccount, FileID, MoveOutHouse,
+            InvoiceBelongHouse, OutDeptId, InGroupName, InCompanyName, InDeptName, InHouseName, InReason, InDeptAssetManager, InDeptAssetManagerAccount,
+            InDeptChargePerson, InDeptChargePersonName, InDeptCheckAccount, InDeptCheckName, InDeptFixManage, InDeptFixManageName, InDeptHeadPerson,
+            InDeptHeadPersonName, OutDeptChargePerson, OutDeptChargePersonName, OutDeptCheckAccount, OutDeptCheckName, OutDeptFixManage,
+            OutDeptFixManageName, OutDeptHeadPerson, OutDeptHeadPersonName, CreateUserID, UpdateUserID)
         SELECT @BillNo, 0, @StoreHouseId, (SELECT CONVERT(varchar(50), HouseId) FROM SH_StoreHouse WHERE ID = @StoreHouseId),
             CONVERT(varchar(50), u.DepartmentID), u.Account, u.UserName, CONVERT(varchar(50), u.DepartmentID), CONVERT(varchar(10), GETDATE(), 120),
-            @Remark, @OperatorID, @OperatorID
+            @Remark, @Title, @IsContainFixedAsset, @IsContainFinancialAccountAsset, @FinancialName, @FinancialAccount, @FileID, @MoveOutHouse,
+            @InvoiceBelongHouse, @OutDeptId, @InGroupName, @InCompanyName, @InDeptName, @InHouseName, @InReason, @InDeptAssetManager, @InDeptAssetManagerAccount,
+            @InDeptChargePerson, @InDeptChargePersonName, @InDeptCheckAccount, @InDeptCheckName, @InDeptFixManage, @InDeptFixManageName, @InDeptHeadPerson,
+            @InDeptHeadPersonName, @OutDeptChargePerson, @OutDeptChargePersonName, @OutDeptCheckAccount, @OutDeptCheckName, @OutDeptFixManage,
+            @OutDeptFixManageName, @OutDeptHeadPerson, @OutDeptHeadPersonName, @OperatorID, @OperatorID
         FROM System_Users u WHERE u.UserID = @OperatorID
         SET @ID = SCOPE_IDENTITY()
     END
@@ -3421,9 +3463,9 @@ BEGIN
     SET @List = ',' + REPLACE(COALESCE(@IDS, ''), ' ', '') + ','
     CREATE TABLE #Refused (ID bigint, BillNo nvarchar(100), Reason nvarchar(200))
     INSERT INTO #Refused (ID, BillNo, Reason)
-    SELECT ID, BillNo, '单据已提交审批或已审核，不能删除' FROM SH_AssetCrossGroupBill
+    SELECT ID, BillNo, '单据已提交审批或已审核，不能删除' FROM SH_AssetCrossGroupStockBill
     WHERE CHARINDEX(',' + CAST(ID AS varchar(20)) + ',', @List) > 0 AND CheckStatus NOT IN (0, 3)
-    UPDATE SH_AssetCrossGroupBill SET IsDel = 1, UpdateUserID = @UserID, UpdateDate = GETDATE()
+    UPDATE SH_AssetCrossGroupStockBill SET IsDel = 1, UpdateUserID = @UserID, UpdateDate = GETDATE()
     WHERE CHARINDEX(',' + CAST(ID AS varchar(20)) + ',', @List) > 0 AND ID NOT IN (SELECT ID FROM #Refused)
     CREATE TABLE #OldFrom (FromDetailID bigint)
     INSERT INTO #OldFrom (FromDetailID) SELECT d.FromDetailID FROM SH_AssetCrossGroupBillDetail d
@@ -3442,7 +3484,7 @@ BEGIN
     SET NOCOUNT ON
     DECLARE @ID bigint, @Old int
     SET @ErrMsg = ''
-    SELECT @ID = ID, @Old = CheckStatus FROM SH_AssetCrossGroupBill WHERE CONVERT(varchar(100), ID) = @DetailID OR (COALESCE(@TaskID, '') <> '' AND ProcessTaskID = @TaskID)
+    SELECT @ID = ID, @Old = CheckStatus FROM SH_AssetCrossGroupStockBill WHERE CONVERT(varchar(100), ID) = @DetailID OR (COALESCE(@TaskID, '') <> '' AND ProcessTaskID = @TaskID)
     IF @ID IS NULL
     BEGIN
         SET @ErrMsg = '单据不存在!'
@@ -3453,7 +3495,7 @@ BEGIN
         SET @ErrMsg = '单据已审核，不能变更状态!'
         RETURN -2
     END
-    UPDATE SH_AssetCrossGroupBill SET CheckStatus = @Status, ProcessTaskID = COALESCE(NULLIF(@TaskID, ''), ProcessTaskID),
+    UPDATE SH_AssetCrossGroupStockBill SET CheckStatus = @Status, ProcessTaskID = COALESCE(NULLIF(@TaskID, ''), ProcessTaskID),
         Remark = CASE WHEN COALESCE(@Remark, '') = '' THEN Remark ELSE @Remark END, UpdateDate = GETDATE()
     WHERE ID = @ID
     IF @Status = 2

@@ -17,5 +17,8 @@ namespace WyglClass.StoreHouseNew.Entity
         public string Model { get; set; }
         public string Unit { get; set; }
         public string Supplier { get; set; }
+        public int MaterialType { get; set; }
+        public string Code { get; set; }
+        public string CodeID { get; set; }
     }
 }

@@ -24,5 +24,9 @@ namespace WyglClass.StoreHouseNew.Entity
         public string ApplyUserName { get; set; }
         public string ApplyDeptId { get; set; }
         public long InventoryPlanDetailId { get; set; }
+        public string InCompanyId { get; set; }
+        public string InCompanyName { get; set; }
+        public long InHouseId { get; set; }
+        public long InStoreHouseId { get; set; }
     }
 }
