@@ -60,7 +60,7 @@ namespace WyglClass.StoreHouse
      FROM SH_MaterialClass a WITH (NOLOCK) " + where + @"
  ) T WHERE T.RowIndex BETWEEN @StartRow AND @EndRow ORDER BY T.RowIndex ";
             DataSet ds = new DataSet();
-            DataSource.Query(strSql, p, ds);
+            DataSource.QueryDataSet(strSql, p, ds);
             RecordCount = 0;
             if (ds.Tables.Count < 2) return new DataTable();
             RecordCount = PublicFuction.CNullToInt64(ds.Tables[0].Rows[0][0]);

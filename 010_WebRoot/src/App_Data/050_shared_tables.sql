@@ -4276,6 +4276,24 @@ CREATE TABLE Wygl_System_SubPrecinctConfig (
 )
 GO
 
+-- issue 36
+-- 项目城市（房产树的复选框、供应商所在城市、合同服务城市）：CityKind 2 城市，3 其下区县（ParentID 为所属城市）
+CREATE TABLE Sales_ProjectCity (
+    ID bigint IDENTITY(1,1) PRIMARY KEY,
+    CityKind int DEFAULT 0,
+    ParentID bigint DEFAULT 0,
+    AncestorName nvarchar(500)
+)
+GO
+
+-- 项目所在城市（QueryChildren 的复选框树、客服中心按城市筛选）：ProjectHouseID 项目（CRM_HouseInfo.ID），CityID 城市
+CREATE TABLE Knowledge_ProjectProduct (
+    ID bigint IDENTITY(1,1) PRIMARY KEY,
+    ProjectHouseID bigint,
+    CityID bigint
+)
+GO
+
 -- issue 16
 -- Tables that customer service, messages and the call centre share with other modules: the workflow style catalogue,
 -- the service type tree, the menus.

@@ -1869,8 +1869,8 @@ BEGIN
     SELECT d.ID, d.BillID, d.MaterialID, d.MaterialCode, d.MaterialName, d.MaterialClassName, d.AssetClass, d.AssetClassName, d.NCCode, d.AssetCode,
         d.Brand, d.Spec, d.Model, d.Unit, d.MinUnitName, d.Amount, d.Price, d.MinUnitAmount, d.StockPrice, d.UnitConvertRate, d.TotalMoney, d.Invoice,
         d.Warranty, d.WarrantyPeriod, d.ProductionDate, d.PicFileID, d.UsePlace, d.Remark, d.RKDate, d.BuyUnInStockAmount, d.BillNo, d.BusType,
-        d.HouseId, d.StoreHouseId, d.StoreHouseName, b.HouseName, b.ApplyUserName, b.DeptName,
-        d.ID AS FromDetailID, d.BuyUnInStockAmount AS BackAmount, 0 AS CompensationAmount
+        d.HouseId, d.StoreHouseId, d.StoreHouseName, b.HouseName, b.ApplyUserName, b.DeptName, b.CompanyId, d.RepairNo,
+        d.ID AS FromDetailID, d.BackAmount, 0 AS CompensationAmount
     FROM SH_V_AssetInOutStockBillDetail d INNER JOIN SH_V_AssetInOutStockBill b ON b.ID = d.BillID
     WHERE CHARINDEX(',' + CAST(d.ID AS varchar(20)) + ',', ',' + REPLACE(COALESCE(@DetailIDs, ''), ' ', '') + ',') > 0
 END
@@ -1893,10 +1893,10 @@ BEGIN
 END
 GO
 
--- 修改资产信息（AssetE：RKDetailId）：资产卡片的可改项
+-- 修改资产信息（AssetE：RKDetailId、NC编码、使用地点）：资产卡片的可改项
 CREATE PROCEDURE SH_Assets_Update
-    @ID bigint = 0, @Remark nvarchar(1000) = NULL, @UpdateUserID bigint = 0, @RKDetailId bigint = 0, @OperatorID bigint = 0,
-    @ErrMsg nvarchar(500) = NULL OUTPUT
+    @ID bigint = 0, @Remark nvarchar(1000) = NULL, @UpdateUserID bigint = 0, @RKDetailId bigint = 0, @NCCode nvarchar(100) = NULL,
+    @UsePlace nvarchar(500) = NULL, @OperatorID bigint = 0, @ErrMsg nvarchar(500) = NULL OUTPUT
 AS
 BEGIN
     SET NOCOUNT ON
@@ -1908,7 +1908,8 @@ BEGIN
     END
     IF NOT EXISTS (SELECT 1 FROM SH_Assets WHERE RKDetailId = @RKDetailId)
         INSERT INTO SH_Assets (RKDetailId, AssetCode, NCCode) SELECT ID, AssetCode, NCCode FROM SH_AssetInOutStockBillDetail WHERE ID = @RKDetailId
-    UPDATE SH_Assets SET Remark = COALESCE(@Remark, Remark), UpdateUserID = @OperatorID, UpdateDate = GETDATE() WHERE RKDetailId = @RKDetailId
+    UPDATE SH_Assets SET NCCode = COALESCE(@NCCode, NCCode), UsePlace = COALESCE(@UsePlace, UsePlace), Remark = COALESCE(@Remark, Remark),
+        UpdateUserID = @OperatorID, UpdateDate = GETDATE() WHERE RKDetailId = @RKDetailId
     RETURN 1
 END
 GO
@@ -2962,7 +2963,11 @@ BEGIN
     UPDATE i SET AccountAmount = ISNULL(mb.Amount, 0), AdjustAmount = i.ActualAmount - ISNULL(mb.Amount, 0)
     FROM SH_AssetInventoryDetail i LEFT JOIN SH_MaterialBalance mb ON mb.RKDetailId = i.RKDetailId
     WHERE CONVERT(varchar(50), i.ID) = @DetailID
-    SELECT ID, AccountAmount, ActualAmount, AdjustAmount FROM SH_AssetInventoryDetail WHERE CONVERT(varchar(50), ID) = @DetailID
+    SELECT i.ID, i.AccountAmount, i.ActualAmount, i.AdjustAmount,
+        ISNULL((SELECT SUM(CASE WHEN o.MinUnitAmount > 0 THEN o.MinUnitAmount ELSE o.Amount END - o.BackAmount)
+                FROM SH_AssetInOutStockBillDetail o INNER JOIN SH_AssetInOutStockBill ob ON ob.ID = o.BillID
+                WHERE o.FromDetailID = i.RKDetailId AND i.RKDetailId > 0 AND ob.CheckStatus = 2 AND ISNULL(ob.IsDel, 0) = 0 AND ob.BusType LIKE '92%'), 0) AS UseAmount
+    FROM SH_AssetInventoryDetail i WHERE CONVERT(varchar(50), i.ID) = @DetailID
 END
 GO
 
@@ -3777,10 +3782,11 @@ GO
 ALTER TABLE System_Department ADD FatherDepartmentID bigint DEFAULT 0
 GO
 
--- 部门 / 项目树：@Type 1 取 @FatherDepartmentID 的下级部门及其项目（两个结果集），@Type 2 按 @HouseName 查项目；
--- 不传 @Type 时同 1（@DepAncestorID 为页面的树路径）。项目限用户可管的（CRM_OperatorHouse），管理员 UserID 1 看全部
+-- 部门 / 项目树：不传 @Type 时取 @FatherDepartmentID 的下级部门及其项目（两个结果集，QueryChildren；@DepAncestorID 为页面的树路径），
+-- @Type 1 同上但合为一个结果集（选择框 HouseForSelect，部门行 IsDept 为 1），@Type 2 按 @HouseName 查项目。
+-- 项目限用户可管的（CRM_OperatorHouse），管理员 UserID 1 看全部
 CREATE PROCEDURE House_House_DepartmentTree
-    @FatherDepartmentID varchar(50) = '0', @HouseName nvarchar(200) = '', @Type int = 1, @UserID bigint = 0, @DepAncestorID varchar(1000) = ''
+    @FatherDepartmentID varchar(50) = '0', @HouseName nvarchar(200) = '', @Type int = 0, @UserID bigint = 0, @DepAncestorID varchar(1000) = ''
 AS
 BEGIN
     SET NOCOUNT ON
@@ -3793,6 +3799,19 @@ BEGIN
         WHERE H.ResKind = 1 AND ISNULL(H.IsDelete, 0) = 0 AND H.HouseName LIKE '%' + COALESCE(@HouseName, '') + '%'
           AND (@UserID = 1 OR EXISTS (SELECT 1 FROM CRM_OperatorHouse O WHERE O.OperatorCode = @UserID AND O.HouseID = H.ID))
         ORDER BY H.OrderID, H.ID
+        RETURN 0
+    END
+    IF @Type = 1
+    BEGIN
+        SELECT 1 AS IsDept, D.ID, D.DepartmentID, D.DepartmentName, D.FatherDepartmentID, D.AncestorName,
+            D.DepartmentName AS HouseName, D.DepartmentName AS ResName, 0 AS ResKind, '' AS AncestorID, 0 AS ParentID, 0 AS OrderID
+        FROM System_Department D WHERE ISNULL(D.FatherDepartmentID, 0) = @f AND D.DepartmentID <> @f
+        UNION ALL
+        SELECT 0, H.ID, CAST(H.DepartmentID AS bigint), NULL, NULL, NULL, H.HouseName, ISNULL(H.ResName, H.HouseName), H.ResKind, H.AncestorID, H.ParentID, H.OrderID
+        FROM CRM_HouseInfo H
+        WHERE H.ResKind = 1 AND ISNULL(H.IsDelete, 0) = 0 AND H.DepartmentID = @f
+          AND (@UserID = 1 OR EXISTS (SELECT 1 FROM CRM_OperatorHouse O WHERE O.OperatorCode = @UserID AND O.HouseID = H.ID))
+        ORDER BY IsDept DESC, OrderID, ID
         RETURN 0
     END
     SELECT D.ID, D.DepartmentID, D.DepartmentName, D.FatherDepartmentID, D.AncestorName

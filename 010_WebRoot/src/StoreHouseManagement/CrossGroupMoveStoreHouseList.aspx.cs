@@ -172,7 +172,7 @@ namespace WebRoot.StoreHouseManagement
 
                     int iProcessID = PublicFuction.CNullToInt(row["CheckStatus"]);
                     htmlStr.Append("<z CLASS=\"ColL\">");
-                    htmlStr.Append("<![CDATA[\n " + Enum.GetName(typeof(WyglClass.StoreHouseNew.Entity.Enums.CheckStatus), iProcessID) + "\n]]>");
+                    htmlStr.Append("<![CDATA[\n " + Enum.GetName(typeof(WyglClass.StoreHouseNew.Entity.Enums.CheckStatusName), iProcessID) + "\n]]>");
                     htmlStr.Append("</z>");
 
                     htmlStr.Append("<z CLASS=\"ColL\"><![CDATA[\n");
@@ -328,7 +328,7 @@ namespace WebRoot.StoreHouseManagement
                 dr["调入部门"] = PublicFuction.CNullToStr(row["InDeptName"]);
                 dr["申请人"] = PublicFuction.CNullToStr(row["ApplyUserName"]);
                 dr["申请日期"] = PublicFuction.CNullToDateString(row["InOutStockDate"]);
-                dr["审核状态"] = Enum.GetName(typeof(WyglClass.StoreHouseNew.Entity.Enums.CheckStatus), PublicFuction.CNullToInt(row["CheckStatus"]));
+                dr["审核状态"] = Enum.GetName(typeof(WyglClass.StoreHouseNew.Entity.Enums.CheckStatusName), PublicFuction.CNullToInt(row["CheckStatus"]));
                 dr["创建日期"] = row["CreateDate"] is DBNull ? "" : Convert.ToDateTime(row["CreateDate"]).ToString("yyyy-MM-dd");
                 dtExport.Rows.Add(dr);
             }

@@ -105,7 +105,7 @@ namespace WebRoot.StoreHouseManagement
                     //审批状态
                     Int32 iCheckStatus = PublicFuction.CNullToInt(dr["CheckStatus"]);
                     oXML.Append("<z CLASS=\"ColL CheckStatusName\">");
-                    oXML.Append("<![CDATA[\n " + Enum.GetName(typeof(CheckStatus), iCheckStatus) +
+                    oXML.Append("<![CDATA[\n " + Enum.GetName(typeof(CheckStatusName), iCheckStatus) +
                         "\n]]>");
                     oXML.Append("</z>");
                     oXML.Append("<z CLASS=\"ColL\"><![CDATA[\n");
@@ -211,7 +211,7 @@ namespace WebRoot.StoreHouseManagement
                 newDR["申请人"] = PublicFuction.CNullToStr(dr["ApplyUserName"]);
                 newDR["申请部门"] = PublicFuction.CNullToStr(dr["DeptName"]);
                 newDR["申请日期"] = PublicFuction.CNullToDateString(dr["InOutStockDate"]);
-                newDR["审核状态"] = Enum.GetName(typeof(CheckStatus), PublicFuction.CNullToInt(dr["CheckStatus"]));
+                newDR["审核状态"] = Enum.GetName(typeof(CheckStatusName), PublicFuction.CNullToInt(dr["CheckStatus"]));
                 newDR["创建日期"] = dr["SubmitDate"] is DBNull ? "" : Convert.ToDateTime(dr["SubmitDate"]).ToString("yyyy-MM-dd");
                 newTable.Rows.Add(newDR);
             }

@@ -164,7 +164,7 @@ namespace WebRoot.StoreHouseManagement
 
                     int checkStatus = PublicFuction.CNullToInt(dr["CheckStatus"]);
                     results.Append("<z CLASS=\"ColL CheckStatusName\">");
-                    results.Append("<![CDATA[\n " + Enum.GetName(typeof(CheckStatus), checkStatus) + "\n]]>");
+                    results.Append("<![CDATA[\n " + Enum.GetName(typeof(CheckStatusName), checkStatus) + "\n]]>");
                     results.Append("</z>");
 
                     results.Append("<z CLASS=\"ColL\">");
@@ -344,7 +344,7 @@ namespace WebRoot.StoreHouseManagement
                 dRow["购置申请人"] = PublicFuction.CNullToStr(dr["ApplyUserName"]);
                 dRow["购置部门"] = PublicFuction.CNullToStr(dr["DeptName"]);
                 dRow["购置日期"] = PublicFuction.CNullToDateString(dr["ApplyDate"]);
-                dRow["审核状态"] = Enum.GetName(typeof(CheckStatus), PublicFuction.CNullToInt(dr["CheckStatus"]));
+                dRow["审核状态"] = Enum.GetName(typeof(CheckStatusName), PublicFuction.CNullToInt(dr["CheckStatus"]));
                 dRow["业务类型"] = PublicFuction.CNullToStr(dr["BuyTypeName"]);
                 dRow["发票抬头"] = PublicFuction.CNullToStr(dr["Invoice"]);
                 dRow["创建日期"] = (dr["SubmitDate"] is DBNull) ? "" : System.Convert.ToDateTime(dr["SubmitDate"]).ToString("yyyy-MM-dd");

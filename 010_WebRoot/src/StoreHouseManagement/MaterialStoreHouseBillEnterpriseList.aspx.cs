@@ -275,7 +275,7 @@ namespace WebRoot.StoreHouseManagement
                 newRow["申请项目"] = (PublicFuction.CNullToStr(row["HouseName"]));
                 newRow["入库日期"] = (PublicFuction.CNullToDateString(row["InOutStockDate"]));
                 newRow["入库类型"] = Enum.GetName(typeof(BusType), PublicFuction.CNullToInt(row["BusType"]));//入库类型
-                newRow["审核状态"] = Enum.GetName(typeof(CheckStatus), PublicFuction.CNullToInt(row["CheckStatus"]));
+                newRow["审核状态"] = Enum.GetName(typeof(CheckStatusName), PublicFuction.CNullToInt(row["CheckStatus"]));
                 newRow["创建人"] = (PublicFuction.CNullToStr(row["CreateUserName"]));
                 newRow["创建日期"] = (row["SubmitDate"] is DBNull ? "" : System.Convert.ToDateTime(row["SubmitDate"]).ToString("yyyy-MM-dd"));
                 dt.Rows.Add(newRow);

@@ -156,7 +156,7 @@ namespace WebRoot.StoreHouseManagement
                     Int32 iCheckStatus = PublicFuction.CNullToInt(oDataRow["CheckStatus"]);
                     sb.Append("<z CLASS=\"ColL\">");
                     sb.Append("<![CDATA[\n "
-                               + Enum.GetName(typeof(WyglClass.StoreHouseNew.Entity.Enums.CheckStatus), iCheckStatus)
+                               + Enum.GetName(typeof(WyglClass.StoreHouseNew.Entity.Enums.CheckStatusName), iCheckStatus)
                                + "\n]]>");
                     sb.Append("</z>");
                     sb.Append("<z CLASS=\"ColL\">" + "<![CDATA[\n");
@@ -337,7 +337,7 @@ namespace WebRoot.StoreHouseManagement
                 NewDr["调入仓库"] = PublicFuction.CNullToStr(dr["InStoreHouseName"]);
                 NewDr["申请人"] = PublicFuction.CNullToStr(dr["ApplyUserName"]);
                 NewDr["申请日期"] = PublicFuction.CNullToDateString(dr["InOutStockDate"]);
-                NewDr["审核状态"] = Enum.GetName(typeof(WyglClass.StoreHouseNew.Entity.Enums.CheckStatus), PublicFuction.CNullToInt(dr["CheckStatus"]));
+                NewDr["审核状态"] = Enum.GetName(typeof(WyglClass.StoreHouseNew.Entity.Enums.CheckStatusName), PublicFuction.CNullToInt(dr["CheckStatus"]));
                 NewDr["创建日期"] = dr["SubmitDate"] is DBNull ? "" : Convert.ToDateTime(dr["SubmitDate"]).ToString("yyyy-MM-dd");
 
                 aa.Rows.Add(NewDr);

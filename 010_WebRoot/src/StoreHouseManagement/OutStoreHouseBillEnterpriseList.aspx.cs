@@ -146,7 +146,7 @@ namespace WebRoot.StoreHouseManagement
                     strb.Append("</z>");
                     int checkstatus = BelleRia.Base.PublicFuction.CNullToInt(row["CheckStatus"]);
                     strb.Append("<z CLASS=\"ColL CheckStatusName\">");
-                    strb.Append("<![CDATA[\n " + Enum.GetName(typeof(WyglClass.StoreHouseNew.Entity.Enums.CheckStatus), checkstatus) + "\n]]>");
+                    strb.Append("<![CDATA[\n " + Enum.GetName(typeof(WyglClass.StoreHouseNew.Entity.Enums.CheckStatusName), checkstatus) + "\n]]>");
                     strb.Append("</z>");
 
                     strb.Append("<z CLASS=\"ColL\"><![CDATA[\n");
@@ -286,7 +286,7 @@ namespace WebRoot.StoreHouseManagement
                 rowNew["领用人"] = BelleRia.Base.PublicFuction.CNullToStr(row["ApplyUserName"]);
                 rowNew["出库日期"] = BelleRia.Base.PublicFuction.CNullToDateString(row["InOutStockDate"]);
                 rowNew["出库类型"] = bustype;
-                rowNew["审核状态"] = Enum.GetName(typeof(WyglClass.StoreHouseNew.Entity.Enums.CheckStatus), BelleRia.Base.PublicFuction.CNullToInt(row["CheckStatus"]));
+                rowNew["审核状态"] = Enum.GetName(typeof(WyglClass.StoreHouseNew.Entity.Enums.CheckStatusName), BelleRia.Base.PublicFuction.CNullToInt(row["CheckStatus"]));
                 rowNew["创建日期"] = row["SubmitDate"] is DBNull ? "" : System.Convert.ToDateTime(row["SubmitDate"]).ToString("yyyy-MM-dd");
                 dtNew.Rows.Add(rowNew);
             }

@@ -142,7 +142,7 @@ namespace WebRoot.StoreHouseManagement
                     int checkStaus = PublicFuction.CNullToInt(dr["CheckStatus"]);
                     sb.Append("<z CLASS=\"ColL\">");
                     sb.Append("<![CDATA[\n " +
-                    System.Enum.GetName(typeof(CheckStatus), checkStaus) + "\n]]>");
+                    System.Enum.GetName(typeof(CheckStatusName), checkStaus) + "\n]]>");
                     sb.Append("</z>");
 
 
@@ -247,7 +247,7 @@ namespace WebRoot.StoreHouseManagement
                 saveRow["报废日期"] = BelleRia.Base.PublicFuction.CNullToDateString(dr["ReceptionTime"]);
                 saveRow["报废处理日期"] = BelleRia.Base.PublicFuction.CNullToDateString(dr["InOutStockDate"]);
                 saveRow["申请部门"] = BelleRia.Base.PublicFuction.CNullToStr(dr["DeptName"]);
-                saveRow["审核状态"] = System.Enum.GetName(typeof(CheckStatus), BelleRia.Base.PublicFuction.CNullToInt(dr["CheckStatus"]));
+                saveRow["审核状态"] = System.Enum.GetName(typeof(CheckStatusName), BelleRia.Base.PublicFuction.CNullToInt(dr["CheckStatus"]));
                 saveRow["创建日期"] = dr["SubmitDate"] is System.DBNull ? "" : Convert.ToDateTime(dr["SubmitDate"]).ToString("yyyy-MM-dd");
                 dt2.Rows.Add(saveRow);
             }

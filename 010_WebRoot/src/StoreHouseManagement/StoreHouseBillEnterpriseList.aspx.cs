@@ -149,7 +149,7 @@ namespace WebRoot.StoreHouseManagement
                     //审核状态
                     int checkStatus = PublicFuction.CNullToInt(row["CheckStatus"]);
                     sb.Append("<z CLASS=\"ColL CheckStatusName\">");
-                    sb.Append("<![CDATA[\n " + Enum.GetName(typeof(CheckStatus), checkStatus) + "\n]]>");
+                    sb.Append("<![CDATA[\n " + Enum.GetName(typeof(CheckStatusName), checkStatus) + "\n]]>");
                     sb.Append("</z>");
 
                     //发票抬头
@@ -293,7 +293,7 @@ namespace WebRoot.StoreHouseManagement
                 dr["申请部门"] = PublicFuction.CNullToStr(row["DeptName"]);
                 dr["验收时间"] = System.Convert.ToDateTime(row["ReceptionTime"]).ToString("yyyy-MM-dd");
                 dr["入库日期"] = PublicFuction.CNullToDateString(row["InOutStockDate"]);
-                dr["审核状态"] = Enum.GetName(typeof(CheckStatus), PublicFuction.CNullToInt(row["CheckStatus"])); ;
+                dr["审核状态"] = Enum.GetName(typeof(CheckStatusName), PublicFuction.CNullToInt(row["CheckStatus"])); ;
                 dr["发票抬头"] = PublicFuction.CNullToStr(row["Invoice"]);
                 dr["创建日期"] = row["SubmitDate"] is System.DBNull ? "" : System.Convert.ToDateTime(row["SubmitDate"]).ToString("yyyy-MM-dd");
                 dtTemp.Rows.Add(dr);

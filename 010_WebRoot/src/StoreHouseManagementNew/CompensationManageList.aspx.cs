@@ -157,7 +157,7 @@ namespace WebRoot.StoreHouseManagementNew
                     list.Append("</z>");
                     checkStatus = PublicFuction.CNullToInt(io["CheckStatus"]);
                     list.Append("<z CLASS=\"ColL CheckStatusName\">");
-                    list.Append("<![CDATA[\n " + Enum.GetName(typeof(CheckStatus), checkStatus) + "\n]]>");
+                    list.Append("<![CDATA[\n " + Enum.GetName(typeof(CheckStatusName), checkStatus) + "\n]]>");
                     list.Append("</z>");
                     list.Append("<z CLASS=\"ColL\">");
                     list.Append("<![CDATA[\n");
@@ -301,7 +301,7 @@ namespace WebRoot.StoreHouseManagementNew
                 drNew["赔偿人"] = PublicFuction.CNullToStr(dr["CompensatorUserName"]);
                 drNew["创建日期"] = PublicFuction.CNullToDateString(dr["SubmitDate"]);
                 drNew["赔偿日期"] = PublicFuction.CNullToDateString(dr["CheckDate"]);
-                drNew["审核状态"] = Enum.GetName(typeof(CheckStatus), PublicFuction.CNullToInt(dr["CheckStatus"]));
+                drNew["审核状态"] = Enum.GetName(typeof(CheckStatusName), PublicFuction.CNullToInt(dr["CheckStatus"]));
                 dt1.Rows.Add(drNew);
             }
             string Subject = "赔偿处理单(" + System.DateTime.Now.ToString("yyyy-MM-dd") + ")";

@@ -111,7 +111,7 @@ namespace WebRoot.StoreHouseManagementNew
 
                     int checkStatus = PublicFuction.CNullToInt(Info["CheckStatus"]);
                     Code.Append("<z CLASS=\"ColL CheckStatusName\">");
-                    Code.Append("<![CDATA[\n " + Enum.GetName(typeof(WyglClass.StoreHouseNew.Entity.Enums.CheckStatus), checkStatus) + "\n]]>");
+                    Code.Append("<![CDATA[\n " + Enum.GetName(typeof(WyglClass.StoreHouseNew.Entity.Enums.CheckStatusName), checkStatus) + "\n]]>");
                     Code.Append("</z>");
 
                     Code.Append("<z CLASS=\"ColL\">");
@@ -215,7 +215,7 @@ namespace WebRoot.StoreHouseManagementNew
                 row["创建日期"] = Info["SubmitDate"] is DBNull ? "" : Convert.ToDateTime(Info["SubmitDate"]).ToString("yyyy-MM-dd");
                 row["盘盈处理日期"] = Info["CreateDate"] is DBNull ? "" : Convert.ToDateTime(Info["CreateDate"]).ToString("yyyy-MM-dd");
                 row["盘点计划名称"] = PublicFuction.CNullToStr(Info["PlanName"]);
-                row["审核状态"] = Enum.GetName(typeof(WyglClass.StoreHouseNew.Entity.Enums.CheckStatus), PublicFuction.CNullToInt(Info["CheckStatus"]));
+                row["审核状态"] = Enum.GetName(typeof(WyglClass.StoreHouseNew.Entity.Enums.CheckStatusName), PublicFuction.CNullToInt(Info["CheckStatus"]));
                 row["申请部门"] = PublicFuction.CNullToStr(Info["DeptName"]);
                 row["申请人"] = PublicFuction.CNullToStr(Info["ApplyUserName"]);
                 Export.Rows.Add(row);

@@ -119,7 +119,7 @@ namespace WebRoot.StoreHouseManagementNew
                     sb.Append("</z>");
                     int CheckStatus = BelleRia.Base.PublicFuction.CNullToInt(Dr["CheckStatus"]);
                     sb.Append("<z CLASS=\"ColL CheckStatusName\">");
-                    sb.Append("<![CDATA[\n " + Enum.GetName(typeof(WyglClass.StoreHouseNew.Entity.Enums.CheckStatus), CheckStatus) + "\n]]>");
+                    sb.Append("<![CDATA[\n " + Enum.GetName(typeof(WyglClass.StoreHouseNew.Entity.Enums.CheckStatusName), CheckStatus) + "\n]]>");
                     sb.Append("</z>");
                     sb.Append("<z CLASS=\"ColL\"><![CDATA[\n");
                     if (new BelleRia.Ado.SystemMenu().IsMenuRightByUserID(BelleRia.Ado.SystemUsers.UserID, "3050202905"))
@@ -211,7 +211,7 @@ namespace WebRoot.StoreHouseManagementNew
                 dr["归还人"] = BelleRia.Base.PublicFuction.CNullToStr(Dr["ApplyUserName"]);
                 dr["归还部门"] = BelleRia.Base.PublicFuction.CNullToStr(Dr["DeptName"]);
                 dr["归还日期"] = BelleRia.Base.PublicFuction.CNullToDateString(Dr["InOutStockDate"]);
-                dr["审核状态"] = Enum.GetName(typeof(WyglClass.StoreHouseNew.Entity.Enums.CheckStatus), BelleRia.Base.PublicFuction.CNullToInt(Dr["CheckStatus"]));
+                dr["审核状态"] = Enum.GetName(typeof(WyglClass.StoreHouseNew.Entity.Enums.CheckStatusName), BelleRia.Base.PublicFuction.CNullToInt(Dr["CheckStatus"]));
                 dr["创建日期"] = Dr["SubmitDate"] is DBNull ? "" : Convert.ToDateTime(Dr["SubmitDate"]).ToString("yyyy-MM-dd");
             }
             string filename = "资产归还单据列表清单(" + DateTime.Now.ToString("yyyy-MM-dd") + ")";

@@ -9,5 +9,15 @@ namespace WyglClass.StoreHouseNew.Entity
     public class AssetE : NSEntityBase
     {
         public long RKDetailId { get; set; }
+
+        /// <summary>
+        /// NC编码
+        /// </summary>
+        public string NCCode { get; set; }
+
+        /// <summary>
+        /// 使用地点
+        /// </summary>
+        public string UsePlace { get; set; }
     }
 }

@@ -45,6 +45,18 @@ namespace WyglClass.StoreHouseNew.Entity.Enums
     }
 
     /// <summary>
+    /// 审核状态的列表显示名（Enum.GetName 取名；CheckStatus 一值多名，取名不定）
+    /// </summary>
+    public enum CheckStatusName
+    {
+        待审核 = 0,
+        审批中 = 1,
+        已审核 = 2,
+        被回退 = 3,
+        废弃 = 4
+    }
+
+    /// <summary>
     /// 资产购置流程回写的审核状态
     /// </summary>
     public enum BuyBillProcess_CheckStatus
