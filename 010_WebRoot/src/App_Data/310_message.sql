@@ -396,7 +396,8 @@ BEGIN
 END
 GO
 
--- 已上传发送的明细分页（@Condition 中 t 为 CRM_MessageSend）；第一张表当页，第二张总数
+-- 已上传发送的明细分页（@Condition 中 t 为 CRM_MessageSend 连同其群发单 MessageGroupID、房产 HouseID / HouseName、
+-- 停车费日期 ParkChargeDate：群发单的 ParkChargeDateBegin，同预生成明细）；第一张表当页，第二张总数
 CREATE PROCEDURE CRM_MessageGroupDetail_GetByQuery
     @PageIndex int = 0,
     @PageSize int = 20,
@@ -408,12 +409,14 @@ AS
 BEGIN
     SET NOCOUNT ON
     DECLARE @from nvarchar(4000), @ord nvarchar(300), @sql nvarchar(4000)
-    SET @from = N' FROM CRM_MessageSend t INNER JOIN CRM_MessageSendPreUpload u ON u.MessageSendID = t.ID LEFT JOIN CRM_MessageGroupDetailPre p ON p.ID = u.MessageSendPreID'
-        + N' WHERE (@MessageGroupID = 0 OR u.MessageGroupID = @MessageGroupID) AND (@HouseID = '''' OR '','' + @HouseID + '','' LIKE ''%,'' + CONVERT(varchar(20), p.HouseID) + '',%'') '
+    SET @from = N' FROM (SELECT s.*, u.MessageGroupID, p.HouseID, p.HouseName, g.ParkChargeDateBegin AS ParkChargeDate FROM CRM_MessageSend s'
+        + N' INNER JOIN CRM_MessageSendPreUpload u ON u.MessageSendID = s.ID LEFT JOIN CRM_MessageGroupDetailPre p ON p.ID = u.MessageSendPreID'
+        + N' LEFT JOIN CRM_MessageGroup g ON g.ID = u.MessageGroupID) t'
+        + N' WHERE (@MessageGroupID = 0 OR t.MessageGroupID = @MessageGroupID) AND (@HouseID = '''' OR '','' + @HouseID + '','' LIKE ''%,'' + CONVERT(varchar(20), t.HouseID) + '',%'') '
         + COALESCE(@Condition, N'')
     SET @ord = LTRIM(RTRIM(COALESCE(@OrderBy, N'')))
     IF @ord = '' SET @ord = N't.ID'
-    SET @sql = N'SELECT * FROM (SELECT t.*, u.MessageGroupID, p.HouseID, p.HouseName, ROW_NUMBER() OVER (ORDER BY ' + @ord + N') AS RowNum' + @from
+    SET @sql = N'SELECT * FROM (SELECT t.*, ROW_NUMBER() OVER (ORDER BY ' + @ord + N') AS RowNum' + @from
         + N') x WHERE x.RowNum > @Start AND x.RowNum <= @End ORDER BY x.RowNum'
     EXEC sp_executesql @sql, N'@MessageGroupID bigint, @HouseID nvarchar(4000), @Start int, @End int',
         @MessageGroupID, @HouseID, @PageIndex * @PageSize, (@PageIndex + 1) * @PageSize

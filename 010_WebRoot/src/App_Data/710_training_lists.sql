@@ -389,7 +389,7 @@ BEGIN
 END
 GO
 
--- 转班学员：A 转班记录、S 期数学员、D 会员、T 转出期数
+-- 转班学员：A 转班记录、S 期数学员、F 报名（RegID 报名编号）、D 会员、T 转出期数
 CREATE PROCEDURE Register_TrainingTermStudentAlter_GetByQuery
     @PageIndex int = 0, @PageSize int = 20, @Condition nvarchar(4000) = '', @OrderBy nvarchar(250) = ''
 AS
@@ -397,13 +397,17 @@ BEGIN
     SET NOCOUNT ON
     DECLARE @From nvarchar(max)
     SET @From = N' From Register_TrainingTermStudentAlter A
+           Left Join Register_TrainingTermStudent S On S.ID = A.TermStudentID
+           Left Join (Select S1.ID As TrainingClassStudentID, R.RegisterID As RegID From Register_TrainingClassStudent S1
+                      Inner Join Register_MemberRegisterTrainingClass RC On RC.ID = S1.MemberRegisterTrainingClassID
+                      Inner Join Register_MemberRegister R On R.ID = RC.MemberRegisterID) F On F.TrainingClassStudentID = S.TrainingClassStudentID
            Left Join Register_Member D On D.ID = A.MemberID
            Left Join Register_TrainingTerm T On T.ID = A.OrgTermID
            Left Join System_ParamValue J On J.ParamTypeID = 10400501 And Cast(J.ParamValueID As nvarchar(50)) = D.JobTitle
            Where 1=1 ' + COALESCE(@Condition, '')
     EXEC Register_PageQuery
         N'D.*, A.ID, A.TermStudentID, A.OrgTermID, A.NewTermID, A.Status, A.OrgTermID As TermID, T.TermName, T.TermName As OrgTermName,
-          T.TrainingCategoryID, A.StudentNo, D.RegisterID As RegID, J.ParamValueName As JobTitleName',
+          T.TrainingCategoryID, A.StudentNo, F.RegID, J.ParamValueName As JobTitleName',
         @From,
         @OrderBy, N'A.ID Desc', @PageIndex, @PageSize
 END

@@ -182,7 +182,8 @@ CREATE TABLE Register_WebResourceActivity (
 )
 GO
 
--- declarations with their activity and member (A = declaration, R = activity, M = member company)
+-- declarations with their activity and member (A = declaration, R = activity, M = member company); the checkers' names
+-- are '' where nobody has audited yet (the audit page reads them as text)
 CREATE PROCEDURE Register_WebResourceActivity_GetByQuery
     @PageIndex int = 0,
     @PageSize int = 20,
@@ -200,7 +201,7 @@ BEGIN
  LEFT JOIN System_Users EU ON EU.UserID = A.EndCheckerUserID
  WHERE 1=1 ' + COALESCE(@Condition, '')
     SET @sql = N'SELECT * FROM (SELECT A.*, R.Title AS ResourceTitle, R.KindId, ISNULL(M.CompanyName, M.MemberName) AS MemberName,
- CU.UserName AS CheckerUserName, EU.UserName AS EndCheckerUserName, ROW_NUMBER() OVER (ORDER BY ' + @OrderBy + ') AS RowNum' + @from
+ ISNULL(CU.UserName, '''') AS CheckerUserName, ISNULL(EU.UserName, '''') AS EndCheckerUserName, ROW_NUMBER() OVER (ORDER BY ' + @OrderBy + ') AS RowNum' + @from
         + ') X WHERE X.RowNum > ' + CAST(@PageIndex * @PageSize AS nvarchar(20)) + ' AND X.RowNum <= ' + CAST((@PageIndex + 1) * @PageSize AS nvarchar(20)) + ' ORDER BY X.RowNum'
     EXEC (@sql)
     SET @sql = N'SELECT COUNT(1)' + @from

@@ -1,6 +1,4 @@
 using System;
-using BelleRia;
-using BelleRia.Base;
 
 namespace RegisterManager.Activity
 {
@@ -12,16 +10,6 @@ namespace RegisterManager.Activity
         public ThemeActivity(string tableName)
             : base(tableName)
         {
-        }
-
-        /// <summary>
-        /// 删除申报（Register_WebResourceActivity.ID，逗号分隔）及其在本表的申报内容
-        /// </summary>
-        public ReturnCode DeleteAll(string ids)
-        {
-            string idList = IdList(ids);
-            return DataSource.Execute("Delete From " + TableName + " Where WebResourceActivityID In(" + idList + ");\n" +
-                "Delete From Register_WebResourceActivity Where ID In(" + idList + ");", null);
         }
     }
 }

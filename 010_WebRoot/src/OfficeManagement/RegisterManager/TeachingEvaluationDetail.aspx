@@ -7,7 +7,7 @@
 </head>
 <body>
     <form id="form1" runat="server">
-        <asp:Repeater ID="rptTeachingEval" runat="server" />
+        <asp:Repeater ID="rptTeachingEval" runat="server"><ItemTemplate><div id="<%# Eval("ID") %>"><%# Eval("QuestionName") %></div></ItemTemplate></asp:Repeater>
     </form>
 </body>
 </html>
