@@ -118,6 +118,76 @@ namespace SqlServer.Tests
         }
 
         [Fact]
+        public void DeleteAfterSetNocountOnRuns()
+        {
+            // 840_member_imports.sql and EditMergeSelct: SET NOCOUNT ON, then DELETE (ON DELETE is a foreign key's only)
+            var dt = new DataTable();
+            DataSource.Query("CREATE TABLE #SqlServerTest_Rooms (A int)\nINSERT INTO #SqlServerTest_Rooms VALUES (50)\nINSERT INTO #SqlServerTest_Rooms VALUES (30)\n"
+                + "SET NOCOUNT ON\nDELETE FROM #SqlServerTest_Rooms WHERE A = 30\nSELECT count(*) AS N FROM #SqlServerTest_Rooms", new ParameterList(), dt);
+            Assert.Equal(1, dt.Rows[0]["N"]);
+        }
+
+        [Fact]
+        public void TopInsideAnIfConditionRuns()
+        {
+            // DevelopImport.GetNoBPM: if exists(... FileID=(select top 1 FileID from ...))
+            var dt = new DataTable();
+            ReturnCode rc = DataSource.Query("IF EXISTS (SELECT TOP 1 ID FROM SqlServerTest_Item WHERE Amount = (SELECT TOP 1 Amount FROM SqlServerTest_Item ORDER BY Amount DESC))\n"
+                + "SELECT 1 AS R ELSE SELECT 0 AS R", new ParameterList(), dt);
+            Assert.Equal(100, rc.Code);
+            Assert.Equal(1, dt.Rows[0]["R"]);
+        }
+
+        [Fact]
+        public void ScopeIdentityIsNullInAScopeThatInsertedNoIdentityRow()
+        {
+            // ChargeDiscountProgramAdd.Add: with no programme inserted, SCOPE_IDENTITY() is no identity of an earlier request
+            var dt = new DataTable();
+            DataSource.Query("INSERT INTO SqlServerTest_Item (Name, Amount) VALUES (N'丁', 1)\nSELECT SCOPE_IDENTITY() AS S, @@IDENTITY AS I", new ParameterList(), dt);
+            Assert.Equal(dt.Rows[0]["S"], dt.Rows[0]["I"]);
+            Assert.NotEqual(System.DBNull.Value, dt.Rows[0]["S"]);
+            DataSource.Execute("DELETE FROM SqlServerTest_Item WHERE Name = N'丁'", new ParameterList());
+            dt = new DataTable();
+            DataSource.Query("INSERT INTO SqlServerTest_Item (Name, Amount) SELECT Name, Amount FROM SqlServerTest_Item WHERE 1 = 0\nSELECT SCOPE_IDENTITY() AS S", new ParameterList(), dt);
+            Assert.Equal(System.DBNull.Value, dt.Rows[0]["S"]);
+        }
+
+        [Fact]
+        public void NullSortsAsTheLowestValue()
+        {
+            // ChargeTrustPayBankList: order by a.SubDate desc lists the unsent batch (SubDate NULL) last; likewise in OVER (ORDER BY ...)
+            var dt = new DataTable();
+            DataSource.Query("SELECT A, ROW_NUMBER() OVER (ORDER BY A) AS R FROM (SELECT 1 AS A UNION ALL SELECT NULL UNION ALL SELECT 2) t ORDER BY A DESC", new ParameterList(), dt);
+            Assert.Equal(System.DBNull.Value, dt.Rows[2]["A"]);
+            Assert.Equal(1L, dt.Rows[2]["R"]);
+        }
+
+        [Fact]
+        public void EmptyStringParameterIsZeroOrTheFirstDay()
+        {
+            // Material.IsExistBarCode compares ID bigint with @ID ''; MemberSignAdd.Save writes an empty SignDate
+            var param = new ParameterList();
+            param.addParameter("@ID", SqlDbType.NVarChar, -1, "");
+            param.addParameter("@SignDate", SqlDbType.NVarChar, 0, "");
+            var dt = new DataTable();
+            ReturnCode rc = DataSource.Query("CREATE TABLE #SqlServerTest_Sign (ID bigint, SignDate datetime)\nINSERT INTO #SqlServerTest_Sign VALUES (1, getdate())\n"
+                + "UPDATE #SqlServerTest_Sign SET SignDate = @SignDate\nSELECT SignDate, (SELECT count(*) FROM SqlServerTest_Item WHERE ID <> @ID) AS N FROM #SqlServerTest_Sign", param, dt);
+            Assert.Equal(100, rc.Code);
+            Assert.Equal(new System.DateTime(1900, 1, 1), dt.Rows[0]["SignDate"]);
+            Assert.Equal(3, dt.Rows[0]["N"]);
+        }
+
+        [Fact]
+        public void ColumnNameIsSpelledAsTheSchemaDeclaresIt()
+        {
+            // GetTermStuNo.ashx: Register_TrainingTerm.TermNo (700_training.sql), not @termNo of a later file's procedure
+            var dt = new DataTable();
+            DataSource.Query("SELECT * FROM Register_TrainingTerm WHERE 1 = 0", new ParameterList(), dt);
+            Assert.True(dt.Columns.Contains("TermNo"));
+            Assert.Equal("TermNo", dt.Columns[dt.Columns.IndexOf("TermNo")].ColumnName);
+        }
+
+        [Fact]
         public void BadStatementGivesTheErrorCodeAndMessage()
         {
             var dt = new DataTable();

@@ -46,10 +46,11 @@ CREATE OR REPLACE FUNCTION tsql_isnull(text, text) RETURNS text LANGUAGE sql IMM
 CREATE OR REPLACE FUNCTION getdate() RETURNS timestamp LANGUAGE sql STABLE AS $$ SELECT statement_timestamp()::timestamp $$;
 CREATE OR REPLACE FUNCTION newid() RETURNS uuid LANGUAGE sql VOLATILE AS $$ SELECT gen_random_uuid() $$;
 
--- SCOPE_IDENTITY() / @@IDENTITY: the last identity (sequence) value made in this session
-CREATE OR REPLACE FUNCTION scope_identity() RETURNS numeric LANGUAGE plpgsql VOLATILE AS $$
+-- the identity value an INSERT into table tbl just made in this session, NULL when it has no identity column (src/Session.cs
+-- keeps it for SCOPE_IDENTITY() of the INSERT's scope and for @@IDENTITY)
+CREATE OR REPLACE FUNCTION tsql_identity(tbl text) RETURNS numeric LANGUAGE plpgsql VOLATILE AS $$
 BEGIN
-  RETURN lastval();
+  RETURN currval(pg_get_serial_sequence(tbl, (SELECT attname FROM pg_attribute WHERE attrelid = to_regclass(tbl) AND attidentity <> '' LIMIT 1)));
 EXCEPTION WHEN object_not_in_prerequisite_state THEN
   RETURN NULL;
 END $$;
@@ -63,9 +64,10 @@ CREATE OR REPLACE FUNCTION charindex(text, text, integer) RETURNS integer LANGUA
 CREATE OR REPLACE FUNCTION stuff(text, integer, integer, text) RETURNS text LANGUAGE sql IMMUTABLE AS $$ SELECT overlay($1 placing coalesce($4, '') from $2 for $3) $$;
 CREATE OR REPLACE FUNCTION isnumeric(text) RETURNS integer LANGUAGE sql IMMUTABLE AS $$
   SELECT CASE WHEN $1 ~ '^\s*[-+]?([0-9]+\.?[0-9]*|\.[0-9]+)([eE][-+]?[0-9]+)?\s*$' THEN 1 ELSE 0 END $$;
+-- ISDATE('') is 0 (the text cast below takes '' as 1900-01-01, so the input function itself is asked)
 CREATE OR REPLACE FUNCTION isdate(text) RETURNS integer LANGUAGE plpgsql IMMUTABLE AS $$
 BEGIN
-  PERFORM $1::timestamp;
+  PERFORM timestamp_in(textout($1), 0, -1);
   RETURN 1;
 EXCEPTION WHEN others THEN
   RETURN 0;
@@ -231,3 +233,11 @@ CREATE CAST (text AS bigint) WITH FUNCTION tsql_int8(text) AS ASSIGNMENT;
 -- a tinyint column: smallint under its own name, so that a result gives it back as tinyint (src/Session.cs)
 DROP DOMAIN IF EXISTS tinyint;
 CREATE DOMAIN tinyint AS smallint;
+
+-- issue 34
+-- text as a datetime ('' written to a datetime column, compared with one, or CAST): '' is 1900-01-01, as SQL Server converts
+-- it (MemberSignAdd saves an empty SignDate; src/Session.cs sends an empty string parameter PostgreSQL refuses as text)
+CREATE OR REPLACE FUNCTION tsql_timestamp(text) RETURNS timestamp LANGUAGE sql STABLE STRICT AS $$
+  SELECT CASE WHEN trim($1) = '' THEN timestamp '1900-01-01' ELSE timestamp_in(textout($1), 0, -1) END $$;
+DROP CAST IF EXISTS (text AS timestamp);
+CREATE CAST (text AS timestamp) WITH FUNCTION tsql_timestamp(text) AS ASSIGNMENT;

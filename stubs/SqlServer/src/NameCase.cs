@@ -12,12 +12,14 @@ namespace SqlServer
     public static class NameCase
     {
         static readonly Dictionary<string, string> schemaNames = new Dictionary<string, string>(StringComparer.Ordinal);
-        static readonly Regex identifier = new Regex(@"[A-Za-z_][A-Za-z0-9_]*", RegexOptions.Compiled);
+        static readonly Regex identifier = new Regex(@"(?<![@#$\w])[A-Za-z_][A-Za-z0-9_]*", RegexOptions.Compiled);
 
         public static void LoadFolder(string dir)
         {
             if (!Directory.Exists(dir)) return;
-            foreach (string f in Directory.GetFiles(dir, "*.sql", SearchOption.AllDirectories))
+            var files = Directory.GetFiles(dir, "*.sql", SearchOption.AllDirectories);
+            Array.Sort(files, StringComparer.Ordinal);   // in name order, as start-db.sh loads them: the first spelling counts
+            foreach (string f in files)
                 AddSchemaText(File.ReadAllText(f));
         }
 

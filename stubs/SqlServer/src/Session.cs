@@ -31,10 +31,16 @@
 //   * Types: bit -> boolean (0/1 compare and assign with it, see sql/tsql-helpers.sql), datetime ->
 //     timestamp, money -> numeric(19,4), nvarchar -> varchar / text, uniqueidentifier -> uuid, tinyint ->
 //     smallint (a column: the domain tinyint, whose values a result gives back as tinyint, a byte).
-//     '' written to an integer column by INSERT ... VALUES or UPDATE ... SET is 0, as SQL Server converts
-//     it (a literal '' only: a variable holding '' is refused there).
+//     '' (or blanks) is 0 as an integer and 1900-01-01 as a datetime, as SQL Server converts it: a literal
+//     '' written by INSERT ... VALUES / UPDATE ... SET, a string parameter or variable (a statement
+//     PostgreSQL refuses for its empty value is run again with it as text, which sql/tsql-helpers.sql
+//     converts), a value assigned to an integer or datetime variable or procedure parameter.
 //     A name that is a PostgreSQL reserved word (User, Order, ...) is kept quoted in lower case.
 //   * Datetime strings are read as SQL Server reads them, 'yyyy-MM-dd HH:mm:ss:fff' included.
+//   * NULL sorts as the lowest value: each ORDER BY item (of a query or of OVER) gets NULLS FIRST, or
+//     NULLS LAST after DESC (src/TSql.cs).
+//   * SCOPE_IDENTITY() is the identity the last INSERT of the current scope (the client's batch, a
+//     procedure, dynamic SQL) made, NULL when it made none; @@IDENTITY the session's last one.
 using System;
 using System.Collections.Generic;
 using System.Data;
@@ -90,6 +96,7 @@ namespace SqlServer
         public bool Top;                                   // the client's own batch: its temp tables stay for the session
         public List<string> TempTables = new List<string>();
         public Tuple<int, string> Error;                   // the error a CATCH block handles (ERROR_NUMBER(), ERROR_MESSAGE())
+        public object Identity;                            // SCOPE_IDENTITY(): the last identity an INSERT of this scope made
     }
 
     public partial class Session : IDisposable
@@ -102,6 +109,7 @@ namespace SqlServer
         bool noCount;           // SET NOCOUNT ON: no row counts in the DONE tokens
         bool pendingRelease;    // a savepoint set by Open, released once the statement is read
         long transactionId;
+        object lastIdentity;    // @@IDENTITY: the last identity an INSERT of the session made, in any scope
         readonly Dictionary<string, ProcInfo> procs = new Dictionary<string, ProcInfo>(StringComparer.OrdinalIgnoreCase);
 
         public Session(string pgConnectionString, string user, string password)
@@ -123,6 +131,7 @@ namespace SqlServer
                 if (inTransaction) Exec("ROLLBACK");
                 tranCount = 0;
                 noCount = false;
+                lastIdentity = null;
                 Exec("DISCARD TEMP");
             }
             catch (Exception ex) { Console.Error.WriteLine("reset: " + ex.Message); }
@@ -412,6 +421,7 @@ namespace SqlServer
                 i++;
                 int end = CondEnd(t, i);
                 var cond = t.GetRange(i, end - i);
+                TSql.RewriteTop(cond);
                 i = end;
                 Stmt body = ParseOne(t, ref i);
                 if (k.Is("WHILE")) return new WhileStmt { Cond = cond, Body = body };
@@ -601,6 +611,7 @@ namespace SqlServer
                 }
                 q.Add(new Tok(TK.Sym, ")", false));
                 Query(q, vars, w, false);
+                ctx.Identity = vars.Identity ?? ctx.Identity;
             }
             ctx.RowCount = rows.Count;
         }
@@ -778,6 +789,12 @@ namespace SqlServer
                     ti += 2;
                     continue;
                 }
+                if (k.Is("SCOPE_IDENTITY") && ti + 2 < t.Count && t[ti + 1].IsSym("(") && t[ti + 2].IsSym(")"))
+                {
+                    outp.Add(new Tok(TK.Word, IdentityText(ctx.Identity), k.Space));
+                    ti += 2;
+                    continue;
+                }
                 if (k.Kind == TK.Var)
                 {
                     Variable v;
@@ -808,7 +825,25 @@ namespace SqlServer
                 // an error ends the batch, so a statement that still runs follows one that succeeded
                 case "@@ERROR": return "0";
                 case "@@TRANCOUNT": return tranCount.ToString(CultureInfo.InvariantCulture);
+                case "@@IDENTITY": return IdentityText(lastIdentity);
                 default: throw new TSqlError("The system variable " + name + " is not supported by the stand-in.");
+            }
+        }
+
+        static string IdentityText(object id)
+        {
+            return "CAST(" + (id == null ? "NULL" : Convert.ToString(id, CultureInfo.InvariantCulture)) + " AS numeric)";
+        }
+
+        /// <summary>After an INSERT of rows into table: the identity value it made, for SCOPE_IDENTITY() and @@IDENTITY.</summary>
+        void KeepIdentity(string table, BatchContext ctx)
+        {
+            using (var cmd = new NpgsqlCommand("SELECT tsql_identity(@t)", pg))
+            {
+                cmd.Parameters.AddWithValue("t", table);
+                object id = cmd.ExecuteScalar();
+                if (id is DBNull) return;
+                ctx.Identity = lastIdentity = id;
             }
         }
 
@@ -858,6 +893,8 @@ namespace SqlServer
         {
             if (value == null || value is DBNull) return DBNull.Value;
             string t = BaseType(pgType);
+            if (IsBlank(value) && (t == "integer" || t == "int" || t == "smallint" || t == "bigint" || t == "timestamp" || t == "date"))
+                value = t.StartsWith("time") || t == "date" ? (object)new DateTime(1900, 1, 1) : 0;   // as SQL Server converts ''
             try
             {
                 switch (t)
@@ -916,14 +953,26 @@ namespace SqlServer
             {
                 return cmd.ExecuteReader();
             }
-            catch (PostgresException ex) when (ex.SqlState == "42P18" || ex.SqlState == "42P08")
+            catch (PostgresException ex) when (ex.SqlState == "42P18" || ex.SqlState == "42P08" || EmptyRefused(ex, unknown))
             {
+                // an empty string PostgreSQL refuses as a number or datetime goes as text, which sql/tsql-helpers.sql
+                // converts as SQL Server does ('' is 0, 1900-01-01)
+                bool empty = EmptyRefused(ex, unknown);
                 if (savepoint) Exec("ROLLBACK TO SAVEPOINT tsql_unknown");
-                foreach (var p in unknown) p.NpgsqlDbType = NpgsqlDbType.Text;
+                foreach (var p in unknown) if (!empty || IsBlank(p.Value)) p.NpgsqlDbType = NpgsqlDbType.Text;
                 try { return cmd.ExecuteReader(); }
                 catch (Exception) { pendingRelease = false; throw; }
             }
             catch (Exception) { pendingRelease = false; throw; }
+        }
+
+        static bool IsBlank(object value) { return value is string && ((string)value).Trim().Length == 0; }
+
+        static bool EmptyRefused(PostgresException ex, List<NpgsqlParameter> unknown)
+        {
+            // invalid input syntax for type bigint: "" (a type whose conversion from text takes '', see sql/tsql-helpers.sql)
+            return (ex.SqlState == "22P02" || ex.SqlState == "22007") && System.Text.RegularExpressions.Regex.IsMatch(ex.MessageText, @"type (smallint|integer|bigint|timestamp): ""\s*""$")
+                && unknown.Any(p => IsBlank(p.Value));
         }
 
         // spellings of the names the session's statements wrote (a #temp table's columns read back with SELECT *)
@@ -995,6 +1044,7 @@ namespace SqlServer
             foreach (var k in t) if (k.Kind == TK.Word) { NameCase.AddAll(names, k.Text); NameCase.AddAll(sessionNames, k.Text); }
             if (t[0].Is("CREATE") || t[0].Is("ALTER")) NameCase.AddSchemaText(TSql.Join(t));
             var results = new List<Tuple<List<ResultColumn>, List<object[]>>>();
+            string identityOf = null;
             using (var cmd = Command(t, ctx))
             using (var reader = Open(cmd))
             {
@@ -1011,6 +1061,7 @@ namespace SqlServer
                     {
                         int n = reader.RecordsAffected;
                         ctx.RowCount = Math.Max(n, 0);
+                        if (n > 0 && t[0].Is("INSERT") && t.Count > 2) identityOf = t[2].Kind == TK.Var ? ctx.Vars[t[2].Text].TableName : t[2].Text;
                         ushort cmdType = t[0].Is("INSERT") ? TokenWriter.CmdInsert : t[0].Is("UPDATE") ? TokenWriter.CmdUpdate
                             : t[0].Is("DELETE") ? TokenWriter.CmdDelete : (ushort)0;
                         if (emit && n >= 0 && cmdType != 0) Done(w, ctx, (ushort)(TokenWriter.DoneMore | (noCount ? 0 : TokenWriter.DoneCount)), cmdType, n);
@@ -1018,6 +1069,7 @@ namespace SqlServer
                 } while (reader.NextResult());
             }
             Release();
+            if (identityOf != null) KeepIdentity(identityOf, ctx);
             foreach (var result in results)
             {
                 TinyintColumns(result.Item1);

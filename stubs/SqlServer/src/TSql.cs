@@ -1,7 +1,7 @@
 // Stand-in for SQL Server (not the real product), handing statements on to PostgreSQL: T-SQL
 // tokens and the rewriting of the T-SQL forms into PostgreSQL ones. The rewriting is lexical and
 // general (no case for one query); functions of the T-SQL names (GETDATE, DATEADD, DATEDIFF, LEN,
-// CHARINDEX, SCOPE_IDENTITY, ...) and the + operator between strings live in sql/tsql-helpers.sql.
+// CHARINDEX, ...) and the + operator between strings live in sql/tsql-helpers.sql.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -231,12 +231,7 @@ namespace SqlServer
             for (int i = 0; i < t.Count; i++)
             {
                 Tok k = t[i];
-                if (k.Kind == TK.SysVar)
-                {
-                    string u = k.Text.ToUpperInvariant();
-                    if (u == "@@IDENTITY") { t[i] = W("scope_identity()"); t[i].Space = k.Space; }
-                    continue;
-                }
+                if (k.Kind == TK.SysVar) continue;
                 if (k.Kind == TK.Str && k.Text == "''" && i > 0 && (t[i - 1].IsSym("=") || t[i - 1].IsSym("<>") || t[i - 1].IsSym("!=")) && !(i > 1 && t[i - 2].Kind == TK.Var))
                 {
                     k.Text = "''::text";   // col = '': a number column compares with 0, as T-SQL converts '' (see tsql_num)
@@ -276,6 +271,7 @@ namespace SqlServer
                 if (k.Is("ALTER") && i + 3 < t.Count && t[i + 1].Is("TABLE")) RewriteAlterTable(t, i);
                 if (k.Is("DECLARE")) MapDeclareTypes(t, i);
                 else if (k.Is("ISNULL") && Next(t, i, "(")) k.Text = "tsql_isnull";
+                else if (k.Is("ORDER") && i + 1 < t.Count && t[i + 1].Is("BY")) NullsOrder(t, i + 2);
                 else if (k.Is("LIKE")) k.Text = "ILIKE";
                 else if ((k.Is("CHAR") || k.Is("NCHAR")) && Next(t, i, "(") && !(i > 0 && (t[i - 1].Is("AS") || t[i - 1].Kind == TK.Var))) k.Text = "chr";
                 else if (DateFunctions.Contains(k.Text) && Next(t, i, "(") && i + 2 < t.Count && t[i + 2].Kind == TK.Word && Next(t, i + 2, ","))
@@ -387,6 +383,42 @@ namespace SqlServer
                 j = close + 2;
             }
             return false;
+        }
+
+        static readonly HashSet<string> OrderByEnd = new HashSet<string>(StringComparer.OrdinalIgnoreCase) {
+            "ROWS","RANGE","GROUPS","OFFSET","FETCH","LIMIT","FOR","OPTION","UNION","EXCEPT","INTERSECT" };
+
+        /// <summary>
+        /// The ORDER BY list starting at t[i] (of a query or of OVER): SQL Server sorts NULL as the lowest value,
+        /// PostgreSQL as the highest, so an item without its own NULLS FIRST / LAST gets NULLS LAST after DESC, else
+        /// NULLS FIRST. The list ends at its closing parenthesis, a window frame, OFFSET, FOR, a set operator or the next statement.
+        /// </summary>
+        static void NullsOrder(List<Tok> t, int i)
+        {
+            int depth = 0, caseDepth = 0, item = i;
+            for (int j = i; ; j++)
+            {
+                bool end = j >= t.Count;
+                if (!end)
+                {
+                    Tok k = t[j];
+                    if (k.IsSym("(")) { depth++; continue; }
+                    if (k.IsSym(")") && depth > 0) { depth--; continue; }
+                    if (depth > 0) continue;
+                    if (k.Is("CASE")) { caseDepth++; continue; }
+                    if (k.Is("END") && caseDepth > 0) { caseDepth--; continue; }
+                    if (caseDepth > 0) continue;
+                    end = k.IsSym(")") || k.IsSym(";") || (k.Kind == TK.Word && OrderByEnd.Contains(k.Text)) || IsStarter(t, j);
+                    if (!end && !k.IsSym(",")) continue;
+                }
+                if (j > item && !t.Skip(item).Take(j - item).Any(x => x.Is("NULLS")))
+                {
+                    t.InsertRange(j, new[] { W("NULLS"), W(t[j - 1].Is("DESC") ? "LAST" : "FIRST") });
+                    j += 2;
+                }
+                if (end) return;
+                item = j + 1;
+            }
         }
 
         /// <summary>Whether t[i] is a whole value of a VALUES list: VALUES (a, t[i]), (...).</summary>
@@ -611,7 +643,7 @@ namespace SqlServer
                 else if ((k.Is("EXEC") || k.Is("EXECUTE")) && k0.Is("INSERT") && !seenMain) { seenMain = true; continue; }
                 else if (k.Is("SET") && (k0.Is("UPDATE") || (k0.Is("WITH") && prev.Kind == TK.Word && t.Take(j).Any(x => x.Is("UPDATE")))) && !seenSet) { seenSet = true; continue; }   // [WITH ...] UPDATE t SET
                 else if ((k.Is("INSERT") || k.Is("UPDATE") || k.Is("DELETE")) && (k0.Is("MERGE") || (k0.Is("WITH") && !seenMain))) { seenMain = true; insertAfterWith = k.Is("INSERT") && k0.Is("WITH"); continue; }
-                else if (k.Is("DELETE") && prev.Is("ON")) continue;
+                else if (k.Is("DELETE") && prev.Is("ON") && (k0.Is("CREATE") || k0.Is("ALTER"))) continue;   // ON DELETE of a foreign key
                 else if (k.Is("ALTER") && k0.Is("ALTER") && j + 1 < t.Count && t[j + 1].Is("COLUMN")) continue;   // ALTER TABLE t ALTER COLUMN
                 else if (k.Is("IF") && IfExistsAfter.Contains(prev.Text) && prev.Kind == TK.Word) continue;   // CREATE TABLE IF NOT EXISTS, DROP ... IF EXISTS
                 break;
