@@ -153,6 +153,26 @@ namespace SqlServer.Tests
         }
 
         [Fact]
+        public void InsertBegunByWithKeepsItsIdentity()
+        {
+            // ChargeDiscountProgramAdd.Add (IsTb=1): ;WITH cte AS (...) insert into ChargeDiscountProgram ... select ... from cte, then SCOPE_IDENTITY()
+            var dt = new DataTable();
+            DataSource.Query(";WITH cte AS (SELECT ID FROM SqlServerTest_Item WHERE Name = N'甲')\nINSERT INTO SqlServerTest_Item (Name, Amount) SELECT N'戊', 1 FROM cte\n"
+                + "SELECT SCOPE_IDENTITY() AS S, (SELECT max(ID) FROM SqlServerTest_Item) AS M", new ParameterList(), dt);
+            DataSource.Execute("DELETE FROM SqlServerTest_Item WHERE Name = N'戊'", new ParameterList());
+            Assert.Equal(System.Convert.ToDecimal(dt.Rows[0]["M"]), dt.Rows[0]["S"]);
+        }
+
+        [Fact]
+        public void IsDateOfNullIsZero()
+        {
+            // 410_charge_develop.sql and others: ISDATE(@BeginDate) = 0 OR ... on a parameter that may be NULL
+            var dt = new DataTable();
+            DataSource.Query("DECLARE @BeginDate varchar(20)\nSELECT ISDATE(@BeginDate) AS D", new ParameterList(), dt);
+            Assert.Equal(0, dt.Rows[0]["D"]);
+        }
+
+        [Fact]
         public void NullSortsAsTheLowestValue()
         {
             // ChargeTrustPayBankList: order by a.SubDate desc lists the unsent batch (SubDate NULL) last; likewise in OVER (ORDER BY ...)

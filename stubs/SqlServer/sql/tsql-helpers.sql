@@ -64,10 +64,10 @@ CREATE OR REPLACE FUNCTION charindex(text, text, integer) RETURNS integer LANGUA
 CREATE OR REPLACE FUNCTION stuff(text, integer, integer, text) RETURNS text LANGUAGE sql IMMUTABLE AS $$ SELECT overlay($1 placing coalesce($4, '') from $2 for $3) $$;
 CREATE OR REPLACE FUNCTION isnumeric(text) RETURNS integer LANGUAGE sql IMMUTABLE AS $$
   SELECT CASE WHEN $1 ~ '^\s*[-+]?([0-9]+\.?[0-9]*|\.[0-9]+)([eE][-+]?[0-9]+)?\s*$' THEN 1 ELSE 0 END $$;
--- ISDATE('') is 0 (the text cast below takes '' as 1900-01-01, so the input function itself is asked)
+-- ISDATE('') and ISDATE(NULL) are 0 (the text cast below takes '' as 1900-01-01, so the input function itself is asked)
 CREATE OR REPLACE FUNCTION isdate(text) RETURNS integer LANGUAGE plpgsql IMMUTABLE AS $$
 BEGIN
-  PERFORM timestamp_in(textout($1), 0, -1);
+  PERFORM timestamp_in(textout(coalesce($1, '')), 0, -1);
   RETURN 1;
 EXCEPTION WHEN others THEN
   RETURN 0;

@@ -1045,6 +1045,7 @@ namespace SqlServer
             if (t[0].Is("CREATE") || t[0].Is("ALTER")) NameCase.AddSchemaText(TSql.Join(t));
             var results = new List<Tuple<List<ResultColumn>, List<object[]>>>();
             string identityOf = null;
+            int insert = t[0].Is("WITH") ? t.FindIndex(x => x.Is("INSERT")) : 0;   // WITH cte AS (...) INSERT INTO t ...
             using (var cmd = Command(t, ctx))
             using (var reader = Open(cmd))
             {
@@ -1061,7 +1062,8 @@ namespace SqlServer
                     {
                         int n = reader.RecordsAffected;
                         ctx.RowCount = Math.Max(n, 0);
-                        if (n > 0 && t[0].Is("INSERT") && t.Count > 2) identityOf = t[2].Kind == TK.Var ? ctx.Vars[t[2].Text].TableName : t[2].Text;
+                        if (n > 0 && insert >= 0 && t[insert].Is("INSERT") && t.Count > insert + 2)
+                            identityOf = t[insert + 2].Kind == TK.Var ? ctx.Vars[t[insert + 2].Text].TableName : t[insert + 2].Text;
                         ushort cmdType = t[0].Is("INSERT") ? TokenWriter.CmdInsert : t[0].Is("UPDATE") ? TokenWriter.CmdUpdate
                             : t[0].Is("DELETE") ? TokenWriter.CmdDelete : (ushort)0;
                         if (emit && n >= 0 && cmdType != 0) Done(w, ctx, (ushort)(TokenWriter.DoneMore | (noCount ? 0 : TokenWriter.DoneCount)), cmdType, n);
