@@ -70,6 +70,21 @@ namespace WebRoot.Tests
         }
 
         [Fact]
+        public void ParkFeePreGeneratedListFiltersByTheGroupsParkChargeDate()
+        {
+            SignIn("/CrmManagement/MessageGroup/MessageSend_Detail_Generate_Park.aspx");
+            long group = Scalar("INSERT INTO CRM_MessageGroup (MessageGroupKind, MessageContent, Remark, ParkChargeDateBegin) VALUES ('5', N'车位费', '" + Mark + "', '2026-11-30')\n"
+                + "SELECT SCOPE_IDENTITY()");
+            long room = Scalar("INSERT INTO CRM_MessageGroupRoomPre (MessageGroupID, HouseID, HouseName) VALUES (" + group + ", 0, N'车位" + Mark + "')\nSELECT SCOPE_IDENTITY()");
+            Assert.Equal(100, DataSource.Execute("INSERT INTO crm_messagesendpre (Destination, MessageContent) VALUES ('13944440002', N'车位费到期')\n"
+                + "INSERT INTO crm_messagegrouproomsendpre (MessageGroupRoomPreID, MessageSendPreID) VALUES (" + room + ", SCOPE_IDENTITY())", null).Code);
+            var page = new CrmManagement.MessageGroup.MessageSend_Detail_Generate_Park();
+
+            Assert.Contains("<Count>1</Count>", GlobalObject.unescape(page.Grid(20, 1, "MessageGroupID∝" + group + "§ParkChargeDateBegin∝2026-11-01§ParkChargeDateEnd∝2026-11-30§")));
+            Assert.Contains("<Count>0</Count>", GlobalObject.unescape(page.Grid(20, 1, "MessageGroupID∝" + group + "§ParkChargeDateBegin∝2026-12-01§")));
+        }
+
+        [Fact]
         public void DeclarationDeletedFromTheListGoesWithItsFormWhileACityAuditIsDeletedByItsOwnID()
         {
             SignIn("/OfficeManagement/ActivityRegister/WebResourceActivityList.aspx");

@@ -53,5 +53,54 @@ namespace ServiceLib.MessageGroupSend
         /// 群发条件（页面组好的查询条件串）
         /// </summary>
         public string Condition { get; set; }
+
+        /// <summary>
+        /// 客户类型（逗号分隔）
+        /// </summary>
+        public string CustomerType { get; set; }
+
+        /// <summary>
+        /// 客户标签（逗号分隔）
+        /// </summary>
+        public string CustomerTag { get; set; }
+
+        /// <summary>
+        /// 车位费日期（开始、结束）
+        /// </summary>
+        public DateTime? ParkChargeDateBegin { get; set; }
+        public DateTime? ParkChargeDateEnd { get; set; }
+
+        /// <summary>
+        /// 套餐类型（逗号分隔）
+        /// </summary>
+        public string PackageKind { get; set; }
+
+        /// <summary>
+        /// 应收日期（开始、结束）
+        /// </summary>
+        public DateTime? ShouldChargeDateBegin { get; set; }
+        public DateTime? ShouldChargeDateEnd { get; set; }
+
+        /// <summary>
+        /// 计费日期（开始、结束）
+        /// </summary>
+        public DateTime? CalcBeginDate { get; set; }
+        public DateTime? CalcEndDate { get; set; }
+
+        /// <summary>
+        /// 费用金额（开始、结束）
+        /// </summary>
+        public decimal? ChargeSumBegin { get; set; }
+        public decimal? ChargeSumEnd { get; set; }
+
+        /// <summary>
+        /// 是否含滞纳金
+        /// </summary>
+        public string IsIncludeDelaySum { get; set; }
+
+        /// <summary>
+        /// 是否重复群发控制
+        /// </summary>
+        public string IsRepeatControl { get; set; }
     }
 }

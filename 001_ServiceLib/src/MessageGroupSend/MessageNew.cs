@@ -31,6 +31,19 @@ namespace ServiceLib.MessageGroupSend
             paramList.addParameter("@ChargeSubject", SqlDbType.NVarChar, -1, entity.ChargeSubject ?? "");
             paramList.addParameter("@HouseID", SqlDbType.NVarChar, -1, entity.HouseID ?? "");
             paramList.addParameter("@Condition", SqlDbType.NVarChar, -1, entity.Condition ?? "");
+            paramList.addParameter("@CustomerType", SqlDbType.VarChar, 200, entity.CustomerType ?? "");
+            paramList.addParameter("@CustomerTag", SqlDbType.VarChar, 200, entity.CustomerTag ?? "");
+            paramList.addParameter("@ParkChargeDateBegin", SqlDbType.DateTime, 8, entity.ParkChargeDateBegin);
+            paramList.addParameter("@ParkChargeDateEnd", SqlDbType.DateTime, 8, entity.ParkChargeDateEnd);
+            paramList.addParameter("@PackageKind", SqlDbType.VarChar, 200, entity.PackageKind ?? "");
+            paramList.addParameter("@ShouldChargeDateBegin", SqlDbType.DateTime, 8, entity.ShouldChargeDateBegin);
+            paramList.addParameter("@ShouldChargeDateEnd", SqlDbType.DateTime, 8, entity.ShouldChargeDateEnd);
+            paramList.addParameter("@CalcBeginDate", SqlDbType.DateTime, 8, entity.CalcBeginDate);
+            paramList.addParameter("@CalcEndDate", SqlDbType.DateTime, 8, entity.CalcEndDate);
+            paramList.addParameter("@ChargeSumBegin", SqlDbType.Decimal, 0, entity.ChargeSumBegin);
+            paramList.addParameter("@ChargeSumEnd", SqlDbType.Decimal, 0, entity.ChargeSumEnd);
+            paramList.addParameter("@IsIncludeDelaySum", SqlDbType.VarChar, 10, entity.IsIncludeDelaySum ?? "");
+            paramList.addParameter("@IsRepeatControl", SqlDbType.VarChar, 10, entity.IsRepeatControl ?? "0");
             paramList.addParameter("@UserID", SqlDbType.BigInt, 8, SystemUsers.UserID);
             return DataSource.RunProc("CRM_MessageGroup_Save", paramList);
         }

@@ -178,6 +178,19 @@ CREATE PROCEDURE CRM_MessageGroup_Save
     @ChargeSubject nvarchar(4000) = '',
     @HouseID nvarchar(4000) = '',
     @Condition nvarchar(4000) = '',
+    @CustomerType varchar(200) = '',
+    @CustomerTag varchar(200) = '',
+    @ParkChargeDateBegin datetime = NULL,
+    @ParkChargeDateEnd datetime = NULL,
+    @PackageKind varchar(200) = '',
+    @ShouldChargeDateBegin datetime = NULL,
+    @ShouldChargeDateEnd datetime = NULL,
+    @CalcBeginDate datetime = NULL,
+    @CalcEndDate datetime = NULL,
+    @ChargeSumBegin decimal(18,2) = NULL,
+    @ChargeSumEnd decimal(18,2) = NULL,
+    @IsIncludeDelaySum varchar(10) = '',
+    @IsRepeatControl varchar(10) = '0',
     @UserID bigint = 0
 AS
 BEGIN
@@ -195,6 +208,10 @@ BEGIN
         UPDATE CRM_MessageGroup SET MessageGroupKind = @MessageGroupKind, MessageGroupType = @MessageGroupType, FlowLayerID = @FlowLayerID,
             TemplateID = @TemplateID, MessageContent = @MessageContent, MessageGroupSendTime = @MessageGroupSendTime, Remark = @Remark,
             ChargeSubject = @ChargeSubject, HouseIDs = @HouseID, HouseNames = @Names, Condition = @Condition,
+            CustomerType = @CustomerType, CustomerTag = @CustomerTag, ParkChargeDateBegin = @ParkChargeDateBegin, ParkChargeDateEnd = @ParkChargeDateEnd,
+            PackageKind = @PackageKind, ShouldChargeDateBegin = @ShouldChargeDateBegin, ShouldChargeDateEnd = @ShouldChargeDateEnd,
+            CalcBeginDate = @CalcBeginDate, CalcEndDate = @CalcEndDate, ChargeSumBegin = @ChargeSumBegin, ChargeSumEnd = @ChargeSumEnd,
+            IsIncludeDelaySum = @IsIncludeDelaySum, IsRepeatControl = @IsRepeatControl,
             UpdateUserID = @UserID, UpdateDate = GETDATE()
         WHERE ID = @ID
         SET @NewID = @ID
@@ -204,9 +221,13 @@ BEGIN
         SET @Code = 'DX' + CONVERT(varchar(8), GETDATE(), 112)
         SELECT @Code = @Code + RIGHT(CONVERT(varchar(20), 10000 + COUNT(1) + 1), 4) FROM CRM_MessageGroup WHERE LEFT(MessageGroupCode, 10) = @Code
         INSERT INTO CRM_MessageGroup (MessageGroupCode, MessageGroupKind, MessageGroupType, FlowLayerID, TemplateID, MessageContent, MessageGroupSendTime,
-            Remark, ChargeSubject, HouseIDs, HouseNames, Condition, MessageGroupStatus, CreateUserID, CreateDate, UpdateUserID, UpdateDate)
+            Remark, ChargeSubject, HouseIDs, HouseNames, Condition, CustomerType, CustomerTag, ParkChargeDateBegin, ParkChargeDateEnd, PackageKind,
+            ShouldChargeDateBegin, ShouldChargeDateEnd, CalcBeginDate, CalcEndDate, ChargeSumBegin, ChargeSumEnd, IsIncludeDelaySum, IsRepeatControl,
+            MessageGroupStatus, CreateUserID, CreateDate, UpdateUserID, UpdateDate)
         VALUES (@Code, @MessageGroupKind, @MessageGroupType, @FlowLayerID, @TemplateID, @MessageContent, @MessageGroupSendTime,
-            @Remark, @ChargeSubject, @HouseID, @Names, @Condition, 0, @UserID, GETDATE(), @UserID, GETDATE())
+            @Remark, @ChargeSubject, @HouseID, @Names, @Condition, @CustomerType, @CustomerTag, @ParkChargeDateBegin, @ParkChargeDateEnd, @PackageKind,
+            @ShouldChargeDateBegin, @ShouldChargeDateEnd, @CalcBeginDate, @CalcEndDate, @ChargeSumBegin, @ChargeSumEnd, @IsIncludeDelaySum, @IsRepeatControl,
+            0, @UserID, GETDATE(), @UserID, GETDATE())
         SET @NewID = SCOPE_IDENTITY()
     END
     EXEC CRM_MessageGroup_FillRoomPre @MessageGroupID = @NewID, @UserID = @UserID
@@ -380,18 +401,20 @@ CREATE PROCEDURE CRM_MessageGroupDetailPre_GetByQuery
 AS
 BEGIN
     SET NOCOUNT ON
-    DECLARE @where nvarchar(4000), @ord nvarchar(300), @sql nvarchar(4000)
+    DECLARE @where nvarchar(4000), @from nvarchar(4000), @ord nvarchar(300), @sql nvarchar(4000)
     SET @where = N' WHERE t.MessageGroupID = @MessageGroupID AND (@HouseID = '''' OR '','' + @HouseID + '','' LIKE ''%,'' + CONVERT(varchar(20), t.HouseID) + '',%'')'
         + N' AND (@HouseName = '''' OR t.HouseName LIKE ''%'' + @HouseName + ''%'') ' + COALESCE(@Condition, N'')
     SET @ord = LTRIM(RTRIM(COALESCE(@OrderBy, N'')))
     IF @ord = '' SET @ord = N't.ID'
-    SET @sql = N'SELECT * FROM (SELECT t.*, g.MessageGroupStatus, g.ParkChargeDateBegin AS ParkChargeDate,'
+    SET @from = N' FROM (SELECT p.*, g.MessageGroupStatus, g.ParkChargeDateBegin AS ParkChargeDate FROM CRM_MessageGroupDetailPre p'
+        + N' LEFT JOIN CRM_MessageGroup g ON g.ID = p.MessageGroupID) t' + @where
+    SET @sql = N'SELECT * FROM (SELECT t.*,'
         + N' (SELECT MAX(d.ParamValueName) FROM System_ParamValue d WHERE d.ParamTypeID = 90100585 AND d.ParamValueID = 1) AS DBName,'
-        + N' ROW_NUMBER() OVER (ORDER BY ' + @ord + N') AS RowNum FROM CRM_MessageGroupDetailPre t LEFT JOIN CRM_MessageGroup g ON g.ID = t.MessageGroupID' + @where
+        + N' ROW_NUMBER() OVER (ORDER BY ' + @ord + N') AS RowNum' + @from
         + N') x WHERE x.RowNum > @Start AND x.RowNum <= @End ORDER BY x.RowNum'
     EXEC sp_executesql @sql, N'@MessageGroupID bigint, @HouseID nvarchar(4000), @HouseName nvarchar(200), @Start int, @End int',
         @MessageGroupID, @HouseID, @HouseName, @PageIndex * @PageSize, (@PageIndex + 1) * @PageSize
-    SET @sql = N'SELECT COUNT(1) AS Total FROM CRM_MessageGroupDetailPre t' + @where
+    SET @sql = N'SELECT COUNT(1) AS Total' + @from
     EXEC sp_executesql @sql, N'@MessageGroupID bigint, @HouseID nvarchar(4000), @HouseName nvarchar(200)', @MessageGroupID, @HouseID, @HouseName
 END
 GO
