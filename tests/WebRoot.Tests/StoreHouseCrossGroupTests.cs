@@ -59,6 +59,17 @@ namespace WebRoot.Tests
         }
 
         [Fact]
+        public void CrossGroupDetailExportReadsEachLineWithTheBillsInvoiceName()
+        {
+            long id = CrossGroupBill("CE");
+            // no page sets the invoice title (发票抬头)
+            DataSource.Execute("UPDATE SH_AssetCrossGroupStockBill SET InvoiceName = N'乙物业发票" + Run + "' WHERE ID = " + id, null);
+            DataTable lines = new WyglClass.StoreHouseNew.InOutStock().CrossGroupQueryBuyInStockDetailInfo(id, null);
+            Assert.Equal(2, lines.Rows.Count);
+            foreach (DataRow line in lines.Rows) Assert.Equal("乙物业发票" + Run, line["InvoiceName"].ToString());
+        }
+
+        [Fact]
         public void CrossGroupCheckTaskSubmittedAnswersOneForABillInApproval()
         {
             long id = CrossGroupBill("CT");

@@ -224,6 +224,20 @@ namespace WebRoot.Tests
         }
 
         [Fact]
+        public void OutBillKeepsItsWorkOrderNumber()
+        {
+            long material = NewMaterial("RN" + Run, "灯管" + Run);
+            long inBill;
+            long rk = StockIn(material, 1, 50, out inBill);
+            JObject bill = JObject.Parse(Bill("9201"));
+            bill["RepairNo"] = "WX-" + Run;
+            Assert.True((int)Save("StoreHouseManagement.OutStoreHouseBillEnterpriseDetail", bill.ToString(Formatting.None), Line(material, 1, 50, rk))["Code"] > 0);
+            // the page shows the bill's RepairNo as QueryBuyInStockBillInfo reads it
+            long outBill = Scalar("SELECT MAX(ID) FROM SH_AssetInOutStockBill WHERE BusType = '9201'");
+            Assert.Equal("WX-" + Run, new WyglClass.StoreHouseNew.InOutStock().QueryBuyInStockBillInfo(outBill).Rows[0]["RepairNo"].ToString());
+        }
+
+        [Fact]
         public void DeniedOutBillReleasesItsFrozenStock()
         {
             long material = NewMaterial("DN" + Run, "投影仪" + Run);

@@ -1214,7 +1214,7 @@ CREATE PROCEDURE SH_AssetInOutStockBill_SaveBuyIn
     @BusType varchar(20) = NULL, @StoreHouseId bigint = 0, @HouseType int = 0, @StockManager nvarchar(100) = NULL,
     @StockManagerUserID nvarchar(50) = NULL, @StockManagerContact nvarchar(100) = NULL, @ApplyUserAccount nvarchar(100) = NULL,
     @ApplyUserName nvarchar(100) = NULL, @ApplyDeptId nvarchar(50) = NULL, @InventoryPlanDetailId bigint = 0,
-    @InCompanyId nvarchar(50) = NULL, @InCompanyName nvarchar(200) = NULL, @InHouseId bigint = 0, @InStoreHouseId bigint = 0,
+    @InCompanyId nvarchar(50) = NULL, @InCompanyName nvarchar(200) = NULL, @InHouseId bigint = 0, @InStoreHouseId bigint = 0, @RepairNo nvarchar(100) = NULL,
     @DetailXml nvarchar(max) = NULL, @OperatorID bigint = 0, @ErrMsg nvarchar(500) = NULL OUTPUT
 AS
 BEGIN
@@ -1237,7 +1237,7 @@ CREATE PROCEDURE SH_AssetInOutStockBill_SaveUnBuyIn
     @BusType varchar(20) = NULL, @StoreHouseId bigint = 0, @HouseType int = 0, @StockManager nvarchar(100) = NULL,
     @StockManagerUserID nvarchar(50) = NULL, @StockManagerContact nvarchar(100) = NULL, @ApplyUserAccount nvarchar(100) = NULL,
     @ApplyUserName nvarchar(100) = NULL, @ApplyDeptId nvarchar(50) = NULL, @InventoryPlanDetailId bigint = 0,
-    @InCompanyId nvarchar(50) = NULL, @InCompanyName nvarchar(200) = NULL, @InHouseId bigint = 0, @InStoreHouseId bigint = 0,
+    @InCompanyId nvarchar(50) = NULL, @InCompanyName nvarchar(200) = NULL, @InHouseId bigint = 0, @InStoreHouseId bigint = 0, @RepairNo nvarchar(100) = NULL,
     @DetailXml nvarchar(max) = NULL, @OperatorID bigint = 0, @ErrMsg nvarchar(500) = NULL OUTPUT
 AS
 BEGIN
@@ -1253,14 +1253,14 @@ BEGIN
 END
 GO
 
--- 领用出库单（业务类型 92xx 由页面传）
+-- 领用出库单（业务类型 92xx 由页面传；关联工单号 RepairNo 记在单据上）
 CREATE PROCEDURE SH_AssetInOutStockBill_SaveOut
     @ID bigint = 0, @Remark nvarchar(2000) = NULL, @UpdateUserID bigint = 0, @BillNo nvarchar(100) = NULL, @CheckStatus int = 0,
     @CompanyId nvarchar(50) = NULL, @HouseId nvarchar(50) = NULL, @InOutStockDate nvarchar(30) = NULL, @IsContainFixedAsset int = 0,
     @BusType varchar(20) = NULL, @StoreHouseId bigint = 0, @HouseType int = 0, @StockManager nvarchar(100) = NULL,
     @StockManagerUserID nvarchar(50) = NULL, @StockManagerContact nvarchar(100) = NULL, @ApplyUserAccount nvarchar(100) = NULL,
     @ApplyUserName nvarchar(100) = NULL, @ApplyDeptId nvarchar(50) = NULL, @InventoryPlanDetailId bigint = 0,
-    @InCompanyId nvarchar(50) = NULL, @InCompanyName nvarchar(200) = NULL, @InHouseId bigint = 0, @InStoreHouseId bigint = 0,
+    @InCompanyId nvarchar(50) = NULL, @InCompanyName nvarchar(200) = NULL, @InHouseId bigint = 0, @InStoreHouseId bigint = 0, @RepairNo nvarchar(100) = NULL,
     @DetailXml nvarchar(max) = NULL, @OperatorID bigint = 0, @ErrMsg nvarchar(500) = NULL OUTPUT
 AS
 BEGIN
@@ -1272,6 +1272,8 @@ BEGIN
         @StockManagerContact = @StockManagerContact, @ApplyUserAccount = @ApplyUserAccount, @ApplyUserName = @ApplyUserName,
         @ApplyDeptId = @ApplyDeptId, @InventoryPlanDetailId = @InventoryPlanDetailId, @DetailXml = @DetailXml, @OperatorID = @OperatorID,
         @Prefix = 'LYCK', @DefaultBusType = '9201', @IsOut = 1, @NewID = @NewID OUTPUT, @ErrMsg = @ErrMsg OUTPUT
+    IF @rc > 0
+        UPDATE SH_AssetInOutStockBill SET RepairNo = @RepairNo WHERE ID = @NewID
     RETURN @rc
 END
 GO
@@ -1283,7 +1285,7 @@ CREATE PROCEDURE SH_AssetInOutStockBill_SaveMove
     @BusType varchar(20) = NULL, @StoreHouseId bigint = 0, @HouseType int = 0, @StockManager nvarchar(100) = NULL,
     @StockManagerUserID nvarchar(50) = NULL, @StockManagerContact nvarchar(100) = NULL, @ApplyUserAccount nvarchar(100) = NULL,
     @ApplyUserName nvarchar(100) = NULL, @ApplyDeptId nvarchar(50) = NULL, @InventoryPlanDetailId bigint = 0,
-    @InCompanyId nvarchar(50) = NULL, @InCompanyName nvarchar(200) = NULL, @InHouseId bigint = 0, @InStoreHouseId bigint = 0,
+    @InCompanyId nvarchar(50) = NULL, @InCompanyName nvarchar(200) = NULL, @InHouseId bigint = 0, @InStoreHouseId bigint = 0, @RepairNo nvarchar(100) = NULL,
     @DetailXml nvarchar(max) = NULL, @OperatorID bigint = 0, @ErrMsg nvarchar(500) = NULL OUTPUT
 AS
 BEGIN
@@ -1309,7 +1311,7 @@ CREATE PROCEDURE SH_AssetInOutStockBill_SaveScrap
     @BusType varchar(20) = NULL, @StoreHouseId bigint = 0, @HouseType int = 0, @StockManager nvarchar(100) = NULL,
     @StockManagerUserID nvarchar(50) = NULL, @StockManagerContact nvarchar(100) = NULL, @ApplyUserAccount nvarchar(100) = NULL,
     @ApplyUserName nvarchar(100) = NULL, @ApplyDeptId nvarchar(50) = NULL, @InventoryPlanDetailId bigint = 0,
-    @InCompanyId nvarchar(50) = NULL, @InCompanyName nvarchar(200) = NULL, @InHouseId bigint = 0, @InStoreHouseId bigint = 0,
+    @InCompanyId nvarchar(50) = NULL, @InCompanyName nvarchar(200) = NULL, @InHouseId bigint = 0, @InStoreHouseId bigint = 0, @RepairNo nvarchar(100) = NULL,
     @DetailXml nvarchar(max) = NULL, @OperatorID bigint = 0, @ErrMsg nvarchar(500) = NULL OUTPUT
 AS
 BEGIN
@@ -1332,7 +1334,7 @@ CREATE PROCEDURE SH_AssetInOutStockBill_SaveScrapDisposal
     @BusType varchar(20) = NULL, @StoreHouseId bigint = 0, @HouseType int = 0, @StockManager nvarchar(100) = NULL,
     @StockManagerUserID nvarchar(50) = NULL, @StockManagerContact nvarchar(100) = NULL, @ApplyUserAccount nvarchar(100) = NULL,
     @ApplyUserName nvarchar(100) = NULL, @ApplyDeptId nvarchar(50) = NULL, @InventoryPlanDetailId bigint = 0,
-    @InCompanyId nvarchar(50) = NULL, @InCompanyName nvarchar(200) = NULL, @InHouseId bigint = 0, @InStoreHouseId bigint = 0,
+    @InCompanyId nvarchar(50) = NULL, @InCompanyName nvarchar(200) = NULL, @InHouseId bigint = 0, @InStoreHouseId bigint = 0, @RepairNo nvarchar(100) = NULL,
     @DetailXml nvarchar(max) = NULL, @OperatorID bigint = 0, @ErrMsg nvarchar(500) = NULL OUTPUT
 AS
 BEGIN
@@ -1355,7 +1357,7 @@ CREATE PROCEDURE SH_AssetInOutStockBill_SaveBack
     @BusType varchar(20) = NULL, @StoreHouseId bigint = 0, @HouseType int = 0, @StockManager nvarchar(100) = NULL,
     @StockManagerUserID nvarchar(50) = NULL, @StockManagerContact nvarchar(100) = NULL, @ApplyUserAccount nvarchar(100) = NULL,
     @ApplyUserName nvarchar(100) = NULL, @ApplyDeptId nvarchar(50) = NULL, @InventoryPlanDetailId bigint = 0,
-    @InCompanyId nvarchar(50) = NULL, @InCompanyName nvarchar(200) = NULL, @InHouseId bigint = 0, @InStoreHouseId bigint = 0,
+    @InCompanyId nvarchar(50) = NULL, @InCompanyName nvarchar(200) = NULL, @InHouseId bigint = 0, @InStoreHouseId bigint = 0, @RepairNo nvarchar(100) = NULL,
     @DetailXml nvarchar(max) = NULL, @OperatorID bigint = 0, @ErrMsg nvarchar(500) = NULL OUTPUT
 AS
 BEGIN
@@ -1614,7 +1616,7 @@ CREATE PROCEDURE SH_AssetInOutStockBill_UpdateInventoryProfit
     @BusType varchar(20) = NULL, @StoreHouseId bigint = 0, @HouseType int = 0, @StockManager nvarchar(100) = NULL,
     @StockManagerUserID nvarchar(50) = NULL, @StockManagerContact nvarchar(100) = NULL, @ApplyUserAccount nvarchar(100) = NULL,
     @ApplyUserName nvarchar(100) = NULL, @ApplyDeptId nvarchar(50) = NULL, @InventoryPlanDetailId bigint = 0,
-    @InCompanyId nvarchar(50) = NULL, @InCompanyName nvarchar(200) = NULL, @InHouseId bigint = 0, @InStoreHouseId bigint = 0,
+    @InCompanyId nvarchar(50) = NULL, @InCompanyName nvarchar(200) = NULL, @InHouseId bigint = 0, @InStoreHouseId bigint = 0, @RepairNo nvarchar(100) = NULL,
     @OperatorID bigint = 0, @ErrMsg nvarchar(500) = NULL OUTPUT
 AS
 BEGIN
@@ -1648,7 +1650,7 @@ CREATE PROCEDURE SH_AssetInOutStockBill_AddIn
     @BusType varchar(20) = NULL, @StoreHouseId bigint = 0, @HouseType int = 0, @StockManager nvarchar(100) = NULL,
     @StockManagerUserID nvarchar(50) = NULL, @StockManagerContact nvarchar(100) = NULL, @ApplyUserAccount nvarchar(100) = NULL,
     @ApplyUserName nvarchar(100) = NULL, @ApplyDeptId nvarchar(50) = NULL, @InventoryPlanDetailId bigint = 0,
-    @InCompanyId nvarchar(50) = NULL, @InCompanyName nvarchar(200) = NULL, @InHouseId bigint = 0, @InStoreHouseId bigint = 0,
+    @InCompanyId nvarchar(50) = NULL, @InCompanyName nvarchar(200) = NULL, @InHouseId bigint = 0, @InStoreHouseId bigint = 0, @RepairNo nvarchar(100) = NULL,
     @DetailXml nvarchar(max) = NULL, @OperatorID bigint = 0, @NewBillNo nvarchar(100) = NULL OUTPUT, @ErrMsg nvarchar(500) = NULL OUTPUT
 AS
 BEGIN
@@ -1671,7 +1673,7 @@ CREATE PROCEDURE SH_AssetInOutStockBill_AddOut
     @BusType varchar(20) = NULL, @StoreHouseId bigint = 0, @HouseType int = 0, @StockManager nvarchar(100) = NULL,
     @StockManagerUserID nvarchar(50) = NULL, @StockManagerContact nvarchar(100) = NULL, @ApplyUserAccount nvarchar(100) = NULL,
     @ApplyUserName nvarchar(100) = NULL, @ApplyDeptId nvarchar(50) = NULL, @InventoryPlanDetailId bigint = 0,
-    @InCompanyId nvarchar(50) = NULL, @InCompanyName nvarchar(200) = NULL, @InHouseId bigint = 0, @InStoreHouseId bigint = 0,
+    @InCompanyId nvarchar(50) = NULL, @InCompanyName nvarchar(200) = NULL, @InHouseId bigint = 0, @InStoreHouseId bigint = 0, @RepairNo nvarchar(100) = NULL,
     @DetailXml nvarchar(max) = NULL, @OperatorID bigint = 0, @NewBillNo nvarchar(100) = NULL OUTPUT, @ErrMsg nvarchar(500) = NULL OUTPUT
 AS
 BEGIN
@@ -3332,8 +3334,9 @@ BEGIN
     SET NOCOUNT ON
     SELECT d.*, m.MaterialName, ISNULL(u.ParamValueName, d.Unit) AS MinUnitName, rb.InOutStockDate AS RKDate, rb.InvoiceType,
         CASE d.AssetClass WHEN 1 THEN '固定资产' WHEN 2 THEN '低值易耗品' ELSE '' END AS AssetClassName,
-        ISNULL(mb.Amount, 0) - ISNULL(mb.FreezeAmount, 0) AS StockAmount
+        ISNULL(mb.Amount, 0) - ISNULL(mb.FreezeAmount, 0) AS StockAmount, cb.InvoiceName
     FROM SH_AssetCrossGroupBillDetail d
+    INNER JOIN SH_AssetCrossGroupStockBill cb ON cb.ID = d.BillID
     LEFT JOIN SH_Material m ON m.ID = d.MaterialID
     LEFT JOIN System_ParamValue u ON u.ParamTypeID = 1060 AND CONVERT(varchar(20), u.ParamValueID) = d.Unit
     LEFT JOIN SH_AssetInOutStockBillDetail rd ON rd.ID = d.FromDetailID

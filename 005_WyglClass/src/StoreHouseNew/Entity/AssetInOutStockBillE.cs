@@ -28,5 +28,6 @@ namespace WyglClass.StoreHouseNew.Entity
         public string InCompanyName { get; set; }
         public long InHouseId { get; set; }
         public long InStoreHouseId { get; set; }
+        public string RepairNo { get; set; }
     }
 }
