@@ -43,13 +43,14 @@ order by a.OrderNO
         public ReturnCode Delete(int id)
         {
             // The delete and the AreaID reset run in one transaction, so services never keep the
-            // ID of a removed area. @@error reflects only the statement just before it, so the
-            // rollback check covers the update.
+            // ID of a removed area. @@error reflects only the statement just before it, so each
+            // statement is checked right after it runs.
             string strSql = "begin transaction ";
             strSql += " delete SR_Service_Area where ID=@ID";
+            strSql += " if @@error != 0 begin rollback tran return end";
             strSql += " update SR_Services set AreaID=0 where AreaID=@ID ";
             strSql += " if @@error != 0 rollback tran";
-            strSql += " commit transaction";
+            strSql += " else commit transaction";
             ParameterList p = new ParameterList();
             p.addParameter("@ID", System.Data.SqlDbType.BigInt, 0, id);
             return DataSource.Execute(strSql, p);
