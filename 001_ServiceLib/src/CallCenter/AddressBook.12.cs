@@ -27,6 +27,7 @@ namespace ServiceLib.CallCenter
         public static string PhoneToCallAndTrans(string Phone)
         {
             Phone = Phone.Replace("-", "").Replace(",", ""); //去掉电话号码里面的横杆
+            Phone = HttpUtility.HtmlAttributeEncode(HttpUtility.JavaScriptStringEncode(Phone));
             StringBuilder sb = new StringBuilder();
             sb.Append(Phone.Length > 0 ? "<span class=\"Call\" onclick=\"doCall('" + Phone + "')\" title=\"呼出电话\"></span>" : string.Empty);
             sb.Append(Phone.Length > 0 ? "<span class=\"Trans\" onclick=\"doTrans('" + Phone + "')\" title=\"转接电话\"></span>" : string.Empty);
@@ -40,6 +41,7 @@ namespace ServiceLib.CallCenter
         public static string PhoneToCallAndMsgSend(string Phone)
         {
             Phone = Phone.Replace("-", "").Replace(",", "");//去掉电话号码里面的横杆
+            Phone = HttpUtility.HtmlAttributeEncode(HttpUtility.JavaScriptStringEncode(Phone));
             StringBuilder sb = new StringBuilder();
             sb.Append(Phone.Length > 0 ? "<span class=\"Call\" onclick=\"doCall('" + Phone + "')\" title=\"拨打电话\"></span>" : string.Empty);
             sb.Append(Phone.Length > 0 ? "<span class=\"MsgSend\" onclick=\"doMsgSend('" + Phone + "')\" title=\"发送短信\"></span>" : string.Empty);
@@ -48,6 +50,7 @@ namespace ServiceLib.CallCenter
         public static string PhoneToCall(string Phone)
         {
             Phone = Phone.Replace("-", "").Replace(",", ""); //去掉电话号码里面的横杆
+            Phone = HttpUtility.HtmlAttributeEncode(HttpUtility.JavaScriptStringEncode(Phone));
             StringBuilder sb = new StringBuilder();
             sb.Append(Phone.Length > 0 ? "<span class=\"Call\" onclick=\"doCall('" + Phone + "')\" title=\"拨打电话\"></span>" : string.Empty);
             return sb.ToString();
