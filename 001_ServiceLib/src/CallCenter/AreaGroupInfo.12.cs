@@ -54,11 +54,11 @@ order by a.OrderNO
         {
             string strSQL = "begin transaction ";
             strSQL += " delete CRM_Area2Company where AreaID in (select ID from CRM_AreaInfo where GroupID=@ID)";
-            strSQL += " if @@error != 0 rollback tran";
+            strSQL += " if @@error != 0 begin rollback tran return end";
             strSQL += " delete CRM_AreaInfo where GroupID=@ID";
-            strSQL += " if @@error != 0 rollback tran";
+            strSQL += " if @@error != 0 begin rollback tran return end";
             strSQL += " delete CRM_AreaGroupInfo where ID=@ID";
-            strSQL += " if @@error != 0 rollback tran";
+            strSQL += " if @@error != 0 begin rollback tran return end";
             strSQL += " commit transaction";
             ParameterList pl = new ParameterList();
 
@@ -123,7 +123,8 @@ where a.ID=@ID order by a.OrderNO
                 }
                 broper.Append(" where ID=").Append(areaGroupID);
                 //更新地区驻地类型 同时更新
-                broper.Append(" update CRM_Area2Company set GroupType = " + groupType.ToString() + " where AreaID in (select ID from CRM_AreaInfo where GroupID = " + areaGroupID.ToString() + ") ");
+                if (ht["GroupType"] != null)
+                    broper.Append(" update CRM_Area2Company set GroupType = " + groupType.ToString() + " where AreaID in (select ID from CRM_AreaInfo where GroupID = " + areaGroupID.ToString() + ") ");
 
                 result = DataSource.Execute(broper.ToString(), null);
             }
