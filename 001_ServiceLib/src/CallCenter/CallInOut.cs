@@ -29,7 +29,7 @@ namespace ServiceLib.CallCenter
                  (ht["LogID"].ToString() == "JMVBCTI")) ||
                 ((ht["CallsheetId"] != null) && ((PublicFuction.CNullToInt64(ht["LogID"]) == 0L) && !string.IsNullOrEmpty(ht["CallsheetId"].ToString()))))
             {
-                cmdText = cmdText + " SELECT @MaxID=Max(LogID)+1 FROM CRM_CallInOut \n";
+                cmdText = cmdText + " SELECT @MaxID=ISNULL(Max(LogID),0)+1 FROM CRM_CallInOut WITH (UPDLOCK, HOLDLOCK) \n";
             }
             else
             {

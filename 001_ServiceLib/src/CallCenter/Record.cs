@@ -361,7 +361,7 @@ Select @CustomerID=" + PublicFuction.CNullToInt64(ht["CustomerID"]) + @",
             strQuery += @"
 IF(@LogID Is Null) 
 Begin 
- select @LogID=(Case When Min(LogID)>0 Then -1 Else ISNULL(Min(LogID),0)-1 End ) from Crm_CallInOut 
+ select @LogID=(Case When Min(LogID)>0 Then -1 Else ISNULL(Min(LogID),0)-1 End ) from Crm_CallInOut WITH (UPDLOCK, HOLDLOCK) 
 " + BelleRia.Base.PublicFunction.GetInsertSql1(hst, "CRM_CallInOut") + @"End 
 ";
 

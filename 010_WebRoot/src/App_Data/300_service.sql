@@ -877,10 +877,12 @@ BEGIN
     DECLARE @MaxID bigint
     IF EXISTS (SELECT 1 FROM CRM_CallInOut WHERE CallsheetId = @CallsheetId AND @CallsheetId <> '')
         RETURN 0
-    SELECT @MaxID = ISNULL(MAX(LogID), 0) + 1 FROM CRM_CallInOut
+    BEGIN TRAN
+    SELECT @MaxID = ISNULL(MAX(LogID), 0) + 1 FROM CRM_CallInOut WITH (UPDLOCK, HOLDLOCK)
     INSERT INTO CRM_CallInOut (LogID, UserID, AgentID, CallerNum, PhoneNum, StartTime, CallsheetId, CallerType, CallerTypeLable, RecordFileName, Guid, Flag)
     VALUES (@MaxID, @UserID, @AgentID, @CallerNum, @PhoneNum, CASE WHEN @StartTime = '' THEN GETDATE() ELSE CAST(@StartTime AS datetime) END,
         @CallsheetId, @CallerType, @CallerTypeLable, @RecordFileName, @Guid, @Flag)
+    COMMIT TRAN
     RETURN 1
 END
 GO
@@ -910,10 +912,12 @@ BEGIN
     BEGIN
         IF @ID IS NULL
         BEGIN
-            SELECT @NewLogID = ISNULL(MAX(LogID), 0) + 1 FROM CRM_CallInOut WHERE LogID > 0   -- records written without a call log carry negative LogIDs
+            BEGIN TRAN
+            SELECT @NewLogID = ISNULL(MAX(LogID), 0) + 1 FROM CRM_CallInOut WITH (UPDLOCK, HOLDLOCK) WHERE LogID > 0   -- records written without a call log carry negative LogIDs
             INSERT INTO CRM_CallInOut (LogID, UserID, AgentID, CallerNum, StartTime, CallsheetId, CallerType, RecordFileName, Flag)
             VALUES (@NewLogID, @UserID, @AgentID, @CallerNum, CASE WHEN @StartTime = '' THEN GETDATE() ELSE CAST(@StartTime AS datetime) END,
                 @CallsheetId, @CallerType, @RecordFileName, 1)
+            COMMIT TRAN
         END
         ELSE
             SELECT @NewLogID = LogID FROM CRM_CallInOut WHERE ID = @ID
@@ -972,10 +976,12 @@ BEGIN
     DECLARE @MaxID bigint
     IF NOT EXISTS (SELECT 1 FROM CRM_CallInOut WHERE CallsheetId = @CallsheetId)
     BEGIN
-        SELECT @MaxID = ISNULL(MAX(LogID), 0) + 1 FROM CRM_CallInOut
+        BEGIN TRAN
+        SELECT @MaxID = ISNULL(MAX(LogID), 0) + 1 FROM CRM_CallInOut WITH (UPDLOCK, HOLDLOCK)
         INSERT INTO CRM_CallInOut (LogID, UserID, CallerNum, PhoneNum, StartTime, CallsheetId, CallerType, Flag)
         VALUES (@MaxID, CONVERT(bigint, CASE WHEN @UserId = '' THEN '0' ELSE @UserId END), @CallerNum, @PhoneNum,
             CASE WHEN @StartTime = '' THEN GETDATE() ELSE CAST(@StartTime AS datetime) END, @CallsheetId, 1, 1)
+        COMMIT TRAN
     END
     SELECT TOP 1 CallsheetId AS callSid, Guid AS gid,
         CASE WHEN CallerType = 1 THEN '呼出' WHEN CallerType = 0 THEN '呼入' ELSE '无' END AS typename
