@@ -129,7 +129,7 @@ where 1=1";
             int MarketManagerID = ht["MarketManagerID"] != null && !ht["MarketManagerID"].ToString().Equals("") ? Convert.ToInt32(ht["MarketManagerID"]) : 0;
             int FinancialLeaderID = ht["FinancialLeaderID"] != null && !ht["FinancialLeaderID"].ToString().Equals("") ? Convert.ToInt32(ht["FinancialLeaderID"]) : 0;
             string PartnerLeaderID = ht["PartnerLeaderID"] != null && !ht["PartnerLeaderID"].ToString().Equals("") ? ht["PartnerLeaderID"].ToString() : "";
-            decimal LegalRight = ht["LegalRight"] == null ? 0 : Convert.ToDecimal(ht["LegalRight"]);
+            decimal LegalRight = ht["LegalRight"] != null && !ht["LegalRight"].ToString().Equals("") ? Convert.ToDecimal(ht["LegalRight"]) : 0;
             string Remark = ht["Remark"] == null ? "" : ht["Remark"].ToString();
             int MarketBusinessManagerID = ht["MarketBusinessManagerID"] != null && !ht["MarketBusinessManagerID"].ToString().Equals("") ? Convert.ToInt32(ht["MarketBusinessManagerID"]) : 0;
             string SalesFinancialUserID = ht["SalesFinancialUserID"] != null && !ht["SalesFinancialUserID"].ToString().Equals("") ? ht["SalesFinancialUserID"].ToString() : "";
