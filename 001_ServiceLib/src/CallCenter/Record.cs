@@ -158,7 +158,7 @@ Declare
 
 IF(@HouseID>0 And @RelationID>0)
 Begin
-    Select @MainID=ID,@MainCustomerID=CustomerID,@CustomerFamilyID=CustomerFamilyID From Wygl_Tenement_CustomerInfo where HouseID=@HouseID
+    Select @MainID=ID,@MainCustomerID=CustomerID,@CustomerFamilyID=CustomerFamilyID From Wygl_Tenement_CustomerInfo where HouseID=@HouseID And ID<>@ID
 
     IF(@MainID>0 And IsNull(@CustomerFamilyID,0)=0)
     Begin
@@ -176,7 +176,7 @@ if(@CustomerFamilyID>0 And isnull(@BetwweenRelationID,0)>0 And IsNull(@MainCusto
 begin
      insert into CRM_CustomerRelation (CustomerID, AnotherCustomerID, BetweenRelation) values (@MaxCustomerID, @MainCustomerID, @RelationID)
      insert into CRM_CustomerRelation (CustomerID, AnotherCustomerID, BetweenRelation) values (@MainCustomerID, @MaxCustomerID, @BetwweenRelationID)
-     update Wygl_Tenement_CustomerInfo set CustomerFamilyID = @CustomerFamilyID  where CustomerID=@ID
+     update Wygl_Tenement_CustomerInfo set CustomerFamilyID = @CustomerFamilyID  where ID=@ID
 end
 
 End
@@ -404,6 +404,9 @@ Begin
             strQuery += @"Begin catch 
 ";
             strQuery += @"ROLLBACK TRANSACTION 
+Declare @ErrMsg nvarchar(4000) 
+Select @ErrMsg=ERROR_MESSAGE() 
+RAISERROR(@ErrMsg,16,1) 
 ";
             strQuery += @"End catch 
 ";
@@ -500,9 +503,12 @@ Select @CustomerID=" + PublicFuction.CNullToInt64(ht["CustomerID"]) + @"
                 if (ht["MobilePhone"] != null)
                     ht.Remove("MobilePhone");
             }
+            bool blnSetCustomerID = ht["CustomerID"] != null || sqlQuery.Contains("@MaxCustomerID");
             if (ht["CustomerID"] != null)
-                ht["CustomerID"] = BelleRia.Base.PublicFuction.CNullToInt64(ht["CustomerID"]);
+                ht.Remove("CustomerID");
             sqlQuery += @"Update CRM_Record Set ";
+            if (blnSetCustomerID)
+                strValue.Append("\n [CustomerID]=@CustomerID,");
             System.Collections.IDictionaryEnumerator obj = ht.GetEnumerator();
             while (obj.MoveNext())
             {
@@ -626,15 +632,10 @@ Left Join System_ParamValue P On A.KindID=P.ParamValueID And P.ParamTypeID='6020
         /// <returns></returns>
         public ReturnCode Del(string Condition)
         {
-            string strQuery = " Delete CRM_CallInOut where LogID in ( select LogID from CRM_Record where 1=1 " + Condition + " ) \n";
-            strQuery += " Select ID,[KEY] From CRM_Record Where  1=1 \n";
+            string strQuery = " Select ID,[KEY] From CRM_Record Where  1=1 \n";
             strQuery += Condition;
-            strQuery += " \nDelete CRM_Record Where 1=1 \n";
-            strQuery += Condition;
-            strQuery += " \n";
-            strQuery += " \n insert into System_OperationLog ( UserID,Summary,OperatorDate,IP,TypeID) values (" + System.Web.HttpContext.Current.Session["UserID"].ToString() + ",'删除客服记事。[" + (Condition ?? string.Empty).Replace("'", "''") + "]',getdate(),'" + System.Web.HttpContext.Current.Request.UserHostAddress + "',0) ";
             DataTable objTable = new DataTable();
-            ReturnCode objRC = DataSource.Query(strQuery, null, objTable);
+            DataSource.Query(strQuery, null, objTable);
             for (int i = 0, j = objTable.Rows.Count; i < j; i++)
             {
                 DataRow objRow = objTable.Rows[i];
@@ -643,6 +644,12 @@ Left Join System_ParamValue P On A.KindID=P.ParamValueID And P.ParamTypeID='6020
                     ESBInterFace(-1, BelleRia.Base.PublicFuction.CNullToInt64(objRow["ID"]));
                 }
             }
+            strQuery = " Delete CRM_CallInOut where LogID in ( select LogID from CRM_Record where 1=1 " + Condition + " ) \n";
+            strQuery += " \nDelete CRM_Record Where 1=1 \n";
+            strQuery += Condition;
+            strQuery += " \n";
+            strQuery += " \n insert into System_OperationLog ( UserID,Summary,OperatorDate,IP,TypeID) values (" + System.Web.HttpContext.Current.Session["UserID"].ToString() + ",'删除客服记事。[" + (Condition ?? string.Empty).Replace("'", "''") + "]',getdate(),'" + System.Web.HttpContext.Current.Request.UserHostAddress + "',0) ";
+            ReturnCode objRC = DataSource.Execute(strQuery, null);
             return objRC;
 
         }
