@@ -70,14 +70,26 @@ namespace ServiceLib
         {
             string strSQL = "" +
                 " SELECT * FROM " + TableName + " WITH(NOLOCK)  \n";
+            ParameterList p = new ParameterList();
             if (StyleCatalog != null && !StyleCatalog.Equals(""))
             {
-                strSQL += " Where StyleID IN('" + StyleCatalog.Trim() + "') \n";
+                strSQL += " Where StyleID IN(" + StyleCatalogParams(p, StyleCatalog.Trim()) + ") \n";
             }
             strSQL += " ORDER BY LayerID,OrderID";
             DataTable dt = new DataTable();
-            DataSource.Query(strSQL, null, dt);
+            DataSource.Query(strSQL, p, dt);
             return dt;
+        }
+        private static string StyleCatalogParams(ParameterList p, string StyleCatalog)
+        {
+            string[] parts = StyleCatalog.Split(',');
+            string names = "";
+            for (int i = 0; i < parts.Length; i++)
+            {
+                names += (i > 0 ? "," : "") + "@StyleCatalog" + i;
+                p.addParameter("@StyleCatalog" + i, SqlDbType.VarChar, 20, parts[i].Trim().Trim('\''));
+            }
+            return names;
         }
         #endregion
         public DataTable Query(string StyleCatalog, long PrecinctID)
@@ -131,17 +143,16 @@ namespace ServiceLib
             string strSQL = "" +
                 "select a.* \r\n" +
                 "from UnderTake_CheckClass a  WITH(NOLOCK) \r\n" +
-                "where a.ID not in (select ParentID from UnderTake_CheckClass WITH(NOLOCK) ) \r\n";
+                "where a.ID not in (select ParentID from UnderTake_CheckClass WITH(NOLOCK) where ParentID is not null ) \r\n";
+            ParameterList p = new ParameterList();
             if (StyleCatalog != null && !StyleCatalog.Equals(""))
             {
-                strSQL += " and a.StyleID IN('" + StyleCatalog.Trim() + "') \n";
+                strSQL += " and a.StyleID IN(" + StyleCatalogParams(p, StyleCatalog.Trim()) + ") \n";
             }
-            ParameterList p = null;
             if (SearchName != null && !SearchName.Equals(""))
             {
 
                 strSQL += " and (a.Name  like '%' + @SearchName + '%' or a.ServiceTypeNo like '%' + @SearchName + '%') \n";
-                p = new ParameterList();
                 p.addParameter("@SearchName", SqlDbType.NVarChar, 200, SearchName);
             }
             DataTable dt = new DataTable();
@@ -368,7 +379,7 @@ namespace ServiceLib
             ReturnCode rc = new ReturnCode();
             string strSQL =
                 "Begin Transaction \n" +
-                " DELETE FROM UnderTake_CheckClass2Supplier WHERE ID IN (" + IDs + ")";
+                " DELETE FROM UnderTake_CheckClass2Supplier WHERE ID IN (" + string.Join(",", Array.ConvertAll(IDs.Split(new char[] { ',' }, StringSplitOptions.RemoveEmptyEntries), s => Convert.ToInt64(s.Trim().Trim('\'')).ToString())) + ")";
             strSQL += "Commit Transaction";
             rc = DataSource.Execute(strSQL);
             return rc;
