@@ -82,7 +82,7 @@ namespace ServiceLib
         }
         private static string StyleCatalogParams(ParameterList p, string StyleCatalog)
         {
-            string[] parts = StyleCatalog.Split(',');
+            string[] parts = (StyleCatalog ?? "").Split(',');
             string names = "";
             for (int i = 0; i < parts.Length; i++)
             {
@@ -130,7 +130,7 @@ namespace ServiceLib
 
                 }
                
-                pl.addParameter("@StyleCatalog", SqlDbType.VarChar, 20, StyleCatalog);
+                Sel = Sel.Replace("in(@StyleCatalog)", "in(" + StyleCatalogParams(pl, StyleCatalog) + ")");
             }
 
             DataTable dt = new DataTable();

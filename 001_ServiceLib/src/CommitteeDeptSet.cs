@@ -122,14 +122,25 @@ namespace ServiceLib
             ParameterList ps = new ParameterList();
             if (StyleCatalog != null && !StyleCatalog.Equals(""))
             {
-                SQLText = SQLText + " Where StyleID IN(@StyleCatalog) \n";
-                ps.addParameter("@StyleCatalog", SqlDbType.VarChar, 20, StyleCatalog.Trim());
+                SQLText = SQLText + " Where StyleID IN(" + StyleCatalogParams(ps, StyleCatalog.Trim()) + ") \n";
             }
             SQLText = SQLText + " ORDER BY LayerID,OrderID";
 
             System.Data.DataTable Dtbl = new System.Data.DataTable();
             DataSource.Query(SQLText, ps, Dtbl);
             return Dtbl;
+        }
+        private static string StyleCatalogParams(ParameterList ps, string StyleCatalog)
+        {
+            StringBuilder Names = new StringBuilder();
+            string[] parts = (StyleCatalog ?? "").Split(',');
+            for (int i = 0; i < parts.Length; i++)
+            {
+                string name = "@StyleCatalog" + i;
+                Names.Append(i > 0 ? "," : "").Append(name);
+                ps.addParameter(name, SqlDbType.VarChar, 20, parts[i].Trim().Trim('\''));
+            }
+            return Names.ToString();
         }
         /// <summary>
         /// 按项目查询部门(园区前台选择报修项目为部门是使用)
@@ -171,7 +182,7 @@ namespace ServiceLib
                             Where T.PrecinctID=@PrecinctID and P.StyleID in(@StyleCatalog)  
                             ORDER By P.LayerID,P.OrderID,P.ID";
                 }
-                ps.addParameter("@StyleCatalog", SqlDbType.VarChar, 20, StyleCatalog);
+                SQLText = SQLText.Replace("in(@StyleCatalog)", "in(" + StyleCatalogParams(ps, StyleCatalog) + ")");
             }
 
             System.Data.DataTable Dtbl = new System.Data.DataTable();
@@ -184,12 +195,11 @@ namespace ServiceLib
                 String SQLText = "select a.* \r\n" + 
                                         "from Wygl_Owner_ClientManageDept a  WITH(NOLOCK) \r\n" + 
                                         "where a.ID not in (select ParentID from " +
-                                        "Wygl_Owner_ClientManageDept WITH(NOLOCK) ) \r\n";
+                                        "Wygl_Owner_ClientManageDept WITH(NOLOCK) where ParentID is not null ) \r\n";
             ParameterList ps = new ParameterList();
             if (StyleCatalog != null && !StyleCatalog.Equals(""))
             {
-                SQLText = SQLText + " and a.StyleID IN(@StyleCatalog) \n";
-                ps.addParameter("@StyleCatalog", SqlDbType.VarChar, 20, StyleCatalog.Trim());
+                SQLText = SQLText + " and a.StyleID IN(" + StyleCatalogParams(ps, StyleCatalog.Trim()) + ") \n";
             }
             if (SearchName != null && !SearchName.Equals(""))
             {

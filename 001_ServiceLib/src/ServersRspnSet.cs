@@ -30,9 +30,9 @@ namespace ServiceLib
             ParameterList list = null;
             if (!string.IsNullOrEmpty(StyleCatalog))
             {
-                sqlStr += " Where StyleID IN(@StyleCatalog) \n";
+                sqlStr += " Where CHARINDEX(','+CONVERT(varchar(20),StyleID)+',', ','+REPLACE(@StyleCatalog,' ','')+',')>0 \n";
                 list = new ParameterList();
-                list.addParameter("@StyleCatalog", SqlDbType.VarChar, 20, StyleCatalog.Trim());
+                list.addParameter("@StyleCatalog", SqlDbType.VarChar, Math.Max(20, StyleCatalog.Trim().Length), StyleCatalog.Trim());
             }
             sqlStr += " ORDER BY LayerID,OrderID";
             DataTable returnValue = new DataTable();
@@ -54,8 +54,8 @@ Where T.PrecinctID=@PrecinctID ";
             list.addParameter("@PrecinctID", SqlDbType.BigInt, 0, PrecinctID);
             if (!string.IsNullOrEmpty(StyleCatalog))
             {
-                sqlStr += " and P.StyleID in(@StyleCatalog) ";
-                list.addParameter("@StyleCatalog", SqlDbType.VarChar, 20, StyleCatalog);
+                sqlStr += " and CHARINDEX(','+CONVERT(varchar(20),P.StyleID)+',', ','+REPLACE(@StyleCatalog,' ','')+',')>0 ";
+                list.addParameter("@StyleCatalog", SqlDbType.VarChar, Math.Max(20, StyleCatalog.Length), StyleCatalog);
             }
             sqlStr += " ORDER By P.LayerID,P.OrderID,P.ServiceRspnID";
             DataTable returnValue = new DataTable();
