@@ -56,14 +56,14 @@ namespace ServiceLib.Entity
         /// </summary>
         public String PeriodCent
         {
-            // Unlike the other records this returns text with a "%" suffix. The integer literal
-            // 100 makes this Int64 division, so the fraction is dropped before rounding. For
-            // example 37 of 120 gives "30%", not "30.83%".
+            // Unlike the other records this returns text with a "%" suffix. The decimal literal
+            // 100m keeps the fraction until rounding to two decimals. For
+            // example 37 of 120 gives "30.83%".
             get
             {
                 if (PeriodTotalNumber == 0)
                     return "0%";
-                return Math.Round(PublicFuction.CNullToDec(PeriodNumber * 100 / PeriodTotalNumber), 2).ToString()+"%";
+                return Math.Round(PublicFuction.CNullToDec(PeriodNumber * 100m / PeriodTotalNumber), 2).ToString()+"%";
             }
         }
 
@@ -72,13 +72,13 @@ namespace ServiceLib.Entity
         /// </summary>
         public String MoM
         {
-            // Integer division here as well. For example 90 against 75 gives "20%", and 80 against
-            // 75 gives "6%". A zero previous value returns "0%".
+            // The decimal literal 100m keeps the fraction here too. For example 90 against 75
+            // gives "20%", and 80 against 75 gives "6.67%". A zero previous value returns "0%".
             get
             {
                 if (LastPeriodNumber == 0)
                     return "0%";
-                return Math.Round(PublicFuction.CNullToDec((PeriodNumber - LastPeriodNumber) * 100 / LastPeriodNumber),2).ToString()+"%";
+                return Math.Round(PublicFuction.CNullToDec((PeriodNumber - LastPeriodNumber) * 100m / LastPeriodNumber),2).ToString()+"%";
             }
         }
 

@@ -46,10 +46,9 @@ namespace ServiceLib.Entity{
         {
             get
             {
-                // The operands are long, so the division truncates before decimal conversion; 1, 1
-                // and 1 gives 100/3 = 33, shown as "33%". A zero total of all three periods throws
-                // DivideByZeroException.
-                return Math.Round(PublicFuction.CNullToDec(PeriodNumber * 100 / (PeriodNumber + LastPeriodNumber + LastestPeriodNumber)), 2).ToString() + "%";
+                // The decimal literal 100m keeps the fraction until rounding; 1, 1 and 1 gives
+                // "33.33%". A zero total of all three periods throws DivideByZeroException.
+                return Math.Round(PublicFuction.CNullToDec(PeriodNumber * 100m / (PeriodNumber + LastPeriodNumber + LastestPeriodNumber)), 2).ToString() + "%";
             }
         }
         public string MoM
