@@ -168,8 +168,7 @@ namespace ServiceLib
             BelleRia.Base.ParameterList para = new ParameterList();
             if (StyleCatalog != null && !StyleCatalog.Equals(""))
             {
-                strSql = strSql + " Where StyleID IN(@StyleCatalog) \n";
-                para.addParameter("@StyleCatalog", SqlDbType.VarChar, 20, StyleCatalog.Trim());
+                strSql = strSql + " Where StyleID IN(" + StyleCatalogParams(para, StyleCatalog) + ") \n";
             }
             strSql += " ORDER BY LayerID,OrderID";
 
@@ -178,6 +177,18 @@ namespace ServiceLib
             DataSource.Query(strSql, para, tb);
 
             return tb;
+        }
+
+        private static string StyleCatalogParams(ParameterList para, string StyleCatalog)
+        {
+            string[] styles = (StyleCatalog ?? "").Split(',');
+            string names = "";
+            for (int i = 0; i < styles.Length; i++)
+            {
+                names += (i > 0 ? "," : "") + "@StyleCatalog" + i;
+                para.addParameter("@StyleCatalog" + i, SqlDbType.VarChar, 20, styles[i].Trim());
+            }
+            return names;
         }
 
 
@@ -219,7 +230,7 @@ namespace ServiceLib
                             ORDER By P.LayerID,P.OrderID,P.ID";
                 }
                
-                para.addParameter("@StyleCatalog", SqlDbType.VarChar, 20, StyleCatalog);
+                strSql = strSql.Replace("in(@StyleCatalog)", "in(" + StyleCatalogParams(para, StyleCatalog) + ")");
                
             }
  
@@ -238,13 +249,12 @@ namespace ServiceLib
         {
             string strSql = @"select a.* 
 from Wygl_Equip_EquipClass a  WITH(NOLOCK) 
-where a.ID not in (select ParentID from Wygl_Equip_EquipClass WITH(NOLOCK) ) 
+where a.ID not in (select ParentID from Wygl_Equip_EquipClass WITH(NOLOCK) where ParentID is not null ) 
 ";
             BelleRia.Base.ParameterList para = new ParameterList();
             if (StyleCatalog != null && !StyleCatalog.Equals(""))
             {
-                strSql = strSql + " and a.StyleID IN(@StyleCatalog) \n";
-                para.addParameter("@StyleCatalog", SqlDbType.VarChar, 20, StyleCatalog.Trim());
+                strSql = strSql + " and a.StyleID IN(" + StyleCatalogParams(para, StyleCatalog) + ") \n";
             }
 
             if (SearchName != null && !SearchName.Equals(""))
