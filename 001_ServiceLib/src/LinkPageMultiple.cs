@@ -198,8 +198,9 @@ left join System_ParamValue h  WITH(NOLOCK) on a.Sources = h.ParamValueID and h.
 left join CRM_HouseInfo i  WITH(NOLOCK) on i.ID = a.PrecinctID 
 where 1 = 1  and ( a.CustomerRoomID in (select x.ID from CRM_HouseInfo x WITH(NOLOCK)  
  left join CRM_OperatorHouse y  WITH(NOLOCK) on x.AncestorID like '%|' + Convert(varchar(20),y.HouseID) + '|%' 
-where  1=1 
+where  1=1 ))
 ";
+            SQL += Condition + " \n";
             SQL += " order by a.ReceptionDate DESC \n";
             System.Data.DataTable Dt = new System.Data.DataTable();
             ReturnCode Code = DataSource.Query(SQL, null, Dt);
