@@ -44,7 +44,7 @@ namespace ServiceLib
             }
             DataTable dt = new DataTable();
             ReturnCode rc = DataSource.Query(sb.ToString(), null, dt);
-            id = PublicFuction.CNullToInt64(dt.Rows[0][0]);
+            id = dt.Rows.Count > 0 ? PublicFuction.CNullToInt64(dt.Rows[0][0]) : 0;
             return rc;
         }
 
@@ -139,7 +139,7 @@ namespace ServiceLib
             StringBuilder sb = new StringBuilder();
             sb.AppendLine("select * from ");
             sb.AppendLine("(");
-            sb.AppendLine("	    select row_number()over (order by A.ID desc) rowIndex,");
+            sb.AppendLine("	    select row_number()over (order by " + orderby + ") rowIndex,");
             sb.AppendLine("         a.*,case when a.IsNotice=1 then '已通知' else '未通知' end IsNoticeName, b.ParamValueName MailTypeName");
             sb.AppendLine("     from SR_MailReceiveSend a WITH(NOLOCK) ");
             sb.AppendLine("         left join System_ParamValue b  WITH(NOLOCK) on a.MailTypeID = b.ParamValue and b.ParamTypeID=602024");
