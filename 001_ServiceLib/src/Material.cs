@@ -27,13 +27,13 @@ namespace ServiceLib
         public DataTable Query(string Condition)
         {
             string strSQL = " Select A.*,\n" +
-                            "	Case When A.Amount>1000000 Then Convert(int,Floor(A.Amount/1000000-Floor(A.Amount/10000000)*10))	Else null End As Amount1000000,\n" +
-                            "	Case When A.Amount>100000 Then Convert(int,Floor(A.Amount/100000-Floor(A.Amount/1000000)*10)) Else null End As Amount100000, \n" +
-                            "	Case When A.Amount>10000 Then Convert(int,Floor(A.Amount/10000-Floor(A.Amount/100000)*10))	Else null End As Amount10000, \n" +
-                            "	Case When A.Amount>1000 Then Convert(int,Floor(A.Amount/1000-Floor(A.Amount/10000)*10))	Else null End As Amount1000,\n" +
-                            "	Case When A.Amount>100 Then Convert(int,Floor(A.Amount/100-Floor(A.Amount/1000)*10))	Else null End As Amount100,\n" +
-                            "	Case When A.Amount>10 Then Convert(int,Floor(A.Amount/10-Floor(A.Amount/100)*10))  Else null End As Amount10, \n" +
-                            "	Case When A.Amount>1 Then  Convert(int,Floor(A.Amount-Floor(A.Amount/10)*10)) Else null End As Amount1,\n" +
+                            "	Case When A.Amount>=1000000 Then Convert(int,Floor(A.Amount/1000000-Floor(A.Amount/10000000)*10))	Else null End As Amount1000000,\n" +
+                            "	Case When A.Amount>=100000 Then Convert(int,Floor(A.Amount/100000-Floor(A.Amount/1000000)*10)) Else null End As Amount100000, \n" +
+                            "	Case When A.Amount>=10000 Then Convert(int,Floor(A.Amount/10000-Floor(A.Amount/100000)*10))	Else null End As Amount10000, \n" +
+                            "	Case When A.Amount>=1000 Then Convert(int,Floor(A.Amount/1000-Floor(A.Amount/10000)*10))	Else null End As Amount1000,\n" +
+                            "	Case When A.Amount>=100 Then Convert(int,Floor(A.Amount/100-Floor(A.Amount/1000)*10))	Else null End As Amount100,\n" +
+                            "	Case When A.Amount>=10 Then Convert(int,Floor(A.Amount/10-Floor(A.Amount/100)*10))  Else null End As Amount10, \n" +
+                            "	Case When A.Amount>=1 Then  Convert(int,Floor(A.Amount-Floor(A.Amount/10)*10)) Else null End As Amount1,\n" +
                             "	Case When A.Amount<>0 Then  Convert(int,Floor(A.Amount*10-Floor(A.Amount)*10)) Else null End As Amount_10,\n" +
                             "	Case When A.Amount<>0 Then  Convert(int,Floor(A.Amount*100-Floor(A.Amount*10)*10)) Else null End As Amount_100--,\n" +
                             " From [SR_Material] A  WITH(NOLOCK) \n" +
