@@ -409,7 +409,7 @@ namespace ServiceLib
                     { Flag = true; }
                     else
                     {
-                        if (CustomerName.Equals(dt.Rows[0][0].ToString()))
+                        if (CustomerID.Equals(dt.Rows[0][0].ToString()))
                         { Flag = true; }
                     }
                 }
