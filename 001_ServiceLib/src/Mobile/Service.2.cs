@@ -278,7 +278,7 @@ namespace ServiceLib.Mobile
                 updateValues.Add("ArchiveRemark", "NULL");
                 updateValues.Add("IsArchive", e.IsArchive);
                 rc = new ServiceLib.Service().UpdateService(e.ID, updateValues);
-                if (e.CurrentStep == 5 && e.IsArchive == 1 && e.LastIsArchive != e.IsArchive)
+                if (e.CurrentStep == 5 && e.IsArchive == 0 && e.LastIsArchive != e.IsArchive)
                 {
                     activity = GetActivity(e.ProgressID, e.FlowID, e.CurrentStep);
                     if (!activity.IsPersistent)
@@ -585,39 +585,39 @@ namespace ServiceLib.Mobile
                 {
                     updateValues.Add("ProblemReason", e.ProblemReason);
                     updateValues.Add("Solution", e.Solution);
-                    updateValues.Add("SpotCircs", e.SpotCircs);
-                    updateValues.Add("MaterialInfo", e.MaterialInfo);
+                    updateValues["SpotCircs"] = e.SpotCircs;
+                    updateValues["MaterialInfo"] = e.MaterialInfo;
                     // In interfaces 15, 16 and 17, the returning user is always the current user,
                     // not the value from the entity.
-                    updateValues.Add("BackOrderUserID", PublicFuction.CNullToStr(SystemUsers.UserID));
-                    updateValues.Add("BackOrderUserName", PublicFuction.CNullToStr(SystemUsers.UserName));
-                    long DealPhoto = e.DealPhoto;
+                    updateValues["BackOrderUserID"] = PublicFuction.CNullToStr(SystemUsers.UserID);
+                    updateValues["BackOrderUserName"] = PublicFuction.CNullToStr(SystemUsers.UserName);
+                    long DealPhoto = updateValues.ContainsKey("DealPhoto") ? (long)updateValues["DealPhoto"] : e.DealPhoto;
                     if (DealPhoto == 0) DealPhoto = new BelleRia.Ado.SystemFile().getFileId();
-                    updateValues.Add("DealPhoto", DealPhoto);
+                    updateValues["DealPhoto"] = DealPhoto;
                     SetFileID(DealPhoto, "DealPhoto");
                 }
 
                 if (IsInInterface(InterfaceIDs, "16"))//完结更新
                 {
-                    updateValues.Add("SpotCircs", e.SpotCircs);
-                    updateValues.Add("MaterialInfo", e.MaterialInfo);
-                    updateValues.Add("BackOrderUserID", PublicFuction.CNullToStr(SystemUsers.UserID));
-                    updateValues.Add("BackOrderUserName", PublicFuction.CNullToStr(SystemUsers.UserName));
-                    long DealPhoto = e.DealPhoto;
+                    updateValues["SpotCircs"] = e.SpotCircs;
+                    updateValues["MaterialInfo"] = e.MaterialInfo;
+                    updateValues["BackOrderUserID"] = PublicFuction.CNullToStr(SystemUsers.UserID);
+                    updateValues["BackOrderUserName"] = PublicFuction.CNullToStr(SystemUsers.UserName);
+                    long DealPhoto = updateValues.ContainsKey("DealPhoto") ? (long)updateValues["DealPhoto"] : e.DealPhoto;
                     if (DealPhoto == 0) DealPhoto = new BelleRia.Ado.SystemFile().getFileId();
-                    updateValues.Add("DealPhoto", DealPhoto);
+                    updateValues["DealPhoto"] = DealPhoto;
                     SetFileID(DealPhoto, "DealPhoto");
                 }
 
                 if (IsInInterface(InterfaceIDs, "17"))//维修更新
                 {
-                    updateValues.Add("SpotCircs", e.SpotCircs);
-                    updateValues.Add("MaterialInfo", e.MaterialInfo);
-                    updateValues.Add("BackOrderUserID", PublicFuction.CNullToStr(SystemUsers.UserID));
-                    updateValues.Add("BackOrderUserName", PublicFuction.CNullToStr(SystemUsers.UserName));
-                    long DealPhoto = e.DealPhoto;
+                    updateValues["SpotCircs"] = e.SpotCircs;
+                    updateValues["MaterialInfo"] = e.MaterialInfo;
+                    updateValues["BackOrderUserID"] = PublicFuction.CNullToStr(SystemUsers.UserID);
+                    updateValues["BackOrderUserName"] = PublicFuction.CNullToStr(SystemUsers.UserName);
+                    long DealPhoto = updateValues.ContainsKey("DealPhoto") ? (long)updateValues["DealPhoto"] : e.DealPhoto;
                     if (DealPhoto == 0) DealPhoto = new BelleRia.Ado.SystemFile().getFileId();
-                    updateValues.Add("DealPhoto", DealPhoto);
+                    updateValues["DealPhoto"] = DealPhoto;
                     SetFileID(DealPhoto, "DealPhoto");
 
                 }
