@@ -34,8 +34,8 @@ namespace ServiceLib.Mobile
             if (e.InterfaceID != null && e.InterfaceID != "")
             {
                 string[] InterfaceList = e.InterfaceID.ToString().Split(',');
-                // Hashtable.Add throws on a repeated key. Lists that combine 15, 16, 17 or 1 with
-                // style W add SpotCircs and BackOrderUserID more than once and fail here.
+                // Hashtable.Add throws on a repeated key. Keys shared by sections 1, 15, 16 and 17
+                // are set by index there, so a later section overwrites an earlier one.
                 if (IsInInterface(InterfaceList, "18"))//报事派工表的修改
                 {
                     if (e.Order != null && e.Order.Count > 0)
@@ -111,23 +111,23 @@ namespace ServiceLib.Mobile
                 {
                     Ht.Add("ProblemReason", e.ProblemReason);
                     Ht.Add("Solution", e.Solution);
-                    Ht.Add("SpotCircs", e.SpotCircs);
+                    Ht["SpotCircs"] = e.SpotCircs;
                     // In these sections the feedback user is the logged-in user, not the one sent
                     // by the client.
-                    Ht.Add("BackOrderUserID", PublicFuction.CNullToStr(BelleRia.Ado.SystemUsers.UserID));
-                    Ht.Add("BackOrderUserName", PublicFuction.CNullToStr(BelleRia.Ado.SystemUsers.UserName));
+                    Ht["BackOrderUserID"] = PublicFuction.CNullToStr(BelleRia.Ado.SystemUsers.UserID);
+                    Ht["BackOrderUserName"] = PublicFuction.CNullToStr(BelleRia.Ado.SystemUsers.UserName);
                 }
                 if (IsInInterface(InterfaceList, "16"))
                 {
-                    Ht.Add("SpotCircs", e.SpotCircs);
-                    Ht.Add("BackOrderUserID", PublicFuction.CNullToStr(BelleRia.Ado.SystemUsers.UserID));
-                    Ht.Add("BackOrderUserName", PublicFuction.CNullToStr(BelleRia.Ado.SystemUsers.UserName));
+                    Ht["SpotCircs"] = e.SpotCircs;
+                    Ht["BackOrderUserID"] = PublicFuction.CNullToStr(BelleRia.Ado.SystemUsers.UserID);
+                    Ht["BackOrderUserName"] = PublicFuction.CNullToStr(BelleRia.Ado.SystemUsers.UserName);
                 }
                 if (IsInInterface(InterfaceList, "17"))
                 {
-                    Ht.Add("SpotCircs", e.SpotCircs);
-                    Ht.Add("BackOrderUserID", PublicFuction.CNullToStr(BelleRia.Ado.SystemUsers.UserID));
-                    Ht.Add("BackOrderUserName", PublicFuction.CNullToStr(BelleRia.Ado.SystemUsers.UserName));
+                    Ht["SpotCircs"] = e.SpotCircs;
+                    Ht["BackOrderUserID"] = PublicFuction.CNullToStr(BelleRia.Ado.SystemUsers.UserID);
+                    Ht["BackOrderUserName"] = PublicFuction.CNullToStr(BelleRia.Ado.SystemUsers.UserName);
                 }
             }
             return Ht;
@@ -170,7 +170,7 @@ namespace ServiceLib.Mobile
                         string NextSetpUserName = GetNextSetpUserName(e.BindUsers);
                         a.CurrProgress.doAction(a, PublicFuction.CNullToInt(e.ActionId), info);//判断为重新安排工作，则服务类型需要修改掉
                         new WorkFlowLib.WorkFlow().WF_ProgressUserInsert(e.ProgressID, e.FlowID, Act.JumpStep, e.BindUsers);
-                        string[] InterfaceList = e.InterfaceID.ToString().Split(',');
+                        string[] InterfaceList = PublicFuction.CNullToStr(e.InterfaceID).Split(',');
                         // An internal report (ServiceKind 1) that reaches a feedback or completion
                         // interface is finished at once when parameter 44 is 0. That replaces the
                         // usual "submitted to" message.
@@ -218,7 +218,7 @@ namespace ServiceLib.Mobile
                             e.Message = "报事已完成";
                         }
                         FlowStep a1 = GetAction(e.FlowID, e.StepID, e.ActionId);
-                        if (a1.ActionFlag == 5)
+                        if (e.StepFlag != 3 && a1.ActionFlag == 5)
                         {
                             a.CurrProgress.doAction(a, PublicFuction.CNullToInt(e.ActionId), info);
                             e.Message = "报事已完成";
@@ -239,10 +239,8 @@ namespace ServiceLib.Mobile
                                 rfs.wxlx = null;
                                 rfs.wxry_name = PublicFuction.CNullToStr(dt.Rows[0]["BackOrderUserName"]);
                                 rfs.memo = PublicFuction.CNullToStr(dt.Rows[0]["SpotCircs"]);
-                                // A null AccomplishTime makes Convert.ToDateTime throw. The catch
-                                // then turns the whole call into Code -2 even though the report
-                                // row is already updated.
-                                rfs.wcsj = Convert.ToDateTime(dt.Rows[0]["AccomplishTime"]).ToString("yyyy-MM-dd HH:mm:ss");
+                                // A null AccomplishTime is sent as an empty completion time.
+                                rfs.wcsj = dt.Rows[0]["AccomplishTime"] == DBNull.Value ? "" : Convert.ToDateTime(dt.Rows[0]["AccomplishTime"]).ToString("yyyy-MM-dd HH:mm:ss");
                                 new BelleRia.Service.GbHttpPosts().GetFinishMaintainUrl(rfs);
                             }
                         }
@@ -261,7 +259,8 @@ namespace ServiceLib.Mobile
                 }
             }
 
-            // This block runs whatever rc.Code holds after the update and the workflow step.
+            // The title change runs whatever rc.Code holds after the update and the workflow step.
+            // Merged reports are updated only when rc.Code is still positive.
             if (e.InterfaceID != null && e.InterfaceID != "")
             {
                 string[] InterfaceList = e.InterfaceID.ToString().Split(',');
@@ -277,7 +276,7 @@ namespace ServiceLib.Mobile
                     || (IsInInterface(InterfaceList, "1") && e.StyleID == "W")
                     )//如果派工或报事完成，那么合并的报事也一样更新
                 {
-                    if (e.MergeID > 0)
+                    if (rc.Code > 0 && e.MergeID > 0)
                     {
                         // The merged list is read once before the loop, so the loop is unaffected
                         // by MergeServiceHashtable rewriting e.BusinessID and e.ProgressID on each
@@ -354,7 +353,7 @@ namespace ServiceLib.Mobile
                             a.CurrProgress.doAction(a, e.ActionId, info);
                         }
                         FlowStep a1 = GetAction(e.FlowID, e.StepID, e.ActionId);
-                        if (a1.ActionFlag == 5)
+                        if (e.StepFlag != 3 && a1.ActionFlag == 5)
                         {
                             a.CurrProgress.doAction(a, PublicFuction.CNullToInt(e.ActionId), info);
                         }
