@@ -270,22 +270,22 @@ namespace ServiceLib.Mobile
                         if (!table.ContainsKey("MaterialInfo")) table.Add("MaterialInfo", e.MaterialInfo);
                         // For codes 15, 16 and 17 the back-order user is the current user; code
                         // "1" takes it from the entity instead.
-                        table.Add("BackOrderUserID", PublicFuction.CNullToStr(SystemUsers.UserID));
-                        table.Add("BackOrderUserName", PublicFuction.CNullToStr(SystemUsers.UserName));
+                        if (!table.ContainsKey("BackOrderUserID")) table.Add("BackOrderUserID", PublicFuction.CNullToStr(SystemUsers.UserID));
+                        if (!table.ContainsKey("BackOrderUserName")) table.Add("BackOrderUserName", PublicFuction.CNullToStr(SystemUsers.UserName));
                     }
                     if (IsInInterface(interfaceArray, "16"))
                     {
                         if (!table.ContainsKey("SpotCircs")) table.Add("SpotCircs", e.SpotCircs);
                         if (!table.ContainsKey("MaterialInfo")) table.Add("MaterialInfo", e.MaterialInfo);
-                        table.Add("BackOrderUserID", PublicFuction.CNullToStr(SystemUsers.UserID));
-                        table.Add("BackOrderUserName", PublicFuction.CNullToStr(SystemUsers.UserName));
+                        if (!table.ContainsKey("BackOrderUserID")) table.Add("BackOrderUserID", PublicFuction.CNullToStr(SystemUsers.UserID));
+                        if (!table.ContainsKey("BackOrderUserName")) table.Add("BackOrderUserName", PublicFuction.CNullToStr(SystemUsers.UserName));
                     }
                     if (IsInInterface(interfaceArray, "17"))
                     {
                         if (!table.ContainsKey("SpotCircs")) table.Add("SpotCircs", e.SpotCircs);
                         if (!table.ContainsKey("MaterialInfo")) table.Add("MaterialInfo", e.MaterialInfo);
-                        table.Add("BackOrderUserID", PublicFuction.CNullToStr(SystemUsers.UserID));
-                        table.Add("BackOrderUserName", PublicFuction.CNullToStr(SystemUsers.UserName));
+                        if (!table.ContainsKey("BackOrderUserID")) table.Add("BackOrderUserID", PublicFuction.CNullToStr(SystemUsers.UserID));
+                        if (!table.ContainsKey("BackOrderUserName")) table.Add("BackOrderUserName", PublicFuction.CNullToStr(SystemUsers.UserName));
                     }
                     if (IsInInterface(interfaceArray, "20"))
                     {
@@ -406,8 +406,8 @@ namespace ServiceLib.Mobile
             // flow starts.
             FlowStep step = GetAction(e.FlowID, StepID, e.ActionId);
             long serviceID = AddService(e);
-            // Only a negative ID is treated as a creation failure here; Code stays 100 otherwise.
-            if (serviceID < 0)
+            // A non-positive ID is treated as a creation failure here; Code stays 100 otherwise.
+            if (serviceID <= 0)
             {
                 rs.Code = -1;
                 rs.Summary = "创建失败，数据异常，请联系管理员！";
