@@ -501,6 +501,7 @@ Select
         {
             string sql = string.Format(@"Select 
 A.* from WF_MainProgress A  WITH(NOLOCK) 
+Inner Join SR_Services S WITH(NOLOCK) On S.ID=A.BusinessID and S.FlowID=A.FlowID
 where a.BusinessID={0} ", BusinessID);
             DataTable dt = new DataTable();
             DataSource.Query(sql, null, dt);
@@ -628,11 +629,11 @@ where a.FlowId={0} And A.StepID={1} and a.ActionID={2} Order By A.ActionFlag Des
 
             if (rc.Code > 0)
             {
-                // BusinessID is set only after a successful update, but the step advance below
-                // does not depend on the update result.
+                // BusinessID is set only after a successful update, and the step advance below
+                // follows only a successful update too.
                 e.BusinessID = e.ID;
             }
-            if (e.CurrentStep == 3)
+            if (rc.Code > 0 && e.CurrentStep == 3)
             {
                 //回单时消息委托给消息提醒发送
                 new ServiceRemind().SendBackMessage(e);
@@ -925,7 +926,7 @@ where a.FlowId={0} And A.StepID={1} and a.ActionID={2} Order By A.ActionFlag Des
                 ht.Add("IsArchive", e.IsArchive);
                 rc = new ServiceLib.Service().UpdateService(e.ID, ht);
 
-                if (e.CurrentStep == 5 && e.IsArchive == 1 && e.LastIsArchive != e.IsArchive)
+                if (e.CurrentStep == 5 && e.IsArchive == 0 && e.LastIsArchive != e.IsArchive)
                 {
                     BelleRia.Business.Workflow.Activity a = GetActivity(e.ProgressID, e.FlowID, e.CurrentStep);
                     if (!a.IsPersistent)
@@ -1179,34 +1180,34 @@ where a.FlowId={0} And A.StepID={1} and a.ActionID={2} Order By A.ActionFlag Des
                 {
                     ht.Add("ProblemReason", e.ProblemReason);
                     ht.Add("Solution", e.Solution);
-                    ht.Add("SpotCircs", e.SpotCircs);
-                    ht.Add("BackOrderUserID", PublicFuction.CNullToStr(SystemUsers.UserID));
-                    ht.Add("BackOrderUserName", PublicFuction.CNullToStr(SystemUsers.UserName));
+                    ht["SpotCircs"] = e.SpotCircs;
+                    ht["BackOrderUserID"] = PublicFuction.CNullToStr(SystemUsers.UserID);
+                    ht["BackOrderUserName"] = PublicFuction.CNullToStr(SystemUsers.UserName);
 
-                    long dp = e.DealPhoto;
+                    long dp = ht.ContainsKey("DealPhoto") ? (long)ht["DealPhoto"] : e.DealPhoto;
                     if (dp == 0)
                         dp = new SystemFile().getFileId();
-                    ht.Add("DealPhoto", dp);
+                    ht["DealPhoto"] = dp;
                     SetFileID(dp, "DealPhoto");
                 }
 
                 if (IsInInterface(InterFaceList, "16"))
                 {
-                    ht.Add("SpotCircs", e.SpotCircs);
-                    ht.Add("BackOrderUserID", PublicFuction.CNullToStr(SystemUsers.UserID));
-                    ht.Add("BackOrderUserName", PublicFuction.CNullToStr(SystemUsers.UserName));
+                    ht["SpotCircs"] = e.SpotCircs;
+                    ht["BackOrderUserID"] = PublicFuction.CNullToStr(SystemUsers.UserID);
+                    ht["BackOrderUserName"] = PublicFuction.CNullToStr(SystemUsers.UserName);
 
-                    long dp = e.DealPhoto;
+                    long dp = ht.ContainsKey("DealPhoto") ? (long)ht["DealPhoto"] : e.DealPhoto;
                     if (dp == 0)
                         dp = new SystemFile().getFileId();
-                    ht.Add("DealPhoto", dp);
+                    ht["DealPhoto"] = dp;
                     SetFileID(dp, "DealPhoto");
                 }
                 if (IsInInterface(InterFaceList, "17"))
                 {
-                    ht.Add("SpotCircs", e.SpotCircs);
-                    ht.Add("BackOrderUserID", PublicFuction.CNullToStr(SystemUsers.UserID));
-                    ht.Add("BackOrderUserName", PublicFuction.CNullToStr(SystemUsers.UserName));
+                    ht["SpotCircs"] = e.SpotCircs;
+                    ht["BackOrderUserID"] = PublicFuction.CNullToStr(SystemUsers.UserID);
+                    ht["BackOrderUserName"] = PublicFuction.CNullToStr(SystemUsers.UserName);
 
                 }
 
@@ -1354,23 +1355,23 @@ where a.FlowId={0} And A.StepID={1} and a.ActionID={2} Order By A.ActionFlag Des
                 {
                     ht.Add("ProblemReason", e.ProblemReason);
                     ht.Add("Solution", e.Solution);
-                    ht.Add("SpotCircs", e.SpotCircs);
-                    ht.Add("BackOrderUserID", PublicFuction.CNullToStr(SystemUsers.UserID));
-                    ht.Add("BackOrderUserName", PublicFuction.CNullToStr(SystemUsers.UserName));
+                    ht["SpotCircs"] = e.SpotCircs;
+                    ht["BackOrderUserID"] = PublicFuction.CNullToStr(SystemUsers.UserID);
+                    ht["BackOrderUserName"] = PublicFuction.CNullToStr(SystemUsers.UserName);
                 }
 
                 if (IsInInterface(InterFaceList, "16"))
                 {
-                    ht.Add("SpotCircs", e.SpotCircs);
-                    ht.Add("BackOrderUserID", PublicFuction.CNullToStr(SystemUsers.UserID));
-                    ht.Add("BackOrderUserName", PublicFuction.CNullToStr(SystemUsers.UserName));
+                    ht["SpotCircs"] = e.SpotCircs;
+                    ht["BackOrderUserID"] = PublicFuction.CNullToStr(SystemUsers.UserID);
+                    ht["BackOrderUserName"] = PublicFuction.CNullToStr(SystemUsers.UserName);
                 }
 
                 if (IsInInterface(InterFaceList, "17"))
                 {
-                    ht.Add("SpotCircs", e.SpotCircs);
-                    ht.Add("BackOrderUserID", PublicFuction.CNullToStr(SystemUsers.UserID));
-                    ht.Add("BackOrderUserName", PublicFuction.CNullToStr(SystemUsers.UserName));
+                    ht["SpotCircs"] = e.SpotCircs;
+                    ht["BackOrderUserID"] = PublicFuction.CNullToStr(SystemUsers.UserID);
+                    ht["BackOrderUserName"] = PublicFuction.CNullToStr(SystemUsers.UserName);
                 }
 
                 #endregion
@@ -1425,7 +1426,7 @@ where a.FlowId={0} And A.StepID={1} and a.ActionID={2} Order By A.ActionFlag Des
                             e.Message = "报事已完成";
                         }
                         FlowStep fs1 = GetAction(e.FlowID, e.StepID, e.ActionId);
-                        if (fs1.ActionFlag == 5)
+                        if (e.StepFlag != 3 && fs1.ActionFlag == 5)
                         {
                             a.CurrProgress.doAction(a, PublicFuction.CNullToInt(e.ActionId), info);
                             e.Message = "报事已完成";
@@ -1455,9 +1456,10 @@ where a.FlowId={0} And A.StepID={1} and a.ActionID={2} Order By A.ActionFlag Des
 
                 if (IsInInterface(InterFaceList, "18") || IsInInterface(InterFaceList, "15") || IsInInterface(InterFaceList, "16") || IsInInterface(InterFaceList, "17") || (IsInInterface(InterFaceList, "1") && e.StyleID == "W"))
                 {
-                    // Merged tickets get the same update only while in state 1, 2 or 6. Tickets
-                    // further along are left alone.
-                    if (e.MergeID > 0)
+                    // Merged tickets get the same update only while in state 1, 2 or 6, and only
+                    // when this ticket's update and step succeeded. Tickets further along are left
+                    // alone.
+                    if (rc.Code > 0 && e.MergeID > 0)
                     {
                         DataTable dt = GetMergeService(e.MergeID, e.BusinessID);
                         for (int i = 0; i < dt.Rows.Count; i++)
@@ -1514,7 +1516,7 @@ where a.FlowId={0} And A.StepID={1} and a.ActionID={2} Order By A.ActionFlag Des
                             a.CurrProgress.doAction(a, e.ActionId, info);
                         }
                         FlowStep fs1 = GetAction(e.FlowID, e.StepID, e.ActionId);
-                        if (fs1.ActionFlag == 5)
+                        if (e.StepFlag != 3 && fs1.ActionFlag == 5)
                         {
                             a.CurrProgress.doAction(a, PublicFuction.CNullToInt(e.ActionId), info);
                         }
@@ -1891,24 +1893,24 @@ where a.FlowId={0} And A.StepID={1} and a.ActionID={2} Order By A.ActionFlag Des
                         ht.Add("Solution", e.Solution);
                         if (!ht.ContainsKey("SpotCircs"))
                             ht.Add("SpotCircs", e.SpotCircs);
-                        ht.Add("BackOrderUserID", PublicFuction.CNullToStr(SystemUsers.UserID));
-                        ht.Add("BackOrderUserName", PublicFuction.CNullToStr(SystemUsers.UserName));
+                        ht["BackOrderUserID"] = PublicFuction.CNullToStr(SystemUsers.UserID);
+                        ht["BackOrderUserName"] = PublicFuction.CNullToStr(SystemUsers.UserName);
                     }
 
                     if (IsInInterface(InterFaceList, "16"))
                     {
                         if (!ht.ContainsKey("SpotCircs"))
                             ht.Add("SpotCircs", e.SpotCircs);
-                        ht.Add("BackOrderUserID", PublicFuction.CNullToStr(SystemUsers.UserID));
-                        ht.Add("BackOrderUserName", PublicFuction.CNullToStr(SystemUsers.UserName));
+                        ht["BackOrderUserID"] = PublicFuction.CNullToStr(SystemUsers.UserID);
+                        ht["BackOrderUserName"] = PublicFuction.CNullToStr(SystemUsers.UserName);
                     }
 
                     if (IsInInterface(InterFaceList, "17"))
                     {
                         if (!ht.ContainsKey("SpotCircs"))
                             ht.Add("SpotCircs", e.SpotCircs);
-                        ht.Add("BackOrderUserID", PublicFuction.CNullToStr(SystemUsers.UserID));
-                        ht.Add("BackOrderUserName", PublicFuction.CNullToStr(SystemUsers.UserName));
+                        ht["BackOrderUserID"] = PublicFuction.CNullToStr(SystemUsers.UserID);
+                        ht["BackOrderUserName"] = PublicFuction.CNullToStr(SystemUsers.UserName);
                     }
 
                     #endregion
@@ -1984,7 +1986,7 @@ where a.FlowId={0} And A.StepID={1} and a.ActionID={2} Order By A.ActionFlag Des
             int ToStepID = e.StepID;
             FlowStep fs = GetAction(e.FlowID, ToStepID, e.ActionId);
             long ServiceID = AddService(e);
-            if (ServiceID < 0)
+            if (ServiceID <= 0)
             {
                 rc.Code = -1;
                 rc.Summary = "创建失败，数据异常，请联系管理员！";
@@ -2084,7 +2086,7 @@ where a.FlowId={0} And A.StepID={1} and a.ActionID={2} Order By A.ActionFlag Des
                 {
                     ProjectFlowID = FlowID;
                 }
-                if (!(FlowID > 0))
+                if (!(ProjectFlowID > 0))
                 {
                     rc.Code = -3;
                     rc.Summary = "找不到当前项目对应投诉流程，请先设置相应投诉流程！";
@@ -2097,7 +2099,7 @@ where a.FlowId={0} And A.StepID={1} and a.ActionID={2} Order By A.ActionFlag Des
                     DataTable dt1 = GetDirectSupervisor(PublicFuction.CNullToInt(FlowID), ID);
                     if (dt1.Rows.Count > 0 || X > 0)
                     {
-                        if (PublicFuction.CNullToInt64(dt1.Rows[0]["DirectSupervisor"]) > 0)
+                        if (X > 0 || PublicFuction.CNullToInt64(dt1.Rows[0]["DirectSupervisor"]) > 0)
                         {
                             ServiceLib.Service bll = new ServiceLib.Service();
 
@@ -2125,7 +2127,7 @@ where a.FlowId={0} And A.StepID={1} and a.ActionID={2} Order By A.ActionFlag Des
                                 ht.Add("Site", PublicFuction.CNullToInt64(dt.Rows[0]["Site"]));
                                 ht.Add("CustomerRemark", PublicFuction.CNullToStr(dt.Rows[0]["CustomerRemark"]));
                                 ht.Add("OriginID", PublicFuction.CNullToInt(dt.Rows[0]["OriginID"]));
-                                if (dt1.Rows[0]["InterfaceID"] != null && PublicFuction.CNullToStr(dt1.Rows[0]["InterfaceID"]) != "")
+                                if (dt1.Rows.Count > 0 && dt1.Rows[0]["InterfaceID"] != null && PublicFuction.CNullToStr(dt1.Rows[0]["InterfaceID"]) != "")
                                 {
                                     string[] InterFaceList = dt1.Rows[0]["InterfaceID"].ToString().Split(',');
                                     if (IsInInterface(InterFaceList, "1") && PublicFuction.CNullToStr(dt.Rows[0]["StyleCatalog"]) == "W")
@@ -2146,21 +2148,21 @@ where a.FlowId={0} And A.StepID={1} and a.ActionID={2} Order By A.ActionFlag Des
                                     {
                                         ht.Add("ProblemReason", PublicFuction.CNullToStr(dt.Rows[0]["ProblemReason"]));
                                         ht.Add("Solution", PublicFuction.CNullToStr(dt.Rows[0]["Solution"]));
-                                        ht.Add("SpotCircs", PublicFuction.CNullToStr(dt.Rows[0]["SpotCircs"]));
-                                        ht.Add("BackOrderUserID", PublicFuction.CNullToStr(SystemUsers.UserID));
-                                        ht.Add("BackOrderUserName", PublicFuction.CNullToStr(SystemUsers.UserName));
+                                        ht["SpotCircs"] = PublicFuction.CNullToStr(dt.Rows[0]["SpotCircs"]);
+                                        ht["BackOrderUserID"] = PublicFuction.CNullToStr(SystemUsers.UserID);
+                                        ht["BackOrderUserName"] = PublicFuction.CNullToStr(SystemUsers.UserName);
                                     }
                                     if (IsInInterface(InterFaceList, "16"))
                                     {
-                                        ht.Add("SpotCircs", PublicFuction.CNullToStr(dt.Rows[0]["SpotCircs"]));
-                                        ht.Add("BackOrderUserID", PublicFuction.CNullToStr(SystemUsers.UserID));
-                                        ht.Add("BackOrderUserName", PublicFuction.CNullToStr(SystemUsers.UserName));
+                                        ht["SpotCircs"] = PublicFuction.CNullToStr(dt.Rows[0]["SpotCircs"]);
+                                        ht["BackOrderUserID"] = PublicFuction.CNullToStr(SystemUsers.UserID);
+                                        ht["BackOrderUserName"] = PublicFuction.CNullToStr(SystemUsers.UserName);
                                     }
                                     if (IsInInterface(InterFaceList, "17"))
                                     {
-                                        ht.Add("SpotCircs", PublicFuction.CNullToStr(dt.Rows[0]["SpotCircs"]));
-                                        ht.Add("BackOrderUserID", PublicFuction.CNullToStr(SystemUsers.UserID));
-                                        ht.Add("BackOrderUserName", PublicFuction.CNullToStr(SystemUsers.UserName));
+                                        ht["SpotCircs"] = PublicFuction.CNullToStr(dt.Rows[0]["SpotCircs"]);
+                                        ht["BackOrderUserID"] = PublicFuction.CNullToStr(SystemUsers.UserID);
+                                        ht["BackOrderUserName"] = PublicFuction.CNullToStr(SystemUsers.UserName);
                                     }
 
                                 }
@@ -2209,7 +2211,7 @@ where a.FlowId={0} And A.StepID={1} and a.ActionID={2} Order By A.ActionFlag Des
                                             new WorkFlowLib.WorkFlow().WF_ProgressUserInsert(ProgressID, ProjectFlowID, fs.JumpStep, X.ToString());
 
 
-                                            rc.Summary = GetNextSetpUserName(PublicFuction.CNullToInt64(dt1.Rows[0]["UserID"]).ToString()) + "的部门经理：" + GetNextSetpUserName(X.ToString());
+                                            rc.Summary = (dt1.Rows.Count > 0 ? GetNextSetpUserName(PublicFuction.CNullToInt64(dt1.Rows[0]["UserID"]).ToString()) : "") + "的部门经理：" + GetNextSetpUserName(X.ToString());
                                             UpdateOldService(PublicFuction.CNullToInt64(ID));
                                         }
                                         else
@@ -2274,7 +2276,7 @@ where a.FlowId={0} And A.StepID={1} and a.ActionID={2} Order By A.ActionFlag Des
                         
                     if (dt1.Rows.Count > 0 || X > 0)
                     {
-                        if (PublicFuction.CNullToInt64(dt1.Rows[0]["DirectSupervisor"]) > 0)
+                        if (X > 0 || PublicFuction.CNullToInt64(dt1.Rows[0]["DirectSupervisor"]) > 0)
                         {
                             ServiceLib.Service bll = new ServiceLib.Service();
 
@@ -2365,7 +2367,7 @@ where a.FlowId={0} And A.StepID={1} and a.ActionID={2} Order By A.ActionFlag Des
                                             new WorkFlowLib.WorkFlow().WF_ProgressUserInsert(ProgressID, FlowID, fs.JumpStep, X.ToString());
 
 
-                                            rc.Summary = GetNextSetpUserName(PublicFuction.CNullToInt64(dt1.Rows[0]["UserID"]).ToString()) + "的部门经理：" + GetNextSetpUserName(X.ToString());
+                                            rc.Summary = (dt1.Rows.Count > 0 ? GetNextSetpUserName(PublicFuction.CNullToInt64(dt1.Rows[0]["UserID"]).ToString()) : "") + "的部门经理：" + GetNextSetpUserName(X.ToString());
                                             UpdateOldService(PublicFuction.CNullToInt64(ID));
                                         }
                                         else
@@ -2408,8 +2410,8 @@ where a.FlowId={0} And A.StepID={1} and a.ActionID={2} Order By A.ActionFlag Des
             DataTable dt = new DataTable();
             // Returns the first-step actions flagged 2 or 3, together with the permission row of
             // the ticket's back-order user, including that user's direct supervisor.
-            string strSql = "  declare @backorderuser varchar(max)  select @backorderuser='select  wsa.JumpStep ,s.UserID,sr.BackOrderUserID,wf.InterfaceID,s.DirectSupervisor    from SR_Services sr   WITH(NOLOCK) inner  join System_UserPermission  s   WITH(NOLOCK)    on  s.UserID in (-1,'+(select BackOrderUserID from SR_Services where ID=" + ID + ")+')" +
-                "  inner join   WF_FlowStep wf  WITH(NOLOCK) on sr.FlowID=wf.FlowID   inner join WF_StepAction wsa  WITH(NOLOCK) on wf.FlowID=wsa.FlowId and wf.StepID=wsa.StepId   and wsa.ActionFlag in (2,3)     where  wf.FlowID=" + FlowID + "  and wf.StepID=1  and sr.ID=" + ID + "'  exec (@backorderuser) ";
+            string strSql = "  select  wsa.JumpStep ,s.UserID,sr.BackOrderUserID,wf.InterfaceID,s.DirectSupervisor    from SR_Services sr   WITH(NOLOCK) inner  join System_UserPermission  s   WITH(NOLOCK)    on  sr.BackOrderUserID is not null and (s.UserID=-1 or ','+replace(sr.BackOrderUserID,' ','')+',' like '%,'+cast(s.UserID as varchar(20))+',%')" +
+                "  inner join   WF_FlowStep wf  WITH(NOLOCK) on sr.FlowID=wf.FlowID   inner join WF_StepAction wsa  WITH(NOLOCK) on wf.FlowID=wsa.FlowId and wf.StepID=wsa.StepId   and wsa.ActionFlag in (2,3)     where  wf.FlowID=" + FlowID + "  and wf.StepID=1  and sr.ID=" + ID + " ";
            
             BelleRia.DataSource.Query(strSql, null, dt);
             return dt;
