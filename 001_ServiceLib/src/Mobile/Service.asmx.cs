@@ -61,8 +61,9 @@ namespace ServiceLib.Mobile
                 {
                     tempFlowID = FlowID;
                 }
-                // A non-positive FlowID stops the call with -3 before any record is created.
-                if (FlowID <= 0)
+                // A non-positive flow to start (tempFlowID) stops the call with -3 before any
+                // record is created.
+                if (tempFlowID <= 0)
                 {
                     returnCode.Code = -3;
                     returnCode.Summary = "找不到当前项目对应投诉流程，请先设置相应投诉流程！";
@@ -95,9 +96,9 @@ namespace ServiceLib.Mobile
                     if (dRes.Rows.Count > 0 || tempUserID > 0 || Assigner != "0" || bindUser == "1")
                     {
                         // A row alone is not enough. It must name a direct supervisor unless a
-                        // handler was chosen or a bound reviewer is required. Otherwise the call
-                        // returns -100.
-                        if (PublicFuction.CNullToInt64(dRes.Rows[0]["DirectSupervisor"]) > 0 || Assigner != "0" || bindUser == "1")
+                        // department manager was found, a handler was chosen or a bound reviewer
+                        // is required. Otherwise the call returns -100.
+                        if ((dRes.Rows.Count > 0 && PublicFuction.CNullToInt64(dRes.Rows[0]["DirectSupervisor"]) > 0) || tempUserID > 0 || Assigner != "0" || bindUser == "1")
                         {
                             ServiceLib.Service ssPro = new ServiceLib.Service();
                             // Creates the follow-up as a copy of the original. Only the service
@@ -164,7 +165,7 @@ namespace ServiceLib.Mobile
                                 // carried over. Form "1" copies the original handling result only
                                 // for StyleCatalog "W". Forms 15, 16 and 17 record the current
                                 // user as the back-order user.
-                                if (dRes.Rows[0]["InterfaceID"] != null && PublicFuction.CNullToStr(dRes.Rows[0]["InterfaceID"]) != "")
+                                if (dRes.Rows.Count > 0 && dRes.Rows[0]["InterfaceID"] != null && PublicFuction.CNullToStr(dRes.Rows[0]["InterfaceID"]) != "")
                                 {
                                     //将表单配置表对应的字段 添加到 Table中,复制值使用。
                                     infTemp = dRes.Rows[0]["InterfaceID"].ToString().Split(',');
@@ -186,27 +187,27 @@ namespace ServiceLib.Mobile
                                         uphsTable.Add("ProblemReason", PublicFuction.CNullToStr(dt.Rows[0]["ProblemReason"]));
                                         //解决方案
                                         uphsTable.Add("Solution", PublicFuction.CNullToStr(dt.Rows[0]["Solution"]));
-                                        uphsTable.Add("SpotCircs", PublicFuction.CNullToStr(dt.Rows[0]["SpotCircs"]));
+                                        uphsTable["SpotCircs"] = PublicFuction.CNullToStr(dt.Rows[0]["SpotCircs"]);
                                         // Here the escalating user is recorded as the handler, not
                                         // the original handler.
-                                        uphsTable.Add("BackOrderUserID", PublicFuction.CNullToStr(SystemUsers.UserID));
-                                        uphsTable.Add("BackOrderUserName", PublicFuction.CNullToStr(SystemUsers.UserName));
+                                        uphsTable["BackOrderUserID"] = PublicFuction.CNullToStr(SystemUsers.UserID);
+                                        uphsTable["BackOrderUserName"] = PublicFuction.CNullToStr(SystemUsers.UserName);
                                     }
                                     if (IsInInterface(infTemp, "16"))
                                     {
                                         //公共办需要字段
 
-                                        uphsTable.Add("SpotCircs", PublicFuction.CNullToStr(dt.Rows[0]["SpotCircs"]));
-                                        uphsTable.Add("BackOrderUserID", PublicFuction.CNullToStr(SystemUsers.UserID));
-                                        uphsTable.Add("BackOrderUserName", PublicFuction.CNullToStr(SystemUsers.UserName));
+                                        uphsTable["SpotCircs"] = PublicFuction.CNullToStr(dt.Rows[0]["SpotCircs"]);
+                                        uphsTable["BackOrderUserID"] = PublicFuction.CNullToStr(SystemUsers.UserID);
+                                        uphsTable["BackOrderUserName"] = PublicFuction.CNullToStr(SystemUsers.UserName);
                                     }
                                     if (IsInInterface(infTemp, "17"))
                                     {
                                         //道闸需要字段
 
-                                        uphsTable.Add("SpotCircs", PublicFuction.CNullToStr(dt.Rows[0]["SpotCircs"]));
-                                        uphsTable.Add("BackOrderUserID", PublicFuction.CNullToStr(SystemUsers.UserID));
-                                        uphsTable.Add("BackOrderUserName", PublicFuction.CNullToStr(SystemUsers.UserName));
+                                        uphsTable["SpotCircs"] = PublicFuction.CNullToStr(dt.Rows[0]["SpotCircs"]);
+                                        uphsTable["BackOrderUserID"] = PublicFuction.CNullToStr(SystemUsers.UserID);
+                                        uphsTable["BackOrderUserName"] = PublicFuction.CNullToStr(SystemUsers.UserName);
                                     }
                                 }
                                 string strSourceServicesID = PublicFuction.CNullToStr(dt.Rows[0]["ServicesID"]);
@@ -274,8 +275,8 @@ namespace ServiceLib.Mobile
                                         // handler, and last the direct supervisor from dRes.
                                         if (bindUser == "1")
                                         {
-                                            new WorkFlow().WF_ProgressUserInsert(intRes, FlowID, paus.JumpStep, GetBindUsers(ID));
-                                            returnCode.Summary = GetNextSetpUserName(PublicFuction.CNullToInt64(dRes.Rows[0]["UserID"]).ToString()) + "的报事审核人：" + GetNextSetpUserName(GetBindUsers(ID));
+                                            new WorkFlow().WF_ProgressUserInsert(intRes, tempFlowID, paus.JumpStep, GetBindUsers(ID));
+                                            returnCode.Summary = (dRes.Rows.Count > 0 ? GetNextSetpUserName(PublicFuction.CNullToInt64(dRes.Rows[0]["UserID"]).ToString()) : "") + "的报事审核人：" + GetNextSetpUserName(GetBindUsers(ID));
                                             UpdateOldService(PublicFuction.CNullToInt64(ID));
                                         }
                                         else
@@ -286,7 +287,7 @@ namespace ServiceLib.Mobile
                                             if (tempUserID > 0 && Assigner == "0")
                                             {
                                                 new WorkFlow().WF_ProgressUserInsert(intRes, tempFlowID, paus.JumpStep, tempUserID.ToString());
-                                                returnCode.Summary = GetNextSetpUserName(PublicFuction.CNullToInt64(dRes.Rows[0]["UserID"]).ToString()) + "的部门经理：" + GetNextSetpUserName(tempUserID.ToString());
+                                                returnCode.Summary = (dRes.Rows.Count > 0 ? GetNextSetpUserName(PublicFuction.CNullToInt64(dRes.Rows[0]["UserID"]).ToString()) : "") + "的部门经理：" + GetNextSetpUserName(tempUserID.ToString());
                                                 UpdateOldService(PublicFuction.CNullToInt64(ID));
 
                                             }
@@ -323,7 +324,7 @@ namespace ServiceLib.Mobile
                         else
                         {
                             returnCode.Code = -100;
-                            returnCode.Summary = "该流程第二步处理人" + GetNextSetpUserName(PublicFuction.CNullToInt64(dRes.Rows[0]["UserID"]).ToString()) + "没有直属领导!";
+                            returnCode.Summary = "该流程第二步处理人" + (dRes.Rows.Count > 0 ? GetNextSetpUserName(PublicFuction.CNullToInt64(dRes.Rows[0]["UserID"]).ToString()) : "") + "没有直属领导!";
                         }
                     }
                     else
@@ -373,9 +374,9 @@ namespace ServiceLib.Mobile
                     dRes = GetDirectSupervisor(PublicFuction.CNullToInt(FlowID), ID);
                     if (dRes.Rows.Count > 0 || tempUserID>0)
                     {
-                        // A direct supervisor on the first row is required even when a department
+                        // A direct supervisor on the first row is required unless a department
                         // manager exists. Otherwise the call returns -100.
-                        if (PublicFuction.CNullToInt64(dRes.Rows[0]["DirectSupervisor"]) > 0)
+                        if (tempUserID > 0 || PublicFuction.CNullToInt64(dRes.Rows[0]["DirectSupervisor"]) > 0)
                         {
                             ServiceLib.Service ssPro = new ServiceLib.Service();
                             long intServices = ssPro.add(PublicFuction.CNullToInt64(dt.Rows[0]["PrecinctID"]),
@@ -493,7 +494,7 @@ namespace ServiceLib.Mobile
                                         {
 
                                             new WorkFlow().WF_ProgressUserInsert(intRes, FlowID, paus.JumpStep, tempUserID.ToString());
-                                            returnCode.Summary = GetNextSetpUserName(PublicFuction.CNullToInt64(dRes.Rows[0]["UserID"]).ToString()) + "的部门经理：" + GetNextSetpUserName(tempUserID.ToString());
+                                            returnCode.Summary = (dRes.Rows.Count > 0 ? GetNextSetpUserName(PublicFuction.CNullToInt64(dRes.Rows[0]["UserID"]).ToString()) : "") + "的部门经理：" + GetNextSetpUserName(tempUserID.ToString());
                                             UpdateOldService(PublicFuction.CNullToInt64(ID));
 
                                         }
@@ -545,12 +546,11 @@ namespace ServiceLib.Mobile
         public DataTable GetDirectSupervisor(int FlowID,long ID)
         {
             System.Data.DataTable dRes = new System.Data.DataTable();
-            // Builds and runs dynamic SQL. The record's BackOrderUserID text is placed as-is
-            // inside an IN list that begins with -1, so it must be a comma-separated list of
-            // numeric user IDs. Each row pairs a handler with a step-1 action whose ActionFlag is
-            // 2 or 3 and carries JumpStep, UserID, InterfaceID and DirectSupervisor. Callers read
-            // only the first row.
-            string strSql = @"  declare @backorderuser varchar(max)  select @backorderuser='select  wsa.JumpStep ,s.UserID,sr.BackOrderUserID,wf.InterfaceID,s.DirectSupervisor    from SR_Services sr   WITH(NOLOCK) inner  join System_UserPermission  s   WITH(NOLOCK)    on  s.UserID in (-1,'+(select BackOrderUserID from SR_Services where ID="+ID+")+')  inner join   WF_FlowStep wf  WITH(NOLOCK) on sr.FlowID=wf.FlowID   inner join WF_StepAction wsa  WITH(NOLOCK) on wf.FlowID=wsa.FlowId and wf.StepID=wsa.StepId   and wsa.ActionFlag in (2,3)     where  wf.FlowID=" + FlowID + "  and wf.StepID=1  and sr.ID=" + ID + "'  exec (@backorderuser) ";
+            // The record's BackOrderUserID text is matched as a comma-separated list of user IDs
+            // (user -1 always matches); it is compared as text, never run. Each row pairs a
+            // handler with a step-1 action whose ActionFlag is 2 or 3 and carries JumpStep,
+            // UserID, InterfaceID and DirectSupervisor. Callers read only the first row.
+            string strSql = @"  select  wsa.JumpStep ,s.UserID,sr.BackOrderUserID,wf.InterfaceID,s.DirectSupervisor    from SR_Services sr   WITH(NOLOCK) inner  join System_UserPermission  s   WITH(NOLOCK)    on  sr.BackOrderUserID is not null and (s.UserID=-1 or ','+replace(sr.BackOrderUserID,' ','')+',' like '%,'+cast(s.UserID as varchar(20))+',%')  inner join   WF_FlowStep wf  WITH(NOLOCK) on sr.FlowID=wf.FlowID   inner join WF_StepAction wsa  WITH(NOLOCK) on wf.FlowID=wsa.FlowId and wf.StepID=wsa.StepId   and wsa.ActionFlag in (2,3)     where  wf.FlowID=" + FlowID + "  and wf.StepID=1  and sr.ID=" + ID + " ";
             
             // Fills dRes. When nothing matches, the table has no rows.
             BelleRia.DataSource.Query(strSql, (ParameterList)null, dRes);
