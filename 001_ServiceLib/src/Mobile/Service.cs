@@ -316,10 +316,11 @@ Select
         /// <returns>返回流程id</returns>
         public long GetProgressID(long BusinessID)
         {
-            // Only the first WF_MainProgress row for the business ID is used. The result is 0 when
-            // there is none.
+            // Only the first WF_MainProgress row for the business ID and the order's flow is used.
+            // The result is 0 when there is none.
             string sql = string.Format(@"Select 
 A.* from WF_MainProgress A  WITH(NOLOCK) 
+Inner Join SR_Services S WITH(NOLOCK) On S.ID=A.BusinessID and S.FlowID=A.FlowID
 where a.BusinessID={0} ", BusinessID);
             DataTable dt = new DataTable();
             DataSource.Query(sql, null, dt);
@@ -450,7 +451,7 @@ where a.FlowId={0} And A.StepID={1} and a.ActionID={2} Order By A.ActionFlag Des
             }
             //更新流程信息
             // 派工的情况下  提交到下一步。
-            if (e.CurrentStep == 3)
+            if (rto.Code > 0 && e.CurrentStep == 3)
             {
                 // 发送推送信息 
                 ServiceRemind Rem = new ServiceRemind();
