@@ -225,7 +225,7 @@ select * from UnderTake_PositionType  WITH(NOLOCK) Where ID=@ID
         {
             string Sql = @"select a.* 
 from UnderTake_PositionType a  WITH(NOLOCK) 
-where a.ID not in (select ParentID from UnderTake_PositionType WITH(NOLOCK) ) 
+where a.ID not in (select ParentID from UnderTake_PositionType WITH(NOLOCK) where ParentID is not null ) 
 ";
             ParameterList parameters = new ParameterList();
             if (StyleCatalog != null && !StyleCatalog.Equals(""))

@@ -120,7 +120,7 @@ ORDER By P.LayerID,P.OrderID,P.ServiceTypeID
         {
             string sqlStr = @"select a.* 
 from SR_ServiceType a  WITH(NOLOCK) 
-where a.ServiceTypeID not in (select FatherID from SR_ServiceType WITH(NOLOCK) ) 
+where a.ServiceTypeID not in (select FatherID from SR_ServiceType WITH(NOLOCK) where FatherID is not null ) 
 ";
 
             ParameterList list = null;
