@@ -327,13 +327,17 @@ namespace ServiceLib
                 {
                     pms.addParameter(enu.Key.ToString(), System.Data.SqlDbType.VarChar, 2000, enu.Value.ToString());
                 }
-                DataSource.RunProc("Services_MonthClassSummary", pms, dt);
+                ReturnCode rc = DataSource.RunProc("Services_MonthClassSummary", pms, dt);
                 pms.clareParameters();
+                if (rc.Code < 0)
+                {
+                    throw new Exception(rc.Summary);
+                }
                 return dt;
             }
             catch
             {
-                return dt;
+                throw;
             }
 
         }
@@ -354,13 +358,17 @@ namespace ServiceLib
                 {
                     pms.addParameter(enu.Key.ToString(), SqlDbType.VarChar, 2000, enu.Value.ToString());
                 }
-                DataSource.RunProc("Services_MaintenanceCategories", pms, dt);
+                ReturnCode rc = DataSource.RunProc("Services_MaintenanceCategories", pms, dt);
                 pms.clareParameters();
+                if (rc.Code < 0)
+                {
+                    throw new Exception(rc.Summary);
+                }
                 return dt;
             }
             catch
             {
-                return dt;
+                throw;
             }
         }
 
@@ -413,9 +421,9 @@ namespace ServiceLib
                     pms.addParameter("@SubUserID", SqlDbType.VarChar, 2000, SubUserID);
                 }
                 pms.addParameter("@UserID", SqlDbType.BigInt, 0, UserID);
-                DataSource.RunProc("Services_MaintenanceCategories", pms, dt);
+                ReturnCode rc = DataSource.RunProc("Services_MaintenanceCategories", pms, dt);
                 pms.clareParameters();
-                if (dt == null)
+                if (dt == null || rc.Code < 0)
                 {
                     throw new Exception();
                 }
