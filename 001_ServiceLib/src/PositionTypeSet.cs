@@ -154,8 +154,8 @@ select * from UnderTake_PositionType  WITH(NOLOCK) Where ID=@ID
             ParameterList parameters = new ParameterList();
             if (StyleCatalog != null && !StyleCatalog.Equals(""))
             {
-                Sql += " Where StyleID IN(@StyleCatalog) \n";
-                parameters.addParameter("@StyleCatalog", SqlDbType.VarChar, 20, StyleCatalog.Trim());
+                Sql += " Where CHARINDEX(','+CONVERT(varchar(20),StyleID)+',', ','+REPLACE(@StyleCatalog,' ','')+',')>0 \n";
+                parameters.addParameter("@StyleCatalog", SqlDbType.VarChar, Math.Max(20, StyleCatalog.Trim().Length), StyleCatalog.Trim());
             }
             Sql += " ORDER BY LayerID,OrderID";
             DataTable dt = new DataTable();
@@ -198,17 +198,17 @@ select * from UnderTake_PositionType  WITH(NOLOCK) Where ID=@ID
                 {
                     Sql = @"Select Distinct P.* From UnderTake_PositionType_Precinct T  WITH(NOLOCK) 
                     cross apply  FN_UnderTake_PositionType_Father(T.ID) P
-                    Where T.PrecinctID=@PrecinctID and P.StyleID in(@StyleCatalog)  and P.OrderID>=0
+                    Where T.PrecinctID=@PrecinctID and CHARINDEX(','+CONVERT(varchar(20),P.StyleID)+',', ','+REPLACE(@StyleCatalog,' ','')+',')>0  and P.OrderID>=0
                     ORDER By P.LayerID,P.OrderID,P.ID";
                 }
                 else
                 {
                     Sql = @"Select Distinct P.* From UnderTake_PositionType_Precinct T  WITH(NOLOCK) 
                             cross apply  FN_UnderTake_PositionType_Father(T.ID) P
-                            Where T.PrecinctID=@PrecinctID and P.StyleID in(@StyleCatalog)  
+                            Where T.PrecinctID=@PrecinctID and CHARINDEX(','+CONVERT(varchar(20),P.StyleID)+',', ','+REPLACE(@StyleCatalog,' ','')+',')>0  
                             ORDER By P.LayerID,P.OrderID,P.ID";
                 }
-                parameters.addParameter("@StyleCatalog", SqlDbType.VarChar, 20, StyleCatalog);
+                parameters.addParameter("@StyleCatalog", SqlDbType.VarChar, Math.Max(20, (StyleCatalog ?? "").Length), StyleCatalog);
             }
             #endregion
             DataTable dt = new DataTable();
@@ -230,8 +230,8 @@ where a.ID not in (select ParentID from UnderTake_PositionType WITH(NOLOCK) wher
             ParameterList parameters = new ParameterList();
             if (StyleCatalog != null && !StyleCatalog.Equals(""))
             {
-                Sql += " and a.StyleID IN(@StyleCatalog) \n";
-                parameters.addParameter("@StyleCatalog", SqlDbType.VarChar, 20, StyleCatalog.Trim());
+                Sql += " and CHARINDEX(','+CONVERT(varchar(20),a.StyleID)+',', ','+REPLACE(@StyleCatalog,' ','')+',')>0 \n";
+                parameters.addParameter("@StyleCatalog", SqlDbType.VarChar, Math.Max(20, StyleCatalog.Trim().Length), StyleCatalog.Trim());
             }
             if (SearchName != null && !SearchName.Equals(""))
             {

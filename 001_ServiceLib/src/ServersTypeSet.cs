@@ -72,9 +72,9 @@ namespace ServiceLib
 
             if ((StyleCatalog != null) && (!StyleCatalog.Equals("")))
             {
-                sqlStr += " Where StyleID IN(@StyleCatalog) \n";
+                sqlStr += " Where CHARINDEX(','+CONVERT(varchar(20),StyleID)+',', ','+REPLACE(@StyleCatalog,' ','')+',')>0 \n";
                 list = new ParameterList();
-                list.addParameter("@StyleCatalog", SqlDbType.VarChar, 20, StyleCatalog.Trim());
+                list.addParameter("@StyleCatalog", SqlDbType.VarChar, Math.Max(20, StyleCatalog.Trim().Length), StyleCatalog.Trim());
             }
             sqlStr += " ORDER BY LayerID,OrderID";
 
@@ -104,10 +104,10 @@ ORDER By P.LayerID,P.OrderID,P.ServiceTypeID
                 sqlStr = @"
 Select Distinct P.* From SR_ServiceType_Precinct T  WITH(NOLOCK) 
 cross apply  FN_SR_ServiceType_Father(T.ServiceTypeID) P
-Where T.PrecinctID=@PrecinctID and P.StyleID in(@StyleCatalog) 
+Where T.PrecinctID=@PrecinctID and CHARINDEX(','+CONVERT(varchar(20),P.StyleID)+',', ','+REPLACE(@StyleCatalog,' ','')+',')>0 
 ORDER By P.LayerID,P.OrderID,P.ServiceTypeID
 ";
-                list.addParameter("@StyleCatalog", SqlDbType.VarChar, 20, StyleCatalog);
+                list.addParameter("@StyleCatalog", SqlDbType.VarChar, Math.Max(20, (StyleCatalog ?? "").Length), StyleCatalog);
             }
             DataTable returnValue = new DataTable();
             DataSource.Query(sqlStr, list, returnValue);
@@ -126,9 +126,9 @@ where a.ServiceTypeID not in (select FatherID from SR_ServiceType WITH(NOLOCK) w
             ParameterList list = null;
             if ((StyleCatalog != null) && (!StyleCatalog.Equals("")))
             {
-                sqlStr += " and a.StyleID IN(@StyleCatalog) \n";
+                sqlStr += " and CHARINDEX(','+CONVERT(varchar(20),a.StyleID)+',', ','+REPLACE(@StyleCatalog,' ','')+',')>0 \n";
                 list = new ParameterList();
-                list.addParameter("@StyleCatalog", SqlDbType.VarChar, 20, StyleCatalog.Trim());
+                list.addParameter("@StyleCatalog", SqlDbType.VarChar, Math.Max(20, StyleCatalog.Trim().Length), StyleCatalog.Trim());
             }
 
             if (SearchName != null && !SearchName.Equals(""))
