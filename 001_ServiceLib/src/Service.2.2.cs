@@ -34,7 +34,7 @@ namespace ServiceLib
               if (ht["ReportPhoto"] != null && PublicFuction.CNullToInt64(ht["ReportPhoto"]) > 0)
               {
                   sb.AppendLine("Select @ReportPhoto=ReportPhoto From SR_Services Where ID=@ServiceID");
-                  sb.AppendLine("IF(@ReportPhoto!=" + PublicFuction.CNullToInt64(ht["ReportPhoto"]) + ")");
+                  sb.AppendLine("IF(@ReportPhoto>0 and @ReportPhoto!=" + PublicFuction.CNullToInt64(ht["ReportPhoto"]) + ")");
                   sb.AppendLine("Begin\n");
                   sb.AppendLine("Update System_File Set FileID=" + PublicFuction.CNullToInt64(ht["ReportPhoto"]) + " Where FileID=@ReportPhoto");
                   sb.AppendLine("End\n");
