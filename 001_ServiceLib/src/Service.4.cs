@@ -549,7 +549,7 @@ update Wygl_Equip_Equip set MaintainNumber = isnull(b.Num,0)
             pl.addParameter("@ServiceLevel", SqlDbType.VarChar, 100, ServiceLevel);
             // Single quotes are stripped from the id list here as well. ServiceTypeIDs must not be
             // null.
-            pl.addParameter("@ServiceTypeID", SqlDbType.VarChar, 8000, ServiceTypeIDs.Replace("'", ""));
+            pl.addParameter("@ServiceTypeIDs", SqlDbType.VarChar, 8000, ServiceTypeIDs.Replace("'", ""));
 
             pl.addParameter("@IsNeedFollow", SqlDbType.Int, 0, IsNeedFollow);
             pl.addParameter("@IsNeedFeedback", SqlDbType.Int, 0, IsNeedFeedback);
