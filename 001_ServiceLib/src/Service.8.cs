@@ -382,7 +382,7 @@ namespace ServiceLib
                     +"MP.ProgressStatus,MP2.ParamValueName As ProgressStatusName, \n"
                     +"P7.ParamValueName SiteName, \n"
                     +"P8.ParamValueName As ModeName,F.CustomerIdea, \n"
-                    +"CASE Convert(varchar(20),WF.StyleID) WHEN '8' THEN '投诉事务' WHEN 'J' THEN '服务事务' WHEN 'K' THEN '咨询事务' WHEN 'W' THEN '维修事务' ELSE '' END StyleCatalogName , \n"
+                    +"CASE Convert(varchar(20),SC.StyleCatalog) WHEN '8' THEN '投诉事务' WHEN 'J' THEN '服务事务' WHEN 'K' THEN '咨询事务' WHEN 'W' THEN '维修事务' ELSE '' END StyleCatalogName , \n"
                     +"tmp.ServiceTypeName as FirstServiceTypeName, \n"
                     +"WFSUser.UserName AS SecUserName \n"
                     +"From Sr_Services S  WITH(NOLOCK) \n"
