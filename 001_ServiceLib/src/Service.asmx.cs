@@ -449,7 +449,7 @@ namespace ServiceLib
 	            and mp.BusinessID = sr.ID 
 	            and sr.ID = @BusinessID 
 	            and  UserID=@UserID  
-	            and StartDate is null
+	            and StartDealDate is null
             end";
 
             ParameterList para = new ParameterList();
