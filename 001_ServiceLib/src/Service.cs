@@ -491,6 +491,7 @@ Begin
      Set @IsOK=1 
 End
  End 
+ select @TempServiceID=@ServiceID 
  select @ServiceID=@ServiceID + right(convert(varchar(20),1000000+@id),@ServiceIDLen) 
 declare @flag varchar(20) =''  
 IF EXISTS(SELECT 1 FROM System_ParamValue WHERE ParamTypeID='60200016' AND ParamValueID=6 and ParamValue='2') AND  
