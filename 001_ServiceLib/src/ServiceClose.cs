@@ -115,6 +115,8 @@ namespace ServiceLib
                         ";
             DataTable Dt = new DataTable();
             ReturnCode rc = DataSource.Query(sql, Parameters, Dt);
+            if (Dt.Rows.Count > 0 && Dt.Rows[0]["ID"] != DBNull.Value)
+                ID = Convert.ToInt64(Dt.Rows[0]["ID"]);
 
             return rc;
         }
