@@ -33,7 +33,7 @@ namespace ServiceLib{
         }
         public void PrecinctSelect(System.Web.UI.WebControls.ListControl ddlTmp,String StyleID,String SelectValue)
 		{
-			DataTable dtTypes=query(" And A.StyleID IN('"+StyleID+"') ");
+			DataTable dtTypes=query(" And A.StyleID IN('"+(StyleID??"").Replace("'","''")+"') ");
 			String sValue=string.Empty;
 			ddlTmp.Items.Clear();
 			if (dtTypes!=null){
