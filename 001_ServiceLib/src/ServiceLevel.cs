@@ -58,7 +58,7 @@ namespace ServiceLib
         /// <param name="SelectValue"></param>
         public void PrecinctSelect(ListControl ddlTmp, string StyleID, string SelectValue)
         {
-            DataTable Dt = query(" And A.StyleID IN('" + StyleID + "') ");
+            DataTable Dt = query(" And A.StyleID IN('" + (StyleID == null ? null : StyleID.Replace("'", "''")) + "') ");
 
             string sTmp = "";
 
