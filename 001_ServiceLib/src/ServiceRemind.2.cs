@@ -78,7 +78,8 @@ namespace ServiceLib
             param.addParameter("@ID", SqlDbType.BigInt, 8, remind.ID);
             param.addParameter("@PrecinctID", SqlDbType.BigInt, 8, remind.PrecinctID);
             param.addParameter("@ServiceTypeID", SqlDbType.BigInt, 8, remind.ServiceTypeID);
-            param.addParameter("@ServiceLevelID", SqlDbType.BigInt, 8, remind.ServiceLevelID);
+            if (remind.ServiceLevelID==-1) param.addParameter("@ServiceLevelID", SqlDbType.BigInt, 8, DBNull.Value);
+            else param.addParameter("@ServiceLevelID", SqlDbType.BigInt, 8, remind.ServiceLevelID);
             param.addParameter("@TimeOutType", SqlDbType.Int, 4, remind.TimeOutType);
             param.addParameter("@TimeOutMinute", SqlDbType.Int, 4, remind.TimeOutMinute);
             param.addParameter("@RemindTargetType", SqlDbType.Int, 4, remind.RemindTargetType);
@@ -135,6 +136,7 @@ namespace ServiceLib
         public ServiceRemindEntity GetEntity(long id)
         {
             DataTable dt = Get(id);
+            if (dt.Rows.Count == 0) return null;
             return ConvertEntity(dt.Rows[0]);
         }
 
@@ -193,7 +195,8 @@ namespace ServiceLib
             }
             DataTable dt = new DataTable();
             ReturnCode rs = DataSource.Query(strSql.ToString(), null, dt);
-            id = PublicFuction.CNullToInt64(dt.Rows[0][0]);
+            if (dt.Rows.Count > 0) id = PublicFuction.CNullToInt64(dt.Rows[0][0]);
+            else id = 0;
             return rs;
         }
         /// <summary>
