@@ -33,7 +33,7 @@ namespace ServiceLib
         {
             long nTypeID = BelleRia.Base.PublicFuction.CNullToInt64(string.IsNullOrEmpty(typeID) ? timeLimit.ServiceTypeID : typeID);
 
-            ServiceTimeLimitEntity dataItem = this.GetEntity(" and a.ServiceTypeID=" + nTypeID + " and a.ServiceLevelID=" + timeLimit.ServiceLevelID);
+            ServiceTimeLimitEntity dataItem = this.GetEntity(" and a.ServiceTypeID=" + nTypeID + (timeLimit.ServiceLevelID == -1 ? " and a.ServiceLevelID is null" : " and a.ServiceLevelID=" + timeLimit.ServiceLevelID));
 
             if (dataItem != null)
             {
