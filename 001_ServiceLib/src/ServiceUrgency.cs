@@ -80,9 +80,12 @@ Select @UrgencyID As ID;
 update SR_Services set UrgencyTimes =(select count(1) from SR_Service_Urgency where businessid=@BusinessID) where id = @BusinessID;
 ";
             DataTable ds = new DataTable();
-            // The result table is filled by the query; this method's callers receive only the
-            // return code and ID stays as passed in.
+            // The result table is filled by the query; the new identity is read from it into ID.
             ReturnCode returnCode = DataSource.Query(sql.ToString(), pl, ds);
+            if (ds.Rows.Count > 0 && ds.Columns.Contains("ID") && ds.Rows[0]["ID"] != DBNull.Value)
+            {
+                ID = Convert.ToInt64(ds.Rows[0]["ID"]);
+            }
             return returnCode;
         }
 
