@@ -21,9 +21,8 @@ namespace ServiceLib
         public DataTable FindMyServices(string UserID, int TopNumber)
         {
             string Count = TopNumber > 0 ? " TOP " + TopNumber + " " : "";
-            // TopNumber of zero or less means no limit. Otherwise the same TOP goes on each of the
-            // three inner branches and on the outer select. For example, with 20 each branch
-            // returns at most 20 rows, and the outer select keeps 20 of the merged set.
+            // TopNumber of zero or less means no limit. Otherwise the TOP goes only on the outer
+            // select, which keeps the newest TopNumber rows of the merged set.
             string sql = @" 
  SELECT distinct " + Count + @"  A.* 
  ,Case 
@@ -33,7 +32,7 @@ namespace ServiceLib
  When TF.ProgressID Is Not Null Then 1 
  Else 0 End As IsPi 
  From ( 
-Select " + Count + @" A.*,C.FlowName,D.UserName,F.ServicesID,F.CustomerID,F.CustomerRoomName,F.CustomerName,F.ReceptionDate,M.UserName ReceptionUserName,N.ServiceTypeName, 
+Select A.*,C.FlowName,D.UserName,F.ServicesID,F.CustomerID,F.CustomerRoomName,F.CustomerName,F.ReceptionDate,M.UserName ReceptionUserName,N.ServiceTypeName, 
  case When len(f.Title)>10 then left(f.Title,10)+'...' ELSE f.Title end TitleName,
  Case When L1.ID Is Not Null Then 1 
  Else 0 
@@ -59,7 +58,7 @@ and  a.progressid in (
 select distinct wsp.progressid  from wf_subprogress wsp   WITH(NOLOCK) , WF_ProgressUser wsu  WITH(NOLOCK)  
 where  wsp.operatorstatus not in ('4','5','6')  and wsp.userid=@UserID ) 
 union 
-SELECT " + Count + @" A.*,C.FlowName,D.UserName,F.ServicesID,F.CustomerID,F.CustomerRoomName,F.CustomerName,F.ReceptionDate,M.UserName ReceptionUserName,N.ServiceTypeName,
+SELECT A.*,C.FlowName,D.UserName,F.ServicesID,F.CustomerID,F.CustomerRoomName,F.CustomerName,F.ReceptionDate,M.UserName ReceptionUserName,N.ServiceTypeName,
  case When len(f.Title)>10 then left(f.Title,10)+'...' ELSE f.Title end TitleName,
  Case When L1.ID Is Not Null Then 1 
  Else 0 
@@ -88,7 +87,7 @@ where  wsp.operatorstatus not in ('4','5','6')  and (
 	and wsu.flowid=wsp.flowid and wsu.userid =@UserID ) 
  ) 
 union 
-Select " + Count + @" A.*,C.FlowName,D.UserName,F.ServicesID,F.CustomerID,F.CustomerRoomName,F.CustomerName,F.ReceptionDate,M.UserName ReceptionUserName,N.ServiceTypeName, 
+Select A.*,C.FlowName,D.UserName,F.ServicesID,F.CustomerID,F.CustomerRoomName,F.CustomerName,F.ReceptionDate,M.UserName ReceptionUserName,N.ServiceTypeName, 
  case When len(f.Title)>10 then left(f.Title,10)+'...' ELSE f.Title end TitleName,
  Case When L1.ID Is Not Null Then 1 
  Else 0 

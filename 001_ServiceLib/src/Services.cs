@@ -32,9 +32,9 @@ namespace ServiceLib
         /// </summary>
         public DataTable FindMyServices(string UserID, int TopNumber)
         {
-            // TopNumber of zero or less means no limit. The same TOP text goes into every union
-            // branch and the outer select. The outer one takes the newest TopNumber rows by
-            // BeginDate, since TOP follows the ORDER BY.
+            // TopNumber of zero or less means no limit. The TOP text goes only into the outer
+            // select, which takes the newest TopNumber rows by BeginDate, since TOP follows the
+            // ORDER BY.
             string topSQL = TopNumber > 0 ? " TOP " + TopNumber + " " : "";
 
             // Each branch keeps only sub-progress rows whose operatorstatus is not 4, 5 or 6, so
@@ -51,7 +51,7 @@ namespace ServiceLib
                             + " When TF.ProgressID Is Not Null Then 1 \n"
                             + " Else 0 End As IsPi \n"
                     + " From ( \n"
-            + "Select " + topSQL + " A.*,C.FlowName,D.UserName,F.ServicesID,F.CustomerID,F.CustomerRoomName,F.CustomerName,F.ReceptionDate,M.UserName ReceptionUserName,N.ServiceTypeName, \n"
+            + "Select A.*,C.FlowName,D.UserName,F.ServicesID,F.CustomerID,F.CustomerRoomName,F.CustomerName,F.ReceptionDate,M.UserName ReceptionUserName,N.ServiceTypeName, \n"
             + "case When len(f.Title)>10 then left(f.Title,10)+'...' ELSE f.Title end TitleName,\n"
             + " Case When L1.ID Is Not Null Then 1 \n"
             + " Else 0 \n"
@@ -85,7 +85,7 @@ namespace ServiceLib
             + "where  wsp.operatorstatus not in ('4','5','6') " +
             " and wsp.userid=@UserID " + " ) \n"
             + "union \n"
-            + "SELECT " + topSQL + " A.*,C.FlowName,D.UserName,F.ServicesID,F.CustomerID,F.CustomerRoomName,F.CustomerName,F.ReceptionDate,M.UserName ReceptionUserName,N.ServiceTypeName,\n"
+            + "SELECT A.*,C.FlowName,D.UserName,F.ServicesID,F.CustomerID,F.CustomerRoomName,F.CustomerName,F.ReceptionDate,M.UserName ReceptionUserName,N.ServiceTypeName,\n"
             + "case When len(f.Title)>10 then left(f.Title,10)+'...' ELSE f.Title end TitleName,\n"
             + " Case When L1.ID Is Not Null Then 1 \n"
             + " Else 0 \n"
@@ -124,7 +124,7 @@ namespace ServiceLib
 
             //转发
             + "union \n"
-            + "Select " + topSQL + " A.*,C.FlowName,D.UserName,F.ServicesID,F.CustomerID,F.CustomerRoomName,F.CustomerName,F.ReceptionDate,M.UserName ReceptionUserName,N.ServiceTypeName, \n"
+            + "Select A.*,C.FlowName,D.UserName,F.ServicesID,F.CustomerID,F.CustomerRoomName,F.CustomerName,F.ReceptionDate,M.UserName ReceptionUserName,N.ServiceTypeName, \n"
             + "case When len(f.Title)>10 then left(f.Title,10)+'...' ELSE f.Title end TitleName,\n"
             + " Case When L1.ID Is Not Null Then 1 \n"
             + " Else 0 \n"
