@@ -127,7 +127,7 @@ namespace ServiceLib
             StringBuilder sql = new StringBuilder();
             sql.AppendLine("select * from ");
             sql.AppendLine("(");
-            sql.AppendLine("\t    select row_number()over (order by A.ID desc) rowIndex,");
+            sql.AppendLine("\t    select row_number()over (order by " + orderby + ") rowIndex,");
             sql.AppendLine("         a.*");
             sql.AppendLine("     from SR_ToolBorrowing a  WITH(NOLOCK) ");
             sql.AppendLine("     where 1=1 " + condition);

@@ -167,7 +167,7 @@ namespace WyglClass.Tenement
             StringBuilder tempSql = new StringBuilder();
             tempSql.AppendLine("select * from ");
             tempSql.AppendLine("(");
-            tempSql.AppendLine("	    select row_number()over (order by A.ID desc) rowIndex,");
+            tempSql.AppendLine("	    select row_number()over (order by " + orderby + ") rowIndex,");
             tempSql.AppendLine("         a.*");
             tempSql.AppendLine("     from Wygl_Tenement_CustomerFamily a with(nolock)");
             tempSql.AppendLine("     where 1=1 " + condition);
