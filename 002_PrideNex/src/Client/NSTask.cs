@@ -199,7 +199,7 @@ namespace PrideNex.Client
                                 createDateBegin, createDateEnd,
                                 finishDateBegin, finishDateEnd, nodeName,
                                 opAccount, opUserID,
-                                isMyHistoryOnly, "",
+                                isMyHistoryOnly, exceptAccount,
                                 BindType, orderByType, PageIndex, PageSize, "", false);
 
         }
@@ -414,7 +414,14 @@ namespace PrideNex.Client
             param.addParameter("@OwnerUserName", SqlDbType.NVarChar, 100, OwnerUserName);
             param.addParameter("@CurrHandlerUserName", SqlDbType.NVarChar, 100, CurrHandlerUserName);
             DataSet ds = new DataSet();
-            DataSource.RunProc("BPM_TaskQuery_WaringTask", param, ds);
+            if (Conn != null)
+            {
+                DataSource.RunProc(Conn, "BPM_TaskQuery_WaringTask", param, ds);
+            }
+            else
+            {
+                DataSource.RunProc("BPM_TaskQuery_WaringTask", param, ds);
+            }
             // This uses the same two-result-set contract as BPM_TaskQuery: page rows, then the
             // total count, or null for any other shape.
             if (ds.Tables.Count == 2)
