@@ -355,7 +355,7 @@ namespace PrideNex.Process
                 foreach (DataRow dr in dt.Rows)
                 {
                     string uuid = BelleRia.Base.PublicFuction.CNullToStr(dr["uuid"]);
-                    if (!string.IsNullOrEmpty(uuid) && !string.IsNullOrEmpty(uuid))
+                    if (!string.IsNullOrEmpty(uuid) && !string.IsNullOrEmpty(token))
                     {
                         Obtelix.Interface.CloudCustomerPlatform.InterfaceHelper helper = new Obtelix.Interface.CloudCustomerPlatform.InterfaceHelper();
                         StringBuilder sb = new StringBuilder();
@@ -374,10 +374,22 @@ namespace PrideNex.Process
                         sb.AppendLine("}");
                         sb.AppendLine("}");
                         AddLog("taskid=" + BelleRia.Base.PublicFuction.CNullToInt64(dr["TaskID"]) + ";发送审批结果(自动拒绝)报文:" + sb.ToString().Replace("\"token\":\"" + token + "\"", "\"token\":\"***\""));
-                        // There is no try/catch or respCode check, so one failing post stops the
-                        // rest of the batch, and a rejected response is only logged.
-                        string result = helper.PostHttp(serviceUrl, sb.ToString(), "application/json;charset=utf-8");
-                        AddLog("taskid=" + BelleRia.Base.PublicFuction.CNullToInt64(dr["TaskID"]) + ";发送审批结果(自动拒绝)返回信息:" + result);
+                        // Each post is handled on its own so one failing post does not stop the
+                        // rest of the batch; a response other than "0000" is logged as an error.
+                        try
+                        {
+                            string result = helper.PostHttp(serviceUrl, sb.ToString(), "application/json;charset=utf-8");
+                            AddLog("taskid=" + BelleRia.Base.PublicFuction.CNullToInt64(dr["TaskID"]) + ";发送审批结果(自动拒绝)返回信息:" + result);
+                            ResponseData respData = Newtonsoft.Json.JsonConvert.DeserializeObject<ResponseData>(result);
+                            if (respData == null || respData.meta == null || !"0000".Equals(respData.meta.respCode))
+                            {
+                                AddLog("taskid=" + BelleRia.Base.PublicFuction.CNullToInt64(dr["TaskID"]) + ";发送审批结果(自动拒绝)出错:" + (respData == null || respData.meta == null ? string.Empty : respData.meta.respMsg));
+                            }
+                        }
+                        catch (Exception ex)
+                        {
+                            AddLog("taskid=" + BelleRia.Base.PublicFuction.CNullToInt64(dr["TaskID"]) + ";发送审批结果(自动拒绝)出错:" + ex.Message);
+                        }
                     }
                 }
             }
