@@ -118,8 +118,9 @@ namespace PrideNex.Process
                 rc.Summary = new BelleRia.PublicFrame().GetReplacedMessage(exp.Message);
             }
 
-            // Always returns an empty string, so errors caught above never reach the caller.
-            return "";
+            // Returns the message when the procedure failed or an exception occurred; otherwise an
+            // empty string.
+            return rc.Code < 0 ? rc.Summary : "";
         }
 
         ///<summary>
@@ -300,8 +301,14 @@ namespace PrideNex.Process
                 rc.Summary = new BelleRia.PublicFrame().GetReplacedMessage(exp.Message);
             }
 
-            // Always returns an empty string, whatever the procedure or the exception reported.
-            return "";
+            if (rc.Code == 100)
+            {
+                return "";
+            }
+            else
+            {
+                return rc.Summary;
+            }
         }
 
 
@@ -347,8 +354,7 @@ namespace PrideNex.Process
                 rc.Summary = new BelleRia.PublicFrame().GetReplacedMessage(exp.Message);
             }
         
-            // Always returns an empty string, so the parsed code and message are never used.
-            return "";
+            return rc.Code == 100 ? "" : rc.Summary;
         }
 
 
