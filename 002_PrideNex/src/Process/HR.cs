@@ -1937,10 +1937,10 @@ namespace PrideNex.Process
                         }
                         else
                         {
-                            // The account branch uses CheckDate < end while the UserID branch uses
-                            // <=. So by account, a conflict on the end date itself is not found.
+                            // The account branch uses CheckDate <= end, as the UserID branch does.
+                            // So by account, a conflict on the end date itself is also found.
                             userClause = " AND U.Account in (SELECT F1 FROM dbo.f_splitstr('" + EscapeSql(accountValue) + "',',')) " +
-                                "AND A.CheckDate <'" + endDateValue + "' AND A.CheckDate>='" + beginDateValue + "' AND A.TaskID <>" + TaskID;
+                                "AND A.CheckDate <='" + endDateValue + "' AND A.CheckDate>='" + beginDateValue + "' AND A.TaskID <>" + TaskID;
                         }
                         // Parameter 1040051348 "1" means any existing leave or overtime conflicts.
                         // Any other value limits the conflict to the same leave type.
@@ -2143,7 +2143,7 @@ namespace PrideNex.Process
                             else
                             {
                                 userClause = " AND U.Account in (SELECT F1 FROM dbo.f_splitstr('" + EscapeSql(accountValueDetail) + "',',')) " +
-                                    "AND A.CheckDate <'" + endDetailV + "' AND A.CheckDate>='" + beginDetailV + "' AND A.TaskID <>" + TaskID;
+                                    "AND A.CheckDate <='" + endDetailV + "' AND A.CheckDate>='" + beginDetailV + "' AND A.TaskID <>" + TaskID;
                             }
                             if (Error_WorkCheck_ApprovedType != "1")
                             {
@@ -2528,7 +2528,7 @@ Declare @sql	varchar(4000)
                             else
                             {
                                 userClause = " AND U.Account in (SELECT F1 FROM dbo.f_splitstr('" + EscapeSql(accounts) + "',',')) " +
-                                    "AND A.CheckDate <'" + endDateValue + "' AND A.CheckDate>='" + EscapeSql(beginDateValue) + "' AND A.TaskID <>" + TaskID;
+                                    "AND A.CheckDate <='" + endDateValue + "' AND A.CheckDate>='" + EscapeSql(beginDateValue) + "' AND A.TaskID <>" + TaskID;
                             }
                             if (Error_WorkCheck_ApprovedType != "1")
                             {
@@ -2719,7 +2719,7 @@ Declare @sql	varchar(4000)
                             else
                             {
                                 userClause = " AND U.Account in (SELECT F1 FROM dbo.f_splitstr('" + EscapeSql(userDtlAccounts) + "',',')) " +
-                                    "AND A.CheckDate <'" + endDateValueDtl + "' AND A.CheckDate>='" + beginDateValueDtl + "' AND A.TaskID <>" + TaskID;
+                                    "AND A.CheckDate <='" + endDateValueDtl + "' AND A.CheckDate>='" + beginDateValueDtl + "' AND A.TaskID <>" + TaskID;
                             }
                             if (Error_WorkCheck_ApprovedType != "1")
                             {
