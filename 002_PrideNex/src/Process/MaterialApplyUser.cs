@@ -22,8 +22,8 @@ namespace PrideNex.Process
         public MaterialApplyUser(int taskid, string processName) : base(taskid, processName) { processName = ""; }
 
         /// <summary>
-        /// This method always returns an empty string, so the process moves on even when an
-        /// exception was caught into rc.
+        /// This method returns an empty string on success, so the process moves on; when an
+        /// exception was caught into rc, its Summary is returned and the process stops at this step.
         /// </summary>
         public override string DoCustomBusiness(string TaskID, string StepID, string Method, string IsFinished, XmlDocument doc, string isSaved)
         {
@@ -62,6 +62,7 @@ namespace PrideNex.Process
                 {
                     UpdateBillInfo(storeHouseBillID);
                 }
+                rc.Code = 100;
             }
             catch (Exception e)
             {
@@ -70,6 +71,8 @@ namespace PrideNex.Process
             }
 
             //返回null 流程正常运行 返回有内容时会停止在当前节点
+            if (rc.Code == -999)
+                return rc.Summary;
             return string.Empty;
 
         }
