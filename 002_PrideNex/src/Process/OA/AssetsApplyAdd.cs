@@ -412,7 +412,7 @@ namespace PrideNex.Process.OA
                     throw new Exception("找不到需转移的资产信息");
                 }
                 sql = "Begin Transaction \n";
-                sql += "update Assets_AssetsInfo set ManageDepartmentID=@NewDepartmentID,DepreciateSum=@Depreciate where ID=@ID \n";
+                sql += "update Assets_AssetsInfo set ManageDepartmentID=@NewDepartmentID,NetSum=@Depreciate where ID=@ID \n";
                 sql += "insert into Assets_AssetsChange(AssetsID,SubjectCode,Amount,OpDate,DealUserID,ActionDate,ActionUserID,Remark) \n";
                 sql += "values(@ID,6012,1,getdate()," + SystemUsers.UserID + ",getdate()," + SystemUsers.UserID + ",@Remark) \n";
                 sql += "Commit Transaction";
