@@ -185,13 +185,22 @@ namespace PrideNex.Process.OA
                 {
                     XmlNode stepFlagNode = doc.SelectSingleNode("XForm/FormData/BPM_会议申请填报表单/StepFlag");
                     // StepFlag 1 pushes the current row to the service as an update; StepFlag 2
-                    // marks the booking finished. The update reply is not checked.
+                    // marks the booking finished. An empty or refused update reply is reported.
                     if (stepFlagNode != null && PublicFuction.CNullToInt64(stepFlagNode.InnerText) == 1)
                     {
                         V9DataInterface dataInterface = new V9DataInterface();
                         Hashtable param = GetParams(dr);
                         param.Add("id", PublicFuction.CNullToInt(dr["MeetingId"]));
                         string result = dataInterface.Submit("OA_MEETING_updateMeeting", param);
+                        if (string.IsNullOrEmpty(result))
+                        {
+                            return "更新会议出错;";
+                        }
+                        List<ResultEntity> resultList = Newtonsoft.Json.JsonConvert.DeserializeObject<List<ResultEntity>>(result);
+                        if (resultList != null && resultList.Count == 1 && !resultList[0].result)
+                        {
+                            return "更新会议信息失败，" + resultList[0].message;
+                        }
                     }
                     if (stepFlagNode != null && PublicFuction.CNullToInt64(stepFlagNode.InnerText) == 2)
                     {
@@ -242,8 +251,8 @@ namespace PrideNex.Process.OA
         /// </param>
         private string UpdateMeetingFlowStatus(int flowStatus)
         {
-            // The service reply is ignored, so this returns an empty string even when the status
-            // change fails; only a missing form row yields a message.
+            // An empty or refused service reply, or a missing form row, yields a message;
+            // otherwise an empty string is returned.
             DataTable dt = GetByTaskID();
             DataRow dr = null;
             if (dt != null && dt.Rows.Count == 1)
@@ -260,6 +269,15 @@ namespace PrideNex.Process.OA
             param.Add("userId", SystemUsers.UserID);
             param.Add("flowStatus", flowStatus);
             string result = dataInterface.Submit("OA_MEETING_updateMeetingFlowStatus", param);
+            if (string.IsNullOrEmpty(result))
+            {
+                return "更新会议状态出错;";
+            }
+            List<ResultEntity> resultList = Newtonsoft.Json.JsonConvert.DeserializeObject<List<ResultEntity>>(result);
+            if (resultList != null && resultList.Count == 1 && !resultList[0].result)
+            {
+                return "更新会议状态失败，" + resultList[0].message;
+            }
             return "";
         }
 
