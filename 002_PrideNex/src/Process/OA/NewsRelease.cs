@@ -77,7 +77,7 @@ namespace PrideNex.Process.OA
             string hrDBName = string.Empty;
             hrDBName = new SystemParamValue().getParamValue("100801", "2");
             msg = "操作成功";
-            Sql = "SELECT TOP 1 [TaskID],[Title],[Department],[DepartmentFullName],[DraftPerson],[DraftAccount],[DraftUserID],[CreateDate],[发布标题],[发布位置],[滚动天数],[属性设置],[置顶天数],[显示天数],[发布栏目],[是否禁止评论],[发布日期],[生效日期],[有效天数],[添加附件],[电脑端显示图片],[浏览权限],[浏览人],[新闻内容],[BrowseU_Account],[BrowseD_Dep]" +
+            Sql = "SELECT TOP 1 [TaskID],[Title],[Department],[DepartmentFullName],[DraftPerson],[DraftAccount],[DraftUserID],[CreateDate],[发布标题],[发布位置],[滚动天数],[属性设置],[置顶天数],[显示天数],[发布栏目],[是否禁止评论],[发布日期],[生效日期],[有效天数],[添加附件],[电脑端显示图片],[浏览权限],[浏览人],[新闻内容],[BrowseU_Account],[BrowseD_Dep],[BrowseD_DepFullName]" +
                       "FROM " + hrDBName + ".[dbo].[BPM_ELRALOR_新闻发布流程城市公司] where TaskID=" + base.TaskID;
             try
             {
@@ -146,8 +146,7 @@ namespace PrideNex.Process.OA
                         hashAuthority.Add("PowerUser", new SystemUsers().GetUserIdsByAccount(PublicFuction.CNullToStr(dr["BrowseU_Account"])));
                         break;
                     case "2":
-                        // BrowseD_DepFullName is not among the selected columns, so reading it
-                        // throws for view right "2".
+                        // BrowseD_DepFullName holds the department name for view right "2".
                         hashAuthority.Add("PowerUser", PublicFuction.CNullToStr(dr["BrowseD_DepFullName"]));
                         break;
                 }
