@@ -309,9 +309,6 @@ namespace PrideNex.Process
                     {
                         cnSub.Open();
                     }
-                    // Rollback in the catch is reached only if the failure happens inside this
-                    // block. An error thrown after the using block has disposed the transaction is
-                    // not covered.
                     using (trans = cnSub.BeginTransaction())
                     {
                         // KeepIdentity is set while ID is left out of the mappings, so the
@@ -351,7 +348,13 @@ namespace PrideNex.Process
             {
                 if (null != trans)
                 {
-                    trans.Rollback();
+                    try
+                    {
+                        trans.Rollback();
+                    }
+                    catch (Exception)
+                    {
+                    }
                 }
                 rc.Code = -100;
                 rc.Summary = new PublicFrame().GetReplacedMessage(exp.Message);
@@ -438,8 +441,8 @@ namespace PrideNex.Process
                         string deleteDataSql = " DELETE FROM Wygl_BPM_ShouldChargeDelayDiscount WHERE TaskID=" + taskID;
                         deleteDataSql += " DELETE FROM Wygl_BPM_ShouldChargeDelayDiscountInfo WHERE TaskID=" + taskID;
                         DataSource.Execute(cnSub, deleteDataSql, null);
-                        string logmainConn = string.Format("违约金减免流程TaskID={0} mainConn={1}", taskID, mainConn);
-                        string logsubConn = string.Format("违约金减免流程TaskID={0} SubConn={1}", taskID, subConn);
+                        string logmainConn = string.Format("违约金减免流程TaskID={0} 开始同步主服务器数据", taskID);
+                        string logsubConn = string.Format("违约金减免流程TaskID={0} 分区数据不一致，重新同步", taskID);
                         AddLog(logmainConn);
                         AddLog(logsubConn);
                         // The return codes of both copies are ignored and 100 is reported anyway;
@@ -461,8 +464,8 @@ namespace PrideNex.Process
                     string deleteDataSql = " DELETE FROM Wygl_BPM_ShouldChargeDelayDiscount WHERE TaskID=" + taskID;
                     deleteDataSql += " DELETE FROM Wygl_BPM_ShouldChargeDelayDiscountInfo WHERE TaskID=" + taskID;
                     DataSource.Execute(cnSub, deleteDataSql, null);
-                    string logmainConn = string.Format("违约金减免流程TaskID={0} mainConn={1}", taskID, mainConn);
-                    string logsubConn = string.Format("违约金减免流程TaskID={0} SubConn={1}", taskID, subConn);
+                    string logmainConn = string.Format("违约金减免流程TaskID={0} 开始同步主服务器数据", taskID);
+                    string logsubConn = string.Format("违约金减免流程TaskID={0} 分区数据不一致，重新同步", taskID);
                     AddLog(logmainConn);
                     AddLog(logsubConn);
                     AddDataToSubServer("Wygl_BPM_ShouldChargeDelayDiscount", mainConn, subConn);
@@ -583,8 +586,8 @@ namespace PrideNex.Process
                     if (StepID == "" && taskID != -1)
                     {
                         prms.addParameter("@DBID", SqlDbType.Int, 0, dbAccess.DBAccessID);
-                        string logmainConn = string.Format("违约金减免流程TaskID={0} mainConn={1}", taskID, mainConn);
-                        string logsubConn = string.Format("违约金减免流程TaskID={0} SubConn={1}", taskID, connString);
+                        string logmainConn = string.Format("违约金减免流程TaskID={0} 开始同步主服务器数据", taskID);
+                        string logsubConn = string.Format("违约金减免流程TaskID={0} 分区编号={1}", taskID, dbAccess.DBAccessID);
                         AddLog(logmainConn);
                         AddLog(logsubConn);
                         //添加分区数据
@@ -658,9 +661,7 @@ namespace PrideNex.Process
             }
             #endregion
 
-            // This always returns an empty string, so the workflow sees success even when the
-            // procedure or the catch block set an error; errors reach only the operation log.
-            return string.Empty;
+            return rc.Code == 100 ? string.Empty : rc.Summary;
         }
 
         /// <summary>
