@@ -333,12 +333,15 @@ namespace PrideNex.Process
             }
             catch (System.Exception e)
             {
-                // subTrans is still set after the using block disposes it, so an error after
-                // Commit, such as during logging, still reaches Rollback on a finished
-                // transaction.
                 if (null != subTrans)
                 {
-                    subTrans.Rollback();
+                    try
+                    {
+                        subTrans.Rollback();
+                    }
+                    catch (Exception)
+                    {
+                    }
                 }
                 rc.Code = -100;
                 rc.Summary = new PublicFrame().GetReplacedMessage(e.Message);                   
@@ -615,7 +618,7 @@ namespace PrideNex.Process
                 string msg = string.Format("应收数减免申请TaskID={0} DoCustomBusiness异常[{1}]", TaskID, rc.Summary);
                 this.AddLog(msg);
             }
-            return string.Empty;
+            return rc.Code == 100 ? string.Empty : rc.Summary;
         }
 
         /// <summary>
