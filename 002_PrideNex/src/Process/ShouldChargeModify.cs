@@ -332,7 +332,13 @@ namespace PrideNex.Process
                 // BeginTransaction.
                 if (null != transaction)
                 {
-                    transaction.Rollback();
+                    try
+                    {
+                        transaction.Rollback();
+                    }
+                    catch (Exception)
+                    {
+                    }
                 }
 
                 rtn.Code = -100;
@@ -610,9 +616,7 @@ namespace PrideNex.Process
                 AddLog(msg);
             }
 
-            // This method always returns an empty string, whatever rt holds. Failures here reach
-            // the operation log but never reach the caller.
-            return string.Empty;
+            return rt.Code == 100 ? string.Empty : rt.Summary;
         }
 
         //流程进入审批环节前执行的操作。
