@@ -13,6 +13,8 @@ namespace PrideNex.Process
     /// </summary>
     public class UserWorkList : CustomBPMHandler
     {
+        private string lastSummary = string.Empty;
+
         public UserWorkList()
         {
             this.processName = "";
@@ -67,6 +69,7 @@ namespace PrideNex.Process
 
             if (returnCode.Code < 0)
             {
+                this.lastSummary = returnCode.Summary;
                 return false;
             }
             return true;
@@ -105,7 +108,8 @@ namespace PrideNex.Process
         /// <returns></returns>
         public override string DoCustomBusiness(string TaskID, string StepID, string Method, string IsFinished, System.Xml.XmlDocument doc, string isSaved)
         {
-            XML2Business(doc, TaskID, StepID, IsFinished);
+            if (XML2Business(doc, TaskID, StepID, IsFinished) == bool.FalseString)
+                return string.IsNullOrEmpty(this.lastSummary) ? "业务数据写入失败！" : this.lastSummary;
             return "";
         }
 
