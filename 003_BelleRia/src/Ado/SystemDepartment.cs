@@ -475,9 +475,12 @@ Where IsNull(A.IsDelete,0)=0 {3} ", WITH, !string.IsNullOrEmpty(WITH) ? " DEP T 
             for (int i = 0, len = dataList.Length; i < len; i++)
             {
                 string Key = string.Format("D_{0}_{1}", dataList[i], UserID);
-                if (htDep.ContainsKey(Key))
+                lock (htDep.SyncRoot)
                 {
-                    htDep.Remove(Key);
+                    if (htDep.ContainsKey(Key))
+                    {
+                        htDep.Remove(Key);
+                    }
                 }
             }
         }
@@ -492,26 +495,29 @@ Where IsNull(A.IsDelete,0)=0 {3} ", WITH, !string.IsNullOrEmpty(WITH) ? " DEP T 
             string Key = string.Format("D_{0}_{1}", Action, SystemUsers.UserID);
             string M = FmortJson(GetAllDep(Action), string.Empty);
             List<string> htRemove = new List<string>();
-            foreach (object Res in htDep.Keys)
+            lock (htDep.SyncRoot)
             {
-                string keys = (string)Res;
-                if (keys.StartsWith("D_") && keys.EndsWith("_" + SystemUsers.UserID))
+                foreach (object Res in htDep.Keys)
                 {
-                    htRemove.Add(keys);
+                    string keys = (string)Res;
+                    if (keys.StartsWith("D_") && keys.EndsWith("_" + SystemUsers.UserID))
+                    {
+                        htRemove.Add(keys);
+                    }
                 }
-            }
-            foreach (string htRes in htRemove)
-            {
-                string keys = htRes;
-                try { htDep.Remove(keys); } catch { }
-            }
-            if (htDep.ContainsKey(Key))
-            {
-                htDep[Key] = M;
-            }
-            else
-            {
-                htDep.Add(Key, M);
+                foreach (string htRes in htRemove)
+                {
+                    string keys = htRes;
+                    try { htDep.Remove(keys); } catch { }
+                }
+                if (htDep.ContainsKey(Key))
+                {
+                    htDep[Key] = M;
+                }
+                else
+                {
+                    htDep.Add(Key, M);
+                }
             }
         }
 
@@ -547,7 +553,10 @@ Where IsNull(A.IsDelete,0)=0 {3} ", WITH, !string.IsNullOrEmpty(WITH) ? " DEP T 
             string msg = FmortJson(GetAllDep(Action), string.Empty);
             if (Action != "IsUnit")
             {
-                htDep.Add(Key, msg);
+                lock (htDep.SyncRoot)
+                {
+                    htDep[Key] = msg;
+                }
             }
             return msg;
         }
@@ -1224,8 +1233,8 @@ Where Exists(Select 1 From dbo.f_splitstr('{0}',',') TT Where TT.F1=T.Department
         {
             string strSql =
                 "Declare @layer int ,@FatherDepartmentID varchar(20),@id bigint,@OldLayer int,@AncestorID varchar(300) \n" +
-                " Select @layer=" + layer + ",@id=" + id + ",@FatherDepartmentID='" + (FatherDepartmentID ?? "").Replace("'", "''") + "',@OldLayer=Layer,@AncestorID=AncestorID From System_Department Where ID=" + id + " \n" +
-                " Update System_Department Set Layer=Layer+(@Layer-@OldLayer) Where AncestorID like  @AncestorID+'%' \n" +
+                " Select @layer=" + layer + ",@id=" + id + ",@FatherDepartmentID='" + (FatherDepartmentID ?? "").Replace("'", "''") + "',@OldLayer=Layer,@AncestorID=AncestorID+Convert(varchar(20),DepartmentID)+'|' From System_Department Where ID=" + id + " \n" +
+                " Update System_Department Set Layer=Layer+(@Layer-@OldLayer) Where ID=@id Or AncestorID like  @AncestorID+'%' \n" +
                 " \n " +
                 "";
             DataSource.Execute(strSql);
@@ -1636,7 +1645,7 @@ select B.*,C.UserName from ( SELECT *,
         public string GetDepartmentIDListWithContractSubjectID(string DepartmentID, string ContractSubjectID, string ContractSubjectName)
         {
             DataTable dbSource = new DataTable();
-            string strSql = "SELECT stuff((SELECT CAST(DepartmentID as varchar) + ',' FROM System_Department(nolock) WHERE 1 =1 ";
+            string strSql = "SELECT stuff((SELECT ',' + CAST(DepartmentID as varchar) FROM System_Department(nolock) WHERE 1 =1 ";
             if (DepartmentID != "")
             {
                 strSql = strSql + " And DepartmentID IN(SELECT F1 FROM dbo.f_splitstr(@DepartmentID, ',')) ";
