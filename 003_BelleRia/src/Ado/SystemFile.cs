@@ -82,11 +82,11 @@ namespace BelleRia.Ado
                 string eid = PublicFuction.Encrypt(dt.Rows[i]["ID"].ToString());
                 if (PublicFuction.CNullToStr(dt.Rows[i]["URL"]).ToLower().IndexOf("http") > -1 || PublicFuction.CNullToStr(dt.Rows[i]["URL"]).ToLower().IndexOf("https") > -1)
                 {
-                    sbResult.Append("<div type='SystemFile'><a href=\"#\" class=\"File\" onclick=\"_File.GetGetImgeUrl('" + dt.Rows[i]["URL"] + "')\">");
+                    sbResult.Append("<div type='SystemFile'><a href=\"#\" class=\"File\" onclick=\"_File.GetGetImgeUrl('" + EncodeJsAttribute(dt.Rows[i]["URL"].ToString()) + "')\">");
                 }
                 else
                 {
-                    sbResult.Append("<div type='SystemFile'><a href=\"#\" class=\"File\" oncontextmenu=\"return _File.Mousedown(event);\" onmouseover=\"_File.onmouseover(event)\" id=\"" + eid + "\" url=\"" + dt.Rows[i]["url"].ToString() + "\"  onclick=\"_File.Download('" + eid + "')\">");
+                    sbResult.Append("<div type='SystemFile'><a href=\"#\" class=\"File\" oncontextmenu=\"return _File.Mousedown(event);\" onmouseover=\"_File.onmouseover(event)\" id=\"" + eid + "\" url=\"" + HttpUtility.HtmlAttributeEncode(dt.Rows[i]["url"].ToString()) + "\"  onclick=\"_File.Download('" + eid + "')\">");
                 }
                 sbResult.Append("<span class=\"ico\" style=\"background-image:url(" + Root + "/images/file/" + GetFileType(dt.Rows[i]["FileName"].ToString()) + ");\"></span>");
                 sbResult.Append(GetFileName(dt.Rows[i]));
@@ -123,7 +123,7 @@ namespace BelleRia.Ado
             for (int i = 0; i < dt.Rows.Count; i++)
             {
                 string eid = PublicFuction.Encrypt(dt.Rows[i]["ID"].ToString());
-                sbResult.Append("<div type='SystemFile'><a href=\"#\" class=\"File\" oncontextmenu=\"return _File.Mousedown(event);\" onmouseover=\"_File.onmouseover(event)\" id=\"" + eid + "\" url=\"" + dt.Rows[i]["url"].ToString() + "\"  onclick=\"_File.Download('" + eid + "')\"><span class=\"ico\" style=\"background-image:url(" + Root + "/images/file/" + GetFileType(dt.Rows[i]["FileName"].ToString()) + ");\"></span>");
+                sbResult.Append("<div type='SystemFile'><a href=\"#\" class=\"File\" oncontextmenu=\"return _File.Mousedown(event);\" onmouseover=\"_File.onmouseover(event)\" id=\"" + eid + "\" url=\"" + HttpUtility.HtmlAttributeEncode(dt.Rows[i]["url"].ToString()) + "\"  onclick=\"_File.Download('" + eid + "')\"><span class=\"ico\" style=\"background-image:url(" + Root + "/images/file/" + GetFileType(dt.Rows[i]["FileName"].ToString()) + ");\"></span>");
 
                 sbResult.Append(GetFileName(dt.Rows[i]));
                 sbResult.Append("</a>");
@@ -168,7 +168,7 @@ namespace BelleRia.Ado
                 }
                 else
                 {
-                    sbResult.Append("<div type='SystemFile'><a href=\"#\" class=\"File\" oncontextmenu=\"return _File.Mousedown(event);\" onmouseover=\"_File.onmouseover(event)\" id=\"" + eid + "\" url=\"" + dt.Rows[i]["url"].ToString() + "\"  onclick=\"_File.Download('" + eid + "')\"><span class=\"ico\" style=\"background-image:url(" + Root + "/images/file/" + GetFileType(dt.Rows[i]["FileName"].ToString()) + ");\"></span>");
+                    sbResult.Append("<div type='SystemFile'><a href=\"#\" class=\"File\" oncontextmenu=\"return _File.Mousedown(event);\" onmouseover=\"_File.onmouseover(event)\" id=\"" + eid + "\" url=\"" + HttpUtility.HtmlAttributeEncode(dt.Rows[i]["url"].ToString()) + "\"  onclick=\"_File.Download('" + eid + "')\"><span class=\"ico\" style=\"background-image:url(" + Root + "/images/file/" + GetFileType(dt.Rows[i]["FileName"].ToString()) + ");\"></span>");
                     sbResult.Append(GetFileName(dt.Rows[i]));
                     sbResult.Append("</a>");
                 }
@@ -262,7 +262,7 @@ namespace BelleRia.Ado
             for (int i = 0; i < dt.Rows.Count; i++)
             {
                 string eid = PublicFuction.Encrypt(dt.Rows[i]["ID"].ToString());
-                sbResult.Append("<div><a href=\"#\" class=\"File\" oncontextmenu=\"return _File.Mousedown(event);\" onmouseover=\"_File.onmouseover(event)\" id=\"" + eid + "\" url=\"" + dt.Rows[i]["url"].ToString() + "\"  onclick=\"_File.Download('" + eid + "')\"><span class=\"ico\" style=\"background-image:url(" + Root + "/images/file/" + GetFileType(dt.Rows[i]["FileName"].ToString()) + ");position:static;\">&nbsp;&nbsp;&nbsp;&nbsp;&nbsp;</span>");
+                sbResult.Append("<div><a href=\"#\" class=\"File\" oncontextmenu=\"return _File.Mousedown(event);\" onmouseover=\"_File.onmouseover(event)\" id=\"" + eid + "\" url=\"" + HttpUtility.HtmlAttributeEncode(dt.Rows[i]["url"].ToString()) + "\"  onclick=\"_File.Download('" + eid + "')\"><span class=\"ico\" style=\"background-image:url(" + Root + "/images/file/" + GetFileType(dt.Rows[i]["FileName"].ToString()) + ");position:static;\">&nbsp;&nbsp;&nbsp;&nbsp;&nbsp;</span>");
                 sbResult.Append(GetFileName(dt.Rows[i]));
                 sbResult.Append("</a> <a href=\"#\" id=F" + dt.Rows[i]["ID"].ToString() + " onclick=\"_File.Del('" + dt.Rows[i]["ID"].ToString() + "',event)\">删除</a></div>");
             }
@@ -286,7 +286,7 @@ namespace BelleRia.Ado
             for (int i = 0; i < dt.Rows.Count; i++)
             {
                 string eid = PublicFuction.Encrypt(dt.Rows[i]["ID"].ToString());
-                sbResult.Append("<div><a href=\"#\" class=\"File\" oncontextmenu=\"return _File.Mousedown(event);\" onmouseover=\"_File.onmouseover(event)\" id=\"" + eid + "\" url=\"" + dt.Rows[i]["url"].ToString() + "\"  onclick=\"_File.Download('" + eid + "')\"><span class=\"ico\" style=\"background-image:url(" + Root + "/images/file/" + GetFileType(dt.Rows[i]["FileName"].ToString()) + ");position:static;\">&nbsp;&nbsp;&nbsp;&nbsp;&nbsp;</span>");
+                sbResult.Append("<div><a href=\"#\" class=\"File\" oncontextmenu=\"return _File.Mousedown(event);\" onmouseover=\"_File.onmouseover(event)\" id=\"" + eid + "\" url=\"" + HttpUtility.HtmlAttributeEncode(dt.Rows[i]["url"].ToString()) + "\"  onclick=\"_File.Download('" + eid + "')\"><span class=\"ico\" style=\"background-image:url(" + Root + "/images/file/" + GetFileType(dt.Rows[i]["FileName"].ToString()) + ");position:static;\">&nbsp;&nbsp;&nbsp;&nbsp;&nbsp;</span>");
                 sbResult.Append(GetFileName(dt.Rows[i]));
                 sbResult.Append("</a> <a href=\"#\" id=F" + dt.Rows[i]["ID"].ToString() + " onclick=\"_File.Del('" + dt.Rows[i]["ID"].ToString() + "',event)\">删除</a></div>");
             }
@@ -307,7 +307,7 @@ namespace BelleRia.Ado
             for (int i = 0; i < dt.Rows.Count; i++)
             {
                 string eid = PublicFuction.Encrypt(dt.Rows[i]["ID"].ToString());
-                sbResult.Append("<div><a href=\"#\" class=\"File\" oncontextmenu=\"return _File.Mousedown(event);\" onmouseover=\"_File.onmouseover(event)\" id=\"" + eid + "\" url=\"" + dt.Rows[i]["url"].ToString() + "\"  onclick=\"_File.Download('" + eid + "')\"><span class=\"ico\" style=\"background-image:url(" + Root + "/images/file/" + GetFileType(dt.Rows[i]["FileName"].ToString()) + ");\"></span>");
+                sbResult.Append("<div><a href=\"#\" class=\"File\" oncontextmenu=\"return _File.Mousedown(event);\" onmouseover=\"_File.onmouseover(event)\" id=\"" + eid + "\" url=\"" + HttpUtility.HtmlAttributeEncode(dt.Rows[i]["url"].ToString()) + "\"  onclick=\"_File.Download('" + eid + "')\"><span class=\"ico\" style=\"background-image:url(" + Root + "/images/file/" + GetFileType(dt.Rows[i]["FileName"].ToString()) + ");\"></span>");
                 sbResult.Append(GetFileName(dt.Rows[i]));
                 sbResult.Append("</a> <a href=\"#\" id=F" + dt.Rows[i]["ID"].ToString() + " onclick=\"_File.Del('" + dt.Rows[i]["ID"].ToString() + "',event)\">删除</a></div>");
             }
@@ -331,7 +331,7 @@ namespace BelleRia.Ado
             {
                 DataRow dr = dt.Rows[i];
                 string eid = PublicFuction.Encrypt(dt.Rows[i]["ID"].ToString());
-                sbResult.Append("<div><a href=\"#\" class=\"File\" oncontextmenu=\"return _File.Mousedown(event);\" onmouseover=\"_File.onmouseover(event)\" id=\"" + eid + "\" url=\"" + dt.Rows[i]["url"].ToString() + "\"  onclick=\"_File.Download('" + eid + "')\"><span class=\"ico\" style=\"background-image:url(" + Root + "/images/file/" + GetFileType(dt.Rows[i]["FileName"].ToString()) + ");\"></span>");
+                sbResult.Append("<div><a href=\"#\" class=\"File\" oncontextmenu=\"return _File.Mousedown(event);\" onmouseover=\"_File.onmouseover(event)\" id=\"" + eid + "\" url=\"" + HttpUtility.HtmlAttributeEncode(dt.Rows[i]["url"].ToString()) + "\"  onclick=\"_File.Download('" + eid + "')\"><span class=\"ico\" style=\"background-image:url(" + Root + "/images/file/" + GetFileType(dt.Rows[i]["FileName"].ToString()) + ");\"></span>");
                 sbResult.Append(GetFileName(dt.Rows[i]));
                 sbResult.Append("</a> <a href=\"#\" id=F" + dt.Rows[i]["ID"].ToString() + " onclick=\"_File.Del('" + dt.Rows[i]["ID"].ToString() + "',event)\">删除</a>" + GetInsertContent(dr, FileID, FCKEditor) + "</div>");
             }
@@ -377,7 +377,7 @@ namespace BelleRia.Ado
             for (int i = 0; i < dt.Rows.Count; i++)
             {
                 string eid = PublicFuction.Encrypt(dt.Rows[i]["ID"].ToString());
-                sbResult.Append("<div><a href=\"#\" class=\"File\" oncontextmenu=\"return _File.Mousedown(event);\" onmouseover=\"_File.onmouseover(event)\" id=\"" + eid + "\" url=\"" + dt.Rows[i]["url"].ToString() + "\" onclick=\"_File.Download('" + eid + "')\"><span class=\"ico\" style=\"background-image:url(" + Root + "/images/file/" + GetFileType(dt.Rows[i]["FileName"].ToString()) + ");\"></span>");
+                sbResult.Append("<div><a href=\"#\" class=\"File\" oncontextmenu=\"return _File.Mousedown(event);\" onmouseover=\"_File.onmouseover(event)\" id=\"" + eid + "\" url=\"" + HttpUtility.HtmlAttributeEncode(dt.Rows[i]["url"].ToString()) + "\" onclick=\"_File.Download('" + eid + "')\"><span class=\"ico\" style=\"background-image:url(" + Root + "/images/file/" + GetFileType(dt.Rows[i]["FileName"].ToString()) + ");\"></span>");
 
                 sbResult.Append(GetFileName(dt.Rows[i]));
                 sbResult.Append("</a> <a href=\"#\" id=F" + dt.Rows[i]["ID"].ToString() + " onclick=\"_File.Del('" + dt.Rows[i]["ID"].ToString() + "',event)\">删除</a></div>");
@@ -401,7 +401,7 @@ namespace BelleRia.Ado
             for (int i = 0; i < dt.Rows.Count; i++)
             {
                 string eid = PublicFuction.Encrypt(dt.Rows[i]["ID"].ToString());
-                sbResult.Append("<div><a href=\"#\" class=\"File\" oncontextmenu=\"return _File.Mousedown(event);\" onmouseover=\"_File.onmouseover(event)\" id=\"" + eid + "\" url=\"" + dt.Rows[i]["url"].ToString() + "\" onclick=\"_File.iWebDownload('" + eid + "','" + EncodeJsAttribute(dt.Rows[i]["FileName"].ToString()) + "')\"><span class=\"ico\" style=\"background-image:url(" + Root + "/images/file/" + GetFileType(dt.Rows[i]["FileName"].ToString()) + ");\"></span>");
+                sbResult.Append("<div><a href=\"#\" class=\"File\" oncontextmenu=\"return _File.Mousedown(event);\" onmouseover=\"_File.onmouseover(event)\" id=\"" + eid + "\" url=\"" + HttpUtility.HtmlAttributeEncode(dt.Rows[i]["url"].ToString()) + "\" onclick=\"_File.iWebDownload('" + eid + "','" + EncodeJsAttribute(dt.Rows[i]["FileName"].ToString()) + "')\"><span class=\"ico\" style=\"background-image:url(" + Root + "/images/file/" + GetFileType(dt.Rows[i]["FileName"].ToString()) + ");\"></span>");
 
                 sbResult.Append(GetFileName(dt.Rows[i]));
                 sbResult.Append("</a> <a href=\"#\" id=F" + dt.Rows[i]["ID"].ToString() + " onclick=\"_File.Del('" + dt.Rows[i]["ID"].ToString() + "',event)\">删除</a></div>");
@@ -425,10 +425,12 @@ namespace BelleRia.Ado
             for (int i = 0; i < dt.Rows.Count; i++)
             {
                 string eid = PublicFuction.Encrypt(dt.Rows[i]["ID"].ToString());
-                sbResult.Append("<div><a href=\"#\" class=\"File\" oncontextmenu=\"return _File.Mousedown(event);\" onmouseover=\"_File.onmouseover(event)\" id=\"" + eid + "\" url=\"" + dt.Rows[i]["url"].ToString() + "\" onclick=\"_File.Download('" + eid + "','" + EncodeJsAttribute(dt.Rows[i]["FileName"].ToString()) + "')\"><span class=\"ico\" style=\"background-image:url(" + Root + "/images/file/" + GetFileType(dt.Rows[i]["FileName"].ToString()) + ");\"></span>");
+                sbResult.Append("<div><a href=\"#\" class=\"File\" oncontextmenu=\"return _File.Mousedown(event);\" onmouseover=\"_File.onmouseover(event)\" id=\"" + eid + "\" url=\"" + HttpUtility.HtmlAttributeEncode(dt.Rows[i]["url"].ToString()) + "\" onclick=\"_File.Download('" + eid + "','" + EncodeJsAttribute(dt.Rows[i]["FileName"].ToString()) + "')\"><span class=\"ico\" style=\"background-image:url(" + Root + "/images/file/" + GetFileType(dt.Rows[i]["FileName"].ToString()) + ");\"></span>");
                 sbResult.Append(GetFileName(dt.Rows[i]));
+                sbResult.Append("</a>");
                 if(dt.Rows[i]["CreateUserID"].ToString().Equals(UserID.ToString()))
-                    sbResult.Append("</a> <a href=\"#\" id=F" + dt.Rows[i]["ID"].ToString() + " onclick=\"_File.Del('" + dt.Rows[i]["ID"].ToString() + "',event)\">删除</a></div>");
+                    sbResult.Append(" <a href=\"#\" id=F" + dt.Rows[i]["ID"].ToString() + " onclick=\"_File.Del('" + dt.Rows[i]["ID"].ToString() + "',event)\">删除</a>");
+                sbResult.Append("</div>");
             }
             return sbResult.ToString();
         }
@@ -450,12 +452,13 @@ namespace BelleRia.Ado
             for (int i = 0; i < dt.Rows.Count; i++)
             {
                 string eid = PublicFuction.Encrypt(dt.Rows[i]["ID"].ToString());
-                sbResult.Append("<div><a href=\"#\" class=\"File\" oncontextmenu=\"return _File.Mousedown(event);\" onmouseover=\"_File.onmouseover(event)\" id=\"" + eid + "\" url=\"" + dt.Rows[i]["url"].ToString() + "\"  onclick=\"_File.Download('" + eid + "')\"><span class=\"ico\" style=\"background-image:url(" + Root + "/images/file/" + GetFileType(dt.Rows[i]["FileName"].ToString()) + ");\"></span>");
+                sbResult.Append("<div><a href=\"#\" class=\"File\" oncontextmenu=\"return _File.Mousedown(event);\" onmouseover=\"_File.onmouseover(event)\" id=\"" + eid + "\" url=\"" + HttpUtility.HtmlAttributeEncode(dt.Rows[i]["url"].ToString()) + "\"  onclick=\"_File.Download('" + eid + "')\"><span class=\"ico\" style=\"background-image:url(" + Root + "/images/file/" + GetFileType(dt.Rows[i]["FileName"].ToString()) + ");\"></span>");
 
                 sbResult.Append(GetFileName(dt.Rows[i]));
                 sbResult.Append("</a>");
                 if (DeleteFlag)
-                    sbResult.Append("<a href=\"#\" id=F" + dt.Rows[i]["ID"].ToString() + " onclick=\"_File.Del('" + dt.Rows[i]["ID"].ToString() + "',event)\">删除</a></div>");
+                    sbResult.Append("<a href=\"#\" id=F" + dt.Rows[i]["ID"].ToString() + " onclick=\"_File.Del('" + dt.Rows[i]["ID"].ToString() + "',event)\">删除</a>");
+                sbResult.Append("</div>");
             }
             return sbResult.ToString();            
         }
@@ -1088,7 +1091,8 @@ namespace BelleRia.Ado
             string downloadFileName = fileName;
             if (HttpContext.Current.Request.Browser.Browser.ToLower().Contains("ie"))
             {
-                string suffix = downloadName.Substring(downloadName.LastIndexOf('.'));
+                int dotIndex = downloadName.LastIndexOf('.');
+                string suffix = dotIndex >= 0 ? downloadName.Substring(dotIndex) : "";
                 string preffix = downloadName.Remove(downloadName.Length - suffix.Length);
                 preffix = preffix.Replace(".", "%2e");
                 downloadFileName = preffix + suffix;

@@ -168,8 +168,8 @@ namespace WebRoot.PropertyManagement.charge.Develop
                 string fileSYId = BelleRia.Base.PublicFuction.Encrypt(dt.Rows[i]["ID"].ToString());
                 s.Append("<div id=\"div_" + dt.Rows[i]["ID"].ToString() + "\">");
 
-                s.Append("<a href=\"" + appPath + "/" + dt.Rows[i]["url"].ToString() + "\" class=\"File\" id=\"" + fileSYId
-                    + "\" url=\"" + dt.Rows[i]["url"].ToString() + "\"><span class=\"ico\" style=\"background-image:url("
+                s.Append("<a href=\"" + appPath + "/" + HttpUtility.HtmlAttributeEncode(dt.Rows[i]["url"].ToString()) + "\" class=\"File\" id=\"" + fileSYId
+                    + "\" url=\"" + HttpUtility.HtmlAttributeEncode(dt.Rows[i]["url"].ToString()) + "\"><span class=\"ico\" style=\"background-image:url("
                     + appPath + "/images/file/" + sf.GetFileType
                     (dt.Rows[i]["FileName"].ToString()) + ");\"></span>");
                 s.Append(sf.GetFileName(dt.Rows[i]));
