@@ -21,7 +21,7 @@ namespace BelleRia.Ado
 
         }
 
-        static Hashtable htRight = new Hashtable();
+        static Hashtable htRight = Hashtable.Synchronized(new Hashtable());
 
         public override int findAll()
         {
