@@ -61,7 +61,7 @@ namespace BelleRia.Ado
         {
             get
             {
-                if (!(_IsLoginUserAccount < 0))
+                if (_IsLoginUserAccount < 0)
                 {
                     //1不验证;2验证
                     _IsLoginUserAccount = BelleRia.Base.PublicFuction.CNullToInt(new SystemParamValue().getParamValue("901001", "80"));//IsLoginUserAccount 时间同一帐号限时登录
