@@ -42,6 +42,11 @@ namespace BelleRia.Ado
         /// </summary>
         private void InitCache()
         {
+            lock (_lock)
+            {
+                htValue.Clear();
+            }
+
             if (!IsRunCache)
                 return;
 
@@ -138,7 +143,7 @@ LEFT JOIN CRM_HouseInfo C  WITH(NOLOCK) ON C.ParentID=0 and C.ResKind='1' and C.
         {
             string colName = @"''", ParamTypeID = "0";
             if ((paramid == 251017) || (paramid == 10400537) || ((paramid == 30) && (new SystemCompany().CompanyID.Equals(332)))
-                 || (paramid == 10400501) || (paramid == 10400519) || (paramid == 30352507))
+                 || (paramid == 10400501) || (paramid == 10400519) || (paramid == 30352507) || (paramid == 30550615))
             {
                 colName = @"d.ParamValueName";
                 ParamTypeID = "d.ParamValueID";
@@ -2178,7 +2183,7 @@ AND      ISNULL(c.ParamValue,'')=ISNULL(a.ParamValue,'')
 
             if (PublicFuction.CNullToStr(ParamValue).Trim() != "")
             {
-                sql += " and a.ParamText like '%" + PublicFuction.CStrToSqlStr(PublicFuction.CNullToStr(ParamValue).Trim()) + "%' ";
+                sql += " and a.ParamValue like '%" + PublicFuction.CStrToSqlStr(PublicFuction.CNullToStr(ParamValue).Trim()) + "%' ";
             }
             sql += "GROUP BY a.ParamValueName,a.ParamValue,CONVERT(VARCHAR,a.ParamText),t2.ParamValueName,a.fatherParamTypeID ";
             DataTable dtTemp = new DataTable();
