@@ -304,8 +304,8 @@ Delete from CRM_MessageInfo where 1=1 " + Condition + @"
                 if (phoneArr[i] == null) { break; }
                 if (!phoneArr[i].Trim().Equals(""))
                 {
-                    errortype = Send(phoneNum, content, null);
-                    AddOperationLog(errortype, phoneNum);
+                    errortype = Send(phoneArr[i], content, null);
+                    AddOperationLog(errortype, phoneArr[i]);
                 }
             }
             return errortype;
@@ -417,7 +417,8 @@ Delete from CRM_MessageInfo where 1=1 " + Condition + @"
                 Decimal Number = content.Length / 70.0 == content.Length / 70 ? content.Length / 70 : content.Length / 70 + 1;
                 string Sql = @"Declare @SysPowerNum bigint	 
 Select @SysPowerNum=SysPowerNum From Msg_CompanyInfo
- Declare @MessageContent varchar(8000),Declare @MessageCount bigint 
+ Declare @MessageContent varchar(8000),@MessageCount bigint 
+Set @MessageContent=@Content
 IF(IsNull(@SysPowerNum,0)-" + Number + @">=0)
 Begin
    Insert Into Crm_MessageInfo(Destination,MessageContent,OperatorCode,SendTime,MessageStatus)Values
@@ -428,7 +429,10 @@ Begin
 Select 100
 End
 ";
-                DataSource.Query(Sql, null, dt);
+                ParameterList pl = new ParameterList();
+                pl.addParameter("@Content", SqlDbType.VarChar, 8000, content);
+                dt = new DataTable();
+                DataSource.Query(Sql, pl, dt);
                 if (dt.Rows.Count > 0)
                 {
                     return 100;
@@ -455,8 +459,8 @@ End
                 if (phoneArr[i] == null) { break; }
                 if (!phoneArr[i].Trim().Equals(""))
                 {
-                    errortype = UserSend(phoneNum, content, null, null, null, null, null, null, 0);
-                    AddOperationLog(errortype, phoneNum);
+                    errortype = UserSend(phoneArr[i], content, null, null, null, null, null, null, 0);
+                    AddOperationLog(errortype, phoneArr[i]);
                 }
             }
             return errortype;
@@ -479,8 +483,8 @@ End
                 if (phoneArr[i] == null) { break; }
                 if (!phoneArr[i].Trim().Equals(""))
                 {
-                    errortype = UserSend(phoneNum, content, null, null, "0", "0", customerId, null, 0);
-                    AddOperationLog(errortype, phoneNum);
+                    errortype = UserSend(phoneArr[i], content, null, null, "0", "0", customerId, null, 0);
+                    AddOperationLog(errortype, phoneArr[i]);
                 }
             }
             return errortype;
@@ -505,8 +509,8 @@ End
                 if (phoneArr[i] == null) { break; }
                 if (!phoneArr[i].Trim().Equals(""))
                 {
-                    errortype = UserSend(phoneNum, content, null, null, TemplateID, BatchID, null, DestinationName, 0);
-                    AddOperationLog(errortype, phoneNum);
+                    errortype = UserSend(phoneArr[i], content, null, null, TemplateID, BatchID, null, DestinationName, 0);
+                    AddOperationLog(errortype, phoneArr[i]);
                 }
             }
             return errortype;
@@ -531,10 +535,10 @@ End
                 if (phoneArr[i] == null) { break; }
                 if (!phoneArr[i].Trim().Equals(""))
                 {
-                    errortype = UserSend(phoneNum, content, null, null, TemplateID, BatchID, CustomerID, DestinationName, 0);
+                    errortype = UserSend(phoneArr[i], content, null, null, TemplateID, BatchID, CustomerID, DestinationName, 0);
                     if (errortype > 0) { sendTotal += errortype; errortype = 100; }
-                    AddMessageInfoLog(phoneNum, content, TemplateID, BatchID, CustomerID, DestinationName, ReturnErrorMessage(errortype, phoneNum), errortype > 0 ? "1" : "0");
-                    AddOperationLog(errortype, phoneNum);
+                    AddMessageInfoLog(phoneArr[i], content, TemplateID, BatchID, CustomerID, DestinationName, ReturnErrorMessage(errortype, phoneArr[i]), errortype > 0 ? "1" : "0");
+                    AddOperationLog(errortype, phoneArr[i]);
                 }
             }
 
@@ -565,10 +569,10 @@ End
                 if (phoneArr[i] == null) { break; }
                 if (!phoneArr[i].Trim().Equals(""))
                 {
-                    errortype = UserSend(phoneNum, content, SendTime, null, TemplateID, "0", string.Empty, BatchID, CustomerID, DestinationName, MessageType, PrecinctID, HouseName, BusinessType);
+                    errortype = UserSend(phoneArr[i], content, SendTime, null, TemplateID, "0", string.Empty, BatchID, CustomerID, DestinationName, MessageType, PrecinctID, HouseName, BusinessType);
                     if (errortype > 0) { sendTotal += errortype; errortype = 100; }
-                    AddMessageInfoLog(phoneNum, content, TemplateID, BatchID, CustomerID, DestinationName, ReturnErrorMessage(errortype, phoneNum), errortype > 0 ? "1" : "0");
-                    AddOperationLog(errortype, phoneNum);                    
+                    AddMessageInfoLog(phoneArr[i], content, TemplateID, BatchID, CustomerID, DestinationName, ReturnErrorMessage(errortype, phoneArr[i]), errortype > 0 ? "1" : "0");
+                    AddOperationLog(errortype, phoneArr[i]);                    
                 }
             }
             return sendTotal;
@@ -605,15 +609,15 @@ End
 
                 if (!phoneArr[i].Trim().Equals(""))
                 {
-                    errortype = UserSend(phoneNum, content, SendTime, null, TemplateID, TemplateCode, TemplateParamJson, BatchID, CustomerID, DestinationName, MessageType, PrecinctID, HouseName, BusinessType);
+                    errortype = UserSend(phoneArr[i], content, SendTime, null, TemplateID, TemplateCode, TemplateParamJson, BatchID, CustomerID, DestinationName, MessageType, PrecinctID, HouseName, BusinessType);
                     if (errortype > 0)
                     {
                         sendTotal += errortype;
                         errortype = 100;
                     }
 
-                    AddMessageInfoLog(phoneNum, content, TemplateID, TemplateCode, TemplateParamJson, BatchID, CustomerID, DestinationName, ReturnErrorMessage(errortype, phoneNum), errortype > 0 ? "1" : "0");
-                    AddOperationLog(errortype, phoneNum);
+                    AddMessageInfoLog(phoneArr[i], content, TemplateID, TemplateCode, TemplateParamJson, BatchID, CustomerID, DestinationName, ReturnErrorMessage(errortype, phoneArr[i]), errortype > 0 ? "1" : "0");
+                    AddOperationLog(errortype, phoneArr[i]);
                 }
             }
             return sendTotal;
@@ -639,8 +643,8 @@ End
         {
             if (string.IsNullOrEmpty(PrecinctID)) { PrecinctID = "''"; }
             else { PrecinctID = SqlNumber(PrecinctID); }
-            TemplateID = SqlNumber(TemplateID);
-            BatchID = SqlNumber(BatchID);
+            TemplateID = string.IsNullOrEmpty(TemplateID) ? "Null" : SqlNumber(TemplateID);
+            BatchID = string.IsNullOrEmpty(BatchID) ? "Null" : SqlNumber(BatchID);
             try
             {
                 if (phoneNum.Length > 13) { return -9; }
@@ -818,8 +822,8 @@ End
             try
             {
                 if (phoneNum.Length > 13) return -9;
-                TemplateID = SqlNumber(TemplateID);
-                BatchID = SqlNumber(BatchID);
+                TemplateID = string.IsNullOrEmpty(TemplateID) ? "Null" : SqlNumber(TemplateID);
+                BatchID = string.IsNullOrEmpty(BatchID) ? "Null" : SqlNumber(BatchID);
                 if (BatchID != "")
                 {
                     if (IsSameBatchPhone(BatchID, phoneNum)) return -65;
