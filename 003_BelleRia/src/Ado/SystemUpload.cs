@@ -22,6 +22,8 @@ namespace BelleRia.Ado
         private bool uploadFile()
         {
             HttpFileCollection uploadFiles = Request.Files;
+            if (arrUploadFile.Length < uploadFiles.Count)
+                Array.Resize(ref arrUploadFile, uploadFiles.Count);
 
             int uploadedCount = 0;
 
