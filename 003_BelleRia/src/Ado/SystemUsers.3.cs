@@ -31,7 +31,7 @@ namespace BelleRia.Ado
         public NSList<SystemUsersQueryByDepartmentE> QueryUserTreeByDepartment(string ParentID, string AllUStatus, int BusinessID, string Action)
         {
             //加缓存
-            string CacheKey = CacheKey = KeyRule.GenKey(SystemCacheKey.DepartmentUser, ParentID, AllUStatus, BusinessID.ToString(), Action);
+            string CacheKey = CacheKey = KeyRule.GenKey(SystemCacheKey.DepartmentUser, ParentID, AllUStatus, BusinessID.ToString(), Action, UserID.ToString());
             NSList<SystemUsersQueryByDepartmentE> list = CacheManage.GetList<SystemUsersQueryByDepartmentE>(CacheKey);
             if (list == null || list.Count == 0)
             {
@@ -461,8 +461,8 @@ ORDER BY D.OrderStr,P.OrderId,f.OrderID,g.OrderID,A.OrderID,A.workDate ", !strin
         {
             string strSql = @"Update System_Users 
 Set 
-underlings=Case When Isnull(underlings,'')='' Then '' Else underlings+','+@UnderlingID End, 
-UnderLingName=Case When Isnull(UnderLingName,'')='' Then '' Else UnderLingName+','+@UnderlingName End 
+underlings=Case When Isnull(underlings,'')='' Then @UnderlingID Else underlings+','+@UnderlingID End, 
+UnderLingName=Case When Isnull(UnderLingName,'')='' Then @UnderlingName Else UnderLingName+','+@UnderlingName End 
  Where UserID=@DirectSupervisor";
 
             ParameterList pl = new ParameterList();
