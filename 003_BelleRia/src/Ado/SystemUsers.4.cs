@@ -191,8 +191,8 @@ namespace BelleRia.Ado
             {
                 sql = "SELECT * from System_Department A with(nolock) where A.Status=1 and A.DepartmentID = " + PublicFuction.CNullToInt64(DepartmentID);
                 DataSource.Query(sql, null, dt);
-                var levid = PublicFuction.CNullToInt(dt.Rows[0]["LevelID"]);
-                if (levid < 3)
+                var levid = dt.Rows.Count > 0 ? PublicFuction.CNullToInt(dt.Rows[0]["LevelID"]) : 0;
+                if (dt.Rows.Count > 0 && levid < 3)
                 {
                     dt = new DataTable();
                     // The highest Layer among the level-3 ancestors is taken, which is the closest
@@ -321,8 +321,8 @@ namespace BelleRia.Ado
             {
                 sql = "SELECT * from System_Department A with(nolock) where A.Status=1 and A.DepartmentID = " + PublicFuction.CNullToInt64(DepartmentID);
                 DataSource.Query(sql, null, dt);
-                var levid = PublicFuction.CNullToInt(dt.Rows[0]["LevelID"]);
-                if (levid < 3)
+                var levid = dt.Rows.Count > 0 ? PublicFuction.CNullToInt(dt.Rows[0]["LevelID"]) : 0;
+                if (dt.Rows.Count > 0 && levid < 3)
                 {
                     dt = new DataTable();
                     sql = @"SELECT Top 1 * from System_Department A with(nolock) where A.Status=1 
