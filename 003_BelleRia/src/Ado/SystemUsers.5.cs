@@ -609,9 +609,9 @@ namespace BelleRia.Ado
             ReturnCode rc = SendResetPassWord(Phone, Code, ref drmain);
             if (rc.Code < 0) return rc;
 
-            rc = CheckPass(Pass);
-            if (rc.Code < 0) return rc;
             String pwd = !string.IsNullOrEmpty(Util.Decode(Pass)) ? Util.Decode(Pass) : Pass;
+            rc = CheckPass(pwd);
+            if (rc.Code < 0) return rc;
 
             Int64 UserID = PublicFuction.CNullToInt64(drmain["UserID"]);
             rc = UpdatePassword(UserID, pwd, DateTime.Now, 1, UserID);
@@ -722,7 +722,7 @@ Where A.UserID=@UserID And P.CheckCode=@Code ";
             {
                 DataRow m_dr = m_dt.Rows[0];
                 Title = Format(dr, m_dr["ParamValue"].ToString().Replace("{SysTitle}", createclass.SysTitle).Replace("{CompanyName}", createclass.CompanyName));
-                Content = Format(dr, m_dr["ParamText"].ToString().Replace("{SysTitle}", createclass.SysTitle).Replace("{CompanyName}", createclass.CompanyName));
+                Content = Format(dr, m_dr["ParamText"].ToString().Replace("{SysTitle}", createclass.SysTitle).Replace("{CompanyName}", createclass.CompanyName)) + url;
             }
 
             Mail mail = new Mail();
