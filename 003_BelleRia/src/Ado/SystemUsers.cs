@@ -18,11 +18,6 @@ namespace BelleRia.Ado
         /// </summary>
         public event EventHandler<UserChangeEventArgs> UserChangeEvent;
 
-        /// <summary>
-        /// 用于数据架构里面，用于CertificateName高频率访问过快问题
-        /// </summary>
-        static string _certificateName;
-
         public SystemUsers()
             : base("System_Users")
         {
@@ -143,17 +138,21 @@ namespace BelleRia.Ado
         {
             get
             {
-                if (string.IsNullOrEmpty(_certificateName))
+                if (HttpContext.Current == null || HttpContext.Current.Session == null)
+                {
+                    return string.Empty;
+                }
+                if (string.IsNullOrEmpty(HttpContext.Current.Session["CertificateName"] as string))
                 {
                     string iSQL = "Select CertificateName From System_Users WITH(NOLOCK) Where UserID=" + UserID;
                     DataTable iDT = new DataTable();
                     DataSource.Query(iSQL, null, iDT);
                     if (iDT.Rows.Count > 0)
                     {
-                        _certificateName = iDT.Rows[0][0].ToString();
+                        HttpContext.Current.Session["CertificateName"] = iDT.Rows[0][0].ToString();
                     }
                 }
-                return _certificateName;
+                return HttpContext.Current.Session["CertificateName"] as string;
             }
         }
 
