@@ -399,7 +399,7 @@ Where W.WakeType=@WakeType)
 
                         IF @TimeType='2'
                         BEGIN
-	                        SELECT  CONVERT(nvarchar(10),dateadd(dd,-day(getdate()),dateadd(m,1,@EndDate)),121) EndDate
+	                        SELECT  CONVERT(nvarchar(10),dateadd(dd,-day(@EndDate),dateadd(m,1,@EndDate)),121) EndDate
                         END
 
                         IF @TimeType='0'
