@@ -90,6 +90,11 @@ namespace BelleRia.BPMWorkFlow
             {
                 #region 执行操作
                 if (con == null || con.State == ConnectionState.Closed) open();
+                if (con == null)
+                {
+                    rc.Code = -101;
+                    return rc;
+                }
                 SqlDataAdapter sda = CreateDataAdapter(commandText, CommandType.Text, sqlParameters);
                 sda.Fill(ds);
                 // Success is 100, not 0.
@@ -129,6 +134,11 @@ namespace BelleRia.BPMWorkFlow
             {
                 #region 执行操作
                 if (con == null || con.State == ConnectionState.Closed) open();
+                if (con == null)
+                {
+                    rc.Code = -101;
+                    return rc;
+                }
                 SqlDataAdapter sda = CreateDataAdapter(commandText, CommandType.Text, sqlParameters);
                 sda.Fill(dt);
                 rc.Code = 100;
@@ -207,8 +217,7 @@ namespace BelleRia.BPMWorkFlow
             {
                 #region 执行操作
                 if (con == null || con.State == ConnectionState.Closed) open();
-                // Only this overload returns -101 directly when the connection could not be
-                // opened.
+                // Returns -101 directly when the connection could not be opened.
                 if (con == null)
                 {
                     rc.Code = -101;
@@ -252,6 +261,11 @@ namespace BelleRia.BPMWorkFlow
             {
                 #region 执行储存过程
                 if (con == null || con.State == ConnectionState.Closed) open();
+                if (con == null)
+                {
+                    rc.Code = -101;
+                    return rc;
+                }
                 SqlDataAdapter sda = CreateDataAdapter(ProcedureName, CommandType.StoredProcedure, sqlParameters);
                 sda.Fill(SqlDT);
                 // Read after Fill has consumed every result set, when the return value is
@@ -289,6 +303,11 @@ namespace BelleRia.BPMWorkFlow
             {
                 #region 执行储存过程
                 if (con == null || con.State == ConnectionState.Closed) open();
+                if (con == null)
+                {
+                    rc.Code = -101;
+                    return rc;
+                }
                 SqlDataAdapter sda = CreateDataAdapter(ProcedureName, CommandType.StoredProcedure, sqlParameters);
                 sda.Fill(ds);
                 rc.Code = (int)sda.SelectCommand.Parameters["ReturnValue"].Value;
