@@ -961,6 +961,7 @@ namespace BelleRia.Base
                 // Opened only to prove the branch is reachable; a failure returns Code 1 before
                 // the lock is taken.
                 connTo.Open(); //判断数据库是否连通
+                connTo.Close();
             }
             catch (Exception ex)
             {
