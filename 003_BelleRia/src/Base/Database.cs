@@ -130,8 +130,8 @@ namespace BelleRia.Base
                     {
                         PublicFuction.PopMsg(rc);
                     }
-                    // con is set to null so callers can detect the failure; RunProc(procName, ...)
-                    // checks for this, while other callers go on and fail later on con.
+                    // con is set to null so callers can detect the failure; RunProc and ExecuteDataset
+                    // check for this and return code -101, except RunProc with a DataTable.
                     con = null;
                 }
             }
@@ -194,12 +194,16 @@ namespace BelleRia.Base
                 // con is opened lazily on every call and closed in finally, so one Database
                 // instance opens and closes a connection for each statement.
                 if (con == null || con.State == ConnectionState.Closed) open();
+                if (con == null)
+                {
+                    rc.Code = -101;
+                    return rc;
+                }
                 ExceBegin = DateTime.Now;
                 using (SqlDataAdapter adapter = CreateDataAdapter(commandText, CommandType.Text, sqlParameters))
                 {
-                    // conStr is captured only for the timing log; if open() left con null, this
-                    // line throws NullReferenceException, which the SqlException handler does not
-                    // catch.
+                    // conStr is captured only for the timing log; a failed open has already
+                    // returned code -101 above.
                     conStr = con.ConnectionString;
                     adapter.Fill(ds);
                     adapter.SelectCommand.Parameters.Clear();
@@ -248,11 +252,16 @@ namespace BelleRia.Base
             try
             {
                 if (con == null || con.State == ConnectionState.Closed) open();
+                if (con == null)
+                {
+                    rc.Code = -101;
+                    return rc;
+                }
                 ExceBegin = DateTime.Now;
                 using (SqlDataAdapter adapter = CreateDataAdapter(commandText, CommandType.Text, sqlParameters))
                 {
-                    // Unlike the DataSet overload, a null con is logged as "空" instead of throwing
-                    // here; the Fill call still fails.
+                    // A null con would be logged as "空"; a failed open has already returned
+                    // code -101 above.
                     conStr = con != null ? con.ConnectionString : "空";
                     adapter.Fill(dt);
                     adapter.SelectCommand.Parameters.Clear();
@@ -402,8 +411,6 @@ namespace BelleRia.Base
             try
             {
                 if (con == null || con.State == ConnectionState.Closed) open();
-                // This is the only path that turns a failed open into code -101 instead of an
-                // exception.
                 if (con == null)
                 {
                     rc.Code = -101;
@@ -517,14 +524,17 @@ namespace BelleRia.Base
                 conStr = con.ConnectionString;
                 // With UsingReadDB = 1 and no DBAccess component in use, the query goes to a read
                 // database chosen for the current page URL. That is done after open(), so the
-                // connection just opened is replaced by a new, unopened one and left for the
-                // garbage collector.
+                // connection just opened is closed and replaced by a new, unopened one.
                 if (PublicFuction.CNullToInt(ConfigurationManager.AppSettings["UsingReadDB"]) == 1)
                 {
                     if (!DBAccessPageUrl.IsUsingDBAccess)//没有使用DBAccess数据库读写访问组件
                     {
                         string pageUrl = HttpContext.Current == null ? "" : HttpContext.Current.Request.RawUrl;
                         conStr = DBAccessPageUrl.GetConnectionStringByCache(pageUrl, 1);//取得生命周期内一致读数据库
+                        if (con != null && con.State == ConnectionState.Open)
+                        {
+                            close();
+                        }
                         // The adapter opens and closes this new connection itself during Fill, so
                         // the close check in finally finds it Closed.
                         con = new SqlConnection(conStr);
@@ -621,6 +631,11 @@ namespace BelleRia.Base
             try
             {
                 if (con == null || con.State == ConnectionState.Closed) open();
+                if (con == null)
+                {
+                    rc.Code = -101;
+                    return rc;
+                }
                 ExceBegin = DateTime.Now;
                 using (SqlDataAdapter adapter = CreateDataAdapter(ProcedureName, CommandType.StoredProcedure, sqlParameters))
                 {
