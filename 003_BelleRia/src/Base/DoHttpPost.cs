@@ -84,7 +84,7 @@ namespace BelleRia.Base
                 {
                     if (i > 0)
                         buffer.Append("&");
-                    buffer.AppendFormat("{0}={1}", item.Key, item.Value);
+                    buffer.AppendFormat("{0}={1}", WebUtility.UrlEncode(item.Key), WebUtility.UrlEncode(item.Value));
                     i++;
                 }
                 byte[] data = Encoding.UTF8.GetBytes(buffer.ToString());
@@ -193,7 +193,7 @@ namespace BelleRia.Base
                 {
                     if (i > 0)
                         buffer.Append("&");
-                    buffer.AppendFormat("{0}={1}", item.Key, item.Value);
+                    buffer.AppendFormat("{0}={1}", WebUtility.UrlEncode(item.Key), WebUtility.UrlEncode(item.Value));
                     i++;
                 }
                 byte[] data = Encoding.UTF8.GetBytes(buffer.ToString());
@@ -332,7 +332,7 @@ namespace BelleRia.Base
 
             string sql_ = " delete BPM_V10减免明细临时表";
             DataSource.Execute(sql_, null);
-            for (int i = 0; i < list_.Count - 1; i++)
+            for (int i = 0; i < list_.Count; i++)
             {
                 PrecinctID = jdata["resultData"]["list"][i]["precinctId"].ToString();
                 PrecinctName = jdata["resultData"]["list"][i]["precinctName"].ToString();
@@ -420,7 +420,6 @@ namespace BelleRia.Base
                 {
                     ServicePointManager.ServerCertificateValidationCallback = new RemoteCertificateValidationCallback(CheckValidationResult);
                     ServicePointManager.SecurityProtocol =
-                            SecurityProtocolType.Ssl3 |
                             SecurityProtocolType.Tls |
                             SecurityProtocolType.Tls11 |
                             SecurityProtocolType.Tls12;
@@ -487,7 +486,6 @@ namespace BelleRia.Base
                 {
                     ServicePointManager.ServerCertificateValidationCallback = new RemoteCertificateValidationCallback(CheckValidationResult);
                     ServicePointManager.SecurityProtocol =
-                            SecurityProtocolType.Ssl3 |
                             SecurityProtocolType.Tls |
                             SecurityProtocolType.Tls11 |
                             SecurityProtocolType.Tls12;
@@ -709,7 +707,6 @@ namespace BelleRia.Base
                         }
                         );
                     ServicePointManager.SecurityProtocol =
-                            SecurityProtocolType.Ssl3 |
                             SecurityProtocolType.Tls |
                             SecurityProtocolType.Tls11 |
                             SecurityProtocolType.Tls12;
@@ -803,7 +800,6 @@ namespace BelleRia.Base
                         }
                         );
                     ServicePointManager.SecurityProtocol =
-                            SecurityProtocolType.Ssl3 |
                             SecurityProtocolType.Tls |
                             SecurityProtocolType.Tls11 |
                             SecurityProtocolType.Tls12;
