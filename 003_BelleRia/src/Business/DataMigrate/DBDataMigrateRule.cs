@@ -429,6 +429,17 @@ namespace BelleRia.Business.DataMigrate
             catch (Exception ex)
             {
                 logsr.LogException("迁移过程有异常", ex);
+                ReturnCode failCode = new ReturnCode();
+                failCode.Code = -1;
+                failCode.Summary = ex.Message;
+                try
+                {
+                    MigrateInfoUpdateAfterExcute(migrateInfoID, "迁移过程有异常", failCode);
+                }
+                catch (Exception ex2)
+                {
+                    logsr.LogException("迁移过程有异常", ex2);
+                }
             }
         }
 
