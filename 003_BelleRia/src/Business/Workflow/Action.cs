@@ -251,11 +251,12 @@ namespace BelleRia.Business.Workflow
         }
 
         /// <summary>
-        /// The hash keeps reference identity, so two separate objects equal by ID can still hash
-        /// apart.
+        /// Stored actions hash by database ID; actions not yet stored keep reference identity.
         /// </summary>
         public override int GetHashCode()
         {
+            if (this.IsPersistent)
+                return info.ID.GetHashCode();
             return base.GetHashCode();
         }
     }
