@@ -68,8 +68,14 @@ namespace BelleRia.Business.Workflow
             // the same moment fail.
             Stream stream = new FileStream(
                FilePath, FileMode.Create, FileAccess.Write, FileShare.None);
-            formatter.Serialize(stream, obj);
-            stream.Close();
+            try
+            {
+                formatter.Serialize(stream, obj);
+            }
+            finally
+            {
+                stream.Close();
+            }
         }
         #endregion
 
