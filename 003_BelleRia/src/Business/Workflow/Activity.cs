@@ -421,7 +421,7 @@ namespace BelleRia.Business.Workflow
                             {
                                 // The status of the last matching row of each sibling step is
                                 // mapped 4→1, 5→2, 6→3; a sibling with no rows counts as 4. The
-                                // last sibling checked decides the result.
+                                // first sibling that does not map to 1 decides the result.
                                 if (action.CurrStep.Info.StepID != steps[j].Info.StepID)
                                 {
                                     DataTable tb = new DataTable();
@@ -461,6 +461,11 @@ namespace BelleRia.Business.Workflow
                                         default:
                                             result = 0;
                                             break;
+                                    }
+
+                                    if (result != 1)
+                                    {
+                                        break;
                                     }
                                 }
                             }
@@ -692,7 +697,7 @@ namespace BelleRia.Business.Workflow
 Set 
 IsWake=1, 
 IsRead=1,ReadDateTime=Case When ReadDateTime Is Null Then GETDATE() Else ReadDateTime End,
-IsFinish=1,FinishTime=Case When ReadDateTime Is Null Then GETDATE() Else FinishTime End 
+IsFinish=1,FinishTime=Case When FinishTime Is Null Then GETDATE() Else FinishTime End 
 Where 
 TypeID='WF' 
 And WorkID IN( 
