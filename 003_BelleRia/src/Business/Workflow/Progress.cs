@@ -347,7 +347,7 @@ Where ProgressID=@ProgressID
 
             //流程处理
 
-            if (!beginActivity.IsPersistent || !beginActivity.IsEnd)
+            if (beginActivity == null || !beginActivity.IsPersistent || !beginActivity.IsEnd)
             {
                 info.ProgressStatus = (short)ProgressStatusType.Run;
             }
@@ -491,7 +491,7 @@ Where ProgressID=@ProgressID
                 info.ProgressStatus = (short)ProgressStatusType.Finish;
                 info.EndDate = DateTime.Now;
             }
-            else if (!beginActivity.IsPersistent || !beginActivity.IsEnd)
+            else if (beginActivity == null || !beginActivity.IsPersistent || !beginActivity.IsEnd)
             {
                 info.ProgressStatus = (short)ProgressStatusType.Run;
             }
@@ -499,6 +499,7 @@ Where ProgressID=@ProgressID
             {
                 //是否都是结束
                 ProgressStatusType pstatus = ProgressStatusType.Finish;
+                bool finished = false;
                 for (int i = 0; i < endActivitys.Length; i++)
                 {
                     if (!endActivitys[i].IsEnd)
@@ -513,11 +514,13 @@ Where ProgressID=@ProgressID
                     }
                     if (endActivitys[i].Status == OperatorStatusType.Finish)
                     {
-                        info.EndDate = DateTime.Now; ;
-                        break;
+                        finished = true;
                     }
                 }
                 info.ProgressStatus = (short)pstatus;
+                // 仍有未结束的结束环节时不写结束时间
+                if (finished && pstatus != ProgressStatusType.Run)
+                    info.EndDate = DateTime.Now;
             }
             else if (currActivitys != null && currActivitys.Length > 0)
             {
