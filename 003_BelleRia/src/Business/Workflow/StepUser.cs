@@ -107,7 +107,7 @@ namespace BelleRia.Business.Workflow
             /// <returns></returns>
             public override int GetHashCode()
             {
-                return base.GetHashCode();
+                return this.IsPersistent ? this.Info.ID.GetHashCode() : base.GetHashCode();
             }
         }
 
