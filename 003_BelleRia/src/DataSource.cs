@@ -264,7 +264,7 @@ namespace BelleRia
                     {
                         newresult = item.Result.ReturnCode;
                     }
-                    System.Data.DataColumn dCol = new System.Data.DataColumn("ObteLix_DbId", typeof(int));
+                    System.Data.DataColumn dCol = new System.Data.DataColumn("ObteLix_DbId", typeof(long));
                     dCol.DefaultValue = TQR.DbId;
                     TQR.Dt.Columns.Add(dCol);
                     listTaskQueryResult.Add(TQR);
@@ -372,7 +372,7 @@ namespace BelleRia
                     {
                         newresult = item.Result.ReturnCode;
                     }
-                    System.Data.DataColumn dCol = new System.Data.DataColumn("ObteLix_DbId", typeof(int));
+                    System.Data.DataColumn dCol = new System.Data.DataColumn("ObteLix_DbId", typeof(long));
                     dCol.DefaultValue = TQR.DbId;
                     TQR.Dt.Columns.Add(dCol);
                     listTaskQueryResult.Add(TQR);
@@ -1084,7 +1084,7 @@ namespace BelleRia
                         {
                             newresult = item.Result.ReturnCode;
                         }
-                        System.Data.DataColumn dCol = new System.Data.DataColumn("ObteLix_DbId", typeof(int));
+                        System.Data.DataColumn dCol = new System.Data.DataColumn("ObteLix_DbId", typeof(long));
                         dCol.DefaultValue = TQR.DbId;
                         TQR.Dt.Columns.Add(dCol);
                         listTaskQueryResult.Add(TQR);
@@ -1166,7 +1166,7 @@ namespace BelleRia
                     {
                         newresult = item.Result.ReturnCode;
                     }
-                    System.Data.DataColumn dCol = new System.Data.DataColumn("ObteLix_DbId", typeof(int));
+                    System.Data.DataColumn dCol = new System.Data.DataColumn("ObteLix_DbId", typeof(long));
                     dCol.DefaultValue = TQR.DbId;
                     // Only the first table of each partition's DataSet gets the DbId column. Later
                     // tables carry no partition marker.
@@ -1358,7 +1358,7 @@ namespace BelleRia
                     {
                         newresult = item.Result.ReturnCode;
                     }
-                    System.Data.DataColumn dCol = new System.Data.DataColumn("ObteLix_DbId", typeof(int));
+                    System.Data.DataColumn dCol = new System.Data.DataColumn("ObteLix_DbId", typeof(long));
                     dCol.DefaultValue = TQR.DbId;
                     TQR.Dt.Columns.Add(dCol);
                     listTaskQueryResult.Add(TQR);
