@@ -294,7 +294,7 @@ namespace BelleRia.Log
             {
                 // Failures are only written to the file log, so logging never throws to the
                 // caller.
-                log.Warn(ee.Message, ee);
+                if (log != null) log.Warn(ee.Message, ee);
             }
 
         }
