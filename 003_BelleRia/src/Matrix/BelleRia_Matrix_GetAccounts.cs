@@ -750,7 +750,11 @@ namespace BelleRia.Matrix
                 pl.addParameter("@Condition", SqlDbType.NVarChar, 0, c.Condition);
             }
             DataTable dt = new DataTable();
-            BPMDB.WYGLPROC("System_Users_BPMGetAccount", pl, dt);
+            ReturnCode ret = BPMDB.WYGLPROC("System_Users_BPMGetAccount", pl, dt);
+            if (ret.Code < 0)
+            {
+                throw new Exception(string.Format("获取人员异常，错误:{0}", ret.Summary));
+            }
             List<BPMAccountEntity> aa = new NSList<BPMAccountEntity>(dt);
             return aa;
 
