@@ -717,7 +717,7 @@ namespace BelleRia
 			//3、获取分页数据
 			string SubSelSql = TempTableSql + " " + SelectDataSql + FromAndJoinSql + CurPageKeyIndex + OrderSql;
 
-			if (CurPageKeyIndex.ToLower().Contains("bill_billdetailbusiness"))
+			if (FromAndJoinSql.ToLower().Contains("bill_billdetailbusiness"))
 			{
 				SubSelSql = TempTableSql + " " + SelectDataSql + FromAndJoinSql + CurPageKeyIndex + ChargeItemWhereSql() + OrderSql;
 			}
