@@ -135,13 +135,15 @@ namespace BelleRia
                     foreach (string s in param.Split('§'))
                     {
                         string[] kv = s.Split('=');
-                        h[kv[0]] = kv[1];
+                        if (kv.Length > 1)
+                            h[kv[0]] = kv[1];
                     }
                 }
                 else
                 {
                     string[] kv = param.Split('=');
-                    h[kv[0]] = kv[1];
+                    if (kv.Length > 1)
+                        h[kv[0]] = kv[1];
                 }
             }
             foreach (DictionaryEntry d in h)
@@ -149,7 +151,7 @@ namespace BelleRia
                 string field = d.Key.ToString();
                 string val = d.Value.ToString();
                 string[] n = field.Split('_');
-                if (n.Length == 3)
+                if (n.Length == 3 && IsSqlName(n[0]) && IsSqlName(n[1]))
                 {
                     string pre = n[0];
                     string t = n[1].Substring(1);
@@ -213,6 +215,18 @@ namespace BelleRia
                 }
             }
             return sb.ToString();
+        }
+
+        private static bool IsSqlName(string name)
+        {
+            if (String.IsNullOrEmpty(name))
+                return false;
+            foreach (char c in name)
+            {
+                if (!char.IsLetterOrDigit(c) && c != '_')
+                    return false;
+            }
+            return true;
         }
 
         private static string ToSqlInList(string val)
@@ -287,7 +301,9 @@ namespace BelleRia
                                         for (int j = 0; j < IntInStr.Length; j++)
                                         {
                                             if (IntInStr[j].ToUpper() == "NULL".ToUpper())
-                                            { }
+                                            {
+                                                strCondition.Append(j < IntInStr.Length - 1 ? "0," : "0");
+                                            }
                                             else if (j < IntInStr.Length - 1)
                                             {
                                                 strCondition.Append(String.Format("{0},", BelleRia.Base.PublicFuction.CStrToInt64(IntInStr[j])));
@@ -313,7 +329,9 @@ namespace BelleRia
                                         for (int j = 0; j < IntNotNotStr.Length; j++)
                                         {
                                             if (IntNotNotStr[j].ToUpper() == "NULL".ToUpper())
-                                            { }
+                                            {
+                                                strCondition.Append(j < IntNotNotStr.Length - 1 ? "0," : "0");
+                                            }
                                             else if (j < IntNotNotStr.Length - 1)
                                             {
                                                 strCondition.Append(String.Format("{0},", BelleRia.Base.PublicFuction.CStrToInt64(IntNotNotStr[j])));
@@ -362,6 +380,7 @@ namespace BelleRia
                                                 strCondition.Append(" OR ");
                                             strCondition.Append(String.Format(" {0}.{1} {2} ", Condition[0], sFieldNames[j], Condition[3]));
                                             bool ExistSef = false;
+                                            sbKeyValue.Clear();
                                             if (Condition.Length > 5)
                                             {
                                                 for (int k = 4; k < Condition.Length; k++)
@@ -371,12 +390,12 @@ namespace BelleRia
                                                         sbKeyValue.Append("/_");
                                                         ExistSef = true;
                                                     }
-                                                    sbKeyValue.Append(System.Web.HttpUtility.HtmlDecode(BelleRia.Base.PublicFuction.CStrToSqlStr(Condition[k])));
+                                                    sbKeyValue.Append(BelleRia.Base.PublicFuction.CStrToSqlStr(System.Web.HttpUtility.HtmlDecode(Condition[k])));
                                                 }
                                             }
                                             else
                                             {
-                                                sbKeyValue.Append(System.Web.HttpUtility.HtmlDecode(BelleRia.Base.PublicFuction.CStrToSqlStr(Condition[4])));
+                                                sbKeyValue.Append(BelleRia.Base.PublicFuction.CStrToSqlStr(System.Web.HttpUtility.HtmlDecode(Condition[4])));
                                             }
 
                                             if (ExistSef)
@@ -394,11 +413,11 @@ namespace BelleRia
                                         {
                                             if (j < sInStr.Length - 1)
                                             {
-                                                strCondition.Append(String.Format("'{0}',", System.Web.HttpUtility.HtmlDecode(BelleRia.Base.PublicFuction.CStrToSqlStr(sInStr[j]))));
+                                                strCondition.Append(String.Format("'{0}',", BelleRia.Base.PublicFuction.CStrToSqlStr(System.Web.HttpUtility.HtmlDecode(sInStr[j]))));
                                             }
                                             else
                                             {
-                                                strCondition.Append(String.Format("'{0}'", System.Web.HttpUtility.HtmlDecode(BelleRia.Base.PublicFuction.CStrToSqlStr(sInStr[j]))));
+                                                strCondition.Append(String.Format("'{0}'", BelleRia.Base.PublicFuction.CStrToSqlStr(System.Web.HttpUtility.HtmlDecode(sInStr[j]))));
                                             }
                                         }
                                         strCondition.Append(" )");
@@ -410,29 +429,30 @@ namespace BelleRia
                                         {
                                             if (j < sInNotStr.Length - 1)
                                             {
-                                                strCondition.Append(String.Format("'{0}',", System.Web.HttpUtility.HtmlDecode(BelleRia.Base.PublicFuction.CStrToSqlStr(sInNotStr[j]))));
+                                                strCondition.Append(String.Format("'{0}',", BelleRia.Base.PublicFuction.CStrToSqlStr(System.Web.HttpUtility.HtmlDecode(sInNotStr[j]))));
                                             }
                                             else
                                             {
-                                                strCondition.Append(String.Format("'{0}'", System.Web.HttpUtility.HtmlDecode(BelleRia.Base.PublicFuction.CStrToSqlStr(sInNotStr[j]))));
+                                                strCondition.Append(String.Format("'{0}'", BelleRia.Base.PublicFuction.CStrToSqlStr(System.Web.HttpUtility.HtmlDecode(sInNotStr[j]))));
                                             }
                                         }
                                         strCondition.Append(" )");
                                         break;
                                     case "EQUEL":
-                                        strCondition.Append(String.Format(" And {0}.{1}  = ", Condition[0], Condition[1], Condition[3]));
+                                        strCondition.Append(String.Format(" And {0}.{1}  IN ( ", Condition[0], Condition[1], Condition[3]));
                                         string[] sInEQl = Condition[4].Split(',');
                                         for (int j = 0; j < sInEQl.Length; j++)
                                         {
                                             if (j < sInEQl.Length - 1)
                                             {
-                                                strCondition.Append(String.Format("'{0}',", System.Web.HttpUtility.HtmlDecode(BelleRia.Base.PublicFuction.CStrToSqlStr(sInEQl[j]))));
+                                                strCondition.Append(String.Format("'{0}',", BelleRia.Base.PublicFuction.CStrToSqlStr(System.Web.HttpUtility.HtmlDecode(sInEQl[j]))));
                                             }
                                             else
                                             {
-                                                strCondition.Append(String.Format("'{0}'", System.Web.HttpUtility.HtmlDecode(BelleRia.Base.PublicFuction.CStrToSqlStr(sInEQl[j]))));
+                                                strCondition.Append(String.Format("'{0}'", BelleRia.Base.PublicFuction.CStrToSqlStr(System.Web.HttpUtility.HtmlDecode(sInEQl[j]))));
                                             }
                                         }
+                                        strCondition.Append(" )");
                                         break;
                                     default:
                                         strCondition.Append(String.Format(" And {0}.{1} {2} ", Condition[0], Condition[1], Condition[3]));
@@ -444,12 +464,12 @@ namespace BelleRia
                                             {
                                                 if (j > 4)
                                                     sbKeyValue.Append("_");
-                                                sbKeyValue.Append(System.Web.HttpUtility.HtmlDecode(BelleRia.Base.PublicFuction.CStrToSqlStr(Condition[j])));
+                                                sbKeyValue.Append(BelleRia.Base.PublicFuction.CStrToSqlStr(System.Web.HttpUtility.HtmlDecode(Condition[j])));
                                             }
                                         }
                                         else
                                         {
-                                            sbKeyValue.Append(System.Web.HttpUtility.HtmlDecode(BelleRia.Base.PublicFuction.CStrToSqlStr(Condition[4])));
+                                            sbKeyValue.Append(BelleRia.Base.PublicFuction.CStrToSqlStr(System.Web.HttpUtility.HtmlDecode(Condition[4])));
                                         }
                                         strCondition.Append(String.Format("'{0}'", sbKeyValue));
                                         break;
@@ -472,11 +492,11 @@ namespace BelleRia
                                 strCondition.Append(String.Format(" And {0}.AncestorID+Convert(varchar(20),{0}.{1})+'|' {2} ", Condition[0], Condition[1], Condition[3]));
                                 if (Condition[3].ToUpper().Equals("LIKE"))
                                 {
-                                    strCondition.Append(String.Format("'%|{0}|%'", System.Web.HttpUtility.HtmlDecode(BelleRia.Base.PublicFuction.CStrToSqlStr(Condition[4]))));
+                                    strCondition.Append(String.Format("'%|{0}|%'", BelleRia.Base.PublicFuction.CStrToSqlStr(System.Web.HttpUtility.HtmlDecode(Condition[4]))));
                                 }
                                 else
                                 {
-                                    strCondition.Append(String.Format("'{0}'", System.Web.HttpUtility.HtmlDecode(BelleRia.Base.PublicFuction.CStrToSqlStr(Condition[4]))));
+                                    strCondition.Append(String.Format("'{0}'", BelleRia.Base.PublicFuction.CStrToSqlStr(System.Web.HttpUtility.HtmlDecode(Condition[4]))));
                                 }
                                 break;
                             #endregion
@@ -507,7 +527,7 @@ namespace BelleRia
                                         strCondition.Append(string.Format(" And (IsNull({0}.{1},'')+IsNull({2}.{3},'')) LIKE ",
                                             Condition[0], Condition[1], Condition[3], Condition[4]));
 
-                                        strCondition.Append(String.Format("'%{0}%'", System.Web.HttpUtility.HtmlDecode(BelleRia.Base.PublicFuction.CStrToSqlStr(Condition[7]))));
+                                        strCondition.Append(String.Format("'%{0}%'", BelleRia.Base.PublicFuction.CStrToSqlStr(System.Web.HttpUtility.HtmlDecode(Condition[7]))));
                                         break;
                                     default:
                                         break;
@@ -745,7 +765,7 @@ namespace BelleRia
                     for (int j = 0; j < s1.Length; j++)
                     {
                         string[] kv = s1[j].Split('_');
-                        if (kv.Length > 1)
+                        if (kv.Length > 4)
                         {
                             h[s1[j].Substring(0, s1[j].LastIndexOf("_"))] = kv[4];
                         }
@@ -754,7 +774,7 @@ namespace BelleRia
                 else
                 {
                     string[] kv = param.Split('_');
-                    if (kv.Length > 1)
+                    if (kv.Length > 4)
                     {
                         h[param.Substring(0, param.LastIndexOf("_"))] = kv[4];
                     }
