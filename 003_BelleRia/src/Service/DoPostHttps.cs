@@ -415,8 +415,10 @@ namespace BelleRia.Service
             // The URL carries the credentials and the body is empty. A failed call returns error
             // text that will not deserialize into CodeEntity.
             string jsondata = DoHttpPost("", Param);
-            CodeEntity objresponse = JsonConvert.DeserializeObject<CodeEntity>(jsondata);
-            code = objresponse.code;
+            CodeEntity objresponse = null;
+            try { objresponse = JsonConvert.DeserializeObject<CodeEntity>(jsondata); }
+            catch (JsonException) { }
+            code = objresponse != null ? objresponse.code : string.Empty;
         }
 
         /// <summary>
@@ -434,7 +436,11 @@ namespace BelleRia.Service
             else
                 Param = url + "/OAuth/accessToken?" + Param;
             string jsondata = DoHttpPost("", Param);
-            AccessTokenEntity objresponse = JsonConvert.DeserializeObject<AccessTokenEntity>(jsondata);
+            AccessTokenEntity objresponse = null;
+            try { objresponse = JsonConvert.DeserializeObject<AccessTokenEntity>(jsondata); }
+            catch (JsonException) { }
+            if (objresponse == null)
+                return;
             access_token = objresponse.access_token;
             // The token is treated as expired 600 seconds early. For example, expires_in 7200
             // gives a local expiry 6600 seconds from now, so requests do not go out with a token

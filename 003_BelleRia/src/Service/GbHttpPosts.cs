@@ -123,7 +123,11 @@ namespace BelleRia.Service
             urls += "/jfej/openapi/jzwy/OAuth/accessToken?";
             Param = string.Format("client_id={0}&code={1}&client_secret={2}&grant_type=authorization_code", client_id, code, client_secret);
             string jsondata = GbHttpPost("", urls + Param);
-            ResponsePushLogn objresponse = JsonConvert.DeserializeObject<ResponsePushLogn>(jsondata);
+            ResponsePushLogn objresponse = null;
+            try { objresponse = JsonConvert.DeserializeObject<ResponsePushLogn>(jsondata); }
+            catch (JsonException) { }
+            if (objresponse == null)
+                return;
             access_token = objresponse.access_token;
             vendor_id = objresponse.vendor_id;
             // The expiry is moved 600 seconds earlier. For example, 7200 seconds becomes a local

@@ -147,7 +147,11 @@ namespace WyglClass.Charge
             string json = "";
             string re = GbHttpPost(json, url + param);
 
-            ResponsePushLogn result1 = JsonConvert.DeserializeObject<ResponsePushLogn>(re);
+            ResponsePushLogn result1 = null;
+            try { result1 = JsonConvert.DeserializeObject<ResponsePushLogn>(re); }
+            catch (JsonException) { }
+            if (result1 == null)
+                return;
 
             access_token = result1.access_token;
             vendor_id = result1.vendor_id;
