@@ -152,7 +152,7 @@ namespace BelleRia.Service
             urls += "/jfej/openapi/jzwy/newwindows/property/createMaintainOrderOff";
             // The timestamp comes from e.submit_date rather than the clock, so callers must fill
             // it in.
-            string Param = "app_key=" + client_id + "&access_token=" + access_token + "&timestamp=" + e.submit_date + "&param_json=" + JsonConvert.SerializeObject(e);
+            string Param = "app_key=" + client_id + "&access_token=" + access_token + "&timestamp=" + e.submit_date + "&param_json=" + WebUtility.UrlEncode(JsonConvert.SerializeObject(e));
             string jsondata = GbHttpPost(Param, (urls));
             return jsondata;
         }
@@ -168,7 +168,7 @@ namespace BelleRia.Service
             string urls = urlPath;
             urls += "/jfej/openapi/jzwy/newwindows/property/finishMaintainOrderOff";
             // Here the timestamp is the current time in the format yyyy-MM-dd HH:mm:ss.
-            string Param = "app_key=" + client_id + "&access_token=" + access_token + "&timestamp=" + DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss") + "&param_json=" + JsonConvert.SerializeObject(e);
+            string Param = "app_key=" + client_id + "&access_token=" + access_token + "&timestamp=" + DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss") + "&param_json=" + WebUtility.UrlEncode(JsonConvert.SerializeObject(e));
             string jsondata = GbHttpPost(Param, (urls));
             return jsondata;
         }
