@@ -8,11 +8,11 @@ namespace BelleRia.Tools.DingTalk
     public class JavaStringComper : IComparer<string>
     {
         /// <summary>
-        /// Uses the current culture's comparison rules, not ordinal code-unit order.
+        /// Uses ordinal code-unit order, not the current culture's comparison rules.
         /// </summary>
         public int Compare(string x, string y)
         {
-            return string.Compare(x, y); //该比较实现值比较
+            return string.CompareOrdinal(x, y); //该比较实现值比较
         }
     }
 }
