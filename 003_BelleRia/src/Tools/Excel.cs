@@ -242,7 +242,11 @@ namespace BelleRia.Tools
                     string[] arr = line.Split(' ');
                     // Lines beginning with "304" are header lines; the 8 characters that end 8
                     // before the line's end are taken as the date for the following records.
-                    if (line.Substring(0, 3) == "304")
+                    if (line.Trim().Length == 0)
+                    {
+                        continue;
+                    }
+                    if (line.StartsWith("304", StringComparison.Ordinal))
                     {
                         date = line.Trim().Substring(line.Trim().Length - 16, 8);
                         continue;
@@ -284,7 +288,10 @@ namespace BelleRia.Tools
                     // detail lines after them.
                     if (arr.Length < 8)
                     {
-                        date = arr[2];
+                        if (arr.Length > 2)
+                        {
+                            date = arr[2];
+                        }
                         continue;
                     }
 
@@ -346,9 +353,9 @@ namespace BelleRia.Tools
 
 
 
-                // Only the first worksheet exists in a new workbook, so more than one table makes
-                // this index go past the sheet list.
-                Worksheet objWorksheet = xTable.Worksheets[j];
+                // Only the first worksheet exists in a new workbook, so a sheet is added for each
+                // further table.
+                Worksheet objWorksheet = j < xTable.Worksheets.Count ? xTable.Worksheets[j] : xTable.Worksheets[xTable.Worksheets.Add()];
                 DataTable dt = ds.Tables[j];
                 Cells cellsColl = objWorksheet.Cells;
                 // Header cells are styled before the import; ImportDataTable writes values only,
@@ -366,7 +373,7 @@ namespace BelleRia.Tools
                 objWorksheet.Cells.ImportDataTable(dt, true, "A1");
                 objWorksheet.AutoFitColumns();
                 objWorksheet.AutoFitRows();
-                objWorksheet.Name = GetSheetName(xFileName, j);
+                objWorksheet.Name = GetSheetName(xFileName, j) + (j > 0 ? j.ToString() : string.Empty);
 
             }
             FileName = ToHexString(FileName);
@@ -426,9 +433,10 @@ namespace BelleRia.Tools
                 cellsColl[0, i].SetStyle(styleTitle);
             }
 
-            // The second table is written over the first from cell A1, so overlapping cells show
-            // dt2's values.
-            objWorksheet.Cells.ImportDataTable(dt2, true, 0, 0);
+            // The second table is written below the first, starting on the row after its last
+            // data row.
+            int dt2Row = dt1.Rows.Count + 1;
+            objWorksheet.Cells.ImportDataTable(dt2, true, dt2Row, 0);
 
             styleTitle.Pattern = BackgroundType.Solid;
             styleTitle.ForegroundColor = Color.Gray;
@@ -436,7 +444,7 @@ namespace BelleRia.Tools
             styleTitle.Font.Color = Color.White;
             for (int i = 0, n = dt2.Columns.Count; i < n; i++)
             {
-                cellsColl[0, i].SetStyle(styleTitle);
+                cellsColl[dt2Row, i].SetStyle(styleTitle);
             }
 
             objWorksheet.AutoFitColumns();
