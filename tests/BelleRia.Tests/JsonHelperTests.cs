@@ -20,7 +20,7 @@ namespace BelleRia.Tests
         }
 
         [Fact]
-        public void DataTableList2Json_NumbersTablesByPositionOrByFunc()
+        public void DataTableList2Json_GivesEachTablesRowCountOrFuncResult()
         {
             DataTable a = new DataTable();
             a.Columns.Add("X");
@@ -28,7 +28,7 @@ namespace BelleRia.Tests
             DataTable b = new DataTable();
             b.Columns.Add("Y");
 
-            Assert.Equal("[{\"rows\":1,\"data\":[{\"X\":\"1\"}]},{\"rows\":2,\"data\":[]}]", JsonHelper.DataTableList2Json(new[] { a, b }));
+            Assert.Equal("[{\"rows\":1,\"data\":[{\"X\":\"1\"}]},{\"rows\":0,\"data\":[]}]", JsonHelper.DataTableList2Json(new[] { a, b }));
             Assert.Equal("[{\"rows\":1,\"data\":[{\"X\":\"1\"}]}]", JsonHelper.DataTableList2Json(new[] { a }, t => t.Rows.Count));
             Assert.Equal("[]", JsonHelper.DataTableList2Json(new DataTable[0]));
         }

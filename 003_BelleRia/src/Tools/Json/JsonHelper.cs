@@ -73,9 +73,9 @@ namespace BelleRia.Tools.Json
             int rows = 0;
             foreach (DataTable dt in list)
             {
-                // Without func, rows is the table's position: 1 for the first table, 2 for the
-                // second. With func it is func's result for that table.
-                rows++;
+                // Without func, rows is the table's row count. With func it is func's result
+                // for that table.
+                rows = dt.Rows.Count;
                 if (func != null)
                 {
                     rows = func(dt);
@@ -179,9 +179,17 @@ namespace BelleRia.Tools.Json
     {
         public override object Deserialize(IDictionary<string, object> dictionary, Type type, JavaScriptSerializer serializer)
         {
-            // The DateTime entry must hold a tick count as text for long.Parse to succeed.
+            // The DateTime entry may hold a tick count, a date text or an empty string.
             if (dictionary.ContainsKey("DateTime"))
-                return new DateTime(long.Parse(dictionary["DateTime"].ToString()), DateTimeKind.Unspecified);
+            {
+                string text = dictionary["DateTime"].ToString();
+                long ticks;
+                if (long.TryParse(text, out ticks))
+                    return new DateTime(ticks, DateTimeKind.Unspecified);
+                if (text.Length == 0)
+                    return DateTime.MinValue;
+                return DateTime.Parse(text);
+            }
             else
                 return null;
         }
