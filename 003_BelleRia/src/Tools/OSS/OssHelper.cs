@@ -130,8 +130,10 @@ namespace BelleRia.Tools.OSS
         /// </summary>
         public static PutObjectResult Upload(string url, string filePath)
         {
-            Stream fs = File.OpenRead(filePath);
-            return Upload(url, fs);
+            using (Stream fs = File.OpenRead(filePath))
+            {
+                return Upload(url, fs);
+            }
         }
 
         /// <summary>
@@ -148,8 +150,10 @@ namespace BelleRia.Tools.OSS
         /// </summary>
         public static PutObjectResponse AwsUpload(string url, string filePath)
         {
-            Stream fs = File.OpenRead(filePath);
-            return AwsUpload(url, fs);
+            using (Stream fs = File.OpenRead(filePath))
+            {
+                return AwsUpload(url, fs);
+            }
         }
 
         /// <summary>
@@ -426,6 +430,7 @@ namespace BelleRia.Tools.OSS
                     finally
                     {
                         BufferDate2 = null;
+                        response2.Dispose();
                     }
                     break;
                 #endregion
@@ -514,6 +519,7 @@ namespace BelleRia.Tools.OSS
                         }
                         stream = new MemoryStream(buffer);
                         buffer = null;
+                        response2.Dispose();
                         return Image.FromStream(stream);
                     #endregion
                     case (int)ServerType.None:
@@ -616,6 +622,7 @@ namespace BelleRia.Tools.OSS
                             dataReadLength -= length;
                         }
                         buffer = null;
+                        response2.Dispose();
                         break;
                     #endregion
                     case (int)ServerType.None:
@@ -729,6 +736,7 @@ namespace BelleRia.Tools.OSS
                             dataReadLength -= length;
                         }
                         buffer = null;
+                        response2.Dispose();
                         downfile.Flush();
                         break;
                     #endregion
@@ -936,6 +944,7 @@ namespace BelleRia.Tools.OSS
                             NumRead = NumRead + n;
                             dataReadLength = dataReadLength - n;
                         }
+                        response2.Dispose();
                         break;
                     #endregion
                     case (int)ServerType.None:
