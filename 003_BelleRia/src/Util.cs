@@ -41,7 +41,7 @@ namespace BelleRia
             {
                 int l6 = sql.ToLower().IndexOf("order by");
                 sqlTop = "select top " + pageSize + " " + sql.Substring(7, l6 - 7);
-                sqlTop = sqlTop + " and " + key + " not in(select top " + pageNo * pageSize + key + " from " + sql.Substring(l5, sql.Length - l5) + ")";
+                sqlTop = sqlTop + " and " + key + " not in(select top " + pageNo * pageSize + " " + key + " from " + sql.Substring(l5, sql.Length - l5) + ")";
                 sqlTop += sql.Substring(l6, sql.Length - l6);
             }
             else
@@ -72,7 +72,7 @@ namespace BelleRia
             {
                 int l6 = sql.ToLower().IndexOf("order by");
                 sqlTop = "select distinct top " + pageSize + " " + sql.Substring(7, l6 - 7);
-                sqlTop = sqlTop + " and " + key + " not in(select top " + pageNo * pageSize + key + " from " + sql.Substring(l5, sql.Length - l5) + ")";
+                sqlTop = sqlTop + " and " + key + " not in(select top " + pageNo * pageSize + " " + key + " from " + sql.Substring(l5, sql.Length - l5) + ")";
                 sqlTop += sql.Substring(l6, sql.Length - l6);
             }
             else
