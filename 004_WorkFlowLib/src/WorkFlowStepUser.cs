@@ -233,7 +233,7 @@ namespace WorkFlowLib
                           + " WITH(NOLOCK) on suds.UserID=b.UserID "
                           + " and Convert(varchar(10),SummaryDateTime,120)= Convert(varchar(10),getdate(),120) where  b.IsDifficulty!=3 and b.UserStatus!=2 and A.UserType=1 and A.FlowID=@FlowID and A.StepID=@StepID and C.HouseID=@PrecinctID Union all";
 
-                if (CustomerRoomID != "0")
+                if (CustomerRoomID != "" && CustomerRoomID != "0")
                     strSQL = strSQL
                       + " select distinct A.UserID, B.UserID,B.UserName,B.Asign,A.UserType ,'其他' as ParamValueName, isnull(sus.ProcessingCount,0) as ProcessingCount,isnull(sus.WaitProcessCount,0) as WaitProcessCount, isnull(suds.ProcessedCount,0) as NowProcessedCount,sd.DepartmentID,sd.AncestorName as DepartmentName,'' as NameForUserType  from "
                         + " (select OperatorCode from CRM_OperatorHouse c "
