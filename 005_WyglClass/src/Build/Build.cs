@@ -134,15 +134,38 @@ namespace WyglClass.Build
             {
                 return new ReturnCode() { Code = 1 };
             }
-            nameVals = nameVals.Replace("∝", ",");
+            string[] rows = nameVals.Split('§');
 
             string sql = "declare @Id bigint select @Id = id from Wygl_Build_Build with(nolock) where BuildID= @BuildID \r\n";
             sql += "delete from Wygl_Build_BuildAttach where BuildID= @Id \r\n";
-            string unionSQL = "select  " + nameVals.Replace("§", ",@Id \r\n   union all select ") + " ,@Id";
-            string insertSQL = "insert into Wygl_Build_BuildAttach (Category,Name,Value,remark,BuildID) \r\n" + unionSQL;
             ParameterList pl = new ParameterList();
             pl.addParameter("@BuildID", buildID);
+            StringBuilder unionSQL = new StringBuilder();
+            for (int r = 0; r < rows.Length; r++)
+            {
+                string[] fields = rows[r].Split('∝');
+                unionSQL.Append(r == 0 ? "select  " : " \r\n   union all select ");
+                for (int f = 0; f < fields.Length; f++)
+                {
+                    string paramName = "@Attach" + r + "_" + f;
+                    unionSQL.Append(paramName).Append(",");
+                    pl.addParameter(paramName, UnquoteSqlValue(fields[f]));
+                }
+                unionSQL.Append("@Id");
+            }
+            string insertSQL = "insert into Wygl_Build_BuildAttach (Category,Name,Value,remark,BuildID) \r\n" + unionSQL.ToString();
             return DataSource.Execute(sql + insertSQL, pl);
+        }
+        internal static string UnquoteSqlValue(string value)
+        {
+            string v = value.Trim();
+            if (v.StartsWith("N'") || v.StartsWith("n'"))
+                v = v.Substring(1);
+            if (v.Length >= 2 && v.StartsWith("'") && v.EndsWith("'"))
+                return v.Substring(1, v.Length - 2).Replace("''", "'");
+            if (v.Equals("null", StringComparison.OrdinalIgnoreCase))
+                return null;
+            return value;
         }
         /// <summary>
         /// 查询设备属性

@@ -140,17 +140,28 @@ namespace WyglClass.Equip
                 return new ReturnCode { Code = 1 };
             }
 
-            nameVals = nameVals.Replace("∝", ",");
+            string[] rows = nameVals.Split('§');
 
             string sql = "declare @Id bigint select @Id = id from Wygl_Equip_Equip with(nolock) where equipID= @EquipID \r\n"
                 + "delete from Wygl_Equip_EquipAttach where equipID= @Id \r\n";
 
-            string sql2 = "select  " + nameVals.Replace("§", ",@Id \r\n   union all select ") + " ,@Id";
-
-            string sql3 = "insert into Wygl_Equip_EquipAttach (Category,Name,Value,remark,EquipID) \r\n" + sql2;
-
             ParameterList parameter = new ParameterList();
             parameter.addParameter("@EquipID", equipID);
+            StringBuilder sql2 = new StringBuilder();
+            for (int r = 0; r < rows.Length; r++)
+            {
+                string[] fields = rows[r].Split('∝');
+                sql2.Append(r == 0 ? "select  " : " \r\n   union all select ");
+                for (int f = 0; f < fields.Length; f++)
+                {
+                    string paramName = "@Attach" + r + "_" + f;
+                    sql2.Append(paramName).Append(",");
+                    parameter.addParameter(paramName, WyglClass.Build.Build.UnquoteSqlValue(fields[f]));
+                }
+                sql2.Append("@Id");
+            }
+
+            string sql3 = "insert into Wygl_Equip_EquipAttach (Category,Name,Value,remark,EquipID) \r\n" + sql2.ToString();
             return DataSource.Execute(sql + sql3, parameter);
         }
 
