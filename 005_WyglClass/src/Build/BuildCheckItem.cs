@@ -380,6 +380,13 @@ namespace WyglClass.Build
                 result.Summary = paramList.getParameter(0).Value.ToString();
             }
 
+            if (ds.Tables.Count == 0)
+            {
+                if (result.Code < 0)
+                    throw new Exception(result.Summary);
+                return new DataTable();
+            }
+
             return ds.Tables[0];
         }
 

@@ -394,6 +394,12 @@ namespace WyglClass.Equip
             {
                 rc.Summary = parms.getParameter(0).Value.ToString();
             }
+            if (ds.Tables.Count == 0)
+            {
+                if (rc.Code < 0)
+                    throw new Exception(rc.Summary);
+                return new DataTable();
+            }
             return ds.Tables[0];
         }
         #endregion

@@ -358,6 +358,12 @@ namespace WyglClass.Equip
                 code.Summary = Params.getParameter(0).Value.ToString();
             }
 
+            if (ds.Tables.Count == 0)
+            {
+                if (code.Code < 0)
+                    throw new Exception(code.Summary);
+                return new DataTable();
+            }
             return ds.Tables[0];
         }
         #endregion

@@ -59,6 +59,12 @@ namespace WyglClass.Tenement
             {
                 rc.Summary = pl.getParameter(0).Value.ToString();
             }
+            if (ds.Tables.Count == 0)
+            {
+                if (rc.Code < 0)
+                    throw new System.Exception(rc.Summary);
+                return new DataTable();
+            }
             return ds.Tables[0];
         }
         /// <summary>
