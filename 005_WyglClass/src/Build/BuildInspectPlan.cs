@@ -143,6 +143,7 @@ namespace WyglClass.Build
         {
             StringBuilder strFields = new StringBuilder("INSERT INTO " + this.TableName + " ( BuildID, PlanDate, PlanStatus, CycleTypeID, CheckItemCount, CompleteCount, CompleteRate");
             StringBuilder strValue = new StringBuilder(" VALUES ( @BuildID, @PlanDate, @PlanStatus, @CycleTypeID, @CheckItemCount, @CompleteCount, @CompleteRate");
+            this.Parameters.clare();
             if (!string.IsNullOrEmpty(BuildID) && Util.IsNumeric(BuildID) && !"0".Equals(BuildID))
                 this.Parameters.addParameter("@BuildID", BuildID);
             else

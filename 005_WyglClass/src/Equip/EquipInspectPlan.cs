@@ -148,6 +148,7 @@ namespace WyglClass.Equip
         {
             StringBuilder insertFields = new StringBuilder("INSERT INTO " + TableName + " ( EquipID, PlanDate, PlanStatus, CycleTypeID, CheckItemCount, CompleteCount, CompleteRate");
             StringBuilder insertValues = new StringBuilder(" VALUES ( @EquipID, @PlanDate, @PlanStatus, @CycleTypeID, @CheckItemCount, @CompleteCount, @CompleteRate");
+            Parameters.clare();
             if (!string.IsNullOrEmpty(EquipID) && Util.IsNumeric(EquipID) && !"0".Equals(EquipID)) Parameters.addParameter("@EquipID", EquipID); else return -11;
             if (!string.IsNullOrEmpty(PlanDate)) Parameters.addParameter("@PlanDate", SqlDbType.DateTime, 8, PlanDate); else return -12;
             if (!string.IsNullOrEmpty(PlanStatus))
