@@ -52,7 +52,7 @@ namespace WyglClass.Build
             }
             DataTable dtIdentity = new DataTable();
             ReturnCode rc = DataSource.Query(sbSql.ToString(), null, dtIdentity);
-            id = PublicFuction.CNullToInt64(dtIdentity.Rows[0][0]);
+            id = dtIdentity.Rows.Count > 0 ? PublicFuction.CNullToInt64(dtIdentity.Rows[0][0]) : 0;
             return rc;
         }
 
