@@ -21,8 +21,8 @@ namespace WyglClass.Build
             parameters.addParameter("@UnLivingHouseType", SqlDbType.VarChar, 100, ClientManageInfo.UnLivingHouseType);
             parameters.addParameter("@OtherLivingHouseType", SqlDbType.VarChar, 500, ClientManageInfo.OtherLivingHouseType);
             parameters.addParameter("@OtherUnLivingHouseType", SqlDbType.VarChar, 500, ClientManageInfo.OtherUnLivingHouseType);
-            parameters.addParameter("@txtDevelopers", SqlDbType.VarChar, 100, ClientManageInfo.Developers);
-            parameters.addParameter("@Tenders", SqlDbType.VarChar, 10, ClientManageInfo.DeliveryDate);
+            parameters.addParameter("@Developers", SqlDbType.VarChar, 100, ClientManageInfo.Developers);
+            parameters.addParameter("@DeliveryDate", SqlDbType.VarChar, 10, ClientManageInfo.DeliveryDate);
             parameters.addParameter("@AboveGroundArea", SqlDbType.Decimal, 18, ClientManageInfo.AboveGroundArea);
             parameters.addParameter("@UnderGroundArea", SqlDbType.Decimal, 18, ClientManageInfo.UnderGroundArea);
             parameters.addParameter("@BuildHouseArea", SqlDbType.Decimal, 18, ClientManageInfo.BuildHouseArea);
@@ -56,6 +56,12 @@ namespace WyglClass.Build
             parameters.addParameter("@UnRealParkingManageFee", SqlDbType.Decimal, 18, ClientManageInfo.UnRealParkingManageFee);
             parameters.addParameter("@RealParkingManageFee", SqlDbType.Decimal, 18, ClientManageInfo.RealParkingManageFee);
             parameters.addParameter("@ParkingManageFeeReason", SqlDbType.VarChar, 500, ClientManageInfo.ParkingManageFeeReason);
+            parameters.addParameter("@PropertyProfitBegin", SqlDbType.Decimal, 18, ClientManageInfo.PropertyProfitBegin);
+            parameters.addParameter("@PropertyProfitEnd", SqlDbType.Decimal, 18, ClientManageInfo.PropertyProfitEnd);
+            parameters.addParameter("@CommitteeProfitBegin", SqlDbType.Decimal, 18, ClientManageInfo.CommitteeProfitBegin);
+            parameters.addParameter("@CommitteeProfitEnd", SqlDbType.Decimal, 18, ClientManageInfo.CommitteeProfitEnd);
+            parameters.addParameter("@ProprietorProfitBegin", SqlDbType.Decimal, 18, ClientManageInfo.ProprietorProfitBegin);
+            parameters.addParameter("@ProprietorProfitEnd", SqlDbType.Decimal, 18, ClientManageInfo.ProprietorProfitEnd);
             parameters.addParameter("@CreateUserID", SqlDbType.VarChar, 50, ClientManageInfo.CreateUserID);
             parameters.addParameter("@UpdateUserID", SqlDbType.VarChar, 50, ClientManageInfo.UpdateUserID);
             parameters.addParameter("@FileID", SqlDbType.BigInt, 8, ClientManageInfo.FileID);
@@ -140,7 +146,7 @@ namespace WyglClass.Build
                             CreateUserID,
                             CreateDate,
                             UpdateUserID,
-                            UpdateDate,FileID,PayMode,PayRemark,PayMode2,PayRemark2)");
+                            UpdateDate,FileID,PayMode,PayRemark,PayMode2,PayRemark2,Gateway,WaterBox,Reservoir,Elevator,Escalator,DomesticPump,FirePump,Fan,Transformer,OtherEquip,ChargeOtherArea,ChargeTotalArea,BuildTotalArea,FloorParkingCount,EquipRemark,IsExistManage)");
             strSql.AppendLine(@"     values(
                             @PrecinctID,
                             @PrecinctName,
@@ -214,8 +220,8 @@ namespace WyglClass.Build
             parameters.addParameter("@UnLivingHouseType", SqlDbType.VarChar, 100, ClientManageInfo.UnLivingHouseType);
             parameters.addParameter("@OtherLivingHouseType", SqlDbType.VarChar, 500, ClientManageInfo.OtherLivingHouseType);
             parameters.addParameter("@OtherUnLivingHouseType", SqlDbType.VarChar, 500, ClientManageInfo.OtherUnLivingHouseType);
-            parameters.addParameter("@txtDevelopers", SqlDbType.VarChar, 100, ClientManageInfo.Developers);
-            parameters.addParameter("@Tenders", SqlDbType.VarChar, 10, ClientManageInfo.DeliveryDate);
+            parameters.addParameter("@Developers", SqlDbType.VarChar, 100, ClientManageInfo.Developers);
+            parameters.addParameter("@DeliveryDate", SqlDbType.VarChar, 10, ClientManageInfo.DeliveryDate);
             parameters.addParameter("@AboveGroundArea", SqlDbType.Decimal, 18, ClientManageInfo.AboveGroundArea);
             parameters.addParameter("@UnderGroundArea", SqlDbType.Decimal, 18, ClientManageInfo.UnderGroundArea);
             parameters.addParameter("@BuildHouseArea", SqlDbType.Decimal, 18, ClientManageInfo.BuildHouseArea);
@@ -249,6 +255,12 @@ namespace WyglClass.Build
             parameters.addParameter("@UnRealParkingManageFee", SqlDbType.Decimal, 18, ClientManageInfo.UnRealParkingManageFee);
             parameters.addParameter("@RealParkingManageFee", SqlDbType.Decimal, 18, ClientManageInfo.RealParkingManageFee);
             parameters.addParameter("@ParkingManageFeeReason", SqlDbType.VarChar, 500, ClientManageInfo.ParkingManageFeeReason);
+            parameters.addParameter("@PropertyProfitBegin", SqlDbType.Decimal, 18, ClientManageInfo.PropertyProfitBegin);
+            parameters.addParameter("@PropertyProfitEnd", SqlDbType.Decimal, 18, ClientManageInfo.PropertyProfitEnd);
+            parameters.addParameter("@CommitteeProfitBegin", SqlDbType.Decimal, 18, ClientManageInfo.CommitteeProfitBegin);
+            parameters.addParameter("@CommitteeProfitEnd", SqlDbType.Decimal, 18, ClientManageInfo.CommitteeProfitEnd);
+            parameters.addParameter("@ProprietorProfitBegin", SqlDbType.Decimal, 18, ClientManageInfo.ProprietorProfitBegin);
+            parameters.addParameter("@ProprietorProfitEnd", SqlDbType.Decimal, 18, ClientManageInfo.ProprietorProfitEnd);
             parameters.addParameter("@UpdateUserID", SqlDbType.VarChar, 50, ClientManageInfo.UpdateUserID);
             parameters.addParameter("@FileID", SqlDbType.BigInt, 8, ClientManageInfo.FileID);
             parameters.addParameter("@PayMode", SqlDbType.VarChar, 50, ClientManageInfo.PayMode);
@@ -307,8 +319,8 @@ namespace WyglClass.Build
                                 ChargeOfficeArea = @ChargeOfficeArea,
                                 ChargeShopArea = @ChargeShopArea,
                                 ChargeMallArea = @ChargeMallArea,
-                                SchoolArea = @SchoolArea,
-                                TheaterArea = @TheaterArea,
+                                ChargeSchoolArea = @ChargeSchoolArea,
+                                ChargeTheaterArea = @ChargeTheaterArea,
                                 BlockCount = @BlockCount,
                                 TungCount = @TungCount,
                                 DoorCount = @DoorCount,
