@@ -275,7 +275,7 @@ namespace WyglClass.Build
 
 			if (Remark!=null)
 				base.Parameters.addParameter("@Remark",Remark);
-            if(Remark!=null)
+            if(FileID!=null)
                 base.Parameters.addParameter("@FileID",FileID);
 
 			if(BussinessID!=null && BussinessID.Length>0)

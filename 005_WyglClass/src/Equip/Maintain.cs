@@ -339,7 +339,7 @@ namespace WyglClass.Equip
 
             if (Remark != null)
                 this.Parameters.addParameter("@Remark", Remark);
-            if (Remark != null)
+            if (FileID != null)
                 this.Parameters.addParameter("@FileID", FileID);
 
             //如果是服务则默认为未确认
