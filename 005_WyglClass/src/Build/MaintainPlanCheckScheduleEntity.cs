@@ -257,11 +257,13 @@ namespace WyglClass.Build
             }
            
             StringBuilder sb = new StringBuilder();
+            sb.AppendLine("SET XACT_ABORT ON BEGIN TRAN");
             sb.AppendLine("select 1 from  Wygl_Build_Maintenance where ReCheckScheduleID in(" + ids +")and ReCheckStatus=1 ");
             sb.AppendLine("Delete from Wygl_Build_MaintainPlan_MaintainPlanCheckSchedule where id in(" + ids + ") and  not exists( select 1 from  Wygl_Build_Maintenance where ReCheckScheduleID in(" + ids + ")and ReCheckStatus=1 )");
             sb.AppendLine(" ALTER TABLE Wygl_Build_Maintenance DISABLE TRIGGER [TR_Wygl_Build_Maintenance]");
             sb.AppendLine("Update Wygl_Build_Maintenance set ReCheckScheduleID=0,ReCheckFileID=0,MonitorUserID=0,MonitorContent='',MonitorDate=null where ReCheckScheduleID in(" + ids + ") and  not exists( select 1 from  Wygl_Build_Maintenance where ReCheckScheduleID in(" + ids + ")and ReCheckStatus=1 )");
             sb.AppendLine("   ALTER TABLE Wygl_Build_Maintenance ENABLE TRIGGER [TR_Wygl_Build_Maintenance]");
+            sb.AppendLine("COMMIT TRAN");
             DataTable dt = new DataTable();
             rc = DataSource.Query(sb.ToString(), null, dt);
             if (dt!=null&&dt.Rows.Count>0)

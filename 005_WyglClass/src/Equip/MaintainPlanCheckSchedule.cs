@@ -89,6 +89,7 @@ namespace WyglClass.Equip
               // "12,7".
               ids = ToIdList(ids);
               System.Text.StringBuilder strSql = new System.Text.StringBuilder();
+              strSql.AppendLine("SET XACT_ABORT ON BEGIN TRAN");
               // This probe only returns rows when one of the schedules already has a finished
               // recheck (ReCheckStatus=1). Its rows are what the caller sees in dt, and any row
               // turns the result into -9010.
@@ -107,6 +108,7 @@ namespace WyglClass.Equip
               strSql.AppendLine("Update Wygl_Equip_Maintenance set ReCheckScheduleID=0,ReCheckFileID=0,MonitorUserID=0,MonitorContent='',MonitorDate=null where ReCheckScheduleID in(" + ids + ") and " +
                                        " not exists( select 1 from  Wygl_Equip_Maintenance where ReCheckScheduleID in(" + ids + ")and ReCheckStatus=1 )");  
               strSql.AppendLine("   ALTER TABLE Wygl_Equip_Maintenance ENABLE TRIGGER [TR_Wygl_Equip_Maintenance]");
+              strSql.AppendLine("COMMIT TRAN");
               DataTable dt = new DataTable();
               code = DataSource.Query(strSql.ToString(), null, dt);
               // A non-empty result can only come from the probe select, because the delete and
