@@ -142,10 +142,11 @@ namespace WyglClass.Build
                 // The first statement returns the highest ID for this plan and batch, taken as the
                 // new record's ID, or 0 if none matches. Files uploaded today by the current user
                 // that still have FileID 0 are then tied to FileID.
+                string statusSql = string.IsNullOrEmpty(BuildStatus) ? " " : "; Update a Set a.BuildStatus = " + SqlNumber(BuildStatus) + " from Wygl_Build_MaintainPlan a  where  ID= " + SqlNumber(PlanID) + " and not exists(select 1 from Wygl_Build_MaintainPlan with(nolock) where ID= "
+                    + SqlNumber(PlanID) + " and BuildStatus = " + SqlNumber(BuildStatus) + " ) ";
                 string strSql = "select isnull(Max(id),0) from Wygl_Build_Maintenance with(nolock) where PlanID = " + SqlNumber(PlanID) + " and BatchNo = '" + SqlText(BatchNo) 
-                    + "'; Update System_File Set FileID = " + SqlNumber(FileID) + " where FileID=0 and DATEDIFF(DD,GETDATE(),DateTime)=0 and CreateUserID=" + System.Web.HttpContext.Current.Session["UserID"].ToString()
-                    + "; Update a Set a.BuildStatus = " + SqlNumber(BuildStatus) + " from Wygl_Build_MaintainPlan a  where  ID= " + SqlNumber(PlanID) + " and not exists(select 1 from Wygl_Build_MaintainPlan with(nolock) where ID= " 
-                    + SqlNumber(PlanID) + " and BuildStatus = " + SqlNumber(BuildStatus) + " ) " + Sql + ";";
+                    + "'; Update System_File Set FileID = " + SqlNumber(string.IsNullOrEmpty(FileID) ? "0" : FileID) + " where FileID=0 and DATEDIFF(DD,GETDATE(),DateTime)=0 and CreateUserID=" + System.Web.HttpContext.Current.Session["UserID"].ToString()
+                    + statusSql + Sql + ";";
                 DataTable mainTable = new DataTable();
                 try
                 {
@@ -203,7 +204,8 @@ namespace WyglClass.Build
 
             // Same follow-up as in add, run without a try block, so a database error propagates to
             // the caller.
-            string strSql = "Update System_File Set FileID = " + SqlNumber(FileID) + " where FileID=0 and DATEDIFF(DD,GETDATE(),DateTime)=0 and CreateUserID=" + System.Web.HttpContext.Current.Session["UserID"].ToString() + "; Update a Set a.BuildStatus = " + SqlNumber(BuildStatus) + " from Wygl_Build_MaintainPlan a  where  ID= " + SqlNumber(PlanID) + " and not exists(select 1 from Wygl_Build_MaintainPlan with(nolock) where ID= " + SqlNumber(PlanID) + " and BuildStatus = " + SqlNumber(BuildStatus) + " );" + Sql + ";";
+            string statusSql = string.IsNullOrEmpty(BuildStatus) ? "; " : "; Update a Set a.BuildStatus = " + SqlNumber(BuildStatus) + " from Wygl_Build_MaintainPlan a  where  ID= " + SqlNumber(PlanID) + " and not exists(select 1 from Wygl_Build_MaintainPlan with(nolock) where ID= " + SqlNumber(PlanID) + " and BuildStatus = " + SqlNumber(BuildStatus) + " );";
+            string strSql = "Update System_File Set FileID = " + SqlNumber(string.IsNullOrEmpty(FileID) ? "0" : FileID) + " where FileID=0 and DATEDIFF(DD,GETDATE(),DateTime)=0 and CreateUserID=" + System.Web.HttpContext.Current.Session["UserID"].ToString() + statusSql + Sql + ";";
             DataSource.Execute(strSql, null);
             return i;
 
@@ -300,7 +302,7 @@ namespace WyglClass.Build
             int i = this.submit(OperatorType.Update, LoggerType.System);
 
             // Links today's uploads by the current user that still have FileID 0 to FileID2.
-            string strSql = "Update System_File Set FileID = " + SqlNumber(FileID2) + " where FileID=0 and DATEDIFF(DD,GETDATE(),DateTime)=0 and CreateUserID=" + System.Web.HttpContext.Current.Session["UserID"].ToString();
+            string strSql = "Update System_File Set FileID = " + SqlNumber(string.IsNullOrEmpty(FileID2) ? "0" : FileID2) + " where FileID=0 and DATEDIFF(DD,GETDATE(),DateTime)=0 and CreateUserID=" + System.Web.HttpContext.Current.Session["UserID"].ToString();
             DataSource.Execute(strSql, null);
             return i;
         }

@@ -131,10 +131,12 @@ namespace WyglClass.Equip
                 // none is found. The later updates link files that the session user uploaded today
                 // and that still have FileID 0, and they change the plan's EquipStatus only when
                 // it differs.
+                string statusSql = string.IsNullOrEmpty(EquipStatus) ? " " :
+                    "Update a Set a.EquipStatus = " + SqlNumber(EquipStatus) + " from Wygl_Equip_MaintainPlan a  where  ID= " + SqlNumber(PlanID) + " and not exists(select 1 from Wygl_Equip_MaintainPlan with(nolock) where ID= " + SqlNumber(PlanID) + " and EquipStatus = " + SqlNumber(EquipStatus) + " ) ";
                 string sql =
                     "select isnull(Max(id),0) from Wygl_Equip_Maintenance with(nolock) where PlanID = " + SqlNumber(PlanID) + " and BatchNo = '" + SqlText(BatchNo) + "'; " +
-                    "Update System_File Set FileID = " + SqlNumber(FileID) + " where FileID=0 and DATEDIFF(DD,GETDATE(),DateTime)=0 and CreateUserID=" + System.Web.HttpContext.Current.Session["UserID"].ToString()+"; " +
-                    "Update a Set a.EquipStatus = " + SqlNumber(EquipStatus) + " from Wygl_Equip_MaintainPlan a  where  ID= " + SqlNumber(PlanID) + " and not exists(select 1 from Wygl_Equip_MaintainPlan with(nolock) where ID= " + SqlNumber(PlanID) + " and EquipStatus = " + SqlNumber(EquipStatus) + " ) ";
+                    "Update System_File Set FileID = " + SqlNumber(string.IsNullOrEmpty(FileID) ? "0" : FileID) + " where FileID=0 and DATEDIFF(DD,GETDATE(),DateTime)=0 and CreateUserID=" + System.Web.HttpContext.Current.Session["UserID"].ToString()+"; " +
+                    statusSql;
                 
                 DataTable project = new DataTable();
                 try
@@ -184,9 +186,11 @@ namespace WyglClass.Equip
             int ret = base.submit(OperatorType.Update, LoggerType.Add);
             // These statements run whether or not the update succeeded, so files and plan status
             // change even when the submit result signals failure.
-            string sql =
-                    "Update System_File Set FileID = " + SqlNumber(FileID) + " where FileID=0 and DATEDIFF(DD,GETDATE(),DateTime)=0 and CreateUserID=" + System.Web.HttpContext.Current.Session["UserID"].ToString() + "; " +
+            string statusSql = string.IsNullOrEmpty(EquipStatus) ? " " :
                     "Update a Set a.EquipStatus = " + SqlNumber(EquipStatus) + " from Wygl_Equip_MaintainPlan a  where  ID= " + SqlNumber(PlanID) + " and not exists(select 1 from Wygl_Equip_MaintainPlan with(nolock) where ID= " + SqlNumber(PlanID) + " and EquipStatus = " + SqlNumber(EquipStatus) + " ) ";
+            string sql =
+                    "Update System_File Set FileID = " + SqlNumber(string.IsNullOrEmpty(FileID) ? "0" : FileID) + " where FileID=0 and DATEDIFF(DD,GETDATE(),DateTime)=0 and CreateUserID=" + System.Web.HttpContext.Current.Session["UserID"].ToString() + "; " +
+                    statusSql;
             // Any exception from this call is not caught and passes to the caller.
             DataSource.Execute(sql, null);
             return ret;
@@ -280,7 +284,7 @@ namespace WyglClass.Equip
             // Links the session user's unattached uploads from today to FileID2, whatever the
             // submit result was.
             string sql =
-                    "Update System_File Set FileID = " + SqlNumber(FileID2) + " where FileID=0 and DATEDIFF(DD,GETDATE(),DateTime)=0 and CreateUserID=" + System.Web.HttpContext.Current.Session["UserID"].ToString();
+                    "Update System_File Set FileID = " + SqlNumber(string.IsNullOrEmpty(FileID2) ? "0" : FileID2) + " where FileID=0 and DATEDIFF(DD,GETDATE(),DateTime)=0 and CreateUserID=" + System.Web.HttpContext.Current.Session["UserID"].ToString();
             DataSource.Execute(sql, null);
             return ret;
         }
