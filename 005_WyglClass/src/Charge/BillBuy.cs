@@ -240,7 +240,11 @@ namespace WyglClass.Charge
                 strSql.AppendFormat("OR (CAST(ToNum AS BIGINT) >= @BeginNumber AND CAST(ToNum AS BIGINT) <= @EndNumber AND LEN(FromNum) = {0} AND LEN(ToNum) = {1}))\r\n", BeginNumber.Length, EndNumber.Length);
 
                 DataTable dtbRet = new DataTable(); ;
-                DataSource.Query(strSql.ToString(), pList, dtbRet);
+                ReturnCode rc = DataSource.Query(strSql.ToString(), pList, dtbRet);
+                if (rc.Code < 0)
+                {
+                    throw new Exception(rc.Summary);
+                }
                 if (dtbRet != null && dtbRet.Rows.Count > 0)
                 {
                     strRet = "1";
@@ -271,7 +275,11 @@ namespace WyglClass.Charge
             strSql.AppendFormat("OR (CAST(ToNum AS BIGINT) >= @BeginNumber AND CAST(ToNum AS BIGINT) <= @EndNumber AND LEN(FromNum) = {0} AND LEN(ToNum) = {1}))\r\n", BeginNumber.Length, EndNumber.Length);
 
             DataTable dtbRet = new DataTable(); ;
-            DataSource.Query(strSql.ToString(), pList, dtbRet);
+            ReturnCode rc = DataSource.Query(strSql.ToString(), pList, dtbRet);
+            if (rc.Code < 0)
+            {
+                throw new Exception(rc.Summary);
+            }
             if (dtbRet != null && dtbRet.Rows.Count > 0)
             {
                 strRet = "1";
@@ -304,7 +312,11 @@ namespace WyglClass.Charge
             strSql.AppendFormat("OR (CAST(ToNum AS BIGINT) >= @BeginNumber AND CAST(ToNum AS BIGINT) <= @EndNumber AND LEN(FromNum) = {0} AND LEN(ToNum) = {1} and CNPrefix = @CNPrefix))\r\n", BeginNumber.Length, EndNumber.Length);
 
             DataTable dtbRet = new DataTable(); ;
-            DataSource.Query(strSql.ToString(), pList, dtbRet);
+            ReturnCode rc = DataSource.Query(strSql.ToString(), pList, dtbRet);
+            if (rc.Code < 0)
+            {
+                throw new Exception(rc.Summary);
+            }
             if (dtbRet != null && dtbRet.Rows.Count > 0)
             {
                 strRet = "1";
