@@ -233,9 +233,9 @@ namespace WyglClass.Charge
                     // The TCIS call takes no serial number. Its saved record therefore has no
                     // Fpqqlsh or OrderNo.
                     TCISDZFPResponse TC = F.PostDZFPBillInfoTCIS(CustomerName, ChargePaymentID, ChargePreID, SessionID);
-                    // Only code "3" counts as issued. Any other code is handled as a failure, and
+                    // Only code "1" counts as issued. Any other code is handled as a failure, and
                     // payments are cancelled.
-                    if (TC.code == "3")
+                    if (TC.code == "1")
                     {
                         /////////////////////////////////////
                         ///将电子发票保存到数据库

@@ -170,9 +170,9 @@ namespace WyglClass.Charge
                         {
                             TCISDZFPResponse kpresult = b.PostDZFPBillInfoTCIS(CustomerName, ChargePaymentID, ChargePreID, SessionID);
 
-                            // This branch succeeds only when code is "3". The save result is not
+                            // This branch succeeds only when code is "1". The save result is not
                             // read, and no Fpqqlsh, OrderNo, TaxNo or Identity is passed.
-                            if (kpresult.code == "3")
+                            if (kpresult.code == "1")
                             {
                                 p.addParameter("@BillNum", SqlDbType.VarChar, 1000, PublicFuction.CNullToStr(kpresult.@object.fphm));
                                 p.addParameter("@BillCode", SqlDbType.VarChar, 1000, PublicFuction.CNullToStr(kpresult.@object.fpdm));
@@ -347,7 +347,7 @@ namespace WyglClass.Charge
 
                 // Polling starts only when the open call returns code 1 together with an object.
                 // Otherwise the first reply is returned unchanged, and the caller treats it as a
-                // failure unless its code is "3".
+                // failure unless its code is "1".
                 if (PublicFuction.CNullToInt(tresp.code) == 1 && tresp.@object != null)  // 开票成功尽心查询
                 {
                     //查询开票结果
