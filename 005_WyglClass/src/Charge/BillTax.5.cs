@@ -306,9 +306,9 @@ namespace WyglClass.Charge
                     double SPDJ = double.Parse(PublicFuction.CNullToDec(dr["NotTaxAmount"]).ToString("0.00")); //单价
                     double SPJE = double.Parse((PublicFuction.CNullToDec(dr["NotTaxAmount"]) * state).ToString("0.00"));//金额--处理"红字"发票问题，使用state变量
                     string FPHXZ = "0"; //发票行性质 0正常行 1折扣行 2被折扣行
-                    // HSJBZ says prices include tax, although SPDJ and SPJE are the untaxed
+                    // HSJBZ says prices exclude tax, matching SPDJ and SPJE, which are the untaxed
                     // amounts.
-                    string HSJBZ = "1"; //含税价标志 0不含税(默认) 1含税
+                    string HSJBZ = "0"; //含税价标志 0不含税(默认) 1含税
                     double SE = double.Parse((PublicFuction.CNullToDec(dr["TaxAmount"]) * state).ToString("0.00"));//税额--处理"红字"发票问题，使用state变量
                     string SPBM = PublicFuction.CNullToStr(dr["GoodsTaxNo"]); //税收分类编码(商品编码)
                     string ZXBM = ""; //简体中文编码
