@@ -61,8 +61,8 @@ namespace WyglClass.Charge
                     {
                         BillFund = 0 - BillFund;
                     }
-                    // state is never reset to 1 inside the loop. Once any row turns it to -1,
-                    // every later row's tax and totals are also multiplied by -1.
+                    // state follows the sign of each row.
+                    state = 1;
                     if (BillFund < 0) //负数发票悬着红色
                     {
                         state = -1;
@@ -281,6 +281,7 @@ namespace WyglClass.Charge
                     {
                         BillFund = 0 - BillFund;
                     }
+                    state = 1;
                     if (BillFund < 0) //负数发票悬着红色
                     {
                         state = -1;
@@ -406,7 +407,7 @@ namespace WyglClass.Charge
             }
             // A red invoice's remark is replaced entirely by the reference to the original invoice
             // code and number. The house list and item details are discarded.
-            if (state == -1)
+            if (BDJY == "1")
             {
                 billRemark = "对应正数发票代码:" + PublicFuction.CNullToStr(YFPDM) + "号码:" + PublicFuction.CNullToStr(YFPHM);
             }

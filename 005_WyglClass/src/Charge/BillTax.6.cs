@@ -389,8 +389,9 @@ namespace WyglClass.Charge
                     {
                         BillFund = 0 - BillFund;
                     }
-                    // Once any row is negative, fs stays -1 and fh stays "2" for every later row
-                    // and for the invoice header.
+                    // fs follows the sign of each row. Once any row is negative, fh stays "2"
+                    // for the invoice header.
+                    fs = 1;
                     if (BillFund < 0)
                     {
                         fs = -1;
@@ -454,7 +455,7 @@ namespace WyglClass.Charge
 			
             // A red invoice's remark is always replaced by the original invoice code and number,
             // discarding any remark built above.
-            if (fs == -1)
+            if (fh == "2")
             {
                 BillBZ = "对应正数发票代码:" + PublicFuction.CNullToStr(YFPDM) + "号码:" + PublicFuction.CNullToStr(YFPHM);
             }

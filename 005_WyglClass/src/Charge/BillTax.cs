@@ -423,8 +423,8 @@ namespace WyglClass.Charge
         {
             string bufStr = string.Empty;
             string commonXml = string.Empty;
-            // This flag starts at 1 and never goes back. Once one row is negative, every later row
-            // is sent with quantity -1 and negated amounts, while earlier rows keep their sign.
+            // This flag follows the sign of each row: a negative row is sent with quantity -1 and
+            // negated amounts. Once one row is negative, KPLX stays "1".
             int TaxAmountFlag = 1; //开正票1,开负票-1
             string Remark = "";
             decimal HJJE = 0;
@@ -453,6 +453,7 @@ namespace WyglClass.Charge
                     {
                         TMP_BillFund = -TMP_BillFund; //电子发票开具负票的特殊处理
                     }
+                    TaxAmountFlag = 1;
                     if (TMP_BillFund < 0)
                     {
                         TaxAmountFlag = -1;
