@@ -123,11 +123,12 @@ namespace WyglClass.Charge
                     {
                         _TotalE = 0 - _TotalE;
                     }
+                    // BillDDInt follows the sign of each row, and the three running totals add
+                    // the signed rows. Once any row is negative, kptype "2" marks the whole
+                    // order as a red (credit) invoice.
+                    BillDDInt = 1;
                     if (_TotalE < 0)
                     {
-                        // BillDDInt stays -1 once any row is negative, so every later row and all
-                        // three running totals are sign-flipped too. kptype "2" marks the whole
-                        // order as a red (credit) invoice.
                         BillDDInt = -1;
                         kptype = "2";
                     }
@@ -259,7 +260,7 @@ namespace WyglClass.Charge
             }
 
 
-            if (BillDDInt == -1)
+            if (kptype == "2")
             {
                 // For a credit invoice the remark is replaced entirely by a reference to the
                 // original invoice. The code is padded to 12 digits and the number to 8, so code
