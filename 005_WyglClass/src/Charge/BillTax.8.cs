@@ -345,11 +345,14 @@ WHERE a.[ID] IN (" + safeIDs + ")";
 
         private static byte[] szReadFile(string filename)
         {
-            FileStream pFileStream = new FileStream(filename, FileMode.Open, FileAccess.Read, FileShare.Read);
-            byte[] bData = new byte[pFileStream.Length];
-            // A single Read is relied on to fill the whole buffer, and the stream is not closed
-            // here.
-            pFileStream.Read(bData, 0, bData.Length);
+            byte[] bData;
+            using (FileStream pFileStream = new FileStream(filename, FileMode.Open, FileAccess.Read, FileShare.Read))
+            {
+                bData = new byte[pFileStream.Length];
+                // A single Read is relied on to fill the whole buffer, and the stream is closed
+                // when the using block ends.
+                pFileStream.Read(bData, 0, bData.Length);
+            }
 
             return bData;
         }
