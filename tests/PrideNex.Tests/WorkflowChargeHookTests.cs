@@ -81,5 +81,45 @@ VALUES (@p0, 1, 100, 100, 100) SELECT SCOPE_IDENTITY()", house));
             Assert.Equal(1, form(task2, "IsCanceled"));
             Assert.Equal(70m, Convert.ToDecimal(WorkflowDatabase.Scalar("SELECT LackChargeSum FROM Wygl_Charge_CustomerChargeDetail WHERE ID = @p0", detail)));
         }
+
+        [Fact]
+        public void DiscountStepStopsWithTheProcedureMessageWhenTheProcedureRefusesIt()
+        {
+            Func<object> newTask = () => WorkflowDatabase.Scalar("INSERT INTO BPMInstTasks (ProcessName, State) VALUES (@p0, 'Running') SELECT SCOPE_IDENTITY()", "应收数减免申请");
+            int task = Convert.ToInt32(newTask()), lost = Convert.ToInt32(newTask());
+            WorkflowDatabase.Scalar("INSERT INTO Wygl_BPM_ShouldChargeDiscount (TaskID, UserID) VALUES (@p0, 1) SELECT 1", task.ToString());
+
+            // the form row is there: the step goes on
+            var calls = InRequest(() => Engine.Run(Engine.Create("PrideNex.Process.ShouldChargeDiscount", task, 1), "approve"));
+            Assert.Equal("", calls[1].Result);
+            Assert.Equal(1, WorkflowDatabase.Scalar("SELECT IsSubmitCheck FROM Wygl_BPM_ShouldChargeDiscount WHERE TaskID = @p0", task.ToString()));
+
+            // no form row for the task: the procedure refuses, and the step stops with its message
+            calls = InRequest(() => Engine.Run(Engine.Create("PrideNex.Process.ShouldChargeDiscount", lost, 1), "approve"));
+            Assert.Equal("DoCustomBusiness", calls[1].Hook);
+            Assert.Equal("-找不到对应的流程信息", calls[1].Result);
+        }
+
+        [Fact]
+        public void FundPlanFinalApprovalStopsWhenThePlanIsNoLongerThere()
+        {
+            Func<string, int> plan = title =>
+            {
+                int t = Convert.ToInt32(WorkflowDatabase.Scalar("INSERT INTO BPMInstTasks (ProcessName, State) VALUES (@p0, 'Running') SELECT SCOPE_IDENTITY()", "资金计划申报流程"));
+                WorkflowDatabase.Scalar("INSERT INTO Sales_FundPlan (TaskID, PlanMonth, Title, PlanAmount) VALUES (@p0, '2026-12', @p1, 5000) SELECT 1", t, title);
+                return t;
+            };
+            int task = plan("十二月资金计划"), gone = plan("十二月资金计划(撤销)");
+
+            // the last step's exit approves the plan
+            Assert.Equal("", InRequest(() => Engine.Run(Engine.Create("PrideNex.Process.FundPlan", task, 2), "approve", "Process", true)).Last().Result);
+            Assert.Equal(2, WorkflowDatabase.Scalar("SELECT States FROM Sales_FundPlan WHERE TaskID = @p0", task));
+
+            // a plan deleted meanwhile: the approval procedure finds none and the approval stops with its message
+            WorkflowDatabase.Scalar("UPDATE Sales_FundPlan SET IsDeleted = 1 WHERE TaskID = @p0 SELECT 1", gone);
+            var calls = InRequest(() => Engine.Run(Engine.Create("PrideNex.Process.FundPlan", gone, 2), "approve", "Process", true));
+            Assert.Equal("StepBtachApproved", calls.Last().Hook);
+            Assert.Equal("-找不到对应的资金计划", calls.Last().Result);
+        }
     }
 }
