@@ -215,5 +215,14 @@ namespace SqlServer.Tests
             Assert.Equal(-110, rc.Code);
             Assert.Contains("sqlservertest_missing", rc.Summary);
         }
+
+        [Fact]
+        public void DatabaseThatCannotBeOpenedGivesCode101()
+        {
+            // nothing listens on port 1: open() fails and leaves its connection null
+            var unreachable = new System.Data.SqlClient.SqlConnection("Data Source=127.0.0.1,1;Initial Catalog=wygl;User ID=wygl;Password=wygl;Connect Timeout=2");
+            Assert.Equal(-101, new Database(unreachable).ExecuteDataset("SELECT 1", new ParameterList(), new DataSet()).Code);
+            Assert.Equal(-101, new Database(unreachable).ExecuteDataset("SELECT 1", new ParameterList(), new DataTable()).Code);
+        }
     }
 }
