@@ -2,6 +2,7 @@ using System;
 using System.Diagnostics;
 using System.IO;
 using BelleRia.Base;
+using BelleRia.Tools.Json;
 using ObteLix.Sales.SalesProcess.SalesPlan.Model;
 using ObteLix.Sales.SalesProcess.SalesPlan.Service;
 using Xunit;
@@ -50,6 +51,22 @@ namespace SalesLib.Tests
             Assert.Equal(9, audited.CallPlan);
             Assert.Equal(1, audited.Sta);
             Assert.Equal("同意", audited.Opinion);
+        }
+
+        [Fact]
+        public void DayPlanIsSavedBackInTheFormTheHandlerSendsIt()
+        {
+            // SalesPlanHandler day / daysave: the page gets the plan through SerializerFactory's serializer, its date as
+            // {"DateTime":"2025-06-03"}, and posts it back in that form.
+            var service = new PlanDayService();
+            int id = service.Save(new PlanDay { UserID = 18, PrecinctID = 8, PlanDate = new DateTime(2025, 6, 3), CallPlan = 8, PlanResultJson = "[]", NextVisitJson = "[]" });
+            var serializer = SerializerFactory.Create();
+            PlanDay posted = serializer.Deserialize<PlanDay>(serializer.Serialize(service.Get("18", "8", new DateTime(2025, 6, 3), true)));
+            Assert.Equal(new DateTime(2025, 6, 3), posted.PlanDate);
+
+            posted.CallPlan = 9;
+            Assert.Equal(id, service.Save(posted));
+            Assert.Equal(9, service.Get("18", "8", new DateTime(2025, 6, 3), true).CallPlan);
         }
     }
 }
