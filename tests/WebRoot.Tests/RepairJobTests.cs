@@ -109,6 +109,17 @@ namespace WebRoot.Tests
         }
 
         [Fact]
+        public void RepairListFindsOrdersByEitherOfTwoFieldsBySeveralNamesAndByAStateListWithNull()
+        {
+            NewRepair("甲" + tag, "0^漏水^0^0^");
+            NewRepair("乙" + tag, "0^漏水^0^0^");
+            // 备注（墙面）不含所查的值，联系人含有
+            Assert.Contains("<Count>2</Count>", GlobalObject.unescape(new RepairList().Grid(20, 1, "1№0№B_Remark^ContactName_S_LIKE_" + tag + "§")));
+            Assert.Contains("<Count>2</Count>", GlobalObject.unescape(new RepairList().Grid(20, 1, "1№0№B_ContactName_S_EQUEL_甲" + tag + ",乙" + tag + "§")));
+            Assert.Contains("<Count>2</Count>", GlobalObject.unescape(new RepairList().Grid(20, 1, "1№0№B_ContactName_S_LIKE_" + tag + "§B_State_I_IN_0,NULL§")));
+        }
+
+        [Fact]
         public void AssignJobIsSavedCheckedReviewedAndLoggedAndRefusedWithoutAPerson()
         {
             Assert.Equal(100, Code(new RepairPersonAdd().Save(JsonConvert.SerializeObject(new { ID = 0, PrecinctID = precinctID.ToString(), Name = "师傅" + tag, RepairJob = 1 }))));
