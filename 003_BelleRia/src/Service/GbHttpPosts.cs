@@ -123,7 +123,11 @@ namespace BelleRia.Service
             urls += "/jfej/openapi/jzwy/OAuth/accessToken?";
             Param = string.Format("client_id={0}&code={1}&client_secret={2}&grant_type=authorization_code", client_id, code, client_secret);
             string jsondata = GbHttpPost("", urls + Param);
-            ResponsePushLogn objresponse = JsonConvert.DeserializeObject<ResponsePushLogn>(jsondata);
+            ResponsePushLogn objresponse = null;
+            try { objresponse = JsonConvert.DeserializeObject<ResponsePushLogn>(jsondata); }
+            catch (JsonException) { }
+            if (objresponse == null)
+                return;
             access_token = objresponse.access_token;
             vendor_id = objresponse.vendor_id;
             // The expiry is moved 600 seconds earlier. For example, 7200 seconds becomes a local
@@ -148,7 +152,7 @@ namespace BelleRia.Service
             urls += "/jfej/openapi/jzwy/newwindows/property/createMaintainOrderOff";
             // The timestamp comes from e.submit_date rather than the clock, so callers must fill
             // it in.
-            string Param = "app_key=" + client_id + "&access_token=" + access_token + "&timestamp=" + e.submit_date + "&param_json=" + JsonConvert.SerializeObject(e);
+            string Param = "app_key=" + client_id + "&access_token=" + access_token + "&timestamp=" + e.submit_date + "&param_json=" + WebUtility.UrlEncode(JsonConvert.SerializeObject(e));
             string jsondata = GbHttpPost(Param, (urls));
             return jsondata;
         }
@@ -164,7 +168,7 @@ namespace BelleRia.Service
             string urls = urlPath;
             urls += "/jfej/openapi/jzwy/newwindows/property/finishMaintainOrderOff";
             // Here the timestamp is the current time in the format yyyy-MM-dd HH:mm:ss.
-            string Param = "app_key=" + client_id + "&access_token=" + access_token + "&timestamp=" + DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss") + "&param_json=" + JsonConvert.SerializeObject(e);
+            string Param = "app_key=" + client_id + "&access_token=" + access_token + "&timestamp=" + DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss") + "&param_json=" + WebUtility.UrlEncode(JsonConvert.SerializeObject(e));
             string jsondata = GbHttpPost(Param, (urls));
             return jsondata;
         }

@@ -61,8 +61,8 @@ namespace WyglClass.Charge
                     {
                         BillFund = 0 - BillFund;
                     }
-                    // state is never reset to 1 inside the loop. Once any row turns it to -1,
-                    // every later row's tax and totals are also multiplied by -1.
+                    // state follows the sign of each row.
+                    state = 1;
                     if (BillFund < 0) //负数发票悬着红色
                     {
                         state = -1;
@@ -281,6 +281,7 @@ namespace WyglClass.Charge
                     {
                         BillFund = 0 - BillFund;
                     }
+                    state = 1;
                     if (BillFund < 0) //负数发票悬着红色
                     {
                         state = -1;
@@ -306,9 +307,9 @@ namespace WyglClass.Charge
                     double SPDJ = double.Parse(PublicFuction.CNullToDec(dr["NotTaxAmount"]).ToString("0.00")); //单价
                     double SPJE = double.Parse((PublicFuction.CNullToDec(dr["NotTaxAmount"]) * state).ToString("0.00"));//金额--处理"红字"发票问题，使用state变量
                     string FPHXZ = "0"; //发票行性质 0正常行 1折扣行 2被折扣行
-                    // HSJBZ says prices include tax, although SPDJ and SPJE are the untaxed
+                    // HSJBZ says prices exclude tax, matching SPDJ and SPJE, which are the untaxed
                     // amounts.
-                    string HSJBZ = "1"; //含税价标志 0不含税(默认) 1含税
+                    string HSJBZ = "0"; //含税价标志 0不含税(默认) 1含税
                     double SE = double.Parse((PublicFuction.CNullToDec(dr["TaxAmount"]) * state).ToString("0.00"));//税额--处理"红字"发票问题，使用state变量
                     string SPBM = PublicFuction.CNullToStr(dr["GoodsTaxNo"]); //税收分类编码(商品编码)
                     string ZXBM = ""; //简体中文编码
@@ -406,7 +407,7 @@ namespace WyglClass.Charge
             }
             // A red invoice's remark is replaced entirely by the reference to the original invoice
             // code and number. The house list and item details are discarded.
-            if (state == -1)
+            if (BDJY == "1")
             {
                 billRemark = "对应正数发票代码:" + PublicFuction.CNullToStr(YFPDM) + "号码:" + PublicFuction.CNullToStr(YFPHM);
             }
