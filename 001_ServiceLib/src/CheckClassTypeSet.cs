@@ -73,23 +73,12 @@ namespace ServiceLib
             ParameterList p = new ParameterList();
             if (StyleCatalog != null && !StyleCatalog.Equals(""))
             {
-                strSQL += " Where StyleID IN(" + StyleCatalogParams(p, StyleCatalog.Trim()) + ") \n";
+                strSQL += " Where StyleID IN(" + CommitteeDeptSet.StyleCatalogParams(p, StyleCatalog.Trim()) + ") \n";
             }
             strSQL += " ORDER BY LayerID,OrderID";
             DataTable dt = new DataTable();
             DataSource.Query(strSQL, p, dt);
             return dt;
-        }
-        private static string StyleCatalogParams(ParameterList p, string StyleCatalog)
-        {
-            string[] parts = (StyleCatalog ?? "").Split(',');
-            string names = "";
-            for (int i = 0; i < parts.Length; i++)
-            {
-                names += (i > 0 ? "," : "") + "@StyleCatalog" + i;
-                p.addParameter("@StyleCatalog" + i, SqlDbType.VarChar, 20, parts[i].Trim().Trim('\''));
-            }
-            return names;
         }
         #endregion
         public DataTable Query(string StyleCatalog, long PrecinctID)
@@ -130,7 +119,7 @@ namespace ServiceLib
 
                 }
                
-                Sel = Sel.Replace("in(@StyleCatalog)", "in(" + StyleCatalogParams(pl, StyleCatalog) + ")");
+                Sel = Sel.Replace("in(@StyleCatalog)", "in(" + CommitteeDeptSet.StyleCatalogParams(pl, StyleCatalog) + ")");
             }
 
             DataTable dt = new DataTable();
@@ -147,7 +136,7 @@ namespace ServiceLib
             ParameterList p = new ParameterList();
             if (StyleCatalog != null && !StyleCatalog.Equals(""))
             {
-                strSQL += " and a.StyleID IN(" + StyleCatalogParams(p, StyleCatalog.Trim()) + ") \n";
+                strSQL += " and a.StyleID IN(" + CommitteeDeptSet.StyleCatalogParams(p, StyleCatalog.Trim()) + ") \n";
             }
             if (SearchName != null && !SearchName.Equals(""))
             {

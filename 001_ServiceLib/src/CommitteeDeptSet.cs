@@ -130,7 +130,7 @@ namespace ServiceLib
             DataSource.Query(SQLText, ps, Dtbl);
             return Dtbl;
         }
-        private static string StyleCatalogParams(ParameterList ps, string StyleCatalog)
+        internal static string StyleCatalogParams(ParameterList ps, string StyleCatalog)
         {
             StringBuilder Names = new StringBuilder();
             string[] parts = (StyleCatalog ?? "").Split(',');

@@ -168,7 +168,7 @@ namespace ServiceLib
             BelleRia.Base.ParameterList para = new ParameterList();
             if (StyleCatalog != null && !StyleCatalog.Equals(""))
             {
-                strSql = strSql + " Where StyleID IN(" + StyleCatalogParams(para, StyleCatalog) + ") \n";
+                strSql = strSql + " Where StyleID IN(" + CommitteeDeptSet.StyleCatalogParams(para, StyleCatalog) + ") \n";
             }
             strSql += " ORDER BY LayerID,OrderID";
 
@@ -177,18 +177,6 @@ namespace ServiceLib
             DataSource.Query(strSql, para, tb);
 
             return tb;
-        }
-
-        private static string StyleCatalogParams(ParameterList para, string StyleCatalog)
-        {
-            string[] styles = (StyleCatalog ?? "").Split(',');
-            string names = "";
-            for (int i = 0; i < styles.Length; i++)
-            {
-                names += (i > 0 ? "," : "") + "@StyleCatalog" + i;
-                para.addParameter("@StyleCatalog" + i, SqlDbType.VarChar, 20, styles[i].Trim());
-            }
-            return names;
         }
 
 
@@ -230,7 +218,7 @@ namespace ServiceLib
                             ORDER By P.LayerID,P.OrderID,P.ID";
                 }
                
-                strSql = strSql.Replace("in(@StyleCatalog)", "in(" + StyleCatalogParams(para, StyleCatalog) + ")");
+                strSql = strSql.Replace("in(@StyleCatalog)", "in(" + CommitteeDeptSet.StyleCatalogParams(para, StyleCatalog) + ")");
                
             }
  
@@ -254,7 +242,7 @@ where a.ID not in (select ParentID from Wygl_Equip_EquipClass WITH(NOLOCK) where
             BelleRia.Base.ParameterList para = new ParameterList();
             if (StyleCatalog != null && !StyleCatalog.Equals(""))
             {
-                strSql = strSql + " and a.StyleID IN(" + StyleCatalogParams(para, StyleCatalog) + ") \n";
+                strSql = strSql + " and a.StyleID IN(" + CommitteeDeptSet.StyleCatalogParams(para, StyleCatalog) + ") \n";
             }
 
             if (SearchName != null && !SearchName.Equals(""))
