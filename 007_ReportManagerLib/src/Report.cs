@@ -133,6 +133,10 @@ namespace ReportManagerLib
                         Proc1 = Proc1 + dtProcName[i] + ",";
                     }
                 }
+                else
+                {
+                    Proc1 = Proc1 + Proc.Trim();
+                }
 
                 if (Proc1.Length > 2 && Proc1.Substring(Proc1.Length - 1, 1).Equals(","))
                     Proc1 = Proc1.Substring(0, Proc1.Length - 1);
@@ -630,6 +634,10 @@ where a.MenuID like '" + EscapeSql(MenuID) + "%' and len(a.MenuID) > " + MenuID.
             if (MenuID != null && !MenuID.Equals(""))
             {
                 sql = sql + " Where MenuID='" + EscapeSql(MenuID) + "' \n";
+            }
+            else
+            {
+                sql = sql + " Where 1=1 \n";
             }
             sql = sql + @" And IsNull(DepartmentID,'0') IN( 
  Select 0 As ID union Select A.ID From CRM_HouseInfo A 
