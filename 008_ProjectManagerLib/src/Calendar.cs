@@ -110,7 +110,7 @@ namespace ProjectManagerLib
                 // ht, so it must be present.
                 sbSql.Append("Declare @Location varchar(500),@CalenderID bigint \n" + "Select @Location='javascript:top.ActionPerform(''10051508'',''区域总监工作日志'',''ProjectManager/ManagerWorkLog.aspx?Date=" + PublicFuction.CNullToDate(ht["BeginDate"], "yyyy-MM-dd") + "'');' \n" + "Select @CalenderID=CalenderID From Project_Calender Where ID=@ID \n" + "IF Not Exists(Select 1 From System_TimeMessage Where   WorkID=Convert(varchar(20),@CalenderID) And TypeID='1') \n" + "Begin \n"
                     + "Insert Into System_TimeMessage([ToUserID],[SendUserID],[Content],[Location],[TypeID],[WorkID],[WakeDateTime],[BusinessDateTime],[Reamrk],[SendDateTime],[IsWake],[IsRead]) \n" + "Select @SendUserID,@CreateUserID,@Topic, @Location,'1',Convert(varchar(20),@CalenderID),@BeginDate,@BeginDate,'区域总监工作日志添加提醒',GetDate(),0,0 \n" + "End \n" + "Else \n"
-                    + "Begin \n" + "Update System_TimeMessage Set [Content]=@Topic,[WakeDateTime]=@BeginDate,Remark=@UserName+'最后修改' Where WorkID=Convert(varchar(20),@CalenderID) And TypeID='1' \n" + "End");
+                    + "Begin \n" + "Update System_TimeMessage Set [Content]=@Topic,[WakeDateTime]=@BeginDate,[Reamrk]=@UserName+'最后修改' Where WorkID=Convert(varchar(20),@CalenderID) And TypeID='1' \n" + "End");
                 pl.addParameter("@SendUserID", SqlDbType.NVarChar, 0, Convert.ToString(ht["SendUserID"]));
                 pl.addParameter("@CreateUserID", SqlDbType.NVarChar, 0, Convert.ToString(ht["CreateUserID"]));
                 pl.addParameter("@Topic", SqlDbType.NVarChar, 0, ht["Topic"].ToString());
