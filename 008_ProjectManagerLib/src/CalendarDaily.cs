@@ -10,6 +10,8 @@ namespace ProjectManagerLib
 	using System.Text; 
     public class CalendarDaily:BusinessBase
 	{
+		private static readonly object AddLock = new object();
+
 		public CalendarDaily():base("Project_Calender")
 		{}
 
@@ -46,7 +48,7 @@ namespace ProjectManagerLib
 			}
 			if (userId != null && !userId.Equals(""))
 			{
-				sql +=" AND SendUserID = '" + SqlText(userId) + "'" ;
+				sql += ((date != null && !date.Equals("")) ? " AND" : " WHERE") + " SendUserID = '" + SqlText(userId) + "'" ;
 			}
 			DataTable dt = new DataTable();
 			DataSource.Query(sql, null, dt);
@@ -162,7 +164,7 @@ namespace ProjectManagerLib
             }
             if (userId != null && !userId.Equals(""))
             {
-                sql += " AND SendUserID = '" + SqlText(userId) + "'";
+                sql += ((date != null && !date.Equals("")) ? " AND" : " WHERE") + " SendUserID = '" + SqlText(userId) + "'";
             }
             DataTable dt = new DataTable();
             DataSource.Query(sql, null, dt);
@@ -180,7 +182,7 @@ namespace ProjectManagerLib
             }
             if (userId != null && !userId.Equals(""))
             {
-                sql += " AND SendUserID = '" + SqlText(userId) + "'";
+                sql += ((date != null && !date.Equals("")) ? " AND" : " WHERE") + " SendUserID = '" + SqlText(userId) + "'";
             }
             DataTable dt = new DataTable();
             DataSource.Query(sql, null, dt);
@@ -227,7 +229,7 @@ namespace ProjectManagerLib
 				sql +=" AND BeginDate <= '" + SqlText(date) + " 23:59:59'";
 			}
 			if (userId != null && !userId.Equals("")) {
-				sql +=" AND SendUserID = '" + SqlText(userId) + "'";
+				sql += ((date != null && !date.Equals("")) ? " AND" : " WHERE") + " SendUserID = '" + SqlText(userId) + "'";
 			}
 			DataTable dt = new DataTable();
 			DataSource.Query(sql, null, dt);
@@ -336,7 +338,7 @@ namespace ProjectManagerLib
             strSql.Append("Begin Transaction \n");
             strSql.Append("Declare @ID bigint \n");
             strSql.Append("Set @ID="+ID+" \n");
-            strSql.Append("Update Project_Calender Set ");
+            if (ht.Count > 0) strSql.Append("Update Project_Calender Set ");
             System.Collections.IDictionaryEnumerator myEnumerator = ht.GetEnumerator();
             while (myEnumerator.MoveNext())
             {
@@ -425,6 +427,8 @@ namespace ProjectManagerLib
                 string beginDate, string endDate, string isSMSRemind, string messageId,
                 string userId, string isTo,long createUserID)
 		{
+			lock (AddLock)
+			{
 			long designId = getMaxBusinessId() + 1;
 
 			Parameters.addParameter("@calenderID", PublicFuction.CNullToStr(designId));
@@ -448,6 +452,7 @@ namespace ProjectManagerLib
 			if( result >=0 )
 				result = designId;
 			return result ;
+			}
 		}
 
 		/// <summary>
@@ -468,6 +473,8 @@ namespace ProjectManagerLib
                 string beginDate, string endDate, string isSMSRemind, string messageId,
                 string userId, string isTo, string Status)
 		{
+			lock (AddLock)
+			{
 			long designId = getMaxBusinessId() + 1;
 
 			Parameters.addParameter("@calenderID", PublicFuction.CNullToStr(designId));
@@ -495,6 +502,7 @@ namespace ProjectManagerLib
 			if( result >=0 )
 				result = designId;
 			return result ;
+			}
 		}
 
 
@@ -503,6 +511,8 @@ namespace ProjectManagerLib
                 string beginDate, string endDate, string isSMSRemind, string messageId,
                 string userId, string isTo, string Status,string TypeID)
         {
+            lock (AddLock)
+            {
             long designId = getMaxBusinessId() + 1;
 
             Parameters.addParameter("@calenderID", PublicFuction.CNullToStr(designId));
@@ -535,6 +545,7 @@ namespace ProjectManagerLib
             if (result >= 0)
                 result = designId;
             return result;
+            }
         }
 		/// <summary>
 		/// 删除
