@@ -8,6 +8,7 @@ namespace ProjectManagerLib
 {
     public class DepConclude : BelleRia.BusinessBase
     {
+        private static readonly object AddLock = new object();
 
         public DepConclude()
             : base("Project_DepConclude")
@@ -21,10 +22,10 @@ namespace ProjectManagerLib
         /// </summary>
         public DataTable findByDay(string date, string userId, string type)
         {
-            string sql = " SELECT A.*,B.UserName FROM Project_DepConclude A  WITH(NOLOCK) \n LEFT JOIN System_Users B  WITH(NOLOCK) ON A.UserId = B.UserId";
+            string sql = " SELECT A.*,B.UserName FROM Project_DepConclude A  WITH(NOLOCK) \n LEFT JOIN System_Users B  WITH(NOLOCK) ON A.UserId = B.UserId WHERE 1=1";
             if (date != null && !date.Equals(""))
             {
-                sql = sql + " WHERE A.RDate = '" + PublicFuction.CStrToSqlStr(date) + "'";
+                sql = sql + " AND A.RDate = '" + PublicFuction.CStrToSqlStr(date) + "'";
             }
             if (type != null && !type.Equals(""))
             {
@@ -75,6 +76,8 @@ namespace ProjectManagerLib
 
         public long add(string flowId, string rdate, string rtype, string dutyCell, string topic, string concludeCode, string forward, String goodJobs, String badJobs, String sepConclude, String userId, out long outFileId)
         {
+            lock (AddLock)
+            {
             Int64 concludeId = this.getMaxBusinessId() + 1;
             Int64 fileID = new SystemFile().getFileId();
             outFileId = -1;
@@ -104,6 +107,7 @@ namespace ProjectManagerLib
                 id = concludeId;
             }
             return id;
+            }
         }
 
         public int delete(long Id)
