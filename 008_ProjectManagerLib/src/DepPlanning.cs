@@ -8,6 +8,8 @@ namespace ProjectManagerLib
 {
     public class DepPlanning : BelleRia.BusinessBase
     {
+        private static readonly object addLock = new object();
+
         public DepPlanning()
             : base("Project_DepPlanning")
         {
@@ -136,7 +138,11 @@ namespace ProjectManagerLib
         public long add(String flowId, String userId, String topic,
             String ryear, String rdate, String dutyCell)
         {
-            Int64 planningId = this.getMaxBusinessId() + 1;
+            Int64 planningId;
+            Int64 id = 0;
+            lock (addLock)
+            {
+            planningId = this.getMaxBusinessId() + 1;
             Parameters.addParameter("@planningId", PublicFuction.CNullToStr(planningId));
             Parameters.addParameter("@flowId", flowId);
             Parameters.addParameter("@userId", userId);
@@ -146,8 +152,8 @@ namespace ProjectManagerLib
             Parameters.addParameter("@rdate", rdate);
             Parameters.addParameter("@dutyCell", dutyCell);
             Parameters.addParameter("@closeFlag", "0");
-            Int64 id = 0;
             id = submit(OperatorType.Create, LoggerType.None);
+            }
             if (id >= 0)
             {
                 id = planningId;

@@ -13,6 +13,8 @@ namespace ProjectManagerLib
     /// </summary>
     public class DepPlanningDetail : BelleRia.BusinessBase
     {
+        private static readonly object AddLock = new object();
+
         public DepPlanningDetail()
             : base("Project_DepPlanningDetail")
         {
@@ -68,6 +70,8 @@ namespace ProjectManagerLib
         {
 
             //标记列表项id
+            lock (AddLock)
+            {
             long detailId = getMaxBusinessId() + 1;
 
             Parameters.addParameter("@detailId", Convert.ToString(detailId));
@@ -97,6 +101,7 @@ namespace ProjectManagerLib
             int result = submit(OperatorType.Add, LoggerType.UnLog);
 
             return result;
+            }
         }
         #endregion
 
@@ -140,6 +145,8 @@ namespace ProjectManagerLib
                        )
         {
             //标记列表项id
+            lock (AddLock)
+            {
             long detailId = getMaxBusinessId() + 1;
             DetailID = detailId;
             Parameters.addParameter("@detailId", Convert.ToString(detailId));
@@ -180,6 +187,7 @@ namespace ProjectManagerLib
             int result = submit(OperatorType.Add, LoggerType.UnLog);
 
             return result;
+            }
         }
         #endregion
 
