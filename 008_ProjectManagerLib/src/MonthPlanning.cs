@@ -52,11 +52,11 @@ namespace ProjectManagerLib
         {
             string sql = " SELECT *,Right(Convert(VARCHAR(10),RealBeginDate,120),5) as Start, \n";
             sql += " Right(Convert(VARCHAR(10),RealEndDate,120),5) as EndA \n";
-            sql += " FROM " + this.TableName;
+            sql += " FROM " + this.TableName + " WHERE 1=1";
             ParameterList pl = new ParameterList();
             if (date != null && !date.Equals(""))
             {
-                sql += " WHERE RealEndDate >= @BeginTime";
+                sql += " AND RealEndDate >= @BeginTime";
                 sql += " AND RealBeginDate <= @EndTime";
                 pl.addParameter("@BeginTime", date + " 00:00:00");
                 pl.addParameter("@EndTime", date + " 23:59:59");
@@ -106,11 +106,11 @@ namespace ProjectManagerLib
 
         public DataTable findByWeek2(string date1, string date2, string userId)
         {
-            string sql = " SELECT * FROM " + this.TableName;
+            string sql = " SELECT * FROM " + this.TableName + " WHERE 1=1";
             ParameterList pl = new ParameterList();
             if (date1 != null && !date1.Equals(""))
             {
-                sql += " WHERE RealBeginDate >= @BeginDate";
+                sql += " AND RealBeginDate >= @BeginDate";
                 pl.addParameter("@BeginDate", date1 + " 00:00:00");
             }
             if (date2 != null && !date2.Equals(""))

@@ -11,6 +11,7 @@ namespace ProjectManagerLib
     /// </summary>
     public class PerConclude : BusinessBase
     {
+        private static readonly object AddLock = new object();
 
         public PerConclude()
             : base("Project_PerConclude")
@@ -32,12 +33,12 @@ namespace ProjectManagerLib
             }
             if (date2 != null && !date2.Equals(""))
             {
-                sql += " AND RealBeginDate <= @EndDate";
+                sql += (sql.Contains(" WHERE ") ? " AND" : " WHERE") + " RealBeginDate <= @EndDate";
                 pl.addParameter("@EndDate", date2 + " 23:59:59");
             }
             if (userId != null && !userId.Equals(""))
             {
-                sql += " AND userId = @userId";
+                sql += (sql.Contains(" WHERE ") ? " AND" : " WHERE") + " userId = @userId";
                 pl.addParameter("@userId", userId);
             }
             if (condition != null)
@@ -62,7 +63,7 @@ namespace ProjectManagerLib
             }
             if (userId != null && !userId.Equals(""))
             {
-                sql += " AND userId = @userId";
+                sql += (sql.Contains(" WHERE ") ? " AND" : " WHERE") + " userId = @userId";
                 pl.addParameter("@userId", userId);
             }
             DataTable dt = new DataTable();
@@ -107,6 +108,8 @@ namespace ProjectManagerLib
             string juge,long createUserID)
         {
 
+            lock (AddLock)
+            {
             long busiId = this.getMaxBusinessId() + 1;
             this.Parameters.addParameter("@concludeId", Convert.ToString(busiId));
             this.Parameters.addParameter("@planningId", planningId);
@@ -122,6 +125,7 @@ namespace ProjectManagerLib
             this.Parameters.addParameter("@CreateUserID", createUserID.ToString());
             this.Parameters.addParameter("@CreateDateTime",DateTime.Now.ToString());
             return this.submit(OperatorType.add, LoggerType.update);
+            }
         }
 
         public int add(string topic, string status, string percentRate, string beginDate, string endDate, string remark,
@@ -145,6 +149,8 @@ namespace ProjectManagerLib
         public int add(string topic, string status, string percentRate, string beginDate, string endDate, string remark,
             string userId, string juge, long createUserID,out long concludeId)
         {
+            lock (AddLock)
+            {
             concludeId = this.getMaxBusinessId() + 1;
             this.Parameters.addParameter("@concludeId", Convert.ToString(concludeId));
             this.Parameters.addParameter("@topic", topic);
@@ -166,6 +172,7 @@ namespace ProjectManagerLib
                 this.Parameters.addParameter("@remark", remark);
             this.Parameters.addParameter("@CreateDateTime", DateTime.Now.ToString());
             return this.submit(OperatorType.add, LoggerType.update);
+            }
         }
 
         public int delete(string Id)
