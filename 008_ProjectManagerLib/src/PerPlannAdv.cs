@@ -18,11 +18,11 @@ namespace ProjectManagerLib
 
         public DataTable find(string week, string userId)
         {
-            string sql = " SELECT *  FROM " + this.TableName;
+            string sql = " SELECT *  FROM " + this.TableName + " WHERE 1=1";
             ParameterList pl = new ParameterList();
             if (week != null && !week.Equals(""))
             {
-                sql += " WHERE week = @week";
+                sql += " AND week = @week";
                 pl.addParameter("@week", week);
             }
             if (userId != null && !userId.Equals(""))
