@@ -11,6 +11,8 @@ namespace ProjectManagerLib
 	/// </summary>
 	public class PerPlanning : BusinessBase
 	{
+		private static readonly object AddLock = new object();
+
 		public PerPlanning() : base("Project_PerPlanning")
 		{
 
@@ -289,7 +291,9 @@ end";
 			int i = 0;
 
 			//取出ID	
-			long Id = getMaxBusinessId()+1;
+			long Id;
+			lock (AddLock) {
+			Id = getMaxBusinessId()+1;
 
 			Parameters.addParameter("@planningId", Id.ToString());
 			Parameters.addParameter("@calenderId", calenderId);
@@ -311,6 +315,7 @@ end";
 			Parameters.addParameter("@ChangeDate", DateTime.Now.ToString());
 
 			i = submit(OperatorType.Add,LoggerType.Add);
+			}
 
 			if (i > 0) {
 				return Id;
@@ -338,7 +343,9 @@ end";
 			int i = 0;
 
 			//取出ID	
-			long Id = getMaxBusinessId()+1;
+			long Id;
+			lock (AddLock) {
+			Id = getMaxBusinessId()+1;
 
 			Parameters.addParameter("@planningId", Id.ToString());
 			Parameters.addParameter("@calenderId", calenderId);
@@ -354,6 +361,7 @@ end";
 			Parameters.addParameter("@CreateDateTime", PublicFuction.CDateToStr(DateTime.Now));
 
 			i = submit(OperatorType.Add,LoggerType.Add);
+			}
 
 			if (i > 0) {
 				return Id;
