@@ -13,6 +13,8 @@ namespace ProjectManagerLib
     /// </summary>
     public class DepWeekPlanning : BusinessBase
     {
+        private static readonly object planningIdLock = new object();
+
         public DepWeekPlanning()
             : base("Project_DepWeekPlanning")
         {
@@ -76,6 +78,8 @@ namespace ProjectManagerLib
         //保存
         public long add(string flowId, string userId, string topic, DateTime BeginDate, string dutyCell)
         {
+            lock (planningIdLock)
+            {
             long maxPlanningId = GetMaxBusinessId() + 1;
 
             Parameters.addParameter("@planningId", PublicFuction.CNullToStr(maxPlanningId));
@@ -96,6 +100,7 @@ namespace ProjectManagerLib
             }
 
             return result;
+            }
         }
 
         //删除
@@ -124,6 +129,8 @@ namespace ProjectManagerLib
     public class DepWeekPlanningDetail : BusinessBase
     {
 
+        private static readonly object detailIdLock = new object();
+
         public DepWeekPlanningDetail()
             : base("Project_DepWeekPlanningDetail")
         {
@@ -150,6 +157,8 @@ namespace ProjectManagerLib
             string userId)
         {
 
+            lock (detailIdLock)
+            {
             long maxDetailId = getMaxBusinessId() + 1;
             Parameters.addParameter("@detailId", Convert.ToString(maxDetailId));
             Parameters.addParameter("@planningID", planningID);
@@ -175,6 +184,7 @@ namespace ProjectManagerLib
             Parameters.addParameter("@parentId", parentId);
             Parameters.addParameter("@userId", userId);
             return submit(OperatorType.Add, LoggerType.Log);
+            }
         }
 
 
@@ -186,6 +196,8 @@ namespace ProjectManagerLib
             out long DetailID)
         {
 
+            lock (detailIdLock)
+            {
             long maxDetailId = getMaxBusinessId() + 1;
             DetailID = maxDetailId;
             Parameters.addParameter("@detailId", Convert.ToString(maxDetailId));
@@ -222,6 +234,7 @@ namespace ProjectManagerLib
             Parameters.addParameter("@parentId", parentId);
             Parameters.addParameter("@userId", userId);
             return submit(OperatorType.Add, LoggerType.Log);
+            }
         }
 
         //删除
