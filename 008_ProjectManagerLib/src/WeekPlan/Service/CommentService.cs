@@ -74,6 +74,17 @@ SELECT @@IDENTITY";
 
 		private ReturnCode Update(CommentEntity entity)
 		{
+			CommentEntity existing = Query<CommentEntity>(entity.ID);
+			if (existing == null)
+			{
+                return new ReturnCode() { Summary = "该评论已被删除！" };
+			}
+
+			if (existing.UserID != SystemUsers.UserID)
+			{
+                return new ReturnCode() { Summary = "不能修改他人的评论！" };
+			}
+
 			string sql = @"
 UPDATE dbo.Project_WeekPlan_Comment
 SET Content = @Content,
