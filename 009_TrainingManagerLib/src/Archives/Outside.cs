@@ -46,7 +46,7 @@ namespace TrainingManagerLib.Archives
         /// <returns></returns>
         public DataTable Query(string Condition)
         {
-            string sql = @"Select A.* From TR_Archives_Outside_Query A WITH(NOLOCK)
+            string sql = @"Select A.* From TR_Archives_Outside A WITH(NOLOCK)
                 Where 1=1 ";
             sql += Condition;
 
