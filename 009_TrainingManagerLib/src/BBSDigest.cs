@@ -49,7 +49,7 @@ Where 1=1
             ht.Add("UserID", SystemUsers.UserID);
             ParameterList pl = PublicFunction.Hashtable2Pl(ht);
             //尽量不使用存储过程，而是用代码生成。
-            string sql = "Update TR_TrainingRecord Set IsTop=@IsTop,TopTime=Case When @IsTop=1 Then GetDate() Else Null End Where ID IN(Select F1 From f_splitstr(@CID,',') ) \n";
+            string sql = "Update TR_BBSDigest Set IsTop=@IsTop,TopTime=Case When @IsTop=1 Then GetDate() Else Null End Where ID IN(Select F1 From f_splitstr(@CID,',') ) \n";
             mc = BelleRia.DataSource.Execute(sql, pl);
             pl.clare();
             return mc;
@@ -59,9 +59,7 @@ Where 1=1
         {
             ReturnCode mc = new ReturnCode();
             ht.Add("UserID", SystemUsers.UserID);
-            string sql = PublicFunction.GetInsertSql1(ht, "TR_TrainingRecord");
-            if (PublicFuction.CNullToInt(ht["Status"]) == 1)
-                sql += "\nUpdate TR_LessonStudy Set RecordStatus=1 Where LessonID=" + PublicFuction.CNullToInt64(ht["LessonID"]) + " And StudentID=" + SystemUsers.UserID + " \n";
+            string sql = PublicFunction.GetInsertSql1(ht, "TR_BBSDigest");
             mc = BelleRia.DataSource.Execute(sql, null);
             return mc;
         }
@@ -69,9 +67,7 @@ Where 1=1
         public ReturnCode Edit(Hashtable ht, long ID)
         {
             ReturnCode mc = new ReturnCode();
-            string sql = PublicFunction.GetUpdateSql(ht, "TR_TrainingRecord", ID);
-            if (PublicFuction.CNullToInt(ht["Status"]) == 1)
-                sql += "\nUpdate TR_LessonStudy Set RecordStatus=Case When IsNull(RecordStatus,0)=0 Then 1 Else RecordStatus End \nFrom TR_LessonStudy A Where Exists(Select 1 From TR_TrainingRecord R WITH(NOLOCK) Where R.ID=" + ID + " And R.LessonID=A.LessonID And R.UserID=A.StudentID) \n";
+            string sql = PublicFunction.GetUpdateSql(ht, "TR_BBSDigest", ID);
             mc = BelleRia.DataSource.Execute(sql, null);
             return mc;
         }
