@@ -149,10 +149,13 @@ Order By A.ID Desc";
             long ID = 0;
             if (ht["ID"] != null)
             {
-                ht.Add("UpdateUserID", UserID);
-                ht.Add("UpdateTime", "GetDate()");
                 ID = PublicFuction.CNullToInt64(ht["ID"]);
                 ht.Remove("ID");
+            }
+            if (ID > 0)
+            {
+                ht.Add("UpdateUserID", UserID);
+                ht.Add("UpdateTime", "GetDate()");
             }
             else
             {
