@@ -216,11 +216,10 @@ namespace TrainingManagerLib
         public ReturnCode Del(string ID)
         {            
             string idList = ToIdList(ID);
-            string sql = "Declare @LessonID bigint,@AttendScore int \nSelect @LessonID=LessonID From TR_Course WITH(NOLOCK) Where ID IN(" + idList + ") \n" ;
+            string sql = "Declare @Lessons Table(LessonID bigint) \nInsert Into @Lessons(LessonID) Select Distinct LessonID From TR_Course WITH(NOLOCK) Where ID IN(" + idList + ") And LessonID>0 \n" ;
             ReturnCode ret;
             sql += " Delete TR_CourseStudy Where CourseID IN(" + idList + ") \nDelete TR_Course Where ID IN(" + idList + ") \n";
-            sql += "Select @AttendScore=Sum(IsNull(A.MinTime,0)) \nFrom TR_Course A WITH(NOLOCK) Where A.LessonID>0 And A.LessonID=@LessonID \n" ;
-            sql += " Update HR_TrainingLesson Set AttendScore=IsNull(@AttendScore,0)\n Where ID=@LessonID \n";
+            sql += " Update HR_TrainingLesson Set AttendScore=IsNull((Select Sum(IsNull(A.MinTime,0)) \nFrom TR_Course A WITH(NOLOCK) Where A.LessonID>0 And A.LessonID=HR_TrainingLesson.ID),0)\n Where ID IN(Select LessonID From @Lessons) \n";
             ret = DataSource.Execute(sql, null);
             if (ret.Code > 0)
             {
