@@ -125,7 +125,7 @@ namespace TrainingManagerLib
 ";
             if (pageIndex > 1)
             {
-                strSql += " And Q.ID<(Select min(ID) From (Select top " + (pageIndex - 1) * top + " ID From TR_AQ_Question WITH(NOLOCK) Where 1=1 " + (Condition != null ? Condition : "") + " Order By ID desc) as tb)";
+                strSql += " And Q.ID<(Select min(ID) From (Select top " + (pageIndex - 1) * top + " Q.ID From TR_AQ_Question Q WITH(NOLOCK) Inner Join System_ParamValue S WITH(NOLOCK) On Q.KindId=S.ParamValueID And S.ParamTypeID = '1040305005' Inner join System_Users U WITH(NOLOCK) On Q.CreateUserID = U.UserID Where 1=1 " + (Condition != null ? Condition : "") + " Order By Q.ID desc) as tb)";
             }
             if (Condition != null) strSql += Condition;
             if (!string.IsNullOrEmpty(orderBy))
