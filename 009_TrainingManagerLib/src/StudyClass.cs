@@ -257,7 +257,8 @@ Order by A.OrderID Desc ,A.ID Desc
 
             StringBuilder sb = new StringBuilder();
 
-            sb.Append(@"Begin Transaction 
+            sb.Append(@"Set XACT_ABORT On 
+Begin Transaction 
 Declare @CreditScore Money,@LessonCount int 
 Insert Into TR_StudyClass
 (");
@@ -395,7 +396,7 @@ Where ID="+StudyClassID+" \n");
         {
             ID = PublicFuction.CNullToInt64(ID).ToString();
             StringBuilder F = new StringBuilder();
-            string Sql = "Begin Transaction \nUpdate TR_StudyClass Set ";
+            string Sql = "Set XACT_ABORT On \nBegin Transaction \nUpdate TR_StudyClass Set ";
 
             IDictionaryEnumerator idict = ht.GetEnumerator();
             while (idict.MoveNext())
