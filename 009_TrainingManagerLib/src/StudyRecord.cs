@@ -43,9 +43,9 @@ namespace TrainingManagerLib
         /// <param name="StudyClassID">学习班ID</param>
         public bool IsStudyClassLessonFinishRecord(long StudyClassID)
         {
-            string strSql = @"Select top 1 A.ID From TR_TrainingRecord A WITH(NOLOCK) 
-Inner Join Office_RelateUser R WITH(NOLOCK) On R.CID=A.LessonID And R.TableName='TR_StudyClass_Lesson' 
-Where R.RelateID=@StudyClassID And A.UserID=@UserID And A.Status IN(1,2) 
+            string strSql = @"Select 1 Where Exists(Select 1 From Office_RelateUser R WITH(NOLOCK) Where R.RelateID=@StudyClassID And R.TableName='TR_StudyClass_Lesson') 
+And Not Exists(Select 1 From Office_RelateUser R WITH(NOLOCK) Where R.RelateID=@StudyClassID And R.TableName='TR_StudyClass_Lesson' 
+And Not Exists(Select 1 From TR_TrainingRecord A WITH(NOLOCK) Where A.LessonID=R.CID And A.UserID=@UserID And A.Status IN(1,2))) 
 ";
             ParameterList pList = new ParameterList();
             pList.addParameter("@UserID", SqlDbType.BigInt, 0, BelleRia.Ado.SystemUsers.UserID);
