@@ -163,6 +163,13 @@ namespace webroot .OfficeManagement.CreditManager
             HttpPostedFile fileContract = Request.Files["fileContract"];
             string filename = GetUploadFileName(Request.Form["fileName1"]);
             string FileName = fileContract != null ? filename : "";
+            if (!IsSafeUploadFile(FileName))
+            {
+                Response.Clear();
+                Response.Write("{\"code\":-1,\"message\":\"error\"}");
+                Response.End();
+                return;
+            }
 
             bool bl = true;
             Response.Clear();
@@ -243,6 +250,13 @@ namespace webroot .OfficeManagement.CreditManager
             string FileName4 = fileLogo != null ? filename : "";
             string FileName5 = fileRecommen != null ? filename : "";
             string FileName6 = fileAttach != null ? filename : "";
+            if (!IsSafeUploadFile(filename))
+            {
+                Response.Clear();
+                Response.Write("{code:-1,message:'error'}");
+                Response.End();
+                return;
+            }
 
             bool bl = true;
             Response.Clear();
@@ -409,6 +423,8 @@ namespace webroot .OfficeManagement.CreditManager
                     {
                         objReturnCode.Code = -1;
                         objReturnCode.Summary = "您还不是协会会员，无法直接申请理事、常务理事会员！";
+                        ResponseWrite(objReturnCode);
+                        return;
                     }
                 }
                 
@@ -474,6 +490,12 @@ namespace webroot .OfficeManagement.CreditManager
             string filename = Request.Form["Filename"];//获取文件名及后缀名
             string FileName = fileBank != null ? filename.Substring(filename.LastIndexOf('.') + 1) : "";//获取文件后缀名  
             Response.Clear();
+            if (!IsSafeUploadFile(FileName))
+            {
+                Response.Write("{code:-1,message:'error'}");
+                Response.End();
+                return;
+            }
             try
             {   //返回保存到服务器上的文件名和唯一标识
                 string name = "";
@@ -485,7 +507,7 @@ namespace webroot .OfficeManagement.CreditManager
                     //保存文件路径
                     fileBank.SaveAs(HttpContext.Current.Request.PhysicalApplicationPath + "/NorsalixMember/upload/" + name);
                 }
-                Response.Write("{code:1,message:'success',num:" + num + ",name:'" + putName + "',path:'" + name + "'}");
+                Response.Write("{code:1,message:'success',num:" + BelleRia.Base.PublicFuction.CNullToInt64(num) + ",name:'" + HttpUtility.JavaScriptStringEncode(putName) + "',path:'" + name + "'}");
             }
             catch (Exception)
             {
@@ -502,6 +524,18 @@ namespace webroot .OfficeManagement.CreditManager
                 return fileName;
             }
             return fileName.Substring(fileName.LastIndexOfAny(new[] { '/', '\\', ':' }) + 1);
+        }
+        /// 判断上传文件的后缀名是否为服务器可执行类型
+        private static bool IsSafeUploadFile(string fileName)
+        {
+            if (string.IsNullOrEmpty(fileName))
+            {
+                return true;
+            }
+            string ext = fileName.Split(':')[0].TrimEnd('.', ' ');
+            ext = ext.Substring(ext.LastIndexOf('.') + 1).Trim().ToLowerInvariant();
+            string[] blocked = { "asp", "aspx", "asa", "asax", "ascx", "ashx", "asmx", "axd", "cdx", "cer", "config", "cs", "cshtml", "vb", "vbhtml", "master", "rem", "soap", "svc", "shtml", "shtm", "stm", "xamlx", "php", "jsp", "exe", "dll", "bat", "cmd", "htaccess" };
+            return !blocked.Contains(ext);
         }
         private void  ResponseWrite(object o)
         {
