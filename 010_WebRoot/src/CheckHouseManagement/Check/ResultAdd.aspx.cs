@@ -192,7 +192,7 @@ namespace webroot.CheckHouseManagement.Check
             long ID=PublicFuction.CNullToInt64(Request["ID"]);
             long ipadID = PublicFuction.CNullToInt64(Request["IpadID"]);
             CCheckResultDetailRecode CCheckResultDetailRecode = new CCheckResultDetailRecode();
-            bool result = CCheckResultDetailRecode.Delete("where (ID = "+ID+" or ipadParentId="+ipadID+")");
+            bool result = CCheckResultDetailRecode.Delete("where (ID = "+ID+(ipadID != 0 ? " or ipadParentId="+ipadID : "")+")");
 
             Response.Clear();
             Response.Write(result?"1":"0");

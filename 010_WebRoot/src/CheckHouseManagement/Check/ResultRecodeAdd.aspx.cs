@@ -156,7 +156,8 @@ namespace webroot.CheckHouseManagement.Check
             DataTable imageDt = file.Query(" and FileID=" + entity.ImageFileID,"");
             DataTable audioDt = file.Query(" and FileID=" + entity.RecordFileID,"");
             string ipadID = entity.ipadId;
-            CCheckResultDetailRecode.Delete("where Type in(1,2) and ipadParentId="+PublicFuction.CNullToInt64(ipadID));
+            if (PublicFuction.CNullToInt64(ipadID) != 0)
+                CCheckResultDetailRecode.Delete("where Type in(1,2) and ipadParentId="+PublicFuction.CNullToInt64(ipadID));
 
             foreach (DataRow row in imageDt.Rows)
             {
