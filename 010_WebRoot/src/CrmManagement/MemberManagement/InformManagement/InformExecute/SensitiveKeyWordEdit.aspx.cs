@@ -53,6 +53,11 @@ namespace WebRoot.CrmManagement.MemberManagement.InformManagement.InformExecute
         [AjaxMethod(HttpSessionStateRequirement.Read)]
         public string Save(string KeyWords, string CID)
         {
+            BelleRia.Base.Authorization CAuthorization = new BelleRia.Base.Authorization("702008");
+            if (!CAuthorization.Add)
+            {
+                throw new UnauthorizedAccessException();
+            }
             long id = PublicFuction.CNullToInt64(CID);
             string sql = "";
             if (id > 0)
