@@ -60,7 +60,6 @@ namespace WebRoot.CrmManagement.MemberManagement.InformManagement.InformExecute
             {
                 Hashtable ht = PublicFunction.Str2HashTable(Condition);
                 PageSize = PageSize > 0 ? PageSize : 20;
-                CurrentPage = CurrentPage - 1;
                 CurrentPage = CurrentPage < 0 ? 0 : CurrentPage;
                 System.Data.DataTable dataTable = new System.Data.DataTable();
 
@@ -156,6 +155,11 @@ WHERE 1=1 " + where;
         [AjaxMethod(HttpSessionStateRequirement.Read)]
         public string Delete(string ids)
         {
+            BelleRia.Base.Authorization CAuthorization = new BelleRia.Base.Authorization("702008");
+            if (!CAuthorization.Delete)
+            {
+                return JsonConvert.SerializeObject(new DataTable());
+            }
             List<string> idValues = new List<string>();
             foreach (string value in PublicFuction.CNullToStr(ids).Split(','))
             {
