@@ -159,11 +159,11 @@ namespace WebRoot.CrmManagement.MessageGroup
                 XMLStr.AppendLine("         </TemplateTypeName>");
 
                 XMLStr.AppendLine("         <TemplateName CLASS=\"ColL\">");
-                XMLStr.AppendLine("             <![CDATA[\n" + dr["TemplateName"] + "\n]]>");
+                XMLStr.AppendLine("             <![CDATA[\n" + HttpUtility.HtmlEncode(dr["TemplateName"].ToString()) + "\n]]>");
                 XMLStr.AppendLine("         </TemplateName>");
 
                 XMLStr.AppendLine("         <MessageContent CLASS=\"ColL\">");
-                XMLStr.AppendLine("             <![CDATA[\n" + dr["MessageContent"] + "\n]]>");
+                XMLStr.AppendLine("             <![CDATA[\n" + HttpUtility.HtmlEncode(dr["MessageContent"].ToString()) + "\n]]>");
                 XMLStr.AppendLine("         </MessageContent>");
 
                 XMLStr.AppendLine("         <AncestorName CLASS=\"ColL\">");
