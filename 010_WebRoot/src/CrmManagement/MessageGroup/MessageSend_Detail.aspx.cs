@@ -94,7 +94,7 @@ namespace WebRoot.CrmManagement.MessageGroup
                 strXML.AppendLine("             <![CDATA[\n" + dr["HouseName"] + "\n]]>");
                 strXML.AppendLine("         </HouseName>");
                 strXML.AppendLine("         <MessageContent CLASS=\"ColL\">");
-                strXML.AppendLine("             <![CDATA[\n" + dr["MessageContent"] + "\n]]>");
+                strXML.AppendLine("             <![CDATA[\n" + System.Web.HttpUtility.HtmlEncode(dr["MessageContent"].ToString()) + "\n]]>");
                 strXML.AppendLine("         </MessageContent>");
                 strXML.AppendLine("         <CreateTime CLASS=\"ColL\">");
                 strXML.AppendLine("             <![CDATA[\n" + DateTime.Parse(dr["CreateTime"].ToString()).ToString("yyyy-MM-dd HH:mm:ss") + "\n]]>");
@@ -132,10 +132,11 @@ namespace WebRoot.CrmManagement.MessageGroup
                         try
                         {
                             result = DataSource.Execute(strSQL, null);
+                            if (result.Code < 0) throw new Exception(result.Summary);
                         }
                         catch (Exception)
                         {
-
+                            throw;
                         }
                     }
                     strSQL = string.Format("update CRM_MessageGroup set PreStatus=2 where ID={0}", messageGroupID);
