@@ -111,7 +111,7 @@ namespace WebRoot.CrmManagement.MessageGroup
                 sb.AppendLine("             <![CDATA[\n" + dataRow["HouseName"] + "\n]]>");
                 sb.AppendLine("         </HouseName>");
                 sb.AppendLine("         <MessageContent CLASS=\"ColL\">");
-                sb.AppendLine("             <![CDATA[\n" + dataRow["MessageContent"] + "\n]]>");
+                sb.AppendLine("             <![CDATA[\n" + HttpUtility.HtmlEncode(dataRow["MessageContent"].ToString()) + "\n]]>");
                 sb.AppendLine("         </MessageContent>");
                 sb.AppendLine("         <CreateTime CLASS=\"ColL\">");
                 sb.AppendLine("             <![CDATA[\n" + DateTime.Parse(dataRow["CreateTime"].ToString()).ToString("yyyy-MM-dd HH:mm:ss") + "\n]]>");
@@ -448,8 +448,8 @@ namespace WebRoot.CrmManagement.MessageGroup
             if (decAllShouldPay > 0)
             {
                 if (decChargeSumBegin > 0 && decChargeSumEnd > 0 && decAllShouldPay > decChargeSumBegin && decAllShouldPay < decChargeSumEnd
-                    || (decChargeSumBegin > 0 && decAllShouldPay > decChargeSumBegin)
-                    || (decChargeSumEnd > 0 && decAllShouldPay < decChargeSumEnd)
+                    || (decChargeSumBegin > 0 && decChargeSumEnd <= 0 && decAllShouldPay > decChargeSumBegin)
+                    || (decChargeSumEnd > 0 && decChargeSumBegin <= 0 && decAllShouldPay < decChargeSumEnd)
                     || (decChargeSumBegin < 0 && decChargeSumEnd < 0))
                 {
                     CRM_MessageGroup_CustomerSendChargeSMS(dtNewCharge, lngMessageGroupID, lngPrecinctID, lngHouseID, lngHouseRoomID, strCustomerType, strIsRepeatControl);
@@ -534,8 +534,8 @@ namespace WebRoot.CrmManagement.MessageGroup
                 if (decAllShouldPay > 0)
                 {
                     if (decChargeSumBegin > 0 && decChargeSumEnd > 0 && decAllShouldPay > decChargeSumBegin && decAllShouldPay < decChargeSumEnd
-                        || (decChargeSumBegin > 0 && decAllShouldPay > decChargeSumBegin)
-                        || (decChargeSumEnd > 0 && decAllShouldPay < decChargeSumEnd)
+                        || (decChargeSumBegin > 0 && decChargeSumEnd <= 0 && decAllShouldPay > decChargeSumBegin)
+                        || (decChargeSumEnd > 0 && decChargeSumBegin <= 0 && decAllShouldPay < decChargeSumEnd)
                         || (decChargeSumBegin < 0 && decChargeSumEnd < 0))
                     {
                         drNewCharge["IsShouldPay"] = 1;
