@@ -139,7 +139,7 @@ namespace WebRoot.CrmManagement.MessageGroup
                 sb.AppendLine("             <![CDATA[\n" + dr["ParkChargeDate"] + "\n]]>");
                 sb.AppendLine("         </ParkChargeDate>");
                 sb.AppendLine("         <MessageContent CLASS=\"ColL\">");
-                sb.AppendLine("             <![CDATA[\n" + dr["MessageContent"] + "\n]]>");
+                sb.AppendLine("             <![CDATA[\n" + HttpUtility.HtmlEncode(dr["MessageContent"].ToString()) + "\n]]>");
                 sb.AppendLine("         </MessageContent>");
                 sb.AppendLine("         <CreateTime CLASS=\"ColL\">");
                 sb.AppendLine("             <![CDATA[\n" + DateTime.Parse(dr["CreateTime"].ToString()).ToString("yyyy-MM-dd HH:mm:ss") + "\n]]>");
@@ -552,9 +552,9 @@ namespace WebRoot.CrmManagement.MessageGroup
 
                 if ((decChargeSumBegin > 0 && decChargeSumEnd > 0 && decAllArreaRage > decChargeSumBegin && decAllArreaRage < decChargeSumEnd)
                     ||
-                       (decChargeSumBegin > 0 && decAllArreaRage > decChargeSumBegin)
+                       (decChargeSumBegin > 0 && decChargeSumEnd <= 0 && decAllArreaRage > decChargeSumBegin)
                     ||
-                       (decChargeSumEnd > 0 && decAllArreaRage < decChargeSumEnd)
+                       (decChargeSumEnd > 0 && decChargeSumBegin <= 0 && decAllArreaRage < decChargeSumEnd)
                     ||
                     (decChargeSumBegin < 0 && decChargeSumEnd < 0)
                     )
@@ -652,9 +652,9 @@ namespace WebRoot.CrmManagement.MessageGroup
                 {
                     if ((decChargeSumBegin > 0 && decChargeSumEnd > 0 && decAllArreaRage > decChargeSumBegin && decAllArreaRage < decChargeSumEnd)
                         ||
-                           (decChargeSumBegin > 0 && decAllArreaRage > decChargeSumBegin)
+                           (decChargeSumBegin > 0 && decChargeSumEnd <= 0 && decAllArreaRage > decChargeSumBegin)
                         ||
-                           (decChargeSumEnd > 0 && decAllArreaRage < decChargeSumEnd)
+                           (decChargeSumEnd > 0 && decChargeSumBegin <= 0 && decAllArreaRage < decChargeSumEnd)
                         ||
                         (decChargeSumBegin < 0 && decChargeSumEnd < 0)
                         )
