@@ -117,7 +117,7 @@ namespace WebRoot.CrmManagement.MessageGroup
                 str.AppendLine("             <![CDATA[\n" + dtrow["ParkChargeDate"] + "\n]]>");
                 str.AppendLine("         </ParkChargeDate>");
                 str.AppendLine("         <MessageContent CLASS=\"ColL\">");
-                str.AppendLine("             <![CDATA[\n" + dtrow["MessageContent"] + "\n]]>");
+                str.AppendLine("             <![CDATA[\n" + HttpUtility.HtmlEncode(dtrow["MessageContent"].ToString()) + "\n]]>");
                 str.AppendLine("         </MessageContent>");
                 str.AppendLine("         <CreateTime CLASS=\"ColL\">");
                 str.AppendLine("             <![CDATA[\n" + DateTime.Parse(dtrow["CreateTime"].ToString()).ToString("yyyy-MM-dd HH:mm:ss") + "\n]]>");
@@ -155,9 +155,11 @@ namespace WebRoot.CrmManagement.MessageGroup
                         try
                         {
                             returnCode = BelleRia.DataSource.Execute(sql, null);
+                            if (returnCode.Code < 0) throw new Exception(returnCode.Summary);
                         }
                         catch (Exception)
                         {
+                            throw;
                         }
                     }
                     //更新预生成记录表状态为已预生成
