@@ -151,6 +151,12 @@ namespace WebRoot.CrmManagement.MessageGroup
         [AjaxPro.AjaxMethod(HttpSessionStateRequirement.ReadWrite)]
         public string SyncMessageGroup(long ID, string saveJson)
         {
+            DataTable dtCheck = bll.GetByID(ID);
+            if (Session["DBAccessID"].ToString() != "1" || dtCheck == null || dtCheck.Rows.Count == 0
+                || dtCheck.Rows[0]["MessageGroupStatus"].ToString() != "4" || SystemUsers.UserID.ToString() != dtCheck.Rows[0]["CreateUserID"].ToString())
+            {
+                return Microsoft.JScript.GlobalObject.escape(Newtonsoft.Json.JsonConvert.SerializeObject(new { Code = -1, Summary = "无权同步该短信组！" }));
+            }
             ServiceLib.MessageGroupSend.MessageEntity entity = Newtonsoft.Json.JsonConvert.DeserializeObject<ServiceLib.MessageGroupSend.MessageEntity>(saveJson);
             ParameterList argParam = new ParameterList();
             argParam.addParameter("@MessageGroupID", SqlDbType.BigInt, 8, (object)ID);
