@@ -86,7 +86,7 @@ namespace WebRoot.CrmManagement.RepairManagement
                 }
                 else
                 {
-                    IsAdd = Request.QueryString["IsAudit"];
+                    IsAdd = Request.QueryString["IsAdd"];
                 }
 
                  long userID = BelleRia.Base.PublicFuction.CNullToInt64(Session["UserID"]);
@@ -192,6 +192,7 @@ namespace WebRoot.CrmManagement.RepairManagement
         [AjaxPro.AjaxMethod(AjaxPro.HttpSessionStateRequirement.Read)]
         public string Audit(long id, long userID, string auditRemark)
         {
+            userID = BelleRia.Base.PublicFuction.CNullToInt64(HttpContext.Current.Session["UserID"]);
             BelleRia.Base.ReturnCode rCode = this.bllRepair.Audit(id, userID, auditRemark);
             return Microsoft.JScript.GlobalObject.escape(Newtonsoft.Json.JsonConvert.SerializeObject(rCode));
         }
@@ -236,9 +237,9 @@ namespace WebRoot.CrmManagement.RepairManagement
                 string strCustomerID = dt.Rows[0]["CustomerID"].ToString();
                 string strCustomerName = dt.Rows[0]["CustomerName"].ToString();
                 string strLinkPhone = dt.Rows[0]["LinkPhone"].ToString();
-                string strDeliverDate = BelleRia.Base.PublicFuction.CNullToDate(dtDate.Rows[0]["DeliverDate"], "yyyy-MM-dd");
-                string strContractMoveInDate = BelleRia.Base.PublicFuction.CNullToDate(dtDate.Rows[0]["ContractMoveInDate"], "yyyy-MM-dd");
-                string strNoticeMoveInDate = BelleRia.Base.PublicFuction.CNullToDate(dtDate.Rows[0]["NoticeMoveInDate"], "yyyy-MM-dd");
+                string strDeliverDate = dtDate.Rows.Count > 0 ? BelleRia.Base.PublicFuction.CNullToDate(dtDate.Rows[0]["DeliverDate"], "yyyy-MM-dd") : string.Empty;
+                string strContractMoveInDate = dtDate.Rows.Count > 0 ? BelleRia.Base.PublicFuction.CNullToDate(dtDate.Rows[0]["ContractMoveInDate"], "yyyy-MM-dd") : string.Empty;
+                string strNoticeMoveInDate = dtDate.Rows.Count > 0 ? BelleRia.Base.PublicFuction.CNullToDate(dtDate.Rows[0]["NoticeMoveInDate"], "yyyy-MM-dd") : string.Empty;
                 strData = strCustomerID + "#" + strCustomerName + "#" + strLinkPhone + "#" + strContractMoveInDate + "#" + strNoticeMoveInDate + "#" + strDeliverDate;
             }
 
