@@ -40,7 +40,7 @@ namespace WebRoot.CrmManagement.RepairManagement
                 strArrCondition = condition.Split('#');
                 string strCondition = BelleRia.PublicFrame.FormatCondition(strArrCondition[0]);
                 strCondition = strCondition.Replace("And", "OR");
-                condition = strCondition + BelleRia.PublicFrame.FormatCondition(condition);
+                condition = strCondition + BelleRia.PublicFrame.FormatCondition(strArrCondition[1]);
             }
             else
                 condition = BelleRia.PublicFrame.FormatCondition(condition);
@@ -68,18 +68,18 @@ namespace WebRoot.CrmManagement.RepairManagement
                 gridXML.AppendLine("             <![CDATA[\n" +  GetAssignTypeName(r["AssignJobType"].ToString()) + "\n]]>");
                 gridXML.AppendLine("         </AssignJobType>");
                 gridXML.AppendLine("         <HouseName CLASS=\"ColL\">");
-                gridXML.AppendLine("             <![CDATA[\n" + r["HouseName"] + "\n]]>");
+                gridXML.AppendLine("             <![CDATA[\n" + HttpUtility.HtmlEncode(r["HouseName"].ToString()) + "\n]]>");
                 
                 gridXML.AppendLine("         </HouseName>");
                 gridXML.AppendLine("         <RepairPerson CLASS=\"ColL\">");
-                gridXML.AppendLine("             <![CDATA[\n" + r["PersonName"] + "\n]]>");
+                gridXML.AppendLine("             <![CDATA[\n" + HttpUtility.HtmlEncode(r["PersonName"].ToString()) + "\n]]>");
                 gridXML.AppendLine("         </RepairPerson>");
                 gridXML.AppendLine("         <ServicesID CLASS=\"ColL\">");
                 gridXML.AppendLine("             <![CDATA[\n" + r["ServicesID"] + "\n]]>");
 
                 gridXML.AppendLine("         </ServicesID>");
                 gridXML.AppendLine("         <Content CLASS=\"ColL\">");
-                gridXML.AppendLine("             <![CDATA[\n" + r["QuestionName"] + "\n]]>");
+                gridXML.AppendLine("             <![CDATA[\n" + HttpUtility.HtmlEncode(r["QuestionName"].ToString()) + "\n]]>");
 
                 gridXML.AppendLine("         </Content>");
                 gridXML.AppendLine("         <Code CLASS=\"ColL\">");
