@@ -72,14 +72,14 @@ namespace WebRoot.CrmManagement.RepairManagement
                 xmldoc.AppendLine("             <![CDATA[\n<a href='#' onclick='RepairAssignJobList.Grid.GoEdit(" + r["ID"] + "," + r["precinctID"] +")'>"+ r["ServicesID"] + "</a>\n]]>");
                 xmldoc.AppendLine("         </ServicesID>");
                 xmldoc.AppendLine("         <CustomerRoomID CLASS=\"ColL\">");
-                xmldoc.AppendLine("             <![CDATA[\n" + r["CustomerRoomName"] + "\n]]>");
+                xmldoc.AppendLine("             <![CDATA[\n" + HttpUtility.HtmlEncode(r["CustomerRoomName"].ToString()) + "\n]]>");
                 xmldoc.AppendLine("         </CustomerRoomID>");
                 xmldoc.AppendLine("         <CustomerName CLASS=\"ColC\">");
-                xmldoc.AppendLine("             <![CDATA[\n" + r["CustomerName"] + "\n]]>");
+                xmldoc.AppendLine("             <![CDATA[\n" + HttpUtility.HtmlEncode(r["CustomerName"].ToString()) + "\n]]>");
                 xmldoc.AppendLine("         </CustomerName>");
 
                 xmldoc.AppendLine("         <ContactName CLASS=\"ColC\">");
-                xmldoc.AppendLine("             <![CDATA[\n" + r["ContactName"] + "\n]]>");
+                xmldoc.AppendLine("             <![CDATA[\n" + HttpUtility.HtmlEncode(r["ContactName"].ToString()) + "\n]]>");
                 xmldoc.AppendLine("         </ContactName>");
 
                 xmldoc.AppendLine("         <ContactPhone CLASS=\"ColC\">");
