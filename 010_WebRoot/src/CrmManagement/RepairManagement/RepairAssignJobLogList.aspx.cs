@@ -44,7 +44,7 @@ namespace WebRoot.CrmManagement.RepairManagement
                 conditions = condition.Split('#');
                 condition1 = PublicFrame.FormatCondition(conditions[0]);
                 condition1 = condition1.Replace("And", "OR");
-                condition = condition1 + PublicFrame.FormatCondition(condition);
+                condition = condition1 + PublicFrame.FormatCondition(conditions[1]);
             }
             else
             {
@@ -70,17 +70,17 @@ namespace WebRoot.CrmManagement.RepairManagement
                 xmldoc.AppendLine("         </AssignJobType>");
 
                 xmldoc.AppendLine("         <HouseName CLASS=\"ColL\">");
-                xmldoc.AppendLine("             <![CDATA[\n" + r["HouseName"] + "\n]]>");
+                xmldoc.AppendLine("             <![CDATA[\n" + HttpUtility.HtmlEncode(r["HouseName"].ToString()) + "\n]]>");
                 xmldoc.AppendLine("         </HouseName>");
                 xmldoc.AppendLine("         <RepairPerson CLASS=\"ColL\">");
-                xmldoc.AppendLine("             <![CDATA[\n" + r["PersonName"] + "\n]]>");
+                xmldoc.AppendLine("             <![CDATA[\n" + HttpUtility.HtmlEncode(r["PersonName"].ToString()) + "\n]]>");
                 xmldoc.AppendLine("         </RepairPerson>");
                 xmldoc.AppendLine("         <ServicesID CLASS=\"ColL\">");
                 xmldoc.AppendLine("             <![CDATA[\n" + r["ServicesID"] + "\n]]>");
                 xmldoc.AppendLine("         </ServicesID>");
 
                 xmldoc.AppendLine("         <Content CLASS=\"ColL\">");
-                xmldoc.AppendLine("             <![CDATA[\n" + r["QuestionName"] + "\n]]>");
+                xmldoc.AppendLine("             <![CDATA[\n" + HttpUtility.HtmlEncode(r["QuestionName"].ToString()) + "\n]]>");
                 xmldoc.AppendLine("         </Content>");
 
                 xmldoc.AppendLine("         <Code CLASS=\"ColL\">");
