@@ -45,7 +45,7 @@ namespace WebRoot.CrmManagement.RepairManagement
                 conditions = condition.Split('#');
                 condition1 = PublicFrame.FormatCondition(conditions[0]);
                 condition1 = condition1.Replace("And", "OR");
-                condition = condition1 + PublicFrame.FormatCondition(condition);
+                condition = condition1 + PublicFrame.FormatCondition(conditions[1]);
             }
             else
             {
@@ -76,17 +76,17 @@ namespace WebRoot.CrmManagement.RepairManagement
                 xmldoc.AppendLine("         </AssignJobType>");
 
                 xmldoc.AppendLine("         <HouseName CLASS=\"ColL\">");
-                xmldoc.AppendLine("             <![CDATA[\n" + r["HouseName"] + "\n]]>");
+                xmldoc.AppendLine("             <![CDATA[\n" + HttpUtility.HtmlEncode(r["HouseName"].ToString()) + "\n]]>");
                 xmldoc.AppendLine("         </HouseName>");
                 xmldoc.AppendLine("         <RepairPerson CLASS=\"ColL\">");
-                xmldoc.AppendLine("             <![CDATA[\n" + r["PersonName"] + "\n]]>");
+                xmldoc.AppendLine("             <![CDATA[\n" + HttpUtility.HtmlEncode(r["PersonName"].ToString()) + "\n]]>");
                 xmldoc.AppendLine("         </RepairPerson>");
                 xmldoc.AppendLine("         <ServicesID CLASS=\"ColL\">");
                 xmldoc.AppendLine("             <![CDATA[\n" + r["ServicesID"] + "\n]]>");
                 xmldoc.AppendLine("         </ServicesID>");
 
                 xmldoc.AppendLine("         <Content CLASS=\"ColL\">");
-                xmldoc.AppendLine("             <![CDATA[\n" + r["QuestionName"] + "\n]]>");
+                xmldoc.AppendLine("             <![CDATA[\n" + HttpUtility.HtmlEncode(r["QuestionName"].ToString()) + "\n]]>");
                 xmldoc.AppendLine("         </Content>");
 
                 xmldoc.AppendLine("         <Code CLASS=\"ColL\">");
@@ -180,6 +180,10 @@ namespace WebRoot.CrmManagement.RepairManagement
         [AjaxPro.AjaxMethod(AjaxPro.HttpSessionStateRequirement.ReadWrite)]
         public string Review(string ids)
         {
+            if (!new Authorization(MenuID).Modify)
+            {
+                return string.Empty;
+            }
             ReturnCode rs = bll.Review(ids);
             return Microsoft.JScript.GlobalObject.escape(JsonConvert.SerializeObject(rs));
         }
@@ -190,6 +194,10 @@ namespace WebRoot.CrmManagement.RepairManagement
         [AjaxPro.AjaxMethod(AjaxPro.HttpSessionStateRequirement.ReadWrite)]
         public string Cancel(string ids)
         {
+            if (!new Authorization(MenuID).Modify)
+            {
+                return string.Empty;
+            }
             ReturnCode rs = bll.Cancel(ids);
             return Microsoft.JScript.GlobalObject.escape(JsonConvert.SerializeObject(rs));
         }
