@@ -71,12 +71,15 @@ namespace WebRoot.CrmManagement.RepairManagement
             long newID = 0;
             ReturnCode rc = new ReturnCode();
             RepairCoefficientEntity repairCoefficientEntity = JsonConvert.DeserializeObject<RepairCoefficientEntity>(saveJson);
+            BelleRia.Base.Authorization z = new BelleRia.Base.Authorization(MenuID);
             if (repairCoefficientEntity.ID > 0)
             {
+                if (!z.Modify) throw new UnauthorizedAccessException();
                 rc = bllRepairCoefficient.Update(repairCoefficientEntity);
             }
             else
             {
+                if (!z.Add) throw new UnauthorizedAccessException();
                 rc = bllRepairCoefficient.Insert(repairCoefficientEntity, out newID);
             }
             return Microsoft.JScript.GlobalObject.escape(JsonConvert.SerializeObject(rc));
