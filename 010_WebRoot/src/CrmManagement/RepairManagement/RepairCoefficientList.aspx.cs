@@ -84,6 +84,8 @@ namespace WebRoot.CrmManagement.RepairManagement
         [AjaxPro.AjaxMethod(HttpSessionStateRequirement.ReadWrite)]
         public string Delete(string ids)
         {
+            if (!new BelleRia.Base.Authorization(MenuID).Delete)
+                throw new UnauthorizedAccessException();
             ReturnCode rc=bllRepairCoefficient.Delete(ids);
             return Microsoft.JScript.GlobalObject.escape(JsonConvert.SerializeObject(rc));
         }
