@@ -90,6 +90,11 @@ namespace WebRoot.CrmManagement.RepairManagement
         public string Save(long iD, long precinctID, string Code, string Name, long parentID, int orderID, string remark,
             long userID, int IsClose)
         {
+            Authorization bllPermissionAgent = new Authorization(MenuID);
+            if (iD > 0 ? !bllPermissionAgent.Modify : !bllPermissionAgent.Add)
+            {
+                return Microsoft.JScript.GlobalObject.escape("-1#没有操作权限！");
+            }
             string oldName = "";
             DataTable oldData;
             if (iD > 0)
@@ -109,7 +114,7 @@ namespace WebRoot.CrmManagement.RepairManagement
             {
                 rt.Summary = "一级施工单位名称重复！";
             }
-            else
+            else if (rt.Code > 0)
             {
                 //同步到其他服务器
                 SystemParamValue SystemParamValue = new SystemParamValue();
