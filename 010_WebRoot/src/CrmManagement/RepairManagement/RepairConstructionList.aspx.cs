@@ -76,13 +76,13 @@ namespace WebRoot.CrmManagement.RepairManagement
 
                 xmlResult.AppendLine("         </ID>");
                 xmlResult.AppendLine("         <Code CLASS=\"ColC\">");
-                xmlResult.AppendLine("             <![CDATA[\n" + dr["Code"] + "\n]]>");
+                xmlResult.AppendLine("             <![CDATA[\n" + HttpUtility.HtmlEncode(Convert.ToString(dr["Code"])) + "\n]]>");
                 xmlResult.AppendLine("         </Code>");
                 xmlResult.AppendLine("         <AncestorName CLASS=\"ColL\">");
-                xmlResult.AppendLine("             <![CDATA[\n" + (dr["AncestorName"]) + "\n]]>");
+                xmlResult.AppendLine("             <![CDATA[\n" + HttpUtility.HtmlEncode(Convert.ToString(dr["AncestorName"])) + "\n]]>");
                 xmlResult.AppendLine("         </AncestorName>");
                 xmlResult.AppendLine("         <CreateUserID CLASS=\"ColC\">");
-                xmlResult.AppendLine("             <![CDATA[\n" + (dr["CreateUserName"]) + "\n]]>");
+                xmlResult.AppendLine("             <![CDATA[\n" + HttpUtility.HtmlEncode(Convert.ToString(dr["CreateUserName"])) + "\n]]>");
                 xmlResult.AppendLine("         </CreateUserID>");
                 xmlResult.AppendLine("         <CreateDate CLASS=\"ColC\">");
                 xmlResult.AppendLine("             <![CDATA[\n" + PublicFuction.CNullToDate(dr["CreateDate"], "yyyy-MM-dd") + "\n]]>");
@@ -108,6 +108,13 @@ namespace WebRoot.CrmManagement.RepairManagement
         [AjaxPro.AjaxMethod(AjaxPro.HttpSessionStateRequirement.ReadWrite)]
         public string Delete(string ids)
         {
+            if (!new Authorization(MenuID).Delete)
+            {
+                ReturnCode deny = new ReturnCode();
+                deny.Code = -1;
+                deny.Summary = "无权限";
+                return Microsoft.JScript.GlobalObject.escape(JsonConvert.SerializeObject(deny));
+            }
             //判断是否是一级施工单位已经被选择
             string AncestorName = bllRepairConstruction.GetConstructionName(bllRepairConstruction.GetConstructionTable(ids));
 
@@ -143,6 +150,13 @@ namespace WebRoot.CrmManagement.RepairManagement
         [AjaxPro.AjaxMethod(AjaxPro.HttpSessionStateRequirement.ReadWrite)]
         public string DataSyncOne()
         {
+            if (!new Authorization(MenuID).Add)
+            {
+                ReturnCode deny = new ReturnCode();
+                deny.Code = -1;
+                deny.Summary = "无权限";
+                return Microsoft.JScript.GlobalObject.escape(JsonConvert.SerializeObject(deny));
+            }
             SystemParamValue SystemParamValue = new SystemParamValue();
             DataTable dt = SystemParamValue.queryParam(90100585);
             ReturnCode syncRt = new ReturnCode();
