@@ -97,6 +97,8 @@ namespace WebRoot.CrmManagement.RepairManagement
         [AjaxPro.AjaxMethod(AjaxPro.HttpSessionStateRequirement.ReadWrite)]
         public string Delete(string ids)
         {
+            if (!new BelleRia.Base.Authorization(this.MenuID).Delete)
+                throw new UnauthorizedAccessException();
             BelleRia.Base.ReturnCode rc = bllRepairExempt.Delete(ids);
             return Microsoft.JScript.GlobalObject.escape(Newtonsoft.Json.JsonConvert.SerializeObject(rc));
         }
