@@ -99,8 +99,8 @@ namespace WebRoot.CrmManagement.RepairManagement
                 curX = curX + 1;
                 sb.AppendLine("     <Item ONDBLCLICK=\"RepairList.Grid.RowDBLClick('" + entity["ID"] + "')\">");
                 sb.AppendLine("         <ID CLASS=\"Col0\">");
-                sb.AppendLine("             <![CDATA[\n<input type=checkbox value='" + entity["ID"] + "' ID=\"cbxId" + entity["ID"] + "\" name=\"cbxId\" style=\"border:0:padding:0;\" serial='" + entity["ServiceID"]+ "," + entity["ContactPhone"] + "," + entity["precinctID"] + "," + entity["precinctName"] + ","
-                    + entity["CustomerRoomID"] + "," + entity["CustomerRoomName"] + "' >\n]]>");
+                sb.AppendLine("             <![CDATA[\n<input type=checkbox value='" + entity["ID"] + "' ID=\"cbxId" + entity["ID"] + "\" name=\"cbxId\" style=\"border:0:padding:0;\" serial='" + HttpUtility.HtmlEncode(entity["ServiceID"].ToString()) + "," + HttpUtility.HtmlEncode(entity["ContactPhone"].ToString()) + "," + HttpUtility.HtmlEncode(entity["precinctID"].ToString()) + "," + HttpUtility.HtmlEncode(entity["precinctName"].ToString()) + ","
+                    + HttpUtility.HtmlEncode(entity["CustomerRoomID"].ToString()) + "," + HttpUtility.HtmlEncode(entity["CustomerRoomName"].ToString()) + "' >\n]]>");
                 sb.AppendLine("         </ID>");
                 sb.AppendLine("         <Idx CLASS=\"Col0\">");
                 sb.AppendLine("             <![CDATA[\n" + (pageSize * currentPage + curX) + "\n]]>");
@@ -109,16 +109,16 @@ namespace WebRoot.CrmManagement.RepairManagement
                 sb.AppendLine("             <![CDATA[\n" + entity["ID"] + "\n]]>");
                 sb.AppendLine("         </ID>");
                 sb.AppendLine("         <ServicesID CLASS=\"ColC\">");
-                sb.AppendLine("             <![CDATA[\n<a href='#' onclick='RepairList.Grid.GoEdit(" + entity["ID"] + ")'>" + entity["ServicesID"] + "</a>\n]]>");
+                sb.AppendLine("             <![CDATA[\n<a href='#' onclick='RepairList.Grid.GoEdit(" + entity["ID"] + ")'>" + HttpUtility.HtmlEncode(entity["ServicesID"].ToString()) + "</a>\n]]>");
                 sb.AppendLine("         </ServicesID>");
                 sb.AppendLine("         <CustomerRoomID CLASS=\"ColL\">");
-                sb.AppendLine("             <![CDATA[\n" + entity["CustomerRoomName"] + "\n]]>");
+                sb.AppendLine("             <![CDATA[\n" + HttpUtility.HtmlEncode(entity["CustomerRoomName"].ToString()) + "\n]]>");
                 sb.AppendLine("         </CustomerRoomID>");
                 sb.AppendLine("         <CustomerName CLASS=\"ColC\">");
-                sb.AppendLine("             <![CDATA[\n" + entity["CustomerName"] + "\n]]>");
+                sb.AppendLine("             <![CDATA[\n" + HttpUtility.HtmlEncode(entity["CustomerName"].ToString()) + "\n]]>");
                 sb.AppendLine("         </CustomerName>");
                 sb.AppendLine("         <ContactName CLASS=\"ColC\">");
-                sb.AppendLine("             <![CDATA[\n" + entity["ContactName"] + "\n]]>");
+                sb.AppendLine("             <![CDATA[\n" + HttpUtility.HtmlEncode(entity["ContactName"].ToString()) + "\n]]>");
                 sb.AppendLine("         </ContactName>");
                 sb.AppendLine("         <ContactPhone CLASS=\"ColC\">"); 
                 sb.AppendLine("             <![CDATA[\n" + bllRepair.ReplaceDelimiter(entity["ContactPhone"].ToString()) + "\n]]>");
