@@ -78,7 +78,7 @@ namespace WebRoot.CrmManagement.RepairManagement
                 sb.AppendLine("         </RepairJob>");
 
                 sb.AppendLine("         <Name CLASS=\"ColR\">");
-                sb.AppendLine("             <![CDATA[\n" + entity["Name"] + "\n]]>");
+                sb.AppendLine("             <![CDATA[\n" + HttpUtility.HtmlEncode(entity["Name"].ToString()) + "\n]]>");
                 sb.AppendLine("         </Name>");
 
                 sb.AppendLine("         <IDCardNum CLASS=\"ColR\">");
@@ -136,6 +136,11 @@ namespace WebRoot.CrmManagement.RepairManagement
         [AjaxMethod(HttpSessionStateRequirement.ReadWrite)]
         public string Delete(string ids)
         {
+            Authorization auth = new Authorization(MenuID);
+            if (!auth.Delete)
+            {
+                throw new UnauthorizedAccessException();
+            }
             ReturnCode rc = new ReturnCode();
             rc = bll.DeletePerson(ids);
             return GlobalObject.escape(JsonConvert.SerializeObject(rc));
