@@ -106,6 +106,8 @@ namespace WebRoot.CrmManagement.RepairManagement
         [AjaxPro.AjaxMethod(AjaxPro.HttpSessionStateRequirement.ReadWrite)]
         public string Save(long iD, long parentID, int orderID, string QuestionName, string QuestionTab, string QuestionType, string MaterialType, string QuestionReason, string QuestionExtent, string ResponsibleUnit, string ApplicationScope)
         {
+            BelleRia.Base.Authorization auth = new Authorization(this.MenuID);
+            if (iD > 0 ? !auth.Modify : !auth.Add) throw new UnauthorizedAccessException();
             BelleRia.Base.ReturnCode rs = bll.TreeInsertUpdate(iD, parentID, orderID, QuestionName, QuestionTab, QuestionType, MaterialType, QuestionReason, QuestionExtent, ResponsibleUnit, ApplicationScope);
             if (rs.Code == -100) rs.Summary = "标准化问题重复";
             return Microsoft.JScript.GlobalObject.escape(rs.Code + "#" + rs.Summary);
@@ -113,6 +115,8 @@ namespace WebRoot.CrmManagement.RepairManagement
         [AjaxPro.AjaxMethod(AjaxPro.HttpSessionStateRequirement.ReadWrite)]
         public string Delete(long id)
         {
+            BelleRia.Base.Authorization auth = new Authorization(this.MenuID);
+            if (!auth.Modify) throw new UnauthorizedAccessException();
             BelleRia.Base.ReturnCode rs = bll.Delete(id);
             if (rs.Code < 0) rs.Summary = "标准化问题已被维保修单选择";
             return rs.Code + "#" + rs.Summary;
