@@ -65,11 +65,14 @@ namespace WebRoot.CrmManagement.RepairManagement
             long ID = 0;
             BelleRia.Base.ReturnCode rs = new BelleRia.Base.ReturnCode();
             RepairTaxRateEntity entity = Newtonsoft.Json.JsonConvert.DeserializeObject<RepairTaxRateEntity>(saveJson);
+            BelleRia.Base.Authorization auth = new BelleRia.Base.Authorization(this.MenuID);
             if (entity.ID > 0)
             {
+                if (!auth.Modify) throw new UnauthorizedAccessException();
                 rs = this.bllRepairTaxRate.Update(entity);
             }
             else {
+                if (!auth.Add) throw new UnauthorizedAccessException();
                 rs = this.bllRepairTaxRate.Insert(entity,out ID);
             }
             return Microsoft.JScript.GlobalObject.escape(Newtonsoft.Json.JsonConvert.SerializeObject(rs));
