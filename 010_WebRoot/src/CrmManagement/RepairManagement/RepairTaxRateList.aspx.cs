@@ -70,7 +70,7 @@ namespace WebRoot.CrmManagement.RepairManagement
                 sbXML.AppendLine("             <![CDATA[\n" + (pageSize * currentPage + iCount).ToString() + "\n]]>");
                 sbXML.AppendLine("         </ID>");
                 sbXML.AppendLine("         <PrecinctID CLASS=\"ColL\">");
-                sbXML.AppendLine("             <![CDATA[\n" + repairTaxRatelist.PrecinctName + "\n]]>");
+                sbXML.AppendLine("             <![CDATA[\n" + HttpUtility.HtmlEncode(PublicFuction.CNullToStr(repairTaxRatelist.PrecinctName)) + "\n]]>");
                 sbXML.AppendLine("         </PrecinctID>");
                 sbXML.AppendLine("         <SumRate CLASS=\"ColR\">");
                 sbXML.AppendLine("             <![CDATA[\n" + repairTaxRatelist.SumRate + "\n]]>");
@@ -85,13 +85,13 @@ namespace WebRoot.CrmManagement.RepairManagement
                 sbXML.AppendLine("             <![CDATA[\n" + isclose + "\n]]>");
                 sbXML.AppendLine("         </IsClose>");
                 sbXML.AppendLine("         <CreateUserID CLASS=\"ColL\">");
-                sbXML.AppendLine("             <![CDATA[\n" + repairTaxRatelist.CreateUserName + "\n]]>");
+                sbXML.AppendLine("             <![CDATA[\n" + HttpUtility.HtmlEncode(PublicFuction.CNullToStr(repairTaxRatelist.CreateUserName)) + "\n]]>");
                 sbXML.AppendLine("         </CreateUserID>");
                 sbXML.AppendLine("         <CreateDate CLASS=\"ColL\">");
                 sbXML.AppendLine("             <![CDATA[\n" + PublicFuction.CNullToDate(repairTaxRatelist.CreateDate, "yyyy-MM-dd") + "\n]]>");
                 sbXML.AppendLine("         </CreateDate>");
                 sbXML.AppendLine("         <UpdateUserID CLASS=\"ColL\">");
-                sbXML.AppendLine("             <![CDATA[\n" + repairTaxRatelist.UpdateUserName + "\n]]>");
+                sbXML.AppendLine("             <![CDATA[\n" + HttpUtility.HtmlEncode(PublicFuction.CNullToStr(repairTaxRatelist.UpdateUserName)) + "\n]]>");
                 sbXML.AppendLine("         </UpdateUserID>");
                 sbXML.AppendLine("         <UpdateDate CLASS=\"ColL\">");
                 sbXML.AppendLine("             <![CDATA[\n" + PublicFuction.CNullToDate(repairTaxRatelist.UpdateDate, "yyyy-MM-dd") + "\n]]>");
@@ -110,6 +110,8 @@ namespace WebRoot.CrmManagement.RepairManagement
         [AjaxPro.AjaxMethod(AjaxPro.HttpSessionStateRequirement.Read)]
         public string Delete(string ids)
         {
+            if (!new Authorization(MenuID).Delete)
+                throw new UnauthorizedAccessException();
             ReturnCode rc = bllRepairTaxRate.Delete(ids);
             return Microsoft.JScript.GlobalObject.escape(Newtonsoft.Json.JsonConvert.SerializeObject(rc));
         }
