@@ -167,7 +167,7 @@ namespace WebRoot.CrmManagement.ServiceManagement
             int pageSize = PublicFuction.CNullToInt(Request["pageSize"]) == 0 ? 5000 : PublicFuction.CNullToInt(Request["pageSize"]);
             int currentPage = PublicFuction.CNullToInt(Request["page"]);
             //获取解除录音关系记录
-            DataSet ds = new CallInOutLog().GetCallInoutLogList(pageSize, currentPage, sPrecinctID, sProjectNo, sOperatType, iOperatorID, _BeginTime, _CallerTypeLableID);
+            DataSet ds = new CallInOutLog().GetCallInoutLogList(pageSize, Math.Max(currentPage - 1, 0), sPrecinctID, sProjectNo, sOperatType, iOperatorID, _BeginTime, _CallerTypeLableID);
 
             if (ds != null && ds.Tables.Count > 0)
             {
