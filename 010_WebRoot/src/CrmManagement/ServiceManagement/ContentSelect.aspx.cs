@@ -64,10 +64,10 @@ namespace WebRoot.CrmManagement.ServiceManagement
             {
                 sb.AppendLine("<Item>");
                 sb.AppendLine("<ID CLASS=\"Col0\">");
-                sb.AppendLine("             <![CDATA[\n" + "<input type=checkbox  onclick='Select_Content(\"" + sver.Content+ "\",this);' name=\"cbxId\" style=\"border:0:padding:0;\">" + "\n]]>");
+                sb.AppendLine("             <![CDATA[\n" + "<input type=checkbox  onclick='Select_Content(\"" + HttpUtility.HtmlAttributeEncode(HttpUtility.JavaScriptStringEncode(sver.Content)) + "\",this);' name=\"cbxId\" style=\"border:0:padding:0;\">" + "\n]]>");
                 sb.AppendLine("         </ID>");
-                sb.Append("<Content title=\"" + sver.Content + "\"><![CDATA[\n");
-                sb.Append("<div style=\"width:150px;white-space: nowrap;text-overflow:ellipsis; overflow:hidden;\">" + sver.Content + "</div></td>");
+                sb.Append("<Content title=\"" + HttpUtility.HtmlEncode(sver.Content) + "\"><![CDATA[\n");
+                sb.Append("<div style=\"width:150px;white-space: nowrap;text-overflow:ellipsis; overflow:hidden;\">" + HttpUtility.HtmlEncode(sver.Content) + "</div></td>");
                 sb.Append("\n]]></Content>");
                 sb.Append("</Item>");
             }
