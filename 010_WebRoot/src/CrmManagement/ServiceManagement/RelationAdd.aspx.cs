@@ -55,8 +55,8 @@ namespace WebRoot.CrmManagement.ServiceManagement
             }
             ID = ids.Value != null ? ids.Value : ID;
             //获取操作类型
-            string action = Request["type"];
-            switch (action)
+            string actionType = Request["type"];
+            switch (actionType)
             {
                 case "getcalllable":
                     GetCalLable();
@@ -196,6 +196,8 @@ namespace WebRoot.CrmManagement.ServiceManagement
         protected void btnDelete_Click(object sender, EventArgs e)
         {
             ServiceLib.RelationList lst = new ServiceLib.RelationList();
+            if (!IsOwner(BelleRia.Base.PublicFuction.CNullToInt64(ids.Value)))
+                return;
             lst.delete(BelleRia.Base.PublicFuction.CNullToInt64(ids.Value));
 
             if (From.Value == "search")
@@ -225,10 +227,18 @@ namespace WebRoot.CrmManagement.ServiceManagement
                 btnDelete.Enabled = false;
             }
         }
+
+        private bool IsOwner(long recordID)
+        {
+            DataTable dt = new ServiceLib.RelationList().findinfo(recordID);
+            return dt != null && dt.Rows.Count > 0 && dt.Rows[0]["InsertUser"].ToString() == BelleRia.Base.PublicFuction.CNullToStr(Session["UserID"]);
+        }
       
         [AjaxPro.AjaxMethod(AjaxPro.HttpSessionStateRequirement.ReadWrite)]
         public string Update(string SaveString, long ID)
         {
+            if (!IsOwner(ID))
+                return string.Empty;
             Hashtable _STable = PublicFunction.Str2HashTable(SaveString);
             ServiceLib.RelationList lst = new ServiceLib.RelationList();
             lst.Save(_STable, ID.ToString());
