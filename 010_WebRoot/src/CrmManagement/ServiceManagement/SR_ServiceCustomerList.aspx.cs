@@ -32,7 +32,7 @@ namespace WebRoot.CrmManagement.ServiceManagement
 
             AjaxPro.Utility.RegisterTypeForAjax(typeof(SR_ServiceCustomerList));
 
-            if (Request["Excel"] == "1")
+            if (Request["Excel"] == "1" && SystemRoleRight.VerifyFunctionIDRight("602055", "陌生来电新增客户记录", "导出", SystemUsers.UserID))
             {
                 GoExcel();
                 return;
