@@ -84,16 +84,16 @@ namespace WebRoot.CrmManagement.ServiceManagement
                     HtmlContent.AppendLine("             <![CDATA[\n" + (pageSize * currentPage + num) + "\n]]>");
                     HtmlContent.AppendLine("         </ID>");
                     HtmlContent.AppendLine("         <ServicesID CLASS=\"Col0\">");
-                    HtmlContent.AppendLine("             <![CDATA[\n<a href='#' onclick='ServiceOpen(" + item["ID"] + ")'>" + BelleRia.Base.PublicFuction.CNullToStr(item["ServicesID"]) + "</a>\n]]>");
+                    HtmlContent.AppendLine("             <![CDATA[\n<a href='#' onclick='ServiceOpen(" + item["ID"] + ")'>" + HttpUtility.HtmlEncode(BelleRia.Base.PublicFuction.CNullToStr(item["ServicesID"])) + "</a>\n]]>");
                     HtmlContent.AppendLine("         </ServicesID>");
                     HtmlContent.AppendLine("         <CustomerRoomName CLASS=\"Col0\">");
-                    HtmlContent.AppendLine("             <![CDATA[\n" + BelleRia.Base.PublicFuction.CNullToStr(item["CustomerRoomName"]) + "\n]]>");
+                    HtmlContent.AppendLine("             <![CDATA[\n" + HttpUtility.HtmlEncode(BelleRia.Base.PublicFuction.CNullToStr(item["CustomerRoomName"])) + "\n]]>");
                     HtmlContent.AppendLine("         </CustomerRoomName>");
                     HtmlContent.AppendLine("         <ContactName CLASS=\"Col0\">");
-                    HtmlContent.AppendLine("             <![CDATA[\n" + BelleRia.Base.PublicFuction.CNullToStr(item["ContactName"]) + "\n]]>");
+                    HtmlContent.AppendLine("             <![CDATA[\n" + HttpUtility.HtmlEncode(BelleRia.Base.PublicFuction.CNullToStr(item["ContactName"])) + "\n]]>");
                     HtmlContent.AppendLine("         </ContactName>");
                     HtmlContent.AppendLine("         <ContactPhone CLASS=\"Col0\">");
-                    HtmlContent.AppendLine("             <![CDATA[\n" + BelleRia.Base.PublicFuction.CNullToStr(item["ContactPhone"]) + "\n]]>");
+                    HtmlContent.AppendLine("             <![CDATA[\n" + HttpUtility.HtmlEncode(BelleRia.Base.PublicFuction.CNullToStr(item["ContactPhone"])) + "\n]]>");
                     HtmlContent.AppendLine("         </ContactPhone>");
                     HtmlContent.AppendLine("         <LevelName CLASS=\"Col0\">");
                     HtmlContent.AppendLine("             <![CDATA[\n" + BelleRia.Base.PublicFuction.CNullToStr(item["LevelName"]) + "\n]]>");
@@ -105,11 +105,11 @@ namespace WebRoot.CrmManagement.ServiceManagement
                     HtmlContent.AppendLine("             <![CDATA[\n" + BelleRia.Base.PublicFuction.CNullToStr(item["ServiceTypeName"]) + "\n]]>");
                     HtmlContent.AppendLine("         </ServiceTypeName>");
                     HtmlContent.AppendLine("         <TypeName CLASS=\"Col0\">");
-                    HtmlContent.AppendLine("             <![CDATA[\n" + BelleRia.Base.PublicFuction.CNullToStr(item["TypeName"]) + "\n]]>");
+                    HtmlContent.AppendLine("             <![CDATA[\n" + HttpUtility.HtmlEncode(BelleRia.Base.PublicFuction.CNullToStr(item["TypeName"])) + "\n]]>");
                     HtmlContent.AppendLine("         </TypeName>");
 
                     HtmlContent.AppendLine("         <Content CLASS=\"Col0\">");
-                    HtmlContent.AppendLine("             <![CDATA[\n" + BelleRia.Base.PublicFuction.CNullToStr(item["Content"]) + "\n]]>");
+                    HtmlContent.AppendLine("             <![CDATA[\n" + HttpUtility.HtmlEncode(BelleRia.Base.PublicFuction.CNullToStr(item["Content"])) + "\n]]>");
                     HtmlContent.AppendLine("         </Content>");
                     HtmlContent.AppendLine("         <SourcesName CLASS=\"Col0\">");
                     HtmlContent.AppendLine("             <![CDATA[\n" + BelleRia.Base.PublicFuction.CNullToStr(item["SourcesName"]) + "\n]]>");
