@@ -68,6 +68,11 @@ namespace WebRoot.CrmManagement.ServiceManagement
             {
                 info.Relation = "管家";
             }
+            BelleRia.Base.Authorization ut = new Authorization(MenuID);
+            if (info.ID > 0 ? !ut.Modify : !ut.Add)
+            {
+                throw new UnauthorizedAccessException();
+            }
             if (info.ID > 0)
             {
                 if (info.HouseID.IndexOf(',') > -1 && info.HouseName.IndexOf(',') > -1)
@@ -78,7 +83,16 @@ namespace WebRoot.CrmManagement.ServiceManagement
                     {
                         info.HouseID = strArr[i];
                         info.HouseName = cbxArr[i];
-                        ret = bllServiceRelation.Update(info);
+                        if (i == 0)
+                        {
+                            ret = bllServiceRelation.Update(info);
+                            if (ret.Code <= 0) break;
+                        }
+                        else
+                        {
+                            info.ID = 0;
+                            ret = bllServiceRelation.Insert(info, out newID);
+                        }
                     }
                 }
             }
