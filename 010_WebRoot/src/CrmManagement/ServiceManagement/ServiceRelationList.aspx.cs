@@ -91,6 +91,11 @@ namespace WebRoot.CrmManagement.ServiceManagement
         [AjaxPro.AjaxMethod(HttpSessionStateRequirement.Read)]
         public string Delete(string ids)
         {
+            BelleRia.Base.Authorization ut = new Authorization(MenuID);
+            if (!ut.Delete)
+            {
+                throw new UnauthorizedAccessException();
+            }
             ReturnCode ret = bllServiceRelation.Delete(ids);
             return Microsoft.JScript.GlobalObject.escape(JsonConvert.SerializeObject(ret));
         }
