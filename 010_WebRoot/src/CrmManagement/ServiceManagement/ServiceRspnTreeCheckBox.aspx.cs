@@ -94,7 +94,7 @@ namespace WebRoot.CrmManagement.ServiceManagement
 			}
 			string keyValue = item.OrderID.ToString();
 			string uniqueCode = (item.ServiceRspnID == null) ? "" : "ServiceRspnID_" + item.ServiceRspnID.ToString();
-			string ExtAttr = (item.ServiceRspnID == null) ? "" : "ServiceRspnID_" + item.ServiceRspnID.ToString() + "_" + item.ParentId.ToString() + "_" + item.LayerID.ToString();
+			string ExtAttr = (item.ServiceRspnID == null) ? "" : "ServiceRspnID_" + item.ServiceRspnID.ToString() + "_" + ((item.ParentId == null) ? "" : item.ParentId.ToString()) + "_" + item.LayerID.ToString();
 			string ParentValue = (item.ParentId == null) ? "" : item.ParentId.ToString();
             string itemName = item.ServiceRspnName;
             if (IsShowFullName == 1)
