@@ -46,6 +46,11 @@ namespace WebRoot.CrmManagement.ServiceManagement
             long newID = 0;
             ReturnCode ret = new ReturnCode();
             ServiceContentEntity info = JsonConvert.DeserializeObject<ServiceContentEntity>(saveJson);
+            BelleRia.Base.Authorization ut = new Authorization(MenuID);
+            if (info.ID > 0 ? !ut.Modify : !ut.Add)
+            {
+                return Microsoft.JScript.GlobalObject.escape(JsonConvert.SerializeObject(ret));
+            }
             //是否有修改
             if (info.ID > 0)
             {
@@ -56,7 +61,17 @@ namespace WebRoot.CrmManagement.ServiceManagement
                     for (int i = 0; i < strArr.Length; i++)
                     {
                         info.HouseID = strArr[i];
-                        ret = bllServiceContent.Update(info);
+                        if (i == 0)
+                        {
+                            ret = bllServiceContent.Update(info);
+                            if (ret.Code <= 0) break;
+                        }
+                        else
+                        {
+                            info.ID = 0;
+                            info.CreateUserID = SystemUsers.UserID;
+                            ret = bllServiceContent.Insert(info, out newID);
+                        }
                     }
                 }
                
@@ -95,13 +110,13 @@ namespace WebRoot.CrmManagement.ServiceManagement
                 {
                     cellRow.Align = "center";
                     cellRow.Attributes.Add("class", "wordwarp tdbgcolor TdLeft ");
-                    cellRow.Controls.Add(new System.Web.UI.LiteralControl("<input id=\"pid2\" type=\"hidden\" align=\"center\" value=\"" + model.HouseID + "\">1"));
+                    cellRow.Controls.Add(new System.Web.UI.LiteralControl("<input id=\"pid2\" type=\"hidden\" align=\"center\" value=\"" + HttpUtility.HtmlAttributeEncode(model.HouseID) + "\">1"));
                 }
                 //楼栋
                 if (i == 1)
                 {
                     cellRow.Align = "center";
-                    cellRow.Controls.Add(new System.Web.UI.LiteralControl(model.HouseName));
+                    cellRow.Controls.Add(new System.Web.UI.LiteralControl(HttpUtility.HtmlEncode(model.HouseName)));
                 }
                 //操作
                 if (i == 2)
