@@ -79,8 +79,8 @@ namespace WebRoot.CrmManagement.ServiceManagement
                 sb.AppendLine("             <![CDATA[\n" + obj.StyleName + "\n]]>");
                 sb.AppendLine("         </StyleName>");
 
-                sb.AppendLine("         <Content title=\"" + obj.Content + "\"><![CDATA[\n");
-                sb.AppendLine("         <div style=\"width:150px;white-space: nowrap;text-overflow:ellipsis; overflow:hidden;\">" + obj.Content + "</div></td>");
+                sb.AppendLine("         <Content title=\"" + HttpUtility.HtmlEncode(obj.Content) + "\"><![CDATA[\n");
+                sb.AppendLine("         <div style=\"width:150px;white-space: nowrap;text-overflow:ellipsis; overflow:hidden;\">" + HttpUtility.HtmlEncode(obj.Content) + "</div></td>");
                 sb.AppendLine("         \n]]></Content>");
 
 
