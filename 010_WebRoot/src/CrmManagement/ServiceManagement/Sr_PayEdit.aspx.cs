@@ -61,20 +61,24 @@ namespace WebRoot.CrmManagement.ServiceManagement
                     // whatever the server culture is.
                     string moneyValue = PublicFuction.CNullToDec(Request["Money"]).ToString(System.Globalization.CultureInfo.InvariantCulture);
                     str.Append("update SR_Services_ChargeDetail set ");
+                    int setLength = str.Length;
                     if (hidinput == "LaborCosts" && PublicFuction.CNullToDec(Request["Money"]) > 0)
                         str.Append(" LaborCosts=" + moneyValue);
                     if (hidinput == "MaterielCost" && PublicFuction.CNullToDec(Request["Money"]) > 0)
                         str.Append(" MaterielCost=" + moneyValue);
                     if (hidinput == "OtherCost" && PublicFuction.CNullToDec(Request["Money"]) > 0)
                         str.Append(" OtherCost=" + moneyValue);
-                    // Each later clause begins with a comma, so it depends on an assignment having
-                    // been appended before it.
+                    // Each later clause begins with a comma only when an assignment has been
+                    // appended before it.
                     if (PublicFuction.CNullToDec(Request["Money"]) > 0)
-                        str.Append(" ,ActualChargeSum=" + moneyValue);
+                        str.Append((str.Length > setLength ? " ," : " ") + "ActualChargeSum=" + moneyValue);
                     if (ChargeID != "0")
-                        str.Append(" ,ChargeName='" + PublicFuction.CNullToStr(Request["ChargeName"]).Replace("'", "''") + "'");
-                    str.Append(" where Id=" + PublicFuction.CNullToInt64(Request["ID"]));
-                    code = DataSource.Execute(str.ToString());
+                        str.Append((str.Length > setLength ? " ," : " ") + "ChargeName='" + PublicFuction.CNullToStr(Request["ChargeName"]).Replace("'", "''") + "'");
+                    if (str.Length > setLength)
+                    {
+                        str.Append(" where Id=" + PublicFuction.CNullToInt64(Request["ID"]));
+                        code = DataSource.Execute(str.ToString());
+                    }
                 }
                 else
                 {
