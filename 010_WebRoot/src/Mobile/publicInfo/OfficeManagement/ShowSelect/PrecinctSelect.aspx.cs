@@ -24,6 +24,11 @@ namespace WebRoot.Mobile.publicInfo.OfficeManagement.ShowSelect
             string PrecinctIDs = PublicFuction.CNullToStr(Request.QueryString["PrecinctIDs"]);
             DBAccessID = PublicFuction.CNullToInt64(Request.QueryString["DBAccessID"]);
             NoPower = PublicFuction.CNullToInt(Request.QueryString["NoPower"]);
+            if (PublicFuction.CNullToInt64(Session["UserID"]) <= 0)
+            {
+                resultJson = JsonConvert.SerializeObject(new DataTable());
+                return;
+            }
 
             DataTable _tb = new DataTable();
             ParameterList _params = new ParameterList();
