@@ -31,6 +31,11 @@ namespace WebRoot.OfficeManagement.ActivityManagement
         [AjaxPro.AjaxMethod(AjaxPro.HttpSessionStateRequirement.ReadWrite)]
         public string Del(string ID)
         {
+            Authorization Auth = new Authorization(MenuID);
+            if (!Auth.Delete)
+            {
+                throw new UnauthorizedAccessException();
+            }
             ReturnCode rn = new CompanyBasicSet().Delete(ID);
             return PublicFunction.escape(PublicFunction.Code2Json(rn));
         }
