@@ -137,9 +137,11 @@ namespace WebRoot.OfficeManagement.ActivityRegister
         public string Save(long id, string title, string keywords, string content, string publicDate, string startDate, int limitDay, int typeId, long fileId, long userID, string memberType)
         {
             Hashtable ht = new Hashtable();
+            bool isNewFileId = false;
             if (!(fileId > 0))
             {
                 fileId = bllFile.getFileId();
+                isNewFileId = true;
             }
             ht.Add("TypeId", typeId);
             ht.Add("Title", title);
@@ -158,6 +160,10 @@ namespace WebRoot.OfficeManagement.ActivityRegister
             if (id > 0)
             {//修改
                 strSql = PublicFunction.GetUpdateSql(ht, "WEB_Resource", id);
+                if (isNewFileId)
+                {
+                    strSql += "\r\n update System_File set fileID=" + fileId + " where fileID=0 and CreateUserID=" + userID;
+                }
             }
             else
             {//新增
