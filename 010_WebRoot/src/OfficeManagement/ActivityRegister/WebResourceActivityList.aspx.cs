@@ -858,11 +858,11 @@ namespace WebRoot.OfficeManagement.ActivityRegister
                     {
                         if (item.Key.Contains("MemberType"))
                         {
-                            ndr[item.Key] = List2[PublicFuction.CNullToInt(dr["MemberType"])];
+                            ndr[item.Key] = PublicFuction.CNullToInt(dr["MemberType"]) < List2.Length ? List2[PublicFuction.CNullToInt(dr["MemberType"])] : "";
                         }
                         else if (item.Key.Contains("ConstructionQuality"))
                         {
-                            ndr[item.Key] = PublicFuction.CNullToInt(dr["MemberType"]) < List.Length ? List[PublicFuction.CNullToInt(dr["ConstructionQuality"])] : "";
+                            ndr[item.Key] = PublicFuction.CNullToInt(dr["ConstructionQuality"]) < List.Length ? List[PublicFuction.CNullToInt(dr["ConstructionQuality"])] : "";
                         }
                         else if(item.Key.Contains("DoctorNum"))
                         {
@@ -1068,6 +1068,7 @@ namespace WebRoot.OfficeManagement.ActivityRegister
                             
                         }
                         int n2 = item.Count();
+                        if (n2 == 0) j1++;
 
                         if (n2 > 1)
                         {
@@ -1169,7 +1170,7 @@ namespace WebRoot.OfficeManagement.ActivityRegister
                 dt1 = developBll.GetTopComDeveloperInfo(" and MemberID=" + MemberIDStr + " and status>1 and WebResourceActivityID<"+PCID+" order by WebResourceActivityID desc ");
                 dt2 = developBll.GetTopComDeveloperInfo(" and MemberID=" + MemberIDStr + " and status>1 and WebResourceActivityID>" + PCID + " order by WebResourceActivityID asc ");
 
-                fileName = Curdt.Rows[0]["CompanyName"] + ".docx";
+                fileName = string.Join("_", (Curdt.Rows[0]["CompanyName"] + "").Split(Path.GetInvalidFileNameChars().Concat(new[] { '\\' }).ToArray())) + ".docx";
             }
             try
             {
@@ -1537,11 +1538,11 @@ namespace WebRoot.OfficeManagement.ActivityRegister
                 returnString.AppendLine("         </ID>");
 
                 returnString.AppendLine("         <ResourceID CLASS=\"ColL\">");
-                returnString.AppendLine("             <![CDATA[\n" + sr.ResourceTitle + "\n]]>");
+                returnString.AppendLine("             <![CDATA[\n" + HttpUtility.HtmlEncode(sr.ResourceTitle) + "\n]]>");
                 returnString.AppendLine("         </ResourceID>");
 
                 returnString.AppendLine("         <MemberID CLASS=\"ColL\">");
-                returnString.AppendLine("             <![CDATA[\n" + sr.MemberName + "\n]]>");
+                returnString.AppendLine("             <![CDATA[\n" + HttpUtility.HtmlEncode(sr.MemberName) + "\n]]>");
                 returnString.AppendLine("         </MemberID>");
 
                 returnString.AppendLine("         <status CLASS=\"ColC\">");
