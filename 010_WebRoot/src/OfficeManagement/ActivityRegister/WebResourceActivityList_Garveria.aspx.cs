@@ -1017,6 +1017,7 @@ namespace WebRoot.OfficeManagement.ActivityRegister
                             rowNum++;
                         }
                         int rowCounts = q.Count();
+                        if (rowCounts == 0) rowNum++;
                         if (rowCounts > 1)
                         {
                             int firstRow = rowNum - rowCounts;
@@ -1094,7 +1095,7 @@ namespace WebRoot.OfficeManagement.ActivityRegister
                 string MemberID = Curdt.Rows[0]["MemberID"].ToString();
                 dt1 = developBll.GetTopComDeveloperInfo(" and MemberID=" + MemberID + " and status>1 and WebResourceActivityID<" + PCID + " order by WebResourceActivityID desc ");
                 dt2 = developBll.GetTopComDeveloperInfo(" and MemberID=" + MemberID + " and status>1 and WebResourceActivityID>" + PCID + " order by WebResourceActivityID asc ");
-                filename = Curdt.Rows[0]["CompanyName"] + ".docx";
+                filename = string.Join("_", (Curdt.Rows[0]["CompanyName"] + "").Split(Path.GetInvalidFileNameChars().Concat(new[] { '\\' }).ToArray())) + ".docx";
             }
             try
             {
@@ -1419,10 +1420,10 @@ namespace WebRoot.OfficeManagement.ActivityRegister
                 str.AppendLine("             <![CDATA[\n" + (pageSize * currentPage + idex) + "\n]]>");
                 str.AppendLine("         </ID>");
                 str.AppendLine("         <ResourceID CLASS=\"ColL\">");
-                str.AppendLine("             <![CDATA[\n" + entity.ResourceTitle + "\n]]>");
+                str.AppendLine("             <![CDATA[\n" + HttpUtility.HtmlEncode(entity.ResourceTitle) + "\n]]>");
                 str.AppendLine("         </ResourceID>");
                 str.AppendLine("         <MemberID CLASS=\"ColL\">");
-                str.AppendLine("             <![CDATA[\n" + entity.MemberName + "\n]]>");
+                str.AppendLine("             <![CDATA[\n" + HttpUtility.HtmlEncode(entity.MemberName) + "\n]]>");
                 str.AppendLine("         </MemberID>");
                 str.AppendLine("         <status CLASS=\"ColC\">");
                 str.AppendLine("             <![CDATA[\n" + GetStatusName(entity.status) + "\n]]>");
