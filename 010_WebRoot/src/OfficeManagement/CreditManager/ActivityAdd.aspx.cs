@@ -54,7 +54,7 @@ namespace WebRoot.OfficeManagement.CreditManager
             if (dtOa != null && dtOa.Rows.Count > 0)
             {
                 txtTitle.Value = dtOa.Rows[0]["Title"].ToString();
-                int tmpYear = PublicFuction.CNullToInt(dtOa.Rows[0]["Title"].ToString().Substring(0, 4));
+                int tmpYear = dtOa.Rows[0]["Title"].ToString().Length >= 4 ? PublicFuction.CNullToInt(dtOa.Rows[0]["Title"].ToString().Substring(0, 4)) : 0;
                 if (tmpYear > 0)
                 {
                     txtYear.Value = tmpYear.ToString();
