@@ -95,7 +95,7 @@ namespace WebRoot.OfficeManagement.CreditManager
                 sb.AppendLine(@"         <a href=""javascript:ActivityList.Delete(" + dr["ResourceID"].ToString() + @");"" >删除</a>");
                 if (dr["TypeID"].ToString() == "2" || dr["TypeID"].ToString() == "3" || dr["TypeID"].ToString() == "4" || dr["TypeID"].ToString() == "5")
                 {
-                    sb.AppendLine(@"         <a href=""javascript:ActivityList.GoActList(" + dr["ID"].ToString() + @",'" + dr["Title"].ToString() + @"');"" >申报情况</a>");
+                    sb.AppendLine(@"         <a href=""javascript:ActivityList.GoActList(" + dr["ID"].ToString() + @",'" + HttpUtility.HtmlAttributeEncode(HttpUtility.JavaScriptStringEncode(dr["Title"].ToString()).Replace("%", "%25")) + @"');"" >申报情况</a>");
                     sb.AppendLine(@"         <a href=""javascript:ActivityList.GoDown(" + dr["ResourceID"].ToString() + @"," + dr["TypeID"].ToString() + @");"" >导出预览</a>");
 
                 }
