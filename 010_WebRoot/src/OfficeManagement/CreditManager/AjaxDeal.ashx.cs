@@ -142,7 +142,7 @@ namespace WebRoot.OfficeManagement.CreditManager
                 }
                 sheet.Cells.ImportDataTable(dt, true, "A1");
                 sheet.AutoFitColumns();
-                string fileName = "申报主体信息表_" + DateTime.Now.ToString("yyyy-MM-dd") + ".xls";
+                string fileName = "申报主体信息表_" + DateTime.Now.ToString("yyyy-MM-dd") + "_" + Guid.NewGuid().ToString("N") + ".xls";
                 var path = Server.MapPath("~/upload/ZjCredit/" + fileName);
                 wk.Save(path);
                 string fileUrl = "../../upload/ZjCredit/" + fileName;
@@ -165,7 +165,7 @@ namespace WebRoot.OfficeManagement.CreditManager
             BelleRia.DataSource.RunProc("Credit_ExportProjectInfo", myParameter, dt);
             if (dt.Rows.Count > 0)
             {
-                string fileName = "申报项目明细表.xls";
+                string fileName = "申报项目明细表_" + Guid.NewGuid().ToString("N") + ".xls";
                 ToExcelFast(dt, fileName);
                 string fileUrl = "../../upload/ZjCredit/" + fileName;
                 Response.Write(Newtonsoft.Json.JsonConvert.SerializeObject(new { result = "success", fileName = fileName, fileUrl = fileUrl }));
@@ -249,7 +249,8 @@ namespace WebRoot.OfficeManagement.CreditManager
                 // 业主委员会情况（0=未选择，1=未成立，2=已成立，3=筹备中）
                 cells[rowIndex, 19].PutValue(committeeList[PublicFuction.CNullToInt(dr["QwnersCommittee"])]);
                 cells[rowIndex, 20].PutValue(PublicFuction.CNullToStr(dr["ProjectCode"]));
-                XElement xmlProperty = XElement.Parse(PublicFuction.CNullToStr(dr["SonProperty"]));
+                string sonProperty = PublicFuction.CNullToStr(dr["SonProperty"]);
+                XElement xmlProperty = XElement.Parse(string.IsNullOrEmpty(sonProperty) ? "<root/>" : sonProperty);
                 // 获取物业类型的属性
                 var items = xmlProperty.Elements();
                 if (items != null)
@@ -266,6 +267,13 @@ namespace WebRoot.OfficeManagement.CreditManager
                     }
 
                     var cnt = items.Count();
+
+                    if (cnt == 0)
+                    {
+                        cells[rowIndex, 25].PutValue(ifStatus[PublicFuction.CNullToInt(dr["status"])]);
+                        cells[rowIndex, 26].PutValue(PublicFuction.CNullToStr(dr["CreateDate"]));
+                        rowIndex++;
+                    }
 
                     if (cnt > 1)
                     {
