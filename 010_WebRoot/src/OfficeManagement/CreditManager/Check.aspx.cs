@@ -102,7 +102,7 @@ namespace WebRoot.OfficeManagement.CreditManager
                 DataSource.RunProc("Credit_ExportMainInfo", param, dt);
                 if (dt.Rows.Count > 0)
                 {
-                    Response.Write("<script type='text/javascript'>window.open('../MemberManager/CompanyMemberPrint_Rdlc.aspx?type=15&condition="+condition+"');</script>");
+                    Response.Write("<script type='text/javascript'>window.open('../MemberManager/CompanyMemberPrint_Rdlc.aspx?type=15&condition="+HttpUtility.JavaScriptStringEncode(condition)+"');</script>");
                 }
                 else
                 {
@@ -218,7 +218,15 @@ namespace WebRoot.OfficeManagement.CreditManager
                 cells[currentRow, 19].PutValue(committeeList[PublicFuction.CNullToInt(drow["QwnersCommittee"])]);
                 cells[currentRow, 20].PutValue(PublicFuction.CNullToStr(drow["ProjectCode"]));
                 //物业类型——name
-                XElement xElements = XElement.Parse(PublicFuction.CNullToStr(drow["SonProperty"]));
+                string sonProperty = PublicFuction.CNullToStr(drow["SonProperty"]);
+                if (string.IsNullOrEmpty(sonProperty))
+                {
+                    cells[currentRow, 25].PutValue(statusList[PublicFuction.CNullToInt(drow["status"])]);//审核状态
+                    cells[currentRow, 26].PutValue(PublicFuction.CNullToStr(drow["CreateDate"]));//项目填报时间
+                    currentRow++;
+                    continue;
+                }
+                XElement xElements = XElement.Parse(sonProperty);
                 var xElementList = xElements.Elements();
                 if (xElementList != null)
                 {
@@ -363,15 +371,15 @@ namespace WebRoot.OfficeManagement.CreditManager
                     sb.AppendLine("</ID>");
                     //申报名称
                     sb.AppendLine("<Title CLASS=\"ColL\">");
-                    sb.AppendLine("<![CDATA[\n" + dt.Rows[i]["Title"].ToString() + "\n]]>");
+                    sb.AppendLine("<![CDATA[\n" + HttpUtility.HtmlEncode(dt.Rows[i]["Title"].ToString()) + "\n]]>");
                     sb.AppendLine("</Title>");
                     //企业名称
                     sb.AppendLine("<CompanyName CLASS=\"ColL\">");
-                    sb.AppendLine("<![CDATA[\n" + dt.Rows[i]["CompanyName"].ToString() + "\n]]>");
+                    sb.AppendLine("<![CDATA[\n" + HttpUtility.HtmlEncode(dt.Rows[i]["CompanyName"].ToString()) + "\n]]>");
                     sb.AppendLine("</CompanyName>");
                     //企业地址
                     sb.AppendLine("<CompanyAddress CLASS=\"ColL\">");
-                    sb.AppendLine("<![CDATA[\n" + dt.Rows[i]["CompanyAddress"].ToString() + "\n]]>");
+                    sb.AppendLine("<![CDATA[\n" + HttpUtility.HtmlEncode(dt.Rows[i]["CompanyAddress"].ToString()) + "\n]]>");
                     sb.AppendLine("</CompanyAddress>");
                     //企业审核状态
                     sb.AppendLine("<TotalStatus CLASS=\"ColL\">");
@@ -412,15 +420,15 @@ namespace WebRoot.OfficeManagement.CreditManager
                     }
                     //企业区县级审核备注
                     sb.AppendLine("<CheckRemark CLASS=\"ColL\">");
-                    sb.AppendLine("<![CDATA[\n" + dt.Rows[i]["CheckRemark"].ToString() + "\n]]>");
+                    sb.AppendLine("<![CDATA[\n" + HttpUtility.HtmlEncode(dt.Rows[i]["CheckRemark"].ToString()) + "\n]]>");
                     sb.AppendLine("</CheckRemark>");
                     //企业市红黑榜审核备注
                     sb.AppendLine("<SecCheckRemark CLASS=\"ColL\">");
-                    sb.AppendLine("<![CDATA[\n" + dt.Rows[i]["SecCheckRemark"].ToString() + "\n]]>");
+                    sb.AppendLine("<![CDATA[\n" + HttpUtility.HtmlEncode(dt.Rows[i]["SecCheckRemark"].ToString()) + "\n]]>");
                     sb.AppendLine("</SecCheckRemark>");
                     //省级判定备注
                     sb.AppendLine("<FinalRemark CLASS=\"ColL\">");
-                    sb.AppendLine("<![CDATA[\n" + dt.Rows[i]["FinalRemark"].ToString() + "\n]]>");
+                    sb.AppendLine("<![CDATA[\n" + HttpUtility.HtmlEncode(dt.Rows[i]["FinalRemark"].ToString()) + "\n]]>");
                     sb.AppendLine("</FinalRemark>");
                     //发布状态
                     sb.AppendLine("<PublishState CLASS=\"ColL\">");
@@ -488,6 +496,10 @@ namespace WebRoot.OfficeManagement.CreditManager
         [AjaxMethod(HttpSessionStateRequirement.ReadWrite)]
         public string Del(string ID)
         {
+            if (!deletePower)
+            {
+                return "没有删除权限！";
+            }
             ID = ToSafeIdList(ID);
             String UserID = Session["WEBUserID"] != null ? Session["WEBUserID"].ToString() : Session["UserID"].ToString();
             DataTable developModelDt = new DataTable();
