@@ -1,5 +1,6 @@
 using System.Collections.Specialized;
 using System.Data;
+using System.Web;
 using BelleRia;
 using BelleRia.Base;
 using RegisterManager.Activity;
@@ -13,10 +14,11 @@ namespace RegisterManager.Tests
     [Collection("register database")]
     public class CreditJobTests
     {
-        // CheckOperate keeps the signed-in user in a static field its Page_Load sets
-        class SignedIn : CheckOperate
+        // the declaration and check type that CheckOperate's Page_Load keeps in the session for CheckSave
+        static void Open(string developId, string type)
         {
-            public static void As(string userID) { UserID = userID; }
+            HttpContext.Current.Session["CheckOperate_developId"] = developId;
+            HttpContext.Current.Session["CheckOperate_type"] = type;
         }
 
         static string Declaration(string mark, int status)
@@ -35,14 +37,12 @@ namespace RegisterManager.Tests
         {
             string mark = Db.Mark();
             string reported = Declaration(mark, 2), refused = Declaration(mark, 4);
-            SignedIn.As("1");
-            CheckOperate.developId = reported;
-            CheckOperate.type = "totalFirstCheck";
+            Db.SignedIn();
+            Open(reported, "totalFirstCheck");
             Assert.Contains("\"result\":true", Microsoft.JScript.GlobalObject.unescape(new CheckOperate().CheckSave("{\"status\":\"1\",\"AuditRemark\":\"区县通过\"}")));
             Assert.Equal("3", Status(reported));
 
-            CheckOperate.developId = refused;
-            CheckOperate.type = "finalCheck";
+            Open(refused, "finalCheck");
             Assert.Contains("\"result\":false", Microsoft.JScript.GlobalObject.unescape(new CheckOperate().CheckSave("{\"status\":\"1\",\"AuditRemark\":\"越级\"}")));
             Assert.Equal("4", Status(refused));
 

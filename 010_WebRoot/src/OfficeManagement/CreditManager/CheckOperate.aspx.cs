@@ -13,15 +13,17 @@ namespace WebRoot.OfficeManagement.CreditManager
 {
     public partial class CheckOperate : BasePage
     {
-        public static string developId = "";
-        public static string type = "";
-        protected static string UserID = "";
-        public static string MemberID = "";
+        public string developId = "";
+        public string type = "";
+        protected string UserID = "";
+        public string MemberID = "";
         protected void Page_Load(object sender, EventArgs e)
         {
             AjaxPro.Utility.RegisterTypeForAjax(typeof(CheckOperate));
             developId = Request.QueryString["ID"] ?? "";//得到传过来的ID
             type = Request.QueryString["type"] ?? "";
+            Session["CheckOperate_developId"] = developId;
+            Session["CheckOperate_type"] = type;
             if (Session["WEBUserID"] != null || Session["UserID"] != null)
                 UserID = Session["WEBUserID"] != null ? Session["WEBUserID"].ToString() : Session["UserID"].ToString();
             if (!IsPostBack)
@@ -108,11 +110,21 @@ namespace WebRoot.OfficeManagement.CreditManager
             MessageClass message = new MessageClass();
             message.result = true;
             message.message = "成功!";
+            System.Web.SessionState.HttpSessionState session = HttpContext.Current.Session;
+            string currentUserId = session["WEBUserID"] != null ? session["WEBUserID"].ToString() : (session["UserID"] != null ? session["UserID"].ToString() : "");
+            string currentDevelopId = session["CheckOperate_developId"] != null ? session["CheckOperate_developId"].ToString() : "";
+            string currentType = session["CheckOperate_type"] != null ? session["CheckOperate_type"].ToString() : "";
+            if (string.IsNullOrEmpty(currentUserId))
+            {
+                message.result = false;
+                message.message = "失败!";
+                return Microsoft.JScript.GlobalObject.escape(Newtonsoft.Json.JsonConvert.SerializeObject(message));
+            }
             JsonClass json = Newtonsoft.Json.JsonConvert.DeserializeObject<JsonClass>(saveJson); //把json字符串转换为对象
             ParameterList parameters = new ParameterList();
-            parameters.addParameter("@userId", SqlDbType.Int, 32, Convert.ToInt32(UserID));
-            parameters.addParameter("@developId", SqlDbType.VarChar, 20, developId);
-            parameters.addParameter("@type", SqlDbType.VarChar, 20, type);
+            parameters.addParameter("@userId", SqlDbType.Int, 32, Convert.ToInt32(currentUserId));
+            parameters.addParameter("@developId", SqlDbType.VarChar, 20, currentDevelopId);
+            parameters.addParameter("@type", SqlDbType.VarChar, 20, currentType);
             parameters.addParameter("@checkType", SqlDbType.Int, 32, Convert.ToInt32(json.status));
             parameters.addParameter("@remark", SqlDbType.Text, 20, json.AuditRemark);
             parameters.addParameter("@errorCount", SqlDbType.Int, 32, 0);
