@@ -15,7 +15,7 @@ namespace WebRoot.OfficeManagement.CreditManager
 {
     public partial class CreditCheck : BasePage
     {
-        protected static string UserID = "";
+        protected string UserID = "";
         protected void Page_Load(object sender, EventArgs e)
         {
             AjaxPro.Utility.RegisterTypeForAjax(typeof(CreditCheck));
@@ -38,7 +38,12 @@ namespace WebRoot.OfficeManagement.CreditManager
             DataTable areadt = new DataTable();
             String strarea = "select AreaCode from System_UserAreaRelation where UserId=@UserId";
             ParameterList areaParameters = new ParameterList();
-            areaParameters.addParameter("@UserId", SqlDbType.NVarChar, 50, UserID);
+            string currentUserId = "";
+            if (HttpContext.Current.Session["WEBUserID"] != null)
+                currentUserId = HttpContext.Current.Session["WEBUserID"].ToString();
+            else if (HttpContext.Current.Session["UserID"] != null)
+                currentUserId = HttpContext.Current.Session["UserID"].ToString();
+            areaParameters.addParameter("@UserId", SqlDbType.NVarChar, 50, currentUserId);
             DataSource.Query(strarea, areaParameters, areadt);
             string areaString = "";
             for (int i = 0; i < areadt.Rows.Count; i++)
@@ -70,19 +75,19 @@ namespace WebRoot.OfficeManagement.CreditManager
                 myJson.AppendLine("</ID>");
 
                 myJson.AppendLine("<Title CLASS=\"ColL\">");
-                myJson.AppendLine("<![CDATA[\n" + dterr.Tables[0].Rows[i]["Title"].ToString() + "\n]]>");
+                myJson.AppendLine("<![CDATA[\n" + HttpUtility.HtmlEncode(dterr.Tables[0].Rows[i]["Title"].ToString()) + "\n]]>");
                 myJson.AppendLine("</Title>");
 
                 myJson.AppendLine("<CompanyName CLASS=\"ColL\">");
-                myJson.AppendLine("<![CDATA[\n" + dterr.Tables[0].Rows[i]["CompanyName"].ToString() + "\n]]>");
+                myJson.AppendLine("<![CDATA[\n" + HttpUtility.HtmlEncode(dterr.Tables[0].Rows[i]["CompanyName"].ToString()) + "\n]]>");
                 myJson.AppendLine("</CompanyName>");
 
                 myJson.AppendLine("<ProjectAddress CLASS=\"ColL\">");
-                myJson.AppendLine("<![CDATA[\n" + dterr.Tables[0].Rows[i]["ProjectAddress"].ToString() + "\n]]>");
+                myJson.AppendLine("<![CDATA[\n" + HttpUtility.HtmlEncode(dterr.Tables[0].Rows[i]["ProjectAddress"].ToString()) + "\n]]>");
                 myJson.AppendLine("</ProjectAddress>");
 
                 myJson.AppendLine("<CompanyAddress CLASS=\"ColL\">");
-                myJson.AppendLine("<![CDATA[\n" + dterr.Tables[0].Rows[i]["CompanyAddress"].ToString() + "\n]]>");
+                myJson.AppendLine("<![CDATA[\n" + HttpUtility.HtmlEncode(dterr.Tables[0].Rows[i]["CompanyAddress"].ToString()) + "\n]]>");
                 myJson.AppendLine("</CompanyAddress>");
 
                 myJson.AppendLine("<TotalStatus CLASS=\"ColL\">");
@@ -130,7 +135,7 @@ namespace WebRoot.OfficeManagement.CreditManager
                 {
                     myJson.AppendLine("<![CDATA[\n<a href='#' onclick='WebCreditCheck.Grid.GoAudit(" + dterr.Tables[0].Rows[i]["ID"].ToString() + ",1)'>终审</a>\n]]>");
                 }
-                else if (dterr.Tables[0].Rows[i]["TotalStatus"].ToString() != "终审通过")
+                else
                 {
                     myJson.AppendLine("<![CDATA[\n<a href='#' onclick='WebCreditCheck.Grid.GoEdit(" + dterr.Tables[0].Rows[i]["ID"].ToString() + ")'>修改</a>\n]]>");
                 }
