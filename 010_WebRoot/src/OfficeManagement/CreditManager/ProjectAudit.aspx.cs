@@ -19,8 +19,8 @@ namespace WebRoot.OfficeManagement.CreditManager
 {
     public partial class ProjectAudit : BasePage
     {
-        public static string jumptype = "";
-        public static string userID = "";
+        public string jumptype = "";
+        public string userID = "";
 
         private CompanyDeveloperInfo developBll = new global::RegisterManager.Activity.CompanyDeveloperInfo();//资源数据(原活动)Bll
         public DataTable proTable = null;//省份表
@@ -147,6 +147,11 @@ namespace WebRoot.OfficeManagement.CreditManager
             else if (method == "setapplygood")//内部处理优质 通过
             {
                 
+                if (Session["UserID"] == null)
+                {
+                    Response.Clear();
+                    Response.End();
+                }
                    CompanyDeveloperInfo d = new CompanyDeveloperInfo();
                    BelleRia.Base.ReturnCode rc1 = d.SetApplygood(value, developId);
                    d.UpdateNumArea(rc1, developId);
@@ -307,32 +312,32 @@ namespace WebRoot.OfficeManagement.CreditManager
                                               <td rowspan='{1}'>{23}</td>
                                               <td rowspan='{1}'>{24}</td>
                                               <td rowspan='{1}'style='display:none'>{25}</td>",
-                       PublicFuction.CNullToStr(row["ID"]),
+                       HttpUtility.HtmlEncode(PublicFuction.CNullToStr(row["ID"])),
                        Properties.Count(),
                        n++,
-                       PublicFuction.CNullToStr(row["p"]),
-                       PublicFuction.CNullToStr(row["c"]),
-                       PublicFuction.CNullToStr(row["a"] != null ? row["a"] : ""),
-                       PublicFuction.CNullToStr(row["Address"] != null ? row["Address"] : ""),
-                       PublicFuction.CNullToStr(row["ProjectName"]),
+                       HttpUtility.HtmlEncode(PublicFuction.CNullToStr(row["p"])),
+                       HttpUtility.HtmlEncode(PublicFuction.CNullToStr(row["c"])),
+                       HttpUtility.HtmlEncode(PublicFuction.CNullToStr(row["a"] != null ? row["a"] : "")),
+                       HttpUtility.HtmlEncode(PublicFuction.CNullToStr(row["Address"] != null ? row["Address"] : "")),
+                       HttpUtility.HtmlEncode(PublicFuction.CNullToStr(row["ProjectName"])),
                        listPropertyType[PublicFuction.CNullToInt(FirstEle.Attribute("PropertyType").Value)],
-                       FirstEle.Attribute("buildArea").Value,
-                       FirstEle.Attribute("CostStandard").Value,
-                       PublicFuction.CNullToStr(row["ContractBeginDate"]),
-                       PublicFuction.CNullToStr(row["ContractCloseDate"]),
-                       PublicFuction.CNullToStr(row["CompanyName"]),
-                       PublicFuction.CNullToStr(row["DevelopName"]),
-                       PublicFuction.CNullToStr(row["ProjectPerson"]),
-                       PublicFuction.CNullToStr(row["ProjectManagePhone"]),
+                       HttpUtility.HtmlEncode(FirstEle.Attribute("buildArea").Value),
+                       HttpUtility.HtmlEncode(FirstEle.Attribute("CostStandard").Value),
+                       HttpUtility.HtmlEncode(PublicFuction.CNullToStr(row["ContractBeginDate"])),
+                       HttpUtility.HtmlEncode(PublicFuction.CNullToStr(row["ContractCloseDate"])),
+                       HttpUtility.HtmlEncode(PublicFuction.CNullToStr(row["CompanyName"])),
+                       HttpUtility.HtmlEncode(PublicFuction.CNullToStr(row["DevelopName"])),
+                       HttpUtility.HtmlEncode(PublicFuction.CNullToStr(row["ProjectPerson"])),
+                       HttpUtility.HtmlEncode(PublicFuction.CNullToStr(row["ProjectManagePhone"])),
                        PublicFuction.CNullToStr(row["IsOld"] != null ? listIsOld[PublicFuction.CNullToInt(row["IsOld"])] : ""),
                        PublicFuction.CNullToStr(row["IsSecurity"] != null ? listIsOld[PublicFuction.CNullToInt(row["IsSecurity"])] : ""),
-                       PublicFuction.CNullToStr(row["CensusNum"] != null ? row["CensusNum"] : ""),
-                       PublicFuction.CNullToStr(row["YearCapital"] != null ? row["YearCapital"] : ""),
-                       PublicFuction.CNullToStr(row["CostPercent"]),
+                       HttpUtility.HtmlEncode(PublicFuction.CNullToStr(row["CensusNum"] != null ? row["CensusNum"] : "")),
+                       HttpUtility.HtmlEncode(PublicFuction.CNullToStr(row["YearCapital"] != null ? row["YearCapital"] : "")),
+                       HttpUtility.HtmlEncode(PublicFuction.CNullToStr(row["CostPercent"])),
                        listContractType[PublicFuction.CNullToInt(row["CostType"])],
                        listQwnersCommittee[PublicFuction.CNullToInt(row["QwnersCommittee"])],
                        "<a class='update' href='javascript:void(0);'>修改</a>",
-                       PublicFuction.CNullToStr(row["ContractFile"] != null ? row["ContractFile"] : ""));
+                       HttpUtility.HtmlEncode(PublicFuction.CNullToStr(row["ContractFile"] != null ? row["ContractFile"] : "")));
 
                     int j = -1;
                     foreach (XElement Property in Properties)
