@@ -97,7 +97,7 @@ namespace WebRoot.OfficeManagement.MeetingRegister
 				sbErr.Append("<script>alert(\"");
 				for (int i = 0; i < nPost; i++)
 				{
-					if (Array.IndexOf(AllowFileFormat.Split('|'), Path.GetExtension(Path.GetFileName(ImageFile.PostedFiles[i].FileName))) < 0)
+					if (Array.IndexOf(AllowFileFormat.Split('|'), Path.GetExtension(Path.GetFileName(ImageFile.PostedFiles[i].FileName)).ToLower()) < 0)
 						arrayFileTypeErr.Add(i);
 				}
 				string szSizeErr = arraySizeErr.Count <= 0 ? "" : "有" + arraySizeErr.Count + "个文件超出10M。";
@@ -123,8 +123,9 @@ namespace WebRoot.OfficeManagement.MeetingRegister
 				for (int i = 0; i < nPost; i++)
 				{
 					string fileName = Path.GetFileName(ImageFile.PostedFiles[i].FileName);
-					ImageFile.PostedFiles[i].SaveAs(fileDir + fileShortDir + fileName);
-					AddFileToData(Request.Form["hidImageFileID"].ToString(), fileName, fileShortDir + fileName, ImageFile.PostedFiles[i].ContentLength.ToString());
+					string saveName = Guid.NewGuid().ToString("N") + Path.GetExtension(fileName);
+					ImageFile.PostedFiles[i].SaveAs(fileDir + fileShortDir + saveName);
+					AddFileToData(Request.Form["hidImageFileID"].ToString(), fileName, fileShortDir + saveName, ImageFile.PostedFiles[i].ContentLength.ToString());
 				}
 			}
 
@@ -144,7 +145,7 @@ namespace WebRoot.OfficeManagement.MeetingRegister
 
 			if (rc.Code > 0)
 			{
-				Response.Write("<script>alert(\"数据保存成功！\");window.onload=function(){window.location = 'InvoicePushList.aspx?ID=" + pageData.getValue("TId") + "&kind=" + pageData.getValue("Kind") + "';}</script>");
+				Response.Write("<script>alert(\"数据保存成功！\");window.onload=function(){window.location = 'InvoicePushList.aspx?ID=" + System.Web.HttpUtility.UrlEncode(PublicFuction.CNullToStr(pageData.getValue("TId"))) + "&kind=" + System.Web.HttpUtility.UrlEncode(PublicFuction.CNullToStr(pageData.getValue("Kind"))) + "';}</script>");
 			}
 			else
 			{
