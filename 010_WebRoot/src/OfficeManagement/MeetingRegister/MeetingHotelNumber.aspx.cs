@@ -78,9 +78,9 @@ namespace WebRoot.OfficeManagement.MeetingRegister
             strHtml.Append(grid.GridHead);
 
             string currSchoolName = "";
-            if (foundRows.Length > 0)
+            if (grid.BeginRow < foundRows.Length)
             {
-                currSchoolName = foundRows[0]["hotelname"].ToString();
+                currSchoolName = foundRows[grid.BeginRow]["hotelname"].ToString();
             }
             double sumP = 0;
             double sumF = 0;
