@@ -102,6 +102,8 @@ namespace RegisterManager.Tests
                 "INSERT INTO Register_Certificate_Temp (证书类别, 持证人, 单位名称, 证书编号, UserID) VALUES (N'项目经理证', N'钱" + mark + "', N'甲物业', 'I1', 90021)\n" +
                 "INSERT INTO Register_Certificate_Temp (证书类别, 持证人, 单位名称, 证书编号, UserID) VALUES (N'2', N'孙" + mark + "', N'乙物业', 'I2', 90021)\n" +
                 "INSERT INTO Register_Certificate_Temp (证书类别, 持证人, 单位名称, 证书编号, UserID) VALUES (N'不存在的证', N'李" + mark + "', N'丙物业', 'I3', 90021)\nSELECT 1");
+            Db.SignedIn();
+            System.Web.HttpContext.Current.Session["UserID"] = "90021";   // the import runs for the signed-in user
             Assert.Equal("({ErrCode:100,ErrSummary:'',WarnCount:1})", new CertificateImport().Import("Register_Certificate_Import", 10, 0, 90021));
             Assert.Contains("证书类别不存在", Db.Value("SELECT Content FROM Wygl_Charge_CalcError WHERE UserID = 90021 AND ChargeItemTypeID = 'CertificateImport'"));
             DataTable dt = new DataTable();

@@ -216,6 +216,13 @@ namespace WebRoot.OfficeManagement.MemberManager
         public string Import(string procName, long ImportID,long houseID,long userID)
         {
             int warningCount = 0;
+            DataTable dtSetting = GetSystemDataUpload(ImportID);
+            if (dtSetting.Rows.Count <= 0 || !string.Equals(dtSetting.Rows[0]["ProcName"].ToString(), procName, StringComparison.OrdinalIgnoreCase))
+            {
+                return "({ErrCode:-1,ErrSummary:'参数有误',WarnCount:0})";
+            }
+            procName = dtSetting.Rows[0]["ProcName"].ToString();
+            userID = PublicFuction.CNullToInt64(Session["UserID"]);
             ReturnCode rc = RoomInfoUpload(procName, ImportID, houseID, userID, out warningCount);
             
             return "({ErrCode:" + rc.Code + ",ErrSummary:'" + PublicFunction.Str2Html(rc.Summary).Replace("'", "\"").Replace("\"", "\\\"") + "',WarnCount:" + warningCount + "})";
