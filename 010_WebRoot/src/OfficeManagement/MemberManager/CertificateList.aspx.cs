@@ -162,7 +162,7 @@ namespace WebRoot.OfficeManagement.MemberManager
                 result.AppendLine("<![CDATA[\n");
                 if (!string.IsNullOrEmpty(dt.Rows[i]["HeadURL"].ToString()))
                 {
-                    result.AppendLine("<img src=\"/" + dt.Rows[i]["HeadURL"].ToString() + "\" width=\"20\" height=\"15\" />");
+                    result.AppendLine("<img src=\"/" + HttpUtility.HtmlEncode(dt.Rows[i]["HeadURL"].ToString()) + "\" width=\"20\" height=\"15\" />");
                 }
                 result.AppendLine("\n]]>");
                 result.AppendLine("</HeadURL>");
