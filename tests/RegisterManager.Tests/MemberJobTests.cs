@@ -39,6 +39,7 @@ namespace RegisterManager.Tests
         public void RepresentativeAuditRecordsStatusAuditorAndRemark()
         {
             string statusId = Db.Value("INSERT INTO Register_CompanyMember_Status (MemberKind, MemberType, MemberID, status, IsRepresent, RepresentDate) VALUES (1, 1, 0, 6, 1, getdate())\nSELECT SCOPE_IDENTITY()");
+            Db.SignedIn();   // the auditor is the signed-in user
             new CompanyMemberAuditRepresentAdd().Audit(long.Parse(statusId), 1, 2, "同意", 1, "2026-12-13");
 
             int count;

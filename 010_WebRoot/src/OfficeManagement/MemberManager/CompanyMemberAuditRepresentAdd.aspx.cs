@@ -112,6 +112,7 @@ namespace WebRoot.OfficeManagement.MemberManager
         [AjaxPro.AjaxMethod(AjaxPro.HttpSessionStateRequirement.Read)]
         public string Audit( long statusID, int stepID, int status, String auditRemark, long userID, string checkerDate)
         {
+            long.TryParse(System.Convert.ToString(HttpContext.Current.Session["UserID"]), out userID);
             string sql = @"
         update Register_CompanyMember_Status set IsRepresent=" + status + ",RepresentAuditor=" + userID + @",RepresentAuditDate=@RepresentAuditDate,RepresentRemark=@RepresentRemark
         where id=" + statusID;
