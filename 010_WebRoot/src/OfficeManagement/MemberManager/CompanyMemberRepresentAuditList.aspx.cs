@@ -146,15 +146,15 @@ namespace WebRoot.OfficeManagement.MemberManager
                 sb.AppendLine("         <MemberName CLASS=\"ColL\">");
                 if (auditPopedom == "1" || auditPopedom == "3")
                 {
-                    sb.AppendLine("             <![CDATA[\n<a href='#' onclick='AuditList.Grid.GoView(" + dr["ID"] + ", " + dr["MemberID"] + ", " + dr["CompanyMemberID"] + ", " + FileType + ")'>" + dr["CompanyName"] + "</a>\n]]>");
+                    sb.AppendLine("             <![CDATA[\n<a href='#' onclick='AuditList.Grid.GoView(" + dr["ID"] + ", " + dr["MemberID"] + ", " + dr["CompanyMemberID"] + ", " + FileType + ")'>" + HttpUtility.HtmlEncode(dr["CompanyName"].ToString()) + "</a>\n]]>");
                 }
                 else if (auditPopedom == "2")
                 {
-                    sb.AppendLine("             <![CDATA[\n<a href='#' onclick='AuditList.Grid.GoViewShwy(" + dr["ID"] + "," + dr["MemberID"] + ", " + dr["CompanyMemberID"] + ")'>" + dr["CompanyName"] + "</a>\n]]>");
+                    sb.AppendLine("             <![CDATA[\n<a href='#' onclick='AuditList.Grid.GoViewShwy(" + dr["ID"] + "," + dr["MemberID"] + ", " + dr["CompanyMemberID"] + ")'>" + HttpUtility.HtmlEncode(dr["CompanyName"].ToString()) + "</a>\n]]>");
                 }
                 else
                 {
-                    sb.AppendLine("             <![CDATA[\n" + dr["CompanyName"] + "\n]]>");
+                    sb.AppendLine("             <![CDATA[\n" + HttpUtility.HtmlEncode(dr["CompanyName"].ToString()) + "\n]]>");
                 }
                 sb.AppendLine("         </MemberName>");
                 sb.AppendLine("         <CompanyName CLASS=\"ColL\">");
@@ -212,6 +212,9 @@ namespace WebRoot.OfficeManagement.MemberManager
         [AjaxPro.AjaxMethod(AjaxPro.HttpSessionStateRequirement.Read)]
         public string Delete(long id, long userID)
         {
+            BelleRia.Base.Authorization kzQx = new BelleRia.Base.Authorization(MenuID);
+            if (!(kzQx.Modify || Session["UserName"].ToString().ToLower().Equals("admin")))
+                return "";
             string sql = "update [Register_CompanyMember_Status] set IsRepresent=0  where id=" + id;
             ReturnCode result = DataSource.Execute(sql, null);
             return Newtonsoft.Json.JsonConvert.SerializeObject(result);
