@@ -127,7 +127,7 @@ namespace WebRoot.OfficeManagement.MemberManager
                 for (int i = 0; i < fileCount; i++)
                 {
                     if (AnnexFile.PostedFiles[i].ContentLength > 10485760) arroverSize.Add(i);
-                    if (sFIX.IndexOf(Path.GetExtension(AnnexFile.PostedFiles[i].FileName).ToLower()) < 0) arrerror.Add(i);
+                    if (Array.IndexOf(sFIX.Split('|'), Path.GetExtension(AnnexFile.PostedFiles[i].FileName).ToLower()) < 0) arrerror.Add(i);
 
 
                 }
@@ -160,10 +160,11 @@ namespace WebRoot.OfficeManagement.MemberManager
                 {
 
                     string featruemPath = Path.GetFileName(AnnexFile.PostedFiles[i].FileName);
-                    AnnexFile.PostedFiles[i].SaveAs(tempPath + sPath + featruemPath);
+                    string savedName = Guid.NewGuid().ToString("N") + Path.GetExtension(featruemPath);
+                    AnnexFile.PostedFiles[i].SaveAs(tempPath + sPath + savedName);
 
                     AddFileToData(Request.Form["hidAnnexFileID"].ToString(),
-                        featruemPath, sPath + featruemPath,
+                        featruemPath, sPath + savedName,
                         AnnexFile.PostedFiles[i].ContentLength.ToString());
                 }
 
