@@ -43,7 +43,7 @@ namespace WebRoot.OfficeManagement.MemberManager
                 dtInfo = new CompanyMember().MemberCertificateInfoHz(memberNo, memberID);
             else
                 dtInfo = new CompanyMember().MemberCertificateInfo(memberNo, memberID);
-            MemberNo.Text = memberNo;
+            MemberNo.Text = HttpUtility.HtmlEncode(memberNo);
             MemberName.Text = dtInfo.Rows[0]["CompanyName"].ToString();
             MemberType.Text = dtInfo.Rows[0]["ParamValueName"].ToString();
             MemberDate.Text = dtInfo.Rows[0]["MemberDate"].ToString();
