@@ -60,6 +60,7 @@ namespace RegisterManager.Tests
             System.Collections.Hashtable ht = new System.Collections.Hashtable();
             ht["DirectoryNum"] = 0;
             Assert.Equal(100, member.UpdateDirectory(ht, long.Parse(second)).Code);
+            Db.SignedIn();
             new MemberDirectoryList().DirectoryUpDown(long.Parse(first), 0);
 
             int count = 0;
@@ -68,7 +69,6 @@ namespace RegisterManager.Tests
             Assert.Equal(second, dt.Rows[0]["ID"].ToString());
             Assert.Equal("0", dt.Rows[1]["DirectoryStatus"].ToString());
             Assert.NotEqual(System.DBNull.Value, dt.Rows[1]["DirectoryDownDate"]);
-            Db.SignedIn();
             string grid = Microsoft.JScript.GlobalObject.unescape(new MemberDirectoryList().Grid(20, 1, "a_MemberNo_S_LIKE_" + mark + "§"));
             Assert.Contains("常务理事单位", grid);   // each member's type, by the byte its tinyint column gives
             Assert.Contains("会员单位", grid);

@@ -135,12 +135,22 @@ namespace WebRoot.OfficeManagement.MemberManager
         [AjaxMethod(HttpSessionStateRequirement.Read)]
         public string Delete(string ids)
         {
+            Authorization authorization = new Authorization(MenuID);
+            if (!authorization.Read)
+            {
+                return "";
+            }
             ReturnCode ret = bllDirectory.DeleteDirectory(ids);
             return GlobalObject.escape(PublicFunction.Code2Json(ret));
         }
         [AjaxMethod(HttpSessionStateRequirement.Read)]
         public string DirectoryUpDown(long id, int directoryStatus)
         {
+            Authorization authorization = new Authorization(MenuID);
+            if (!authorization.Read)
+            {
+                return "";
+            }
             Hashtable ht = new Hashtable();
             ht.Add("DirectoryStatus", directoryStatus);
             if (directoryStatus == 0)
