@@ -64,27 +64,27 @@ namespace WebRoot.OfficeManagement.MemberManager
                 sb.AppendLine("</ID>");
 
                 sb.AppendLine("<Account CLASS=\"ColL\">");
-                sb.AppendLine("<![CDATA[\n" + dt.Rows[i]["Account"].ToString() + "\n]]>");
+                sb.AppendLine("<![CDATA[\n" + HttpUtility.HtmlEncode(dt.Rows[i]["Account"].ToString()) + "\n]]>");
                 sb.AppendLine("</Account>");
 
                 sb.AppendLine("<UserName CLASS=\"ColL\">");
-                sb.AppendLine("<![CDATA[\n" + dt.Rows[i]["UserName"].ToString() + "\n]]>");
+                sb.AppendLine("<![CDATA[\n" + HttpUtility.HtmlEncode(dt.Rows[i]["UserName"].ToString()) + "\n]]>");
                 sb.AppendLine("</UserName>");
 
                 sb.AppendLine("<Name CLASS=\"ColL\">");
-                sb.AppendLine("<![CDATA[\n" + dt.Rows[i]["Name"].ToString() + "\n]]>");
+                sb.AppendLine("<![CDATA[\n" + HttpUtility.HtmlEncode(dt.Rows[i]["Name"].ToString()) + "\n]]>");
                 sb.AppendLine("</Name>");
 
                 sb.AppendLine("<PostTitle CLASS=\"ColL\">");
-                sb.AppendLine("<![CDATA[\n" + dt.Rows[i]["PostTitle"].ToString() + "\n]]>");
+                sb.AppendLine("<![CDATA[\n" + HttpUtility.HtmlEncode(dt.Rows[i]["PostTitle"].ToString()) + "\n]]>");
                 sb.AppendLine("</PostTitle>");
 
                 sb.AppendLine("<UserIdent CLASS=\"ColL\">");
-                sb.AppendLine("<![CDATA[\n" + dt.Rows[i]["UserIdentName"].ToString() + "\n]]>");
+                sb.AppendLine("<![CDATA[\n" + HttpUtility.HtmlEncode(dt.Rows[i]["UserIdentName"].ToString()) + "\n]]>");
                 sb.AppendLine("</UserIdent>");
 
                 sb.AppendLine("<Status CLASS=\"ColL\">");
-                sb.AppendLine("<![CDATA[\n" + dt.Rows[i]["StatusName"].ToString() + "\n]]>");
+                sb.AppendLine("<![CDATA[\n" + HttpUtility.HtmlEncode(dt.Rows[i]["StatusName"].ToString()) + "\n]]>");
                 sb.AppendLine("</Status>");
 
                 sb.AppendLine("<CompanyName CLASS=\"ColL\">");
