@@ -264,6 +264,17 @@ namespace WebRoot.OfficeManagement.MemberManager
         public string Import(string procName, long ImportID, long userID)
         {
             int warningCount = 0;
+            if (Session["UserID"] == null)
+            {
+                return "({ErrCode:-1,ErrSummary:'用户Session失效，请重新登录！',WarnCount:0})";
+            }
+            DataTable dtSetting = GetSystemDataUpload(ImportID);
+            if (dtSetting == null || dtSetting.Rows.Count <= 0 || !string.Equals(dtSetting.Rows[0]["ProcName"].ToString(), procName, StringComparison.OrdinalIgnoreCase))
+            {
+                return "({ErrCode:-1,ErrSummary:'参数有误',WarnCount:0})";
+            }
+            procName = dtSetting.Rows[0]["ProcName"].ToString();
+            userID = PublicFuction.CNullToInt64(Session["UserID"]);
             ReturnCode rc = RoomInfoUpload(procName, ImportID, userID, out warningCount);
             return "({ErrCode:" + rc.Code + ",ErrSummary:'" + BelleRia.Base.PublicFunction.Str2Html(rc.Summary).Replace("'", "\"").Replace("\"", "\\\"") + "',WarnCount:" + warningCount + "})";
         }
