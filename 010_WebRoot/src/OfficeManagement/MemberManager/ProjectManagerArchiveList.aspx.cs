@@ -65,28 +65,36 @@ namespace WebRoot.OfficeManagement.MemberManager
                 sbRows.AppendLine("<![CDATA[\n" + dt.Rows[i]["ID"].ToString() + "\n]]>");
                 sbRows.AppendLine("</ID>");
                 sbRows.AppendLine("<ProjectName CLASS=\"ColL\">");
-                sbRows.AppendLine("<![CDATA[\n" + dt.Rows[i]["ProjectName"].ToString() + "\n]]>");
+                sbRows.AppendLine("<![CDATA[\n" + HttpUtility.HtmlEncode(dt.Rows[i]["ProjectName"].ToString()) + "\n]]>");
                 sbRows.AppendLine("</ProjectName>");
                 sbRows.AppendLine("<LocationArea CLASS=\"ColL\">");
-                sbRows.AppendLine("<![CDATA[\n" + dt.Rows[i]["LocationArea"].ToString() + "\n]]>");
+                sbRows.AppendLine("<![CDATA[\n" + HttpUtility.HtmlEncode(dt.Rows[i]["LocationArea"].ToString()) + "\n]]>");
                 sbRows.AppendLine("</LocationArea>");
                 sbRows.AppendLine("<ProjectManagerName CLASS=\"ColL\">");
-                sbRows.AppendLine("<![CDATA[\n" + dt.Rows[i]["ProjectManagerName"].ToString() + "\n]]>");
+                sbRows.AppendLine("<![CDATA[\n" + HttpUtility.HtmlEncode(dt.Rows[i]["ProjectManagerName"].ToString()) + "\n]]>");
                 sbRows.AppendLine("</ProjectManagerName>");
                 sbRows.AppendLine("<PropertyManagementCompany CLASS=\"ColL\">");
-                sbRows.AppendLine("<![CDATA[\n" + dt.Rows[i]["PropertyManagementCompany"].ToString() + "\n]]>");
+                sbRows.AppendLine("<![CDATA[\n" + HttpUtility.HtmlEncode(dt.Rows[i]["PropertyManagementCompany"].ToString()) + "\n]]>");
                 sbRows.AppendLine("</PropertyManagementCompany>");
                 sbRows.AppendLine("<PhoneNumber CLASS=\"ColL\">");
-                sbRows.AppendLine("<![CDATA[\n" + dt.Rows[i]["PhoneNumber"].ToString() + "\n]]>");
+                sbRows.AppendLine("<![CDATA[\n" + HttpUtility.HtmlEncode(dt.Rows[i]["PhoneNumber"].ToString()) + "\n]]>");
                 sbRows.AppendLine("</PhoneNumber>");
                 sbRows.AppendLine("<op CLASS=\"ColC\">");
-                sbRows.AppendLine("<![CDATA[\n <a href='#' onclick=\"GoEdit(" + dt.Rows[i]["ID"].ToString() + ",'" + dt.Rows[i]["KindId"].ToString() + "','" + PublicFuction.CNullToStr(dt.Rows[i]["CommunityType"]) + "','" + PublicFuction.CNullToStr(dt.Rows[i]["Education"]) + "','" + PublicFuction.CNullToStr(dt.Rows[i]["Political"]) + "')\">修改</a>\n]]>");
+                sbRows.AppendLine("<![CDATA[\n <a href='#' onclick=\"GoEdit(" + dt.Rows[i]["ID"].ToString() + ",'" + JsArg(dt.Rows[i]["KindId"].ToString()) + "','" + JsArg(PublicFuction.CNullToStr(dt.Rows[i]["CommunityType"])) + "','" + JsArg(PublicFuction.CNullToStr(dt.Rows[i]["Education"])) + "','" + JsArg(PublicFuction.CNullToStr(dt.Rows[i]["Political"])) + "')\">修改</a>\n]]>");
                 sbRows.AppendLine("<![CDATA[\n <a href='#' onclick=\"Delete(" + dt.Rows[i]["ID"].ToString() + ")\">删除</a>\n]]>");
                 sbRows.AppendLine("</op>");
                 sbRows.AppendLine("</Item>");
             }
             sbRows.AppendLine("</TABLE>");
             return Microsoft.JScript.GlobalObject.escape(sbRows.ToString());
+        }
+
+        private static string JsArg(string value)
+        {
+            if (value == null) return string.Empty;
+            return value.Replace("\\", "\\\\").Replace("'", "\\x27").Replace("\"", "\\x22")
+                .Replace("<", "\\x3c").Replace(">", "\\x3e").Replace("&", "\\x26")
+                .Replace("\r", "\\r").Replace("\n", "\\n");
         }
         #endregion
 
