@@ -70,14 +70,14 @@ namespace WebRoot.OfficeManagement.NorsalixCreditPlatform
                 sb.Append("<![CDATA[\n<input type=checkbox  value='" + dr["ID"].ToString() + "' ID=\"CID\" name=\"CID\" style=\"border:0:padding:0;background:null;\">\n]]>");//ID
                 sb.Append("</z>");
                 sb.AppendLine("     <a><![CDATA[\n");
-                sb.AppendLine(dr["Title"].ToString());
+                sb.AppendLine(HttpUtility.HtmlEncode(dr["Title"].ToString()));
                 sb.AppendLine("     \n]]></a>");
                 sb.AppendLine("     <a><![CDATA[\n");
-                sb.AppendLine(dr["CompanyName"].ToString());
+                sb.AppendLine(HttpUtility.HtmlEncode(dr["CompanyName"].ToString()));
                 sb.AppendLine("     \n]]></a>");
                 
                 sb.AppendLine("     <b CLASS=\"ColC\"><![CDATA[\n");
-                sb.AppendLine(dr["AreaCodeNames"].ToString());
+                sb.AppendLine(HttpUtility.HtmlEncode(dr["AreaCodeNames"].ToString()));
                 sb.AppendLine("     \n]]></b>");
                 sb.AppendLine("     <c CLASS=\"ColC\"><![CDATA[\n");
                 sb.AppendLine(GetReportingStatusName(dr["ReportingStatus"].ToString()));
@@ -92,7 +92,7 @@ namespace WebRoot.OfficeManagement.NorsalixCreditPlatform
                 sb.AppendLine("     \n]]></e>");
 
                 sb.AppendLine("     <f CLASS=\"ColC\"><![CDATA[\n");
-                sb.AppendLine(dr["ProvinceAuditReamrk"].ToString());
+                sb.AppendLine(HttpUtility.HtmlEncode(dr["ProvinceAuditReamrk"].ToString()));
                 sb.AppendLine("     \n]]></f>");
 
                 sb.AppendLine("     <g CLASS=\"ColC\"><![CDATA[\n");
@@ -101,7 +101,7 @@ namespace WebRoot.OfficeManagement.NorsalixCreditPlatform
                 
 
                 sb.AppendLine("     <h CLASS=\"ColC\"><![CDATA[\n");
-                sb.AppendLine(dr["NorsalixAuditReamrk"].ToString());
+                sb.AppendLine(HttpUtility.HtmlEncode(dr["NorsalixAuditReamrk"].ToString()));
                 sb.AppendLine("     \n]]></h>");
 
                 sb.AppendLine("     <i CLASS=\"ColC\"><![CDATA[\n");
