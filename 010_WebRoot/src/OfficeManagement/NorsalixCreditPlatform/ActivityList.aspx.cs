@@ -54,7 +54,7 @@ namespace WebRoot.OfficeManagement.NorsalixCreditPlatform
             sb.AppendLine("     <PageSize>" + pageSize + "</PageSize>");
             sb.AppendLine("     <CurrentPage>" + currentPage + "</CurrentPage>");
             int num = 0;
-            foreach (System.Data.DataRow dr in sysData.Rows)
+            foreach (System.Data.DataRow dr in sysData.Rows.Cast<System.Data.DataRow>().Skip(currentPage * pageSize).Take(pageSize))
             {
                 num++;
                 sb.AppendLine("<Item>");
