@@ -53,7 +53,7 @@ namespace WebRoot.OfficeManagement.PractitionersInfo
             sbRows.AppendLine("     <PageSize>" + pageSize + "</PageSize>");
             sbRows.AppendLine("     <CurrentPage>" + currentPage + "</CurrentPage>");
             int i = 0;
-            foreach (DataRow row in dt.Rows)
+            foreach (DataRow row in dt.Rows.Cast<DataRow>().Skip(currentPage * pageSize).Take(pageSize))
             {
                 i++;
                 sbRows.AppendLine("<Item>");
@@ -66,7 +66,7 @@ namespace WebRoot.OfficeManagement.PractitionersInfo
                 sbRows.Append("</ID>");
 
                 sbRows.AppendLine("     <a><![CDATA[\n");
-                sbRows.AppendLine(row["Title"].ToString());
+                sbRows.AppendLine(HttpUtility.HtmlEncode(row["Title"].ToString()));
                 sbRows.AppendLine("     \n]]></a>");
 
 
