@@ -48,6 +48,10 @@ namespace WebRoot.OfficeManagement.PractitionersInfo
                     int  totalCount = 0;
                     var condition = Request.Form["condition"];
                     condition = BelleRia.PublicFrame.FormatCondition(condition);
+                    if (RegType == 5)//根据用户的会员级别，筛选上报列表
+                    {
+                        condition += " and typeid=1";//用户是物业公司，只改加载同类型的数据
+                    }
 
                     DataTable dtMain = new DataTable();
                     if (method == "downmain")
@@ -315,10 +319,10 @@ namespace WebRoot.OfficeManagement.PractitionersInfo
                 sb.AppendLine("             <![CDATA[\n" + (pageSize * currentPage + counter) + "\n]]>");
                 sb.AppendLine("         </ID>");
                 sb.AppendLine("         <ResourceID CLASS=\"ColL\">");
-                sb.AppendLine("             <![CDATA[\n" + model.ResourceTitle + "\n]]>");
+                sb.AppendLine("             <![CDATA[\n" + HttpUtility.HtmlEncode(model.ResourceTitle) + "\n]]>");
                 sb.AppendLine("         </ResourceID>");
                 sb.AppendLine("         <MemberID CLASS=\"ColL\">");
-                sb.AppendLine("             <![CDATA[\n" + model.MemberName + "\n]]>");
+                sb.AppendLine("             <![CDATA[\n" + HttpUtility.HtmlEncode(model.MemberName) + "\n]]>");
                 sb.AppendLine("         </MemberID>");
                 sb.AppendLine("         <status CLASS=\"ColC\">");
                 sb.AppendLine("             <![CDATA[\n" + GetStatusName(model.status) + "\n]]>");
