@@ -68,6 +68,11 @@ namespace WebRoot.OfficeManagement.RegisterManager
 		[AjaxMethod(AjaxPro.HttpSessionStateRequirement.Read)]
 		public string Save(long id, string agencyCode, string agencyName, string agencyAddress, string introduction, string linkMan, string linkPhone, byte status, long insertUserID)
 		{
+			BelleRia.Base.Authorization authorization = new BelleRia.Base.Authorization(MenuID);
+			if (id > 0 ? !authorization.Modify : !authorization.Add)
+			{
+				throw new UnauthorizedAccessException();
+			}
 			Hashtable htData = new Hashtable();
 			ReturnCode rtn = new ReturnCode();
 			htData.Add("AgencyCode", agencyCode);

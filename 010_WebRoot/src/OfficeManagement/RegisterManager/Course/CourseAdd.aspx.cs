@@ -78,6 +78,12 @@ namespace WebRoot.OfficeManagement.RegisterManager.Course
 
             string[] arr = saveJson.Split('§');
 
+            Authorization au = new Authorization("10602303");
+            if (arr[0] != "0" ? !au.Modify : !au.Add)
+            {
+                throw new UnauthorizedAccessException();
+            }
+
             // key-Value需与保存中英文对照一致
             Hashtable ht = new Hashtable();
 
