@@ -89,7 +89,7 @@ namespace WebRoot.OfficeManagement.RegisterManager.Course
                 sb.AppendLine("             <![CDATA[\n" + (pageSize * currentPage + i) + "\n]]>");
                 sb.AppendLine("         </z>");
                 sb.AppendLine("         <z CLASS=\"ColL\">");
-                sb.AppendLine("             <![CDATA[\n" + PublicFuction.CNullToStr(dr["CourseName"]) + "\n]]>");
+                sb.AppendLine("             <![CDATA[\n" + HttpUtility.HtmlEncode(PublicFuction.CNullToStr(dr["CourseName"])) + "\n]]>");
                 sb.AppendLine("         </z>");
                 sb.AppendLine("         <z CLASS=\"ColL\">");
                 sb.AppendLine("             <![CDATA[\n" + PublicFuction.CNullToStr(dr["ParamValueName"]) + "\n]]>");
@@ -117,6 +117,11 @@ namespace WebRoot.OfficeManagement.RegisterManager.Course
         [AjaxPro.AjaxMethod(AjaxPro.HttpSessionStateRequirement.ReadWrite)]
         public string Delete(string ids)
         {
+            Authorization au = new Authorization(MenuID);
+            if (!au.Delete)
+            {
+                throw new UnauthorizedAccessException();
+            }
             ReturnCode rc = courseBll.Del(ids.Trim(',')); ;
 
             return GlobalObject.escape(JsonConvert.SerializeObject(rc));
