@@ -36,7 +36,7 @@ namespace WebRoot.OfficeManagement.RegisterManager.Course
                 {
                     foreach (System.Data.DataRow row in dt.Rows)
                     {
-                        sb.AppendFormat("<option value='{0}' text='{1}'>{1}</option>", BelleRia.Base.PublicFuction.CNullToStr(row["ID"]), BelleRia.Base.PublicFuction.CNullToStr(row["CourseName"]));
+                        sb.AppendFormat("<option value='{0}' text='{1}'>{1}</option>", HttpUtility.HtmlEncode(BelleRia.Base.PublicFuction.CNullToStr(row["ID"])).Replace("'", "&#39;"), HttpUtility.HtmlEncode(BelleRia.Base.PublicFuction.CNullToStr(row["CourseName"])).Replace("'", "&#39;"));
                     }
                 }
                 Response.Clear();
