@@ -88,12 +88,21 @@ namespace WebRoot.OfficeManagement.RegisterManager.Course
             long id = 0;
             BelleRia.Base.ReturnCode rc = new BelleRia.Base.ReturnCode();
             TrainingCourseEntity entity = JsonConvert.DeserializeObject<TrainingCourseEntity>(saveJson);
+            BelleRia.Base.Authorization auth = new BelleRia.Base.Authorization(this.MenuID);
             if (entity.ID > 0)
             {
+                if (!auth.Modify)
+                {
+                    throw new UnauthorizedAccessException();
+                }
                 rc = bllTrainingCourse.Update(entity);
             }
             else
             {
+                if (!auth.Add)
+                {
+                    throw new UnauthorizedAccessException();
+                }
                 rc = bllTrainingCourse.Insert(entity, out id);
             }
 

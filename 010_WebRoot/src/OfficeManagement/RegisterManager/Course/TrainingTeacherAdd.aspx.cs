@@ -186,6 +186,11 @@ namespace WebRoot.OfficeManagement.RegisterManager.Course
 
             sbXml.Append("</root>");
             TrainingTeacherEntity entity = JsonConvert.DeserializeObject<TrainingTeacherEntity>(jsonArray[0]);
+            BelleRia.Base.Authorization auth = new BelleRia.Base.Authorization(this.MenuID);
+            if (entity.ID > 0 ? !auth.Modify : !auth.Add)
+            {
+                throw new UnauthorizedAccessException();
+            }
             if (entity.ID > 0)
             {
                 rc = bllTrainingTeacher.Update(entity);
