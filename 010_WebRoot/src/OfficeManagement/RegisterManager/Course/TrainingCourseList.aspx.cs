@@ -79,10 +79,10 @@ namespace WebRoot.OfficeManagement.RegisterManager.Course
                 sb.AppendLine("             <![CDATA[\n" + model.OrderID + "\n]]>");
                 sb.AppendLine("         </OrderID>");
                 sb.AppendLine("         <CourseName CLASS=\"ColL\">");
-                sb.AppendLine("             <![CDATA[\n" + model.CourseName + "\n]]>");
+                sb.AppendLine("             <![CDATA[\n" + HttpUtility.HtmlEncode(model.CourseName) + "\n]]>");
                 sb.AppendLine("         </CourseName>");
                 sb.AppendLine("         <TeacherName CLASS=\"ColL\">");
-                sb.AppendLine("             <![CDATA[\n" + model.TeacherName + "\n]]>");
+                sb.AppendLine("             <![CDATA[\n" + HttpUtility.HtmlEncode(model.TeacherName) + "\n]]>");
                 sb.AppendLine("         </TeacherName>");
                 sb.AppendLine("         <MsgCount CLASS=\"ColL\">");
                 sb.AppendLine("             <![CDATA[\n" + (model.MsgCount > 0 ? "已发送" : "") + "\n]]>");
@@ -105,6 +105,11 @@ namespace WebRoot.OfficeManagement.RegisterManager.Course
         [AjaxPro.AjaxMethod(AjaxPro.HttpSessionStateRequirement.Read)]
         public string Delete(string ids)
         {
+            BelleRia.Base.Authorization auth = new BelleRia.Base.Authorization(this.MenuID);
+            if (!auth.Delete)
+            {
+                throw new UnauthorizedAccessException();
+            }
             BelleRia.Base.ReturnCode rc = bllTrainingCourse.Delete(ids);
             return Microsoft.JScript.GlobalObject.escape(Newtonsoft.Json.JsonConvert.SerializeObject(rc));
         }
