@@ -62,22 +62,22 @@ namespace WebRoot.OfficeManagement.RegisterManager.Course
                 sb.AppendLine("             <![CDATA[\n" + ((pageSize * currentPage) + count) + "\n]]>");
                 sb.AppendLine("         </ID>");
                 sb.AppendLine("         <TeacherName CLASS=\"ColL\">");
-                sb.AppendLine("             <![CDATA[\n" + model.TeacherName + "\n]]>");
+                sb.AppendLine("             <![CDATA[\n" + HttpUtility.HtmlEncode(model.TeacherName) + "\n]]>");
                 sb.AppendLine("         </TeacherName>");
                 sb.AppendLine("         <Sex CLASS=\"ColL\">");
-                sb.AppendLine("             <![CDATA[\n" + model.Sex + "\n]]>");
+                sb.AppendLine("             <![CDATA[\n" + HttpUtility.HtmlEncode(Convert.ToString(model.Sex)) + "\n]]>");
                 sb.AppendLine("         </Sex>");
                 sb.AppendLine("         <BirthDate CLASS=\"ColL\">");
                 sb.AppendLine("             <![CDATA[\n" + BelleRia.Base.PublicFuction.CNullToDate(model.BirthDate, "yyyy-MM-dd") + "\n]]>");
                 sb.AppendLine("         </BirthDate>");
                 sb.AppendLine("         <WorkDept CLASS=\"ColL\">");
-                sb.AppendLine("             <![CDATA[\n" + model.WorkDept + "\n]]>");
+                sb.AppendLine("             <![CDATA[\n" + HttpUtility.HtmlEncode(Convert.ToString(model.WorkDept)) + "\n]]>");
                 sb.AppendLine("         </WorkDept>");
                 sb.AppendLine("         <MobilePhone CLASS=\"ColL\">");
-                sb.AppendLine("             <![CDATA[\n" + model.MobilePhone + "\n]]>");
+                sb.AppendLine("             <![CDATA[\n" + HttpUtility.HtmlEncode(Convert.ToString(model.MobilePhone)) + "\n]]>");
                 sb.AppendLine("         </MobilePhone>");
                 sb.AppendLine("         <Phone CLASS=\"ColL\">");
-                sb.AppendLine("             <![CDATA[\n" + model.Phone + "\n]]>");
+                sb.AppendLine("             <![CDATA[\n" + HttpUtility.HtmlEncode(Convert.ToString(model.Phone)) + "\n]]>");
                 sb.AppendLine("         </Phone>");
                 sb.AppendLine("         <op CLASS=\"ColC\">");
                 sb.AppendLine("             <![CDATA[\n<a href='#' onclick='TrainingTeacherList.Grid.GoEdit(" + model.ID + ")'>修改</a>\n]]>");
@@ -97,6 +97,11 @@ namespace WebRoot.OfficeManagement.RegisterManager.Course
         [AjaxPro.AjaxMethod(AjaxPro.HttpSessionStateRequirement.Read)]
         public string Delete(string ids)
         {
+            BelleRia.Base.Authorization auth = new BelleRia.Base.Authorization(this.MenuID);
+            if (!auth.Delete)
+            {
+                throw new UnauthorizedAccessException();
+            }
             BelleRia.Base.ReturnCode rc = bllTrainingTeacher.Delete(ids);
             return Microsoft.JScript.GlobalObject.escape(Newtonsoft.Json.JsonConvert.SerializeObject(rc));
         }
