@@ -74,10 +74,10 @@ namespace WebRoot.OfficeManagement.RegisterManager
                 sb.AppendLine("             <![CDATA[\n" + (pageSize * currentPage + serinumber).ToString() + "\n]]>");
                 sb.AppendLine("         </ID>");
                 sb.AppendLine("         <MemberID >");
-                sb.AppendLine("             <![CDATA[\n" + row["MemberName"].ToString() + "\n]]>");
+                sb.AppendLine("             <![CDATA[\n" + HttpUtility.HtmlEncode(row["MemberName"].ToString()) + "\n]]>");
                 sb.AppendLine("         </MemberID>");
                 sb.AppendLine("         <FeedbackTitle >");
-                sb.AppendLine("             <![CDATA[\n" + row["FeedbackTitle"].ToString() + "\n]]>");
+                sb.AppendLine("             <![CDATA[\n" + HttpUtility.HtmlEncode(row["FeedbackTitle"].ToString()) + "\n]]>");
                 sb.AppendLine("         </FeedbackTitle>");
                 sb.AppendLine("         <FeedbackDateTime CLASS=\"ColC\">");
                 sb.AppendLine("             <![CDATA[\n" + BelleRia.Base.PublicFuction.CNullToDate(row["FeedbackDateTime"], "yy/MM/dd HH:mm") + "\n]]>");
