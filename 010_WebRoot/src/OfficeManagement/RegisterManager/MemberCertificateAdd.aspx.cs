@@ -115,12 +115,17 @@ namespace WebRoot.OfficeManagement.RegisterManager
         public string Save(string ID, string MemberID, string CertificateName, string CertificateID, string CertificateType, string CertifyingAuthority, string EffectBeginDate, string EffectEndDate, string Remark)
         {
             ReturnCode rc = new ReturnCode();
+            Authorization Auth = new Authorization(MenuID);
             if (ID == "0" || string.IsNullOrEmpty(ID))
             {
+                if (!Auth.Add)
+                    return "-1#没有操作权限";
                 rc = bllCert.InsertMore(GetMemberIDCollection(MemberID), CertificateName, CertificateID, CertificateType, CertifyingAuthority, EffectBeginDate, EffectEndDate, Remark);
             }
             else
             {
+                if (!Auth.Modify)
+                    return "-1#没有操作权限";
                 rc = bllCert.Update(ID, MemberID, CertificateName, CertificateID, CertificateType, CertifyingAuthority, EffectBeginDate, EffectEndDate, Remark);
             }
 

@@ -73,16 +73,19 @@ namespace WebRoot.OfficeManagement.RegisterManager
             this.txtRemark.Value = table.Rows[0]["Remark"].ToString();
         }
 
-        [AjaxPro.AjaxMethod()]
+        [AjaxPro.AjaxMethod(AjaxPro.HttpSessionStateRequirement.ReadWrite)]
         public string Save(string ID, string TrainingClassID, string MemberID, string ExamName, string ExamScore, string ExamDate, string UserID, string Remark)
         {
             BelleRia.Base.ReturnCode Rc = new ReturnCode();
+            BelleRia.Base.Authorization auth = new BelleRia.Base.Authorization(MenuID);
             if (ID=="0"|| string.IsNullOrEmpty(ID))
             {
+                if (!auth.Add) return "-1#没有操作权限";
                 Rc = bllMExamScore.InsertMore(TrainingClassID, GetMemberIDCollection(MemberID), ExamName, ExamScore, ExamDate, UserID, Remark);
             }
             else
             {
+                if (!auth.Modify) return "-1#没有操作权限";
                 Rc = bllMExamScore.Update(ID,TrainingClassID, MemberID, ExamName, ExamScore, ExamDate, UserID, Remark);
             }
 
