@@ -85,7 +85,7 @@ namespace WebRoot.OfficeManagement.RegisterManager
                 sb.Append("\n]]></MemberID>");
 
                 sb.Append("<MemberName WIDTH=\"120px\" CLASS=\"WordWarp\"><![CDATA[\n");
-                sb.Append(dtData.Rows[i]["MemberName"].ToString());
+                sb.Append(HttpUtility.HtmlEncode(dtData.Rows[i]["MemberName"].ToString()));
                 sb.Append("\n]]></MemberName>");
 
                 sb.Append("<CertificateID WIDTH=\"120px\" CLASS=\"WordWarp\"><![CDATA[\n");
@@ -114,7 +114,7 @@ namespace WebRoot.OfficeManagement.RegisterManager
 
 
                 sb.Append("<Remark WIDTH=\"100px\" CLASS=\"WordWarp\"><![CDATA[\n");
-                sb.Append(dtData.Rows[i]["Remark"].ToString());
+                sb.Append(HttpUtility.HtmlEncode(dtData.Rows[i]["Remark"].ToString()));
                 sb.Append("\n]]></Remark>");
 
                 sb.Append("<Action CLASS=\"ColC\" ><![CDATA[\n");
@@ -148,6 +148,12 @@ namespace WebRoot.OfficeManagement.RegisterManager
         [AjaxPro.AjaxMethod(AjaxPro.HttpSessionStateRequirement.Read)]
         public string Delete(string IDCollection)
         {
+
+            Authorization CurAuth = new Authorization(MenuID);
+            if (!CurAuth.Delete)
+            {
+                throw new UnauthorizedAccessException("无删除权限");
+            }
 
             ReturnCode rc = new MemberCertificate().DeleteMore(IDCollection);
 
