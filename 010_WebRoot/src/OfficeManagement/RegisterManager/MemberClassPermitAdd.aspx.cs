@@ -87,12 +87,15 @@ namespace WebRoot.OfficeManagement.RegisterManager
             string TrainingClassName,long trainingClassRoomId, string Remark, string QRCodeSaveDir)
         {
             BelleRia.Base.ReturnCode Rc = new ReturnCode();
+            BelleRia.Base.Authorization auth = new BelleRia.Base.Authorization(MenuID);
             if (string.IsNullOrEmpty(Id) || Id.Trim()=="0")
             {
+                if (!auth.Add) return "0#没有权限";
                 Rc = bllMCPermit.InsertMore(MemberIDList, TrainingClassID,trainingClassRoomId, Remark);
             }
             else
             {
+                if (!auth.Modify) return "0#没有权限";
                 Rc = bllMCPermit.Update(Id,MemberIDList, TrainingClassID,trainingClassRoomId, Remark);
             }
             if (Rc.Code>0)
@@ -107,6 +110,8 @@ namespace WebRoot.OfficeManagement.RegisterManager
         /// </summary>
         public void GenerateQRCode(string MemberIDList, string TrainingClassID, string QRCodeSaveDir)
         {
+            if (string.IsNullOrEmpty(QRCodeSaveDir) || !Path.GetFullPath(QRCodeSaveDir).StartsWith(
+                HttpContext.Current.Request.PhysicalApplicationPath, StringComparison.OrdinalIgnoreCase)) return;
             if (!Directory.Exists(QRCodeSaveDir))
             {
                 Directory.CreateDirectory(QRCodeSaveDir);
