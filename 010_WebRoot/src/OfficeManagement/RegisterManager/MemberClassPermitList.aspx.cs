@@ -90,11 +90,11 @@ namespace WebRoot.OfficeManagement.RegisterManager
                 gridStr.Append("\n]]></CardID>");
 
                 gridStr.Append("<MemberName CLASS=\"WordWarp\"><![CDATA[\n");
-                gridStr.Append(GridTable.Rows[i]["MemberName"].ToString());
+                gridStr.Append(HttpUtility.HtmlEncode(GridTable.Rows[i]["MemberName"].ToString()));
                 gridStr.Append("\n]]></MemberName>");
 
                 gridStr.Append("<Remark CLASS=\"WordWarp\"><![CDATA[\n");
-                gridStr.Append(GridTable.Rows[i]["Remark"].ToString());
+                gridStr.Append(HttpUtility.HtmlEncode(GridTable.Rows[i]["Remark"].ToString()));
                 gridStr.Append("\n]]></Remark>");
                 gridStr.Append("<Action CLASS=\"ColC\" ><![CDATA[\n");
                 if (auth.Modify)
@@ -118,6 +118,11 @@ namespace WebRoot.OfficeManagement.RegisterManager
         [AjaxPro.AjaxMethod(AjaxPro.HttpSessionStateRequirement.ReadWrite)]
         public string Delete(string IDCollection)
         {
+            BelleRia.Base.Authorization auth = new BelleRia.Base.Authorization(MenuID);
+            if (!auth.Delete)
+            {
+                throw new UnauthorizedAccessException();
+            }
             RegisterManagerLib.MemberClassPermit bllMember = new RegisterManagerLib.MemberClassPermit();
             BelleRia.Base.ReturnCode Rc = bllMember.DeleteMore(IDCollection);
             return Microsoft.JScript.GlobalObject.escape(Rc.Code + "#" + Rc.Summary);
