@@ -50,7 +50,7 @@ namespace WebRoot.OfficeManagement.RegisterManager
             for (int i = 0; i < files.Count; i++)
             {
                 HttpPostedFile file = files[i];
-                string filename = "ExamScore" + System.DateTime.Now.ToString().Replace("-", "").Replace(":", "").Replace(" ", "") + "-" + i.ToString();
+                string filename = "ExamScore" + System.DateTime.Now.ToString().Replace("-", "").Replace(":", "").Replace(" ", "").Replace("/", "") + "-" + i.ToString();
                 ImportUploadFileInFullPath = filename + "IN.xls";
                 BelleRia.Tools.FileUoload.SaveAsFile(file, filePath + ImportUploadFileInFullPath);
 
@@ -71,6 +71,7 @@ namespace WebRoot.OfficeManagement.RegisterManager
             string sql = string.Empty;
             foreach (Aspose.Cells.Worksheet ws in workBook.Worksheets)
             {
+                if (ws.Cells.MaxRow < 0) continue;//空工作表跳过
                 string trainingClassName = string.Empty;
                 //得到相应的数据Table
                 DataTable dt = ws.Cells.ExportDataTable(0, 0, ws.Cells.MaxRow + 1, ws.Cells.MaxColumn + 1, true);
@@ -82,6 +83,7 @@ namespace WebRoot.OfficeManagement.RegisterManager
                 else
                 {
                     Response.Write("<script>parent.Upload.Error('上传的文件格式不正确');</script>");
+                    return;
                 }
             }
             //每次成功导入新文件后都情况临时表
@@ -193,7 +195,7 @@ namespace WebRoot.OfficeManagement.RegisterManager
                 for (int j = 0; j < colums.Length; j++)
                 {
                     sb.Append("<" + colums[j] + "><![CDATA[\n");
-                    sb.Append(dt.Rows[i][colums[j]].ToString());
+                    sb.Append(HttpUtility.HtmlEncode(dt.Rows[i][colums[j]].ToString()));
                     sb.Append("\n]]></" + colums[j] + ">");
                 }
                 sb.Append("</Item>");
