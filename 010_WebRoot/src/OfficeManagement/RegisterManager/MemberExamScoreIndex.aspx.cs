@@ -66,7 +66,7 @@ namespace WebRoot.OfficeManagement.RegisterManager
                 strB.Append("\n]]></MemberID>");
 
                 strB.Append("<MemberName WIDTH=\"150px\" CLASS=\"WordWarp\"><![CDATA[\n");
-                strB.Append(dt.Rows[i]["MemberName"].ToString());
+                strB.Append(HttpUtility.HtmlEncode(dt.Rows[i]["MemberName"].ToString()));
                 strB.Append("\n]]></MemberName>");
 
                 strB.Append("<TrainingClassName WIDTH=\"150px\" CLASS=\"WordWarp\"><![CDATA[\n");
@@ -86,7 +86,7 @@ namespace WebRoot.OfficeManagement.RegisterManager
                 strB.Append("\n]]></ExamDate>");
 
                 strB.Append("<Remark WIDTH=\"150px\" CLASS=\"WordWarp\"><![CDATA[\n");
-                strB.Append(dt.Rows[i]["Remark"].ToString());
+                strB.Append(HttpUtility.HtmlEncode(dt.Rows[i]["Remark"].ToString()));
                 strB.Append("\n]]></Remark>");
 
                 strB.Append("<Action CLASS=\"ColC\" ><![CDATA[\n");
@@ -107,6 +107,11 @@ namespace WebRoot.OfficeManagement.RegisterManager
         [AjaxPro.AjaxMethod(AjaxPro.HttpSessionStateRequirement.ReadWrite)]
         public string Delete(string IDCollection)
         {
+            Authorization au = new Authorization(MemberExamScoreIndex.MenuID);
+            if (!au.Delete)
+            {
+                throw new UnauthorizedAccessException("No delete permission.");
+            }
             ReturnCode OprationResult = new RegisterManagerLib.MemberExamScore().DeleteMore(IDCollection);
             return Microsoft.JScript.GlobalObject.escape(OprationResult.Code + "#" + OprationResult.Summary);
         }
