@@ -65,37 +65,37 @@ namespace WebRoot.OfficeManagement.RegisterManager
                 strB.Append("\n]]></ID>");
 
                 strB.Append("<RegisterID ><![CDATA[\n");
-                strB.Append(dt.Rows[i]["RegisterID"].ToString());
+                strB.Append(HttpUtility.HtmlEncode(dt.Rows[i]["RegisterID"].ToString()));
                 strB.Append("\n]]></RegisterID>");
 
                 strB.Append("<MemberName WIDTH=\"100px\" CLASS=\"WordWarp\"><![CDATA[\n");
-                strB.Append(dt.Rows[i]["MemberName"].ToString());
+                strB.Append(HttpUtility.HtmlEncode(dt.Rows[i]["MemberName"].ToString()));
                 strB.Append("\n]]></MemberName>");
 
                 strB.Append("<CardID ><![CDATA[\n");
-                strB.Append(dt.Rows[i]["CardID"].ToString());
+                strB.Append(HttpUtility.HtmlEncode(dt.Rows[i]["CardID"].ToString()));
                 strB.Append("\n]]></CardID>");
 
                 strB.Append("<MemberID><![CDATA[\n");
-                strB.Append(dt.Rows[i]["MemberID"].ToString());
+                strB.Append(HttpUtility.HtmlEncode(dt.Rows[i]["MemberID"].ToString()));
                 strB.Append("\n]]></MemberID>");
 
 
                 strB.Append("<MemberTypeName><![CDATA[\n");
-                strB.Append(dt.Rows[i]["MemberTypeName"].ToString());
+                strB.Append(HttpUtility.HtmlEncode(dt.Rows[i]["MemberTypeName"].ToString()));
                 strB.Append("\n]]></MemberTypeName>");
                 
 
                 strB.Append("<LinkMan><![CDATA[\n");
-                strB.Append(dt.Rows[i]["LinkMan"].ToString());
+                strB.Append(HttpUtility.HtmlEncode(dt.Rows[i]["LinkMan"].ToString()));
                 strB.Append("\n]]></LinkMan>");
 
                 strB.Append("<Mobile><![CDATA[\n");
-                strB.Append(dt.Rows[i]["Mobile"].ToString());
+                strB.Append(HttpUtility.HtmlEncode(dt.Rows[i]["Mobile"].ToString()));
                 strB.Append("\n]]></Mobile>");
 
                 strB.Append("<Phone><![CDATA[\n");
-                strB.Append(dt.Rows[i]["Phone"].ToString());
+                strB.Append(HttpUtility.HtmlEncode(dt.Rows[i]["Phone"].ToString()));
                 strB.Append("\n]]></Phone>");
 
                 strB.Append("<RegisterDate><![CDATA[\n");
@@ -103,7 +103,7 @@ namespace WebRoot.OfficeManagement.RegisterManager
                 strB.Append("\n]]></RegisterDate>");
 
                 strB.Append("<IP><![CDATA[\n");
-                strB.Append(dt.Rows[i]["IP"]);
+                strB.Append(HttpUtility.HtmlEncode(dt.Rows[i]["IP"].ToString()));
                 strB.Append("\n]]></IP>");
 
 
@@ -125,6 +125,10 @@ namespace WebRoot.OfficeManagement.RegisterManager
         [AjaxPro.AjaxMethod(AjaxPro.HttpSessionStateRequirement.ReadWrite)]
         public string Del(string CID)
         {
+            Authorization au = new Authorization(MenuID);
+            bool isAdmin = Session["UserName"].ToString().ToLower().Equals("admin");
+            if (!(au.Delete || isAdmin))
+                return "-1";
             string[] cIDs = CID.Split(',');
             StringBuilder strIDs = new StringBuilder();
 
