@@ -94,23 +94,23 @@ namespace WebRoot.OfficeManagement.RegisterManager
                 sB.Append("<select id=\"sltBillType\" name=\"BillType\"  style=\"width:100px;\">" + GetBillType(dt.Rows[i]["BillType"].ToString()) + "</select>");
                 sB.Append("\n]]></BillType>");
                 sB.Append("<TrainingClassName WIDTH=\"80px\" CLASS=\"WordWarp\" ><![CDATA[\n");
-                sB.Append("<input type=\"text\" name=\"BillCompanyName\"  MID=\"" + dt.Rows[i]["ID"].ToString() + "\" style=\"width:60px;\" value=\"" + dt.Rows[i]["BillCompanyName"].ToString() + "\"  ><span class=\"red\">*</span>");
+                sB.Append("<input type=\"text\" name=\"BillCompanyName\"  MID=\"" + dt.Rows[i]["ID"].ToString() + "\" style=\"width:60px;\" value=\"" + System.Web.HttpUtility.HtmlEncode(dt.Rows[i]["BillCompanyName"].ToString()) + "\"  ><span class=\"red\">*</span>");
                 sB.Append("\n]]></TrainingClassName>");
 
                 sB.Append("<BillTaxpayer><![CDATA[\n");
-                sB.Append("<input type=\"text\" name=\"BillTaxpayer\" style=\"width:100px;\" value=\"" + dt.Rows[i]["BillTaxpayer"].ToString() + "\">");
+                sB.Append("<input type=\"text\" name=\"BillTaxpayer\" style=\"width:100px;\" value=\"" + System.Web.HttpUtility.HtmlEncode(dt.Rows[i]["BillTaxpayer"].ToString()) + "\">");
                 sB.Append("\n]]></BillTaxpayer>");
 
                 sB.Append("<BillPeopleNum><![CDATA[\n");
-                sB.Append("<input type=\"text\" name=\"BillPeopleNum\"  style=\"width:100px;\" value=\"" + dt.Rows[i]["BillPeopleNum"].ToString() + "\">");
+                sB.Append("<input type=\"text\" name=\"BillPeopleNum\"  style=\"width:100px;\" value=\"" + System.Web.HttpUtility.HtmlEncode(dt.Rows[i]["BillPeopleNum"].ToString()) + "\">");
                 sB.Append("\n]]></BillPeopleNum>");
 
                 sB.Append("<BillMoney><![CDATA[\n");
-                sB.Append("<input type=\"text\" name=\"BillMoney\"  style=\"width:100px;\" value=\"" + dt.Rows[i]["BillMoney"].ToString() + "\">");
+                sB.Append("<input type=\"text\" name=\"BillMoney\"  style=\"width:100px;\" value=\"" + System.Web.HttpUtility.HtmlEncode(dt.Rows[i]["BillMoney"].ToString()) + "\">");
                 sB.Append("\n]]></BillMoney>");
 
                 sB.Append("<BillMail><![CDATA[\n");
-                sB.Append("<input type=\"text\" name=\"BillMail\"  style=\"width:100px;\" value=\"" + dt.Rows[i]["BillMail"].ToString() + "\">");
+                sB.Append("<input type=\"text\" name=\"BillMail\"  style=\"width:100px;\" value=\"" + System.Web.HttpUtility.HtmlEncode(dt.Rows[i]["BillMail"].ToString()) + "\">");
                 sB.Append("\n]]></BillMail>");
 
                 sB.Append("<op><![CDATA[\n");
@@ -146,8 +146,8 @@ namespace WebRoot.OfficeManagement.RegisterManager
                 TrainingClassType = dt.Rows[0]["TrainingClassType"].ToString();
                 lblContent.InnerHtml = "<table cellspacing=\"1\" cellpadding=\"1\" width=\"100%\" border=\"0\" >" +
                                                             "<tr class=\"row6\"  style=\"height:20px;vertical-align:middle;\" >" +
-                                                                   "<td width=\"40%\">报名主题：" + dt.Rows[0]["Content"].ToString() + "</td>" +
-                                                                   "<td>报 名 者：" + dt.Rows[0]["MemberName"].ToString() + "</td>" +
+                                                                   "<td width=\"40%\">报名主题：" + System.Web.HttpUtility.HtmlEncode(dt.Rows[0]["Content"].ToString()) + "</td>" +
+                                                                   "<td>报 名 者：" + System.Web.HttpUtility.HtmlEncode(dt.Rows[0]["MemberName"].ToString()) + "</td>" +
                                                                    "<td>报名时间：" + dt.Rows[0]["RegisterDate"].ToString() + "</td>" +
                                                               "</tr>" +
                                                               "<tr class=\"row6\" style=\"height:30px;vertical-align:middle;\" >" +
@@ -155,7 +155,7 @@ namespace WebRoot.OfficeManagement.RegisterManager
                                                                         "<br/>（报名费" + dt.Rows[0]["RegisterFee"].ToString() + "，住宿费" + dt.Rows[0]["HotelFee"].ToString() +
                                                                         "，住宿人员餐费" + dt.Rows[0]["HotelMealsFee"].ToString() + "，非住宿餐费" + dt.Rows[0]["LunchFee"].ToString() + "）</td>" +
                                                                         "<td>已收金额：" + dt.Rows[0]["ActuralBalance"].ToString() + "</td>" +
-                                                                     "<td>审核结果：" + dt.Rows[0]["Remark"].ToString() + "</td>" +
+                                                                     "<td>审核结果：" + System.Web.HttpUtility.HtmlEncode(dt.Rows[0]["Remark"].ToString()) + "</td>" +
                                                               "</tr></tr></table>";
 
                 txtRegisterID.Value = dt.Rows[0]["RegisterID"].ToString();
@@ -215,7 +215,7 @@ namespace WebRoot.OfficeManagement.RegisterManager
                 sb.AppendLine("<td class=\"row6\"><div id='divHotelDate' >" + GetHotelDate(PublicFuction.CDateToStr(dr["InDate"]), PublicFuction.CDateToStr(dr["OutDate"])) + "</div></td>");
                 sb.AppendLine("<td class=\"row5\">发票抬头</td>");
                 sb.AppendLine("<td class=\"row6\">");
-                sb.AppendLine("     <input type=\"text\" id=\"txtBillHead\" style='width:300px;' value='" + billHead + "' />");
+                sb.AppendLine("     <input type=\"text\" id=\"txtBillHead\" style='width:300px;' value=\"" + System.Web.HttpUtility.HtmlEncode(billHead) + "\" />");
                 sb.AppendLine("</td>");
             sb.AppendLine("</tr>");
             sb.AppendLine("<tr><td colspan=\"4\" class=\"LINE\"></td></tr>");
