@@ -103,23 +103,23 @@ namespace WebRoot.OfficeManagement.RegisterManager
 
                 //发票名称
                 Str.Append("<TrainingClassName WIDTH=\"80px\" CLASS=\"WordWarp\" ><![CDATA[\n");
-                Str.Append("<input type=\"text\" name=\"BillCompanyName\"  MID=\"" + Dt.Rows[i]["ID"].ToString() + "\" style=\"width:60px;\" value=\"" + Dt.Rows[i]["BillCompanyName"].ToString() + "\"  ><span class=\"red\">*</span>");
+                Str.Append("<input type=\"text\" name=\"BillCompanyName\"  MID=\"" + Dt.Rows[i]["ID"].ToString() + "\" style=\"width:60px;\" value=\"" + HttpUtility.HtmlEncode(Dt.Rows[i]["BillCompanyName"].ToString()) + "\"  ><span class=\"red\">*</span>");
                 Str.Append("\n]]></TrainingClassName>");
                 //纳税人识别号
                 Str.Append("<BillTaxpayer><![CDATA[\n");
-                Str.Append("<input type=\"text\" name=\"BillTaxpayer\" style=\"width:100px;\" value=\"" + Dt.Rows[i]["BillTaxpayer"].ToString() + "\">");
+                Str.Append("<input type=\"text\" name=\"BillTaxpayer\" style=\"width:100px;\" value=\"" + HttpUtility.HtmlEncode(Dt.Rows[i]["BillTaxpayer"].ToString()) + "\">");
                 Str.Append("\n]]></BillTaxpayer>");
                 //参会人数
                 Str.Append("<BillPeopleNum><![CDATA[\n");
-                Str.Append("<input type=\"text\" name=\"BillPeopleNum\"  style=\"width:100px;\" value=\"" + Dt.Rows[i]["BillPeopleNum"].ToString() + "\">");
+                Str.Append("<input type=\"text\" name=\"BillPeopleNum\"  style=\"width:100px;\" value=\"" + HttpUtility.HtmlEncode(Dt.Rows[i]["BillPeopleNum"].ToString()) + "\">");
                 Str.Append("\n]]></BillPeopleNum>");
                 //发票金额
                 Str.Append("<BillMoney><![CDATA[\n");
-                Str.Append("<input type=\"text\" name=\"BillMoney\"  style=\"width:100px;\" value=\"" + Dt.Rows[i]["BillMoney"].ToString() + "\">");
+                Str.Append("<input type=\"text\" name=\"BillMoney\"  style=\"width:100px;\" value=\"" + HttpUtility.HtmlEncode(Dt.Rows[i]["BillMoney"].ToString()) + "\">");
                 Str.Append("\n]]></BillMoney>");
                 //邮箱
                 Str.Append("<BillMail><![CDATA[\n");
-                Str.Append("<input type=\"text\" name=\"BillMail\"  style=\"width:100px;\" value=\"" + Dt.Rows[i]["BillMail"].ToString() + "\">");
+                Str.Append("<input type=\"text\" name=\"BillMail\"  style=\"width:100px;\" value=\"" + HttpUtility.HtmlEncode(Dt.Rows[i]["BillMail"].ToString()) + "\">");
                 Str.Append("\n]]></BillMail>");
                 //操作
                 Str.Append("<op><![CDATA[\n");
@@ -221,15 +221,15 @@ namespace WebRoot.OfficeManagement.RegisterManager
 
                 lblContent.InnerHtml = "<table cellspacing=\"1\" cellpadding=\"1\" width=\"100%\" border=\"0\" >" +
                                        "<tr class=\"row6\"  style=\"height:20px;vertical-align:middle;\" >" +
-                                       "<td width=\"40%\">报名主题：" + dt.Rows[0]["Content"].ToString() + "</td>" +
-                                       "<td>报 名 者：" + dt.Rows[0]["MemberName"].ToString()+ "</td>" +
+                                       "<td width=\"40%\">报名主题：" + HttpUtility.HtmlEncode(dt.Rows[0]["Content"].ToString()) + "</td>" +
+                                       "<td>报 名 者：" + HttpUtility.HtmlEncode(dt.Rows[0]["MemberName"].ToString())+ "</td>" +
                                        "<td>报名时间：" + dt.Rows[0]["RegisterDate"].ToString() + "</td>" +
                                        "</tr>" +
 
                                        "<tr class=\"row6\" style=\"height:30px;vertical-align:middle;\" >" +
                                        "<td>应收金额：" + dt.Rows[0]["ShouldBalance"].ToString() + "<br/>（报名费" + dt.Rows[0]["RegisterFee"].ToString() + "，住宿费" + dt.Rows[0]["HotelFee"].ToString() + "，住宿人员餐费" + dt.Rows[0]["HotelMealsFee"].ToString() + "，非住宿餐费" + dt.Rows[0]["LunchFee"].ToString() + "）</td>" +
                                        "<td>已收金额：" + dt.Rows[0]["ActuralBalance"].ToString() + "</td>" +
-                                       "<td>审核结果：" + dt.Rows[0]["Remark"].ToString() + "</td>" +
+                                       "<td>审核结果：" + HttpUtility.HtmlEncode(dt.Rows[0]["Remark"].ToString()) + "</td>" +
                                        "</tr>" +
                                        "</tr>" +
                                        "</table>";
@@ -791,7 +791,8 @@ namespace WebRoot.OfficeManagement.RegisterManager
                 CerMailAddr, ContactName, ContactMobile);
             Audit_UpdateIsHotel(id, isHotelSaveStr);
 
-            updateHotelDay(DateList, TrainingClassID, id);
+            if (!updateHotelDay(DateList, TrainingClassID, id))
+                return Microsoft.JScript.GlobalObject.escape("-1#保存酒店入住日期失败！");
 
             return Microsoft.JScript.GlobalObject.escape(Code.Code + "#" + Code.Summary);
         }
@@ -839,8 +840,7 @@ namespace WebRoot.OfficeManagement.RegisterManager
                     sql = sql.Substring(0, sql.Length - 1);
                 }
 
-                DataSource.Execute(sql, Param);
-                return true;
+                return DataSource.Execute(sql, Param).Code > 0;
             }
             catch (Exception)
             {
