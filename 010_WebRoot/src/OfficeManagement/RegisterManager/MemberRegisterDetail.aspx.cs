@@ -348,7 +348,7 @@ namespace WebRoot.OfficeManagement.RegisterManager
             if (!IsHas)
             {
                 string Bankfile = BelleRia.Base.PublicFuction.CNullToStr(obj);
-                url = "<input type='hidden' id='BankFile' value='" + Bankfile + "' />";
+                url = "<input type='hidden' id='BankFile' value='" + HttpUtility.HtmlAttributeEncode(Bankfile) + "' />";
                 IsHas = true;
             }
             return url;
