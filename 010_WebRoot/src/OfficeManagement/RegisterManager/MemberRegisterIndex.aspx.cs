@@ -281,6 +281,10 @@ namespace WebRoot.OfficeManagement.RegisterManager
                     typeIds.Add(typeValue.ToString());
                 }
             }
+            if (typeIds.Count == 0)
+            {
+                return sbStr.ToString();
+            }
             string strconditon = " and a.TrainingClassType in (" + string.Join(",", typeIds.ToArray()) + ")";
 
             #region 数据权限过滤
