@@ -26,11 +26,11 @@ namespace WebRoot.OfficeManagement.RegisterManager
         {
             AjaxPro.Utility.RegisterTypeForAjax(typeof(MemberRegisterPaymentConfirm));
             
-            SquareTypeName.Text = PublicFuction.CNullToStr(Request.QueryString["SquareTypeName"]);
-            OperatorDate.Text = PublicFuction.CNullToStr(Request.QueryString["OccurDate"]);
-            BillInfo.Text = PublicFuction.CNullToStr(Request.QueryString["BillNo"]);
-            PaidBalance.Text = PublicFuction.CNullToStr(Request.QueryString["PaidBalance"]);
-            BookBalance.Text = PublicFuction.CNullToStr(Request.QueryString["BookBalance"]);
+            SquareTypeName.Text = HttpUtility.HtmlEncode(PublicFuction.CNullToStr(Request.QueryString["SquareTypeName"]));
+            OperatorDate.Text = HttpUtility.HtmlEncode(PublicFuction.CNullToStr(Request.QueryString["OccurDate"]));
+            BillInfo.Text = HttpUtility.HtmlEncode(PublicFuction.CNullToStr(Request.QueryString["BillNo"]));
+            PaidBalance.Text = HttpUtility.HtmlEncode(PublicFuction.CNullToStr(Request.QueryString["PaidBalance"]));
+            BookBalance.Text = HttpUtility.HtmlEncode(PublicFuction.CNullToStr(Request.QueryString["BookBalance"]));
             iBackBalance.InnerText = "0.00";
             iShouldBalance.InnerText = PublicFuction.CNullToStr(PublicFuction.CNullToDec(Request.QueryString["PaidBalance"]) + PublicFuction.CNullToDec(Request.QueryString["BookBalance"]));
             iAutualBalance.Value = PublicFuction.CNullToStr(PublicFuction.CNullToDec(Request.QueryString["PaidBalance"]) + PublicFuction.CNullToDec(Request.QueryString["BookBalance"]));
