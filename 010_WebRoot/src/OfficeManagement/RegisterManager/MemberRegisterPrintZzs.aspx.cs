@@ -52,6 +52,10 @@ namespace WebRoot.OfficeManagement.RegisterManager
 
         protected HtmlForm form1;
 
+        private object previousUserName;
+
+        private bool userNameReplaced;
+
         #endregion
 
         public bool CreateSaveQRCode(string content, string path)
@@ -77,6 +81,8 @@ namespace WebRoot.OfficeManagement.RegisterManager
         {
             string TrainingStuRegisterID = Request.QueryString["ID"];
             string MemberID = (Request.QueryString["MemberID"] == null || Request.QueryString["MemberID"] == "") ? "" : Request.QueryString["MemberID"];
+            previousUserName = Session["UserName"];
+            userNameReplaced = true;
             Session["UserName"] = "admin";
             Meeting_MemberRegister bllmMemberRegister = new Meeting_MemberRegister();
             DataSet ds = bllmMemberRegister.MemberRegisterPrint(PublicFuction.CNullToInt64(TrainingStuRegisterID));
@@ -162,6 +168,19 @@ namespace WebRoot.OfficeManagement.RegisterManager
                 }
                 this.path = this.path + "\\" + this.QRCodefileName;
             }
+        }
+
+        protected override void OnUnload(EventArgs e)
+        {
+            if (userNameReplaced)
+            {
+                if (previousUserName == null)
+                    Session.Remove("UserName");
+                else
+                    Session["UserName"] = previousUserName;
+                userNameReplaced = false;
+            }
+            base.OnUnload(e);
         }
     }
 }
