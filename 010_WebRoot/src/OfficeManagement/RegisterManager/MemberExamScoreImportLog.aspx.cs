@@ -54,10 +54,10 @@ namespace WebRoot.OfficeManagement.RegisterManager
                 strB.Append("<![CDATA[\n" + (i + 1).ToString());
                 strB.Append("\n]]></ID>");
 
-                strB.Append("<Content WIDTH=\"800px\" CLASS=\"WordWarp\" >");
+                strB.Append("<Content WIDTH=\"800px\" CLASS=\"WordWarp\" ><![CDATA[\n");
                 //错误信息应该是程序错误，比如说丢失连接本身的问题，不应该显示给用户看
-                strB.Append(de.Rows[i]["Content"].ToString().Replace("未知应用程序错误!", ""));
-                strB.Append("</Content>");
+                strB.Append(HttpUtility.HtmlEncode(de.Rows[i]["Content"].ToString().Replace("未知应用程序错误!", "")));
+                strB.Append("\n]]></Content>");
 
                 strB.Append("<OpDate>");
                 strB.Append(de.Rows[i]["OpDate"].ToString());

@@ -57,9 +57,9 @@ namespace WebRoot.OfficeManagement.RegisterManager
                 strRes.Append("<ID CLASS=\"Col0\""+" CID=\""+dt.Rows[i]["ID"].ToString()+"\""+">");
                 strRes.Append("<![CDATA[\n" + (i + 1));
                 strRes.Append("\n]]></ID>");
-                strRes.Append("<Content WIDTH=\"800px\" CLASS=\"WordWarp\" >");
-                strRes.Append(dt.Rows[i]["Content"].ToString().Replace("未知应用程序错误!", ""));
-                strRes.Append("</Content>");
+                strRes.Append("<Content WIDTH=\"800px\" CLASS=\"WordWarp\" ><![CDATA[\n");
+                strRes.Append(HttpUtility.HtmlEncode(dt.Rows[i]["Content"].ToString().Replace("未知应用程序错误!", "")));
+                strRes.Append("\n]]></Content>");
                 strRes.Append("<OpDate>");
                 strRes.Append(dt.Rows[i]["OpDate"].ToString());
                 strRes.Append("</OpDate>");
