@@ -73,13 +73,17 @@ namespace WebRoot.OfficeManagement.RegisterManager
         public string Save(string ID, string MemberID, string TrainingClassID, string StudyEvaluation, string StudyTimes, string IsExam, string UserID, string Remark)
         {
             BelleRia.Base.ReturnCode rc = new ReturnCode();
+            BelleRia.Base.Authorization menu = new BelleRia.Base.Authorization(MenuID);
+            UserID = Session["UserID"].ToString();
             long[] memberIDCollection = GetMemberIDCollection(MemberID);
             if (ID == "0" || string.IsNullOrEmpty(ID))
             {
+                if (!menu.Add) throw new UnauthorizedAccessException();
                 rc = bllMSEvaluation.insertMore(memberIDCollection, TrainingClassID, StudyEvaluation, StudyTimes, IsExam, UserID, Remark);
             }
             else
             {
+                if (!menu.Modify) throw new UnauthorizedAccessException();
                 rc = bllMSEvaluation.Update(ID, MemberID, TrainingClassID, StudyEvaluation, StudyTimes, IsExam, UserID, Remark);
             }
             return rc.Code + "#" + rc.Summary;
