@@ -105,6 +105,10 @@ namespace WebRoot.OfficeManagement.RegisterManager
         [AjaxMethod(HttpSessionStateRequirement.Read)]
         public string Delete(string IDCollection)
         {
+            if (!new BelleRia.Base.Authorization(MenuID).Delete)
+            {
+                throw new UnauthorizedAccessException();
+            }
             ReturnCode rc = new MemberStudyEvaluation().DeleteMore(IDCollection);
             return GlobalObject.escape(rc.Code + "#" + rc.Summary);
         }
