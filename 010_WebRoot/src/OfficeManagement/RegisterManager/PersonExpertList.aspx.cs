@@ -51,7 +51,7 @@ namespace WebRoot.OfficeManagement.RegisterManager
                 sb.Append("\n]]></ID>");
                 //专家名
                 sb.Append("<ExpertName WIDTH=\"100px\" CLASS=\"WordWarp\"><![CDATA[\n");
-                sb.Append(dtTab.Rows[i]["ExpertName"].ToString());
+                sb.Append(System.Web.HttpUtility.HtmlEncode(dtTab.Rows[i]["ExpertName"].ToString()));
                 sb.Append("\n]]></ExpertName>");
                 //专家权限
                 sb.Append("<LinkMan><![CDATA[\n");
@@ -126,6 +126,10 @@ namespace WebRoot.OfficeManagement.RegisterManager
         [AjaxPro.AjaxMethod(AjaxPro.HttpSessionStateRequirement.Read)]
         public string Del(string CID)
         {
+            Authorization AuthObj = new Authorization(MenuID);
+            bool isAdmin = Session["UserName"].ToString().ToLower().Equals("admin");
+            if (!(AuthObj.Delete || isAdmin))
+                return "-1";
             string[] sCID = CID.Split(new char[] { ',' });
             StringBuilder sb = new StringBuilder();
             for (int i = 0; i < sCID.Length; i++)
