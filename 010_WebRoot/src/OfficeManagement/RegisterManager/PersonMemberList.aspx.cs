@@ -132,6 +132,10 @@ namespace WebRoot.OfficeManagement.RegisterManager
         [AjaxPro.AjaxMethod(AjaxPro.HttpSessionStateRequirement.ReadWrite)]
         public string Del(string CID)
         {
+            Authorization grid = new Authorization(MenuID);
+            bool IsAdmin = Session["UserName"].ToString().ToLower().Equals("admin");
+            if (!(grid.Delete || IsAdmin))
+                return "-1";
             //处理需要删除的值
             string[] arrLevel = CID.Split(',');
             StringBuilder sb = new StringBuilder();
@@ -166,8 +170,12 @@ namespace WebRoot.OfficeManagement.RegisterManager
         [AjaxPro.AjaxMethod(AjaxPro.HttpSessionStateRequirement.ReadWrite)]
         public string Unlock(string ID)
         {
+                Authorization grid = new Authorization(MenuID);
+                bool IsAdmin = Session["UserName"].ToString().ToLower().Equals("admin");
+                if (!(grid.Modify || IsAdmin))
+                    return "-1";
                 //传递到具体对象的Unlock方法
-                return new RegisterManagerLib.Member().Unlock(ID.ToString());
+                return new RegisterManagerLib.Member().Unlock(PublicFuction.CStrToInt(ID).ToString());
             
         }
     }
