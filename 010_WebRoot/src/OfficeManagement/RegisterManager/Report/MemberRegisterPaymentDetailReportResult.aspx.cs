@@ -261,7 +261,7 @@ namespace WebRoot.OfficeManagement.RegisterManager.Report
                                 left join
                                 (select min(OperatorDate) OperatorDate, MemberRegisterTrainingClassID from Register_MemberRegisterPayment
                                 group by MemberRegisterTrainingClassID
-                                 ) as d on d.MemberRegisterTrainingClassID = reg.ID
+                                 ) as d on d.MemberRegisterTrainingClassID = g.ID
 								 , System_Company 
 								  where 1=1 and inv.kind=1 ";
                     string sqlwherelou = sqlsele;
