@@ -68,7 +68,9 @@ namespace WebRoot.OfficeManagement.RegisterManager.Report.Training
             DataSet ds2 = new DataSet();
             DataSource.RunProc("sp_Certificate_Print", param, ds);
             DataSource.RunProc("sp_Certificate_Results_Print", param, ds2);
-            ds.Tables.Add(ds2.Tables[0]);
+            DataTable results = ds2.Tables[0].Copy();
+            results.TableName = "Table1";
+            ds.Tables.Add(results);
             ds.Relations.Add("mo",ds.Tables[0].Columns["学号"],ds.Tables[1].Columns["StudentNo"]);
             report.SetDataSource(ds);
             string printName = ConfigurationSettings.AppSettings["printName"];
