@@ -77,7 +77,7 @@ namespace WebRoot.OfficeManagement.RegisterManager.Report.Training
                     case 9: jobTitle4 += PublicFuction.CNullToInt(dr["num"]); break;//主管
                 }
             }
-            sbJobTitles.AppendFormat("总经理、副总（{0}）、项目经理（{1}）、部门经理（{2}）、主管（{3}）", jobTitle1, jobTitle2, jobTitle3, jobTitle4);
+            sbJobTitles.AppendFormat("总裁、董事长（{0}）、总经理、副总（{1}）、项目经理、部门经理（{2}）、主管（{3}）", jobTitle1, jobTitle2, jobTitle3, jobTitle4);
             StringBuilder sbKnowPath = new StringBuilder();
             dt = ds.Tables[3];
             int knowPath1 = 0, knowPath2 = 0, knowPath3 = 0, knowPath4 = 0, knowPath5 = 0, knowPath6=0; ;
