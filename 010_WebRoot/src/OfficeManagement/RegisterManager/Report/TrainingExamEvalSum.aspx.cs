@@ -53,15 +53,15 @@ namespace WebRoot.OfficeManagement.RegisterManager.Report
                 builder.AppendLine("         </ID>");
 
                 builder.AppendLine("         <TermName CLASS=\"ColL\">");
-                builder.AppendLine("             <![CDATA[\n" + dt.Rows[i]["TermName"] + "\n]]>");
+                builder.AppendLine("             <![CDATA[\n" + HttpUtility.HtmlEncode(Convert.ToString(dt.Rows[i]["TermName"])) + "\n]]>");
                 builder.AppendLine("         </TermName>");
 
                 builder.AppendLine("         <StudentNo CLASS=\"ColC\">");
-                builder.AppendLine("             <![CDATA[\n" + dt.Rows[i]["StudentNo"] + "\n]]>");
+                builder.AppendLine("             <![CDATA[\n" + HttpUtility.HtmlEncode(Convert.ToString(dt.Rows[i]["StudentNo"])) + "\n]]>");
                 builder.AppendLine("         </StudentNo>");
 
                 builder.AppendLine("         <MemberName CLASS=\"ColC\">");
-                builder.AppendLine("             <![CDATA[\n" + dt.Rows[i]["MemberName"] + "\n]]>");
+                builder.AppendLine("             <![CDATA[\n" + HttpUtility.HtmlEncode(Convert.ToString(dt.Rows[i]["MemberName"])) + "\n]]>");
                 builder.AppendLine("         </MemberName>");
 
                 //IsExam
