@@ -69,7 +69,7 @@ namespace WebRoot.OfficeManagement.RegisterManager
                 returnValue.AppendLine("         </ID>");
 
                 returnValue.AppendLine("         <z CLASS=\"ColL\">");
-                returnValue.AppendLine("             <![CDATA[\n <a href='#' onclick=StudentAttendanceList.Grid.RowDBLClick('" + dr["ID"] + "') >" + dr["MemberName"] + "</a> \n]]>");
+                returnValue.AppendLine("             <![CDATA[\n <a href='#' onclick=StudentAttendanceList.Grid.RowDBLClick('" + dr["ID"] + "') >" + HttpUtility.HtmlEncode(dr["MemberName"].ToString()) + "</a> \n]]>");
                 returnValue.AppendLine("         </z>");
                 returnValue.AppendLine("         <z CLASS=\"ColL\">");
                 returnValue.AppendLine("             <![CDATA[\n" + dr["StudentID"] + "\n]]>");
@@ -98,6 +98,9 @@ namespace WebRoot.OfficeManagement.RegisterManager
         [AjaxMethod(HttpSessionStateRequirement.Read)]
         public string Delete(string ids)
         {
+            Authorization mr = new Authorization(MenuID);
+            if (!mr.Delete)
+                throw new UnauthorizedAccessException();
             ReturnCode rc = bllStudentAttendance.Delete(ids);
             return GlobalObject.escape(rc.Code + "#" + rc.Summary);
         }
