@@ -77,6 +77,7 @@ namespace WebRoot.OfficeManagement.RegisterManager
                 else
                 {
                     Response.Write("<script>parent.Upload.Error('上传的文件格式不正确');</script>");
+                    return;
                 }
             }
             sql = "delete  from  Wygl_Charge_CalcError where  ChargeItemTypeID='10602601'   delete from " + dbTableName + " \n" + sql;
@@ -186,7 +187,7 @@ namespace WebRoot.OfficeManagement.RegisterManager
                 for (int j = 0; j < cols.Length; j++)
                 {
                     returnValue.Append("<" + cols[j] + "><![CDATA[\n");
-                    returnValue.Append(dt.Rows[i][cols[j]].ToString());
+                    returnValue.Append(HttpUtility.HtmlEncode(dt.Rows[i][cols[j]].ToString()));
                     returnValue.Append("\n]]></" + cols[j] + ">");
                 }
 
