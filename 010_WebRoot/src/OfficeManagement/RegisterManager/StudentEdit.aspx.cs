@@ -1,6 +1,7 @@
 using System;
 using System.Data;
 using System.Text;
+using System.Web;
 
 using BelleRia;
 using BelleRia.Base;
@@ -57,19 +58,19 @@ namespace WebRoot.OfficeManagement.RegisterManager
                 returnValue.Append("<input type=\"hidden\" id=\"ID\" name=\"ID\" Value=\"" + dt.Rows[i]["ID"].ToString() + "\" />" + (i + 1).ToString());
                 returnValue.Append("\n]]></ID>");
                 returnValue.Append("<MemberName WIDTH=\"120px\" CLASS=\"WordWarp\" ><![CDATA[\n");
-                returnValue.Append("<input type=\"text\" name=\"MemberName\"  MID=\"" + dt.Rows[i]["ID"].ToString() + "\" style=\"width:60px;\" value=\"" + dt.Rows[i]["MemberName"].ToString() + "\"  ><span class=\"red\">*</span>");
+                returnValue.Append("<input type=\"text\" name=\"MemberName\"  MID=\"" + dt.Rows[i]["ID"].ToString() + "\" style=\"width:60px;\" value=\"" + HttpUtility.HtmlEncode(dt.Rows[i]["MemberName"].ToString()) + "\"  ><span class=\"red\">*</span>");
                 returnValue.Append("\n]]></MemberName>");
                 returnValue.Append("<MemberID WIDTH=\"120px\"   CLASS=\"WordWarp\"><![CDATA[\n");
-                returnValue.Append("<input type=\"text\" name=\"CardID\" onblur=\"ID_Chk(this)\" value=\"" + dt.Rows[i]["CardID"].ToString() + "\" style=\"width:120px;\"value=\"\">");
+                returnValue.Append("<input type=\"text\" name=\"CardID\" onblur=\"ID_Chk(this)\" value=\"" + HttpUtility.HtmlEncode(dt.Rows[i]["CardID"].ToString()) + "\" style=\"width:120px;\"value=\"\">");
                 returnValue.Append("\n]]></MemberID>");
                 returnValue.Append("<JobTitle WIDTH=\"120px\"  CLASS=\"WordWarp\"><![CDATA[\n");
                 returnValue.Append("<select id=\"sltJobTitle\" name=\"JobTitle\"  style=\"width:100px;\">" + GetJobTitle(dtJobTitle, dt.Rows[i]["JobTitle"].ToString()) + "</select>");
                 returnValue.Append("\n]]></JobTitle>");
                 returnValue.Append("<Mobile WIDTH=\"120px\" CLASS=\"WordWarp\"><![CDATA[\n");
-                returnValue.Append("<input type=\"text\" name=\"Mobile\" style=\"width:100px;\" value=\"" + dt.Rows[i]["Mobile"].ToString() + "\">");
+                returnValue.Append("<input type=\"text\" name=\"Mobile\" style=\"width:100px;\" value=\"" + HttpUtility.HtmlEncode(dt.Rows[i]["Mobile"].ToString()) + "\">");
                 returnValue.Append("\n]]></Mobile>");
                 returnValue.Append("<Phone WIDTH=\"120px\" CLASS=\"WordWarp\"><![CDATA[\n");
-                returnValue.Append("<input type=\"text\" name=\"Phone\"  style=\"width:100px;\" value=\"" + dt.Rows[i]["Phone"].ToString() + "\">");
+                returnValue.Append("<input type=\"text\" name=\"Phone\"  style=\"width:100px;\" value=\"" + HttpUtility.HtmlEncode(dt.Rows[i]["Phone"].ToString()) + "\">");
                 returnValue.Append("\n]]></Phone>");
                 returnValue.Append("<Action CLASS=\"ColR\"><![CDATA[\n");
                 returnValue.Append("<a href=\"javascript:void(0);\" onclick=\"Grid.Delete(this,'"+dt.Rows[i]["ID"].ToString() +"');\" >删除</a>");
