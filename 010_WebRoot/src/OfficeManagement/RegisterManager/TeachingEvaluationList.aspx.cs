@@ -64,16 +64,16 @@ namespace WebRoot.OfficeManagement.RegisterManager
                 returnValue.AppendLine("         </ID>");
 
                 returnValue.AppendLine("         <z>");
-                returnValue.AppendLine("             <![CDATA[\n" + dr["MemberName"] + "\n]]>");
+                returnValue.AppendLine("             <![CDATA[\n" + System.Web.HttpUtility.HtmlEncode(dr["MemberName"].ToString()) + "\n]]>");
                 returnValue.AppendLine("         </z>");
                 returnValue.AppendLine("         <z WIDTH=\"200px\" CLASS=\"WordWarp\" >");
-                returnValue.AppendLine("             <![CDATA[\n" + dr["TrainingClassName"] + "\n]]>");
+                returnValue.AppendLine("             <![CDATA[\n" + System.Web.HttpUtility.HtmlEncode(dr["TrainingClassName"].ToString()) + "\n]]>");
                 returnValue.AppendLine("         </z>");
                 returnValue.AppendLine("         <z WIDTH=\"200px\" CLASS=\"WordWarp\" >");
-                returnValue.AppendLine("             <![CDATA[\n" + dr["TrainingClassRoomName"] + "\n]]>");
+                returnValue.AppendLine("             <![CDATA[\n" + System.Web.HttpUtility.HtmlEncode(dr["TrainingClassRoomName"].ToString()) + "\n]]>");
                 returnValue.AppendLine("         </z>");
                 returnValue.AppendLine("         <z WIDTH=\"300px\" CLASS=\"WordWarp\" >");
-                returnValue.AppendLine("             <![CDATA[\n" + dr["EvaluationContent"] + "\n]]>");
+                returnValue.AppendLine("             <![CDATA[\n" + System.Web.HttpUtility.HtmlEncode(dr["EvaluationContent"].ToString()) + "\n]]>");
                 returnValue.AppendLine("         </z>");
                 returnValue.AppendLine("         <EvaluationDate CLASS=\"ColL\">");
                 returnValue.AppendLine("             <![CDATA[\n" + PublicFuction.CNullToDate(dr["EvaluationDate"], "yyyy-MM-dd") + "\n]]>");
