@@ -76,7 +76,7 @@ namespace WebRoot.OfficeManagement.RegisterManager.Training
                     sbData.AppendLine("</z>");
                     sbData.AppendLine("<z CLASS=\"ColL\">");
                     sbData.AppendLine("<![CDATA[" + "\n"
-                   + BelleRia.Base.PublicFuction.CNullToStr(row["MemberName"])
+                   + HttpUtility.HtmlEncode(BelleRia.Base.PublicFuction.CNullToStr(row["MemberName"]))
                    + "\n" + "]]>");
                     sbData.AppendLine("</z>");
                     sbData.AppendLine("<z CLASS=\"ColL\">");
