@@ -24,6 +24,11 @@ namespace WebRoot.OfficeManagement.RegisterManager.Training
 
         private global::RegisterManager.Training.Certificate bll = new global::RegisterManager.Training.Certificate();
 
+        // 括号后的附加条件：只允许“and/or 列 比较 常量”（如学号范围）
+        private static readonly System.Text.RegularExpressions.Regex ExtraCondition = new System.Text.RegularExpressions.Regex(
+            @"^(?:\s*(?:and|or)\s+(?:\w+\.)?\w+\s*(?:(?:=|<>|>=|<=|>|<|like)\s*V|between\s+V\s+and\s+V|(?:not\s+)?in\s*\(\s*V(?:\s*,\s*V)*\s*\)))*\s*$"
+            .Replace("V", @"(?:'[^']*'|-?\d+(?:\.\d+)?)"), System.Text.RegularExpressions.RegexOptions.IgnoreCase);
+
         protected void Page_Load(object sender, EventArgs e)
         {
             CT1.IPATH = BasePage.IPATH;
@@ -44,7 +49,7 @@ namespace WebRoot.OfficeManagement.RegisterManager.Training
             int intIndex = condition.IndexOf('(');
             DataTable dt = null;
             string sqlIn = "";
-            if (intIndex > 0)
+            if (intIndex > 0 && ExtraCondition.IsMatch(condition.Substring(intIndex + 1)))
             {
                 sqlIn = condition.Substring(intIndex + 1);
                 condition = BelleRia.PublicFrame.FormatCondition(condition.Substring(0, intIndex + 1));
@@ -74,7 +79,7 @@ namespace WebRoot.OfficeManagement.RegisterManager.Training
                     sbData.AppendLine("</z>");
                     sbData.AppendLine("<z CLASS=\"ColL\">");
                     sbData.AppendLine("<![CDATA[" + "\n"
-                   + BelleRia.Base.PublicFuction.CNullToStr(row["MemberName"])
+                   + HttpUtility.HtmlEncode(BelleRia.Base.PublicFuction.CNullToStr(row["MemberName"]))
                    + "\n" + "]]>");
                     sbData.AppendLine("</z>");
                     sbData.AppendLine("<z CLASS=\"ColL\">");
