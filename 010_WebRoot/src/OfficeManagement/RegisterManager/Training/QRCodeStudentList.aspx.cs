@@ -64,9 +64,6 @@ namespace WebRoot.OfficeManagement.RegisterManager.Training
                             DateTime trainingEndDate = PublicFuction.CNullToDate(termDt.Rows[0]["TrainingEndDate"]);
                             string trainingName = PublicFuction.CNullToStr(cateDt.Rows[0]["TrainingName"]);
 
-                            trainingBeginDate = DateTime.Now;
-                            trainingEndDate = DateTime.Now.AddDays(10);
-
                             DataTable dt2 = new DataTable();
                             dt2.Columns.Add("序号");
                             dt2.Columns.Add("姓名");
