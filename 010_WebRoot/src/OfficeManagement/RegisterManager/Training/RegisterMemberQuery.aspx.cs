@@ -18,7 +18,7 @@ namespace WebRoot.OfficeManagement.RegisterManager.Training
     {
         protected System.Web.UI.HtmlControls.HtmlForm form1;
 
-        private static readonly Regex FieldsPattern = new Regex(@"^[\w\s,\[\]\.]+$");
+        private static readonly Regex FieldsPattern = new Regex(@"^\s*(?:\[[^\[\]]+\]|[\w\.]+)(?:\s+(?:as\s+)?(?:\[[^\[\]]+\]|\w+))?(?:\s*,\s*(?:\[[^\[\]]+\]|[\w\.]+)(?:\s+(?:as\s+)?(?:\[[^\[\]]+\]|\w+))?)*\s*$", RegexOptions.IgnoreCase);
         private static readonly Regex ColumnPattern = new Regex(@"^\w+$");
         private static readonly string[] Connectors = { "and", "or" };
         private static readonly string[] Operators = { "=", "<>", "!=", ">", ">=", "<", "<=", "like", "not like" };
@@ -46,8 +46,8 @@ namespace WebRoot.OfficeManagement.RegisterManager.Training
                         sqlWhere.Append("  " + (i != 0 ? queryRow[0] : ""));
                         sqlWhere.Append(" " + queryRow[1]);
                         sqlWhere.Append("  " + queryRow[2]);
-                        sqlWhere.Append("  @" + queryRow[1]);
-                        pl.addParameter("@" + queryRow[1], queryRow[3]);
+                        sqlWhere.Append("  @" + queryRow[1] + "_" + i);
+                        pl.addParameter("@" + queryRow[1] + "_" + i, queryRow[3]);
                     }
                 }
 
