@@ -85,7 +85,7 @@ namespace WebRoot.OfficeManagement.RegisterManager.Training
                 strb.AppendLine("             <![CDATA[\n" + (pageSize * currentPage + i) + "\n]]>");
                 strb.AppendLine("         </ID>");
                 strb.AppendLine("         <z CLASS=\"ColL\">");
-                strb.AppendLine("             <![CDATA[\n " + dr["MemberName"] + " \n]]>");
+                strb.AppendLine("             <![CDATA[\n " + HttpUtility.HtmlEncode(dr["MemberName"].ToString()) + " \n]]>");
                 strb.AppendLine("         </z>");
 
                 strb.AppendLine("         <z CLASS=\"ColL\">");
@@ -130,6 +130,7 @@ namespace WebRoot.OfficeManagement.RegisterManager.Training
         [AjaxPro.AjaxMethod(AjaxPro.HttpSessionStateRequirement.ReadWrite)]
         public string Delete(string ids)
         {
+            if (!new Authorization(this.MenuID).Delete) throw new UnauthorizedAccessException();
             ReturnCode rc = bllStudentAttendance.Delete(ids);
             return GlobalObject.escape(rc.Code + "#" + rc.Summary);
         }
@@ -137,6 +138,7 @@ namespace WebRoot.OfficeManagement.RegisterManager.Training
         [AjaxPro.AjaxMethod(AjaxPro.HttpSessionStateRequirement.ReadWrite)]
         public string UpdateSignInStatus(string ids, int signInStatus)
         {
+            if (!new Authorization(this.MenuID).Read) throw new UnauthorizedAccessException();
             ReturnCode rc = bllStudentAttendance.UpdateSignInStatus(ids, signInStatus);
             return GlobalObject.escape(rc.Code + "#" + rc.Summary);
         }
