@@ -52,9 +52,6 @@ namespace WebRoot.OfficeManagement.RegisterManager.Training
 
                             String className = BelleRia.Base.PublicFuction.CNullToStr(ctTable.Rows[0]["TrainingName"]);
 
-                            beginDate = DateTime.Now;
-                            endDate = System.DateTime.Now.AddDays(10); //当期时间日上日10天时间
-
                             #region ==== 构建数据 ====
                             DataTable reDt = new DataTable();
                             reDt.Columns.Add("序号");
@@ -203,7 +200,7 @@ namespace WebRoot.OfficeManagement.RegisterManager.Training
                     sb.AppendLine("             <![CDATA[\n" + BelleRia.Base.PublicFuction.CNullToStr(row["StudentNo"]) + "\n]]>");
                     sb.AppendLine("         </z>");
                     sb.AppendLine("         <z CLASS=\"ColL\">");
-                    sb.AppendLine("             <![CDATA[\n" + BelleRia.Base.PublicFuction.CNullToStr(row["MemberName"]) + "\n]]>");
+                    sb.AppendLine("             <![CDATA[\n" + HttpUtility.HtmlEncode(BelleRia.Base.PublicFuction.CNullToStr(row["MemberName"])) + "\n]]>");
                     sb.AppendLine("         </z>");
                     sb.AppendLine("         <z CLASS=\"ColL\">");
                     sb.AppendLine("             <![CDATA[\n" + BelleRia.Base.PublicFuction.CNullToStr(row["Sex"]) + "\n]]>");
@@ -212,7 +209,7 @@ namespace WebRoot.OfficeManagement.RegisterManager.Training
                     sb.AppendLine("             <![CDATA[\n" + BelleRia.Base.PublicFuction.CNullToStr(row["CardID"]) + "\n]]>");
                     sb.AppendLine("         </z>");
                     sb.AppendLine("         <z CLASS=\"ColL\">");
-                    sb.AppendLine("             <![CDATA[\n" + BelleRia.Base.PublicFuction.CNullToStr(row["WorkCompany"]) + "\n]]>");
+                    sb.AppendLine("             <![CDATA[\n" + HttpUtility.HtmlEncode(BelleRia.Base.PublicFuction.CNullToStr(row["WorkCompany"])) + "\n]]>");
                     sb.AppendLine("         </z>");
                     sb.AppendLine("         <z CLASS=\"ColL\">");
                     sb.AppendLine("             <![CDATA[\n" + BelleRia.Base.PublicFuction.CNullToStr(row["Mobile"]) + "\n]]>");
@@ -265,6 +262,10 @@ namespace WebRoot.OfficeManagement.RegisterManager.Training
         [AjaxPro.AjaxMethod(AjaxPro.HttpSessionStateRequirement.Read)]
         public String Delete(String id)
         {
+            if (!new BelleRia.Base.Authorization(this.MenuID).Modify)
+            {
+                throw new UnauthorizedAccessException();
+            }
             BelleRia.Base.ReturnCode rtn = bll.TermStudentDelete(id);
             if (rtn.Summary != null && rtn.Summary.Contains("FK_Register_TrainingGroupStudent_TermStudentID"))
             {
@@ -276,6 +277,10 @@ namespace WebRoot.OfficeManagement.RegisterManager.Training
         [AjaxPro.AjaxMethod(AjaxPro.HttpSessionStateRequirement.Read)]
         public string Alter(string ids, long userID)
         {
+            if (!new BelleRia.Base.Authorization(this.MenuID).Modify)
+            {
+                throw new UnauthorizedAccessException();
+            }
             BelleRia.Base.ReturnCode co = this.bll.StudentAlter_Save(ids, userID);
             return Microsoft.JScript.GlobalObject.escape(co.Code+"#"+co.Summary);
         }
