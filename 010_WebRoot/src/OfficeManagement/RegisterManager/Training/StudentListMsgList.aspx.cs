@@ -54,10 +54,10 @@ namespace WebRoot.OfficeManagement.RegisterManager.Training
                 sb.Append("</ID>");
 
                 sb.AppendLine("         <MemberName CLASS=\"ColC\">");
-                sb.AppendLine("             <![CDATA[\n<span contentEditable=\"true\">" + (row["MemberName"]) + "</span>\n]]>");
+                sb.AppendLine("             <![CDATA[\n<span contentEditable=\"true\">" + HttpUtility.HtmlEncode(Convert.ToString(row["MemberName"])) + "</span>\n]]>");
                 sb.AppendLine("         </MemberName>");
                 sb.AppendLine("         <MessageContent CLASS=\"ColL\">");
-                sb.AppendLine("             <![CDATA[\n<span contentEditable=\"true\">" + row["MessageContent"] + "</span>\n]]>");
+                sb.AppendLine("             <![CDATA[\n<span contentEditable=\"true\">" + HttpUtility.HtmlEncode(Convert.ToString(row["MessageContent"])) + "</span>\n]]>");
                 sb.AppendLine("         </MessageContent>");
                 sb.AppendLine("         <sendtime CLASS=\"ColC\">");
                 sb.AppendLine("             <![CDATA[\n<span contentEditable=\"true\">" + BelleRia.Base.PublicFuction.CNullToDate(row["sendtime"], "yyyy-MM-dd") + "</span>\n]]>");
