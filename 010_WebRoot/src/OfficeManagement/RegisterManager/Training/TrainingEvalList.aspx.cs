@@ -163,6 +163,11 @@ namespace WebRoot.OfficeManagement.RegisterManager.Training
         [AjaxMethod(HttpSessionStateRequirement.Read)]
         public string Delete(string ids)
         {
+            Authorization power = new Authorization(MenuID);
+            if (!power.Delete)
+            {
+                throw new UnauthorizedAccessException();
+            }
             var code = bllTrainingEval.Delete(ids);
             return GlobalObject.escape(Newtonsoft.Json.JsonConvert.SerializeObject(code));
         }
