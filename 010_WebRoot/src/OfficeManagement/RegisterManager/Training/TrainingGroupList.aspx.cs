@@ -3,6 +3,7 @@ namespace WebRoot.OfficeManagement.RegisterManager.Training
     using System;
     using System.Collections.Generic;
     using System.Data;
+    using System.Web;
     using System.Web.UI;
     using System.Web.UI.HtmlControls;
     using AjaxPro;
@@ -110,7 +111,7 @@ namespace WebRoot.OfficeManagement.RegisterManager.Training
 
                 returnsb.AppendLine("         <GroupName CLASS=\"ColL\">");
                 returnsb.AppendLine(@"             <![CDATA[
-" + m.GroupName + @"
+" + HttpUtility.HtmlEncode(m.GroupName) + @"
 ]]>");
                 returnsb.AppendLine("         </GroupName>");
 
@@ -137,7 +138,7 @@ namespace WebRoot.OfficeManagement.RegisterManager.Training
 <a href='#' onclick='TrainingGroupList.Grid.GoStudent(" + m.ID + @")'>学员管理</a>
 ]]>");
                 returnsb.AppendLine(@"             <![CDATA[
-<a href='#' onclick='TrainingGroupList.Grid.GoSendMsg(" + m.TermID + "," + m.ID + ",\"" + m.GroupName + @""")'>发送短信</a>
+<a href='#' onclick='TrainingGroupList.Grid.GoSendMsg(" + m.TermID + "," + m.ID + ",\"" + HttpUtility.HtmlEncode(HttpUtility.JavaScriptStringEncode(m.GroupName)) + @""")'>发送短信</a>
 ]]>");
                 returnsb.AppendLine("         </op>");
 

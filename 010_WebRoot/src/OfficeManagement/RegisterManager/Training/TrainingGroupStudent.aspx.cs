@@ -111,7 +111,7 @@ namespace WebRoot.OfficeManagement.RegisterManager.Training
 
                     returnsb.AppendLine("         <z CLASS=\"ColL\">");
                     returnsb.AppendLine(@"             <![CDATA[
-" + PublicFuction.CNullToStr(m["GroupName"]) + @"
+" + System.Web.HttpUtility.HtmlEncode(PublicFuction.CNullToStr(m["GroupName"])) + @"
 ]]>");
                     returnsb.AppendLine("         </z>");
 
