@@ -354,11 +354,12 @@ namespace WebRoot.OfficeManagement.RegisterManager.Training
                 string tempScore = row["ScoreName"].CNullToStr(); ;
                 if (index == 2)
                 {
-                    sb.AppendLine("<![CDATA[ <input name='txtScoreName' type='text' value='" + tempScore + "'/><span>" + tempScore + "</span>]]>");
+                    string encodedScore = System.Web.HttpUtility.HtmlEncode(tempScore);
+                    sb.AppendLine("<![CDATA[ <input name='txtScoreName' type='text' value='" + encodedScore + "'/><span>" + encodedScore + "</span>]]>");
                 }
                 else
                 {
-                    sb.AppendFormat("<![CDATA[ <select ><option value='1' {0}>合格</option>\r\n                    <option value='2' {1}>不合格</option></select><span>" + tempScore + "</span>]]>", tempScore == "合格" ? "selected='selected'" : "", tempScore != "合格" ? "selected='selected'" : "");
+                    sb.AppendFormat("<![CDATA[ <select ><option value='1' {0}>合格</option>\r\n                    <option value='2' {1}>不合格</option></select><span>" + System.Web.HttpUtility.HtmlEncode(tempScore) + "</span>]]>", tempScore == "合格" ? "selected='selected'" : "", tempScore != "合格" ? "selected='selected'" : "");
                 }
                 sb.AppendLine("</z>");
                 sb.AppendLine("</Item>");
@@ -394,6 +395,8 @@ namespace WebRoot.OfficeManagement.RegisterManager.Training
         [AjaxMethod(HttpSessionStateRequirement.Read)]
         public string Save(string scoreIds, string scores, string examKind)
         {
+            if (!new BelleRia.Base.Authorization(MenuID).Modify)
+                throw new UnauthorizedAccessException();
             string[] idArray = scoreIds.Split(',');
             string[] scoreArray = scores.Split(',');
             StringBuilder xml = new StringBuilder("<?xml version=\"1.0\" ?><root>");
