@@ -152,6 +152,12 @@ namespace WebRoot.OfficeManagement.RegisterManager
         {
             string result = "";
 
+            Authorization auth = new Authorization("101000");
+            if (!auth.Add)
+            {
+                return GlobalObject.escape(result);
+            }
+
             EntityFactory factory = new EntityFactory(SysConfig.ConnectionString);
             try
             {
@@ -162,7 +168,7 @@ namespace WebRoot.OfficeManagement.RegisterManager
                 entity.KindId = "10600101";
                 entity.Title = title;
                 entity.Content = content;
-                entity.CreateBy = userId;
+                entity.CreateBy = getSession("userid").ToString();
                 entity.CreateDate = System.DateTime.Now;
                 entity.PublicDate = PublicFuction.CStrToDate(pucblicDate);
                 entity.StartDate = PublicFuction.CStrToDate(startDate);
