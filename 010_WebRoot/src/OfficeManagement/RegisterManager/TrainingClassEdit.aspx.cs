@@ -343,6 +343,8 @@ namespace WebRoot.OfficeManagement.RegisterManager
                 wr.LimitDay = PublicFuction.CStrToInt(limitDay);
                 wr.FromBy = fromBy;
                 wr.FileId = Int64.Parse(fileId);
+                if (!string.IsNullOrWhiteSpace(courseStartDate))
+                    wr.CourseStartDate = PublicFuction.CStrToDate(courseStartDate);
                 if (wr.ID > 0)
                 {
                     string UpdateSQL = PublicFunction.GetUpdateSql(ht, "WEB_Resource", PublicFuction.CStrToInt64(id));
