@@ -240,12 +240,12 @@ namespace WebRoot.OfficeManagement.RegisterManager
 
                     //标题
                     html.Append("<Title><![CDATA[\n");
-                    html.Append(dtEmp.Rows[i]["Title"].ToString());
+                    html.Append(HttpUtility.HtmlEncode(dtEmp.Rows[i]["Title"].ToString()));
                     html.Append("\n]]></Title>");
 
                     //发起人
                     html.Append("<Fromby><![CDATA[\n");
-                    html.Append(dtEmp.Rows[i]["Fromby"].ToString());
+                    html.Append(HttpUtility.HtmlEncode(dtEmp.Rows[i]["Fromby"].ToString()));
                     html.Append("\n]]></Fromby>");
 
                     //开始日期
@@ -290,6 +290,11 @@ namespace WebRoot.OfficeManagement.RegisterManager
         [AjaxPro.AjaxMethod(AjaxPro.HttpSessionStateRequirement.ReadWrite)]
         public string Aduit(string CID)
         {
+            Authorization a = new Authorization(MenuID);
+            if (!a.Modify)
+            {
+                return "-1";
+            }
 
             string sql1 = "update WEB_Resource set ViewState=1 where id=" + PublicFuction.CStrToInt(CID).ToString();
 
@@ -307,6 +312,11 @@ namespace WebRoot.OfficeManagement.RegisterManager
         [AjaxPro.AjaxMethod(AjaxPro.HttpSessionStateRequirement.ReadWrite)]
         public string Delete(string CID)
         {
+            Authorization a = new Authorization(MenuID);
+            if (!a.Delete)
+            {
+                return "-1";
+            }
             string[] cidarr = CID.Split(new char[] { ',' });
             string str_cid = string.Empty;
             for (int i = 0; i < cidarr.Length; i++)
