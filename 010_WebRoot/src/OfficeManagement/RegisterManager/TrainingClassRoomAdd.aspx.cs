@@ -128,6 +128,11 @@ namespace WebRoot.OfficeManagement.RegisterManager
         {
             System.Collections.Hashtable ht = new System.Collections.Hashtable();
             BelleRia.Base.ReturnCode rc = new BelleRia.Base.ReturnCode();
+            BelleRia.Base.Authorization a = new BelleRia.Base.Authorization(MenuID);
+            if ((id > 0 && !a.Modify) || (id <= 0 && !a.Add))
+            {
+                throw new UnauthorizedAccessException();
+            }
 
             ht.Add("TrainingClassID", trainingClassID);
             ht.Add("ClassRoomName", classRoomName);
