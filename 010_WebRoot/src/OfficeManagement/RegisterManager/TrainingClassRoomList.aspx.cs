@@ -74,19 +74,19 @@ namespace WebRoot.OfficeManagement.RegisterManager
                 html.AppendLine("         </ID>");
 
                 html.AppendLine("         <TrainingClassID CLASS=\"ColL\">");
-                html.AppendLine("             <![CDATA[\n" + dr["TrainingClassName"] + "\n]]>");
+                html.AppendLine("             <![CDATA[\n" + HttpUtility.HtmlEncode(dr["TrainingClassName"].ToString()) + "\n]]>");
                 html.AppendLine("         </TrainingClassID>");
 
                 html.AppendLine("         <ClassRoomName CLASS=\"ColL\">");
-                html.AppendLine("             <![CDATA[\n" + " <a href='#' onclick=\"TrainingClassRoomList.Grid.RowDBLClick('" + dr["ID"].ToString() + "')\" >" + dr["ClassRoomName"] + "</a> " + "\n]]>");
+                html.AppendLine("             <![CDATA[\n" + " <a href='#' onclick=\"TrainingClassRoomList.Grid.RowDBLClick('" + dr["ID"].ToString() + "')\" >" + HttpUtility.HtmlEncode(dr["ClassRoomName"].ToString()) + "</a> " + "\n]]>");
                 html.AppendLine("         </ClassRoomName>");
 
                 html.AppendLine("         <CooperatePartner CLASS=\"ColL\">");
-                html.AppendLine("             <![CDATA[\n" + " " + dr["CooperatePartner"] + " " + "\n]]>");
+                html.AppendLine("             <![CDATA[\n" + " " + HttpUtility.HtmlEncode(dr["CooperatePartner"].ToString()) + " " + "\n]]>");
                 html.AppendLine("         </CooperatePartner>");
 
                 html.AppendLine("         <ClassRoomPlace CLASS=\"ColL\">");
-                html.AppendLine("             <![CDATA[\n" + dr["ClassRoomPlace"] + "\n]]>");
+                html.AppendLine("             <![CDATA[\n" + HttpUtility.HtmlEncode(dr["ClassRoomPlace"].ToString()) + "\n]]>");
                 html.AppendLine("         </ClassRoomPlace>");
                 
                 html.AppendLine("     </Item>");
@@ -99,6 +99,11 @@ namespace WebRoot.OfficeManagement.RegisterManager
         [AjaxPro.AjaxMethod(AjaxPro.HttpSessionStateRequirement.ReadWrite)]
         public string Delete(string ids)
         {
+            Authorization a = new Authorization(MenuID);
+            if (!a.Delete)
+            {
+                throw new UnauthorizedAccessException();
+            }
             ReturnCode rc = bllTrainingClassRoom.Delete(ids);
 
             return Microsoft.JScript.GlobalObject.escape(rc.Code + "#" + rc.Summary);
