@@ -117,8 +117,11 @@ namespace WebRoot.OfficeManagement.RegisterManager
         /// <returns></returns>
         private string ReplaceSpecial(string name)
         {
-            string newName = name.Replace('\'', '‘');
+            string newName = name.Replace("\\", "\\\\");
+            newName = newName.Replace('\'', '‘');
             newName = newName.Replace("\r\n", "");
+            newName = newName.Replace("\r", "").Replace("\n", "");
+            newName = newName.Replace("</", "<\\/");
             return newName;
         }
 
