@@ -71,6 +71,11 @@ namespace WebRoot.OfficeManagement.RegisterManager
         public string Save(long id, Int64 trainingClassRoomId, int noticeType, string noticeTitle, string pubDate, int limitDay, string noticeContent, Int64 insertUserID)
         {
 
+            BelleRia.Base.Authorization MyRight = new BelleRia.Base.Authorization(MenuID);
+            if (id > 0 ? !MyRight.Modify : !MyRight.Add)
+            {
+                throw new UnauthorizedAccessException();
+            }
             Hashtable ht = new Hashtable();
             ReturnCode r = new ReturnCode();
             ht.Add("TrainingClassRoomId", trainingClassRoomId);
@@ -79,7 +84,7 @@ namespace WebRoot.OfficeManagement.RegisterManager
             ht.Add("PubDate", pubDate);
             ht.Add("LimitDay", limitDay);
             ht.Add("NoticeContent", noticeContent);
-            ht.Add("InsertUserID", insertUserID);
+            ht.Add("InsertUserID", PublicFuction.CNullToInt64(getSession("UserID")));
             ht.Add("UpdateDate", DateTime.Now.ToString());
             if (id>0)
             {
