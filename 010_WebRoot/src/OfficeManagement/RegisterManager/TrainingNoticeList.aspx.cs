@@ -71,10 +71,10 @@ namespace WebRoot.OfficeManagement.RegisterManager
                 sb.AppendLine("             <![CDATA[\n" + (pageSize * currentPage + i )+ "\n]]>");
                 sb.AppendLine("         </ID>");
                 sb.AppendLine("         <NoticeTitle CLASS=\"ColL\">");
-                sb.AppendLine("             <![CDATA[\n <a href='#' onclick=\"TrainingNoticeList.Grid.RowDBLClick('" + row["ID"].ToString() + "')\" >" + row["NoticeTitle"] + "</a> \n]]>");
+                sb.AppendLine("             <![CDATA[\n <a href='#' onclick=\"TrainingNoticeList.Grid.RowDBLClick('" + row["ID"].ToString() + "')\" >" + HttpUtility.HtmlEncode(Convert.ToString(row["NoticeTitle"])) + "</a> \n]]>");
                 sb.AppendLine("         </NoticeTitle>");
                 sb.AppendLine("         <TrainingClassRoomId CLASS=\"ColL\">");
-                sb.AppendLine("             <![CDATA[\n" + row["TrainingClassRoomName"] + "\n]]>");
+                sb.AppendLine("             <![CDATA[\n" + HttpUtility.HtmlEncode(Convert.ToString(row["TrainingClassRoomName"])) + "\n]]>");
                 sb.AppendLine("         </TrainingClassRoomId>");
                 sb.AppendLine("         <PubDate CLASS=\"ColL\">");
                 sb.AppendLine("             <![CDATA[\n" + PublicFuction.CNullToDate(row["PubDate"], "yyyy-MM-dd") + "\n]]>");
