@@ -470,15 +470,24 @@ namespace WebRoot.OfficeManagement.RegisterManager
             string unitcn = "仟佰拾亿仟佰拾万仟佰拾元角分";
             yj = (money * 100).ToString("f0");
             unitcn = unitcn.Substring(unitcn.Length - yj.Length);
+            bool zero = false;
             for (int t = 0; t < yj.Length; t++)
             {
                 int num = PublicFuction.CNullToInt(yj.Substring(t, 1));
                 string unit = unitcn.Substring(t, 1);
                 string stoppointbus = ("零壹贰叁肆伍陆柒捌玖").Substring(num, 1);
                 if (stoppointbus != "零")
-                    resultcn += stoppointbus + unit;
-                else if (stoppointbus == "零" && unit == "元")
+                {
+                    resultcn += (zero ? "零" : "") + stoppointbus + unit;
+                    zero = false;
+                }
+                else if (unit == "元" || ((unit == "万" || unit == "亿") && resultcn.Length > 0 && !resultcn.EndsWith("亿")))
+                {
                     resultcn += unit;
+                    zero = false;
+                }
+                else if (resultcn.Length > 0)
+                    zero = true;
             }
             return resultcn;
         }
