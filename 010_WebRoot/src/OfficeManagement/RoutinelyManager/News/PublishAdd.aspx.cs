@@ -103,12 +103,19 @@ namespace WebRoot.OfficeManagement.RoutinelyManager.News
         protected System.Web.UI.HtmlControls.HtmlInputHidden iTrainClassID;
         protected System.Web.UI.HtmlControls.HtmlInputCheckBox IsDownFile;
         /// <summary>
-        /// These fields are static, so one value is shared by every request and every user of this
-        /// page in the application domain. Each first load overwrites it, and later saves read
-        /// whatever was set last.
+        /// These values are kept in the page's ViewState, so each page instance keeps the value
+        /// set on its own first load through its postbacks.
         /// </summary>
-        protected static string skindid = "";
-        protected static string IsShowPrecinctID = "0";
+        protected string skindid
+        {
+            get { return ViewState["skindid"] as string ?? ""; }
+            set { ViewState["skindid"] = value; }
+        }
+        protected string IsShowPrecinctID
+        {
+            get { return ViewState["IsShowPrecinctID"] as string ?? "0"; }
+            set { ViewState["IsShowPrecinctID"] = value; }
+        }
 
         protected System.Web.UI.WebControls.Panel VueEditFlag;
         protected System.Web.UI.WebControls.HiddenField ContentJson;
@@ -369,8 +376,8 @@ namespace WebRoot.OfficeManagement.RoutinelyManager.News
             Precincts.BindDataToControl(dtPrecincts, "ID", "ResName", "-1");
 
 
-            // Refreshed only on the first load and stored in a static field, so it is shared
-            // across requests in the same way as skindid.
+            // Refreshed only on the first load and kept in ViewState in the same way as
+            // skindid.
             IsShowPrecinctID = new SystemParamValue().getParamValue("10109025", "1").ToString();
             if (IsShowPrecinctID == "0")
             {
