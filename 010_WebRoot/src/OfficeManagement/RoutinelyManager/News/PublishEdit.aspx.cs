@@ -536,7 +536,7 @@ namespace WebRoot.OfficeManagement.RoutinelyManager.News
 
         private bool GetUserPower()
         {
-            if (IsPostBack) return true;
+            if (IsPostBack) return true.Equals(this.ViewState["UserPower"]);
 
             string sqlWhere = " And A.KindID='" + rs.fieldByName("KindId").ToString() + "' " +
                               "AND (CHARINDEX('," + SystemUsers.UserID.ToString() + ",',','+A.PowerUsersID+',') > 0 " +" OR ISNULL(A.PowerUsersID,'')='') ";
@@ -546,6 +546,7 @@ namespace WebRoot.OfficeManagement.RoutinelyManager.News
                 return false;
             }
 
+            this.ViewState["UserPower"] = true;
             return true;
         }
 
