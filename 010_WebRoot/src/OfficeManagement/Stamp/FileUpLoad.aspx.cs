@@ -36,7 +36,7 @@ namespace WebRoot.OfficeManagement.Stamp
                         string fileName = arrFile[0].ToString();
                         DataTable dt = ProcessDataForUserSocialSecurity(filePath, fileName);
                         Session["TargetResult"] = dt;
-                        jsHolder.Controls.Add(new LiteralControl("saveSuccess('" + fileName + "'); \r\n"));
+                        jsHolder.Controls.Add(new LiteralControl("saveSuccess('" + EscapeJs(fileName) + "'); \r\n"));
                     }
                 }
                 catch (Exception ex)
@@ -46,6 +46,19 @@ namespace WebRoot.OfficeManagement.Stamp
                 }
             }
         }
+        private static string EscapeJs(string s)
+        {
+            System.Text.StringBuilder sb = new System.Text.StringBuilder();
+            foreach (char c in s)
+            {
+                if (char.IsLetterOrDigit(c) || c == '.' || c == '-' || c == '_')
+                    sb.Append(c);
+                else
+                    sb.Append("\\u" + ((int)c).ToString("x4"));
+            }
+            return sb.ToString();
+        }
+
         /// <summary>
         /// 保存上传的文件
         /// </summary>
