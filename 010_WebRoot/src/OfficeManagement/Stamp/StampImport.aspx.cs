@@ -79,7 +79,7 @@ namespace WebRoot.OfficeManagement.Stamp
                             string FieldName = dc.ColumnName;
                             string FieldValue = row[FieldName].ToString();
 
-                            sb.Append("<td>" + (string.IsNullOrEmpty(FieldValue) ? "&nbsp;" : FieldValue) + "</td>");
+                            sb.Append("<td>" + (string.IsNullOrEmpty(FieldValue) ? "&nbsp;" : HttpUtility.HtmlEncode(FieldValue)) + "</td>");
                         }
                         // 定义行尾
                         sb.Append("</tr>");
@@ -165,7 +165,8 @@ namespace WebRoot.OfficeManagement.Stamp
                     htData.Add("StampNameAbbr", dr["印章简称"].ToString());
                     if (string.IsNullOrEmpty(dr["印章简称"].ToString()))
                     {
-                        break;
+                        resultMessage = resultMessage + dr["印章名称"].ToString() + "\r\n";
+                        continue;
                     }
                     string staTypeStr = GetStampTypeID(dr["印章类别"].ToString());
                     if (string.IsNullOrWhiteSpace(staTypeStr))
