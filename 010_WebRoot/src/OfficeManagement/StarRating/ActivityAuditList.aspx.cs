@@ -53,12 +53,12 @@ namespace WebRoot.OfficeManagement.StarRating
             int type = 1;
             if (Condition.Contains("Type_1§"))
             {
-                Condition.Replace("IsMember_1§", "");
+                Condition = Condition.Replace("Type_1§", "");
                 type = 1;
             }
             else if (Condition.Contains("Type_2§"))
             {
-                Condition.Replace("IsMember_2§", "");
+                Condition = Condition.Replace("Type_2§", "");
                 type = 2;
             }
 
