@@ -44,7 +44,7 @@ namespace WebRoot.OfficeManagement.StarRating
             strXml.AppendLine("     <CurrentPage>" + currentPage + "</CurrentPage>");
 
             int count = 0;
-            foreach (DataRow row in dt.Rows)
+            foreach (DataRow row in dt.Rows.Cast<DataRow>().Skip(currentPage * pageSize).Take(pageSize))
             {
                 count++;
                 strXml.AppendLine("<Item>");
@@ -59,7 +59,7 @@ namespace WebRoot.OfficeManagement.StarRating
 
 
                 strXml.AppendLine("     <b><![CDATA[\n");
-                strXml.AppendLine(row["Title"].ToString());
+                strXml.AppendLine(HttpUtility.HtmlEncode(row["Title"].ToString()));
                 strXml.AppendLine("     \n]]></b>");
 
                 strXml.AppendLine("     <c CLASS=\"ColC\"><![CDATA[\n");
