@@ -190,7 +190,7 @@ namespace WebRoot.OfficeManagement.StarRating
                     if (file.ContentLength > 1024 * 1024 * 100)
                     { OverSizeCount++; }
 
-                    if (fileTypes.IndexOf(Path.GetExtension(file.FileName)) < 0)
+                    if (!fileTypes.Split('|').Contains(Path.GetExtension(file.FileName), StringComparer.OrdinalIgnoreCase))
                     {
                         fileTypeErrCount++;
                     }
@@ -214,9 +214,10 @@ namespace WebRoot.OfficeManagement.StarRating
                 {
                     HttpPostedFile file = postedFile;
                     var filename = Path.GetFileName(file.FileName);
-                    file.SaveAs(UploadPath + rqadress + filename);
+                    var savename = Guid.NewGuid().ToString("N") + "_" + filename;
+                    file.SaveAs(UploadPath + rqadress + savename);
 
-                    AddFileToData(fileId, filename, rqadress + filename, file.ContentLength.ToString());
+                    AddFileToData(fileId, filename, rqadress + savename, file.ContentLength.ToString());
                 }
             }
             return returnE;
@@ -451,8 +452,8 @@ namespace WebRoot.OfficeManagement.StarRating
                     WorkPH.Controls.Add(new System.Web.UI.LiteralControl("<input type='hidden' name='Type' value='00' id='type1_" + MemberIndex + "_Type'>"));
                     WorkPH.Controls.Add(new System.Web.UI.LiteralControl("<input type='hidden' name='DetailType' value='01' id='type1_" + MemberIndex + "_DetailType'></div></td>"));
 
-                    WorkPH.Controls.Add(new System.Web.UI.LiteralControl("<td><div><input name = '" + MemberIndex + "_R_HonorName' id = '" + MemberIndex + "_R_HonorName' value='" + dt.Rows[i]["HonorName"] + "'  /></div></td>"));
-                    WorkPH.Controls.Add(new System.Web.UI.LiteralControl("<td><div><input name = '" + MemberIndex + "_R_HonorLevel' id = '" + MemberIndex + "_R_HonorLevel' value='" + dt.Rows[i]["HonorLevel"] + "'  /></div></td>"));
+                    WorkPH.Controls.Add(new System.Web.UI.LiteralControl("<td><div><input name = '" + MemberIndex + "_R_HonorName' id = '" + MemberIndex + "_R_HonorName' value='" + HttpUtility.HtmlEncode(PublicFuction.CNullToStr(dt.Rows[i]["HonorName"])) + "'  /></div></td>"));
+                    WorkPH.Controls.Add(new System.Web.UI.LiteralControl("<td><div><input name = '" + MemberIndex + "_R_HonorLevel' id = '" + MemberIndex + "_R_HonorLevel' value='" + HttpUtility.HtmlEncode(PublicFuction.CNullToStr(dt.Rows[i]["HonorLevel"])) + "'  /></div></td>"));
                     WorkPH.Controls.Add(new System.Web.UI.LiteralControl("<td><div><input  onfocus=\"WdatePicker({dateFmt:'yyyy-MM-dd'});\" class=\"Wdate ListIPT\" type='input' name='" + MemberIndex + "_R_HonorDate' id='" + MemberIndex + "_R_HonorDate' value='" + PublicFuction.CNullToDate(dt.Rows[i]["HonorDate"], "yyyy-MM-dd") + "' style='width:38%;height:25px;line-height:18px;'></div></td>"));
                     WorkPH.Controls.Add(new System.Web.UI.LiteralControl("</tr>"));
                     MemberIndex++;
@@ -475,8 +476,8 @@ namespace WebRoot.OfficeManagement.StarRating
                     AwardPH.Controls.Add(new System.Web.UI.LiteralControl("<input type='hidden' name='Type' value='00' id='type1_" + MemberIndex + "_Type'>"));
                     AwardPH.Controls.Add(new System.Web.UI.LiteralControl("<input type='hidden' name='DetailType' value='01' id='type1_" + MemberIndex + "_DetailType'></div></td>"));
 
-                    AwardPH.Controls.Add(new System.Web.UI.LiteralControl("<td><div><input name = '" + MemberIndex + "_NR_HonorName' id = '" + MemberIndex + "_NR_HonorName' value='" + dt.Rows[i]["HonorName"] + "'  /></div></td>"));
-                    AwardPH.Controls.Add(new System.Web.UI.LiteralControl("<td><div><input name = '" + MemberIndex + "_NR_HonorLevel' id = '" + MemberIndex + "_NR_HonorLevel' value='" + dt.Rows[i]["HonorLevel"] + "'  /></div></td>"));
+                    AwardPH.Controls.Add(new System.Web.UI.LiteralControl("<td><div><input name = '" + MemberIndex + "_NR_HonorName' id = '" + MemberIndex + "_NR_HonorName' value='" + HttpUtility.HtmlEncode(PublicFuction.CNullToStr(dt.Rows[i]["HonorName"])) + "'  /></div></td>"));
+                    AwardPH.Controls.Add(new System.Web.UI.LiteralControl("<td><div><input name = '" + MemberIndex + "_NR_HonorLevel' id = '" + MemberIndex + "_NR_HonorLevel' value='" + HttpUtility.HtmlEncode(PublicFuction.CNullToStr(dt.Rows[i]["HonorLevel"])) + "'  /></div></td>"));
                     AwardPH.Controls.Add(new System.Web.UI.LiteralControl("<td><div><input  onfocus=\"WdatePicker({dateFmt:'yyyy-MM-dd'});\" class=\"Wdate ListIPT\" type='input' name='" + MemberIndex + "_NR_HonorDate' id='" + MemberIndex + "_NR_HonorDate' value='" + PublicFuction.CNullToDate(dt.Rows[i]["HonorDate"], "yyyy-MM-dd") + "' style='width:38%;height:25px;line-height:18px;'></div></td>"));
                     AwardPH.Controls.Add(new System.Web.UI.LiteralControl("</tr>"));
                     MemberIndex++;
