@@ -72,15 +72,15 @@ namespace WebRoot.OfficeManagement.StarRating
                 strXml.Append("\n]]></CityYear>");
 
                 strXml.Append("<ProjectName CLASS=\"ColC\"><![CDATA[\n");
-                strXml.Append(list_Row["ProjectName"].ToString());
+                strXml.Append(HttpUtility.HtmlEncode(list_Row["ProjectName"].ToString()));
                 strXml.Append("\n]]></ProjectName>");
 
                 strXml.Append("<CompanyName CLASS=\"ColC\"><![CDATA[\n");
-                strXml.Append(list_Row["CompanyName"].ToString());
+                strXml.Append(HttpUtility.HtmlEncode(list_Row["CompanyName"].ToString()));
                 strXml.Append("\n]]></CompanyName>");
 
                 strXml.Append("<CompanyCity CLASS=\"ColC\"><![CDATA[\n");
-                strXml.Append(list_Row["CompanyCity"].ToString());
+                strXml.Append(HttpUtility.HtmlEncode(list_Row["CompanyCity"].ToString()));
                 strXml.Append("\n]]></CompanyCity>");
 
                 strXml.Append("<ProjectType CLASS=\"ColC\"><![CDATA[\n");
@@ -88,11 +88,11 @@ namespace WebRoot.OfficeManagement.StarRating
                 strXml.Append("\n]]></ProjectType>");
 
                 strXml.Append("<ProjectManger CLASS=\"ColC\"><![CDATA[\n");
-                strXml.Append(list_Row["ProjectManger"].ToString());
+                strXml.Append(HttpUtility.HtmlEncode(list_Row["ProjectManger"].ToString()));
                 strXml.Append("\n]]></ProjectManger>");
 
                 strXml.Append("<Phone CLASS=\"ColC\"><![CDATA[\n");
-                strXml.Append(list_Row["Phone"].ToString());
+                strXml.Append(HttpUtility.HtmlEncode(list_Row["Phone"].ToString()));
                 strXml.Append("\n]]></Phone>");
 
                 strXml.Append("<StartDate CLASS=\"ColC\"><![CDATA[\n");
