@@ -410,7 +410,7 @@ namespace WebRoot.OfficeManagement.StarRating
                 {
                     HttpPostedFile hpf = up;
                     if (hpf.ContentLength > 104857600) sizenum = sizenum + 1;
-                    if (fileTypes.IndexOf(Path.GetExtension(hpf.FileName)) < 0) typenum++;
+                    if (!fileTypes.Split('|').Contains(Path.GetExtension(hpf.FileName), StringComparer.OrdinalIgnoreCase)) typenum++;
                 }
                 string applyOnSize = sizenum > 0 ? "有" + sizenum + "个文件超出100M" : "";
                 string applyOnType = typenum > 0 ? "有" + typenum + "个文件超出范围，请上传" + fileTypes + "类型文件。" : "";
@@ -430,8 +430,9 @@ namespace WebRoot.OfficeManagement.StarRating
                 {
                     HttpPostedFile hpf = up;
                     string fileName = Path.GetFileName(hpf.FileName);
-                    hpf.SaveAs(strFilePath + path + fileName);
-                    AddFileToData(fileId, fileName, path + fileName, hpf.ContentLength.ToString());
+                    string saveName = Guid.NewGuid().ToString("N") + Path.GetExtension(fileName);
+                    hpf.SaveAs(strFilePath + path + saveName);
+                    AddFileToData(fileId, fileName, path + saveName, hpf.ContentLength.ToString());
                 }
 
             }
@@ -452,7 +453,7 @@ namespace WebRoot.OfficeManagement.StarRating
                 {
                     var hpf = up;
                     if (hpf.Value.ContentLength > 104857600) sizenum = sizenum + 1;
-                    if (fileTypes.IndexOf(Path.GetExtension(hpf.Value.FileName)) < 0) typenum++;
+                    if (!fileTypes.Split('|').Contains(Path.GetExtension(hpf.Value.FileName), StringComparer.OrdinalIgnoreCase)) typenum++;
                 }
                 string applyOnSize = sizenum > 0 ? "有" + sizenum + "个文件超出100M" : "";
                 string applyOnType = typenum > 0 ? "有" + typenum + "个文件超出范围，请上传" + fileTypes + "类型文件。" : "";
@@ -472,9 +473,10 @@ namespace WebRoot.OfficeManagement.StarRating
                 {
                     var hpf = up;
                     string fileName = Path.GetFileName(hpf.Value.FileName);
-                    hpf.Value.SaveAs(strFilePath + path + fileName);
+                    string saveName = Guid.NewGuid().ToString("N") + Path.GetExtension(fileName);
+                    hpf.Value.SaveAs(strFilePath + path + saveName);
                     string fileId = up.Key.Split('_')[1];
-                    AddFileToData(fileId, fileName, path + fileName, hpf.Value.ContentLength.ToString());
+                    AddFileToData(fileId, fileName, path + saveName, hpf.Value.ContentLength.ToString());
                 }
 
             }
@@ -850,8 +852,8 @@ namespace WebRoot.OfficeManagement.StarRating
                     HonorPH1.Controls.Add(new LiteralControl("<label for='" + n1 + "_HonorLevel_C3'>市级表彰</label><br />"));
                     HonorPH1.Controls.Add(new LiteralControl("<input id='" + n1 + "_HonorLevel_C4' name='" + n1 + "_HonorLevel_C' onclick='ChangeHonorLevel1(" + n1 + ",4)' value='区（县）级表彰' type='radio' class='chk' " + (dt1.Rows[i]["HonorLevel"].Equals("区（县）级表彰") ? "checked='checked'" : "") + " />"));
                     HonorPH1.Controls.Add(new LiteralControl("<label for='" + n1 + "_HonorLevel_C4'>区（县）级表彰</label><br /></div></td>"));
-                    HonorPH1.Controls.Add(new LiteralControl("<td><div><input type='input' name='" + n1 + "_HonorName_C' id='" + n1 + "_HonorName_C' value='" + dt1.Rows[i]["HonorName"] + "' /></div></td>"));
-                    HonorPH1.Controls.Add(new LiteralControl("<td><div><input type='input' name='" + n1 + "_HonorAwardingCompany_C' id='" + n1 + "_HonorAwardingCompany_C' value='" + dt1.Rows[i]["HonorAwardingCompany"] + "'/></div></td>"));
+                    HonorPH1.Controls.Add(new LiteralControl("<td><div><input type='input' name='" + n1 + "_HonorName_C' id='" + n1 + "_HonorName_C' value='" + HttpUtility.HtmlEncode(dt1.Rows[i]["HonorName"].ToString()) + "' /></div></td>"));
+                    HonorPH1.Controls.Add(new LiteralControl("<td><div><input type='input' name='" + n1 + "_HonorAwardingCompany_C' id='" + n1 + "_HonorAwardingCompany_C' value='" + HttpUtility.HtmlEncode(dt1.Rows[i]["HonorAwardingCompany"].ToString()) + "'/></div></td>"));
                     HonorPH1.Controls.Add(new LiteralControl("<td><div><input type='input' name='" + n1 + "_HonorScore_C' id='txtScore" + n1 + "_HonorScore_C' value='" + dt1.Rows[i]["HonorScore"] + "' class='LPTss' disabled /></div></td>"));
                     HonorPH1.Controls.Add(new LiteralControl("<td><div><input type='hidden' id='" + n1 + "_hidHonorFile_C' value='" + dt1.Rows[i]["HonorFile"] + "' />"));
                     HonorPH1.Controls.Add(new LiteralControl(GetEditHonorFileList(dt1.Rows[i]["HonorFile"].ToString())));
@@ -876,8 +878,8 @@ namespace WebRoot.OfficeManagement.StarRating
                     HonorPH2.Controls.Add(new LiteralControl("<label for='" + n1 + "_HonorLevel_P1'>市级荣誉</label><br />"));
                     HonorPH2.Controls.Add(new LiteralControl("<input id='" + n1 + "_HonorLevel_P2' name='" + n1 + "_HonorLevel_P' onclick='ChangeHonorLevel2(" + n1 + ",2)' value='区（县）级荣誉' type='radio' class='chk' " + (dt2.Rows[i]["HonorLevel"].Equals("区（县）级荣誉") ? "checked='checked'" : "") + " />"));
                     HonorPH2.Controls.Add(new LiteralControl("<label for='" + n1 + "_HonorLevel_P2'>区（县）级荣誉</label><br /></div></td>"));
-                    HonorPH2.Controls.Add(new LiteralControl("<td><div><input type='input' name='" + n1 + "_HonorName_P' id='" + n1 + "_HonorName_P' value='" + dt2.Rows[i]["HonorName"] + "'/></div></td>"));
-                    HonorPH2.Controls.Add(new LiteralControl("<td><div><input type='input' name='" + n1 + "_HonorAwardingCompany_P' id='" + n1 + "_HonorAwardingCompany_P' value='" + dt2.Rows[i]["HonorAwardingCompany"] + "'/></div></td>"));
+                    HonorPH2.Controls.Add(new LiteralControl("<td><div><input type='input' name='" + n1 + "_HonorName_P' id='" + n1 + "_HonorName_P' value='" + HttpUtility.HtmlEncode(dt2.Rows[i]["HonorName"].ToString()) + "'/></div></td>"));
+                    HonorPH2.Controls.Add(new LiteralControl("<td><div><input type='input' name='" + n1 + "_HonorAwardingCompany_P' id='" + n1 + "_HonorAwardingCompany_P' value='" + HttpUtility.HtmlEncode(dt2.Rows[i]["HonorAwardingCompany"].ToString()) + "'/></div></td>"));
                     HonorPH2.Controls.Add(new LiteralControl("<td><div><input type='input' name='" + n1 + "_HonorScore_P' id='txtScore" + n1 + "_HonorScore_P' value='" + dt2.Rows[i]["HonorScore"] + "' class='LPTss' disabled/></div></td>"));
                     HonorPH2.Controls.Add(new LiteralControl("<td><div><input type='hidden' id='" + n1 + "_hidHonorFile_P' value='" + dt2.Rows[i]["HonorFile"] + "' />"));
                     HonorPH2.Controls.Add(new LiteralControl(GetEditHonorFileList(dt2.Rows[i]["HonorFile"].ToString())));
