@@ -1,4 +1,5 @@
 using System.Data;
+using System.Linq;
 using BelleRia;
 using BelleRia.Base;
 using Xunit;
@@ -204,6 +205,15 @@ namespace WebRoot.Tests
             DataRow row = dt.Rows[0];
             Assert.Equal(new object[] { "是", "甲住", "否", "乙外地", "是", "丙租住", "家属" }, new[] { row["PermanentResidence"], row["Remark"],
                 row["PermanentResidence2"], row["Remark2"], row["RentPermanentResidence"], row["RentRemark"], row["FamilyRemark"] });
+        }
+
+        // A report's stored call with its arguments written in it (Report.ReportProc, no parameter names set) runs with them.
+        [Fact]
+        public void ReportStoredCallRunsWithTheArgumentsWrittenInIt()
+        {
+            Assert.NotNull(SiteContext.Site);
+            DataTable dt = new ReportManagerLib.Report().ReportProc("Exec Register_CompanyMember_GetProvinceCitys N'广东省'");
+            Assert.Contains(dt.Rows.Cast<DataRow>(), r => r["City"].ToString() == "广州市");
         }
     }
 }

@@ -208,5 +208,22 @@ namespace WebRoot.Tests
             Assert.Contains("text=\"T31树101\"", wr.ResponseJson);
             Assert.Contains("room1.gif", wr.ResponseJson);
         }
+
+        // CheckHouseManagement/Check/ResultAdd.aspx Action=Delete of a record without an ipad id deletes that record alone.
+        [Fact]
+        public void CheckRecordWithoutIpadIdIsDeletedAlone()
+        {
+            Assert.NotNull(SiteContext.Site);
+            DataSource.Execute("DELETE FROM CheckHouse_CheckResultDetailRecode WHERE CheckResultDetailID = 18047", null);
+            long first = Insert("INSERT INTO CheckHouse_CheckResultDetailRecode (CheckResultDetailID, Type, Content) VALUES (18047, 4, N'墙面空鼓')");
+            long second = Insert("INSERT INTO CheckHouse_CheckResultDetailRecode (CheckResultDetailID, Type, Content) VALUES (18047, 4, N'门窗变形')");
+            SiteContext.Begin("GET", "/CheckHouseManagement/Check/ResultAdd.aspx?Action=Delete&ID=" + first + "&IpadID=");
+            HttpContext.Current.Session["UserID"] = "1";
+            new webroot.CheckHouseManagement.Check.ResultAdd().ProcessRequest(HttpContext.Current);
+            DataTable left = new DataTable();
+            DataSource.Query("SELECT ID FROM CheckHouse_CheckResultDetailRecode WHERE CheckResultDetailID = 18047", null, left);
+            Assert.Equal(1, left.Rows.Count);
+            Assert.Equal(second, PublicFuction.CNullToInt64(left.Rows[0][0]));
+        }
     }
 }
