@@ -139,6 +139,7 @@ namespace WebRoot.Tests
             string log = GlobalObject.unescape(new RepairAssignJobLogList().Grid(20, 1, "a_ID_I_=_" + job + "§"));
             Assert.Contains("已审阅", log);
             Assert.Contains("师傅" + tag, log);
+            Assert.Contains("师傅" + tag, GlobalObject.unescape(new RepairAssignJobLogList().Grid(20, 1, "#a_ID_I_=_" + job + "§")));
             Assert.Equal(1, Code(new RepairAssignJobReviewList().Cancel(job.ToString())));
             Assert.Equal(3, PublicFuction.CNullToInt(Rows("SELECT Status FROM SR_RepairAssignJob WHERE ID = " + job).Rows[0][0]));
             Assert.Equal(2, Rows("SELECT ID FROM SR_RepairAssignJob WHERE PersonID = " + person).Rows.Count);
