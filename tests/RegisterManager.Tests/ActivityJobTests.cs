@@ -45,6 +45,17 @@ namespace RegisterManager.Tests
         }
 
         [Fact]
+        public void ActivityListShowsOnlyTheRowsOfTheAskedPage()
+        {
+            string mark = Db.Mark();
+            Activity("10600122", mark + "一", 0);
+            Activity("10600122", mark + "二", 0);
+            string grid = Microsoft.JScript.GlobalObject.unescape(new WebRoot.OfficeManagement.NorsalixCreditPlatform.ActivityList().Grid(1, 2, "a_Title_S_LIKE_" + mark + "§"));
+            Assert.Contains("<Count>2</Count>", grid);
+            Assert.Equal(1, System.Text.RegularExpressions.Regex.Matches(grid, "<Item>").Count);
+        }
+
+        [Fact]
         public void DeclarationIsPassedThenItsFinalAuditIsUndone()
         {
             string id = Declaration(Activity("10600115", Db.Mark(), 0), 2);

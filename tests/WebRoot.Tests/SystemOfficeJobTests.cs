@@ -186,6 +186,23 @@ namespace WebRoot.Tests
         }
 
         [Fact]
+        public void StampRowWithoutAbbreviationIsReportedAndTheRowsAfterItImported()
+        {
+            SignedIn("/OfficeManagement/Stamp/StampImport.aspx");
+            Exec("DELETE FROM WF_StampManage WHERE StampName LIKE N'测试缺简称%'");
+            Exec("DELETE FROM System_Users WHERE UserID=90142");
+            Exec("INSERT INTO System_Users (UserID, CompanyID, Account, UserName, DepartmentID, CertificateName) VALUES (90142, 1, 'stamp02', N'印章员二', 1, 'E142')");
+            DataTable sheet = new DataTable();
+            foreach (string c in new[] { "印章名称", "印章简称", "印章类别", "印章管理部门", "行政部门负责人", "行政部门负责人员工编号", "印章管理人", "印章管理人员工编号", "备注" })
+                sheet.Columns.Add(c);
+            sheet.Rows.Add("测试缺简称一", "", "公章", "总部", "印章员二", "E142", "印章员二", "E142", "");
+            sheet.Rows.Add("测试缺简称二", "章二", "公章", "总部", "印章员二", "E142", "印章员二", "E142", "");
+
+            Assert.Contains("测试缺简称一", new OfficeManagement.Stamp.StampImport().DoChangeSramp(sheet));
+            Assert.Equal(1, Scalar("SELECT COUNT(1) FROM WF_StampManage WHERE StampName = N'测试缺简称二'"));
+        }
+
+        [Fact]
         public void StampAlreadyLentOutIsNotLentAgain()
         {
             SignedIn("/OfficeManagement/Stamp/StampImport.aspx");
