@@ -181,6 +181,22 @@ namespace WebRoot.Tests
         }
 
         [Fact]
+        public void ANewTrainingNoticeKeepsItsCourseStartDate()
+        {
+            SignIn();
+            NewTrainingClass("始班" + Mark, 100);
+            Assert.Equal("2026-12-20", PublicFuction.CNullToDate(Rows("SELECT CourseStartDate FROM WEB_Resource WHERE Title = N'通知始班" + Mark + "'").Rows[0][0], "yyyy-MM-dd"));
+        }
+
+        class TaxDeclaration : RM.download { public string Words(decimal money) { return ToChinaMoney(money); } }
+
+        [Fact]
+        public void TheTaxDeclarationWritesTheAmountInWordsWithItsTenThousands()
+        {
+            Assert.Equal("壹拾万零伍佰元", new TaxDeclaration().Words(100500m));
+        }
+
+        [Fact]
         public void TeacherCoursesFollowTheSavedList()
         {
             SignIn();
