@@ -282,5 +282,61 @@ namespace WebRoot.Tests
             Assert.Equal(155m, PublicFuction.CNullToDec(sum["TotalScore"]));
             Assert.Equal(0, students.ExamEvalSum(termId, "0", "").Rows.Count);
         }
+
+        [Fact]
+        public void ExamScoreUploadKeepsTheImportTableWhenASheetLacksTheColumns()
+        {
+            // the score sheet and an empty second sheet, as Excel saves a workbook
+            Assert.Contains("文件上传成功", UploadExamScores("学员名称,身份证号码,培训班名称,考试名称,考试得分,考试日期,备注", true));
+            Assert.Equal(1L, Scalar("SELECT COUNT(*) FROM [学员考试成绩样表] WHERE [学员名称] = N'考生" + Mark + "'"));
+            // a sheet without the columns: refused, and the uploaded rows stay
+            Assert.DoesNotContain("文件上传成功", UploadExamScores("学员名称,考试得分", false));
+            Assert.Equal(1L, Scalar("SELECT COUNT(*) FROM [学员考试成绩样表] WHERE [学员名称] = N'考生" + Mark + "'"));
+        }
+
+        /// <summary>Posts a workbook of one sheet (columns, one row) to the exam-score upload page; answers its reply.</summary>
+        static string UploadExamScores(string columns, bool emptySheet)
+        {
+            Aspose.Cells.Workbook book = new Aspose.Cells.Workbook();
+            string[] cols = columns.Split(',');
+            for (int c = 0; c < cols.Length; c++)
+            {
+                book.Worksheets[0].Cells[0, c].PutValue(cols[c]);
+                book.Worksheets[0].Cells[1, c].PutValue(c == 0 ? "考生" + Mark : "1");
+            }
+            if (emptySheet) book.Worksheets.Add();
+            System.IO.MemoryStream body = new System.IO.MemoryStream();
+            byte[] head = System.Text.Encoding.UTF8.GetBytes("--b\r\nContent-Disposition: form-data; name=\"f\"; filename=\"s.xls\"\r\n\r\n");
+            body.Write(head, 0, head.Length);
+            book.Save(body, Aspose.Cells.SaveFormat.Excel97To2003);
+            byte[] tail = System.Text.Encoding.UTF8.GetBytes("\r\n--b--\r\n");
+            body.Write(tail, 0, tail.Length);
+
+            SignIn();
+            System.Web.SessionState.IHttpSessionState session = System.Web.SessionState.SessionStateUtility.GetHttpSessionStateFromContext(HttpContext.Current);
+            UploadRequest wr = new UploadRequest("/OfficeManagement/RegisterManager/MemberExamScoreImport.aspx", body.ToArray());
+            HttpContext.Current = new HttpContext(wr);
+            System.Web.SessionState.SessionStateUtility.AddHttpSessionStateToContext(HttpContext.Current, session);
+            new RM.MemberExamScoreImport().ProcessRequest(HttpContext.Current);
+            return wr.ResponseJson;
+        }
+
+        /// <summary>A multipart upload: the posted body as bytes.</summary>
+        class UploadRequest : FakeWorkerRequest
+        {
+            readonly byte[] data;
+            public UploadRequest(string path, byte[] data)
+                : base("POST", path, null, new System.Collections.Generic.Dictionary<string, string> { { "Content-Type", "multipart/form-data; boundary=b" } })
+            {
+                this.data = data;
+            }
+            public override byte[] GetPreloadedEntityBody() { return data; }
+            public override int GetTotalEntityBodyLength() { return data.Length; }
+            public override int GetPreloadedEntityBodyLength() { return data.Length; }
+            public override string GetKnownRequestHeader(int index)
+            {
+                return index == HeaderContentLength ? data.Length.ToString() : base.GetKnownRequestHeader(index);
+            }
+        }
     }
 }
