@@ -108,6 +108,27 @@ namespace WebRoot.Tests
         }
 
         [Fact]
+        public void InvoiceReportFindsARegistrationByThePaymentDateOfItsClass()
+        {
+            SignIn();
+            long reg = Scalar("INSERT INTO Register_MemberRegister (RegisterID, Status) VALUES ('V" + Mark + "', 3)\nSELECT SCOPE_IDENTITY()");
+            Scalar("INSERT INTO Register_MemberRegisterTrainingClass (MemberRegisterID) VALUES (" + reg + ")\nSELECT 0");
+            long link = Scalar("INSERT INTO Register_MemberRegisterTrainingClass (MemberRegisterID) VALUES (" + reg + ")\nSELECT SCOPE_IDENTITY()");
+            Assert.NotEqual(reg, link);
+            Scalar("INSERT INTO Register_Invoice (RegisterID, kind) VALUES (" + reg + ", 1)\nINSERT INTO Register_MemberRegisterPayment (MemberRegisterTrainingClassID, MemberRegisterID, OccurBalacne, OperatorDate) VALUES ("
+                + link + ", " + reg + ", 300, '2026-12-10')\nSELECT 0");
+            SiteContext.Begin("GET", "/OfficeManagement/RegisterManager/Report/MemberRegisterPaymentDetailReportResult.aspx?ReportID=1070900525&FeeBeginDate=2026-12-10&FeeEndDate=2026-12-11");
+            HttpContext.Current.Session["UserID"] = "1";
+            // the report's rows (GetDataTable) for the request's query string, with the Request and the viewer the page gets when it is served
+            var page = new RM.Report.MemberRegisterPaymentDetailReportResult();
+            System.Reflection.BindingFlags own = System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance;
+            typeof(System.Web.UI.Page).GetField("_request", own).SetValue(page, HttpContext.Current.Request);
+            page.GetType().GetField("ReportViewerControl1", own).SetValue(page, new WebRoot.ExtendControl.ReportViewerControl());
+            DataTable dt = (DataTable)page.GetType().GetMethod("GetDataTable", own).Invoke(page, new object[] { "1070900525" });
+            Assert.Equal(new DateTime(2026, 12, 10), dt.Select("regid = 'V" + Mark + "'").Single()["OperatorDate"]);
+        }
+
+        [Fact]
         public void ExamScoresCertificatesAndPermitsAreKeptPerClassAndSummed()
         {
             SignIn();
