@@ -41,6 +41,32 @@ namespace WebRoot.Tests
 
         static long Scalar(string sql) { return PublicFuction.CNullToInt64(Rows(sql).Rows[0][0]); }
 
+        /// <summary>A page posted as a form (or opened with a query string), signed in as the administrator; what it sent back.</summary>
+        static System.IO.Stream Post(System.Web.IHttpHandler page, string path, string form)
+        {
+            SiteContext.Begin("POST", path, form, new System.Collections.Generic.Dictionary<string, string> { { "Content-Type", "application/x-www-form-urlencoded" } });
+            HttpContext.Current.Session["UserID"] = "1";
+            System.IO.MemoryStream sent = new System.IO.MemoryStream();
+            HttpContext.Current.Response.Filter = sent;
+            try { page.ProcessRequest(HttpContext.Current); } catch (System.Threading.ThreadAbortException) { System.Threading.Thread.ResetAbort(); }
+            HttpContext.Current.Response.Flush();
+            return new System.IO.MemoryStream(sent.ToArray());
+        }
+
+        /// <summary>A term of a new category over a new class held 2026-12-20 to 12-23, with students 1..n (names 生i); returns the term ID.</summary>
+        static long NewTerm(string code, int n)
+        {
+            long cate = Scalar("INSERT INTO Register_TrainingCategory (TrainingCode, TrainingName) VALUES ('" + code + "', N'类" + code + "')\nSELECT SCOPE_IDENTITY()");
+            long cls = Scalar("INSERT INTO Register_TrainingClass (TrainingClassName, TrainingBeginDate, TrainingEndDate) VALUES (N'班" + code + "', '2026-12-20', '2026-12-23')\nSELECT SCOPE_IDENTITY()");
+            long term = Scalar("INSERT INTO Register_TrainingTerm (TermNo, TrainingCategoryID, TrainingClassID, TermName) VALUES ('" + code + "', " + cate + ", " + cls + ", N'期')\nSELECT SCOPE_IDENTITY()");
+            for (int i = 1; i <= n; i++)
+            {
+                long member = Scalar("INSERT INTO Register_Member (RegisterID, MemberName, JobTitle) VALUES ('" + code + i + "', N'生" + i + "', '" + i + "')\nSELECT SCOPE_IDENTITY()");
+                Scalar("INSERT INTO Register_TrainingTermStudent (TermID, MemberID, StudentNo, Status) VALUES (" + term + ", " + member + ", '" + code + i + "', 2)\nSELECT 0");
+            }
+            return term;
+        }
+
         /// <summary>A training notice with one class, through TrainingClassEdit; returns the class ID.</summary>
         static long NewTrainingClass(string className, decimal price)
         {
@@ -358,6 +384,47 @@ namespace WebRoot.Tests
             {
                 return index == HeaderContentLength ? data.Length.ToString() : base.GetKnownRequestHeader(index);
             }
+        }
+
+        [Fact]
+        public void StudentQueryTakesTwoConditionsOnOneColumn()
+        {
+            SignIn();
+            NewTerm(Mark + "q", 3);
+            Aspose.Cells.Cells cells = new Aspose.Cells.Workbook(Post(new RM.Training.RegisterMemberQuery(), "/OfficeManagement/RegisterManager/Training/RegisterMemberQuery.aspx",
+                "fileds=StudentNo,MemberName&conditions=" + HttpUtility.UrlEncode("§StudentNo§>=§" + Mark + "q2|and§StudentNo§<=§" + Mark + "q3"))).Worksheets[0].Cells;
+            Assert.Equal("生2,生3", string.Join(",", new[] { cells[1, 1].StringValue, cells[2, 1].StringValue }.OrderBy(s => s)));   // rows in no set order
+            Assert.Equal(2, cells.MaxRow);
+        }
+
+        [Fact]
+        public void SignInSheetHasAColumnForEachDayOfTheClass()
+        {
+            SignIn();
+            long term = NewTerm(Mark + "g", 1);
+            Aspose.Cells.Cells cells = new Aspose.Cells.Workbook(Post(new StudentListPage(), "/OfficeManagement/RegisterManager/Training/StudentList.aspx", "selTerm=" + term)).Worksheets[0].Cells;
+            Assert.Equal("12月20日,12月23日", cells[1, 3].StringValue + "," + cells[1, 6].StringValue);
+            Assert.Equal(6, cells.MaxColumn);
+        }
+
+        /// <summary>The student list with the controls its markup declares.</summary>
+        class StudentListPage : RM.Training.StudentList
+        {
+            public StudentListPage()
+            {
+                btnShowDelete = btnSend = btnAlter = btnCopy = btnAddAlter = new System.Web.UI.HtmlControls.HtmlInputButton();
+                CT1 = new RM.UserControl.CategoryTermStu();
+            }
+        }
+
+        [Fact]
+        public void MarketReportCountsJobTitlesUnderTheirOwnHeadings()
+        {
+            SignIn();
+            long term = NewTerm(Mark + "r", 4);
+            string cate = Scalar("SELECT TrainingCategoryID FROM Register_TrainingTerm WHERE ID = " + term).ToString();
+            var doc = new NPOI.XWPF.UserModel.XWPFDocument(Post(new RM.Report.Training.MarketReportDetail(), "/OfficeManagement/RegisterManager/Report/Training/MarketReportDetail.aspx?termid=" + term + "&cateid=" + cate, ""));
+            Assert.Contains("总裁、董事长（2）、总经理、副总（0）、项目经理、部门经理（2）", string.Concat(doc.Paragraphs.Select(p => p.Text)));
         }
     }
 }
