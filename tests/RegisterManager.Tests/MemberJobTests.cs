@@ -39,6 +39,7 @@ namespace RegisterManager.Tests
         public void RepresentativeAuditRecordsStatusAuditorAndRemark()
         {
             string statusId = Db.Value("INSERT INTO Register_CompanyMember_Status (MemberKind, MemberType, MemberID, status, IsRepresent, RepresentDate) VALUES (1, 1, 0, 6, 1, getdate())\nSELECT SCOPE_IDENTITY()");
+            Db.SignedIn();   // the auditor is the signed-in user
             new CompanyMemberAuditRepresentAdd().Audit(long.Parse(statusId), 1, 2, "同意", 1, "2026-12-13");
 
             int count;
@@ -59,6 +60,7 @@ namespace RegisterManager.Tests
             System.Collections.Hashtable ht = new System.Collections.Hashtable();
             ht["DirectoryNum"] = 0;
             Assert.Equal(100, member.UpdateDirectory(ht, long.Parse(second)).Code);
+            Db.SignedIn();
             new MemberDirectoryList().DirectoryUpDown(long.Parse(first), 0);
 
             int count = 0;
@@ -67,7 +69,6 @@ namespace RegisterManager.Tests
             Assert.Equal(second, dt.Rows[0]["ID"].ToString());
             Assert.Equal("0", dt.Rows[1]["DirectoryStatus"].ToString());
             Assert.NotEqual(System.DBNull.Value, dt.Rows[1]["DirectoryDownDate"]);
-            Db.SignedIn();
             string grid = Microsoft.JScript.GlobalObject.unescape(new MemberDirectoryList().Grid(20, 1, "a_MemberNo_S_LIKE_" + mark + "§"));
             Assert.Contains("常务理事单位", grid);   // each member's type, by the byte its tinyint column gives
             Assert.Contains("会员单位", grid);
@@ -102,6 +103,8 @@ namespace RegisterManager.Tests
                 "INSERT INTO Register_Certificate_Temp (证书类别, 持证人, 单位名称, 证书编号, UserID) VALUES (N'项目经理证', N'钱" + mark + "', N'甲物业', 'I1', 90021)\n" +
                 "INSERT INTO Register_Certificate_Temp (证书类别, 持证人, 单位名称, 证书编号, UserID) VALUES (N'2', N'孙" + mark + "', N'乙物业', 'I2', 90021)\n" +
                 "INSERT INTO Register_Certificate_Temp (证书类别, 持证人, 单位名称, 证书编号, UserID) VALUES (N'不存在的证', N'李" + mark + "', N'丙物业', 'I3', 90021)\nSELECT 1");
+            Db.SignedIn();
+            System.Web.HttpContext.Current.Session["UserID"] = "90021";   // the import runs for the signed-in user
             Assert.Equal("({ErrCode:100,ErrSummary:'',WarnCount:1})", new CertificateImport().Import("Register_Certificate_Import", 10, 0, 90021));
             Assert.Contains("证书类别不存在", Db.Value("SELECT Content FROM Wygl_Charge_CalcError WHERE UserID = 90021 AND ChargeItemTypeID = 'CertificateImport'"));
             DataTable dt = new DataTable();

@@ -41,6 +41,32 @@ namespace WebRoot.Tests
 
         static long Scalar(string sql) { return PublicFuction.CNullToInt64(Rows(sql).Rows[0][0]); }
 
+        /// <summary>A page posted as a form (or opened with a query string), signed in as the administrator; what it sent back.</summary>
+        static System.IO.Stream Post(System.Web.IHttpHandler page, string path, string form)
+        {
+            SiteContext.Begin("POST", path, form, new System.Collections.Generic.Dictionary<string, string> { { "Content-Type", "application/x-www-form-urlencoded" } });
+            HttpContext.Current.Session["UserID"] = "1";
+            System.IO.MemoryStream sent = new System.IO.MemoryStream();
+            HttpContext.Current.Response.Filter = sent;
+            try { page.ProcessRequest(HttpContext.Current); } catch (System.Threading.ThreadAbortException) { System.Threading.Thread.ResetAbort(); }
+            HttpContext.Current.Response.Flush();
+            return new System.IO.MemoryStream(sent.ToArray());
+        }
+
+        /// <summary>A term of a new category over a new class held 2026-12-20 to 12-23, with students 1..n (names 生i); returns the term ID.</summary>
+        static long NewTerm(string code, int n)
+        {
+            long cate = Scalar("INSERT INTO Register_TrainingCategory (TrainingCode, TrainingName) VALUES ('" + code + "', N'类" + code + "')\nSELECT SCOPE_IDENTITY()");
+            long cls = Scalar("INSERT INTO Register_TrainingClass (TrainingClassName, TrainingBeginDate, TrainingEndDate) VALUES (N'班" + code + "', '2026-12-20', '2026-12-23')\nSELECT SCOPE_IDENTITY()");
+            long term = Scalar("INSERT INTO Register_TrainingTerm (TermNo, TrainingCategoryID, TrainingClassID, TermName) VALUES ('" + code + "', " + cate + ", " + cls + ", N'期')\nSELECT SCOPE_IDENTITY()");
+            for (int i = 1; i <= n; i++)
+            {
+                long member = Scalar("INSERT INTO Register_Member (RegisterID, MemberName, JobTitle) VALUES ('" + code + i + "', N'生" + i + "', '" + i + "')\nSELECT SCOPE_IDENTITY()");
+                Scalar("INSERT INTO Register_TrainingTermStudent (TermID, MemberID, StudentNo, Status) VALUES (" + term + ", " + member + ", '" + code + i + "', 2)\nSELECT 0");
+            }
+            return term;
+        }
+
         /// <summary>A training notice with one class, through TrainingClassEdit; returns the class ID.</summary>
         static long NewTrainingClass(string className, decimal price)
         {
@@ -105,6 +131,27 @@ namespace WebRoot.Tests
             string list = Text(new RM.MemberRegisterPaymentIndex().Grid(20, 1, "A_RegisterID_S_=_R" + Mark + "§"));
             Assert.Contains("600.0000", list);
             Assert.Contains("审核通过", list);
+        }
+
+        [Fact]
+        public void InvoiceReportFindsARegistrationByThePaymentDateOfItsClass()
+        {
+            SignIn();
+            long reg = Scalar("INSERT INTO Register_MemberRegister (RegisterID, Status) VALUES ('V" + Mark + "', 3)\nSELECT SCOPE_IDENTITY()");
+            Scalar("INSERT INTO Register_MemberRegisterTrainingClass (MemberRegisterID) VALUES (" + reg + ")\nSELECT 0");
+            long link = Scalar("INSERT INTO Register_MemberRegisterTrainingClass (MemberRegisterID) VALUES (" + reg + ")\nSELECT SCOPE_IDENTITY()");
+            Assert.NotEqual(reg, link);
+            Scalar("INSERT INTO Register_Invoice (RegisterID, kind) VALUES (" + reg + ", 1)\nINSERT INTO Register_MemberRegisterPayment (MemberRegisterTrainingClassID, MemberRegisterID, OccurBalacne, OperatorDate) VALUES ("
+                + link + ", " + reg + ", 300, '2026-12-10')\nSELECT 0");
+            SiteContext.Begin("GET", "/OfficeManagement/RegisterManager/Report/MemberRegisterPaymentDetailReportResult.aspx?ReportID=1070900525&FeeBeginDate=2026-12-10&FeeEndDate=2026-12-11");
+            HttpContext.Current.Session["UserID"] = "1";
+            // the report's rows (GetDataTable) for the request's query string, with the Request and the viewer the page gets when it is served
+            var page = new RM.Report.MemberRegisterPaymentDetailReportResult();
+            System.Reflection.BindingFlags own = System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance;
+            typeof(System.Web.UI.Page).GetField("_request", own).SetValue(page, HttpContext.Current.Request);
+            page.GetType().GetField("ReportViewerControl1", own).SetValue(page, new WebRoot.ExtendControl.ReportViewerControl());
+            DataTable dt = (DataTable)page.GetType().GetMethod("GetDataTable", own).Invoke(page, new object[] { "1070900525" });
+            Assert.Equal(new DateTime(2026, 12, 10), dt.Select("regid = 'V" + Mark + "'").Single()["OperatorDate"]);
         }
 
         [Fact]
@@ -178,6 +225,22 @@ namespace WebRoot.Tests
             Assert.Equal(1, notice.IsExist(roomId, 1));
             Assert.Contains("教室" + Mark, Text(new RM.TrainingNoticeList().Grid(20, 1, "A_NoticeTitle_S_LIKE_" + Mark + "§")));
             Assert.Contains("<fStartData><![CDATA[\n2026-12-25", Text(new RM.TrainingClassIndex().Grid(20, 1, "a_Title_S_LIKE_通知室班" + Mark + "§")));   // the notice's start date
+        }
+
+        [Fact]
+        public void ANewTrainingNoticeKeepsItsCourseStartDate()
+        {
+            SignIn();
+            NewTrainingClass("始班" + Mark, 100);
+            Assert.Equal("2026-12-20", PublicFuction.CNullToDate(Rows("SELECT CourseStartDate FROM WEB_Resource WHERE Title = N'通知始班" + Mark + "'").Rows[0][0], "yyyy-MM-dd"));
+        }
+
+        class TaxDeclaration : RM.download { public string Words(decimal money) { return ToChinaMoney(money); } }
+
+        [Fact]
+        public void TheTaxDeclarationWritesTheAmountInWordsWithItsTenThousands()
+        {
+            Assert.Equal("壹拾万零伍佰元", new TaxDeclaration().Words(100500m));
         }
 
         [Fact]
@@ -265,6 +328,103 @@ namespace WebRoot.Tests
             DataRow sum = students.ExamEvalSum(termId, "1", "").Rows[0];
             Assert.Equal(155m, PublicFuction.CNullToDec(sum["TotalScore"]));
             Assert.Equal(0, students.ExamEvalSum(termId, "0", "").Rows.Count);
+        }
+
+        [Fact]
+        public void ExamScoreUploadKeepsTheImportTableWhenASheetLacksTheColumns()
+        {
+            // the score sheet and an empty second sheet, as Excel saves a workbook
+            Assert.Contains("文件上传成功", UploadExamScores("学员名称,身份证号码,培训班名称,考试名称,考试得分,考试日期,备注", true));
+            Assert.Equal(1L, Scalar("SELECT COUNT(*) FROM [学员考试成绩样表] WHERE [学员名称] = N'考生" + Mark + "'"));
+            // a sheet without the columns: refused, and the uploaded rows stay
+            Assert.DoesNotContain("文件上传成功", UploadExamScores("学员名称,考试得分", false));
+            Assert.Equal(1L, Scalar("SELECT COUNT(*) FROM [学员考试成绩样表] WHERE [学员名称] = N'考生" + Mark + "'"));
+        }
+
+        /// <summary>Posts a workbook of one sheet (columns, one row) to the exam-score upload page; answers its reply.</summary>
+        static string UploadExamScores(string columns, bool emptySheet)
+        {
+            Aspose.Cells.Workbook book = new Aspose.Cells.Workbook();
+            string[] cols = columns.Split(',');
+            for (int c = 0; c < cols.Length; c++)
+            {
+                book.Worksheets[0].Cells[0, c].PutValue(cols[c]);
+                book.Worksheets[0].Cells[1, c].PutValue(c == 0 ? "考生" + Mark : "1");
+            }
+            if (emptySheet) book.Worksheets.Add();
+            System.IO.MemoryStream body = new System.IO.MemoryStream();
+            byte[] head = System.Text.Encoding.UTF8.GetBytes("--b\r\nContent-Disposition: form-data; name=\"f\"; filename=\"s.xls\"\r\n\r\n");
+            body.Write(head, 0, head.Length);
+            book.Save(body, Aspose.Cells.SaveFormat.Excel97To2003);
+            byte[] tail = System.Text.Encoding.UTF8.GetBytes("\r\n--b--\r\n");
+            body.Write(tail, 0, tail.Length);
+
+            SignIn();
+            System.Web.SessionState.IHttpSessionState session = System.Web.SessionState.SessionStateUtility.GetHttpSessionStateFromContext(HttpContext.Current);
+            UploadRequest wr = new UploadRequest("/OfficeManagement/RegisterManager/MemberExamScoreImport.aspx", body.ToArray());
+            HttpContext.Current = new HttpContext(wr);
+            System.Web.SessionState.SessionStateUtility.AddHttpSessionStateToContext(HttpContext.Current, session);
+            new RM.MemberExamScoreImport().ProcessRequest(HttpContext.Current);
+            return wr.ResponseJson;
+        }
+
+        /// <summary>A multipart upload: the posted body as bytes.</summary>
+        class UploadRequest : FakeWorkerRequest
+        {
+            readonly byte[] data;
+            public UploadRequest(string path, byte[] data)
+                : base("POST", path, null, new System.Collections.Generic.Dictionary<string, string> { { "Content-Type", "multipart/form-data; boundary=b" } })
+            {
+                this.data = data;
+            }
+            public override byte[] GetPreloadedEntityBody() { return data; }
+            public override int GetTotalEntityBodyLength() { return data.Length; }
+            public override int GetPreloadedEntityBodyLength() { return data.Length; }
+            public override string GetKnownRequestHeader(int index)
+            {
+                return index == HeaderContentLength ? data.Length.ToString() : base.GetKnownRequestHeader(index);
+            }
+        }
+
+        [Fact]
+        public void StudentQueryTakesTwoConditionsOnOneColumn()
+        {
+            SignIn();
+            NewTerm(Mark + "q", 3);
+            Aspose.Cells.Cells cells = new Aspose.Cells.Workbook(Post(new RM.Training.RegisterMemberQuery(), "/OfficeManagement/RegisterManager/Training/RegisterMemberQuery.aspx",
+                "fileds=StudentNo,MemberName&conditions=" + HttpUtility.UrlEncode("§StudentNo§>=§" + Mark + "q2|and§StudentNo§<=§" + Mark + "q3"))).Worksheets[0].Cells;
+            Assert.Equal("生2,生3", string.Join(",", new[] { cells[1, 1].StringValue, cells[2, 1].StringValue }.OrderBy(s => s)));   // rows in no set order
+            Assert.Equal(2, cells.MaxRow);
+        }
+
+        [Fact]
+        public void SignInSheetHasAColumnForEachDayOfTheClass()
+        {
+            SignIn();
+            long term = NewTerm(Mark + "g", 1);
+            Aspose.Cells.Cells cells = new Aspose.Cells.Workbook(Post(new StudentListPage(), "/OfficeManagement/RegisterManager/Training/StudentList.aspx", "selTerm=" + term)).Worksheets[0].Cells;
+            Assert.Equal("12月20日,12月23日", cells[1, 3].StringValue + "," + cells[1, 6].StringValue);
+            Assert.Equal(6, cells.MaxColumn);
+        }
+
+        /// <summary>The student list with the controls its markup declares.</summary>
+        class StudentListPage : RM.Training.StudentList
+        {
+            public StudentListPage()
+            {
+                btnShowDelete = btnSend = btnAlter = btnCopy = btnAddAlter = new System.Web.UI.HtmlControls.HtmlInputButton();
+                CT1 = new RM.UserControl.CategoryTermStu();
+            }
+        }
+
+        [Fact]
+        public void MarketReportCountsJobTitlesUnderTheirOwnHeadings()
+        {
+            SignIn();
+            long term = NewTerm(Mark + "r", 4);
+            string cate = Scalar("SELECT TrainingCategoryID FROM Register_TrainingTerm WHERE ID = " + term).ToString();
+            var doc = new NPOI.XWPF.UserModel.XWPFDocument(Post(new RM.Report.Training.MarketReportDetail(), "/OfficeManagement/RegisterManager/Report/Training/MarketReportDetail.aspx?termid=" + term + "&cateid=" + cate, ""));
+            Assert.Contains("总裁、董事长（2）、总经理、副总（0）、项目经理、部门经理（2）", string.Concat(doc.Paragraphs.Select(p => p.Text)));
         }
     }
 }
