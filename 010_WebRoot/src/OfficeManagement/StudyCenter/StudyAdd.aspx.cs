@@ -166,10 +166,11 @@ namespace WebRoot.OfficeManagement.StudyCenter
                 for (int i = 0; i < postedFilesCount; i++)
                 {
                     string saveFileName = Path.GetFileName(this.InfoFile.PostedFiles[i].FileName);
-                    this.InfoFile.PostedFiles[i].SaveAs(saveDir + virstualDir + saveFileName);
+                    string storeFileName = Guid.NewGuid().ToString("N") + Path.GetExtension(saveFileName);
+                    this.InfoFile.PostedFiles[i].SaveAs(saveDir + virstualDir + storeFileName);
 
                     //将上传的文件写入SYS_FILE表
-                    AddFileToData(Request.Form["hidFileID"].ToString(), saveFileName, virstualDir + saveFileName, this.InfoFile.PostedFiles[i].ContentLength.ToString());
+                    AddFileToData(Request.Form["hidFileID"].ToString(), saveFileName, virstualDir + storeFileName, this.InfoFile.PostedFiles[i].ContentLength.ToString());
                 }
               
             }
@@ -226,9 +227,10 @@ namespace WebRoot.OfficeManagement.StudyCenter
                 {
 
                     string saveFileName = Path.GetFileName(this.AnnexFile.PostedFiles[i].FileName);
-                    this.AnnexFile.PostedFiles[i].SaveAs(saveDir + virstualDir + saveFileName);
+                    string storeFileName = Guid.NewGuid().ToString("N") + Path.GetExtension(saveFileName);
+                    this.AnnexFile.PostedFiles[i].SaveAs(saveDir + virstualDir + storeFileName);
                     //将上传的文件写入SYS_FILE表
-                    AddFileToData(Request.Form["hidAnnexFileID"].ToString(), saveFileName, virstualDir + saveFileName, this.AnnexFile.PostedFiles[i].ContentLength.ToString());
+                    AddFileToData(Request.Form["hidAnnexFileID"].ToString(), saveFileName, virstualDir + storeFileName, this.AnnexFile.PostedFiles[i].ContentLength.ToString());
                 }
             }
 
@@ -261,7 +263,7 @@ namespace WebRoot.OfficeManagement.StudyCenter
             Response.Clear();
             if (rs.Code > 0)
             {
-                Response.Write("<script>alert(\"数据保存成功！\");window.onload=function(){window.parent.result_fr.location = 'StudyList.aspx?type=" + pageData.getValue("type") + "';window.parent.mainFrameset.rows = '100%,0%';}</script>");
+                Response.Write("<script>alert(\"数据保存成功！\");window.onload=function(){window.parent.result_fr.location = 'StudyList.aspx?type=" + HttpUtility.JavaScriptStringEncode(HttpUtility.UrlEncode(PublicFuction.CNullToStr(pageData.getValue("type")))) + "';window.parent.mainFrameset.rows = '100%,0%';}</script>");
             }
             else
             {
