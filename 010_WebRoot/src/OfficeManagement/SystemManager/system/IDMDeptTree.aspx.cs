@@ -49,7 +49,7 @@ namespace WebRoot.OfficeManagement.SystemManager.system
                     href = "";
                 }
 
-                tree.AppendLine("tree1.add(new WebFXLoadTreeItem(\"" + dr["DeptName"].ToString() + "\", \"" + href + "\", \"javascript:ItemAction(" + dr["DeptNum"].ToString() + ")\", \"\", \"" + deptIcon + "\", \"" + deptIcon + "\"));");
+                tree.AppendLine("tree1.add(new WebFXLoadTreeItem(\"" + HttpUtility.JavaScriptStringEncode(dr["DeptName"].ToString()) + "\", \"" + href + "\", \"javascript:ItemAction(" + dr["DeptNum"].ToString() + ")\", \"\", \"" + deptIcon + "\", \"" + deptIcon + "\"));");
             }
 
             tree.AppendLine("document.write(tree1); ");
