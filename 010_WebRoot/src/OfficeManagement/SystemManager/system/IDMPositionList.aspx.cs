@@ -71,7 +71,7 @@ namespace WebRoot.OfficeManagement.SystemManager.system
                     sb.Append("<![CDATA[\n<input type=checkbox  value='" + PublicFuction.CNullToInt(dr["ID"]) + "' ID=\"CID\" name=\"CID\" style=\"border:0:padding:0;background:null;\">\n]]>");
                     sb.Append("</ID>");
                     sb.Append("<z CLASS=\"ColL\">");
-                    sb.Append("<![CDATA[\n <a href='#' onclick=\"Edit(" + PublicFuction.CNullToInt64(dr["ID"]) + ")\">" + PublicFuction.CNullToStr(dr["PositionName"]) + "</a> \n]]>");
+                    sb.Append("<![CDATA[\n <a href='#' onclick=\"Edit(" + PublicFuction.CNullToInt64(dr["ID"]) + ")\">" + HttpUtility.HtmlEncode(PublicFuction.CNullToStr(dr["PositionName"])) + "</a> \n]]>");
                     sb.Append("</z>");
                     sb.Append("<z CLASS=\"ColL\">");
                     sb.Append("<![CDATA[\n" + PublicFuction.CNullToStr(dr["ERPDeptName"]) + " \n]]>");
