@@ -161,7 +161,7 @@ namespace WebRoot.OfficeManagement.SystemManager.system
                     strXml.Append("<![CDATA[\n " + BelleRia.Base.PublicFuction.CNullToStr(dr["SyncStatus"]) + "\n]]>");
                     strXml.Append("</z>");
                     strXml.Append("<z CLASS=\"ColL\">");
-                    strXml.Append("<![CDATA[\n " + BelleRia.Base.PublicFuction.CNullToStr(dr["SyncMessage"]) + "\n]]>");
+                    strXml.Append("<![CDATA[\n " + System.Web.HttpUtility.HtmlEncode(BelleRia.Base.PublicFuction.CNullToStr(dr["SyncMessage"])) + "\n]]>");
                     strXml.Append("</z>");
                     strXml.Append("<z CLASS=\"ColL\">");
                     strXml.Append("<![CDATA[\n " + BelleRia.Base.PublicFuction.CNullToStr(dr["StaffStatus"]) + "\n]]>");
