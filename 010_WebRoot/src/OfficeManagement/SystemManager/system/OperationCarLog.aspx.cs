@@ -132,6 +132,14 @@ namespace WebRoot.OfficeManagement.SystemManager.system
             long TotalRecords = 0;
             if (dBAccessID > 0)
             {
+                bool granted = false;
+                foreach (BelleRia.Base.DBAccess dbl in new BelleRia.Base.DBAccessPageUrl().GetDBAccessByUserID(BelleRia.Ado.SystemUsers.UserID))
+                {
+                    if (dbl.DBAccessID == dBAccessID)
+                        granted = true;
+                }
+                if (!granted)
+                    return Microsoft.JScript.GlobalObject.escape("<TABLE><Count>0</Count><PageSize>" + PageSize + "</PageSize><CurrentPage>" + CurrentPage + "</CurrentPage></TABLE>");
                 dt = new BelleRia.Ado.SystemOperationLog().QueryCar(Condition, CurrentPage, PageSize, ref TotalRecords, this.DBConnection(dBAccessID));
             }
             else
