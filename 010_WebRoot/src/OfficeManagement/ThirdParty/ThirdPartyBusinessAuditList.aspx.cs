@@ -73,17 +73,17 @@ namespace WebRoot.OfficeManagement.ThirdParty
                 s.Append("</z>");
 
                 s.AppendLine("     <a CLASS=\"ColC\"><![CDATA[\n");
-                s.AppendLine(dr["ProjectName"].ToString());
+                s.AppendLine(HttpUtility.HtmlEncode(dr["ProjectName"].ToString()));
                 s.AppendLine("     \n]]></a>");
 
                 s.AppendLine("     <b CLASS=\"ColC\"><![CDATA[\n");
-                s.AppendLine(dr["sEntrustType"].ToString());
+                s.AppendLine(HttpUtility.HtmlEncode(dr["sEntrustType"].ToString()));
                 s.AppendLine("     \n]]></b>");
                 s.AppendLine("     <c CLASS=\"ColC\"><![CDATA[\n");
-                s.AppendLine(dr["FillingPerson"].ToString());
+                s.AppendLine(HttpUtility.HtmlEncode(dr["FillingPerson"].ToString()));
                 s.AppendLine("     \n]]></c>");
                 s.AppendLine("     <d CLASS=\"ColC\"><![CDATA[\n");
-                s.AppendLine(dr["FillingMobilePhone"].ToString());
+                s.AppendLine(HttpUtility.HtmlEncode(dr["FillingMobilePhone"].ToString()));
                 s.AppendLine("     \n]]></d>");
                 s.AppendLine("     <e CLASS=\"ColC\"><![CDATA[\n");
                 s.AppendLine(BelleRia.Base.PublicFuction.CNullToDate( dr["ReportingDate"], "yyyy-MM-dd"));
