@@ -51,7 +51,7 @@ namespace WebRoot.OfficeManagement.WelfareManager
                 sb.AppendLine("<![CDATA[\n" + welfareID + "\n]]>");
                 sb.AppendLine("</ID>");
                 sb.AppendLine("<WelfareTitle CLASS=\"ColL\">");
-                sb.AppendLine("<![CDATA[\n" + dt.Rows[i]["WelfareTitle"].ToString() + "\n]]>");
+                sb.AppendLine("<![CDATA[\n" + HttpUtility.HtmlEncode(dt.Rows[i]["WelfareTitle"].ToString()) + "\n]]>");
                 sb.AppendLine("</WelfareTitle>");
                 sb.AppendLine("<CreateTime CLASS=\"ColL\">");
                 sb.AppendLine("<![CDATA[\n" + dt.Rows[i]["CreateTime"].ToString() + "\n]]>");
