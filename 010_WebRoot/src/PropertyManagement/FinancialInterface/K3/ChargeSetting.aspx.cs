@@ -189,6 +189,10 @@ namespace WebRoot.PropertyManagement.FinancialInterface.K3
         public string DelChargeSettingList(string cids)
         {
             string message = "";
+            if (!new Authorization("30350550").Delete)
+            {
+                return "没有删除权限";
+            }
             try
             {
                 int successCount = 0;
@@ -241,6 +245,10 @@ namespace WebRoot.PropertyManagement.FinancialInterface.K3
         [AjaxMethod(HttpSessionStateRequirement.Read)]
         public string DelChargeSettingListAll()
         {
+            if (!new Authorization("30350550").Delete)
+            {
+                return "没有删除权限";
+            }
             try
             {
                 string message = "";
