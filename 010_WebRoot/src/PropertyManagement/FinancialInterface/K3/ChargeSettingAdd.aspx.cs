@@ -226,17 +226,26 @@ namespace WebRoot.PropertyManagement.FinancialInterface.K3
                     DataSource.Query(queryString, null, dt);
                     queryString = "INSERT INTO [dbo].[Wygl_Charge_PrePaymentSetting]\r\n           ([PreSettingCode]\r\n           ,[PreSettingName]\r\n           ,[ChargeItemID]\r\n           ,[TaxRate]\r\n           ,[GoodsTaxNo]\r\n           ,[IsDevelopCharge]\r\n           ,[DevelopDebitCode]\r\n           ,[YSSubjectCode]\r\n           ,[YSSubjectName]\r\n           ,[DevelopDebitName]\r\n           ,[YSSZSubjectCode]\r\n           ,[YSSZSubjectName])\r\n     VALUES\r\n           ('{0}'\r\n           ,'{1}'\r\n           ,'{2}'\r\n           ,{3}\r\n           ,'{4}'\r\n           ,{5}\r\n           ,'{6}'\r\n           ,'{7}'\r\n           ,'{8}'\r\n           ,'{9}'\r\n           ,'{10}'\r\n           ,'{11}')";
                     queryString = string.Format(queryString, new object[] { txtid, txtname, chkcharge, PublicFuction.CNullToDec(dt.Rows[0]["TaxRate"].ToString()), dt.Rows[0]["GoodsTaxNo"].ToString(), IsDevelopCharge, txtDevelopDebitCode, txtYSSubjectCode, txtYSSubjectName, txtDevelopDebitName, txtYSSZSubjectCode, txtYSSZSubjectName });
-                    DataSource.Execute(queryString, null);
+                    ReturnCode rc = DataSource.Execute(queryString, null);
+                    if (rc.Code < 0)
+                    {
+                        throw new Exception(rc.Summary);
+                    }
                 }
                 else
                 {
                     string queryString = "INSERT INTO [dbo].[Wygl_Charge_PrePaymentSetting]\r\n           ([PreSettingCode]\r\n           ,[PreSettingName]\r\n           ,[ChargeItemID]\r\n           ,[TaxRate]\r\n           ,[GoodsTaxNo]\r\n           ,[IsDevelopCharge]\r\n           ,[DevelopDebitCode]\r\n           ,[YSSubjectCode]\r\n           ,[YSSubjectName]\r\n           ,[DevelopDebitName]\r\n           ,[YSSZSubjectCode]\r\n           ,[YSSZSubjectName])\r\n     VALUES\r\n           ('{0}'\r\n           ,'{1}'\r\n           ,'{2}'\r\n           ,{3}\r\n           ,'{4}'\r\n           ,{5}\r\n           ,'{6}'\r\n           ,'{7}'\r\n           ,'{8}'\r\n           ,'{9}'\r\n           ,'{10}'\r\n           ,'{11}')";
                     queryString = string.Format(queryString, new object[] { txtid, txtname, chkcharge, 0, "", IsDevelopCharge, txtDevelopDebitCode, txtYSSubjectCode, txtYSSubjectName, txtDevelopDebitName, txtYSSZSubjectCode, txtYSSZSubjectName });
-                    DataSource.Execute(queryString, null);
+                    ReturnCode rc = DataSource.Execute(queryString, null);
+                    if (rc.Code < 0)
+                    {
+                        throw new Exception(rc.Summary);
+                    }
                 }
             }
             catch (Exception)
             {
+                throw;
             }
         }
 
@@ -276,9 +285,9 @@ namespace WebRoot.PropertyManagement.FinancialInterface.K3
         {
             string queryString = "select * from Wygl_Charge_ChargeItem where ID=" + chkcharge.Split(new char[] { ',' })[0];
             DataTable dt = new DataTable();
-            DataSource.Query(queryString, null, dt);
             if (!string.IsNullOrEmpty(chkcharge))
             {
+                DataSource.Query(queryString, null, dt);
                 queryString = "UPDATE [dbo].[Wygl_Charge_PrePaymentSetting]\r\n   SET [PreSettingCode] ='{0}'\r\n      ,[PreSettingName] ='{1}'  \r\n      ,[ChargeItemID] = '{2}'\r\n      ,[TaxRate] ={3}\r\n      ,[GoodsTaxNo] ='{4}' \r\n      ,[IsDevelopCharge] ={5}\r\n      ,[DevelopDebitCode]='{6}'\r\n      ,[YSSubjectCode]='{7}'\r\n      ,[YSSubjectName]='{8}'\r\n      ,[DevelopDebitName]='{9}'\r\n      ,[YSSZSubjectCode]='{10}'\r\n      ,[YSSZSubjectName]='{11}'\r\n WHERE ID={12}";
                 queryString = string.Format(queryString, new object[] { txtid, txtname, chkcharge, PublicFuction.CNullToDec(dt.Rows[0]["TaxRate"].ToString()), dt.Rows[0]["GoodsTaxNo"].ToString(), IsDevelopCharge, txtDevelopDebitCode, txtYSSubjectCode, txtYSSubjectName, txtDevelopDebitName, txtYSSZSubjectCode, txtYSSZSubjectName, id });
                 DataSource.Execute(queryString, null);
