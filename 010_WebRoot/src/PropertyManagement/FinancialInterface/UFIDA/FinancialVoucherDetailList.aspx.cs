@@ -105,27 +105,26 @@ namespace WebRoot.PropertyManagement.FinancialInterface.UFIDA
             {
                 stb.Append("<Item>");
                 stb.Append("<HouseName>");
-                // Only some fields are wrapped in CDATA; the others are added as they are, so
-                // markup characters in those values end up in the XML.
-                stb.Append(ds.Rows[i]["HouseName"].ToString());
+                // Only some fields are wrapped in CDATA; the others are escaped as XML text.
+                stb.Append(System.Security.SecurityElement.Escape(ds.Rows[i]["HouseName"].ToString()));
                 stb.Append("</HouseName>");
                 stb.Append("<CustomerName>");
-                stb.Append(ds.Rows[i]["CustomerName"].ToString());
+                stb.Append(System.Security.SecurityElement.Escape(ds.Rows[i]["CustomerName"].ToString()));
                 stb.Append("</CustomerName>");
                 stb.Append("<CalcStartDate><![CDATA[\n");
                 stb.Append(ds.Rows[i]["CalcStartDate"].ToString());
                 stb.Append("\n]]></CalcStartDate>");
                 stb.Append("<CalcEndDate>");
-                stb.Append(ds.Rows[i]["CalcEndDate"].ToString());
+                stb.Append(System.Security.SecurityElement.Escape(ds.Rows[i]["CalcEndDate"].ToString()));
                 stb.Append("</CalcEndDate>");
                 stb.Append("<ChargeItemName>");
-                stb.Append(ds.Rows[i]["ChargeItemName"].ToString());
+                stb.Append(System.Security.SecurityElement.Escape(ds.Rows[i]["ChargeItemName"].ToString()));
                 stb.Append("</ChargeItemName>");
                 stb.Append("<VoucherPaid><![CDATA[\n");
                 stb.Append(ds.Rows[i]["VoucherPaid"].ToString());
                 stb.Append("\n]]></VoucherPaid>");
                 stb.Append("<SubjectName CLASS=\"ColR\">");
-                stb.Append(ds.Rows[i]["SubjectName"].ToString());
+                stb.Append(System.Security.SecurityElement.Escape(ds.Rows[i]["SubjectName"].ToString()));
                 stb.Append("</SubjectName>");
                 stb.Append("<VoucherTitle CLASS=\"ColC\"><![CDATA[\n");
                 stb.Append(ds.Rows[i]["VoucherTitle"].ToString());
