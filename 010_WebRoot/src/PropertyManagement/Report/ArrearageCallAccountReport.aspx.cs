@@ -71,14 +71,13 @@ namespace WebRoot.PropertyManagement.Report
             //执行存储过程
             if (string.IsNullOrEmpty(Precincts))
             {
-                // The DataTable and DataSet calls differ only in how the result is collected. The
-                // DataSet path keeps its empty table 0 out, so UserDatatable stays without
-                // columns.
+                // The DataSet call below runs the procedure in the chosen districts' databases. An
+                // empty table 0 there is not taken, so UserDatatable stays without columns.
                 result = DataSource.RunProc(ProNameString, ProParam, UserDatatable);
             }
             else
             {
-                result = DataSource.RunProc(ProNameString, ProParam, dsUser);
+                result = DataSource.RunProc(ProNameString, ProParam, dsUser, Precincts, 0);
                 if (dsUser.Tables[0].Rows.Count > 0)
                 {
                     UserDatatable = dsUser.Tables[0];
