@@ -55,9 +55,13 @@ namespace WebRoot.PropertyManagement.Report
                 if (Connection != DefaultConn)
                 {
                     System.Data.SqlClient.SqlConnection sqlConnection = new System.Data.SqlClient.SqlConnection(Connection);
-                    // rc is reassigned on every pass, so the check below sees the result of the
-                    // last database queried.
+                    // rc is reassigned on every pass, so each database's result is checked
+                    // straight after its run.
                     rc = BelleRia.DataSource.RunProc(sqlConnection, cmdText, pl, dt);
+                    if (rc.Code < 0)
+                    {
+                        throw new Exception(rc.Summary);
+                    }
                 }
             }
 
