@@ -70,9 +70,9 @@ namespace WebRoot.PropertyManagement.Report
                 {
                     sb.Append("<Item>");
                     //ID：checkbox
-                    sb.Append("<ID CLASS=\"Col0\" CID=\"" + PublicFuction.CNullToStr(dtCompany.Rows[i]["ParamValue"]) + "\">");
+                    sb.Append("<ID CLASS=\"Col0\" CID=\"" + System.Security.SecurityElement.Escape(PublicFuction.CNullToStr(dtCompany.Rows[i]["ParamValue"])) + "\">");
                     // The checkbox value carries the code and name joined by '|'.
-                    sb.Append("<![CDATA[\n<input ID=\"ID" + PublicFuction.CNullToStr(dtCompany.Rows[i]["ParamValue"]) + "\" type=checkbox value='" + PublicFuction.CNullToStr(dtCompany.Rows[i]["ParamValue"]) + "|" + PublicFuction.CNullToStr(dtCompany.Rows[i]["ParamValueName"]) + "'  name=\"ID\" style=\"border:0:padding:0;background:null;\">");
+                    sb.Append("<![CDATA[\n<input ID=\"ID" + HttpUtility.HtmlEncode(PublicFuction.CNullToStr(dtCompany.Rows[i]["ParamValue"])) + "\" type=checkbox value='" + HttpUtility.HtmlEncode(PublicFuction.CNullToStr(dtCompany.Rows[i]["ParamValue"]) + "|" + PublicFuction.CNullToStr(dtCompany.Rows[i]["ParamValueName"])) + "'  name=\"ID\" style=\"border:0:padding:0;background:null;\">");
                     sb.Append("\n]]></ID>");
 
                     //RowNum
@@ -85,7 +85,7 @@ namespace WebRoot.PropertyManagement.Report
 
                     //公司名称
                     sb.Append("<CompanyName><![CDATA[\n");
-                    sb.Append(dtCompany.Rows[i]["ParamValueName"].ToString());
+                    sb.Append(HttpUtility.HtmlEncode(dtCompany.Rows[i]["ParamValueName"].ToString()));
                     sb.Append("\n]]></CompanyName>");
 
                     sb.Append("</Item>");
