@@ -86,11 +86,11 @@ namespace WebRoot.PropertyManagement.Report
             precinctIds = precinctIds.TrimEnd(',');
             string AllHouseIDs = string.Empty;
 
-            // When departments resolve to houses, @HouseID carries only those tagged IDs and the
-            // request's HouseID is not appended.
+            // When departments resolve to houses, @HouseID carries the request's HouseID followed
+            // by those tagged IDs.
             if (!string.IsNullOrEmpty(DepartmentIDs) && !string.IsNullOrEmpty(precinctIds))
             {
-                AllHouseIDs += "," + precinctIds;
+                AllHouseIDs += "," + HouseID + "," + precinctIds;
             }
             AllHouseIDs = AllHouseIDs.TrimStart(',');
             if (!string.IsNullOrEmpty(AllHouseIDs))
@@ -169,7 +169,7 @@ namespace WebRoot.PropertyManagement.Report
 
                 if (!string.IsNullOrEmpty(DepartmentIDs) && !string.IsNullOrEmpty(precinctIds))
                 {
-                    AllHouseIDs += "," + precinctIds;
+                    AllHouseIDs += "," + HouseID + "," + precinctIds;
                 }
                 AllHouseIDs = AllHouseIDs.TrimStart(',');
                 if (!string.IsNullOrEmpty(AllHouseIDs))
