@@ -57,7 +57,7 @@ namespace WebRoot.PropertyManagement.ServiceManagement
                 html.Append("<![CDATA[\n" + (i + 1).ToString());
                 html.Append("\n]]></ID>");
                 html.Append("<Content>");
-                html.Append(dtData.Rows[i]["Content"].ToString().Replace("未知应用程序错误!", ""));
+                html.Append(System.Security.SecurityElement.Escape(dtData.Rows[i]["Content"].ToString().Replace("未知应用程序错误!", "")));
                 html.Append("</Content>");
                 html.Append("<OpDate>");
                 html.Append(dtData.Rows[i]["OpDate"].ToString());
