@@ -44,10 +44,10 @@ namespace WebRoot.PropertyManagement.Tenement
             {
                 sb.Append("<Item>");
                 sb.Append("<RelationName CLASS=\"ColL\">");
-                sb.AppendFormat(PublicFuction.CNullToStr(dt.Rows[i]["RelationName"]));
+                sb.Append(HttpUtility.HtmlEncode(PublicFuction.CNullToStr(dt.Rows[i]["RelationName"])));
                 sb.Append("</RelationName>");
                 sb.Append("<CustomerName CLASS=\"ColL\">");
-                sb.AppendFormat(PublicFuction.CNullToStr(dt.Rows[i]["CustomerName"]));
+                sb.Append(HttpUtility.HtmlEncode(PublicFuction.CNullToStr(dt.Rows[i]["CustomerName"])));
                 sb.Append("</CustomerName>");
                 sb.Append("<Gender CLASS=\"ColL\">");
                 sb.AppendFormat(string.IsNullOrEmpty(dt.Rows[i]["Gender"].ToString()) ? "" : dt.Rows[i]["Gender"].ToString() == "1" ? "男" : "女");
@@ -88,20 +88,20 @@ namespace WebRoot.PropertyManagement.Tenement
             {
                 sb.Append("<Item>");
                 sb.Append("<CustomerName CLASS=\"ColL\">");
-                sb.AppendFormat(PublicFuction.CNullToStr(dt.Rows[i]["CustomerName"]));
+                sb.Append(HttpUtility.HtmlEncode(PublicFuction.CNullToStr(dt.Rows[i]["CustomerName"])));
                 sb.Append("</CustomerName>");
                 sb.Append("<Gender CLASS=\"ColL\">");
-                sb.AppendFormat(PublicFuction.CNullToStr(dt.Rows[i]["Gender"]));
+                sb.Append(HttpUtility.HtmlEncode(PublicFuction.CNullToStr(dt.Rows[i]["Gender"])));
                 sb.Append("</Gender>");
                 sb.Append("<IDNumber CLASS=\"ColL\">");
-                sb.AppendFormat(PublicFuction.CNullToStr(dt.Rows[i]["IDNumber"]));
+                sb.Append(HttpUtility.HtmlEncode(PublicFuction.CNullToStr(dt.Rows[i]["IDNumber"])));
                 sb.Append("</IDNumber>");
                 sb.Append("<KindName CLASS=\"ColL\">");
-                sb.AppendFormat(PublicFuction.CNullToStr(dt.Rows[i]["KindName"]));
+                sb.Append(HttpUtility.HtmlEncode(PublicFuction.CNullToStr(dt.Rows[i]["KindName"])));
                 sb.Append("</KindName>");
                 string linkPhone = dt.Rows[i]["CustomerKind"].ToString() == "1" ? dt.Rows[i]["MobilePhone"] + " " + dt.Rows[i]["WorkPhone"] + " " + dt.Rows[i]["HomePhone"] : dt.Rows[i]["LinkPhone"] + " " + dt.Rows[i]["LinkFax"];
                 sb.Append("<LinkPhone CLASS=\"ColL\">");
-                sb.AppendFormat(linkPhone);
+                sb.Append(HttpUtility.HtmlEncode(linkPhone));
                 sb.Append("</LinkPhone>");
                 sb.AppendFormat("<BeginDate CLASS=\"ColL\">");
                 sb.AppendFormat(PublicFuction.CNullToStr(dt.Rows[i]["BeginDate"]));
