@@ -139,11 +139,11 @@ namespace WebRoot.PropertyManagement.Tenement
                     recordXml.Append("</SyncTypeName>");
 
                     recordXml.Append("<ErrorCode CLASS=\"ColL\">");
-                    recordXml.Append(PublicFuction.CNullToStr(dataTable.Rows[i]["ErrorCode"]));
+                    recordXml.AppendFormat("<![CDATA[\n{0}\n]]>", HttpUtility.HtmlEncode(PublicFuction.CNullToStr(dataTable.Rows[i]["ErrorCode"])));
                     recordXml.Append("</ErrorCode>");
 
                     recordXml.AppendFormat("<ErrorMsg CLASS=\"ColL\">");
-                    recordXml.Append(PublicFuction.CNullToStr(dataTable.Rows[i]["ErrorMsg"]));
+                    recordXml.AppendFormat("<![CDATA[\n{0}\n]]>", HttpUtility.HtmlEncode(PublicFuction.CNullToStr(dataTable.Rows[i]["ErrorMsg"])));
                     recordXml.Append("</ErrorMsg>");
 
                     recordXml.Append("<Action CLASS=\"ColC\"><![CDATA[\n");
