@@ -86,7 +86,7 @@ namespace WebRoot.PropertyManagement.charge.ChargeCalc
             paramList.addParameter("@QueryUser", SqlDbType.VarChar, 10, Session["UserID"].ToString());
             paramList.addParameter("@PageSize", SqlDbType.Int, 4, 50000);
             paramList.addParameter("@CurPage", SqlDbType.Int, 4, 0);
-            paramList.addParameter("@HouseIDs", SqlDbType.VarChar, 2000, HouseIDString);
+            paramList.addParameter("@HouseID", SqlDbType.VarChar, 2000, HouseIDString);
             DataSet jzrDataSet = new DataSet();
             ReturnCode rsReturn = BelleRia.DataSource.RunProc("Charge_GetDevelopExpenseAccounting", paramList, jzrDataSet);
             return jzrDataSet.Tables[0];
