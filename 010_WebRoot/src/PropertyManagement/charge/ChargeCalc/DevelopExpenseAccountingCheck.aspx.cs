@@ -111,16 +111,16 @@ namespace WebRoot.PropertyManagement.charge.ChargeCalc
             for (int j = 0; j < dt.Rows.Count; j++)
             {
                 DataRow row = dt.Rows[j];
-                string PrecinctName = row["PrecinctName"].ToString();
-                string HouseName = row["HouseName"].ToString();
-                string CustomerName = row["CustomerName"].ToString();
+                string PrecinctName = System.Security.SecurityElement.Escape(row["PrecinctName"].ToString());
+                string HouseName = System.Security.SecurityElement.Escape(row["HouseName"].ToString());
+                string CustomerName = System.Security.SecurityElement.Escape(row["CustomerName"].ToString());
                 string OldChargeSum = row["OldChargeSum"].ToString();
                 string Discount = row["Discount"].ToString();
                 string CalcMonth = row["CalcMonth"].ToString();
                 string restCharge = row["restCharge"].ToString();
                 builder.Append("<Item>");
                 builder.Append("<PrecinctName>");
-                // Row values go into the XML as they are, without entity escaping. The escape call
+                // Name values are entity-escaped before they go into the XML. The escape call
                 // only URL-encodes the finished string for the client.
                 builder.Append(PrecinctName);
                 builder.Append("</PrecinctName>");
