@@ -22,8 +22,8 @@ namespace WebRoot.PropertyManagement.charge.ChargeCalc
         protected HtmlForm paramForm;
         protected int dID = 0;
         /// <summary>
-        /// dID is read from the query string only on the first GET. On a postback it stays 0 when
-        /// it reaches ToExcel.
+        /// dID is read from the query string on the first GET. The export branch reads it again so
+        /// a postback does not pass 0 to ToExcel.
         /// </summary>
         protected void Page_Load(object sender, EventArgs e)
         {
@@ -36,6 +36,7 @@ namespace WebRoot.PropertyManagement.charge.ChargeCalc
             //导出excel调用
             if (PublicFuction.CNullToInt(Request["jzr_Grid_ToExcel"]) == 1)
             {
+                dID = PublicFuction.CNullToInt(Request["dID"]);
                 ToExcel(dID);
             }
         }
@@ -119,9 +120,9 @@ namespace WebRoot.PropertyManagement.charge.ChargeCalc
             for (int j = 0; j < dt.Rows.Count; j++)
             {
                 DataRow row = dt.Rows[j];
-                string PrecinctName = row["PrecinctName"].ToString();
-                string HouseName = row["HouseName"].ToString();
-                string CustomerName = row["CustomerName"].ToString();
+                string PrecinctName = System.Security.SecurityElement.Escape(row["PrecinctName"].ToString());
+                string HouseName = System.Security.SecurityElement.Escape(row["HouseName"].ToString());
+                string CustomerName = System.Security.SecurityElement.Escape(row["CustomerName"].ToString());
                 string OldChargeSum = row["OldChargeSum"].ToString();
                 string Discount = row["Discount"].ToString();
                 string CalcMonth = row["CalcMonth"].ToString();
@@ -152,8 +153,8 @@ namespace WebRoot.PropertyManagement.charge.ChargeCalc
                 i++;
             }
             builder.Append("</TABLE>");
-            // The XML is URL-encoded for the AjaxPro client; the values themselves are not
-            // entity-escaped.
+            // The XML is URL-encoded for the AjaxPro client; the name values are entity-escaped
+            // above.
             return GlobalObject.escape(builder.ToString());
         }
     }
