@@ -169,7 +169,7 @@ namespace WebRoot.PropertyManagement.charge.ChargeCalc
                 else
                     cells[i + 1, 9].PutValue(GetDiscountTypeList(dt.Rows[i]["DiscountType"].CNullToStr()));
 
-                string priceType = "";
+                string priceType = cells[i + 1, 9].StringValue;
 
 
                 cells[i + 1, 9].PutValue(priceType);
