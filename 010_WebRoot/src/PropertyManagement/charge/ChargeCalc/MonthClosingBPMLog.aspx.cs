@@ -58,11 +58,11 @@ namespace WebRoot.PropertyManagement.charge.ChargeCalc
                     string _ID = rs["ID"].ToString();
                     string _OpDate = rs["OpDate"].ToString();
 
-                    // The first cell holds the one-based overall row number. Values are inserted
-                    // as raw HTML.
+                    // The first cell holds the one-based overall row number. The error message is
+                    // HTML-encoded; other values are inserted as raw HTML.
                     sb.Append("<tr height=20>")
                         .Append("<td>" + (i + 1).ToString() + "</td>")
-                        .Append("<td>" + _ErrorMsg + "</td>")
+                        .Append("<td>" + HttpUtility.HtmlEncode(_ErrorMsg) + "</td>")
                         .Append("<td>" + _TaskID + "</td>")
                         .Append("<td class=ColC>" + _ID + "</td>")
                         .Append("<td>" + _OpDate + "</td>")
