@@ -588,7 +588,7 @@ namespace WebRoot.PropertyManagement.charge.ChargeCalc
             DataTable dt = new DataTable();
 
             ParameterList param = new ParameterList();
-            param.addParameter("@IDS", SqlDbType.VarChar, 1000, ids);
+            param.addParameter("@IDS", SqlDbType.VarChar, 8000, ids);
 
             DataSource.Query(sql,param, dt);
             if (dt != null && dt.Rows.Count > 0)
