@@ -23,6 +23,7 @@ namespace WebRoot.PropertyManagement.charge.ChargeCalc
 
         protected void Page_Load(object sender, System.EventArgs e)
         {
+            Utility.RegisterTypeForAjax(typeof(ShouldChargeModifyForBPMEmpty));
             Utility.RegisterTypeForAjax(typeof(ShouldChargeModifyForBPM));
             Utility.RegisterTypeForAjax(typeof(ShouldChargeDiscountForBPM));
             if (!this.IsPostBack)
@@ -206,10 +207,10 @@ where  a.ChargeItemID = " + chargeItemId.ToString() + @" and a.HouseID in (selec
                     Builder.Append("</ID>");
 
                     Builder.Append("<HouseName CLASS=\"WordWarp\"  WIDTH=\"200px\">");
-                    Builder.AppendFormat(PublicFuction.CNullToStr(dtInfo.Rows[i]["HouseName"]));
+                    Builder.Append(HttpUtility.HtmlEncode(PublicFuction.CNullToStr(dtInfo.Rows[i]["HouseName"])));
                     Builder.Append("</HouseName>");
                     Builder.Append("<CustomerName CLASS=\"ColR\">");
-                    Builder.Append(PublicFuction.CNullToStr(dtInfo.Rows[i]["CustomerName"]));
+                    Builder.Append(HttpUtility.HtmlEncode(PublicFuction.CNullToStr(dtInfo.Rows[i]["CustomerName"])));
                     Builder.Append("</CustomerName>");
                     Builder.Append("<ChargeName CLASS=\"ColR\">");
                     Builder.Append(PublicFuction.CNullToStr(dtInfo.Rows[i]["ChargeName"]));
@@ -233,11 +234,11 @@ where  a.ChargeItemID = " + chargeItemId.ToString() + @" and a.HouseID in (selec
                     Builder.Append("<Action ><![CDATA[\n");
                     //CustomerID,ChargeItemID,HouseName,ActualChargeSum,LackChargeSum,ModifyAmount
                     Builder.AppendFormat("<input type=\"hidden\" style=\"width:60px\" id=\"CustomerID_{0}\" value=\"{1}\" />",
-                        chargedetailId, PublicFuction.CNullToStr(dtInfo.Rows[i]["CustomerID"]));
+                        chargedetailId, HttpUtility.HtmlEncode(PublicFuction.CNullToStr(dtInfo.Rows[i]["CustomerID"])));
                     Builder.AppendFormat("<input type=\"hidden\" style=\"width:60px\" id=\"ChargeItemID_{0}\" value=\"{1}\" />",
-                        chargedetailId, PublicFuction.CNullToStr(dtInfo.Rows[i]["ChargeItemID"]));
+                        chargedetailId, HttpUtility.HtmlEncode(PublicFuction.CNullToStr(dtInfo.Rows[i]["ChargeItemID"])));
                     Builder.AppendFormat("<input type=\"hidden\" style=\"width:60px\" id=\"HouseName_{0}\" value=\"{1}\" />",
-                        chargedetailId, PublicFuction.CNullToStr(dtInfo.Rows[i]["HouseName"]));
+                        chargedetailId, HttpUtility.HtmlEncode(PublicFuction.CNullToStr(dtInfo.Rows[i]["HouseName"])));
                     Builder.AppendFormat("<input type=\"hidden\" style=\"width:60px\" id=\"BeforeAmount_{0}\" value=\"{1}\" />",
                          chargedetailId, PublicFuction.CNullToStr(dtInfo.Rows[i]["ActualChargeSum"]));
                     Builder.AppendFormat("<input type=\"hidden\" style=\"width:60px\" id=\"LackChargeSum_{0}\" value=\"{1}\" />",
