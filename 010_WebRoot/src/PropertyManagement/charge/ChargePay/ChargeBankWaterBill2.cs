@@ -184,7 +184,7 @@ namespace WebRoot.PropertyManagement.charge.ChargePay
                 //复选框
 
                 strHtml.Append("<ID CLASS=\"Col0\" CID=\"" + PublicFuction.CNullToStr(ChargeBankWaterBillTable.Rows[dr]["ID"]) + "\">");
-                strHtml.Append("<![CDATA[\n<input type=checkbox value='" + PublicFuction.CNullToStr(ChargeBankWaterBillTable.Rows[dr]["ID"]) + "' TradeDate='" + tradedate + "' PartyName='" + PublicFuction.CNullToStr(ChargeBankWaterBillTable.Rows[dr]["PartyName"]) + "' Amount='" + dfamount.ToString() + "' IsClaim='" + PublicFuction.CNullToInt(ChargeBankWaterBillTable.Rows[dr]["IsClaim"]) + "' ID=\"CID\" name=\"CID\" onclick=\"calcMoney()\" style=\"border:0:padding:0;background:null;\">");
+                strHtml.Append("<![CDATA[\n<input type=checkbox value='" + PublicFuction.CNullToStr(ChargeBankWaterBillTable.Rows[dr]["ID"]) + "' TradeDate='" + tradedate + "' PartyName='" + HttpUtility.HtmlEncode(PublicFuction.CNullToStr(ChargeBankWaterBillTable.Rows[dr]["PartyName"])) + "' Amount='" + dfamount.ToString() + "' IsClaim='" + PublicFuction.CNullToInt(ChargeBankWaterBillTable.Rows[dr]["IsClaim"]) + "' ID=\"CID\" name=\"CID\" onclick=\"calcMoney()\" style=\"border:0:padding:0;background:null;\">");
 
                 strHtml.Append("\n]]></ID>");
 
@@ -200,7 +200,7 @@ namespace WebRoot.PropertyManagement.charge.ChargePay
                 strHtml.Append("</PartyAccountNo>");
                 //客户名称
                 strHtml.Append("<PartyName>");
-                strHtml.Append(PublicFuction.CNullToStr(ChargeBankWaterBillTable.Rows[dr]["PartyName"]));
+                strHtml.Append(HttpUtility.HtmlEncode(PublicFuction.CNullToStr(ChargeBankWaterBillTable.Rows[dr]["PartyName"])));
                 strHtml.Append("</PartyName>");
                 //交易时间
                 strHtml.Append("<TradeDate>");
@@ -220,7 +220,7 @@ namespace WebRoot.PropertyManagement.charge.ChargePay
                 strHtml.Append("</AccountNo>");
                 //对方账户名称
                 strHtml.Append("<Name>");
-                strHtml.Append(PublicFuction.CNullToStr(ChargeBankWaterBillTable.Rows[dr]["Name"]));
+                strHtml.Append(HttpUtility.HtmlEncode(PublicFuction.CNullToStr(ChargeBankWaterBillTable.Rows[dr]["Name"])));
                 strHtml.Append("</Name>");
                 //对方银行
                 strHtml.Append("<AccountBank>");
