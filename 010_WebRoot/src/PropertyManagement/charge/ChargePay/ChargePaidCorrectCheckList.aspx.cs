@@ -154,7 +154,7 @@ namespace WebRoot.PropertyManagement.charge.ChargePay
 						MyData.Append(dt.Rows[i]["CheckTime"].ToString());
 						MyData.Append("</CheckTime>");
 						MyData.Append("<Remark CLASS=\"ColC\">");
-						MyData.Append(dt.Rows[i]["Remark"].ToString());
+						MyData.Append(HttpUtility.HtmlEncode(dt.Rows[i]["Remark"].ToString()));
 						MyData.Append("</Remark>");
 
 						MyData.Append("</Item>");
