@@ -14,7 +14,6 @@ namespace WebRoot.PropertyManagement.charge.ChargeReminder
     public class ChargeReminderApp : BasePage
     {
         protected System.Web.UI.HtmlControls.HtmlForm form1;
-        protected static string[] CheckArr = new string[30000];
         protected string ShowSendAll = "0";
         protected string ShowSendCheck = "0";
         protected string ShowConfig = "0";
@@ -89,9 +88,10 @@ namespace WebRoot.PropertyManagement.charge.ChargeReminder
                 AppPushStatus = dictCon["AppPushStatus"];
             }
 
-            if (CheckArr[CurrentPage + 1] == null) CheckArr[CurrentPage + 1] = "";
+            string[] checkArr = SessionCheckArr();
+            if (checkArr[CurrentPage + 1] == null) checkArr[CurrentPage + 1] = "";
 
-            string[] ArrCheckData = CheckArr[CurrentPage + 1].Split('#');
+            string[] ArrCheckData = checkArr[CurrentPage + 1].Split('#');
 
             System.Data.DataSet ds = new System.Data.DataSet();
             ds = service.QueryChargeData(beginIndex, endIndex, HouseID, CustomerType, ChargeSumStart, ChargeSumEnd, AppPushStatus);
@@ -125,31 +125,31 @@ namespace WebRoot.PropertyManagement.charge.ChargeReminder
                     MyData.Append("</ID>");
 
                     MyData.Append("<HouseName CLASS=\"ColL\">");
-                    MyData.AppendFormat(BelleRia.Base.PublicFuction.CNullToStr(dt.Rows[i]["HouseName"]));
+                    MyData.Append(System.Security.SecurityElement.Escape(BelleRia.Base.PublicFuction.CNullToStr(dt.Rows[i]["HouseName"])));
                     MyData.Append("</HouseName>");
 
                     MyData.Append("<CustomerName CLASS=\"ColL\">");
-                    MyData.AppendFormat(BelleRia.Base.PublicFuction.CNullToStr(dt.Rows[i]["CustomerName"]));
+                    MyData.Append(System.Security.SecurityElement.Escape(BelleRia.Base.PublicFuction.CNullToStr(dt.Rows[i]["CustomerName"])));
                     MyData.Append("</CustomerName>");
 
                     MyData.Append("<CustomerType CLASS=\"ColL\">");
-                    MyData.AppendFormat(BelleRia.Base.PublicFuction.CNullToStr(dt.Rows[i]["CustomerType"]));
+                    MyData.Append(System.Security.SecurityElement.Escape(BelleRia.Base.PublicFuction.CNullToStr(dt.Rows[i]["CustomerType"])));
                     MyData.Append("</CustomerType>");
 
                     MyData.Append("<ShouldPay CLASS=\"ColL\">");
-                    MyData.AppendFormat(BelleRia.Base.PublicFuction.CNullToStr(dt.Rows[i]["ShouldPay"]));
+                    MyData.Append(System.Security.SecurityElement.Escape(BelleRia.Base.PublicFuction.CNullToStr(dt.Rows[i]["ShouldPay"])));
                     MyData.Append("</ShouldPay>");
 
                     MyData.Append("<DelaySum CLASS=\"ColL\">");
-                    MyData.AppendFormat(BelleRia.Base.PublicFuction.CNullToStr(dt.Rows[i]["DelaySum"]));
+                    MyData.Append(System.Security.SecurityElement.Escape(BelleRia.Base.PublicFuction.CNullToStr(dt.Rows[i]["DelaySum"])));
                     MyData.Append("</DelaySum>");
 
                     MyData.Append("<LackSum CLASS=\"ColL\">");
-                    MyData.AppendFormat(BelleRia.Base.PublicFuction.CNullToStr(dt.Rows[i]["LackSum"]));
+                    MyData.Append(System.Security.SecurityElement.Escape(BelleRia.Base.PublicFuction.CNullToStr(dt.Rows[i]["LackSum"])));
                     MyData.Append("</LackSum>");
 
                     MyData.Append("<AppStatus CLASS=\"ColL\">");
-                    MyData.AppendFormat(BelleRia.Base.PublicFuction.CNullToStr(dt.Rows[i]["AppStatus"]));
+                    MyData.Append(System.Security.SecurityElement.Escape(BelleRia.Base.PublicFuction.CNullToStr(dt.Rows[i]["AppStatus"])));
                     MyData.Append("</AppStatus>");
 
                     MyData.Append("</Item>");
@@ -171,12 +171,27 @@ namespace WebRoot.PropertyManagement.charge.ChargeReminder
         [AjaxPro.AjaxMethod(AjaxPro.HttpSessionStateRequirement.ReadWrite)]
         public void AddCheck(int page, string checkedString)
         {
-            CheckArr[page] = checkedString;
+            SessionCheckArr()[page] = checkedString;
+        }
+
+        private static string[] SessionCheckArr()
+        {
+            string[] arr = HttpContext.Current.Session["ChargeReminderCheckArr"] as string[];
+            if (arr == null)
+            {
+                arr = new string[30000];
+                HttpContext.Current.Session["ChargeReminderCheckArr"] = arr;
+            }
+            return arr;
         }
 
         [AjaxPro.AjaxMethod(AjaxPro.HttpSessionStateRequirement.ReadWrite)]
         public string SendAll(string condition, string state)
         {
+            if (!new BelleRia.Ado.SystemMenu().IsMenuRightByUserID(BelleRia.Ado.SystemUsers.UserID, "3035230601"))
+            {
+                return Microsoft.JScript.GlobalObject.escape("0|无权限");
+            }
             Int64 beginIndex = 1;
             Int64 endIndex = 100000;
 
