@@ -204,6 +204,10 @@ namespace WebRoot.PropertyManagement.charge.ChargeRemittingBank
         {
             WyglClass.Charge.ChargeRemittingBank crm = new WyglClass.Charge.ChargeRemittingBank();
             string remark = "发送成功";
+            if (!new SystemMenu().IsMenuRightByUserID(SystemUsers.UserID, "3035203510"))
+            {
+                return Microsoft.JScript.GlobalObject.escape("无操作权限");
+            }
             try
             {
                 if (BankType == 3)
@@ -240,6 +244,10 @@ namespace WebRoot.PropertyManagement.charge.ChargeRemittingBank
         {
             WyglClass.Charge.ChargeRemittingBank crm = new WyglClass.Charge.ChargeRemittingBank();
             string remark = "";
+            if (!new SystemMenu().IsMenuRightByUserID(SystemUsers.UserID, "3035203510"))
+            {
+                return Microsoft.JScript.GlobalObject.escape("无操作权限");
+            }
             try
             {
                 remark = crm.BiztranDelete(ID);
