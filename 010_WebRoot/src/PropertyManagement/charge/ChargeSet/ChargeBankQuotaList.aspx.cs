@@ -68,22 +68,22 @@ namespace WebRoot.PropertyManagement.charge.ChargeSet
                 sbXml.AppendLine("             <![CDATA[\n" + PublicFuction.CNullToStr(row["RowIndex"]) + "\n]]>");
                 sbXml.AppendLine("         </RowIndex>");
                 sbXml.AppendLine("         <BankName CLASS=\"ColC\">");
-                sbXml.AppendLine("             <![CDATA[\n" + PublicFuction.CNullToStr(row["BankName"]) + "\n]]>");
+                sbXml.AppendLine("             <![CDATA[\n" + HttpUtility.HtmlEncode(PublicFuction.CNullToStr(row["BankName"])) + "\n]]>");
                 sbXml.AppendLine("         </BankName>");
                 sbXml.AppendLine("         <BankCode CLASS=\"ColC\">");
-                sbXml.AppendLine("             <![CDATA[\n" + PublicFuction.CNullToStr(row["BankCode"]) + "\n]]>");
+                sbXml.AppendLine("             <![CDATA[\n" + HttpUtility.HtmlEncode(PublicFuction.CNullToStr(row["BankCode"])) + "\n]]>");
                 sbXml.AppendLine("         </BankCode>");
                 sbXml.AppendLine("         <BankCardTypeName CLASS=\"ColC\">");
-                sbXml.AppendLine("             <![CDATA[\n" + PublicFuction.CNullToStr(row["BankCardTypeName"]) + "\n]]>");
+                sbXml.AppendLine("             <![CDATA[\n" + HttpUtility.HtmlEncode(PublicFuction.CNullToStr(row["BankCardTypeName"])) + "\n]]>");
                 sbXml.AppendLine("         </BankCardTypeName>");
                 sbXml.AppendLine("         <Quota CLASS=\"ColC\">");
                 sbXml.AppendLine("             <![CDATA[\n" + PublicFuction.CNullToDec(row["Quota"]).ToString() + "\n]]>");
                 sbXml.AppendLine("         </Quota>");
                 sbXml.AppendLine("         <Remark CLASS=\"ColC\">");
-                sbXml.AppendLine("             <![CDATA[\n" + PublicFuction.CNullToStr(row["Remark"]) + "\n]]>");
+                sbXml.AppendLine("             <![CDATA[\n" + HttpUtility.HtmlEncode(PublicFuction.CNullToStr(row["Remark"])) + "\n]]>");
                 sbXml.AppendLine("         </Remark>");
                 sbXml.AppendLine("         <UserName CLASS=\"ColC\">");
-                sbXml.AppendLine("             <![CDATA[\n" + PublicFuction.CNullToStr(row["UserName"]) + "\n]]>");
+                sbXml.AppendLine("             <![CDATA[\n" + HttpUtility.HtmlEncode(PublicFuction.CNullToStr(row["UserName"])) + "\n]]>");
                 sbXml.AppendLine("         </UserName>");
                 sbXml.AppendLine("         <UpdateDate CLASS=\"ColC\">");
                 sbXml.AppendLine("             <![CDATA[\n" + PublicFuction.CNullToDate(row["UpdateDate"], "yyyy-MM-dd HH:mm:ss") + "\n]]>");
@@ -109,6 +109,11 @@ namespace WebRoot.PropertyManagement.charge.ChargeSet
         public string DoDelete(string taxIDs)
         {
             string retCode = string.Empty;
+            Authorization author = new Authorization("30350555");
+            if (!author.Delete)
+            {
+                return Microsoft.JScript.GlobalObject.escape("-100|没有删除权限");
+            }
             try
             {
 
