@@ -62,12 +62,12 @@ namespace WebRoot.PropertyManagement.charge.ChargeSet
                 sbXml.Append("<ID CLASS=\"Col0\" CID=\"" + dt.Rows[i]["ID"].ToString() + "\">");
                 sbXml.Append("<![CDATA[\n<input type=checkbox value='" + dt.Rows[i]["ID"].ToString() + "' ID=\"CID\" name=\"CID\" style=\"border:0:padding:0;background:null;\">");
                 sbXml.Append("\n]]></ID>");
-                sbXml.Append("<ResName>");
-                sbXml.Append(dt.Rows[i]["HouseName"].ToString());
-                sbXml.Append("</ResName>");
-                sbXml.Append("<ActivityTypeName>");
-                sbXml.Append(dt.Rows[i]["Name"].ToString());
-                sbXml.Append("</ActivityTypeName>");
+                sbXml.Append("<ResName><![CDATA[");
+                sbXml.Append(HttpUtility.HtmlEncode(dt.Rows[i]["HouseName"].ToString()));
+                sbXml.Append("]]></ResName>");
+                sbXml.Append("<ActivityTypeName><![CDATA[");
+                sbXml.Append(HttpUtility.HtmlEncode(dt.Rows[i]["Name"].ToString()));
+                sbXml.Append("]]></ActivityTypeName>");
                 sbXml.Append("<ActivityDetail><![CDATA[\n");
                 sbXml.Append("<a href=\"Javascript:doEdit('" + dt.Rows[i]["ID"].ToString() + "','" + dt.Rows[i]["HouseID"].ToString() + "');\" >" + dt.Rows[i]["ActivityRemark"].ToString() + "</a>");
                 sbXml.Append("\n]]></ActivityDetail>");
@@ -200,6 +200,10 @@ drop table #tempChargeDiscountProgram";
         [AjaxPro.AjaxMethod(AjaxPro.HttpSessionStateRequirement.ReadWrite)]
         public string DeleteByIds(string IDs)
         {
+            if (new Authorization("30350560").Delete == false)
+            {
+                return "无删除权限";
+            }
             string SQL = @"
 declare @IDs varchar(2000)
 set @IDs='{0}'
@@ -219,6 +223,10 @@ delete from ActivityTypes where DiscountProgramID in(select F1 from dbo.f_splits
         [AjaxPro.AjaxMethod(AjaxPro.HttpSessionStateRequirement.ReadWrite)]
         public string DeleteAll(string Condition)
         {
+            if (new Authorization("30350560").Delete == false)
+            {
+                return "无删除权限";
+            }
             try
             {
                 string[] block = Condition.Split('|');
