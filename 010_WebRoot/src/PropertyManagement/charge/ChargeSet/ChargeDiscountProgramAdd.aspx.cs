@@ -69,6 +69,11 @@ namespace WebRoot.PropertyManagement.charge.ChargeSet
         [AjaxPro.AjaxMethod(AjaxPro.HttpSessionStateRequirement.Read)]
         public string Add(string HouseID, string ActivityName, string ActivityTimes, string IsWork, string ActivityStartDate, string ActivityEndDate,string ChargeIDLists, string ActivityMarks,int IsTb,string ChargeObj,string ActivityRemark)
         {
+            Authorization Auth = new Authorization("30350560");
+            if (!Auth.Add)
+            {
+                return "没有添加权限";
+            }
             #region 逻辑处理
             //数组处理
             string[] arrayActivityMarks = ActivityMarks.Split(new char[] { '|' }, StringSplitOptions.RemoveEmptyEntries);
