@@ -85,6 +85,11 @@ where a.ID={0}";
         [AjaxPro.AjaxMethod(AjaxPro.HttpSessionStateRequirement.Read)]
         public string Add(string HouseID, string ID, string ActivityName, string ActivityTimes, string IsWork, string ActivityStartDate, string ActivityEndDate, string ChargeID, string ActivityMarks, string ChargeObj,string ActivityRemark)
         {
+            Authorization Auth = new Authorization("30350560");
+            if (!Auth.Modify)
+            {
+                return "没有修改权限";
+            }
             //数组处理
             string[] arrayActivityMarks = ActivityMarks.Split(new char[] { '|' }, StringSplitOptions.RemoveEmptyEntries);
             int n1 = 0;
