@@ -109,6 +109,7 @@ namespace WebRoot.PropertyManagement.charge.ChargeSet
         [AjaxMethod(HttpSessionStateRequirement.ReadWrite)]
         public string DoSave(string saveList)
         {
+            BelleRia.Base.Authorization auth = new BelleRia.Base.Authorization("30350565");
             string ReturnValue = string.Empty;
             try
             {
@@ -134,6 +135,7 @@ namespace WebRoot.PropertyManagement.charge.ChargeSet
         [AjaxMethod(HttpSessionStateRequirement.ReadWrite)]
         public string DoDelete(string taxIDs)
         {
+            BelleRia.Base.Authorization auth = new BelleRia.Base.Authorization("30350565");
             string ReturnValue = string.Empty;
             try
             {
