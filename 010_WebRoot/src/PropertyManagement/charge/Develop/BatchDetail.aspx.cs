@@ -197,6 +197,10 @@ namespace WebRoot.PropertyManagement.charge.Develop
         [AjaxMethod(HttpSessionStateRequirement.ReadWrite)]
         public string DelBatch(int batchID)
         {
+            if (!new AuthorizationNoMsg("30356503").Delete)
+            {
+                return "操作失败:没有删除权限";
+            }
             string Msg = new ChargeDevelop().DelPatchByBatchID(batchID);
             return Msg;
         }
@@ -209,6 +213,10 @@ namespace WebRoot.PropertyManagement.charge.Develop
         [AjaxMethod(HttpSessionStateRequirement.ReadWrite)]
         public string DelDevelopCharge(string CID)
         {
+            if (!new AuthorizationNoMsg("30356503").Delete)
+            {
+                return "操作失败:没有删除权限";
+            }
             try
             {
                 string sql = @"declare @DevelopChargeID varchar(500)
