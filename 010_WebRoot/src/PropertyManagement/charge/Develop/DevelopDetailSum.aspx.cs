@@ -120,18 +120,21 @@ namespace WebRoot.PropertyManagement.charge.Develop
         [AjaxMethod(HttpSessionStateRequirement.ReadWrite)]
         public string DelBatch(int batchID)
         { //删除定金导入批次
+            if (!new BelleRia.Base.AuthorizationNoMsg("30356504").Delete) return "没有删除权限";
             new WyglClass.Charge.ChargeDevelop().DelPatchByBatchID(batchID);
             return "100";
         }
         [AjaxMethod(HttpSessionStateRequirement.ReadWrite)]
         public string DelBatchByIDs(string CIDs)
         { //按ID删除定金信息
+            if (!new BelleRia.Base.AuthorizationNoMsg("30356504").Delete) return "没有删除权限";
             string result = new WyglClass.Charge.ChargeDevelop().DelByIds(CIDs);
             return result;
         }
         [AjaxMethod(HttpSessionStateRequirement.ReadWrite)]
         public string DelBatchAll(string condition)
         { //按条件删除定金信息
+            if (!new BelleRia.Base.AuthorizationNoMsg("30356504").Delete) return "没有删除权限";
             string result = new WyglClass.Charge.ChargeDevelop().DelBatchAll(condition);
             return result;
         }
