@@ -980,7 +980,7 @@ namespace WebRoot.PropertyManagement.charge.Develop
         [AjaxPro.AjaxMethod(AjaxPro.HttpSessionStateRequirement.ReadWrite)]
         public string GetNoBPM()
         {
-            string sql = @"if exists(select 1 from 开发商赠送导入中间表_TaskDetail where FileID <> null and FileID=(select top 1 FileID from 开发商赠送导入中间表 where UserID={0} and isnull(DevelopID,0)=0))
+            string sql = @"if exists(select 1 from 开发商赠送导入中间表_TaskDetail where FileID is not null and FileID=(select top 1 FileID from 开发商赠送导入中间表 where UserID={0} and isnull(DevelopID,0)=0))
 begin
 	select 1 NoBpmCount
 end
