@@ -103,6 +103,8 @@ declare @SubjectCode varchar(20)
 declare @DevelopReturnID int
 set @DevelopReturnID={0}
 declare @DevelopChargeDetailID int
+update Wygl_Charge_DevelopReturnMoney set IsCanceled=1 where ID=@DevelopReturnID and isnull(IsCanceled,0)=0 and isnull(IsDayClosing,0)=0 and isnull(IsFrozen,0)=0
+if @@ROWCOUNT=0 return
 select @Amount=-1*Amount,@SubjectCode=SubjectCode,@DevelopChargeDetailID=DevelopChargeDetailID from Wygl_Charge_DevelopReturnMoney with(nolock) where ID=@DevelopReturnID
 if exists(select 1 from Wygl_Charge_DevelpChargeDetail with(nolock) where ID=@DevelopChargeDetailID and isnull(ShouldDevelopID,0)=0)
 begin
