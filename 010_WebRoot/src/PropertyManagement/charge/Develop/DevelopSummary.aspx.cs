@@ -138,6 +138,11 @@ namespace WebRoot.PropertyManagement.charge.Develop
         [AjaxPro.AjaxMethod(AjaxPro.HttpSessionStateRequirement.Read)]
         public void DelPatch(long id)
         {
+            AuthorizationNoMsg info = new AuthorizationNoMsg("30356503");
+            if (!info.Delete)
+            {
+                return;
+            }
             new ChargeDevelop().DelPatchByID(id);
         }
         [AjaxPro.AjaxMethod(AjaxPro.HttpSessionStateRequirement.Read)]
@@ -152,6 +157,11 @@ namespace WebRoot.PropertyManagement.charge.Develop
         [AjaxPro.AjaxMethod(AjaxPro.HttpSessionStateRequirement.Read)]
         public void DelFile(long id)
         {
+            AuthorizationNoMsg info = new AuthorizationNoMsg("30356503");
+            if (!info.Delete)
+            {
+                return;
+            }
             Delete(id);
         }
         [AjaxPro.AjaxMethod(AjaxPro.HttpSessionStateRequirement.Read)]
@@ -244,6 +254,11 @@ namespace WebRoot.PropertyManagement.charge.Develop
         [AjaxPro.AjaxMethod(AjaxPro.HttpSessionStateRequirement.Read)]
         public string DelDevelop(string CIDs)
         {
+            AuthorizationNoMsg info = new AuthorizationNoMsg("30356503");
+            if (!info.Delete)
+            {
+                return "操作失败:无删除权限";
+            }
             try
             {
                 string sql = @"declare @DevelopChargeID varchar(500)
