@@ -206,6 +206,10 @@ namespace WebRoot.RetrievePassword
             string templateparamjson = tempTable.Rows[0]["TemplateParamJson"].ToString().Replace("{\"code\":", "").Replace("}", "");
             if (templateparamjson != verification)
             {
+                // 验证码错误后作废，需重新获取
+                ParameterList pl = new ParameterList();
+                pl.addParameter("@id", tempTable.Rows[0]["id"]);
+                DataSource.Execute("UPDATE CRM_MessageSend SET ReadStatus = 1 WHERE id = @id", pl);
                 rc.Code = -103;
                 rc.Summary = "验证码错误！";
                 return Microsoft.JScript.GlobalObject.escape(PublicFunction.Code2Json(rc));
