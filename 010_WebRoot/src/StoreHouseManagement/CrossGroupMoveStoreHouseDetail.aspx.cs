@@ -410,11 +410,11 @@ namespace WebRoot.StoreHouseManagement
                     sb.Append("<![CDATA[\n ");
                     if (CanEdit)
                     {
-                        sb.Append("<textarea type='text' class='Remark' style='width:120px);' id='" + TD_Remark + "'>" + PublicFuction.CNullToStr(dr["Remark"]) + "</textarea>");
+                        sb.Append("<textarea type='text' class='Remark' style='width:120px);' id='" + TD_Remark + "'>" + HttpUtility.HtmlEncode(PublicFuction.CNullToStr(dr["Remark"])) + "</textarea>");
                     }
                     else
                     {
-                        sb.Append(PublicFuction.CNullToStr(dr["Remark"]));
+                        sb.Append(HttpUtility.HtmlEncode(PublicFuction.CNullToStr(dr["Remark"])));
                     }
                     sb.Append("\n]]>");
                     sb.Append("</Remark>");
