@@ -75,10 +75,10 @@ namespace WebRoot.StoreHouseManagement
                 btnExcelOut.Visible = false;
             }
 
-            if (PublicFuction.CNullToInt(Request["DoExport"]) == 1)
+            if (org.Print && PublicFuction.CNullToInt(Request["DoExport"]) == 1)
                 DoExport();
 
-            if (PublicFuction.CNullToInt(Request["DoExport"]) == 2)
+            if (org.Print && PublicFuction.CNullToInt(Request["DoExport"]) == 2)
                 DoDetailExport();
         }
         #endregion
@@ -131,35 +131,35 @@ namespace WebRoot.StoreHouseManagement
                     htmlStr.Append("</ID>");
 
                     htmlStr.Append("<z CLASS=\"ColL\">");
-                    htmlStr.Append("<![CDATA[\n <a href='#' onclick=\"MoveBill.Detail('" + PublicFuction.CNullToInt64(row["ID"]) + "',0)\">" + PublicFuction.CNullToStr(row["BillNo"]) + "</a> \n]]>");
+                    htmlStr.Append("<![CDATA[\n <a href='#' onclick=\"MoveBill.Detail('" + PublicFuction.CNullToInt64(row["ID"]) + "',0)\">" + HttpUtility.HtmlEncode(PublicFuction.CNullToStr(row["BillNo"])) + "</a> \n]]>");
                     htmlStr.Append("</z>");
 
                     htmlStr.Append("<z CLASS=\"ColL\">");
-                    htmlStr.Append("<![CDATA[\n" + PublicFuction.CNullToStr(row["CompanyName"]) + " \n]]>");
+                    htmlStr.Append("<![CDATA[\n" + HttpUtility.HtmlEncode(PublicFuction.CNullToStr(row["CompanyName"])) + " \n]]>");
                     htmlStr.Append("</z>");
 
                     htmlStr.Append("<z CLASS=\"ColL\">");
-                    htmlStr.Append("<![CDATA[\n " + PublicFuction.CNullToStr(row["HouseName"]) + "\n]]>");
+                    htmlStr.Append("<![CDATA[\n " + HttpUtility.HtmlEncode(PublicFuction.CNullToStr(row["HouseName"])) + "\n]]>");
                     htmlStr.Append("</z>");
 
                     htmlStr.Append("<z CLASS=\"ColL\">");
-                    htmlStr.Append("<![CDATA[\n" + PublicFuction.CNullToStr(row["StoreHouseName"]) + " \n]]>");
+                    htmlStr.Append("<![CDATA[\n" + HttpUtility.HtmlEncode(PublicFuction.CNullToStr(row["StoreHouseName"])) + " \n]]>");
                     htmlStr.Append("</z>");
 
                     htmlStr.Append("<z CLASS=\"ColL\">");
-                    htmlStr.Append("<![CDATA[\n" + PublicFuction.CNullToStr(row["InGroupName"]) + " \n]]>");
+                    htmlStr.Append("<![CDATA[\n" + HttpUtility.HtmlEncode(PublicFuction.CNullToStr(row["InGroupName"])) + " \n]]>");
                     htmlStr.Append("</z>");
 
                     htmlStr.Append("<z CLASS=\"ColL\">");
-                    htmlStr.Append("<![CDATA[\n" + PublicFuction.CNullToStr(row["InCompanyName"]) + " \n]]>");
+                    htmlStr.Append("<![CDATA[\n" + HttpUtility.HtmlEncode(PublicFuction.CNullToStr(row["InCompanyName"])) + " \n]]>");
                     htmlStr.Append("</z>");
 
                     htmlStr.Append("<z CLASS=\"ColL\">");
-                    htmlStr.Append("<![CDATA[\n" + PublicFuction.CNullToStr(row["InDeptName"]) + " \n]]>");
+                    htmlStr.Append("<![CDATA[\n" + HttpUtility.HtmlEncode(PublicFuction.CNullToStr(row["InDeptName"])) + " \n]]>");
                     htmlStr.Append("</z>");
 
                     htmlStr.Append("<z CLASS=\"ColL\">");
-                    htmlStr.Append("<![CDATA[\n " + PublicFuction.CNullToStr(row["ApplyUserName"]) + "\n]]>");
+                    htmlStr.Append("<![CDATA[\n " + HttpUtility.HtmlEncode(PublicFuction.CNullToStr(row["ApplyUserName"])) + "\n]]>");
                     htmlStr.Append("</z>");
 
                     htmlStr.Append("<z CLASS=\"ColL\">");
@@ -183,7 +183,7 @@ namespace WebRoot.StoreHouseManagement
                         switch (iProcessID)
                         {
                             case 0:
-                                htmlStr.Append("<a href='#' onclick=\"CrossssGroupMove.Process(" + PublicFuction.CNullToInt64(row["ID"]) + "," + PublicFuction.CNullToInt64(row["DBID"]) + ",'','提交','" + PublicFuction.CNullToStr(row["BillNo"]) + "',this)\">提交</a>");
+                                htmlStr.Append("<a href='#' onclick=\"CrossssGroupMove.Process(" + PublicFuction.CNullToInt64(row["ID"]) + "," + PublicFuction.CNullToInt64(row["DBID"]) + ",'','提交','" + HttpUtility.HtmlEncode(HttpUtility.JavaScriptStringEncode(PublicFuction.CNullToStr(row["BillNo"]))) + "',this)\">提交</a>");
                                 break;
                             case 1:
                                 htmlStr.Append("<a href='#' onclick=\"CrossssGroupMove.Process(" + PublicFuction.CNullToInt64(row["ID"]) + "," + PublicFuction.CNullToInt64(row["DBID"]) + "," + PublicFuction.CNullToInt64(row["ProcessTaskID"]) + ",'查看流程','',this)\">查看流程</a>");
