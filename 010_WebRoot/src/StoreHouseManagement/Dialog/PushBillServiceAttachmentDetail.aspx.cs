@@ -153,6 +153,11 @@ namespace WebRoot.StoreHouseManagement.Dialog
                     long ID = new BelleRia.Ado.SystemFile().getFileId();
 
                     string fileType = System.IO.Path.GetExtension(uploadfile.PostedFile.FileName).ToString().ToLower();
+                    if (IsServerScriptType(fileType))
+                    {
+                        PublicFuction.PopMsg("不允许上传该类型的文件！");
+                        return;
+                    }
                     string filename = System.IO.Path.GetFileName(uploadfile.PostedFile.FileName).ToString().ToLower();
 
                     string FileName = System.DateTime.Now.ToString("yyyyMMddhhmmsssss") + ran.Next(0, 9999) + fileType;
@@ -225,12 +230,20 @@ namespace WebRoot.StoreHouseManagement.Dialog
         {
             string saveFile = AppDomain.CurrentDomain.BaseDirectory + Url;
             string savePath = BelleRia.Tools.FileUoload.FormatPath(new BelleRia.Ado.SystemParamValue().getParamValue("90100511", "1")); //项目文件上传路径
-            if (!IsUnderFolder(saveFile, AppDomain.CurrentDomain.BaseDirectory)
+            if (!IsUnderFolder(saveFile, System.IO.Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "upload"))
                 || !IsUnderFolder(absUrl, savePath))
             {
                 throw new ArgumentException("文件路径无效！");
             }
             System.IO.File.Copy(absUrl, saveFile, true);
+        }
+
+        private static bool IsServerScriptType(string fileType)
+        {
+            string[] blocked = { ".aspx", ".asp", ".asa", ".ascx", ".ashx", ".asmx", ".axd", ".asax", ".cer", ".cdx",
+                ".config", ".cs", ".vb", ".cshtml", ".vbhtml", ".svc", ".soap", ".rem", ".master", ".resx",
+                ".php", ".jsp", ".shtml", ".shtm", ".stm", ".htr", ".idc", ".exe", ".dll", ".bat", ".cmd", ".ps1" };
+            return Array.IndexOf(blocked, (fileType ?? "").Trim().TrimEnd('.')) >= 0;
         }
 
         private static bool IsUnderFolder(string path, string folder)
