@@ -106,10 +106,10 @@ namespace WebRoot.StoreHouseManagement
                     str.Append((PublicFuction.CNullToInt(DT.Rows[row]["IsSuccess"])==0) ? "失败" : "成功");
                     str.Append("\n]]></IsSuccess>");
                     str.Append("<RequestMsg><![CDATA[\n");
-                    str.Append("<p title=\"" + PublicFuction.CNullToStr(DT.Rows[row]["RequestMsg"]) + "\">" + PublicFuction.CNullToStr(DT.Rows[row]["RequestMsg"]) + "</p>");
+                    str.Append("<p title=\"" + HttpUtility.HtmlEncode(PublicFuction.CNullToStr(DT.Rows[row]["RequestMsg"])) + "\">" + HttpUtility.HtmlEncode(PublicFuction.CNullToStr(DT.Rows[row]["RequestMsg"])) + "</p>");
                     str.Append("\n]]></RequestMsg>");  
                     str.Append("<ResponseMsg><![CDATA[\n");
-                    str.Append("<p title=\"" + PublicFuction.CNullToStr(DT.Rows[row]["ResponseMsg"]) + "\">" + PublicFuction.CNullToStr(DT.Rows[row]["ResponseMsg"]) + "</p>");
+                    str.Append("<p title=\"" + HttpUtility.HtmlEncode(PublicFuction.CNullToStr(DT.Rows[row]["ResponseMsg"])) + "\">" + HttpUtility.HtmlEncode(PublicFuction.CNullToStr(DT.Rows[row]["ResponseMsg"])) + "</p>");
                     str.Append("\n]]></ResponseMsg>");
                     str.Append("<CreateTime>");
                     str.Append(PublicFuction.CNullToStr(DT.Rows[row]["CreateTime"]));
