@@ -467,6 +467,14 @@ namespace WebRoot.StoreHouseManagement
         public string Save(string BillJson, string DetailListJson)
         {
             AssetInOutStockBillE BillInfo = JsonConvert.DeserializeObject<AssetInOutStockBillE>(BillJson);
+            //修改已有单据需修改权限（新单据另可“保存并提交”）
+            if (BillInfo.ID > 0 && !new Authorization("30502035").Modify)
+            {
+                ReturnCode deny = new ReturnCode();
+                deny.Code = -1;
+                deny.Summary = "没有修改权限";
+                return JsonConvert.SerializeObject(deny);
+            }
             List<AssetInOutStockBillDetailE> DetailList = JsonConvert.DeserializeObject<List<AssetInOutStockBillDetailE>>(DetailListJson);
 
             ReturnCode calcRecod = new InOutStock().SaveBFBillStock(BillInfo, DetailList);
