@@ -30,8 +30,8 @@ namespace WebRoot.StoreHouseManagement
             if (oAuthorization.Add == false) btnAdd.Visible = false;
             if (oAuthorization.Delete == false) btnDel.Visible = false;
             if (oAuthorization.Print == false) { this.btnExcelBillOut.Visible = false; this.btnExcelOut.Visible = false; }
-            if (PublicFuction.CNullToInt(Request["DoExport"]) == 1) DoExport();
-            if (PublicFuction.CNullToInt(Request["DoExport"]) == 2) DoDetailExport();
+            if (oAuthorization.Print && PublicFuction.CNullToInt(Request["DoExport"]) == 1) DoExport();
+            if (oAuthorization.Print && PublicFuction.CNullToInt(Request["DoExport"]) == 2) DoDetailExport();
         }
         [AjaxPro.AjaxMethod(AjaxPro.HttpSessionStateRequirement.ReadWrite)]
         public String Grid(int PageSize, int CurrentPage, String Condition)
@@ -185,6 +185,8 @@ namespace WebRoot.StoreHouseManagement
             ht.Add("@SearchUserID", SystemUsers.UserID);
             if (!ht.ContainsKey("@PageNum")) ht.Add("@PageNum", 0); else ht["@PageNum"] = 0;
             if (!ht.ContainsKey("@PageSize")) ht.Add("@PageSize", 5000); else ht["@PageSize"] = 5000;
+            Int32 iViewRight = (int)new SystemRoleRight().GetViewRight(SystemUsers.UserID, "30502035");
+            ht.Add("@ViewRight", iViewRight.ToString());
             long RecordCount = 0;
 
             DataTable oTable = new InOutStock().QueryInOutBillList(ht, out RecordCount);
