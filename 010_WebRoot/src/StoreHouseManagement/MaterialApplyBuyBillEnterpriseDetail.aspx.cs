@@ -322,7 +322,7 @@ namespace WebRoot.StoreHouseManagement
                     string UnitConvertRate = "TD_UnitConvertRate_" + OrderNumIndex;
                     string Supplier = "TD_Supplier_" + OrderNumIndex;
                     string SupplierCode = "TD_SupplierCode_" + OrderNumIndex;
-                    string SupplierContact = "TD_UnitConvertRate_" + OrderNumIndex;
+                    string SupplierContact = "TD_SupplierContact_" + OrderNumIndex;
                     string Price = "TD_Price_" + OrderNumIndex;
                     string StockAmount = "ipt_StockAmount_" + OrderNumIndex;
                     string StockAmountDetail = "ipt_StockAmountDetail_" + OrderNumIndex;
