@@ -202,8 +202,8 @@ namespace WebRoot.StoreHouseManagement
                                 if (dt.Rows.Count > 0)
                                 {
                                     results.Append("<a href=\"javascript:void(0);\" onclick=\"InStock(" + PublicFuction.CNullToInt(dr["HouseId"])
-                                        + ",'" + PublicFuction.CNullToStr(dr["HouseName"]) + "'," + PublicFuction.CNullToInt(dr["ID"])
-                                        + ",'" + PublicFuction.CNullToStr(dr["BillNo"]) + "')\">入库</a>");
+                                        + ",'" + HttpUtility.HtmlAttributeEncode(HttpUtility.JavaScriptStringEncode(PublicFuction.CNullToStr(dr["HouseName"]))) + "'," + PublicFuction.CNullToInt(dr["ID"])
+                                        + ",'" + HttpUtility.HtmlAttributeEncode(HttpUtility.JavaScriptStringEncode(PublicFuction.CNullToStr(dr["BillNo"]))) + "')\">入库</a>");
                                 }
                                 break;
                             case (int)CheckStatus.Checked://已审核
@@ -297,6 +297,8 @@ namespace WebRoot.StoreHouseManagement
             
             System.Collections.Hashtable ht = PublicFunction.Str2HashTable(strCondition);
             ht.Add("@SearchUserID", SystemUsers.UserID);
+            int viewRight = (int)new SystemRoleRight().GetViewRight(SystemUsers.UserID, "30502005");
+            ht["@ViewRight"] = viewRight.ToString();
             if (!ht.ContainsKey("@PageNum"))
             {
                 ht.Add("@PageNum", 0);
