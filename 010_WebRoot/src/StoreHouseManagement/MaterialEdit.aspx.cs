@@ -208,7 +208,7 @@ namespace WebRoot.StoreHouseManagement
 					strRet.Append("<PurveyCompany  WIDTH=\"120px\"  ID='"+tdid1+"' >");
 					strRet.Append("<![CDATA[\n<span class=\"SelectPurveyCompany\"  title=\"点击选取供应商\" onclick=\"SelectPurveyCompany(this)\" style=\"background-image:url("+BasePage.IPATH+"/images/crm/Complaints/showCode.gif);background-repeat:no-repeat; background-position: center center; cursor:hand;width:18px\"></span>");
 					strRet.Append("<span PurveyCompany=\""+dt.Rows[i]["PurveyID"].ToString()+"\">");
-					strRet.Append(dt.Rows[i]["PurveyCompanyName"].ToString());
+					strRet.Append(System.Web.HttpUtility.HtmlEncode(dt.Rows[i]["PurveyCompanyName"].ToString()));
 					strRet.Append("</span>\n]]></PurveyCompany>");
 					strRet.Append("<ExpiryDate CID=\"0\" CLASS=\"ColC\">");
 					strRet.Append("<![CDATA[\n<input type=\"text\" class=\"DTB Wdate\"  style=\"width: 200px\" maxlength=\"10\" value=\""+PublicFuction.CNullToDate(dt.Rows[i]["ExpiryDate"],"yyyy-MM-dd")+"\"  ID='"+tdid3+"'  onfocus=\"WdatePicker()\" /> ");
@@ -245,6 +245,8 @@ namespace WebRoot.StoreHouseManagement
 			)
 		{
 			string sql;
+			if(!new Authorization("305015").Modify)
+				throw new UnauthorizedAccessException("没有修改权限");
 			//判断是否有文件跟随一起上传，如果FileID为0，则说明是edit页面打开的，那么就不包含附件列表，需要重新添加附件ID并修改文件列表
 			if(string.IsNullOrEmpty(FileID) || FileID=="0")
 			{
