@@ -82,6 +82,10 @@ namespace WebRoot.StoreHouseManagement
 				{
 					return "-1";
 				}
+				if(!new SystemMenu().IsMenuRightByUserID(SystemUsers.UserID,checkflag=="0"?"30501510":"30501505"))
+				{
+					return "-1";
+				}
 				if(checkflag=="0")
 				{
 					isUsed = isUse(ID);
@@ -265,25 +269,25 @@ namespace WebRoot.StoreHouseManagement
 				strRet.Append("<![CDATA[\n<input type=checkbox value='"+ dt.Rows[i]["ID"].ToString() +"' ID=\"CID\" name=\"CID\" style=\"border:0:padding:0;background:null;\">");
 				strRet.Append("\n]]></ID>");
 				strRet.Append("<MaterialCode><![CDATA[\n");
-				strRet.Append("<a href=\"javascript:void(0);\" onclick=\"doEdit('" + dt.Rows[i]["ID"].ToString() + "')\">" + dt.Rows[i]["MaterialCode"].ToString() + "</a>");
+				strRet.Append("<a href=\"javascript:void(0);\" onclick=\"doEdit('" + dt.Rows[i]["ID"].ToString() + "')\">" + HttpUtility.HtmlEncode(dt.Rows[i]["MaterialCode"].ToString()) + "</a>");
 				strRet.Append("\n]]></MaterialCode>");
 				strRet.Append("<MaterialName>");
-				strRet.Append("<![CDATA[\n" + dt.Rows[i]["MaterialName"].ToString() + "\n]]>");
+				strRet.Append("<![CDATA[\n" + HttpUtility.HtmlEncode(dt.Rows[i]["MaterialName"].ToString()) + "\n]]>");
 				strRet.Append("</MaterialName>");
 				strRet.Append("<ClassName>");
-				strRet.Append("<![CDATA[\n" + dt.Rows[i]["ClassName"].ToString() + "\n]]>");
+				strRet.Append("<![CDATA[\n" + HttpUtility.HtmlEncode(dt.Rows[i]["ClassName"].ToString()) + "\n]]>");
 				strRet.Append("</ClassName>");
 				strRet.Append("<NCCode>");
-				strRet.Append("<![CDATA[\n" + dt.Rows[i]["NCCode"].ToString() + "\n]]>");
+				strRet.Append("<![CDATA[\n" + HttpUtility.HtmlEncode(dt.Rows[i]["NCCode"].ToString()) + "\n]]>");
 				strRet.Append("</NCCode>");				
 				strRet.Append("<Spec>");
-				strRet.Append("<![CDATA[\n" + dt.Rows[i]["Spec"].ToString() + "\n]]>");
+				strRet.Append("<![CDATA[\n" + HttpUtility.HtmlEncode(dt.Rows[i]["Spec"].ToString()) + "\n]]>");
 				strRet.Append("</Spec>");
 				strRet.Append("<Model>");
-				strRet.Append("<![CDATA[\n" + dt.Rows[i]["Model"].ToString() + "\n]]>");
+				strRet.Append("<![CDATA[\n" + HttpUtility.HtmlEncode(dt.Rows[i]["Model"].ToString()) + "\n]]>");
 				strRet.Append("</Model>");
 				strRet.Append("<Brand>");
-				strRet.Append("<![CDATA[\n" + dt.Rows[i]["Brand"].ToString() + "\n]]>");
+				strRet.Append("<![CDATA[\n" + HttpUtility.HtmlEncode(dt.Rows[i]["Brand"].ToString()) + "\n]]>");
 				strRet.Append("</Brand>");
 				strRet.Append("<MaterialBarCode display=\"none\">");
 				strRet.Append(dt.Rows[i]["MaterialBarCode"].ToString());
@@ -345,6 +349,10 @@ namespace WebRoot.StoreHouseManagement
 		[AjaxPro.AjaxMethod(AjaxPro.HttpSessionStateRequirement.Read)]
 		public string Delete(string ID)
 		{
+			if(!new Authorization("305015").Delete)
+			{
+				return "-1";
+			}
 			try
 			{
 				string[] ArrayID = ID.Split(',');
