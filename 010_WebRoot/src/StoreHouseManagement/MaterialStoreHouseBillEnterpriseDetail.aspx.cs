@@ -594,6 +594,10 @@ namespace WebRoot.StoreHouseManagement
         [AjaxPro.AjaxMethod(AjaxPro.HttpSessionStateRequirement.ReadWrite)]
         public string Save(string BillJson, string DetailListJson)
         {
+            if (!new Authorization("30502020").Modify)//判断当前用户是否具有修改权限
+            {
+                throw new UnauthorizedAccessException();
+            }
             WyglClass.StoreHouseNew.Entity.AssetInOutStockBillE BillE = Newtonsoft.Json.JsonConvert.DeserializeObject<WyglClass.StoreHouseNew.Entity.AssetInOutStockBillE>(BillJson);
             List<WyglClass.StoreHouseNew.Entity.AssetInOutStockBillDetailE> DetailListE = Newtonsoft.Json.JsonConvert.DeserializeObject<List<WyglClass.StoreHouseNew.Entity.AssetInOutStockBillDetailE>>(DetailListJson);
             BelleRia.Base.ReturnCode rc = new InOutStock().SaveUnBuyBillInStock(BillE, DetailListE);
