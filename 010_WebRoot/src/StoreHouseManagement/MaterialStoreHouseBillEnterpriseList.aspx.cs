@@ -39,9 +39,9 @@ namespace WebRoot.StoreHouseManagement
                     btnExcelBillOut.Visible = false;//单据导出
                     btnExcelOut.Visible = false;//清单导出
                 }
-                if (PublicFuction.CNullToInt(Request["DoExport"]) == 1)       //根据条件筛选列表，点击导出按钮进行列表数据的导出
+                if (auth.Print && PublicFuction.CNullToInt(Request["DoExport"]) == 1)       //根据条件筛选列表，点击导出按钮进行列表数据的导出
                     DoExport();
-                if (PublicFuction.CNullToInt(Request["DoExport"]) == 2)       //列表中，点击导出按钮进行详细信息的导出（即每条入库单信息中的资产信息的导出）
+                if (auth.Print && PublicFuction.CNullToInt(Request["DoExport"]) == 2)       //列表中，点击导出按钮进行详细信息的导出（即每条入库单信息中的资产信息的导出）
                     DoDetailExport();
             }
         }
@@ -89,20 +89,20 @@ namespace WebRoot.StoreHouseManagement
                     strXML.Append("<z CLASS=\"ColL\">");
                     strXML.Append("<![CDATA[\n <a href='#' onclick=\"UnBuyInStockBill.Detail('" +
                                   PublicFuction.CNullToInt64(dr["ID"]) + "',0)\">" +
-                                  PublicFuction.CNullToStr(dr["BillNo"]) + "</a> \n]]>");
+                                  HttpUtility.HtmlEncode(PublicFuction.CNullToStr(dr["BillNo"])) + "</a> \n]]>");
                     strXML.Append("</z>");
                     strXML.Append("<z display=\"none\" CLASS=\"ColL\">");
-                    strXML.Append("<![CDATA[\n" + PublicFuction.CNullToStr(dr["LanLingBPMIncident"]) +
+                    strXML.Append("<![CDATA[\n" + HttpUtility.HtmlEncode(PublicFuction.CNullToStr(dr["LanLingBPMIncident"])) +
                                   " \n]]>");
                     strXML.Append("</z>");
                     strXML.Append("<z CLASS=\"ColL\">");
-                    strXML.Append("<![CDATA[\n" + PublicFuction.CNullToStr(dr["CompanyName"]) + " \n]]>");
+                    strXML.Append("<![CDATA[\n" + HttpUtility.HtmlEncode(PublicFuction.CNullToStr(dr["CompanyName"])) + " \n]]>");
                     strXML.Append("</z>");
                     strXML.Append("<z CLASS=\"ColL\">");
-                    strXML.Append("<![CDATA[\n" + PublicFuction.CNullToStr(dr["StoreHouseName"]) + " \n]]>");
+                    strXML.Append("<![CDATA[\n" + HttpUtility.HtmlEncode(PublicFuction.CNullToStr(dr["StoreHouseName"])) + " \n]]>");
                     strXML.Append("</z>");
                     strXML.Append("<z CLASS=\"ColL\">");
-                    strXML.Append("<![CDATA[\n " + PublicFuction.CNullToStr(dr["HouseName"]) + "\n]]>");
+                    strXML.Append("<![CDATA[\n " + HttpUtility.HtmlEncode(PublicFuction.CNullToStr(dr["HouseName"])) + "\n]]>");
                     strXML.Append("</z>");
                     strXML.Append("<z CLASS=\"ColL\">");
                     strXML.Append("<![CDATA[\n " + PublicFuction.CNullToDateString(dr["SubmitDate"]) + "\n]]>");
@@ -120,7 +120,7 @@ namespace WebRoot.StoreHouseManagement
                                   Enum.GetName(typeof (CheckStatus), checkStatus) + "\n]]>");
                     strXML.Append("</z>");
                     strXML.Append("<z CLASS=\"ColL\">");
-                    strXML.Append("<![CDATA[\n " + PublicFuction.CNullToStr(dr["CreateUserName"]) + "\n]]>");
+                    strXML.Append("<![CDATA[\n " + HttpUtility.HtmlEncode(PublicFuction.CNullToStr(dr["CreateUserName"])) + "\n]]>");
                     strXML.Append("</z>");
 
                     strXML.Append("<z CLASS=\"ColL\"><![CDATA[\n");
@@ -156,7 +156,7 @@ namespace WebRoot.StoreHouseManagement
                                                     ",'0',this)\">发起审批</a>");
                                     break;
                                 case (int)CheckStatus.已审核:
-                                    strXML.Append("<a href=\"" + PublicFuction.CNullToStr(dr["BPMURL"]) +
+                                    strXML.Append("<a href=\"" + HttpUtility.HtmlEncode(PublicFuction.CNullToStr(dr["BPMURL"])) +
                                                 "\" target= \"_blank\">查看流程</a>");
                                     if (PublicFuction.CNullToStr(dr["BPMIncident"]).Length > 0)
                                     {
@@ -196,11 +196,11 @@ namespace WebRoot.StoreHouseManagement
                                     }
                                     break;
                                 case (int)CheckStatus.被回退:
-                                    strXML.Append("<a href=\"" + PublicFuction.CNullToStr(dr["BPMURL"]) +
+                                    strXML.Append("<a href=\"" + HttpUtility.HtmlEncode(PublicFuction.CNullToStr(dr["BPMURL"])) +
                                                 "\" target= \"_blank\">查看流程</a>");
                                     break;
                                 case (int)CheckStatus.审批中:
-                                    strXML.Append("<a href=\"" + PublicFuction.CNullToStr(dr["BPMURL"]) +
+                                    strXML.Append("<a href=\"" + HttpUtility.HtmlEncode(PublicFuction.CNullToStr(dr["BPMURL"])) +
                                                   "\" target= \"_blank\">查看流程</a>");
                                     break;
                             }
