@@ -392,6 +392,10 @@ namespace WebRoot.StoreHouseManagement
         [AjaxPro.AjaxMethod(AjaxPro.HttpSessionStateRequirement.ReadWrite)]
         public string Save(string BillJson, string DetailListJson)
         {
+            Authorization a = new Authorization("30502030");
+            if (!a.Modify)
+                throw new UnauthorizedAccessException();
+
             WyglClass.StoreHouseNew.Entity.AssetInOutStockBillE m = Newtonsoft.Json.JsonConvert.DeserializeObject<WyglClass.StoreHouseNew.Entity.AssetInOutStockBillE>(BillJson);
             List<WyglClass.StoreHouseNew.Entity.AssetInOutStockBillDetailE> d = Newtonsoft.Json.JsonConvert.DeserializeObject<List<WyglClass.StoreHouseNew.Entity.AssetInOutStockBillDetailE>>(DetailListJson);
 
