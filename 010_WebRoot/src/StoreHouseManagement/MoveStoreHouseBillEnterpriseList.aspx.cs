@@ -28,9 +28,9 @@ namespace WebRoot.StoreHouseManagement
                 this.btnExcelBillOut.Visible = false;
                 this.btnExcelOut.Visible = false;
             }
-            if (PublicFuction.CNullToInt(Request["DoExport"]) == 1)
+            if (au.Print && PublicFuction.CNullToInt(Request["DoExport"]) == 1)
                 DoExport();
-            if (PublicFuction.CNullToInt(Request["DoExport"]) == 2)
+            if (au.Print && PublicFuction.CNullToInt(Request["DoExport"]) == 2)
                 DoDetailExport();
         }
 
@@ -302,6 +302,8 @@ namespace WebRoot.StoreHouseManagement
             hash.Add("@SearchUserID", SystemUsers.UserID);
             if (!hash.ContainsKey("@PageNum")) { hash.Add("@PageNum", 0); } else { hash["@PageNum"] = 0; }
             if (!hash.ContainsKey("@PageSize")) { hash.Add("@PageSize", 5000); } else { hash["@PageSize"] = 5000; }
+            Int32 ViewRight = new BelleRia.Ado.SystemRoleRight().GetViewRight(SystemUsers.UserID, "30502030");
+            hash["@ViewRight"] = ViewRight.ToString();
 
             long lngTotalRecords = 0;
             //根据查询条件获取数据
