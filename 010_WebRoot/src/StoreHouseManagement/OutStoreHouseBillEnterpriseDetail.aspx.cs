@@ -92,6 +92,7 @@ namespace WebRoot.StoreHouseManagement
             if (!auth.Modify)
             {
                 this.btnSave.Visible = false;
+                this.btnSaveAndApprove.Visible = false;
             }
             if (!IsPostBack)
             {
