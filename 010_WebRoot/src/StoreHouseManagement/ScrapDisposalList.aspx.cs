@@ -40,9 +40,9 @@ namespace WebRoot.StoreHouseManagement
                     btnExcelBillOut.Visible = false;
                     btnExcelOut.Visible = false;
                 }
-                if (BelleRia.Base.PublicFuction.CNullToInt(Request["DoExport"]) == 1)
+                if (rightuo.Print && BelleRia.Base.PublicFuction.CNullToInt(Request["DoExport"]) == 1)
                     DoExport();
-                if (BelleRia.Base.PublicFuction.CNullToInt(Request["DoExport"]) == 2)
+                if (rightuo.Print && BelleRia.Base.PublicFuction.CNullToInt(Request["DoExport"]) == 2)
                     DoDetailExport();
             }
         }
