@@ -368,11 +368,11 @@ namespace WebRoot.StoreHouseManagement
                 result.AppendLine("<![CDATA[\n ");
                 if (PublicFuction.CNullToStr(dr["Supplier"]).Length>0)
                 {
-                    result.AppendLine("<input name='Amount' disabled='disabled' type='text' class='Supplier' style='width:120px;' id='" + rIDTD_Supplier + @"'  value='" + PublicFuction.CNullToStr(dr["Supplier"]) + @"'/>");
+                    result.AppendLine("<input name='Amount' disabled='disabled' type='text' class='Supplier' style='width:120px;' id='" + rIDTD_Supplier + @"'  value='" + HttpUtility.HtmlEncode(PublicFuction.CNullToStr(dr["Supplier"])) + @"'/>");
                 }
                 else
                 {
-                    result.AppendLine("<input name='Amount' type='text' class='Supplier' style='width:120px;' id='" + rIDTD_Supplier + @"'  value='" + PublicFuction.CNullToStr(dr["Supplier"]) + @"'/>");
+                    result.AppendLine("<input name='Amount' type='text' class='Supplier' style='width:120px;' id='" + rIDTD_Supplier + @"'  value='" + HttpUtility.HtmlEncode(PublicFuction.CNullToStr(dr["Supplier"])) + @"'/>");
                 }
                 
                 result.AppendLine("\n]]>");
@@ -380,7 +380,7 @@ namespace WebRoot.StoreHouseManagement
 
                 result.AppendLine("<SupplierContact>");
                 result.AppendLine("<![CDATA[\n ");
-                result.AppendLine(@"<input name='Amount' type='text' class='SupplierContact' style='width:120px;' id='" + rIDTD_SupplierContact + @"'  value='" + PublicFuction.CNullToStr(dr["SupplierContact"]) + @"'/>");
+                result.AppendLine(@"<input name='Amount' type='text' class='SupplierContact' style='width:120px;' id='" + rIDTD_SupplierContact + @"'  value='" + HttpUtility.HtmlEncode(PublicFuction.CNullToStr(dr["SupplierContact"])) + @"'/>");
                 result.AppendLine("\n]]>");
                 result.AppendLine("</SupplierContact>");
 
@@ -663,11 +663,11 @@ namespace WebRoot.StoreHouseManagement
                     result.AppendLine("<![CDATA[\n ");
                     if (PublicFuction.CNullToStr(dr["Supplier"]).Length > 0)
                     {
-                        result.AppendLine("<input name='Supplier' type='text' class='Supplier' style='width:120px;' id='" + rIDTD_Supplier + @"'  value='" + PublicFuction.CNullToStr(dr["Supplier"]) + "' disabled=\"disabled\"/>");
+                        result.AppendLine("<input name='Supplier' type='text' class='Supplier' style='width:120px;' id='" + rIDTD_Supplier + @"'  value='" + HttpUtility.HtmlEncode(PublicFuction.CNullToStr(dr["Supplier"])) + "' disabled=\"disabled\"/>");
                     }
                     else
                     {
-                        result.AppendLine("<input name='Supplier' type='text' class='Supplier' style='width:120px;' id='" + rIDTD_Supplier + @"'  value='" + PublicFuction.CNullToStr(dr["Supplier"]) + @"'/>");
+                        result.AppendLine("<input name='Supplier' type='text' class='Supplier' style='width:120px;' id='" + rIDTD_Supplier + @"'  value='" + HttpUtility.HtmlEncode(PublicFuction.CNullToStr(dr["Supplier"])) + @"'/>");
                     }
                     
                     result.AppendLine("\n]]>");
@@ -677,11 +677,11 @@ namespace WebRoot.StoreHouseManagement
                     result.AppendLine("<![CDATA[\n ");
                     if (Editable)
                     {
-                        result.AppendLine(@"<input name='Amount' type='text' class='SupplierContact' style='width:120px;' id='" + rIDTD_SupplierContact + @"'  value='" + PublicFuction.CNullToStr(dr["SupplierContact"]) + @"'/>");
+                        result.AppendLine(@"<input name='Amount' type='text' class='SupplierContact' style='width:120px;' id='" + rIDTD_SupplierContact + @"'  value='" + HttpUtility.HtmlEncode(PublicFuction.CNullToStr(dr["SupplierContact"])) + @"'/>");
                     }
                     else
                     {
-                        result.AppendLine(PublicFuction.CNullToStr(dr["SupplierContact"]));
+                        result.AppendLine(HttpUtility.HtmlEncode(PublicFuction.CNullToStr(dr["SupplierContact"])));
                     }
                     
                     result.AppendLine("\n]]>");
@@ -722,11 +722,11 @@ namespace WebRoot.StoreHouseManagement
                     result.AppendLine("<![CDATA[\n ");
                     if (Editable)
                     {
-                        result.AppendLine(@"<textarea type='text' class='Remark' style='width:120px;' id='" + rIDTD_Remark + @"'>" + PublicFuction.CNullToStr(dr["Remark"]) + @"</textarea>");
+                        result.AppendLine(@"<textarea type='text' class='Remark' style='width:120px;' id='" + rIDTD_Remark + @"'>" + HttpUtility.HtmlEncode(PublicFuction.CNullToStr(dr["Remark"])) + @"</textarea>");
                     }
                     else
                     {
-                        result.AppendLine(PublicFuction.CNullToStr(dr["Remark"]));
+                        result.AppendLine(HttpUtility.HtmlEncode(PublicFuction.CNullToStr(dr["Remark"])));
                     }
                     
                     result.AppendLine("\n]]>");
@@ -785,6 +785,11 @@ namespace WebRoot.StoreHouseManagement
         [AjaxPro.AjaxMethod(AjaxPro.HttpSessionStateRequirement.ReadWrite)]
         public string Save(string BillJson, string DetailListJson)
         {
+            Authorization au = new Authorization("30502015");
+            if (!au.Modify)
+            {
+                throw new UnauthorizedAccessException("没有修改权限");
+            }
             var Bill = Newtonsoft.Json.JsonConvert.DeserializeObject<WyglClass.StoreHouseNew.Entity.AssetInOutStockBillE>(BillJson);
             var DetailList = Newtonsoft.Json.JsonConvert.DeserializeObject<System.Collections.Generic.List<WyglClass.StoreHouseNew.Entity.AssetInOutStockBillDetailE>>(DetailListJson);
 
