@@ -48,9 +48,9 @@ namespace WebRoot.StoreHouseManagement
 
                 }
 
-                if (PublicFuction.CNullToInt(Request["DoExport"]) == 1)
+                if (f.Print && PublicFuction.CNullToInt(Request["DoExport"]) == 1)
                     DoExport();
-                if (PublicFuction.CNullToInt(Request["DoExport"]) == 2)
+                if (f.Print && PublicFuction.CNullToInt(Request["DoExport"]) == 2)
                     DoDetailExport();
                 
             }
@@ -291,7 +291,7 @@ namespace WebRoot.StoreHouseManagement
                 dr["申请项目"] = PublicFuction.CNullToStr(row["HouseName"]);
                 dr["申请人"] = PublicFuction.CNullToStr(row["ApplyUserName"]);
                 dr["申请部门"] = PublicFuction.CNullToStr(row["DeptName"]);
-                dr["验收时间"] = System.Convert.ToDateTime(row["ReceptionTime"]).ToString("yyyy-MM-dd");
+                dr["验收时间"] = row["ReceptionTime"] is System.DBNull ? "" : System.Convert.ToDateTime(row["ReceptionTime"]).ToString("yyyy-MM-dd");
                 dr["入库日期"] = PublicFuction.CNullToDateString(row["InOutStockDate"]);
                 dr["审核状态"] = Enum.GetName(typeof(CheckStatusName), PublicFuction.CNullToInt(row["CheckStatus"])); ;
                 dr["发票抬头"] = PublicFuction.CNullToStr(row["Invoice"]);
