@@ -164,6 +164,10 @@ namespace WebRoot.StoreHouseManagementNew
             System.Text.StringBuilder content = new System.Text.StringBuilder();
 
             DataSet ds = System.Web.HttpContext.Current.Session["ApplyBuyMaterial"] as DataSet;
+            if (ds == null)
+            {
+                ds = new DataSet();
+            }
 
             int count = 0;
             for (int n = 0; n < ds.Tables.Count; n++)
