@@ -58,7 +58,7 @@ namespace WebRoot.StoreHouseManagementNew.Common.ShowSelect
                 xmlstr.Append("<TABLE>");
                 xmlstr.Append("<Count>" + count + "</Count>");
                 xmlstr.Append("<PageSize>" + PageSize + "</PageSize>");
-                xmlstr.Append("<CurrentPage>" + (CurrentPage - 1) + "</CurrentPage>");
+                xmlstr.Append("<CurrentPage>" + CurrentPage + "</CurrentPage>");
 
                 //拼接每行记录 
                 foreach (DataRow dr in dt.Rows)
@@ -72,19 +72,19 @@ namespace WebRoot.StoreHouseManagementNew.Common.ShowSelect
                     //单据编号
                     xmlstr.Append("<z CLASS=\"BillNo ColL\">");
                     xmlstr.Append("<![CDATA[\n"
-                                  + PublicFuction.CNullToStr(dr["BillNo"]) + " \n"
+                                  + HttpUtility.HtmlEncode(PublicFuction.CNullToStr(dr["BillNo"])) + " \n"
                                   + "]]>");
                     xmlstr.Append("</z>");
                     //申请部门
                     xmlstr.Append("<z CLASS=\"DeptName ColL\">");
                     xmlstr.Append("<![CDATA[\n "
-                                  + PublicFuction.CNullToStr(dr["DeptName"]) + "\n"
+                                  + HttpUtility.HtmlEncode(PublicFuction.CNullToStr(dr["DeptName"])) + "\n"
                                   + "]]>");
                     xmlstr.Append("</z>");
                     //申请人
                     xmlstr.Append("<z CLASS=\"ApplyUserName ColL\">");
                     xmlstr.Append("<![CDATA[\n "
-                                  + PublicFuction.CNullToStr(dr["ApplyUserName"]) + "\n"
+                                  + HttpUtility.HtmlEncode(PublicFuction.CNullToStr(dr["ApplyUserName"])) + "\n"
                                   + "]]>");
                     xmlstr.Append("</z>");
                     //申请日期
@@ -96,7 +96,7 @@ namespace WebRoot.StoreHouseManagementNew.Common.ShowSelect
                     //购置类型
                     xmlstr.Append("<z CLASS=\"BuyTypeName ColL\">");
                     xmlstr.Append("<![CDATA[\n "
-                                  + PublicFuction.CNullToStr(dr["BuyTypeName"]) + "\n"
+                                  + HttpUtility.HtmlEncode(PublicFuction.CNullToStr(dr["BuyTypeName"])) + "\n"
                                   + "]]>");
                     xmlstr.Append("</z>");
                     xmlstr.Append("</Item>");
