@@ -65,32 +65,32 @@ namespace WebRoot.StoreHouseManagementNew.Common.ShowSelect
                 foreach (DataRow dr in dt.Rows)
                 {
                     str = PublicFuction.CNullToStr(dr["BillNo"]) + "#" + PublicFuction.CNullToStr(dr["ID"]);
-                    xmlstr.Append("<Item ONDBLCLICK=\"AddRowToRight('" + str + "')\">");
+                    xmlstr.Append("<Item ONDBLCLICK=\"AddRowToRight('" + HttpUtility.HtmlEncode(HttpUtility.JavaScriptStringEncode(str)) + "')\">");
                     xmlstr.Append("<ID CLASS=\"Col0\" >");
                     xmlstr.Append("<![CDATA[\n"
-                                  + "<input type=checkbox  value='" + str + "' ID=\"CID\" name=\"CID\"  onclick=\"javascript:CheckOne(this);\" style=\"border:0:padding:0;background:null;\">\n"
+                                  + "<input type=checkbox  value='" + HttpUtility.HtmlEncode(str) + "' ID=\"CID\" name=\"CID\"  onclick=\"javascript:CheckOne(this);\" style=\"border:0:padding:0;background:null;\">\n"
                                   + "]]>");
                     xmlstr.Append("</ID>");
                     
                     xmlstr.Append("<z CLASS=\"ColL\">");
                     xmlstr.Append("<![CDATA[\n"
                                   + " <a href='#' onclick=\"ViewDetail('" + PublicFuction.CNullToInt64(dr["ID"]) +"',0)\">"
-                                  + PublicFuction.CNullToStr(dr["BillNo"]) + "</a> \n"
+                                  + HttpUtility.HtmlEncode(PublicFuction.CNullToStr(dr["BillNo"])) + "</a> \n"
                                   + "]]>");
                     xmlstr.Append("</z>");
                     xmlstr.Append("<z CLASS=\"ColL\">");
                     xmlstr.Append("<![CDATA[\n"
-                                  + PublicFuction.CNullToStr(dr["StoreHouseName"]) + " \n"
+                                  + HttpUtility.HtmlEncode(PublicFuction.CNullToStr(dr["StoreHouseName"])) + " \n"
                                   + "]]>");
                     xmlstr.Append("</z>");
                     xmlstr.Append("<z CLASS=\"ColL\">");
                     xmlstr.Append("<![CDATA[\n "
-                                  + PublicFuction.CNullToStr(dr["ApplyUserName"]) + "\n"
+                                  + HttpUtility.HtmlEncode(PublicFuction.CNullToStr(dr["ApplyUserName"])) + "\n"
                                   + "]]>");
                     xmlstr.Append("</z>");
                     xmlstr.Append("<z CLASS=\"ColL\">");
                     xmlstr.Append("<![CDATA[\n "
-                                  + PublicFuction.CNullToStr(dr["DeptName"]) + "\n"
+                                  + HttpUtility.HtmlEncode(PublicFuction.CNullToStr(dr["DeptName"])) + "\n"
                                   + "]]>");
                     xmlstr.Append("</z>");
                     xmlstr.Append("<z CLASS=\"ColL\">");
