@@ -164,7 +164,7 @@ namespace WebRoot.StoreHouseManagementNew.Common.ShowSelect
                     sb.AppendLine("<input type=\"hidden\" name=\"StockAmount\" value = '" + PublicFuction.KeepFourDec(PublicFuction.CNullToDec(DT.Rows[ItemCount]["StockAmount"])) + "'>");
                     sb.AppendLine("<input type=\"hidden\" name=\"LeftCompensationAmount\" value = '" + PublicFuction.KeepFourDec(Math.Abs(PublicFuction.CNullToDec(DT.Rows[ItemCount]["LeftCompensationAmount"]))) + "'>");
                     sb.AppendLine("<input type=\"hidden\" name=\"BuyDate\" value = '" + PublicFuction.CNullToDateString(DT.Rows[ItemCount]["BuyDate"]) + "'>");
-                    sb.AppendLine("<input type=\"hidden\" name=\"Invoice\" value = '" + PublicFuction.CNullToStr(DT.Rows[ItemCount]["Invoice"]) + "'>");
+                    sb.AppendLine("<input type=\"hidden\" name=\"Invoice\" value = '" + System.Web.HttpUtility.HtmlEncode(PublicFuction.CNullToStr(DT.Rows[ItemCount]["Invoice"])).Replace("'", "&#39;") + "'>");
 
                     sb.Append(" \n]]>");
                     sb.Append("</Others>");
@@ -278,7 +278,7 @@ namespace WebRoot.StoreHouseManagementNew.Common.ShowSelect
                     sb.AppendLine("<input type=\"hidden\" name=\"StockAmount\" value = '" + PublicFuction.KeepFourDec(PublicFuction.CNullToDec(DT.Rows[ItemCount]["StockAmount"])) + "'>");
                     sb.AppendLine("<input type=\"hidden\" name=\"LeftCompensationAmount\" value = '" + PublicFuction.KeepFourDec(Math.Abs(PublicFuction.CNullToDec(DT.Rows[ItemCount]["LeftCompensationAmount"]))) + "'>");
                     sb.AppendLine("<input type=\"hidden\" name=\"BuyDate\" value = '" + PublicFuction.CNullToDateString(DT.Rows[ItemCount]["BuyDate"]) + "'>");
-                    sb.AppendLine("<input type=\"hidden\" name=\"Invoice\" value = '" + PublicFuction.CNullToStr(DT.Rows[ItemCount]["Invoice"]) + "'>");
+                    sb.AppendLine("<input type=\"hidden\" name=\"Invoice\" value = '" + System.Web.HttpUtility.HtmlEncode(PublicFuction.CNullToStr(DT.Rows[ItemCount]["Invoice"])).Replace("'", "&#39;") + "'>");
 
                     sb.Append(" \n]]>");
                     sb.Append("</Others>");
