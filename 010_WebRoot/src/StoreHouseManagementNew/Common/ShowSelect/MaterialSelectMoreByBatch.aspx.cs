@@ -129,7 +129,7 @@ namespace WebRoot.StoreHouseManagementNew.Common.ShowSelect
                     sb.Append(PublicFuction.CNullToStr(dt.Rows[i]["MaterialName"]).Contains("&") ? PublicFuction.CNullToStr(dt.Rows[i]["MaterialName"]).Replace("&", "&amp;") : PublicFuction.CNullToStr(dt.Rows[i]["MaterialName"]));
                     sb.Append("</MaterialName>");
                     sb.Append("<MaterialClassName class=\"MaterialClassName\">");
-                    sb.Append(dt.Rows[i]["MaterialClassName"].ToString());
+                    sb.Append(System.Security.SecurityElement.Escape(dt.Rows[i]["MaterialClassName"].ToString()));
                     sb.Append("</MaterialClassName>");
                     sb.Append("<MaterialType class=\"MaterialType\" display=\"none\"><![CDATA[\n");
                     sb.Append(dt.Rows[i]["AssetClass"].ToString());
