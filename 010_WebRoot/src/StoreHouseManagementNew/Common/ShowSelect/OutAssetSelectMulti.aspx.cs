@@ -99,39 +99,39 @@ namespace WebRoot.StoreHouseManagementNew.Common.ShowSelect
                     sb.Append("</ID>");
 
                     sb.Append("<z CLASS=\"ColL\">");
-                    sb.Append("<![CDATA[\n <a href='#' onclick=\"ViewDetail('" + PublicFuction.CNullToInt64(dr["ID"]) + "',0)\">" + PublicFuction.CNullToStr(dr["BillNo"]) + "</a> \n]]>");
+                    sb.Append("<![CDATA[\n <a href='#' onclick=\"ViewDetail('" + PublicFuction.CNullToInt64(dr["ID"]) + "',0)\">" + HttpUtility.HtmlEncode(PublicFuction.CNullToStr(dr["BillNo"])) + "</a> \n]]>");
                     sb.Append("</z>");
 
                     sb.Append("<z CLASS=\"MaterialName\">");
-                    sb.Append("<![CDATA[\n" + PublicFuction.CNullToStr(dr["MaterialName"]) + " \n]]>");
+                    sb.Append("<![CDATA[\n" + HttpUtility.HtmlEncode(PublicFuction.CNullToStr(dr["MaterialName"])) + " \n]]>");
                     sb.Append("</z>");
 
                     sb.Append("<z CLASS=\"MaterialClassName\">");
-                    sb.Append("<![CDATA[\n " + PublicFuction.CNullToStr(dr["MaterialClassName"]) + "\n]]>");
+                    sb.Append("<![CDATA[\n " + HttpUtility.HtmlEncode(PublicFuction.CNullToStr(dr["MaterialClassName"])) + "\n]]>");
                     sb.Append("</z>");
 
                     sb.Append("<z CLASS=\"MaterialCode\">");
-                    sb.Append("<![CDATA[\n" + PublicFuction.CNullToStr(dr["MaterialCode"]) + " \n]]>");
+                    sb.Append("<![CDATA[\n" + HttpUtility.HtmlEncode(PublicFuction.CNullToStr(dr["MaterialCode"])) + " \n]]>");
                     sb.Append("</z>");
 
                     sb.Append("<z CLASS=\"AssetCode\">");
-                    sb.Append("<![CDATA[\n" + PublicFuction.CNullToStr(dr["AssetCode"]) + " \n]]>");
+                    sb.Append("<![CDATA[\n" + HttpUtility.HtmlEncode(PublicFuction.CNullToStr(dr["AssetCode"])) + " \n]]>");
                     sb.Append("</z>");
 
                     sb.Append("<z CLASS=\"Brand\">");
-                    sb.Append("<![CDATA[\n" + PublicFuction.CNullToStr(dr["Brand"]) + " \n]]>");
+                    sb.Append("<![CDATA[\n" + HttpUtility.HtmlEncode(PublicFuction.CNullToStr(dr["Brand"])) + " \n]]>");
                     sb.Append("</z>");
 
                     sb.Append("<z CLASS=\"Spec\">");
-                    sb.Append("<![CDATA[\n" + PublicFuction.CNullToStr(dr["Spec"]) + " \n]]>");
+                    sb.Append("<![CDATA[\n" + HttpUtility.HtmlEncode(PublicFuction.CNullToStr(dr["Spec"])) + " \n]]>");
                     sb.Append("</z>");
 
                     sb.Append("<z CLASS=\"Model\">");
-                    sb.Append("<![CDATA[\n" + PublicFuction.CNullToStr(dr["Model"]) + " \n]]>");
+                    sb.Append("<![CDATA[\n" + HttpUtility.HtmlEncode(PublicFuction.CNullToStr(dr["Model"])) + " \n]]>");
                     sb.Append("</z>");
 
                     sb.Append("<z CLASS=\"StoreHouseName\">");
-                    sb.Append("<![CDATA[\n" + PublicFuction.CNullToStr(dr["StoreHouseName"]) + " \n]]>");
+                    sb.Append("<![CDATA[\n" + HttpUtility.HtmlEncode(PublicFuction.CNullToStr(dr["StoreHouseName"])) + " \n]]>");
                     sb.Append("</z>");
 
                     string BusType = "";
@@ -167,11 +167,11 @@ namespace WebRoot.StoreHouseManagementNew.Common.ShowSelect
                     sb.Append("</z>");
 
                     sb.Append("<z CLASS=\"ApplyUserName\">");
-                    sb.Append("<![CDATA[\n " + PublicFuction.CNullToStr(dr["ApplyUserName"]) + "\n]]>");
+                    sb.Append("<![CDATA[\n " + HttpUtility.HtmlEncode(PublicFuction.CNullToStr(dr["ApplyUserName"])) + "\n]]>");
                     sb.Append("</z>");
 
                     sb.Append("<z CLASS=\"DeptName\">");
-                    sb.Append("<![CDATA[\n " + PublicFuction.CNullToStr(dr["DeptName"]) + "\n]]>");
+                    sb.Append("<![CDATA[\n " + HttpUtility.HtmlEncode(PublicFuction.CNullToStr(dr["DeptName"])) + "\n]]>");
                     sb.Append("</z>");
 
                     sb.Append("<z CLASS=\"InOutStockDate\">");
