@@ -52,12 +52,12 @@ namespace WebRoot.StoreHouseManagementNew.Common.ShowSelect
                 foreach (DataRow row in dt.Rows)
                 {                    
                     ID = PublicFuction.CNullToStr(row["BillNo"]) + "#" + PublicFuction.CNullToStr(row["ID"]);
-                    XML.Append("<Item ONDBLCLICK=\"AddRowToRight('" + ID + "')\">");
+                    XML.Append("<Item ONDBLCLICK=\"AddRowToRight('" + System.Web.HttpUtility.HtmlEncode(System.Web.HttpUtility.JavaScriptStringEncode(ID)) + "')\">");
                     XML.Append("<ID CLASS=\"Col0\" >");
-                    XML.Append("<![CDATA[\n<input type=checkbox  value='" + ID + "' ID=\"CID\" name=\"CID\"  onclick=\"javascript:CheckOne(this);\" style=\"border:0:padding:0;background:null;\">\n]]>");
+                    XML.Append("<![CDATA[\n<input type=checkbox  value='" + System.Web.HttpUtility.HtmlEncode(ID) + "' ID=\"CID\" name=\"CID\"  onclick=\"javascript:CheckOne(this);\" style=\"border:0:padding:0;background:null;\">\n]]>");
                     XML.Append("</ID>");
                     XML.Append("<z CLASS=\"ColL\">");
-                    XML.Append("<![CDATA[\n" + " <a href='#' onclick=\"ViewDetail('" + PublicFuction.CNullToInt64(row["ID"]) + "',0)\">" + PublicFuction.CNullToStr(row["BillNo"]) + "</a> \n" + "]]>");
+                    XML.Append("<![CDATA[\n" + " <a href='#' onclick=\"ViewDetail('" + PublicFuction.CNullToInt64(row["ID"]) + "',0)\">" + System.Web.HttpUtility.HtmlEncode(PublicFuction.CNullToStr(row["BillNo"])) + "</a> \n" + "]]>");
                     XML.Append("</z>");
                     XML.Append("<z CLASS=\"ColL\">");
                     XML.Append("<![CDATA[\n" + PublicFuction.CNullToStr(row["StoreHouseName"])+" \n" + "]]>");
