@@ -74,6 +74,7 @@ WHERE C.ID=@PrecinctID";
                 string action = HttpContext.Current.Request["Action"] != null ? HttpContext.Current.Request["Action"].ToString() : string.Empty;
                 ProID = PublicFuction.CNullToInt(HttpContext.Current.Request["HouseId"]);
                 userAccount = PublicFuction.CNullToStr(HttpContext.Current.Request["userAccount"]);
+                if (!string.Equals(userAccount, SystemUsers.Account, StringComparison.OrdinalIgnoreCase)) userAccount = string.Empty;
 
                 switch (action) {
                     case "SendApplyBuyBillBPM":
@@ -691,7 +692,7 @@ WHERE C.ID=@PrecinctID";
             //所属项目取本部项目辨别
             XML.AppendFormat("<BelongProject>{0}</BelongProject>", PublicFuction.CNullToInt(dr["HouseType"]) == 0 ? "本部" : "项目");
             XML.AppendFormat("<IsFixed>{0}</IsFixed>", PublicFuction.CNullToInt(dr["IsContainFixedAsset"]));
-            XML.AppendFormat("<UseProjcet>{0}</UseProjcet>", PublicFuction.CNullToStr(dr["HouseName"]));
+            XML.AppendFormat("<UseProjcet>{0}</UseProjcet>", SecurityElement.Escape(PublicFuction.CNullToStr(dr["HouseName"])));
             XML.AppendFormat("<WarrantyNumber>{0}</WarrantyNumber>", PublicFuction.CNullToStr(dr["RepairNo"]));
             //发放接收人
             XML.AppendFormat("<receive>{0}</receive>", PublicFuction.CNullToStr(dr["ApplyUserAccount"]));
