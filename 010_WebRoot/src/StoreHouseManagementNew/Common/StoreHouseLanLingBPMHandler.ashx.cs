@@ -757,7 +757,7 @@ namespace WebRoot.StoreHouseManagementNew.Common
             detail.Append("\"fd_3bc0a9a615af82.fd_3bc0aac34ad016\":" + JsonConvert.SerializeObject(UsedTo) + ",");//用途
             detail.Append("\"fd_3bc0a9a615af82.fd_3bc0aac2c57d62\":" + JsonConvert.SerializeObject(UsePlace) + ",");//使用地点
             detail.Append("\"fd_3bc0a9a615af82.fd_3bc0aac1acd5e2\":" + JsonConvert.SerializeObject(StockAmount) + ",");//库存数量
-            detail.Append("\"fd_3bc0a9a615af82.fd_3bc222ee582e8c\":" + JsonConvert.SerializeObject(PicFileID) + ",");//图片地址
+            detail.Append("\"fd_3bc0a9a615af82.fd_3bc222ee582e8c\":" + JsonConvert.SerializeObject(PicFileID));//图片地址
             detail.Append("},");
             #endregion
             #region 上传附件
