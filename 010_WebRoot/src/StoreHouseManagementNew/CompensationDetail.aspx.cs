@@ -152,6 +152,7 @@ namespace WebRoot.StoreHouseManagementNew
                     else
                     {
                         FileID = (new SystemFile()).getFileId();
+                        hidFileID.Value = FileID.ToString();
                     }
 
                     if (PublicFuction.CNullToInt(dr["HouseType"]) == 0)
