@@ -30,6 +30,13 @@ namespace WebRoot.StoreHouseManagementNew
         {
             if (Request["Action"] == "Stop")
             {
+                if (!new Authorization("305018").Modify)
+                {
+                    Response.Clear();
+                    Response.Write("没有修改权限");
+                    Response.End();
+                    return;
+                }
                 this.Stop();
                 return;
             }
@@ -170,56 +177,56 @@ namespace WebRoot.StoreHouseManagementNew
 
                     DisStr.Append("<MaterialName class='MaterialName'>");
                     DisStr.Append("<![CDATA[\n ");
-                    DisStr.Append(PublicFuction.CNullToStr(dr["MaterialName"]));
+                    DisStr.Append(HttpUtility.HtmlEncode(PublicFuction.CNullToStr(dr["MaterialName"])));
                     DisStr.Append("\n]]>");
                     DisStr.Append("</MaterialName>");
 
                     DisStr.Append("<MaterialCode>");
                     DisStr.Append("<![CDATA[\n ");
                     DisStr.Append("<input type='text' class='MaterialCode' style='width:100px;' id='" + GridTD_MaterialCode + "'"
-                       + " value='" + PublicFuction.CNullToStr(dr["MaterialCode"]) + "'" + "/>");
+                       + " value='" + HttpUtility.HtmlEncode(PublicFuction.CNullToStr(dr["MaterialCode"])) + "'" + "/>");
                     DisStr.Append("\n]]>");
                     DisStr.Append("</MaterialCode>");
 
                     DisStr.Append("<ContractMaterialCode>");
                     DisStr.Append("<![CDATA[\n ");
                     DisStr.Append("<input disabled='disabled' type='text' class='ContractMaterialCode' style='width:130px;' id='" + GridTD_ContractMaterialCode + "'"
-                       + " value='" + PublicFuction.CNullToStr(dr["ContractMaterialCode"]) + "'" + "/>");
+                       + " value='" + HttpUtility.HtmlEncode(PublicFuction.CNullToStr(dr["ContractMaterialCode"])) + "'" + "/>");
                     DisStr.Append("\n]]>");
                     DisStr.Append("</ContractMaterialCode>");
 
                     DisStr.Append("<ContractMaterialName>");
                     DisStr.Append("<![CDATA[\n ");
                     DisStr.Append("<input type='text' class='ContractMaterialName' style='width:100px;' id='" + GridTD_ContractMaterialName + "'"
-                       + " value='" + PublicFuction.CNullToStr(dr["ContractMaterialName"]) + "'" + "/>");
+                       + " value='" + HttpUtility.HtmlEncode(PublicFuction.CNullToStr(dr["ContractMaterialName"])) + "'" + "/>");
                     DisStr.Append("\n]]>");
                     DisStr.Append("</ContractMaterialName>");
 
                     DisStr.Append("<Brand>");
                     DisStr.Append("<![CDATA[\n ");
                     DisStr.Append("<input type='text' class='Brand' style='width:90px;' maxlength='50' id='" + GridTD_Brand + "'"
-                       + " value='" + PublicFuction.CNullToStr(dr["Brand"]) + "'" + "/>");
+                       + " value='" + HttpUtility.HtmlEncode(PublicFuction.CNullToStr(dr["Brand"])) + "'" + "/>");
                     DisStr.Append("\n]]>");
                     DisStr.Append("</Brand>");
 
                     DisStr.Append("<Spec>");
                     DisStr.Append("<![CDATA[\n ");
                     DisStr.Append("<input type='text' class='Spec' style='width:90px;' id='" + GridTD_Spec + "'"
-                       + " value='" + PublicFuction.CNullToStr(dr["Spec"]) + "'" + "/>");
+                       + " value='" + HttpUtility.HtmlEncode(PublicFuction.CNullToStr(dr["Spec"])) + "'" + "/>");
                     DisStr.Append("\n]]>");
                     DisStr.Append("</Spec>");
 
                     DisStr.Append("<Model>");
                     DisStr.Append("<![CDATA[\n ");
                     DisStr.Append("<input type='text' class='Model' style='width:90px;' id='" + GridTD_Model + "'"
-                       + " value='" + PublicFuction.CNullToStr(dr["Model"]) + "'" + "/>");
+                       + " value='" + HttpUtility.HtmlEncode(PublicFuction.CNullToStr(dr["Model"])) + "'" + "/>");
                     DisStr.Append("\n]]>");
                     DisStr.Append("</Model>");
 
                     DisStr.Append("<Unit>");
                     DisStr.Append("<![CDATA[\n ");
                     DisStr.Append("<input type='text' class='Unit' style='width:40px;' id='" + GridTD_Unit + "'"
-                       + " value='" + PublicFuction.CNullToStr(dr["Unit"]) + "'" + "/>");
+                       + " value='" + HttpUtility.HtmlEncode(PublicFuction.CNullToStr(dr["Unit"])) + "'" + "/>");
                     DisStr.Append("\n]]>");
                     DisStr.Append("</Unit>");
 
@@ -233,14 +240,14 @@ namespace WebRoot.StoreHouseManagementNew
                     DisStr.Append("<SupplyCycle>");
                     DisStr.Append("<![CDATA[\n ");
                     DisStr.Append("<input type='text' class='SupplyCycle' style='width:60px;' id='" + GridTD_SupplyCycle + "'"
-                        + " onkeyup='CheckNum(this)' value='" + PublicFuction.CNullToStr(dr["SupplyCycle"]) + "'" + "/>");
+                        + " onkeyup='CheckNum(this)' value='" + HttpUtility.HtmlEncode(PublicFuction.CNullToStr(dr["SupplyCycle"])) + "'" + "/>");
                     DisStr.Append("\n]]>");
                     DisStr.Append("</SupplyCycle>");
 
                     DisStr.Append("<MinOrder>");
                     DisStr.Append("<![CDATA[\n ");
                     DisStr.Append("<input type='text' class='MinOrder' style='width:60px;' id='" + GridTD_MinOrder + "'"
-                        + " onkeyup='CheckNum(this)' value='" + PublicFuction.CNullToStr(dr["MinOrder"]) + "'" + "/>");
+                        + " onkeyup='CheckNum(this)' value='" + HttpUtility.HtmlEncode(PublicFuction.CNullToStr(dr["MinOrder"])) + "'" + "/>");
                     DisStr.Append("\n]]>");
                     DisStr.Append("</MinOrder>");
 
@@ -255,7 +262,7 @@ namespace WebRoot.StoreHouseManagementNew
 
                     DisStr.Append("<Remark>");
                     DisStr.Append("<![CDATA[\n ");
-                    DisStr.Append("<textarea type='text' class='Remark' style='width:120px;' id='" + GridTD_Remark + "'" + " >" + PublicFuction.CNullToStr(dr["Remark"]) + "</textarea>");
+                    DisStr.Append("<textarea type='text' class='Remark' style='width:120px;' id='" + GridTD_Remark + "'" + " >" + HttpUtility.HtmlEncode(PublicFuction.CNullToStr(dr["Remark"])) + "</textarea>");
                     DisStr.Append("\n]]>");
                     DisStr.Append("</Remark>");
 
@@ -276,6 +283,13 @@ namespace WebRoot.StoreHouseManagementNew
         [AjaxPro.AjaxMethod(AjaxPro.HttpSessionStateRequirement.ReadWrite)]
         public string Save(string ContractInfoJson, string ContractMaterialJson)
         {
+            if (!new Authorization("305018").Modify)
+            {
+                ReturnCode refused = new ReturnCode();
+                refused.Code = -200;
+                refused.Summary = "没有修改权限";
+                return JsonConvert.SerializeObject(refused);
+            }
             ContractInfo info = JsonConvert.DeserializeObject<ContractInfo>(ContractInfoJson);
             List<ContractMaterialE
            > model = JsonConvert.DeserializeObject<List<ContractMaterialE>>(ContractMaterialJson);
