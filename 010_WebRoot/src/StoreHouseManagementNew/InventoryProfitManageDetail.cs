@@ -243,7 +243,7 @@ namespace WebRoot.StoreHouseManagementNew
 
                 sbXml.AppendLine("<MaterialName class='MaterialName'>");
                 sbXml.AppendLine("<![CDATA[\n ");
-                sbXml.AppendLine(PublicFuction.CNullToStr(row["MaterialName"]));
+                sbXml.AppendLine(HttpUtility.HtmlEncode(PublicFuction.CNullToStr(row["MaterialName"])));
                 sbXml.AppendLine("\n]]>");
                 sbXml.AppendLine("</MaterialName>");
 
@@ -366,7 +366,7 @@ namespace WebRoot.StoreHouseManagementNew
 
                 sbXml.AppendLine("<Remark>");
                 sbXml.AppendLine("<![CDATA[\n ");
-                sbXml.AppendLine(PublicFuction.CNullToStr(row["Remark"]));
+                sbXml.AppendLine(HttpUtility.HtmlEncode(PublicFuction.CNullToStr(row["Remark"])));
                 sbXml.AppendLine("\n]]>");
                 sbXml.AppendLine("</Remark>");
 
@@ -387,6 +387,13 @@ namespace WebRoot.StoreHouseManagementNew
         [AjaxMethod(HttpSessionStateRequirement.ReadWrite)]
         public string Save(string BillJson)
         {
+            if (!new Authorization("30502015").Modify)
+            {
+                ReturnCode refused = new ReturnCode();
+                refused.Code = -200;
+                refused.Summary = "没有修改权限";
+                return JsonConvert.SerializeObject(refused);
+            }
             AssetInOutStockBillE tempAssetInOutStockBillE = JsonConvert.DeserializeObject<AssetInOutStockBillE>(BillJson);
 
             ReturnCode rc = new InOutStock().UpdateInventoryProfit(tempAssetInOutStockBillE);
