@@ -28,9 +28,9 @@ namespace WebRoot.StoreHouseManagementNew
                     btnExcelBillOut.Visible = false;
                     btnExcelOut.Visible = false;
                 }
-                if (PublicFuction.CNullToInt(Request["DoExport"]) == 1)
+                if (Auth.Print && PublicFuction.CNullToInt(Request["DoExport"]) == 1)
                     DoExport();
-                if (PublicFuction.CNullToInt(Request["DoExport"]) == 2)
+                if (Auth.Print && PublicFuction.CNullToInt(Request["DoExport"]) == 2)
                     DoDetailExport();
             }
 
