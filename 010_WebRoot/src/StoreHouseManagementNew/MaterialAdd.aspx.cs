@@ -114,6 +114,13 @@ namespace WebRoot.StoreHouseManagementNew
         [AjaxMethod(HttpSessionStateRequirement.ReadWrite)]
         public String SaveMaterial(String MaterialJson)
         {
+            if (!new Authorization("305015").Add)
+            {
+                ReturnCode refused = new ReturnCode();
+                refused.Code = -200;
+                refused.Summary = "没有新增权限";
+                return JsonConvert.SerializeObject(refused);
+            }
             MaterialE MaterialInfo = JsonConvert.DeserializeObject<MaterialE>(MaterialJson);
 
             ReturnCode ret = new Material().Save(MaterialInfo);
