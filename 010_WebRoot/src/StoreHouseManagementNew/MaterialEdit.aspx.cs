@@ -245,7 +245,7 @@ namespace WebRoot.StoreHouseManagementNew
                     //供应商
                     Builder.Append("<PurveyCompany  WIDTH=\"120px\"  ID='" + TDID2 + "' >");
                     Builder.Append("<![CDATA[\n<span class=\"SelectPurveyCompany\"  title=\"点击选取供应商\" onclick=\"SelectPurveyCompany(this)\" style=\"background-image:url(" + IPATH + "/images/crm/Complaints/showCode.gif);background-repeat:no-repeat; background-position: center center; cursor:hand;width:18px\"></span>");
-                    Builder.Append("<span PurveyCompany=\"" + tb.Rows[i]["PurveyID"].ToString() + "\">" + tb.Rows[i]["PurveyCompanyName"].ToString() + "</span>\n]]></PurveyCompany>");
+                    Builder.Append("<span PurveyCompany=\"" + HttpUtility.HtmlEncode(tb.Rows[i]["PurveyID"].ToString()) + "\">" + HttpUtility.HtmlEncode(tb.Rows[i]["PurveyCompanyName"].ToString()) + "</span>\n]]></PurveyCompany>");
 
 
 
@@ -286,6 +286,10 @@ namespace WebRoot.StoreHouseManagementNew
         [AjaxPro.AjaxMethod(AjaxPro.HttpSessionStateRequirement.Read)]
         public string SaveMaterial(string MaterialJson, string PurveyCompanyJson)
         {
+            if (!new Authorization("305015").Modify)
+            {
+                return "0";
+            }
 
             MaterialE materialE = Newtonsoft.Json.JsonConvert.DeserializeObject<MaterialE>(MaterialJson);
             List<WyglClass.StoreHouse.Model.MaterialPurveyCompanyDto> lstMaterialPurveyCompany = Newtonsoft.Json.JsonConvert.DeserializeObject<List<WyglClass.StoreHouse.Model.MaterialPurveyCompanyDto>>(PurveyCompanyJson);
