@@ -108,12 +108,12 @@ namespace WebRoot.StoreHouseManagementNew
                     Builder.Append("</ID>");
                     //资产分类编码
                     Builder.Append("<z CLASS=\"ColL\">");
-                    Builder.Append("<![CDATA[\n" + " <a href='#' onclick=\"Edit(" + PublicFuction.CNullToInt64(dr["ID"]) + ")\">" + PublicFuction.CNullToStr(dr["MaterialCode"]) + "</a> \n]]>");
+                    Builder.Append("<![CDATA[\n" + " <a href='#' onclick=\"Edit(" + PublicFuction.CNullToInt64(dr["ID"]) + ")\">" + HttpUtility.HtmlEncode(PublicFuction.CNullToStr(dr["MaterialCode"])) + "</a> \n]]>");
                     Builder.Append("</z>");
 
                     //资产名称
                     Builder.Append("<z CLASS=\"ColL\">");
-                    Builder.Append("<![CDATA[\n" + PublicFuction.CNullToStr(dr["MaterialName"]) + " \n]]>");
+                    Builder.Append("<![CDATA[\n" + HttpUtility.HtmlEncode(PublicFuction.CNullToStr(dr["MaterialName"])) + " \n]]>");
                     Builder.Append("</z>");
 
                     //资产分类全称
@@ -171,6 +171,10 @@ namespace WebRoot.StoreHouseManagementNew
         [AjaxPro.AjaxMethod(AjaxPro.HttpSessionStateRequirement.Read)]
         public string Delete(string ids)
         {
+            if (!new Authorization("305015").Delete)
+            {
+                return JsonConvert.SerializeObject(new[] { new { ID = 0L, MaterialCode = "", MaterialName = "", Reason = "没有删除权限" } });
+            }
             DataTable dt = new WyglClass.StoreHouseNew.Material().Delete(ids, SystemUsers.UserID);
 
             return JsonConvert.SerializeObject(dt);
