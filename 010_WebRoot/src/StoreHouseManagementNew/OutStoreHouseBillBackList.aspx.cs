@@ -100,16 +100,16 @@ namespace WebRoot.StoreHouseManagementNew
                     sb.Append("<![CDATA[\n<input type=checkbox  value='" + BelleRia.Base.PublicFuction.CNullToInt(Dr["ID"]) + "' ID=\"CID\" name=\"CID\" style=\"border:0:padding:0;background:null;\">\n]]>");
                     sb.Append("</ID>");
                     sb.Append("<z CLASS=\"ColL\">");
-                    sb.Append("<![CDATA[\n <a href='#' onclick=\"BackStockBill.Detail('" + BelleRia.Base.PublicFuction.CNullToInt64(Dr["ID"]) + "')\">" + BelleRia.Base.PublicFuction.CNullToStr(Dr["BillNo"]) + "</a> \n]]>");
+                    sb.Append("<![CDATA[\n <a href='#' onclick=\"BackStockBill.Detail('" + BelleRia.Base.PublicFuction.CNullToInt64(Dr["ID"]) + "')\">" + HttpUtility.HtmlEncode(BelleRia.Base.PublicFuction.CNullToStr(Dr["BillNo"])) + "</a> \n]]>");
                     sb.Append("</z>");
                     sb.Append("<z CLASS=\"ColL\">");
-                    sb.Append("<![CDATA[\n" + BelleRia.Base.PublicFuction.CNullToStr(Dr["HouseName"]) + " \n]]>");
+                    sb.Append("<![CDATA[\n" + HttpUtility.HtmlEncode(BelleRia.Base.PublicFuction.CNullToStr(Dr["HouseName"])) + " \n]]>");
                     sb.Append("</z>");
                     sb.Append("<z CLASS=\"ColL\">");
-                    sb.Append("<![CDATA[\n " + BelleRia.Base.PublicFuction.CNullToStr(Dr["ApplyUserName"]) + "\n]]>");
+                    sb.Append("<![CDATA[\n " + HttpUtility.HtmlEncode(BelleRia.Base.PublicFuction.CNullToStr(Dr["ApplyUserName"])) + "\n]]>");
                     sb.Append("</z>");
                     sb.Append("<z CLASS=\"ColL\">");
-                    sb.Append("<![CDATA[\n " + BelleRia.Base.PublicFuction.CNullToStr(Dr["DeptName"]) + "\n]]>");
+                    sb.Append("<![CDATA[\n " + HttpUtility.HtmlEncode(BelleRia.Base.PublicFuction.CNullToStr(Dr["DeptName"])) + "\n]]>");
                     sb.Append("</z>");
                     sb.Append("<z CLASS=\"ColL\">");
                     sb.Append("<![CDATA[\n " + BelleRia.Base.PublicFuction.CNullToDateString(Dr["SubmitDate"]) + "\n]]>");
@@ -150,6 +150,10 @@ namespace WebRoot.StoreHouseManagementNew
         [AjaxPro.AjaxMethod(AjaxPro.HttpSessionStateRequirement.ReadWrite)]
         public string Delete(string ids)
         {
+            if (!new BelleRia.Base.Authorization("30502029").Delete)
+            {
+                return Newtonsoft.Json.JsonConvert.SerializeObject(new[] { new { ID = 0L, BillNo = "", Reason = "没有删除权限" } });
+            }
             DataTable Dt = new WyglClass.StoreHouseNew.InOutStock().DeleteBackBill(ids, BelleRia.Ado.SystemUsers.UserID);
             return Newtonsoft.Json.JsonConvert.SerializeObject(Dt);
         }
