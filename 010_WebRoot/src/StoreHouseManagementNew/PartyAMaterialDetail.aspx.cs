@@ -109,6 +109,13 @@ namespace WebRoot.StoreHouseManagementNew
         [AjaxPro.AjaxMethod(AjaxPro.HttpSessionStateRequirement.ReadWrite)]
         public string Save(string PartyAMaterialJson)
         {
+            if (!new BelleRia.Base.Authorization("305017").Modify)
+            {
+                BelleRia.Base.ReturnCode refused = new BelleRia.Base.ReturnCode();
+                refused.Code = -200;
+                refused.Summary = "无修改权限";
+                return Newtonsoft.Json.JsonConvert.SerializeObject(refused);
+            }
             PartyAMaterialE Material = Newtonsoft.Json.JsonConvert.DeserializeObject<PartyAMaterialE>(PartyAMaterialJson);
             BelleRia.Base.ReturnCode rcode = new WyglClass.StoreHouseNew.Material().Save(Material);
             return Newtonsoft.Json.JsonConvert.SerializeObject(rcode);
