@@ -82,55 +82,55 @@ namespace WebRoot.StoreHouseManagementNew
                     XmlStr.Append("</ID>");
                     //操作
                     XmlStr.Append("<z CLASS=\"ColL\">");
-                    XmlStr.Append("<![CDATA[\n <a href='#' onclick=\"AMaterial.Detail('" + PublicFuction.CNullToInt64(dr["ID"]) + "',0)\">" + PublicFuction.CNullToStr(dr["SAPCode"]) + "</a> \n]]>");
+                    XmlStr.Append("<![CDATA[\n <a href='#' onclick=\"AMaterial.Detail('" + PublicFuction.CNullToInt64(dr["ID"]) + "',0)\">" + HttpUtility.HtmlEncode(PublicFuction.CNullToStr(dr["SAPCode"])) + "</a> \n]]>");
                     XmlStr.Append("</z>");
                     //SAP物料编码
                     XmlStr.Append("<z CLASS=\"ColL\">");
-                    XmlStr.Append("<![CDATA[\n" + PublicFuction.CNullToStr(dr["SupplierCode"]) + " \n]]>");
+                    XmlStr.Append("<![CDATA[\n" + HttpUtility.HtmlEncode(PublicFuction.CNullToStr(dr["SupplierCode"])) + " \n]]>");
                     XmlStr.Append("</z>");
                     //供应商编码
                     XmlStr.Append("<z CLASS=\"ColL\">");
-                    XmlStr.Append("<![CDATA[\n " + PublicFuction.CNullToStr(dr["Supplier"]) + "\n]]>");
+                    XmlStr.Append("<![CDATA[\n " + HttpUtility.HtmlEncode(PublicFuction.CNullToStr(dr["Supplier"])) + "\n]]>");
                     XmlStr.Append("</z>");
                     //供应商
                     XmlStr.Append("<z CLASS=\"ColL\">");
-                    XmlStr.Append("<![CDATA[\n " + PublicFuction.CNullToStr(dr["SupplierVersion"]) + "\n]]>");
+                    XmlStr.Append("<![CDATA[\n " + HttpUtility.HtmlEncode(PublicFuction.CNullToStr(dr["SupplierVersion"])) + "\n]]>");
                     XmlStr.Append("</z>");
                     //供应商版本
                     XmlStr.Append("<z CLASS=\"ColL\">");
-                    XmlStr.Append("<![CDATA[\n " + PublicFuction.CNullToStr(dr["MaterialName"]) + "\n]]>");
+                    XmlStr.Append("<![CDATA[\n " + HttpUtility.HtmlEncode(PublicFuction.CNullToStr(dr["MaterialName"])) + "\n]]>");
                     XmlStr.Append("</z>");
                     //资产名称
                     XmlStr.Append("<z CLASS=\"ColL\">");
-                    XmlStr.Append("<![CDATA[\n " + PublicFuction.CNullToStr(dr["MaterialCode"]) + "\n]]>");
+                    XmlStr.Append("<![CDATA[\n " + HttpUtility.HtmlEncode(PublicFuction.CNullToStr(dr["MaterialCode"])) + "\n]]>");
                     XmlStr.Append("</z>");
                     //资产分类编码
                     XmlStr.Append("<z CLASS=\"ColL\">");
-                    XmlStr.Append("<![CDATA[\n " + PublicFuction.CNullToStr(dr["MaterialTypeName"]) + "\n]]>");
+                    XmlStr.Append("<![CDATA[\n " + HttpUtility.HtmlEncode(PublicFuction.CNullToStr(dr["MaterialTypeName"])) + "\n]]>");
                     XmlStr.Append("</z>");
                     //甲供材类型
                     XmlStr.Append("<z CLASS=\"ColL\">");
-                    XmlStr.Append("<![CDATA[\n " + PublicFuction.CNullToStr(dr["MaterialCatagory"]) + "\n]]>");
+                    XmlStr.Append("<![CDATA[\n " + HttpUtility.HtmlEncode(PublicFuction.CNullToStr(dr["MaterialCatagory"])) + "\n]]>");
                     XmlStr.Append("</z>");
                     //材料类别
                     XmlStr.Append("<z CLASS=\"ColL\">");
-                    XmlStr.Append("<![CDATA[\n " + PublicFuction.CNullToStr(dr["Brand"]) + "\n]]>");
+                    XmlStr.Append("<![CDATA[\n " + HttpUtility.HtmlEncode(PublicFuction.CNullToStr(dr["Brand"])) + "\n]]>");
                     XmlStr.Append("</z>");
                     //品牌
                     XmlStr.Append("<z CLASS=\"ColL\">");
-                    XmlStr.Append("<![CDATA[\n " + PublicFuction.CNullToStr(dr["Spec"]) + "\n]]>");
+                    XmlStr.Append("<![CDATA[\n " + HttpUtility.HtmlEncode(PublicFuction.CNullToStr(dr["Spec"])) + "\n]]>");
                     XmlStr.Append("</z>");
                     //规格
                     XmlStr.Append("<z CLASS=\"ColL\">");
-                    XmlStr.Append("<![CDATA[\n " + PublicFuction.CNullToStr(dr["Model"]) + "\n]]>");
+                    XmlStr.Append("<![CDATA[\n " + HttpUtility.HtmlEncode(PublicFuction.CNullToStr(dr["Model"])) + "\n]]>");
                     XmlStr.Append("</z>");
                     //型号
                     XmlStr.Append("<z CLASS=\"ColL\">");
-                    XmlStr.Append("<![CDATA[\n " + PublicFuction.CNullToStr(dr["ColorNo"]) + "\n]]>");
+                    XmlStr.Append("<![CDATA[\n " + HttpUtility.HtmlEncode(PublicFuction.CNullToStr(dr["ColorNo"])) + "\n]]>");
                     XmlStr.Append("</z>");
                     //色号
                     XmlStr.Append("<z CLASS=\"ColL\">");
-                    XmlStr.Append("<![CDATA[\n " + PublicFuction.CNullToStr(dr["Unit"]) + "\n]]>");
+                    XmlStr.Append("<![CDATA[\n " + HttpUtility.HtmlEncode(PublicFuction.CNullToStr(dr["Unit"])) + "\n]]>");
                     XmlStr.Append("</z>");
                     //单位
                     XmlStr.Append("<z CLASS=\"ColL\">");
@@ -138,11 +138,11 @@ namespace WebRoot.StoreHouseManagementNew
                     XmlStr.Append("</z>");
                     //价格
                     XmlStr.Append("<z CLASS=\"ColL\">");
-                    XmlStr.Append("<![CDATA[\n " + PublicFuction.CNullToStr(dr["SupplyCycle"]) + "\n]]>");
+                    XmlStr.Append("<![CDATA[\n " + HttpUtility.HtmlEncode(PublicFuction.CNullToStr(dr["SupplyCycle"])) + "\n]]>");
                     XmlStr.Append("</z>");
                     //供货周期
                     XmlStr.Append("<z CLASS=\"ColL\">");
-                    XmlStr.Append("<![CDATA[\n " + PublicFuction.CNullToStr(dr["UsePlace"]) + "\n]]>");
+                    XmlStr.Append("<![CDATA[\n " + HttpUtility.HtmlEncode(PublicFuction.CNullToStr(dr["UsePlace"])) + "\n]]>");
                     XmlStr.Append("</z>");
                     //使用位置
                     XmlStr.Append("</Item>");
@@ -166,6 +166,8 @@ namespace WebRoot.StoreHouseManagementNew
         [AjaxPro.AjaxMethod(AjaxPro.HttpSessionStateRequirement.Read)]
         public string Delete(string ids)
         {
+            if (!new Authorization("305017").Delete)
+                return Newtonsoft.Json.JsonConvert.SerializeObject(new[] { new { ID = 0L, MaterialCode = "", Reason = "没有删除权限" } });
             DataTable dt = new Material().DeletePartyAMaterial(ids,SystemUsers.UserID);
 
             return Newtonsoft.Json.JsonConvert.SerializeObject(dt);
