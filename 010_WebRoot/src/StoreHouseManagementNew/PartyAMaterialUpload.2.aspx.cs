@@ -357,8 +357,8 @@ namespace WebRoot.StoreHouseManagementNew
                 p.SAPCode = PublicFuction.CNullToStr(row["SAP物料编码"]);
                 p.MaterialCode = PublicFuction.CNullToStr(row["资产分类编码"]);
                 // Reads the "资产名称" column, which is not in ColumsNames, so a sheet without it
-                // passes CheckDt and then throws here.
-                p.MaterialName = PublicFuction.CNullToStr(row["资产名称"]);
+                // passes CheckDt and the name is left empty.
+                p.MaterialName = table.Columns["资产名称"] == null ? "" : PublicFuction.CNullToStr(row["资产名称"]);
                 p.MaterialTypeName = PublicFuction.CNullToStr(row["甲供材类型"]);
                 p.MaterialCatagory = PublicFuction.CNullToStr(row["材料类别"]);
                 p.Brand = PublicFuction.CNullToStr(row["品牌"]);
