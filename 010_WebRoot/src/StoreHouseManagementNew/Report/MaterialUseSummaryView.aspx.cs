@@ -129,9 +129,9 @@ namespace WebRoot.StoreHouseManagementNew.Report
                 dic.Add("盘盈入库总金额", "PYInMoney");
                 dic.Add("自有资产入库数量", "ZYInAmount");
                 dic.Add("自有资产入库总金额", "ZYInMoney");
-                // Both the transfer-in quantity and amount headings read DBInAmount.
+                // The transfer-in quantity heading reads DBInAmount and the amount heading reads DBInMoney.
                 dic.Add("调拨入库数量", "DBInAmount");
-                dic.Add("调拨入库总金额", "DBInAmount");
+                dic.Add("调拨入库总金额", "DBInMoney");
                 dic.Add("回收入库数量", "HSInAmount");
                 dic.Add("回收入库总金额", "HSInMoney");
                 dic.Add("归还数量", "GHInAmount");
