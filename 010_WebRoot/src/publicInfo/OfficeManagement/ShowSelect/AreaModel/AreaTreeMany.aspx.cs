@@ -185,7 +185,7 @@ namespace WebRoot.publicInfo.OfficeManagement.ShowSelect
         /// </summary>
         public void GetTopAreaJson()
         {
-            object objJson = Session["areaJson"];
+            object objJson = Session["topAreaJson"];
             string result = string.Empty;
             if (objJson == null)
             {
@@ -200,7 +200,7 @@ namespace WebRoot.publicInfo.OfficeManagement.ShowSelect
                     proces.Add(proArea);
                 }
                 result = JsonConvert.SerializeObject(proces);
-                Session["areaJson"] = result;
+                Session["topAreaJson"] = result;
             }
             else
             {
