@@ -300,7 +300,7 @@ namespace WebRoot.OfficeManagement.MemberManager
                 sbXML.Append("<![CDATA[\n" + (i + 1).ToString());
                 sbXML.Append("\n]]></ID>");
                 sbXML.Append("<Content WIDTH=\"1000px\" CLASS=\"WordWarp\" >");
-                sbXML.Append(dt.Rows[i]["Content"].ToString().Replace("未知应用程序错误!", ""));
+                sbXML.Append(System.Security.SecurityElement.Escape(dt.Rows[i]["Content"].ToString().Replace("未知应用程序错误!", "")));
                 sbXML.Append("</Content>");
                 sbXML.Append("<OpDate>");
                 sbXML.Append(dt.Rows[i]["OpDate"].ToString());
