@@ -403,7 +403,7 @@ namespace WebRoot.OfficeManagement.MemberManager
                 sb.Append("<![CDATA[\n" + (i + 1).ToString());
                 sb.Append("\n]]></ID>");
                 sb.Append("<Content WIDTH=\"1000px\" CLASS=\"WordWarp\" >");
-                sb.Append(dt.Rows[i]["Content"].ToString().Replace("未知应用程序错误!", ""));
+                sb.Append(System.Security.SecurityElement.Escape(dt.Rows[i]["Content"].ToString().Replace("未知应用程序错误!", "")));
                 sb.Append("</Content>");
 
                 sb.Append("<OpDate>");
