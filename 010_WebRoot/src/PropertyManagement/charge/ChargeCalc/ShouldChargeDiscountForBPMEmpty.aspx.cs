@@ -33,6 +33,7 @@ namespace WebRoot.PropertyManagement.charge.ChargeCalc
         public long IsMain = 0;
         protected void Page_Load(object sender, EventArgs e)
         {
+            AjaxPro.Utility.RegisterTypeForAjax(typeof(ShouldChargeDiscountForBPMEmpty));
             AjaxPro.Utility.RegisterTypeForAjax(typeof(WebRoot.PropertyManagement.charge.ChargeCalc.ShouldChargeDiscountForBPM));
             AjaxPro.Utility.RegisterTypeForAjax(typeof (WebRoot.PropertyManagement.charge.ChargeCalc.ShouldChargeModifyForBPM));
             if (!IsPostBack)
