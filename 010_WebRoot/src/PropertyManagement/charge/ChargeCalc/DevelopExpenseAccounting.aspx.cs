@@ -168,7 +168,7 @@ namespace WebRoot.PropertyManagement.charge.ChargeCalc
             {
                 DataRow dataRow = tableData.Rows[i];
                 string ID = dataRow["ID"].ToString();
-                string PrecinctName = dataRow["PrecinctName"].ToString();
+                string PrecinctName = System.Security.SecurityElement.Escape(dataRow["PrecinctName"].ToString());
                 string CalcMonth = dataRow["CalcMonth"].ToString();
                 string DevelopShouldPay = dataRow["DevelopShouldPay"].ToString();
                 string DevelopHasPay = dataRow["DevelopHasPay"].ToString();
