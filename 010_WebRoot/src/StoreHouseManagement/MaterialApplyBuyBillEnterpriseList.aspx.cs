@@ -50,10 +50,10 @@ namespace WebRoot.StoreHouseManagement
                     btnExcelOut.Visible = false;
                 }
 
-                if (PublicFuction.CNullToInt(Request["DoExport"]) == 1)
+                if (authority.Print && PublicFuction.CNullToInt(Request["DoExport"]) == 1)
                     DoExport();
 
-                if (PublicFuction.CNullToInt(Request["DoExport"]) == 2)
+                if (authority.Print && PublicFuction.CNullToInt(Request["DoExport"]) == 2)
                     DoDetailExport();
 
                 btnBatchRePush.Visible = new SystemMenu().IsMenuRightByUserID(SystemUsers.UserID, "3050200505");
