@@ -278,6 +278,8 @@ namespace WebRoot.StoreHouseManagement
             string Condition = PublicFuction.CNullToStr(Request["Condition"]);
             Hashtable condition = PublicFunction.Str2HashTable(Condition);
             condition.Add("@SearchUserID", SystemUsers.UserID);
+            int iview = (int)new SystemRoleRight().GetViewRight(SystemUsers.UserID, "30502030");
+            condition.Add("@ViewRight", iview.ToString());
 
             if (!condition.ContainsKey("@PageNum"))
             {
