@@ -439,6 +439,13 @@ namespace WebRoot.StoreHouseManagement
         [AjaxPro.AjaxMethod(AjaxPro.HttpSessionStateRequirement.Read)]
         public string Save(string BillJson,string DetailListJson)
         {
+            if (!new Authorization("30502030").Modify)
+            {
+                ReturnCode deny = new ReturnCode();
+                deny.Code = -1;
+                deny.Summary = "没有修改权限";
+                return JsonConvert.SerializeObject(deny);
+            }
             AssetCrossGroupBillE Bill = JsonConvert.DeserializeObject<AssetCrossGroupBillE>(BillJson);
             List<AssetInOutStockBillDetailE> DetailList = JsonConvert.DeserializeObject<List<AssetInOutStockBillDetailE>>(DetailListJson);
             var result = new InOutStock().SaveCrossGroupBillStock(Bill, DetailList);

@@ -647,6 +647,14 @@ namespace WebRoot.StoreHouseManagement
         public string Save(string DataJson, string DetailDataJson)
         {
             AssetBuyBillE AssetBuyBillE = Newtonsoft.Json.JsonConvert.DeserializeObject<AssetBuyBillE>(DataJson);
+            //修改已有单据需修改权限（新单据另可“保存并提交”）
+            if (AssetBuyBillE.ID > 0 && !new BelleRia.Base.Authorization("30502005").Modify)
+            {
+                BelleRia.Base.ReturnCode deny = new BelleRia.Base.ReturnCode();
+                deny.Code = -1;
+                deny.Summary = "没有修改权限";
+                return Newtonsoft.Json.JsonConvert.SerializeObject(deny);
+            }
             List<AssetBuyBillDetailE> DetailEList = Newtonsoft.Json.JsonConvert.DeserializeObject<List<AssetBuyBillDetailE>>(DetailDataJson);
             BelleRia.Base.ReturnCode SCode = new WyglClass.StoreHouseNew.AssetBuy().Save(AssetBuyBillE, DetailEList, false);
             return Newtonsoft.Json.JsonConvert.SerializeObject(SCode);
