@@ -224,6 +224,8 @@ namespace WebRoot.StoreHouseManagement
         [AjaxPro.AjaxMethod(AjaxPro.HttpSessionStateRequirement.Read)]
         public string Delete(string ids)
         {
+            if (!new BelleRia.Base.Authorization("30502030").Delete)
+                return JsonConvert.SerializeObject(new[] { new { ID = 0, BillNo = "", Reason = "没有删除权限" } });
             DataTable dt = new InOutStock().DeleteCrossGroupOutBill(ids, SystemUsers.UserID);
             return JsonConvert.SerializeObject(dt);
         }

@@ -174,6 +174,8 @@ namespace WebRoot.StoreHouseManagement
         [AjaxPro.AjaxMethod(AjaxPro.HttpSessionStateRequirement.ReadWrite)]
         public string Delete(String ids)
         {
+            if (!new Authorization("30502035").Delete)
+                return JsonConvert.SerializeObject(new[] { new { ID = 0, BillNo = "", Reason = "没有删除权限" } });
             DataTable resultDT = new InOutStock().DeleteOutBill(ids, SystemUsers.UserID);
             return JsonConvert.SerializeObject(resultDT);
         }

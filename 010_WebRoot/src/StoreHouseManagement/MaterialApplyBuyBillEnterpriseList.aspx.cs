@@ -286,6 +286,8 @@ namespace WebRoot.StoreHouseManagement
         [AjaxPro.AjaxMethod(AjaxPro.HttpSessionStateRequirement.Read)]
         public string Delete(String ids)
         {
+            if (!new Authorization("30502005").Delete)
+                return JsonConvert.SerializeObject(new[] { new { ID = 0, BillNo = "", Reason = "没有删除权限" } });
             AssetBuy ms = new AssetBuy();
             DataTable dt = ms.DeleteGZBill(ids, SystemUsers.UserID);
             return JsonConvert.SerializeObject(dt);
