@@ -255,7 +255,7 @@ namespace WebRoot.StoreHouseManagement
                     #region MaterialCode
                     sb.Append("<MaterialCode class='MaterialCode'>");
                     sb.Append("<![CDATA[\n ");
-                    sb.Append(PublicFuction.CNullToStr(dr["MaterialCode"]));
+                    sb.Append(HttpUtility.HtmlEncode(PublicFuction.CNullToStr(dr["MaterialCode"])));
                     sb.Append("\n]]>");
                     sb.Append("</MaterialCode>");
                     #endregion
@@ -269,7 +269,7 @@ namespace WebRoot.StoreHouseManagement
                     #region MaterialName
                     sb.Append("<MaterialName class='MaterialName'>");
                     sb.Append("<![CDATA[\n ");
-                    sb.Append(PublicFuction.CNullToStr(dr["MaterialName"]));
+                    sb.Append(HttpUtility.HtmlEncode(PublicFuction.CNullToStr(dr["MaterialName"])));
                     sb.Append("\n]]>");
                     sb.Append("</MaterialName>");
                     #endregion
@@ -277,21 +277,21 @@ namespace WebRoot.StoreHouseManagement
                     #region Brand
                     sb.Append("<Brand class='Brand'>");
                     sb.Append("<![CDATA[\n ");
-                    sb.Append(PublicFuction.CNullToStr(dr["Brand"]));
+                    sb.Append(HttpUtility.HtmlEncode(PublicFuction.CNullToStr(dr["Brand"])));
                     sb.Append("\n]]>");
                     sb.Append("</Brand>");
                     #endregion
                     #region Spec
                     sb.Append("<Spec class='Spec'>");
                     sb.Append("<![CDATA[\n ");
-                    sb.Append(PublicFuction.CNullToStr(dr["Spec"]));
+                    sb.Append(HttpUtility.HtmlEncode(PublicFuction.CNullToStr(dr["Spec"])));
                     sb.Append("\n]]>");
                     sb.Append("</Spec>");
                     #endregion
                     #region Model
                     sb.Append("<Model class='Model'>");
                     sb.Append("<![CDATA[\n ");
-                    sb.Append(PublicFuction.CNullToStr(dr["Model"]));
+                    sb.Append(HttpUtility.HtmlEncode(PublicFuction.CNullToStr(dr["Model"])));
                     sb.Append("\n]]>");
                     sb.Append("</Model>");
                     #endregion

@@ -290,7 +290,7 @@ namespace WebRoot.StoreHouseManagement
 				strRet.Append("<![CDATA[\n" + HttpUtility.HtmlEncode(dt.Rows[i]["Brand"].ToString()) + "\n]]>");
 				strRet.Append("</Brand>");
 				strRet.Append("<MaterialBarCode display=\"none\">");
-				strRet.Append(dt.Rows[i]["MaterialBarCode"].ToString());
+				strRet.Append(HttpUtility.HtmlEncode(dt.Rows[i]["MaterialBarCode"].ToString()));
 				strRet.Append("</MaterialBarCode>");
 				strRet.Append("<UnitName>");
 				strRet.Append(dt.Rows[i]["UnitName"].ToString());
@@ -314,7 +314,7 @@ namespace WebRoot.StoreHouseManagement
 				strRet.Append( dt.Rows[i]["AmountLowNoDec"] is System.DBNull?"":dt.Rows[i]["AmountLowNoDec"].ToString());
 				strRet.Append("\n]]></AmountLowNoDec>");
                 strRet.Append("<CompanyName >");
-                strRet.Append(PublicFuction.CNullToStr(dt.Rows[i]["CompanyName"]));
+                strRet.Append(HttpUtility.HtmlEncode(PublicFuction.CNullToStr(dt.Rows[i]["CompanyName"])));
                 strRet.Append("</CompanyName>");
 				strRet.Append("<DisableName><![CDATA[\n");
 				if(PublicFuction.CNullToStr(dt.Rows[i]["DisableName"])=="停用")
