@@ -80,6 +80,7 @@ namespace WebRoot.StoreHouseManagement
             if (!auth.Modify)//判断当前用户是否具有修改权限
             {
                 btnSave.Visible = false;
+                btnSaveAndApprove.Visible = false;
             }
         }
         /// <summary>

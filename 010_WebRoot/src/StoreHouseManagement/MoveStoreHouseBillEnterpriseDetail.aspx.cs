@@ -36,6 +36,7 @@ namespace WebRoot.StoreHouseManagement
             if (!a.Modify)
             {
                 this.btnSave.Visible = false;
+                this.btnSaveAndApprove.Visible = false;
             }
 
             if (!IsPostBack)

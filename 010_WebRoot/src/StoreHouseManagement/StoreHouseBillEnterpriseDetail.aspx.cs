@@ -42,6 +42,7 @@ namespace WebRoot.StoreHouseManagement
             if (!au.Modify)
             {
                 btnSave.Visible = false;
+                btnSaveAndApprove.Visible = false;
             }
 
         }
