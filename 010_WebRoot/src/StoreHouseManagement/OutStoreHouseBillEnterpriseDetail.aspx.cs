@@ -471,6 +471,8 @@ namespace WebRoot.StoreHouseManagement
         [AjaxMethod(HttpSessionStateRequirement.Read)]
         public string Save(string BillJson, string DetailListJson)
         {
+            if (!new Authorization("30502025").Modify)
+                throw new UnauthorizedAccessException();
             //保存表单JSon数据
             AssetInOutStockBillE Bill = JsonConvert.DeserializeObject<AssetInOutStockBillE>(BillJson);
             List<AssetInOutStockBillDetailE> DetailList = JsonConvert.DeserializeObject<List<AssetInOutStockBillDetailE>>(DetailListJson);
