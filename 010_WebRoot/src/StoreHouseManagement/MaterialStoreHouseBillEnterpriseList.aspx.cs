@@ -251,6 +251,8 @@ namespace WebRoot.StoreHouseManagement
             {
                 query["@PageSize"] = 5000;
             }
+            int viewRight = (int)new SystemRoleRight().GetViewRight(SystemUsers.UserID, "30502020");
+            query["@ViewRight"] = viewRight.ToString();
             long totalRecord;
             DataTable TABLE = new InOutStock().QueryInOutBillList(query, out totalRecord);
             DataTable dt = new DataTable();

@@ -223,6 +223,8 @@ namespace WebRoot.StoreHouseManagement
             {
                 ht["@PageSize"] = 5000;
             }
+            int viewright = (int)new SystemRoleRight().GetViewRight(SystemUsers.UserID, "30502036");
+            ht["@ViewRight"] = viewright.ToString();
 
             long rows = 0;
             DataTable dt = new InOutStock().QueryInOutBillList(ht, out rows);

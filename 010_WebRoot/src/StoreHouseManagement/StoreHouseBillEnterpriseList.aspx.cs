@@ -259,6 +259,9 @@ namespace WebRoot.StoreHouseManagement
             {
                 hiddenItems["@PageSize"] = 5000;
             }
+            // 是否可以查看所有的数据
+            int RightID = (int)new BelleRia.Ado.SystemRoleRight().GetViewRight(BelleRia.Ado.SystemUsers.UserID, "30502015");
+            hiddenItems["@ViewRight"] = RightID.ToString();
              
             long count = 0;
 
