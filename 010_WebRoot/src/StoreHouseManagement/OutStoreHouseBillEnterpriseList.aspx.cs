@@ -66,10 +66,10 @@ namespace WebRoot.StoreHouseManagement
                     this.btnExcelOut.Visible = false;
                 }
 
-                if (BelleRia.Base.PublicFuction.CNullToInt(Request["DoExport"]) == 1)
+                if (compAuth.Print && BelleRia.Base.PublicFuction.CNullToInt(Request["DoExport"]) == 1)
                     this.DoExport();
 
-                if (BelleRia.Base.PublicFuction.CNullToInt(Request["DoExport"]) == 2)
+                if (compAuth.Print && BelleRia.Base.PublicFuction.CNullToInt(Request["DoExport"]) == 2)
                     this.DoDetailExport();
             }
 
@@ -245,6 +245,8 @@ namespace WebRoot.StoreHouseManagement
             {
                 ht["@PageSize"] = 5000;
             }
+            int ViewRight = (int)(new BelleRia.Ado.SystemRoleRight()).GetViewRight(BelleRia.Ado.SystemUsers.UserID, "30502025");
+            ht["@ViewRight"] = ViewRight.ToString();
             long lngRecordCount = 0;
             DataTable dt = new WyglClass.StoreHouseNew.InOutStock().QueryInOutBillList(ht, out lngRecordCount);
             DataTable dtNew = new DataTable();
