@@ -98,7 +98,7 @@ namespace WebRoot.StoreHouseManagement
 
                     SubmitDate.Value = PublicFuction.CNullToDateString(dr["SubmitDate"]);
                     InOutStockDate.Value = PublicFuction.CNullToDateString(dr["InOutStockDate"]);
-                    ReceptionTime.Value = Convert.ToDateTime(dr["ReceptionTime"]).ToString("yyyy-MM-dd");
+                    ReceptionTime.Value = PublicFuction.CNullToDateString(dr["ReceptionTime"]);
 
                     CompanyName.Value = PublicFuction.CNullToStr(dr["CompanyName"]);
                     hidCompanyId.Value = PublicFuction.CNullToStr(dr["CompanyId"]);
