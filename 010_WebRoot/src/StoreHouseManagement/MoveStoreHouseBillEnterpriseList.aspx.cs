@@ -72,7 +72,7 @@ namespace WebRoot.StoreHouseManagement
                     sb.Append("<z CLASS=\"ColL\">");
                     sb.Append("<![CDATA[\n"
                                + " <a href='#' onclick=\"MoveBill.Detail('"
-                               + PublicFuction.CNullToInt64(oDataRow["ID"]) + "\',0)\">" + PublicFuction.CNullToStr(oDataRow["BillNo"])
+                               + PublicFuction.CNullToInt64(oDataRow["ID"]) + "\',0)\">" + HttpUtility.HtmlEncode(PublicFuction.CNullToStr(oDataRow["BillNo"]))
                                + "</a> "
                                + "\n]]>");
                     sb.Append("</z>");
@@ -85,34 +85,34 @@ namespace WebRoot.StoreHouseManagement
                      //调出物业公司
                     sb.Append("<z CLASS=\"ColL\">");
                     sb.Append("<![CDATA[\n"
-                             + PublicFuction.CNullToStr(oDataRow["CompanyName"]) + " "
+                             + HttpUtility.HtmlEncode(PublicFuction.CNullToStr(oDataRow["CompanyName"])) + " "
                               + "\n]]>");
                     sb.Append("</z>");
 
                     //调出项目
                     sb.Append("<z CLASS=\"ColL\">");
                     sb.Append("<![CDATA[\n "
-                             + PublicFuction.CNullToStr(oDataRow["HouseName"])
+                             + HttpUtility.HtmlEncode(PublicFuction.CNullToStr(oDataRow["HouseName"]))
                              + "\n]]>");
                     sb.Append("</z>");
                     //调出仓库
                     sb.Append("<z CLASS=\"ColL\">");
                     sb.Append("<![CDATA[\n"
-                             + PublicFuction.CNullToStr(oDataRow["StoreHouseName"]) + " "
+                             + HttpUtility.HtmlEncode(PublicFuction.CNullToStr(oDataRow["StoreHouseName"])) + " "
                               + "\n]]>");
                     sb.Append("</z>");
                     
                      //调入物业公司
                     sb.Append("<z CLASS=\"ColL\">");
                     sb.Append("<![CDATA[\n"
-                             + PublicFuction.CNullToStr(oDataRow["InCompanyName"]) + " "
+                             + HttpUtility.HtmlEncode(PublicFuction.CNullToStr(oDataRow["InCompanyName"])) + " "
                               + "\n]]>");
                     sb.Append("</z>");
 
                     //调入项目
                     sb.Append("<z CLASS=\"ColL\">");
                     sb.Append("<![CDATA[\n "
-                             + PublicFuction.CNullToStr(oDataRow["InHouseName"])
+                             + HttpUtility.HtmlEncode(PublicFuction.CNullToStr(oDataRow["InHouseName"]))
                              + "\n]]>");
                     sb.Append("</z>");
                    
@@ -134,13 +134,13 @@ namespace WebRoot.StoreHouseManagement
 
                     sb.Append("<z CLASS=\"ColL\">");
                     sb.Append("<![CDATA[\n"
-                             + strCrossAreaWarehouseName + " "
+                             + HttpUtility.HtmlEncode(strCrossAreaWarehouseName) + " "
                               + "\n]]>");
                     sb.Append("</z>");
 
                     sb.Append("<z CLASS=\"ColL\">");
                     sb.Append("<![CDATA[\n "
-                             + PublicFuction.CNullToStr(oDataRow["ApplyUserName"])
+                             + HttpUtility.HtmlEncode(PublicFuction.CNullToStr(oDataRow["ApplyUserName"]))
                              + "\n]]>");
                     sb.Append("</z>");
                     sb.Append("<z CLASS=\"ColL\">");
@@ -177,7 +177,7 @@ namespace WebRoot.StoreHouseManagement
                             case 1:
                                 //查看流程
                                 sb.Append("<a href=\""
-                                    + PublicFuction.CNullToStr(oDataRow["BPMURL"])
+                                    + HttpUtility.HtmlEncode(PublicFuction.CNullToStr(oDataRow["BPMURL"]))
                                     + "\" target= \"_blank\">查看流程</a>");
                                 //假如 跨分区传输 失败,那么 重新推送到跨分区传输接口
                                 if (PublicFuction.CNullToInt(oDataRow["CrossAreaRelationDBID"]) != 0 && PublicFuction.CNullToInt(oDataRow["CrossAreaRelationSuccess"]) == 0)
@@ -204,7 +204,7 @@ namespace WebRoot.StoreHouseManagement
                             case 2:
                                 //查看流程
                                 sb.Append("<a href=\""
-                                    + PublicFuction.CNullToStr(oDataRow["BPMURL"])
+                                    + HttpUtility.HtmlEncode(PublicFuction.CNullToStr(oDataRow["BPMURL"]))
                                     + "\" target= \"_blank\">查看流程</a>");
                                 //撤回
                                 if (PublicFuction.CNullToStr(oDataRow["BPMIncident"]).Length > 0)
@@ -264,7 +264,7 @@ namespace WebRoot.StoreHouseManagement
                             case 4:
 
                                 sb.Append("<a href=\""
-                                    + PublicFuction.CNullToStr(oDataRow["BPMURL"])
+                                    + HttpUtility.HtmlEncode(PublicFuction.CNullToStr(oDataRow["BPMURL"]))
                                     + "\" target= \"_blank\">查看流程</a>");
                                 break;
                         }

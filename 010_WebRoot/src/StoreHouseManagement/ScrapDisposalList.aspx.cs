@@ -94,14 +94,14 @@ namespace WebRoot.StoreHouseManagement
                         @" <a href='#' onclick=""Scrap.Detail('"
                         + PublicFuction.CNullToInt64(dr["ID"]) +
                         "',0)\">" +
-                    PublicFuction.CNullToStr(dr["BillNo"])
+                    HttpUtility.HtmlEncode(PublicFuction.CNullToStr(dr["BillNo"]))
                     + @"</a> " + "\n]]>");
 
                     sb.Append("</z>");
 
                     sb.Append("<z CLASS=\"ColL\">");
                     sb.Append("<![CDATA[\n" +
-                    PublicFuction.CNullToStr(dr["FromBillNo"]) + " \n]]>");
+                    HttpUtility.HtmlEncode(PublicFuction.CNullToStr(dr["FromBillNo"])) + " \n]]>");
                     sb.Append("</z>");
 
                     sb.Append("<z display=\"none\" CLASS=\"ColL\">");
@@ -112,7 +112,7 @@ namespace WebRoot.StoreHouseManagement
 
                     sb.Append("<z CLASS=\"ColL\">");
                     sb.Append("<![CDATA[\n" +
-                    PublicFuction.CNullToStr(dr["StoreHouseName"]) + " \n]]>");
+                    HttpUtility.HtmlEncode(PublicFuction.CNullToStr(dr["StoreHouseName"])) + " \n]]>");
                     sb.Append("</z>");
 
                     sb.Append("<z CLASS=\"ColL\">");
@@ -135,7 +135,7 @@ namespace WebRoot.StoreHouseManagement
 
                     sb.Append("<z CLASS=\"ColL\">");
                     sb.Append("<![CDATA[\n " +
-                        PublicFuction.CNullToStr(dr["DeptName"])
+                        HttpUtility.HtmlEncode(PublicFuction.CNullToStr(dr["DeptName"]))
                         + "\n]]>");
                     sb.Append("</z>");
 
@@ -157,10 +157,10 @@ namespace WebRoot.StoreHouseManagement
                                 sb.Append("<a href=\"javascript:void(0);\" onclick=\"BPMSubmit(" + PublicFuction.CNullToInt(dr["ID"]) + ",'0')\">发起审批</a>");
                                 break;
                             case (int)CheckStatus.BPMIng:
-                                sb.Append("<a href=\"" + PublicFuction.CNullToStr(dr["BPMURL"]) + "\" target= \"_blank\">查看流程</a>");
+                                sb.Append("<a href=\"" + HttpUtility.HtmlEncode(PublicFuction.CNullToStr(dr["BPMURL"])) + "\" target= \"_blank\">查看流程</a>");
                                 break;
                             case (int)CheckStatus.BPMOver:
-                                sb.Append("<a href=\"" + PublicFuction.CNullToStr(dr["BPMURL"]) + "\" target= \"_blank\">查看流程</a>");
+                                sb.Append("<a href=\"" + HttpUtility.HtmlEncode(PublicFuction.CNullToStr(dr["BPMURL"])) + "\" target= \"_blank\">查看流程</a>");
                                 sb.Append("<a href=\"javascript:void(0);\" onclick=\"BPMOper('BPMGetBack'," + PublicFuction.CNullToInt(dr["ID"])
                                     + ",'" + PublicFuction.CNullToStr(dr["BPMIncident"])
                                     + "')\">撤回</a>");
@@ -174,7 +174,7 @@ namespace WebRoot.StoreHouseManagement
                                     + "')\">废弃</a>");
                                 break;
                             case (int)CheckStatus.Check:
-                                sb.Append("<a href=\"" + PublicFuction.CNullToStr(dr["BPMURL"]) + "\" target= \"_blank\">查看流程</a>");
+                                sb.Append("<a href=\"" + HttpUtility.HtmlEncode(PublicFuction.CNullToStr(dr["BPMURL"])) + "\" target= \"_blank\">查看流程</a>");
                                 break;
                         }
                     }
