@@ -116,27 +116,27 @@ namespace WebRoot.StoreHouseManagement
                         "' ID=\"CID\" name=\"CID\" style=\"border:0:padding:0;background:null;\">\n]]>");
                     strb.Append("</ID>");
                     strb.Append("<z CLASS=\"ColL\">");
-                    strb.Append("<![CDATA[\n <a href='#' onclick=\"OutStockBill.Detail('" + BelleRia.Base.PublicFuction.CNullToInt64(row["ID"]) + "',0)\">" + BelleRia.Base.PublicFuction.CNullToStr(row["BillNo"])
+                    strb.Append("<![CDATA[\n <a href='#' onclick=\"OutStockBill.Detail('" + BelleRia.Base.PublicFuction.CNullToInt64(row["ID"]) + "',0)\">" + System.Web.HttpUtility.HtmlEncode(BelleRia.Base.PublicFuction.CNullToStr(row["BillNo"]))
                      + "</a> \n]]>");
                     strb.Append("</z>");
                     strb.Append("<z display=\"none\"  CLASS=\"ColL\">");
                     strb.Append("<![CDATA[\n" + BelleRia.Base.PublicFuction.CNullToStr(row["LanLingBPMIncident"]) + " \n]]>");
                     strb.Append("</z>");
                     strb.Append("<z CLASS=\"ColL\">");
-                    strb.Append("<![CDATA[\n" + BelleRia.Base.PublicFuction.CNullToStr(row["CompanyName"]) + " \n]]>");
+                    strb.Append("<![CDATA[\n" + System.Web.HttpUtility.HtmlEncode(BelleRia.Base.PublicFuction.CNullToStr(row["CompanyName"])) + " \n]]>");
                     strb.Append("</z>");
 
                     strb.Append("<z CLASS=\"ColL\">");
-                    strb.Append("<![CDATA[\n" + BelleRia.Base.PublicFuction.CNullToStr(row["StoreHouseName"]) + " \n]]>");
+                    strb.Append("<![CDATA[\n" + System.Web.HttpUtility.HtmlEncode(BelleRia.Base.PublicFuction.CNullToStr(row["StoreHouseName"])) + " \n]]>");
                     strb.Append("</z>");
                     strb.Append("<z CLASS=\"ColL\">");
-                    strb.Append("<![CDATA[\n " + BelleRia.Base.PublicFuction.CNullToStr(row["HouseName"]) + "\n]]>");
+                    strb.Append("<![CDATA[\n " + System.Web.HttpUtility.HtmlEncode(BelleRia.Base.PublicFuction.CNullToStr(row["HouseName"])) + "\n]]>");
                     strb.Append("</z>");
                     strb.Append("<z CLASS=\"ColL\">");
-                    strb.Append("<![CDATA[\n " + BelleRia.Base.PublicFuction.CNullToStr(row["DeptName"]) + "\n]]>");
+                    strb.Append("<![CDATA[\n " + System.Web.HttpUtility.HtmlEncode(BelleRia.Base.PublicFuction.CNullToStr(row["DeptName"])) + "\n]]>");
                     strb.Append("</z>");
                     strb.Append("<z CLASS=\"ColL\">");
-                    strb.Append("<![CDATA[\n " + BelleRia.Base.PublicFuction.CNullToStr(row["ApplyUserName"]) + "\n]]>");
+                    strb.Append("<![CDATA[\n " + System.Web.HttpUtility.HtmlEncode(BelleRia.Base.PublicFuction.CNullToStr(row["ApplyUserName"])) + "\n]]>");
                     strb.Append("</z>");
                     strb.Append("<z CLASS=\"ColL\">");
                     strb.Append("<![CDATA[\n " + BelleRia.Base.PublicFuction.CNullToDateString(row["SubmitDate"]) + "\n]]>");
@@ -169,10 +169,10 @@ namespace WebRoot.StoreHouseManagement
                                     strb.Append("<a href=\"javascript:void(0);\" onclick=\"LLBPMSubmit(" + PublicFuction.CNullToInt(row["ID"]) + ",'0'," + IsAddOtherInfo + ",this)\">发起审批</a>");
                                     break;
                                 case (int)WyglClass.StoreHouseNew.Entity.Enums.CheckStatus.BPMProcessing:
-                                    strb.Append( "<a href=\"" + PublicFuction.CNullToStr(row["BPMURL"]) + "\" target= \"_blank\">查看流程</a>");
+                                    strb.Append( "<a href=\"" + System.Web.HttpUtility.HtmlEncode(PublicFuction.CNullToStr(row["BPMURL"])) + "\" target= \"_blank\">查看流程</a>");
                                         break;
                                 case (int)WyglClass.StoreHouseNew.Entity.Enums.CheckStatus.BPMCheckOver:
-                                    strb.Append("<a href=\"" + PublicFuction.CNullToStr(row["BPMURL"]) + "\" target= \"_blank\">查看流程</a>");
+                                    strb.Append("<a href=\"" + System.Web.HttpUtility.HtmlEncode(PublicFuction.CNullToStr(row["BPMURL"])) + "\" target= \"_blank\">查看流程</a>");
                                     if (PublicFuction.CNullToStr(row["BPMIncident"]).Length>0)
                                         {
                                         strb.Append("<a href=\"javascript:void(0);\" onclick=\"BPMOper('BPMGetBack'," + PublicFuction.CNullToInt(row["ID"]) + ",'" + PublicFuction.CNullToStr(row["BPMIncident"]) + "')\">撤回</a>");
@@ -195,7 +195,7 @@ namespace WebRoot.StoreHouseManagement
                                     }
                                     break;
                                 case (int)WyglClass.StoreHouseNew.Entity.Enums.CheckStatus.AssetOver:
-                                    strb.Append("<a href=\"" + PublicFuction.CNullToStr(row["BPMURL"]) + "\" target= \"_blank\">查看流程</a>");
+                                    strb.Append("<a href=\"" + System.Web.HttpUtility.HtmlEncode(PublicFuction.CNullToStr(row["BPMURL"])) + "\" target= \"_blank\">查看流程</a>");
                                     break;
                             }
                         }
