@@ -129,7 +129,7 @@ namespace WebRoot.StoreHouseManagementNew.Common.ShowSelect
                     sb.Append(" \n]]>");
                     sb.Append("</MaterialName>");
                     sb.Append("<MaterialClassName class=\"MaterialClassName\">");
-                    sb.Append(dt.Rows[i]["MaterialClassName"].ToString());
+                    sb.Append(System.Security.SecurityElement.Escape(dt.Rows[i]["MaterialClassName"].ToString()));
                     sb.Append("</MaterialClassName>");
                     sb.Append("<MaterialType class=\"MaterialType\" display=\"none\"><![CDATA[\n");
                     sb.Append(dt.Rows[i]["MaterialType"].ToString());
