@@ -172,7 +172,7 @@ namespace WebRoot.StoreHouseManagementNew
             // 声明构造
             StringBuilder sb = new StringBuilder();
             // 从Session中获取导入的数据
-            DataSet ds = HttpContext.Current.Session["ContractMaterialS"] as DataSet;
+            DataSet ds = HttpContext.Current.Session["ContractMaterialS"] as DataSet ?? new DataSet();
             // 统计总记录数
             int _totalCount = 0;
             for (int i = 0; i < ds.Tables.Count; i++)
