@@ -129,7 +129,7 @@ namespace WebRoot.StoreHouseManagementNew
         {
             System.Text.StringBuilder XmlStr = new System.Text.StringBuilder();
 
-            DataSet CheckStandardSet = Session["PartyAMaterialS"] as DataSet;
+            DataSet CheckStandardSet = Session["PartyAMaterialS"] as DataSet ?? new DataSet();
 
             //总记录数
             int totalCount = 0;
