@@ -134,7 +134,7 @@ namespace WebRoot.StoreHouseManagementNew
         {
             StringBuilder sb = new StringBuilder();
 
-            DataSet ds = Session["UnBuyInMaterial"] as DataSet;
+            DataSet ds = Session["UnBuyInMaterial"] as DataSet ?? new DataSet();
         
                 int count = 0;
 
