@@ -47,6 +47,7 @@ namespace WebRoot.StoreHouseManagementNew.Common
                 string Action = HttpContext.Current.Request["Action"] != null ? HttpContext.Current.Request["Action"].ToString() : String.Empty;
                 ProID = PublicFuction.CNullToInt(HttpContext.Current.Request["HouseId"]);
                 userAccount = PublicFuction.CNullToStr(HttpContext.Current.Request["userAccount"]);
+                if (!string.Equals(userAccount, SystemUsers.Account, StringComparison.OrdinalIgnoreCase)) userAccount = string.Empty;
                 switch (Action)
                 {
                     case "SendApplyBuyBillBPM"://申请单
