@@ -53,7 +53,7 @@ namespace WebRoot.StoreHouseManagementNew
             }
             if (!IsPostBack)
             {
-                if (PublicFuction.CNullToInt(Request["DoExport"]) == 1)
+                if (_au.Print && PublicFuction.CNullToInt(Request["DoExport"]) == 1)
                     DoExport();
             }
         }
