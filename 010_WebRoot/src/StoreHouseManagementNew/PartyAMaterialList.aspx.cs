@@ -36,7 +36,7 @@ namespace WebRoot.StoreHouseManagementNew
                     this.btnExcelOut.Visible = false;
                 }
                 //导出
-                if (PublicFuction.CNullToInt(Request["DoExport"]) == 1)
+                if (Authorization.Print && PublicFuction.CNullToInt(Request["DoExport"]) == 1)
                     DoExport();
             }
         }
