@@ -51,8 +51,8 @@ namespace WebRoot.StoreHouseManagementNew
                     btnExcelBillOut.Visible = false;
                     btnExcelOut.Visible = false;
                 }
-                if (BelleRia.Base.PublicFuction.CNullToInt(Request["DoExport"]) == 1) DoExport();
-                if (BelleRia.Base.PublicFuction.CNullToInt(Request["DoExport"]) == 2) DoDetailExport();
+                if (objAuth.Print && BelleRia.Base.PublicFuction.CNullToInt(Request["DoExport"]) == 1) DoExport();
+                if (objAuth.Print && BelleRia.Base.PublicFuction.CNullToInt(Request["DoExport"]) == 2) DoDetailExport();
 
             }
         }
