@@ -67,11 +67,11 @@ namespace WebRoot.StoreHouseManagementNew
                     btnExcelOut.Visible = false;
                     btnExcelBillOut.Visible = false;
                 }
-                if(PublicFuction.CNullToInt(Request["DoExport"])==1)
+                if(authorization.Print && PublicFuction.CNullToInt(Request["DoExport"])==1)
                 {
                     DoExport();
                 }
-                if (PublicFuction.CNullToInt(Request["DoExport"]) == 2)
+                if (authorization.Print && PublicFuction.CNullToInt(Request["DoExport"]) == 2)
                 {
                     DoDetailExport();
                 }
@@ -221,6 +221,10 @@ namespace WebRoot.StoreHouseManagementNew
 		[AjaxPro.AjaxMethod(AjaxPro.HttpSessionStateRequirement.ReadWrite)]
         public string Delete(string ids)
         {
+            if (!new Authorization("30502067").Delete)
+            {
+                return JsonConvert.SerializeObject(new[] { new { ID = 0L, BillNo = "", Reason = "没有删除权限" } });
+            }
             Compensation compensation = new Compensation();
             DataTable dt = compensation.DelBill(ids, SystemUsers.UserID);
             return JsonConvert.SerializeObject(dt);
