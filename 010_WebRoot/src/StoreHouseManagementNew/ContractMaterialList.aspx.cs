@@ -33,7 +33,7 @@ namespace WebRoot.StoreHouseManagementNew
                 if (!Auth.Delete) this.btnDel.Visible = false;
                 if (!Auth.Print) this.btnExcelOut.Visible = false;
                 // 导出功能
-            if (PublicFuction.CNullToInt(Request["DoExport"]) == 1) this.DoExport();
+            if (Auth.Print && PublicFuction.CNullToInt(Request["DoExport"]) == 1) this.DoExport();
             }
         }
 
@@ -139,6 +139,8 @@ namespace WebRoot.StoreHouseManagementNew
         [AjaxPro.AjaxMethod(AjaxPro.HttpSessionStateRequirement.ReadWrite)]
         public string Delete(string ids)
         {
+            if (!new Authorization("305018").Delete)
+                return JsonConvert.SerializeObject(new[] { new { ID = 0L, ContractCode = "", Reason = "没有删除权限" } });
             DataTable result = new Material().DeletContract(ids, BelleRia.Ado.SystemUsers.UserID);
             return JsonConvert.SerializeObject(result);
         }
