@@ -82,19 +82,19 @@ namespace WebRoot.StoreHouseManagementNew
                     Code.Append("</ID>");
 
                     Code.Append("<z CLASS=\"ColL\">");
-                    Code.Append("<![CDATA[\n <a href='#' onclick=\"InventoryProfitBill.Detail('" + PublicFuction.CNullToInt64(Info["ID"]) + "',0)\">" + PublicFuction.CNullToStr(Info["BillNo"]) + "</a> \n]]>");
+                    Code.Append("<![CDATA[\n <a href='#' onclick=\"InventoryProfitBill.Detail('" + PublicFuction.CNullToInt64(Info["ID"]) + "',0)\">" + System.Web.HttpUtility.HtmlEncode(PublicFuction.CNullToStr(Info["BillNo"])) + "</a> \n]]>");
                     Code.Append("</z>");
 
                     Code.Append("<z CLASS=\"ColL\">");
-                    Code.Append("<![CDATA[\n" + PublicFuction.CNullToStr(Info["CompanyName"]) + " \n]]>");
+                    Code.Append("<![CDATA[\n" + System.Web.HttpUtility.HtmlEncode(PublicFuction.CNullToStr(Info["CompanyName"])) + " \n]]>");
                     Code.Append("</z>");
 
                     Code.Append("<z CLASS=\"ColL\">");
-                    Code.Append("<![CDATA[\n" + PublicFuction.CNullToStr(Info["StoreHouseName"]) + " \n]]>");
+                    Code.Append("<![CDATA[\n" + System.Web.HttpUtility.HtmlEncode(PublicFuction.CNullToStr(Info["StoreHouseName"])) + " \n]]>");
                     Code.Append("</z>");
 
                     Code.Append("<z CLASS=\"ColL\">");
-                    Code.Append("<![CDATA[\n " + PublicFuction.CNullToStr(Info["HouseName"]) + "\n]]>");
+                    Code.Append("<![CDATA[\n " + System.Web.HttpUtility.HtmlEncode(PublicFuction.CNullToStr(Info["HouseName"])) + "\n]]>");
                     Code.Append("</z>");
 
                     Code.Append("<z CLASS=\"ColL\">");
@@ -106,7 +106,7 @@ namespace WebRoot.StoreHouseManagementNew
                     Code.Append("</z>");
 
                     Code.Append("<z CLASS=\"ColL\">");
-                    Code.Append("<![CDATA[\n " + PublicFuction.CNullToStr(Info["PlanName"]) + "\n]]>");
+                    Code.Append("<![CDATA[\n " + System.Web.HttpUtility.HtmlEncode(PublicFuction.CNullToStr(Info["PlanName"])) + "\n]]>");
                     Code.Append("</z>");
 
                     int checkStatus = PublicFuction.CNullToInt(Info["CheckStatus"]);
@@ -115,11 +115,11 @@ namespace WebRoot.StoreHouseManagementNew
                     Code.Append("</z>");
 
                     Code.Append("<z CLASS=\"ColL\">");
-                    Code.Append("<![CDATA[\n " + PublicFuction.CNullToStr(Info["DeptName"]) + "\n]]>");
+                    Code.Append("<![CDATA[\n " + System.Web.HttpUtility.HtmlEncode(PublicFuction.CNullToStr(Info["DeptName"])) + "\n]]>");
                     Code.Append("</z>");
 
                     Code.Append("<z CLASS=\"ColL\">");
-                    Code.Append("<![CDATA[\n " + PublicFuction.CNullToStr(Info["ApplyUserName"]) + "\n]]>");
+                    Code.Append("<![CDATA[\n " + System.Web.HttpUtility.HtmlEncode(PublicFuction.CNullToStr(Info["ApplyUserName"])) + "\n]]>");
                     Code.Append("</z>");
                     Code.Append("<z CLASS=\"ColL\">");
                     Code.Append("<![CDATA[\n");
