@@ -255,7 +255,7 @@ namespace WebRoot.StoreHouseManagement
                     #region MaterialCode
                     sb.Append("<MaterialCode class='MaterialCode'>");
                     sb.Append("<![CDATA[\n ");
-                    sb.Append(PublicFuction.CNullToStr(dr["MaterialCode"]));
+                    sb.Append(HttpUtility.HtmlEncode(PublicFuction.CNullToStr(dr["MaterialCode"])));
                     sb.Append("\n]]>");
                     sb.Append("</MaterialCode>");
                     #endregion
@@ -269,7 +269,7 @@ namespace WebRoot.StoreHouseManagement
                     #region MaterialName
                     sb.Append("<MaterialName class='MaterialName'>");
                     sb.Append("<![CDATA[\n ");
-                    sb.Append(PublicFuction.CNullToStr(dr["MaterialName"]));
+                    sb.Append(HttpUtility.HtmlEncode(PublicFuction.CNullToStr(dr["MaterialName"])));
                     sb.Append("\n]]>");
                     sb.Append("</MaterialName>");
                     #endregion
@@ -277,21 +277,21 @@ namespace WebRoot.StoreHouseManagement
                     #region Brand
                     sb.Append("<Brand class='Brand'>");
                     sb.Append("<![CDATA[\n ");
-                    sb.Append(PublicFuction.CNullToStr(dr["Brand"]));
+                    sb.Append(HttpUtility.HtmlEncode(PublicFuction.CNullToStr(dr["Brand"])));
                     sb.Append("\n]]>");
                     sb.Append("</Brand>");
                     #endregion
                     #region Spec
                     sb.Append("<Spec class='Spec'>");
                     sb.Append("<![CDATA[\n ");
-                    sb.Append(PublicFuction.CNullToStr(dr["Spec"]));
+                    sb.Append(HttpUtility.HtmlEncode(PublicFuction.CNullToStr(dr["Spec"])));
                     sb.Append("\n]]>");
                     sb.Append("</Spec>");
                     #endregion
                     #region Model
                     sb.Append("<Model class='Model'>");
                     sb.Append("<![CDATA[\n ");
-                    sb.Append(PublicFuction.CNullToStr(dr["Model"]));
+                    sb.Append(HttpUtility.HtmlEncode(PublicFuction.CNullToStr(dr["Model"])));
                     sb.Append("\n]]>");
                     sb.Append("</Model>");
                     #endregion
@@ -410,11 +410,11 @@ namespace WebRoot.StoreHouseManagement
                     sb.Append("<![CDATA[\n ");
                     if (CanEdit)
                     {
-                        sb.Append("<textarea type='text' class='Remark' style='width:120px);' id='" + TD_Remark + "'>" + PublicFuction.CNullToStr(dr["Remark"]) + "</textarea>");
+                        sb.Append("<textarea type='text' class='Remark' style='width:120px);' id='" + TD_Remark + "'>" + HttpUtility.HtmlEncode(PublicFuction.CNullToStr(dr["Remark"])) + "</textarea>");
                     }
                     else
                     {
-                        sb.Append(PublicFuction.CNullToStr(dr["Remark"]));
+                        sb.Append(HttpUtility.HtmlEncode(PublicFuction.CNullToStr(dr["Remark"])));
                     }
                     sb.Append("\n]]>");
                     sb.Append("</Remark>");
@@ -439,6 +439,13 @@ namespace WebRoot.StoreHouseManagement
         [AjaxPro.AjaxMethod(AjaxPro.HttpSessionStateRequirement.Read)]
         public string Save(string BillJson,string DetailListJson)
         {
+            if (!new Authorization("30502030").Modify)
+            {
+                ReturnCode deny = new ReturnCode();
+                deny.Code = -1;
+                deny.Summary = "没有修改权限";
+                return JsonConvert.SerializeObject(deny);
+            }
             AssetCrossGroupBillE Bill = JsonConvert.DeserializeObject<AssetCrossGroupBillE>(BillJson);
             List<AssetInOutStockBillDetailE> DetailList = JsonConvert.DeserializeObject<List<AssetInOutStockBillDetailE>>(DetailListJson);
             var result = new InOutStock().SaveCrossGroupBillStock(Bill, DetailList);

@@ -50,10 +50,10 @@ namespace WebRoot.StoreHouseManagement
                     btnExcelOut.Visible = false;
                 }
 
-                if (PublicFuction.CNullToInt(Request["DoExport"]) == 1)
+                if (authority.Print && PublicFuction.CNullToInt(Request["DoExport"]) == 1)
                     DoExport();
 
-                if (PublicFuction.CNullToInt(Request["DoExport"]) == 2)
+                if (authority.Print && PublicFuction.CNullToInt(Request["DoExport"]) == 2)
                     DoDetailExport();
 
                 btnBatchRePush.Visible = new SystemMenu().IsMenuRightByUserID(SystemUsers.UserID, "3050200505");
@@ -202,8 +202,8 @@ namespace WebRoot.StoreHouseManagement
                                 if (dt.Rows.Count > 0)
                                 {
                                     results.Append("<a href=\"javascript:void(0);\" onclick=\"InStock(" + PublicFuction.CNullToInt(dr["HouseId"])
-                                        + ",'" + PublicFuction.CNullToStr(dr["HouseName"]) + "'," + PublicFuction.CNullToInt(dr["ID"])
-                                        + ",'" + PublicFuction.CNullToStr(dr["BillNo"]) + "')\">入库</a>");
+                                        + ",'" + HttpUtility.HtmlAttributeEncode(HttpUtility.JavaScriptStringEncode(PublicFuction.CNullToStr(dr["HouseName"]))) + "'," + PublicFuction.CNullToInt(dr["ID"])
+                                        + ",'" + HttpUtility.HtmlAttributeEncode(HttpUtility.JavaScriptStringEncode(PublicFuction.CNullToStr(dr["BillNo"]))) + "')\">入库</a>");
                                 }
                                 break;
                             case (int)CheckStatus.Checked://已审核
@@ -286,6 +286,8 @@ namespace WebRoot.StoreHouseManagement
         [AjaxPro.AjaxMethod(AjaxPro.HttpSessionStateRequirement.Read)]
         public string Delete(String ids)
         {
+            if (!new Authorization("30502005").Delete)
+                return JsonConvert.SerializeObject(new[] { new { ID = 0, BillNo = "", Reason = "没有删除权限" } });
             AssetBuy ms = new AssetBuy();
             DataTable dt = ms.DeleteGZBill(ids, SystemUsers.UserID);
             return JsonConvert.SerializeObject(dt);
@@ -297,6 +299,8 @@ namespace WebRoot.StoreHouseManagement
             
             System.Collections.Hashtable ht = PublicFunction.Str2HashTable(strCondition);
             ht.Add("@SearchUserID", SystemUsers.UserID);
+            int viewRight = (int)new SystemRoleRight().GetViewRight(SystemUsers.UserID, "30502005");
+            ht["@ViewRight"] = viewRight.ToString();
             if (!ht.ContainsKey("@PageNum"))
             {
                 ht.Add("@PageNum", 0);

@@ -80,6 +80,7 @@ namespace WebRoot.StoreHouseManagement
             if (!auth.Modify)//判断当前用户是否具有修改权限
             {
                 btnSave.Visible = false;
+                btnSaveAndApprove.Visible = false;
             }
         }
         /// <summary>
@@ -594,6 +595,10 @@ namespace WebRoot.StoreHouseManagement
         [AjaxPro.AjaxMethod(AjaxPro.HttpSessionStateRequirement.ReadWrite)]
         public string Save(string BillJson, string DetailListJson)
         {
+            if (!new Authorization("30502020").Modify)//判断当前用户是否具有修改权限
+            {
+                throw new UnauthorizedAccessException();
+            }
             WyglClass.StoreHouseNew.Entity.AssetInOutStockBillE BillE = Newtonsoft.Json.JsonConvert.DeserializeObject<WyglClass.StoreHouseNew.Entity.AssetInOutStockBillE>(BillJson);
             List<WyglClass.StoreHouseNew.Entity.AssetInOutStockBillDetailE> DetailListE = Newtonsoft.Json.JsonConvert.DeserializeObject<List<WyglClass.StoreHouseNew.Entity.AssetInOutStockBillDetailE>>(DetailListJson);
             BelleRia.Base.ReturnCode rc = new InOutStock().SaveUnBuyBillInStock(BillE, DetailListE);

@@ -36,6 +36,7 @@ namespace WebRoot.StoreHouseManagement
             if (!a.Modify)
             {
                 this.btnSave.Visible = false;
+                this.btnSaveAndApprove.Visible = false;
             }
 
             if (!IsPostBack)
@@ -392,6 +393,10 @@ namespace WebRoot.StoreHouseManagement
         [AjaxPro.AjaxMethod(AjaxPro.HttpSessionStateRequirement.ReadWrite)]
         public string Save(string BillJson, string DetailListJson)
         {
+            Authorization a = new Authorization("30502030");
+            if (!a.Modify)
+                throw new UnauthorizedAccessException();
+
             WyglClass.StoreHouseNew.Entity.AssetInOutStockBillE m = Newtonsoft.Json.JsonConvert.DeserializeObject<WyglClass.StoreHouseNew.Entity.AssetInOutStockBillE>(BillJson);
             List<WyglClass.StoreHouseNew.Entity.AssetInOutStockBillDetailE> d = Newtonsoft.Json.JsonConvert.DeserializeObject<List<WyglClass.StoreHouseNew.Entity.AssetInOutStockBillDetailE>>(DetailListJson);
 

@@ -67,11 +67,11 @@ namespace WebRoot.StoreHouseManagementNew
                     btnExcelOut.Visible = false;
                     btnExcelBillOut.Visible = false;
                 }
-                if(PublicFuction.CNullToInt(Request["DoExport"])==1)
+                if(authorization.Print && PublicFuction.CNullToInt(Request["DoExport"])==1)
                 {
                     DoExport();
                 }
-                if (PublicFuction.CNullToInt(Request["DoExport"]) == 2)
+                if (authorization.Print && PublicFuction.CNullToInt(Request["DoExport"]) == 2)
                 {
                     DoDetailExport();
                 }
@@ -129,25 +129,25 @@ namespace WebRoot.StoreHouseManagementNew
                     list.Append("</ID>");
                     list.Append("<z CLASS=\"ColL BillNo\">");
                     list.Append("<![CDATA[\n <a href='#' onclick=\"CompensationBill.Detail('"
-                                + PublicFuction.CNullToInt64(io["ID"]) + "')\">" + PublicFuction.CNullToStr(io["BillNo"]) + "</a> \n]]>");
+                                + PublicFuction.CNullToInt64(io["ID"]) + "')\">" + System.Web.HttpUtility.HtmlEncode(PublicFuction.CNullToStr(io["BillNo"])) + "</a> \n]]>");
                     list.Append("</z>");
                     list.Append("<z CLASS=\"ColL\">");
-                    list.Append("<![CDATA[\n"+ PublicFuction.CNullToStr(io["CompanyName"]) +" \n]]>");
+                    list.Append("<![CDATA[\n"+ System.Web.HttpUtility.HtmlEncode(PublicFuction.CNullToStr(io["CompanyName"])) +" \n]]>");
                     list.Append("</z>");
                     list.Append("<z CLASS=\"ColL\">");
-                    list.Append("<![CDATA[\n " + PublicFuction.CNullToStr(io["HouseName"]) + "\n]]>");
+                    list.Append("<![CDATA[\n " + System.Web.HttpUtility.HtmlEncode(PublicFuction.CNullToStr(io["HouseName"])) + "\n]]>");
                     list.Append("</z>");
                     list.Append("<z CLASS=\"ColL\">");
-                    list.Append("<![CDATA[\n " + PublicFuction.CNullToStr(io["StoreHouseTypeName"]) + "\n]]>");
+                    list.Append("<![CDATA[\n " + System.Web.HttpUtility.HtmlEncode(PublicFuction.CNullToStr(io["StoreHouseTypeName"])) + "\n]]>");
                     list.Append("</z>");
                     list.Append("<z CLASS=\"ColL\">");
-                    list.Append("<![CDATA[\n"+PublicFuction.CNullToStr(io["StoreHouseName"])+" \n]]>");
+                    list.Append("<![CDATA[\n"+System.Web.HttpUtility.HtmlEncode(PublicFuction.CNullToStr(io["StoreHouseName"]))+" \n]]>");
                     list.Append("</z>");
                     list.Append("<z CLASS=\"ColL\">");
-                    list.Append("<![CDATA[\n" + PublicFuction.CNullToStr(io["ApplyUserName"]) + " \n]]>");
+                    list.Append("<![CDATA[\n" + System.Web.HttpUtility.HtmlEncode(PublicFuction.CNullToStr(io["ApplyUserName"])) + " \n]]>");
                     list.Append("</z>");
                     list.Append("<z CLASS=\"ColL\">");
-                    list.Append("<![CDATA[\n" + PublicFuction.CNullToStr(io["CompensatorUserName"]) + " \n]]>");
+                    list.Append("<![CDATA[\n" + System.Web.HttpUtility.HtmlEncode(PublicFuction.CNullToStr(io["CompensatorUserName"])) + " \n]]>");
                     list.Append("</z>");
                     list.Append("<z CLASS=\"ColL\">");
                     list.Append("<![CDATA[\n " + PublicFuction.CNullToDateString(io["SubmitDate"]) + "\n]]>");
@@ -221,6 +221,10 @@ namespace WebRoot.StoreHouseManagementNew
 		[AjaxPro.AjaxMethod(AjaxPro.HttpSessionStateRequirement.ReadWrite)]
         public string Delete(string ids)
         {
+            if (!new Authorization("30502067").Delete)
+            {
+                return JsonConvert.SerializeObject(new[] { new { ID = 0L, BillNo = "", Reason = "没有删除权限" } });
+            }
             Compensation compensation = new Compensation();
             DataTable dt = compensation.DelBill(ids, SystemUsers.UserID);
             return JsonConvert.SerializeObject(dt);

@@ -33,6 +33,7 @@ namespace WebRoot.PropertyManagement.charge.ChargeCalc
         public long IsMain = 0;
         protected void Page_Load(object sender, EventArgs e)
         {
+            AjaxPro.Utility.RegisterTypeForAjax(typeof(ShouldChargeDiscountForBPMEmpty));
             AjaxPro.Utility.RegisterTypeForAjax(typeof(WebRoot.PropertyManagement.charge.ChargeCalc.ShouldChargeDiscountForBPM));
             AjaxPro.Utility.RegisterTypeForAjax(typeof (WebRoot.PropertyManagement.charge.ChargeCalc.ShouldChargeModifyForBPM));
             if (!IsPostBack)
@@ -588,7 +589,7 @@ namespace WebRoot.PropertyManagement.charge.ChargeCalc
             DataTable dt = new DataTable();
 
             ParameterList param = new ParameterList();
-            param.addParameter("@IDS", SqlDbType.VarChar, 1000, ids);
+            param.addParameter("@IDS", SqlDbType.VarChar, 8000, ids);
 
             DataSource.Query(sql,param, dt);
             if (dt != null && dt.Rows.Count > 0)
