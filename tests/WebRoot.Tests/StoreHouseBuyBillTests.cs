@@ -4,7 +4,7 @@ using Xunit;
 
 namespace WebRoot.Tests
 {
-    /// <summary>Issue 49, old-storehouse pages: what the mends change in a job's run.</summary>
+    /// <summary>Issue 49, old-storehouse buy requests: each line's inputs keep their own ids in the bill's grid.</summary>
     public partial class StoreHouseJobTests
     {
         [Fact]

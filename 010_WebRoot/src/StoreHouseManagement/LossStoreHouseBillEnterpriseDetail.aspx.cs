@@ -59,6 +59,7 @@ namespace WebRoot.StoreHouseManagement
             if (!auth.Modify)
             {
                 btnSave.Visible = false;
+                btnSaveAndApprove.Visible = false;
             }
             if (!IsPostBack)
             {
@@ -467,8 +468,7 @@ namespace WebRoot.StoreHouseManagement
         public string Save(string BillJson, string DetailListJson)
         {
             AssetInOutStockBillE BillInfo = JsonConvert.DeserializeObject<AssetInOutStockBillE>(BillJson);
-            //修改已有单据需修改权限（新单据另可“保存并提交”）
-            if (BillInfo.ID > 0 && !new Authorization("30502035").Modify)
+            if (!new Authorization("30502035").Modify)
             {
                 ReturnCode deny = new ReturnCode();
                 deny.Code = -1;

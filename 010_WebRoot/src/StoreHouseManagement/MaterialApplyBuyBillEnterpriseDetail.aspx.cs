@@ -37,6 +37,7 @@ namespace WebRoot.StoreHouseManagement
                 if (!Auth.Modify)
                 {
                     btnSave.Visible = false;
+                    btnSaveAndApprove.Visible = false;
                 }
             }
         }
@@ -647,8 +648,7 @@ namespace WebRoot.StoreHouseManagement
         public string Save(string DataJson, string DetailDataJson)
         {
             AssetBuyBillE AssetBuyBillE = Newtonsoft.Json.JsonConvert.DeserializeObject<AssetBuyBillE>(DataJson);
-            //修改已有单据需修改权限（新单据另可“保存并提交”）
-            if (AssetBuyBillE.ID > 0 && !new BelleRia.Base.Authorization("30502005").Modify)
+            if (!new BelleRia.Base.Authorization("30502005").Modify)
             {
                 BelleRia.Base.ReturnCode deny = new BelleRia.Base.ReturnCode();
                 deny.Code = -1;
