@@ -55,9 +55,8 @@ CREATE TABLE BPMInstDrafts (
 GO
 
 -- Tables several modules share (houses, precincts, customers, charge items, materials, members, files ...), written once.
--- issue 15
 -- 房产树（项目 / 楼栋 / 房间 / 车位）：ParentID 上级，AncestorID '|祖先ID|...|'，ResKind 房产类型（1 住宅，9 车位）
--- (as issue 17 writes it; added for repair: Level 1 = 管理处/项目, and the house's hand-over dates)
+-- (as the charges use it; added for repair: Level 1 = 管理处/项目, and the house's hand-over dates)
 CREATE TABLE CRM_HouseInfo (
     ID bigint IDENTITY(1,1) PRIMARY KEY,
     HouseName nvarchar(200),
@@ -102,7 +101,7 @@ SELECT ID, HouseName, HouseCode, ParentID, AncestorID, LayerID, Level, ResKind, 
 FROM CRM_HouseInfo
 GO
 
--- 操作员可管的房产 (as issue 17 writes it)
+-- 操作员可管的房产 (as the charges use it)
 CREATE TABLE CRM_OperatorHouse (
     ID bigint IDENTITY(1,1) PRIMARY KEY,
     OperatorCode bigint,
@@ -111,7 +110,7 @@ CREATE TABLE CRM_OperatorHouse (
 )
 GO
 
--- 客户 (as issue 17 writes it; added: HouseID, LinkPhone)
+-- 客户 (as the charges use it; added: HouseID, LinkPhone)
 CREATE TABLE Wygl_Tenement_CustomerInfo (
     ID bigint IDENTITY(1,1) PRIMARY KEY,
     CustomerName nvarchar(200),
@@ -178,7 +177,7 @@ CREATE TABLE System_UserDepartmentRight (
 )
 GO
 
--- 房间资料（所属项目）(as issue 18 writes it in 500_reports; added: RoomStatus 房间状态 (ten status flags, as RoomInfo
+-- 房间资料（所属项目）(as the property reports use it; added: RoomStatus 房间状态 (ten status flags, as RoomInfo
 -- writes it and the house pickers read it), ChargeArea 计费面积, read by ShouldChargeRoomDiscountForBPM; here because the charge and report pages both read it)
 CREATE TABLE CRM_RoomInfo (
     ID bigint IDENTITY(1,1) PRIMARY KEY,
@@ -190,7 +189,7 @@ CREATE TABLE CRM_RoomInfo (
 )
 GO
 
--- 个人客户资料 (as issue 18 writes it; added: the bank-collection account of the customer that the bank remitting files read)
+-- 个人客户资料 (as the property reports use it; added: the bank-collection account of the customer that the bank remitting files read)
 CREATE TABLE Wygl_Tenement_IndividualInfo (
     ID bigint IDENTITY(1,1) PRIMARY KEY,
     CustomerID bigint,
@@ -214,7 +213,7 @@ CREATE TABLE Wygl_Tenement_IndividualInfo (
 )
 GO
 
--- 单位客户资料 (as issue 18 writes it; added: Licence, the licence number shown as the customer's ID number)
+-- 单位客户资料 (as the property reports use it; added: Licence, the licence number shown as the customer's ID number)
 CREATE TABLE Wygl_Tenement_GroupInfo (
     ID bigint IDENTITY(1,1) PRIMARY KEY,
     CustomerID bigint,
@@ -225,7 +224,7 @@ CREATE TABLE Wygl_Tenement_GroupInfo (
 )
 GO
 
--- 房屋业主 (as issue 18 writes it)
+-- 房屋业主 (as the property reports use it)
 CREATE TABLE Wygl_Tenement_Sales (
     ID bigint IDENTITY(1,1) PRIMARY KEY,
     HouseID bigint,
@@ -237,7 +236,7 @@ CREATE TABLE Wygl_Tenement_Sales (
 )
 GO
 
--- 房屋租户 (as issue 18 writes it)
+-- 房屋租户 (as the property reports use it)
 CREATE TABLE Wygl_Tenement_RentMaster (
     ID bigint IDENTITY(1,1) PRIMARY KEY,
     HouseID bigint,
@@ -249,7 +248,7 @@ CREATE TABLE Wygl_Tenement_RentMaster (
 )
 GO
 
--- 收费项目 (as issue 18 writes it)
+-- 收费项目 (as the property reports use it)
 CREATE TABLE Wygl_Charge_ChargeItem (
     ID bigint IDENTITY(1,1) PRIMARY KEY,
     ChargeItem varchar(50),
@@ -267,7 +266,7 @@ CREATE TABLE Wygl_Charge_ChargeItem (
 )
 GO
 
--- 收费项目分类 (as issue 14 writes it)
+-- 收费项目分类 (as the system pages use it)
 CREATE TABLE Wygl_Charge_ChargeItem_Class (
     ID int IDENTITY(1,1) PRIMARY KEY,
     ClassCode varchar(50),
@@ -323,7 +322,7 @@ CREATE TABLE System_RoleChargeItem (
 )
 GO
 
--- 客户应收明细 (as issue 18 writes it)
+-- 客户应收明细 (as the property reports use it)
 CREATE TABLE Wygl_Charge_CustomerChargeDetail (
     ID bigint IDENTITY(1,1) PRIMARY KEY,
     HouseID bigint,
@@ -354,7 +353,7 @@ CREATE TABLE Wygl_Charge_CustomerChargeDetail (
 )
 GO
 
--- 附件 (as issues 14 / 18 write it)
+-- 附件 (as the system pages and the property reports use it)
 CREATE TABLE System_File (
     ID bigint IDENTITY(1,1) PRIMARY KEY,
     FileID bigint DEFAULT 0,
@@ -430,7 +429,7 @@ CREATE TABLE Wygl_System_SubConnConfig (
 )
 GO
 
--- 导入错误提示（ChargeItemTypeID 为导入类型；地产支付导入为 '9999'）(as issues 16 / 20 write it)
+-- 导入错误提示（ChargeItemTypeID 为导入类型；地产支付导入为 '9999'）(as customer service and the training registration use it)
 CREATE TABLE Wygl_Charge_CalcError (
     ID bigint IDENTITY(1,1) PRIMARY KEY,
     UserID bigint,
@@ -449,7 +448,7 @@ CREATE TABLE System_RoleSpecialValue (
 )
 GO
 
--- 预交方案 (as issue 18 writes it in 500_reports, here because the K3 and developer-charge pages read it too; added the K3 columns.
+-- 预交方案 (the property reports' table, here because the K3 and developer-charge pages read it too; added the K3 columns.
 -- ChargeItemID holds the setting's charge item IDs as a comma list (ChargeSettingAdd writes '1,2'), so it is varchar here)
 CREATE TABLE Wygl_Charge_PrePaymentSetting (
     ID bigint IDENTITY(1,1) PRIMARY KEY,
@@ -470,7 +469,7 @@ CREATE TABLE Wygl_Charge_PrePaymentSetting (
 )
 GO
 
--- 预收款 (as issue 18 writes it in 500_reports)
+-- 预收款 (as the property reports use it)
 CREATE TABLE Wygl_Charge_PrePayment (
     ID bigint IDENTITY(1,1) PRIMARY KEY,
     HouseID bigint,
@@ -486,7 +485,6 @@ CREATE TABLE Wygl_Charge_PrePayment (
 )
 GO
 
--- issue 18
 -- Shared tables the tenement pages and property reports read that the sections above do not hold.
 -- 入住 / 退房（IsMoveOut 1 已退房）
 CREATE TABLE Wygl_Tenement_ResidentMaster (
@@ -500,10 +498,10 @@ CREATE TABLE Wygl_Tenement_ResidentMaster (
 )
 GO
 
--- issue 21
--- Definitions another issue writes too are copied from it as it stands, with the columns this issue needs added at the end;
--- System_File and Wygl_Charge_CalcError, which this issue uses too, stand above.
--- members (individuals and member companies' accounts); as issue 20 writes it (RegisterID the account, MemberName the name)
+-- Tables of the member, activity and meeting pages (800-890).
+-- Definitions another part of the program uses too are written as that part has them, with the columns these pages need added at the end;
+-- System_File and Wygl_Charge_CalcError, which these pages use too, stand above.
+-- members (individuals and member companies' accounts); as the training registration uses it (RegisterID the account, MemberName the name)
 CREATE TABLE Register_Member (
     ID bigint IDENTITY(1,1) PRIMARY KEY,
     RegisterID nvarchar(100),
@@ -562,7 +560,7 @@ CREATE TABLE Register_Member (
 GO
 
 -- published resources: news, notices, activities (HumanResourceLib.Recruitting.Resource; KindId the kind, TypeId the
--- activity type; LimitDay 0 = open without limit, -999 = closed, n = open n days from StartDate); as issue 20 writes it,
+-- activity type; LimitDay 0 = open without limit, -999 = closed, n = open n days from StartDate); as the training registration uses it,
 -- with the activities' member types, register type, year, certificate validity and days on top
 CREATE TABLE WEB_Resource (
     ID bigint IDENTITY(1,1) PRIMARY KEY,
@@ -597,7 +595,7 @@ CREATE TABLE WEB_Resource (
 )
 GO
 
--- member companies' applications and their state (status 6 = member); as issue 20 writes it, with the member
+-- member companies' applications and their state (status 6 = member); as the training registration uses it, with the member
 -- representatives' application and audit (IsRepresent 1 waiting, 2 passed, -1 refused, 0 none) and the fill type
 CREATE TABLE Register_CompanyMember_Status (
     ID bigint IDENTITY(1,1) PRIMARY KEY,
@@ -624,7 +622,7 @@ CREATE TABLE Register_CompanyMember_Status (
 )
 GO
 
--- member companies' fees (one row a year: FeeYear, FeePrice due, Cost paid, status 1 = paid); as issue 20 writes it,
+-- member companies' fees (one row a year: FeeYear, FeePrice due, Cost paid, status 1 = paid); as the training registration uses it,
 -- with InvoiceStatus (1 = the invoice is sent)
 CREATE TABLE Register_CompanyMemberFee (
     ID bigint IDENTITY(1,1) PRIMARY KEY,
@@ -640,7 +638,7 @@ CREATE TABLE Register_CompanyMemberFee (
 )
 GO
 
--- formal member companies (StatusID = Register_CompanyMember_Status.ID); as issue 20 writes it, with the member number
+-- formal member companies (StatusID = Register_CompanyMember_Status.ID); as the training registration uses it, with the member number
 -- and the company's province and city
 CREATE TABLE Register_CompanyMember (
     ID bigint IDENTITY(1,1) PRIMARY KEY,
@@ -654,7 +652,7 @@ CREATE TABLE Register_CompanyMember (
 )
 GO
 
--- meeting registrations, their classes, students, hotels and invoices; as issue 20 writes them, with the hotel chosen,
+-- meeting registrations, their classes, students, hotels and invoices; as the training registration uses them, with the hotel chosen,
 -- the students' sign-in and QR code, and the invoice's image
 CREATE TABLE Register_Meeting_MemberRegister (
     ID bigint IDENTITY(1,1) PRIMARY KEY,
@@ -743,7 +741,7 @@ CREATE TABLE Register_Invoice (
 )
 GO
 
--- certificates (RegisterManager.CompanyMember.CompanyCertificate); as issue 14 writes it, with the importing user
+-- certificates (RegisterManager.CompanyMember.CompanyCertificate); as the office jobs of 100_system.sql use it, with the importing user
 CREATE TABLE Register_Certificate (
     ID bigint IDENTITY(1,1) PRIMARY KEY,
     KindId varchar(50),
@@ -768,7 +766,7 @@ CREATE TABLE Register_Certificate (
 GO
 
 -- provinces, cities and districts (BelleRia.Ado.SystemArea; a child's ParentAreaCode is its parent's AreaCode; Status 1 in
--- use) and the areas a user looks after; as issue 14 writes them
+-- use) and the areas a user looks after; as the office jobs of 100_system.sql use them
 CREATE TABLE System_Area (
     ID bigint IDENTITY(1,1) PRIMARY KEY,
     AreaCode varchar(20) NOT NULL,
@@ -786,7 +784,7 @@ CREATE TABLE System_UserAreaRelation (
 GO
 
 -- training registrations, their classes and students (the hotel report of the training meetings reads them);
--- as issue 20 writes them, with the student's hotel choice (IsHotel 1 single, 2 shared double, 3 double alone, 5 assigned)
+-- as the training registration uses them, with the student's hotel choice (IsHotel 1 single, 2 shared double, 3 double alone, 5 assigned)
 CREATE TABLE Register_MemberRegister (
     ID bigint IDENTITY(1,1) PRIMARY KEY,
     ResourceID bigint,
@@ -904,7 +902,6 @@ CREATE TABLE Register_TrainingClassStudent (
 )
 GO
 
--- issue 19
 -- Tables the storehouse shares with other modules (suppliers, materials and their classes, storehouses, stock balances,
 -- storehouse bills, code rules, NC files, partitions); columns it needs on the houses table above.
 
@@ -1197,7 +1194,6 @@ CREATE TABLE Wygl_System_SubPrecinctConfig (
 )
 GO
 
--- issue 36
 -- 项目城市（房产树的复选框、供应商所在城市、合同服务城市）：CityKind 2 城市，3 其下区县（ParentID 为所属城市）
 CREATE TABLE Sales_ProjectCity (
     ID bigint IDENTITY(1,1) PRIMARY KEY,
@@ -1215,7 +1211,6 @@ CREATE TABLE Knowledge_ProjectProduct (
 )
 GO
 
--- issue 16
 -- Tables that customer service, messages and the call centre share with other modules: the workflow style catalogue,
 -- the service type tree, the menus.
 -- 流程风格目录：业务表（DBTableName）下的风格类型
@@ -1254,8 +1249,6 @@ CREATE TABLE System_Menu (
 )
 GO
 
--- issue 14
-
 -- projects as the pickers read them (HouseInfo.GetPrecinctByUserID: IsDelete, pinyin, py)
 IF NOT EXISTS (SELECT 1 FROM INFORMATION_SCHEMA.COLUMNS WHERE LOWER(TABLE_NAME) = 'crm_houseinfo' AND LOWER(COLUMN_NAME) = 'isdelete')
     ALTER TABLE CRM_HouseInfo ADD IsDelete int DEFAULT 0
@@ -1283,7 +1276,7 @@ GO
 
 -- news columns (栏目; HumanResourceLib.Recruitting.Kind; news PublishAdd / PublishEdit, training classes): Parent holds the
 -- parent column's KindId; Status 1 = in use; PowerUsersID: users (comma list) who may publish in the column, empty = everyone.
--- As issue 20 writes it, with the news page's columns
+-- As the training registration uses it, with the news page's columns
 CREATE TABLE WEB_ResourceKind (
     ID bigint IDENTITY(1,1) PRIMARY KEY,
     KindID nvarchar(50),
@@ -1382,11 +1375,9 @@ IF NOT EXISTS (SELECT 1 FROM INFORMATION_SCHEMA.COLUMNS WHERE LOWER(TABLE_NAME) 
     ALTER TABLE WEB_Resource ADD ColorSize varchar(100)
 GO
 
--- issue 20
--- (the training-registration tables this issue shares — members, registrations, resources, training classes and their
--- students, invoices, meeting tables, import errors — stand above as the sections of issues 15 and 21 hold them)
+-- (the tables the training registration shares — members, registrations, resources, training classes and their
+-- students, invoices, meeting tables, import errors — stand above, in the sections of the tables several modules share and of the member pages)
 
--- issue 14
 -- the charge objects as the charge-object picker (publicInfo/OfficeManagement/ShowSelect/ChargeObject) and
 -- WyglClass.Charge.ChargeCustomer / HouseMeter read and write them: the house's charge standard (ChargeID) and meter
 -- (MeterID), the object's rate and remark, and the house meters (RefMeterID: the main meter of a sub-meter)
@@ -1430,7 +1421,6 @@ CREATE TABLE Wygl_Charge_HouseMeter (
 )
 GO
 
--- issue 19
 -- the project's sub-database (StoreHouseBPMHandler / StoreHouseLanLingBPMHandler .WyglConn): the sub-connection
 -- (Wygl_System_SubPrecinctConfig.SubConnConfigID) and the precinct in that sub-database; empty in this one-database program
 IF NOT EXISTS (SELECT 1 FROM INFORMATION_SCHEMA.COLUMNS WHERE LOWER(TABLE_NAME) = 'crm_houseinfo' AND LOWER(COLUMN_NAME) = 'dbid')

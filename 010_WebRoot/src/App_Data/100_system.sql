@@ -1,4 +1,4 @@
--- issue 14: system pages, pickers, workflow handlers and small office jobs (T-SQL, batches separated by GO).
+-- System pages, pickers, workflow handlers and small office jobs (T-SQL, batches separated by GO).
 
 -- ===================================================================================================
 -- IDM organization (OfficeManagement/SystemManager/system/IDM*): departments, positions and people

@@ -1,4 +1,4 @@
--- issue 16: customer service (service requests, their set-up, reports), call records, group messages, member
+-- Customer service (service requests, their set-up, reports), call records, group messages, member
 -- information settings. T-SQL, loaded through the SQL Server stand-in; batches separated by GO.
 -- Column names are spelled as the code names them.
 

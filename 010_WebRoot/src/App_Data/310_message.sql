@@ -1,4 +1,4 @@
--- issue 16: group messages (短信群发) and their statistics. T-SQL, loaded through the SQL Server stand-in.
+-- Group messages (短信群发) and their statistics. T-SQL, loaded through the SQL Server stand-in.
 -- A group (CRM_MessageGroup) names the houses it goes to; saving it lists their rooms (CRM_MessageGroupRoomPre);
 -- generating writes one pre-send message per customer of a room (crm_messagesendpre, linked through
 -- crm_messagegrouproomsendpre); sending copies the pre-send messages into CRM_MessageSend, the table the SMS gateway

@@ -1,4 +1,4 @@
--- issue 16: service reports, the sums of the requests entered (SR_Services), by project and service type; the
+-- Service reports, the sums of the requests entered (SR_Services), by project and service type; the
 -- telephone report over the call records. T-SQL, loaded through the SQL Server stand-in.
 
 -- 来电服务统计：按项目，登记日期 @BeginDate..@EndDate，项目 @HouseID（逗号分隔，空为全部）、机构 @DepartmentID

@@ -1,4 +1,4 @@
--- Charges: set-up tables and procedures (issue 17). T-SQL, batches separated by GO.
+-- Charges: set-up tables and procedures. T-SQL, batches separated by GO.
 -- Charge item classes, parking discount programmes, bank quotas, per-house charge item pre-settings,
 -- the house charge-standard change log, and the K3 prepayment settings / monthly charge rules.
 

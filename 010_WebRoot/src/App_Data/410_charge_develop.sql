@@ -1,5 +1,5 @@
 -- Charges: developer charges (charge/Develop, charge/Ajax/DevelopAjax) and developer expense accounting
--- (charge/ChargeCalc/DevelopExpenseAccounting*). Issue 17. T-SQL, batches separated by GO.
+-- (charge/ChargeCalc/DevelopExpenseAccounting*). T-SQL, batches separated by GO.
 --
 -- 开发商赠送：导入批次（System_DataImportBatch，DataFlag 1000 地产支付/应付数据，1001 地产已付数据）写入
 -- Wygl_Charge_DevelpCharge（一批次一项目一行）与 Wygl_Charge_DevelpChargeDetail：应付行（ShouldDevelopID 0，每房间客户一行，

@@ -1,5 +1,5 @@
 -- Charges: payment (charge/ChargePay), arrears reminders (charge/ChargeReminder) and bank remitting
--- (charge/ChargeRemittingBank). Issue 17. T-SQL, batches separated by GO.
+-- (charge/ChargeRemittingBank). T-SQL, batches separated by GO.
 
 -- POS 机刷卡记录（PaymentInfo.Pos）：PosType 00 刷卡，01 刷卡撤消，10 扫码支付（BankNo WXZF 微信），11 扫码支付撤销
 CREATE TABLE Wygl_Charge_PosInfo (

@@ -1,5 +1,5 @@
 -- Charges: receivable adjustment / discount workflows (charge/ChargeCalc ShouldCharge*ForBPM*, GenerateFileForDiscount,
--- ChargePay/ChargeModifyFailList) and the UFIDA / NC voucher pages (FinancialInterface/UFIDA). Issue 17.
+-- ChargePay/ChargeModifyFailList) and the UFIDA / NC voucher pages (FinancialInterface/UFIDA).
 -- T-SQL, batches separated by GO.
 --
 -- 应收调整（Modify）与应收减免（Discount）：页面勾选应收明细后“合并”（SelectMerge / SelectAllMerge）成一批，批次号 DefGuid，

@@ -1,4 +1,4 @@
--- issue 18: property reports (PropertyManagement/Report): the procedures each report page runs and the tables they read
+-- Property reports (PropertyManagement/Report): the procedures each report page runs and the tables they read
 -- besides the shared ones (050). Every report sums the rows entered for it: houses (CRM_HouseInfo), customers, charge
 -- details (Wygl_Charge_CustomerChargeDetail: ChargeSum 应收, DiscountSum 减免, ChargePaid 实收 on PaidDate), pre-payments.
 -- Lists passed as text (houses, charge items, kinds) are comma separated; an empty list or date does not filter.

@@ -1,4 +1,4 @@
--- issue 18: tenement jobs (customer changes, parking-cloud errors, inspection plan deletions, house information report),
+-- Tenement jobs (customer changes, parking-cloud errors, inspection plan deletions, house information report),
 -- building check items, budget expense summary, house checks and sales plans: their tables, procedures and seed rows.
 
 -- ===== 客户变更记录（Tenement/CustomerChangeList）：家庭成员 =====

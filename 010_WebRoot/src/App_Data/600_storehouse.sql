@@ -1,4 +1,4 @@
--- issue 19: storehouse, old and new (asset storehouse): tables only this module uses, and the procedures the
+-- Storehouse, old and new (asset storehouse): tables only this module uses, and the procedures the
 -- library WyglClass.StoreHouseNew (StoreHouseNewData) and the storehouse pages call.
 -- Conventions of the callers (StoreHouseNewData):
 --   * paged lists: result set 0 = the page of rows, result set 1 = the total count; the Hashtable keys of the page's

@@ -142,7 +142,7 @@ CREATE TABLE Register_ExpressRecord (
 GO
 
 -- certificates: one by its ID (@CetID, HumanResource CertificateShow: its picture CertURL and the holder's photo HeadURL, as
--- issue 14 writes it) or the list of a filter (MemberManager CertificateList, which pages it itself): type, owner, company
+-- that page reads them) or the list of a filter (MemberManager CertificateList, which pages it itself): type, owner, company
 CREATE PROCEDURE Certificate_GetList
     @CetID bigint = 0,
     @certificateType nvarchar(50) = NULL,

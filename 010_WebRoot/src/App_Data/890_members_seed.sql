@@ -1,6 +1,6 @@
 -- Parameter values the member, activity and meeting pages read (no page of the build creates them). T-SQL.
--- Rows another issue seeds as well are written only when they are not there yet.
--- 10403015: the association's settings: 0 = its code (also the province the area picker opens, as issue 14 seeds it;
+-- Rows another schema file seeds as well are written only when they are not there yet.
+-- 10403015: the association's settings: 0 = its code (also the province the area picker opens, as 100_system.sql seeds it;
 --           15 would make the certificate pages show the full certificate form and import 11),
 --           3 = the members' site address (this machine)
 -- 105513: member types (ParamFlag 0 = the association's own types); 1055400511..15: certificate types, archive types,

@@ -1,6 +1,6 @@
 -- Workflow hooks, charges group (002_PrideNex/src/Process: ShouldChargeModify, ShouldChargeDiscount, ShouldChargeDelayDiscount,
 -- RoomDiscountProcess, FundPlan): the procedures the hooks call and the tables no App_Data file holds yet. The adjustment and
--- discount tables themselves are issue 17's (420_charge_pay.sql, 430_charge_calc.sql).
+-- discount tables themselves are in 420_charge_pay.sql and 430_charge_calc.sql.
 --
 -- A process's form: the main row (Wygl_BPM_X: TaskID, Number, DBID, IsCanceled, IsSubmitCheck) and the batch it carries
 -- (Wygl_BPM_XInfo: TaskID, DefGuid), saved by the engine's form; the batch's items (Wygl_BPM_XInfoDetail) were merged on the
@@ -368,7 +368,7 @@ END
 GO
 
 -- ==== ShouldChargeDiscount (应收数减免申请) ====
--- approval books each item of the task's batch through issue 17's Wygl_ShouldChargeModify_BPM_BatchDiscount_2 (the
+-- approval books each item of the task's batch through 430_charge_calc.sql's Wygl_ShouldChargeModify_BPM_BatchDiscount_2 (the
 -- receivable's discount goes up, its due and arrears down; ErrorMsg '成功' or the reason)
 CREATE PROCEDURE Wygl_ShouldChargeDiscount_BPM_Book
     @TaskID varchar(50),

@@ -2,8 +2,8 @@
 -- _28_gallemex/ProcurementApply, _65_佰全物业/GoodsPurchaseApply, StoreHouse/*): the tables the hooks read and write that no
 -- App_Data file holds yet. The stock requisition (SH_StoreHouseBill, its details, SH_MaterialBalance) is in
 -- 050_shared_tables.sql, the asset bills the StoreHouse/* classes write back (SH_AssetBuyBill, SH_AssetInOutStockBill:
--- CheckStatus 3 cancelled, 4 denied, found by BPMIncident / LanLingBPMIncident) are issue 19's (600_storehouse.sql).
--- The two bills below are written only where that file doesn't hold them (issue 19 may yet).
+-- CheckStatus 3 cancelled, 4 denied, found by BPMIncident / LanLingBPMIncident) are in 600_storehouse.sql.
+-- The two bills below are written only where that file doesn't hold them yet.
 --
 -- Material purchase request (SH_MaterialApplyBuyBill) and purchase bill (SH_MaterialBuyBill), both carried by the form
 -- BPM_标准_物料申购审核 (RecordID = the bill's ID): IsCheck 0 not checked, 1 checked, 2 locked while the task runs;

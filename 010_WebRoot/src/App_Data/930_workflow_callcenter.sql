@@ -1,6 +1,6 @@
 -- Workflow hooks, call centre group (002_PrideNex/src/Process: fennoro/CallCenterWorkflow, bralera/CallCenterWorkflow, bralera/CallCenter):
 -- the complaint process (投诉处理流程) and what its hooks read that no App_Data file holds yet. The call record (CRM_Record) is
--- issue 16's (300_service.sql); the hooks link it to the task (TaskID) and move its Status (parameter 3040: 1 待受理, 2 处理中,
+-- in 300_service.sql; the hooks link it to the task (TaskID) and move its Status (parameter 3040: 1 待受理, 2 处理中,
 -- 3 已完成): 2 while the task runs, 3 when it finishes, back to 1 with the link cleared when the task is deleted.
 -- The hooks' own SQL reads the form and the steps through the workflow database's name ("wygl..BPM_投诉处理单", parameter 100801).
 
