@@ -1,5 +1,5 @@
 #!/bin/bash
-# Issue 9 check: with the site started (010_WebRoot/start.sh), signs in through Login.aspx (curl, cookie jar),
+# Page check: with the site started (010_WebRoot/start.sh), signs in through Login.aspx (curl, cookie jar),
 # GETs every .aspx / .ashx under 010_WebRoot/src and classifies each answer:
 #   OK           the page was built by ASP.NET and answered (2xx/3xx, or a handler's own answer); a page that
 #                refuses the user for want of a menu right (BelleRia.Base.Authorization) is OK too, counted apart

@@ -195,7 +195,6 @@ END $$;
 -- tsql_module holds the T-SQL stored procedures' text, as CREATE PROCEDURE gave it (src/Modules.cs runs them)
 GRANT ALL ON tsql_module TO PUBLIC;
 
--- issue 17
 -- LEN of a number: SQL Server converts the number to its text first (System_File.FileID is bigint; SystemFile.getFileId
 -- takes LEN(FileID))
 CREATE OR REPLACE FUNCTION len(bigint) RETURNS integer LANGUAGE sql IMMUTABLE STRICT AS $$ SELECT length($1::text) $$;
@@ -205,7 +204,6 @@ CREATE OR REPLACE FUNCTION len(numeric) RETURNS integer LANGUAGE sql IMMUTABLE S
 CREATE OR REPLACE FUNCTION tsql_isnull(timestamp, text) RETURNS timestamp LANGUAGE sql IMMUTABLE AS $$
   SELECT coalesce($1, CASE WHEN trim($2) = '' THEN timestamp '1900-01-01' ELSE $2::timestamp END) $$;
 
--- issue 21
 -- OBJECT_SCHEMA_NAME / OBJECT_NAME of an OBJECT_ID, QUOTENAME of a name (MemberManager/ProjectManagerArchiveImport resolves its
 -- import table's full name with them)
 CREATE OR REPLACE FUNCTION object_schema_name(integer) RETURNS text LANGUAGE sql STABLE STRICT AS $$
@@ -214,11 +212,9 @@ CREATE OR REPLACE FUNCTION object_name(integer) RETURNS text LANGUAGE sql STABLE
   SELECT coalesce((SELECT relname::text FROM pg_class WHERE oid = $1::oid), (SELECT m.name FROM tsql_module m WHERE -abs(hashtext(m.name)) = $1)) $$;
 CREATE OR REPLACE FUNCTION quotename(text) RETURNS text LANGUAGE sql IMMUTABLE STRICT AS $$ SELECT '[' || replace($1, ']', ']]') || ']' $$;
 
--- issue 20
 -- REPLICATE(s, n): s repeated n times (NULL when n is negative, as in SQL Server)
 CREATE OR REPLACE FUNCTION replicate(text, integer) RETURNS text LANGUAGE sql IMMUTABLE STRICT AS $$ SELECT CASE WHEN $2 < 0 THEN NULL ELSE repeat($1, $2) END $$;
 
--- issue 27
 -- text written to an integer column (INSERT / UPDATE) is converted as SQL Server converts it: '' is 0 (StudyAdd saves
 -- FileID ''); src/TSql.cs hands a VALUES item '' on as text
 CREATE OR REPLACE FUNCTION tsql_int2(text) RETURNS smallint LANGUAGE sql IMMUTABLE STRICT AS $$ SELECT CASE WHEN trim($1) = '' THEN 0 ELSE int2in(textout($1)) END $$;
@@ -234,7 +230,6 @@ CREATE CAST (text AS bigint) WITH FUNCTION tsql_int8(text) AS ASSIGNMENT;
 DROP DOMAIN IF EXISTS tinyint;
 CREATE DOMAIN tinyint AS smallint;
 
--- issue 34
 -- text as a datetime ('' written to a datetime column, compared with one, or CAST): '' is 1900-01-01, as SQL Server converts
 -- it (MemberSignAdd saves an empty SignDate; src/Session.cs sends an empty string parameter PostgreSQL refuses as text)
 CREATE OR REPLACE FUNCTION tsql_timestamp(text) RETURNS timestamp LANGUAGE sql STABLE STRICT AS $$
