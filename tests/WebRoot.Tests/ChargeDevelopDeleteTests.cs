@@ -7,7 +7,7 @@ using Xunit;
 namespace WebRoot.Tests
 {
     /// <summary>
-    /// Developer charges (issue 35): the import marks its file on the staged rows, and the summary and detail pages delete
+    /// Developer charges: the import marks its file on the staged rows, and the summary and detail pages delete
     /// by the schema's names (Wygl_Charge_DevelpChargeDetail.DevelpChargeID, System_DataImportBatch.IsCanceled) and by the
     /// lists' own checkboxes and conditions.
     /// </summary>

@@ -7,7 +7,7 @@ using Xunit;
 namespace WebRoot.Tests
 {
     /// <summary>
-    /// The charge and financial-interface jobs of issue 17, through their pages' own methods as the site calls them, on the
+    /// The charge and financial-interface jobs, through their pages' own methods as the site calls them, on the
     /// database stand-in with the schema of App_Data (400-430). Each test makes its own project, houses, customers and items.
     /// </summary>
     [Collection("site database")]

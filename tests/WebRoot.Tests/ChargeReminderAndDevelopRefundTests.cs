@@ -7,7 +7,7 @@ using Xunit;
 
 namespace WebRoot.Tests
 {
-    /// <summary>Issue 49: the arrears reminder list and the developer refund cancel, through their pages' methods.</summary>
+    /// <summary>The arrears reminder list and the developer refund cancel, through their pages' methods.</summary>
     [Collection("site database")]
     public class ChargeReminderAndDevelopRefundTests
     {

@@ -8,7 +8,7 @@ using Xunit;
 namespace WebRoot.Tests
 {
     /// <summary>
-    /// Issue 35: discounts, build-check QR codes, data sync and adjustment failures, through their pages as the site calls
+    /// Discounts, build-check QR codes, data sync and adjustment failures, through their pages as the site calls
     /// them, with the names the code and the schema share (the bank-claim list: WyglClass.Tests ChargeBankWaterClaimListTests).
     /// </summary>
     [Collection("site database")]

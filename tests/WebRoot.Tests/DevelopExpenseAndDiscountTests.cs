@@ -11,7 +11,7 @@ using CC = WebRoot.PropertyManagement.charge.ChargeCalc;
 namespace WebRoot.Tests
 {
     /// <summary>
-    /// Issue 49, charge calculation pages: the developer expense detail list and its export, the remitting check over a
+    /// Charge calculation pages: the developer expense detail list and its export, the remitting check over a
     /// long charge list, and the discount file's type column.
     /// </summary>
     [Collection("site database")]

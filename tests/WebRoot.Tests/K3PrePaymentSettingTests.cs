@@ -9,7 +9,7 @@ using K3 = WebRoot.PropertyManagement.FinancialInterface.K3;
 namespace WebRoot.Tests
 {
     /// <summary>
-    /// Issue 49, K3 prepayment settings: deleting needs the delete right, and a setting that is not saved is not reported saved.
+    /// K3 prepayment settings: deleting needs the delete right, and a setting that is not saved is not reported saved.
     /// </summary>
     [Collection("site database")]
     public class K3PrePaymentSettingTests

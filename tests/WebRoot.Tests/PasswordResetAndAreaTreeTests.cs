@@ -7,7 +7,7 @@ using Xunit;
 namespace WebRoot.Tests
 {
     /// <summary>
-    /// Issue 49's mends of the password reset by SMS code and the area picker, through their pages on the database stand-in.
+    /// The password reset by SMS code and the area picker, through their pages on the database stand-in.
     /// </summary>
     [Collection("site database")]
     public class PasswordResetAndAreaTreeTests

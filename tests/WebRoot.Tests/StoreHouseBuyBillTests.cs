@@ -4,7 +4,7 @@ using Xunit;
 
 namespace WebRoot.Tests
 {
-    /// <summary>Issue 49, old-storehouse buy requests: each line's inputs keep their own ids in the bill's grid.</summary>
+    /// <summary>Old-storehouse buy requests: each line's inputs keep their own ids in the bill's grid.</summary>
     public partial class StoreHouseJobTests
     {
         [Fact]

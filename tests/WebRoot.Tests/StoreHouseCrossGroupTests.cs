@@ -10,7 +10,7 @@ using Xunit;
 namespace WebRoot.Tests
 {
     /// <summary>
-    /// Old-storehouse bills (issue 36): cross-group moves, move bills' destination, buy requests' lines not yet in stock,
+    /// Old-storehouse bills: cross-group moves, move bills' destination, buy requests' lines not yet in stock,
     /// bill PDFs; through the pages' Ajax methods and handlers, with the helpers of the storehouse jobs.
     /// </summary>
     public partial class StoreHouseJobTests

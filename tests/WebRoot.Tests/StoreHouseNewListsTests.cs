@@ -14,7 +14,7 @@ namespace WebRoot.Tests
 {
     /// <summary>
     /// The new storehouse's asset card, stock-count line, status names, class picker, house pickers and return lines
-    /// (issue 36, items 8-14) on the database stand-in, through the pages' Ajax methods as ajaxpro/*.ashx invokes them
+    /// on the database stand-in, through the pages' Ajax methods as ajaxpro/*.ashx invokes them
     /// for the signed-in administrator. The storehouse (ID 1), material classes and the seeded project are base rows.
     /// </summary>
     [Collection("site database")]

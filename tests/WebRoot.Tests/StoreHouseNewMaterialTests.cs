@@ -12,7 +12,7 @@ using Xunit;
 namespace WebRoot.Tests
 {
     /// <summary>
-    /// Issue 49, the new storehouse's materials: the Ajax save and delete keep to the user's menu rights, and a party-A
+    /// The new storehouse's materials: the Ajax save and delete keep to the user's menu rights, and a party-A
     /// sheet without the asset-name column is saved; through the pages' Ajax methods on the database stand-in.
     /// </summary>
     [Collection("site database")]

@@ -8,7 +8,7 @@ using Xunit;
 namespace WebRoot.Tests
 {
     /// <summary>
-    /// Issue 49: the new storehouse's upload grids before any upload, the asset buy bill picker's page,
+    /// The new storehouse's upload grids before any upload, the asset buy bill picker's page,
     /// and the requisition form sent to the LanLing workflow engine.
     /// </summary>
     public partial class StoreHouseJobTests

@@ -12,7 +12,7 @@ using Xunit;
 namespace WebRoot.Tests
 {
     /// <summary>
-    /// Issue 14's jobs through their pages' own methods on the database stand-in, signed in as the seeded administrator:
+    /// The system and office jobs through their pages' own methods on the database stand-in, signed in as the seeded administrator:
     /// IDM organization (departments, positions, people, push log), welfare list, study centre, stamp import,
     /// exam paper export, vehicle operation log, news columns, area rights.
     /// </summary>
