@@ -1584,15 +1584,15 @@ Where Exists(Select 1 From dbo.f_splitstr('{0}',',') TT Where TT.F1=T.Department
 
         public DataTable QueryHitoryLog(string DepartmentID, int CurrentPage, int PageSize, out long Count)
         {
-            int num1 = CurrentPage * PageSize + 1;
-            int num2 = (CurrentPage + 1) * PageSize;
+            int firstRow = CurrentPage * PageSize + 1;
+            int lastRow = (CurrentPage + 1) * PageSize;
             DataSet sets = new DataSet();
             string sql = string.Format(@"select count(1) FROM System_Department_History A WITH(NOLOCK) where A.departmentid='{2}' and RefererField is not null
 
 select B.*,C.UserName from ( SELECT *,  
    row_number() over(order by A.changedatetime desc) as num  FROM System_Department_History A WITH(NOLOCK) where A.departmentid='{2}' and RefererField is not null  ) B
    left join System_Users C with(nolock) on B.ChangeUserID=C.UserID
-  where num between {0} and {1} ", num1, num2, (DepartmentID ?? "").Replace("'", "''"));
+  where num between {0} and {1} ", firstRow, lastRow, (DepartmentID ?? "").Replace("'", "''"));
 
             ReturnCode rc = DataSource.Query(sql, sets);
             Count = PublicFuction.CNullToInt64(sets.Tables[0].Rows[0][0]);

@@ -935,11 +935,11 @@ End
 ";
             }
 
-            DataTable dt1 = new DataTable();
+            DataTable dt = new DataTable();
 
-            DataSource.Query(sql, null, dt1);
+            DataSource.Query(sql, null, dt);
 
-            return dt1;
+            return dt;
         }
 
 
@@ -965,11 +965,11 @@ End
                 sql += @" and CompanyID ='' and GroupID =''";
 
 
-                DataTable dt1 = new DataTable();
+                DataTable dt = new DataTable();
 
-                DataSource.Query(sql, null, dt1);
+                DataSource.Query(sql, null, dt);
 
-                return dt1;
+                return dt;
             }
             else if (ManageLevel == 1)
             {
@@ -998,10 +998,10 @@ End
                 ParameterList param = new ParameterList();
                 param.addParameter("@ParamTypeID", SqlDbType.VarChar, 100, ParamTypeID);
                 param.addParameter("@GroupID", SqlDbType.VarChar, 100, GroupID);
-                DataTable dt1 = new DataTable();
-                DataSource.Query(sql, param, dt1);
+                DataTable dt = new DataTable();
+                DataSource.Query(sql, param, dt);
 
-                return dt1;
+                return dt;
             }
             else
             {
@@ -1045,10 +1045,10 @@ End
                 param.addParameter("@ParamTypeID", SqlDbType.VarChar, 100, ParamTypeID);
                 param.addParameter("@GroupID", SqlDbType.VarChar, 100, GroupID);
                 param.addParameter("@CompanyID", SqlDbType.VarChar, 100, CompanyID);
-                DataTable dt1 = new DataTable();
-                DataSource.Query(sql, param, dt1);
+                DataTable dt = new DataTable();
+                DataSource.Query(sql, param, dt);
 
-                return dt1;
+                return dt;
             }
 
         }
@@ -1163,9 +1163,9 @@ inner join System_ParamValue sp with(nolock) on sp.ParamTypeID=30350005 and isnu
 where sp.ID={0} and IsCanceled=0)gb where gb.TotalCount>0";
                 sql = string.Format(sql, id);
             }
-            DataTable dt1 = new DataTable();
-            DataSource.Query(sql, null, dt1);
-            return dt1;
+            DataTable dt = new DataTable();
+            DataSource.Query(sql, null, dt);
+            return dt;
         }
         public DataTable findIsCharge(string id, string TypeID)
         {

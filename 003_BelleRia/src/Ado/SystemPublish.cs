@@ -84,9 +84,9 @@ namespace BelleRia.Ado
             {
                 sql = sql + " AND path = " + sqlQuote(path) + " ";
             }
-            DataTable table2 = new DataTable();
-            DataSource.Query(sql,null,table2);
-            return table2;
+            DataTable table = new DataTable();
+            DataSource.Query(sql,null,table);
+            return table;
         }
 
         /// <summary>

@@ -219,12 +219,12 @@ namespace BelleRia.BPMWorkFlow
             string strSQL = "select NodeName from " + GetDbName(false) + "..BPMInstProcSteps  WITH(NOLOCK) where StepID = @StepID";
             BelleRia.Base.ParameterList pl = new BelleRia.Base.ParameterList();
             pl.addParameter("@StepID", SqlDbType.Int, 0, stepID);
-            DataTable dt1 = new DataTable();
-            DataSource.Query(strSQL, pl, dt1);
+            DataTable dt = new DataTable();
+            DataSource.Query(strSQL, pl, dt);
             // Returns "" unless exactly one row is found.
-            if (dt1 != null && dt1.Rows.Count == 1)
+            if (dt != null && dt.Rows.Count == 1)
             {
-                nodeName = BelleRia.Base.PublicFuction.CNullToStr(dt1.Rows[0]["NodeName"]);
+                nodeName = BelleRia.Base.PublicFuction.CNullToStr(dt.Rows[0]["NodeName"]);
 
             }
             return nodeName;
@@ -239,12 +239,12 @@ namespace BelleRia.BPMWorkFlow
             string strSQL = "select SelAction from " + GetDbName(false) + "..BPMInstProcSteps  WITH(NOLOCK) where StepID = @StepID";
             BelleRia.Base.ParameterList pl = new BelleRia.Base.ParameterList();
             pl.addParameter("@StepID", SqlDbType.Int, 0, stepID);
-            DataTable dt1 = new DataTable();
-            DataSource.Query(strSQL, pl, dt1);
+            DataTable dt = new DataTable();
+            DataSource.Query(strSQL, pl, dt);
             // Same single-row rule as GetStepName.
-            if (dt1 != null && dt1.Rows.Count == 1)
+            if (dt != null && dt.Rows.Count == 1)
             {
-                Result = BelleRia.Base.PublicFuction.CNullToStr(dt1.Rows[0]["SelAction"]);
+                Result = BelleRia.Base.PublicFuction.CNullToStr(dt.Rows[0]["SelAction"]);
             }
             return Result;
         }

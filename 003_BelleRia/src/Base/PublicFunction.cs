@@ -300,26 +300,26 @@ namespace BelleRia.Base
         /// <param name="Str"></param>
         public static Hashtable Str2HashTable(string Str)
         {
-            Hashtable ht11 = new Hashtable();
+            Hashtable ht = new Hashtable();
             if (string.IsNullOrEmpty(Str))
-                return ht11;
+                return ht;
 
-            string[] strArray1 = Str.Split('§');
-            for (int num1 = 0; num1 < strArray1.Length; num1++)
+            string[] pairs = Str.Split('§');
+            for (int i = 0; i < pairs.Length; i++)
             {
-                string[] strArray2 = strArray1[num1].Split('∝');
-                if ((strArray2.Length == 2) && (strArray2[0] != ""))
+                string[] pair = pairs[i].Split('∝');
+                if ((pair.Length == 2) && (pair[0] != ""))
                 {
-                    if (strArray2[0] == "@IsHistoryArchive")
+                    if (pair[0] == "@IsHistoryArchive")
                         continue;
 
-                    if (ht11[strArray2[0].Replace(" ", "")] != null)
-                        ht11[strArray2[0].Replace(" ", "")] = strArray2[1];
+                    if (ht[pair[0].Replace(" ", "")] != null)
+                        ht[pair[0].Replace(" ", "")] = pair[1];
                     else
-                        ht11.Add(strArray2[0].Replace(" ", ""), strArray2[1]);
+                        ht.Add(pair[0].Replace(" ", ""), pair[1]);
                 }
             }
-            return ht11;
+            return ht;
         }
 
         /// <summary>
@@ -328,23 +328,23 @@ namespace BelleRia.Base
         /// <param name="Str"></param>
         public static Hashtable Str3HashTable(string Str)
         {
-            Hashtable ht22 = new Hashtable();
+            Hashtable ht = new Hashtable();
             if (string.IsNullOrEmpty(Str))
-                return ht22;
+                return ht;
 
-            string[] strArray1 = Str.Split('&');
-            for (int num1 = 0; num1 < strArray1.Length; num1++)
+            string[] pairs = Str.Split('&');
+            for (int i = 0; i < pairs.Length; i++)
             {
-                string[] strArray2 = strArray1[num1].Split('=');
-                if ((strArray2.Length == 2) && (strArray2[0] != ""))
+                string[] pair = pairs[i].Split('=');
+                if ((pair.Length == 2) && (pair[0] != ""))
                 {
-                    if (ht22[strArray2[0].Replace(" ", "")] != null)
-                        ht22[strArray2[0].Replace(" ", "")] = strArray2[1];
+                    if (ht[pair[0].Replace(" ", "")] != null)
+                        ht[pair[0].Replace(" ", "")] = pair[1];
                     else
-                        ht22.Add(strArray2[0].Replace(" ", ""), strArray2[1]);
+                        ht.Add(pair[0].Replace(" ", ""), pair[1]);
                 }
             }
-            return ht22;
+            return ht;
         }
 
         /// <summary>
