@@ -1210,15 +1210,15 @@ namespace WyglClass
                 }
 
                 #region 计费周期期间检查
-                string dt1 = "";//欠费开始日期
-                string dt2 = "";//欠费结束日期
+                string arrearsBeginDate = "";//欠费开始日期
+                string arrearsEndDate = "";//欠费结束日期
                 int intStartMonth = 1;
                 int intEndMonth = 12;
                 if (dt.Columns.IndexOf("欠费开始日期") != -1)
                 {
                     if (PublicFuction.CStrToDate(dr["欠费开始日期"].ToString()).Year == BillYear)
                     {
-                        dt1 = PublicFuction.CStrToDate(dr["欠费开始日期"].ToString()).ToString("yyyy-MM-dd");
+                        arrearsBeginDate = PublicFuction.CStrToDate(dr["欠费开始日期"].ToString()).ToString("yyyy-MM-dd");
                         intStartMonth = PublicFuction.CStrToDate(dr["欠费开始日期"].ToString()).Month;
                     }
                     else if (dr["欠费开始日期"].ToString() != "" && PublicFuction.CStrToDate(dr["欠费开始日期"].ToString()).Year != BillYear)
@@ -1230,7 +1230,7 @@ namespace WyglClass
 
                     if (PublicFuction.CStrToDate(dr["欠费结束日期"].ToString()).Year == BillYear)
                     {
-                        dt2 = PublicFuction.CStrToDate(dr["欠费结束日期"].ToString()).ToString("yyyy-MM-dd");
+                        arrearsEndDate = PublicFuction.CStrToDate(dr["欠费结束日期"].ToString()).ToString("yyyy-MM-dd");
                         intEndMonth = PublicFuction.CStrToDate(dr["欠费结束日期"].ToString()).Month;
                     }
                     else if (dr["欠费结束日期"].ToString() != "" && PublicFuction.CStrToDate(dr["欠费结束日期"].ToString()).Year != BillYear)
@@ -1247,9 +1247,9 @@ namespace WyglClass
                     DateTime dtStart = new DateTime(BillYear, i, 1);
                     string strStart = dtStart.ToString("yyyy-MM-dd");
 
-                    if (i == intStartMonth && dt1 != "")
+                    if (i == intStartMonth && arrearsBeginDate != "")
                     {
-                        strStart = dt1;
+                        strStart = arrearsBeginDate;
                     }
 
 
@@ -1257,9 +1257,9 @@ namespace WyglClass
                     dtEnd = dtEnd.AddDays(-1);
                     string strEnd = dtEnd.ToString("yyyy-MM-dd");
 
-                    if (i == intEndMonth && dt2 != "")
+                    if (i == intEndMonth && arrearsEndDate != "")
                     {
-                        strEnd = dt2;
+                        strEnd = arrearsEndDate;
                     }
 
                     #region 获取第二部分插入值
@@ -1454,15 +1454,15 @@ namespace WyglClass
                     }
 
                     #region 计费周期期间检查
-                    string dt1 = "";//欠费开始日期
-                    string dt2 = "";//欠费结束日期
+                    string arrearsBeginDate = "";//欠费开始日期
+                    string arrearsEndDate = "";//欠费结束日期
                     int intStartMonth = 1;
                     int intEndMonth = 12;
                     if (dt.Columns.IndexOf("欠费开始日期") != -1)
                     {
                         if (PublicFuction.CStrToDate(dr["欠费开始日期"].ToString()).Year == BillYear)
                         {
-                            dt1 = PublicFuction.CStrToDate(dr["欠费开始日期"].ToString()).ToString("yyyy-MM-dd");
+                            arrearsBeginDate = PublicFuction.CStrToDate(dr["欠费开始日期"].ToString()).ToString("yyyy-MM-dd");
                             intStartMonth = PublicFuction.CStrToDate(dr["欠费开始日期"].ToString()).Month;
                         }
                         else if (dr["欠费开始日期"].ToString() != "" && PublicFuction.CStrToDate(dr["欠费开始日期"].ToString()).Year != BillYear)
@@ -1473,7 +1473,7 @@ namespace WyglClass
 
                         if (PublicFuction.CStrToDate(dr["欠费结束日期"].ToString()).Year == BillYear)
                         {
-                            dt2 = PublicFuction.CStrToDate(dr["欠费结束日期"].ToString()).ToString("yyyy-MM-dd");
+                            arrearsEndDate = PublicFuction.CStrToDate(dr["欠费结束日期"].ToString()).ToString("yyyy-MM-dd");
                             intEndMonth = PublicFuction.CStrToDate(dr["欠费结束日期"].ToString()).Month;
                         }
                         else if (dr["欠费结束日期"].ToString() != "" && PublicFuction.CStrToDate(dr["欠费结束日期"].ToString()).Year != BillYear)
@@ -1489,9 +1489,9 @@ namespace WyglClass
                         DateTime dtStart = new DateTime(BillYear, i, 1);
                         string strStart = dtStart.ToString("yyyy-MM-dd");
 
-                        if (i == intStartMonth && dt1 != "")
+                        if (i == intStartMonth && arrearsBeginDate != "")
                         {
-                            strStart = dt1;
+                            strStart = arrearsBeginDate;
                         }
 
 
@@ -1499,9 +1499,9 @@ namespace WyglClass
                         dtEnd = dtEnd.AddDays(-1);
                         string strEnd = dtEnd.ToString("yyyy-MM-dd");
 
-                        if (i == intEndMonth && dt2 != "")
+                        if (i == intEndMonth && arrearsEndDate != "")
                         {
-                            strEnd = dt2;
+                            strEnd = arrearsEndDate;
                         }
 
                         string strStartDate;
@@ -1640,15 +1640,15 @@ namespace WyglClass
                     }
 
                     #region 计费周期期间检查
-                    string dt1 = "";//欠费开始日期
-                    string dt2 = "";//欠费结束日期
+                    string arrearsBeginDate = "";//欠费开始日期
+                    string arrearsEndDate = "";//欠费结束日期
                     int intStartMonth = 1;
                     int intEndMonth = 12;
                     if (dt.Columns.IndexOf("欠费开始日期") != -1)
                     {
                         if (PublicFuction.CStrToDate(dr["欠费开始日期"].ToString()).Year == BillYear)
                         {
-                            dt1 = PublicFuction.CStrToDate(dr["欠费开始日期"].ToString()).ToString("yyyy-MM-dd");
+                            arrearsBeginDate = PublicFuction.CStrToDate(dr["欠费开始日期"].ToString()).ToString("yyyy-MM-dd");
                             intStartMonth = PublicFuction.CStrToDate(dr["欠费开始日期"].ToString()).Month;
                         }
                         else if (dr["欠费开始日期"].ToString() != "" && PublicFuction.CStrToDate(dr["欠费开始日期"].ToString()).Year != BillYear)
@@ -1659,7 +1659,7 @@ namespace WyglClass
 
                         if (PublicFuction.CStrToDate(dr["欠费结束日期"].ToString()).Year == BillYear)
                         {
-                            dt2 = PublicFuction.CStrToDate(dr["欠费结束日期"].ToString()).ToString("yyyy-MM-dd");
+                            arrearsEndDate = PublicFuction.CStrToDate(dr["欠费结束日期"].ToString()).ToString("yyyy-MM-dd");
                             intEndMonth = PublicFuction.CStrToDate(dr["欠费结束日期"].ToString()).Month;
                         }
                         else if (dr["欠费结束日期"].ToString() != "" && PublicFuction.CStrToDate(dr["欠费结束日期"].ToString()).Year != BillYear)
@@ -1675,9 +1675,9 @@ namespace WyglClass
                         DateTime dtStart = new DateTime(BillYear, i, 1);
                         string strStart = dtStart.ToString("yyyy-MM-dd");
 
-                        if (i == intStartMonth && dt1 != "")
+                        if (i == intStartMonth && arrearsBeginDate != "")
                         {
-                            strStart = dt1;
+                            strStart = arrearsBeginDate;
                         }
 
 
@@ -1685,9 +1685,9 @@ namespace WyglClass
                         dtEnd = dtEnd.AddDays(-1);
                         string strEnd = dtEnd.ToString("yyyy-MM-dd");
 
-                        if (i == intEndMonth && dt2 != "")
+                        if (i == intEndMonth && arrearsEndDate != "")
                         {
-                            strEnd = dt2;
+                            strEnd = arrearsEndDate;
                         }
 
                         #region 获取第二部分插入值

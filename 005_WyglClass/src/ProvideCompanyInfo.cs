@@ -269,15 +269,15 @@ namespace WyglClass
                        "  select DISTINCT top " + startIndex + " a.ID from  " + strFrom + "where 1=1 " + strWhere +
                        " order by a.id  desc) order by a.id  desc";
 
-                DataSet ds1 = new DataSet();
-                DataSource.Query(sql, ds1);
+                DataSet ds = new DataSet();
+                DataSource.Query(sql, ds);
 
                 DataTable dt = new DataTable();
-                if (ds1 != null)
+                if (ds != null)
                 {
 
-                    TotalCount = int.Parse(ds1.Tables[0].Rows[0][0].ToString());
-                    dt = ds1.Tables[1];
+                    TotalCount = int.Parse(ds.Tables[0].Rows[0][0].ToString());
+                    dt = ds.Tables[1];
 
                 }
                 else

@@ -686,9 +686,9 @@ INNER JOIN CRM_OperatorHouse z WITH(NOLOCK) ON ((y.AncestorID+CONVERT(VARCHAR(10
             }
             sb.Append(strSql);
             sb.Append(" ) t\r\n");
-            DataTable dt1 = new DataTable();
-            DataSource.Query(strSqlTempPrecinct.ToString() + sb.ToString(), null, dt1);
-            return dt1;
+            DataTable dt = new DataTable();
+            DataSource.Query(strSqlTempPrecinct.ToString() + sb.ToString(), null, dt);
+            return dt;
         }
        
         /// <summary>

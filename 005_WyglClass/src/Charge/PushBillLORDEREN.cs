@@ -485,8 +485,8 @@ group by BillNum,BillType,BillCode) gb
                 // Unlike the collection bill, the receivable bill always carries the subject code,
                 // so the check that follows sets the same value again.
                 ctdf.hbbm = PublicFuction.CNullToStr(dt.Rows[0]["SubjectCode"]);
-                string str1 = PublicFuction.CNullToStr(dt.Rows[0]["SubjectName"]);
-                if (str1 == "挂账")
+                string subjectName = PublicFuction.CNullToStr(dt.Rows[0]["SubjectName"]);
+                if (subjectName == "挂账")
                 {
                     ctdf.hbbm = PublicFuction.CNullToStr(dt.Rows[0]["SubjectCode"]);//科目
                 }

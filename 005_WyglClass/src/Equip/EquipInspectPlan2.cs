@@ -432,14 +432,14 @@ and not (a.CycErrBeginDate>=@end OR a.CycErrEndDate<@begin)";
                 return new ReturnCode { Summary = "巡检模板不能为空！" };
             }
 
-            var text2 = "SELECT b.ID,a.CycleType,a.CycErrSpan,a.CycErrDays FROM Wygl_Equip_EquipClassPlan a with(nolock)\r\nJOIN Wygl_Equip_Equip b with(nolock) ON a.EquipClassID=b.ClassID\r\nWHERE a.ID =@planID AND HouseID=@houseID And isnull(b.InspectType,0)=1";
+            var text = "SELECT b.ID,a.CycleType,a.CycErrSpan,a.CycErrDays FROM Wygl_Equip_EquipClassPlan a with(nolock)\r\nJOIN Wygl_Equip_Equip b with(nolock) ON a.EquipClassID=b.ClassID\r\nWHERE a.ID =@planID AND HouseID=@houseID And isnull(b.InspectType,0)=1";
 
-            var paramList2 = new BelleRia.Base.ParameterList();
-            paramList2.addParameter("@houseID", System.Data.SqlDbType.BigInt, 8, houseID);
-            paramList2.addParameter("@planID", System.Data.SqlDbType.BigInt, 8, PublicFuction.CNullToInt64(planid));
+            var paramList = new BelleRia.Base.ParameterList();
+            paramList.addParameter("@houseID", System.Data.SqlDbType.BigInt, 8, houseID);
+            paramList.addParameter("@planID", System.Data.SqlDbType.BigInt, 8, PublicFuction.CNullToInt64(planid));
 
             var ta = new DataTable();
-            BelleRia.DataSource.Query(text2, paramList2, ta);
+            BelleRia.DataSource.Query(text, paramList, ta);
 
             var planHandle = new EquipInspectPlan();
 

@@ -652,8 +652,8 @@ Select IsNull(@CurrentUseDegree,0)
             }
             catch (Exception ex)
             {
-                DataTable dt1 = new DataTable();
-                return dt1;
+                DataTable dt = new DataTable();
+                return dt;
             }
         }
 

@@ -1515,18 +1515,18 @@ namespace WyglClass.Tenement
         /// <param name="dtCustomer">需要解密的DataTable</param>
         public DataTable DecryptPhone(DataTable dtCustomer)
         {
-            string[] str1 = new string[] { "MobilePhone", "WorkPhone" , "HomePhone", "Phone", "Fax", "Pas", "LinkMobilePhone", "LinkPhone", "LinkMobilePhone" };
+            string[] columnNames = new string[] { "MobilePhone", "WorkPhone" , "HomePhone", "Phone", "Fax", "Pas", "LinkMobilePhone", "LinkPhone", "LinkMobilePhone" };
 
-            return DecryptPhone(dtCustomer, str1);
+            return DecryptPhone(dtCustomer, columnNames);
         }
 
         /// <summary>对报修、借调、缴费客户信息单种的电话进行解密，使用这个函数之前必须判断是否加密，这个操作
         /// 不再判断是否加密</summary>
         public DataTable DecryptPhoneForSales(DataTable dtCustomer)
         {
-            string[] str1 = new string[] { "MobilePhone", "CustomerMPhone", "MPhone", "手机1", "手机2", "手机3", "手机号码", "ReferrerMobilePhone", "CustomerMobilePhone", "CustomerMobile" };
+            string[] columnNames = new string[] { "MobilePhone", "CustomerMPhone", "MPhone", "手机1", "手机2", "手机3", "手机号码", "ReferrerMobilePhone", "CustomerMobilePhone", "CustomerMobile" };
 
-            return DecryptPhone(dtCustomer, str1);
+            return DecryptPhone(dtCustomer, columnNames);
         }
 
         /// <summary>对报修、借调、缴费客户信息单种的电话进行加密</summary>

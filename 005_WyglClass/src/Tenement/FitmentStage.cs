@@ -69,9 +69,9 @@ namespace WyglClass.Tenement
             BelleRia.Base.ParameterList parameterList = new BelleRia.Base.ParameterList();
             string strRemark = string.Empty;
             parameterList.addParameter("@IDs", System.Data.SqlDbType.NVarChar, 4000, ids);
-            System.Data.DataSet ds1 = new System.Data.DataSet();
-            ReturnCode = BelleRia.DataSource.RunProc("Wygl_Tenement_FitmentStage_Delete", parameterList,ds1);
-            ReturnCode.Message = BelleRia.Base.PublicFuction.CNullToStr(ds1.Tables[0].Rows[0][0]);
+            System.Data.DataSet ds = new System.Data.DataSet();
+            ReturnCode = BelleRia.DataSource.RunProc("Wygl_Tenement_FitmentStage_Delete", parameterList,ds);
+            ReturnCode.Message = BelleRia.Base.PublicFuction.CNullToStr(ds.Tables[0].Rows[0][0]);
             return ReturnCode;
         }
 
