@@ -340,19 +340,19 @@ namespace WebRoot.RetrievePassword
         /// <summary>
         /// 判断密码中是否含有与指定字符串（正序或反序）连续三位相同的字符
         /// </summary>
-        private bool IsRegexPwd(string str1, string str2)
+        private bool IsRegexPwd(string password, string sequence)
         {
-            str1 = str1.ToLower();
-            str2 = str2.ToLower();
-            for (int i = 0; i < str1.Length; i++)
+            password = password.ToLower();
+            sequence = sequence.ToLower();
+            for (int i = 0; i < password.Length; i++)
             {
-                for (int j = 0; j < str2.Length;j++ )
+                for (int j = 0; j < sequence.Length;j++ )
                 {
-                    if (str1[i] == str2[j])
+                    if (password[i] == sequence[j])
                     {
-                        if (i + 1 < str1.Length && j + 1 < str2.Length && str1[i + 1] == str2[j + 1])
+                        if (i + 1 < password.Length && j + 1 < sequence.Length && password[i + 1] == sequence[j + 1])
                         {
-                            if (i + 2 < str1.Length && j + 2 < str2.Length && str1[i + 2] == str2[j + 2])
+                            if (i + 2 < password.Length && j + 2 < sequence.Length && password[i + 2] == sequence[j + 2])
                             {
                                 return true;//有连续三个相同的
                             }
@@ -361,16 +361,16 @@ namespace WebRoot.RetrievePassword
                 }
             }
 
-            str2 = Recersal2(str2);
-            for (int i = 0; i < str1.Length; i++)
+            sequence = Recersal2(sequence);
+            for (int i = 0; i < password.Length; i++)
             {
-                for (int j = 0; j < str2.Length; j++)
+                for (int j = 0; j < sequence.Length; j++)
                 {
-                    if (str1[i] == str2[j])
+                    if (password[i] == sequence[j])
                     {
-                        if (i + 1 < str1.Length && j + 1 < str2.Length && str1[i + 1] == str2[j + 1])
+                        if (i + 1 < password.Length && j + 1 < sequence.Length && password[i + 1] == sequence[j + 1])
                         {
-                            if (i + 2 < str1.Length && j + 2 < str2.Length && str1[i + 2] == str2[j + 2])
+                            if (i + 2 < password.Length && j + 2 < sequence.Length && password[i + 2] == sequence[j + 2])
                             {
                                 return true;
                             }

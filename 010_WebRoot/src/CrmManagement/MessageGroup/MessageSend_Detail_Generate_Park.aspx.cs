@@ -987,7 +987,7 @@ namespace WebRoot.CrmManagement.MessageGroup
             decChargeSumBegin = decimal.Parse(drMGByKind["ChargeSumBegin"].ToString());
             decChargeSumEnd = decimal.Parse(drMGByKind["ChargeSumEnd"].ToString());
             arrCustomerType = strCustomerType.Split(',');
-            foreach (string str1 in arrCustomerType)
+            foreach (string customerType in arrCustomerType)
             {
                 switch (strMessageGroupKind)
                 {
@@ -1012,7 +1012,7 @@ namespace WebRoot.CrmManagement.MessageGroup
                             //财务科目
                             htParams.addParameter("@ChargeItemID", SqlDbType.VarChar, 100, drMGByKind["ChargeSubject"].ToString());
                             //客户类型
-                            htParams.addParameter("@CustomerType", SqlDbType.VarChar, 100, str1);
+                            htParams.addParameter("@CustomerType", SqlDbType.VarChar, 100, customerType);
                             DataSource.RunProc("CRM_MessageGroup_MessageSmsChargeList", htParams, dtCharge);
                             //获取阶段应收金额
                             dtCharge = AddRestDevelop(dtCharge, lngHouseID.ToString(), "0");
@@ -1029,13 +1029,13 @@ namespace WebRoot.CrmManagement.MessageGroup
                                 }
                                 if (dtCharge2.Rows.Count > 0)
                                 {
-                                    if (str1 != "8")
+                                    if (customerType != "8")
                                     {
-                                        CustomerSendChargeSMS(dtCharge2, lngMessageGroupID, lngPrecinctID, lngHouseID, lngHouseRoomID, lngIsIncludeDelaySum, decChargeSumBegin, decChargeSumEnd, strIsRepeatControl, str1);
+                                        CustomerSendChargeSMS(dtCharge2, lngMessageGroupID, lngPrecinctID, lngHouseID, lngHouseRoomID, lngIsIncludeDelaySum, decChargeSumBegin, decChargeSumEnd, strIsRepeatControl, customerType);
                                     }
                                     else
                                     {
-                                        HistoricalCustomerSendChargeSMS(dtCharge2, lngMessageGroupID, lngPrecinctID, lngHouseID, lngHouseRoomID, lngIsIncludeDelaySum, decChargeSumBegin, decChargeSumEnd, strIsRepeatControl, str1);
+                                        HistoricalCustomerSendChargeSMS(dtCharge2, lngMessageGroupID, lngPrecinctID, lngHouseID, lngHouseRoomID, lngIsIncludeDelaySum, decChargeSumBegin, decChargeSumEnd, strIsRepeatControl, customerType);
                                     }
                                 }
                                 else
@@ -1057,7 +1057,7 @@ namespace WebRoot.CrmManagement.MessageGroup
                             lngHouseRoomID = long.Parse(drMGByRoom["ID"].ToString());
                             lngPrecinctID = long.Parse(drMGByRoom["PrecinctID"].ToString());
 
-                            CRM_MessageGroup_SendSMS(lngMessageGroupID, lngPrecinctID, lngHouseID, lngHouseRoomID, str1, strIsRepeatControl);
+                            CRM_MessageGroup_SendSMS(lngMessageGroupID, lngPrecinctID, lngHouseID, lngHouseRoomID, customerType, strIsRepeatControl);
                         }
                         break;
                 }

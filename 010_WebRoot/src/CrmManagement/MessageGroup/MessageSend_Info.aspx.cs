@@ -76,10 +76,10 @@ namespace WebRoot.CrmManagement.MessageGroup
             string _CalcBeginDate = string.Empty;
             string _CalcEndDate = string.Empty;
             string _messageGroupSendTime = string.Empty;
-            DataTable table1 = bll.GetByID(DBAccessID, id);
-            if (table1 != null && table1.Rows.Count > 0)
+            DataTable table = bll.GetByID(DBAccessID, id);
+            if (table != null && table.Rows.Count > 0)
             {
-                DataRow dr = table1.Rows[0];
+                DataRow dr = table.Rows[0];
                 PrimaryID = long.Parse(dr["ID"].ToString());
 
                 //单选按钮list赋值，需要判断是否有项存在，否则选中时会出现异常

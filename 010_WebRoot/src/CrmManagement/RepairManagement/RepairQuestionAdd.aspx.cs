@@ -66,12 +66,12 @@ namespace WebRoot.CrmManagement.RepairManagement
         {
             if (parentID > 0)
             {
-                DataTable dt2 = this.bll.Get(parentID);
-                if (dt2.Rows.Count > 0)
+                DataTable dt = this.bll.Get(parentID);
+                if (dt.Rows.Count > 0)
                 {
-                    this.hidParentID.Value = dt2.Rows[0]["ID"].ToString();
-                    this.txtParentAncestorName.Value = dt2.Rows[0]["AncestorName"].ToString();
-                    this.txtOrderID.Value = (BelleRia.Base.PublicFuction.CNullToInt( dt2.Rows[0]["ChildMaxOrderID"])+1).ToString();
+                    this.hidParentID.Value = dt.Rows[0]["ID"].ToString();
+                    this.txtParentAncestorName.Value = dt.Rows[0]["AncestorName"].ToString();
+                    this.txtOrderID.Value = (BelleRia.Base.PublicFuction.CNullToInt( dt.Rows[0]["ChildMaxOrderID"])+1).ToString();
                 }
             }
             else {

@@ -1197,8 +1197,8 @@ namespace WebRoot.OfficeManagement.ActivityRegister
 
 
 
-                        var flag1 = builder.MoveToBookmark(name + "2");
-                        if (flag1 && Curdt!=null && Curdt.Rows.Count>0)
+                        var foundCurrent = builder.MoveToBookmark(name + "2");
+                        if (foundCurrent && Curdt!=null && Curdt.Rows.Count>0)
                         {
 
                             if (name == "CompanyProvince" || name == "CompanyCity" || name == "RegisteredCapital" || name == "NewProvNum" || name == "NewCityNum" || name == "Fax" || name == "ConstructionQuality" || name == "Telephone" || name == "DemonstrationCountryNum" || name == "RegisteredCapital" || name == "SatisfiedFrequency" || name == "SatisfiedFrequency")
@@ -1210,13 +1210,13 @@ namespace WebRoot.OfficeManagement.ActivityRegister
                                 GetDiffList(2, name, index, builder);
                             }
                         }
-                        var flag2 = builder.MoveToBookmark(name + "1");
-                        if (flag2 && dt1 != null && dt1.Rows.Count > 0)
+                        var foundPrevious = builder.MoveToBookmark(name + "1");
+                        if (foundPrevious && dt1 != null && dt1.Rows.Count > 0)
                         {
                             if (name == "YProfitTaxation") builder.Write("—"); else GetDiffList(1, name, index, builder);
                         }
-                        var flag3 = builder.MoveToBookmark(name + "3");
-                        if (flag3 && dt2 != null && dt2.Rows.Count > 0)
+                        var foundNext = builder.MoveToBookmark(name + "3");
+                        if (foundNext && dt2 != null && dt2.Rows.Count > 0)
                         {
                             GetDiffList(3, name, index, builder);
                         }
@@ -1224,8 +1224,8 @@ namespace WebRoot.OfficeManagement.ActivityRegister
                     }
                     else if (cList[1].Contains("," + name + ","))
                     {
-                        var flag1 = builder.MoveToBookmark(name + "2");
-                        if (flag1 && Curdt != null && Curdt.Rows.Count > 0)
+                        var foundCurrent = builder.MoveToBookmark(name + "2");
+                        if (foundCurrent && Curdt != null && Curdt.Rows.Count > 0)
                         {
 
                             if (name == "CompanyProvince" || name == "CompanyCity" || name == "RegisteredCapital" || name == "NewProvNum" || name == "NewCityNum" || name == "Fax" || name == "ConstructionQuality" || name == "Telephone" || name == "DemonstrationCountryNum" || name == "RegisteredCapital" || name == "SatisfiedFrequency" || name == "SatisfiedFrequency")
@@ -1235,21 +1235,21 @@ namespace WebRoot.OfficeManagement.ActivityRegister
                             else GetDiffSum(true, name, builder);
 
                         }
-                        var flag2 = builder.MoveToBookmark(name + "1");
-                        if (flag2 && dt1 != null && dt1.Rows.Count > 0)
+                        var foundPrevious = builder.MoveToBookmark(name + "1");
+                        if (foundPrevious && dt1 != null && dt1.Rows.Count > 0)
                         {
                             if (name == "YProfitTaxation") builder.Write("—"); else builder.Write(GetValue(name, dt1));
                         }
-                        var flag3 = builder.MoveToBookmark(name + "3");
-                        if (flag3 && dt2 != null && dt2.Rows.Count > 0)
+                        var foundNext = builder.MoveToBookmark(name + "3");
+                        if (foundNext && dt2 != null && dt2.Rows.Count > 0)
                         {
                             GetDiffSum(false, name, builder);
                         }
                     }
                     else
                     {
-                        var flag = builder.MoveToBookmark(name + "2");
-                        if (flag && Curdt != null && Curdt.Rows.Count > 0)
+                        var foundCurrent = builder.MoveToBookmark(name + "2");
+                        if (foundCurrent && Curdt != null && Curdt.Rows.Count > 0)
                         {
                             if (name == "CreateDate") builder.Write(PublicFuction.CNullToDate(Curdt.Rows[0]["CreateDate"]).ToString("yyyy") + "年度"); else
                             {
@@ -1265,16 +1265,16 @@ namespace WebRoot.OfficeManagement.ActivityRegister
                             }
 
                         }
-                        var flag2 = builder.MoveToBookmark(name + "1");
-                        if (flag2 && dt1 != null && dt1.Rows.Count > 0)
+                        var foundPrevious = builder.MoveToBookmark(name + "1");
+                        if (foundPrevious && dt1 != null && dt1.Rows.Count > 0)
                         {
                             if (name == "CreateDate") builder.Write(PublicFuction.CNullToDate(dt1.Rows[0]["CreateDate"]).ToString("yyyy") + "年度"); else
                             {
                                 if (name == "YProfitTaxation") builder.Write("—"); else builder.Write(GetValue(name, dt1));
                             }
                         }
-                        var flag3 = builder.MoveToBookmark(name + "3");
-                        if (flag3 && dt2 != null && dt2.Rows.Count > 0)
+                        var foundNext = builder.MoveToBookmark(name + "3");
+                        if (foundNext && dt2 != null && dt2.Rows.Count > 0)
                         {
                             if (name == "CreateDate") builder.Write(PublicFuction.CNullToDate(dt2.Rows[0]["CreateDate"]).ToString("yyyy") + "年度"); else GetDiffStr(false, name, builder);
                         }

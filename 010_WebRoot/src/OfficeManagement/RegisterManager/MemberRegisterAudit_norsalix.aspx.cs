@@ -321,16 +321,16 @@ namespace WebRoot.OfficeManagement.RegisterManager
         /// <param name="outDate"></param>
         private string GetHotelDate(string inDate, string outDate, int cid) {
             StringBuilder Str = new StringBuilder();
-            DateTime dt1 = PublicFuction.CStrToDate(inDate);
-            long TotDays = PublicFuction.CStrToDate(outDate).Ticks - dt1.Ticks;
+            DateTime checkInDate = PublicFuction.CStrToDate(inDate);
+            long TotDays = PublicFuction.CStrToDate(outDate).Ticks - checkInDate.Ticks;
             int Days = new System.TimeSpan(TotDays).Days + 1;
 
             DataTable HotelDay = new Meeting_MemberRegister().GetMHotelList("and type=1 and MemberRegisterID=" + cid);
 
             for (int i = -2; i <= Days; i++)
             {
-                string date = dt1.AddDays(i).ToString("yyyy-MM-dd");
-                string date1 = dt1.AddDays(i).ToString("yyyyMMdd");
+                string date = checkInDate.AddDays(i).ToString("yyyy-MM-dd");
+                string date1 = checkInDate.AddDays(i).ToString("yyyyMMdd");
                 if (HotelDay.Select("HotelDate=" + date1).Length > 0)
                 {
                     Str.AppendLine("<input id=\"HoteDay_" + i + "\" name=\"HoteDay\" value=\"" + date1 + "\" datestr=\"" + date + "\" type=\"checkbox\"  checked/><label for=\"HoteDay_" + i + "\">" + date + "</label> ");

@@ -45,26 +45,26 @@ namespace WebRoot.OfficeManagement.RegisterManager.Report
                 string title = null;
                 title = "培训合格人员名单(姓名)";
                 //自已构造参入的列
-                DataTable dt1 = new DataTable();
+                DataTable dt = new DataTable();
                 DataRow mRow = null;
-                dt1.Columns.Add("#");
-                dt1.Columns.Add("学员1");
-                dt1.Columns.Add("学员2");
-                dt1.Columns.Add("学员3");
-                dt1.Columns.Add("学员4");
-                dt1.Columns.Add("学员5");
-                dt1.Columns.Add("学员6");
+                dt.Columns.Add("#");
+                dt.Columns.Add("学员1");
+                dt.Columns.Add("学员2");
+                dt.Columns.Add("学员3");
+                dt.Columns.Add("学员4");
+                dt.Columns.Add("学员5");
+                dt.Columns.Add("学员6");
                 for (int i = 0; i < dtrank.Rows.Count; i++)
                 {
                     if (i % 6 == 0) //每行6列一变
                     {
-                        mRow = dt1.NewRow();
-                        dt1.Rows.Add(mRow);
+                        mRow = dt.NewRow();
+                        dt.Rows.Add(mRow);
                     }
                     mRow["学员" + ((i % 6) + 1)] = PublicFuction.CNullToStr(dtrank.Rows[i]["MemberName"]);
                 }
                 Excel CExcel = new Excel();
-                CExcel.ToExcelFast(form1, dt1, title);
+                CExcel.ToExcelFast(form1, dt, title);
             }
         }
 

@@ -36,9 +36,9 @@ namespace WebRoot.OfficeManagement.RegisterManager.Report
             for (int i = 0; i < dataTable.Rows.Count; i++)
             {
                 DataRow row = dataTable.Rows[i];
-                string str2 = row["Label"].ToString();
-                string str3 = row["Value"].ToString();
-                string s = "<input type=checkbox value=" + str3 + " name=MemberRegisterStatus id=MemberRegisterStatus" + str3 + "  ><label for=MemberRegisterStatus" + str3 + ">" + str2 + "</label>";
+                string label = row["Label"].ToString();
+                string value = row["Value"].ToString();
+                string s = "<input type=checkbox value=" + value + " name=MemberRegisterStatus id=MemberRegisterStatus" + value + "  ><label for=MemberRegisterStatus" + value + ">" + label + "</label>";
                 this.MemberRegisterStatus.Controls.Add(new LiteralControl(s));
             }
         }

@@ -23,20 +23,20 @@ namespace WebRoot.OfficeManagement.RegisterManager.Report
         {
             string condition = PublicFrame.FormatCondition(PublicFuction.CNullToStr(base.Request.QueryString["Condition"]));
             DataTable dataTable = new DataTable();
-            string str3 = ReportName;
-            if (str3 != null)
+            string reportName = ReportName;
+            if (reportName != null)
             {
-                if (!(str3 == "MemberSexStat"))
+                if (!(reportName == "MemberSexStat"))
                 {
-                    if (str3 == "MemberEducationStat")
+                    if (reportName == "MemberEducationStat")
                     {
                         dataTable = this.bllMember.StatEducation(condition);
                     }
-                    else if (str3 == "MemberAgeStat")
+                    else if (reportName == "MemberAgeStat")
                     {
                         dataTable = this.bllMember.StatAge(condition);
                     }
-                    else if (str3 == "MemberJobTitleStat")
+                    else if (reportName == "MemberJobTitleStat")
                     {
                         dataTable = this.bllMember.StatJobTitle(condition);
                     }

@@ -66,8 +66,8 @@ namespace WebRoot.OfficeManagement.RegisterManager.Training
                     this.txtCertificateName.Value = PublicFuction.CNullToStr(row["CertificateName"]);
                     this.txtCertificateNameSecond.Value = PublicFuction.CNullToStr(row["CertificateNameSecond"]);
                     this.txtFileCard.Value = PublicFuction.CNullToStr(row["FileCard"]);
-                    string str3 = PublicFuction.CNullToStr(row["TeacherIDS"]);
-                    this.txtTeacherID.Value = str3;
+                    string strTeacherIDs = PublicFuction.CNullToStr(row["TeacherIDS"]);
+                    this.txtTeacherID.Value = strTeacherIDs;
                     this.txtAMSignInTime.Value = PublicFuction.CNullToDate(row["AMSignInTime"], "HH:mm");
                     this.txtAMSignOffTime.Value = PublicFuction.CNullToDate(row["AMSignOffTime"], "HH:mm");
                     this.txtPMSignInTime.Value = PublicFuction.CNullToDate(row["PMSignInTime"], "HH:mm");
@@ -75,9 +75,9 @@ namespace WebRoot.OfficeManagement.RegisterManager.Training
                     this.txtNightSignInTime.Value = PublicFuction.CNullToDate(row["NightSignInTime"], "HH:mm");
                     this.txtNightSignOffTime.Value = PublicFuction.CNullToDate(row["NightSignOffTime"], "HH:mm");
                     List<string> teacherIds = new List<string>();
-                    if (!string.IsNullOrEmpty(str3))
+                    if (!string.IsNullOrEmpty(strTeacherIDs))
                     {
-                        foreach (string teacherId in str3.Split(','))
+                        foreach (string teacherId in strTeacherIDs.Split(','))
                         {
                             long value;
                             if (long.TryParse(teacherId.Trim(), out value))
@@ -88,13 +88,13 @@ namespace WebRoot.OfficeManagement.RegisterManager.Training
                     }
                     if (teacherIds.Count > 0)
                     {
-                        DataTable table3 = new SystemUsers().findDocCondition(" and A.UserID in (" + string.Join(",", teacherIds.ToArray()) + ")");
-                        if (((table3 != null) && (table3.Rows != null)) && (table3.Rows.Count > 0))
+                        DataTable teachers = new SystemUsers().findDocCondition(" and A.UserID in (" + string.Join(",", teacherIds.ToArray()) + ")");
+                        if (((teachers != null) && (teachers.Rows != null)) && (teachers.Rows.Count > 0))
                         {
                             StringBuilder builder = new StringBuilder();
-                            foreach (DataRow row2 in table3.Rows)
+                            foreach (DataRow teacherRow in teachers.Rows)
                             {
-                                builder.Append(PublicFuction.CNullToStr(row2["UserName"]) + ",");
+                                builder.Append(PublicFuction.CNullToStr(teacherRow["UserName"]) + ",");
                             }
                             this.txtTeacher.Value = builder.ToString().TrimEnd(new char[] { ',' });
                         }
@@ -103,10 +103,10 @@ namespace WebRoot.OfficeManagement.RegisterManager.Training
                     int num = 0;
                     if ((examsByCateID != null) && (categoryByID.Rows != null))
                     {
-                        foreach (DataRow row3 in examsByCateID.Rows)
+                        foreach (DataRow examRow in examsByCateID.Rows)
                         {
-                            bool flag = PublicFuction.CNullToInt(row3["ExamKind"]) == 1;
-                            this.strBuilder.AppendFormat("<tr class='{6}'><td><input type='text' name='txtExamCode' value='{0}' disabled='true'/></td><td><input type='text' name='txtExamName' class='ExamName' value='{1}'/></td><td><select name='selExamKind'><option value='1' {2}>考试</option><option value='2' {3}>考核</option></select></td><td><input type='text' name='txtHours' value='{4}'/></td><td><a href='#' onclick='CategoryAdd.DelExam(this);return false;'>删除</a><input type='hidden' name='hidExamID' value='{5}' /></td></tr>", new object[] { PublicFuction.CNullToStr(row3["ExamCode"]), PublicFuction.CNullToStr(row3["ExamName"]), flag ? "selected='selected'" : "", flag ? "" : "selected='selected'", PublicFuction.CNullToStr(row3["StudyHours"]), PublicFuction.CNullToStr(row3["ID"]), (num % 2 == 1) ? "RowMeta" : "" });
+                            bool flag = PublicFuction.CNullToInt(examRow["ExamKind"]) == 1;
+                            this.strBuilder.AppendFormat("<tr class='{6}'><td><input type='text' name='txtExamCode' value='{0}' disabled='true'/></td><td><input type='text' name='txtExamName' class='ExamName' value='{1}'/></td><td><select name='selExamKind'><option value='1' {2}>考试</option><option value='2' {3}>考核</option></select></td><td><input type='text' name='txtHours' value='{4}'/></td><td><a href='#' onclick='CategoryAdd.DelExam(this);return false;'>删除</a><input type='hidden' name='hidExamID' value='{5}' /></td></tr>", new object[] { PublicFuction.CNullToStr(examRow["ExamCode"]), PublicFuction.CNullToStr(examRow["ExamName"]), flag ? "selected='selected'" : "", flag ? "" : "selected='selected'", PublicFuction.CNullToStr(examRow["StudyHours"]), PublicFuction.CNullToStr(examRow["ID"]), (num % 2 == 1) ? "RowMeta" : "" });
                             num++;
                         }
                     }
@@ -116,13 +116,13 @@ namespace WebRoot.OfficeManagement.RegisterManager.Training
             {
                 ExamScore score = new ExamScore();
                 string examID = base.Request.Form["examId"];
-                int num2 = 1;
+                int canDelete = 1;
                 if (!string.IsNullOrEmpty(examID))
                 {
-                    num2 = score.ExistsScoreByExamID(examID) ? 0 : 1;
+                    canDelete = score.ExistsScoreByExamID(examID) ? 0 : 1;
                 }
                 base.Response.Clear();
-                base.Response.Write(JsonConvert.SerializeObject(new gr<int>(num2)));
+                base.Response.Write(JsonConvert.SerializeObject(new gr<int>(canDelete)));
                 base.Response.End();
             }
             else
@@ -152,13 +152,13 @@ namespace WebRoot.OfficeManagement.RegisterManager.Training
                 tnightSignInTime = base.Request.Form["tnightSignInTime"],
                 tnightSignOffTime = base.Request.Form["tnightSignOffTime"]
             };
-            string str13 = base.Request.Form["examStr"];
+            string examStr = base.Request.Form["examStr"];
             StringBuilder builder = new StringBuilder("<?xml version=\"1.0\"  encoding=\"gbk\"?><root>");
-            if (!string.IsNullOrEmpty(str13))
+            if (!string.IsNullOrEmpty(examStr))
             {
-                foreach (string str14 in str13.Split(new char[] { '|' }))
+                foreach (string exam in examStr.Split(new char[] { '|' }))
                 {
-                    string[] strArray = str14.Split(new char[] { '#' });
+                    string[] strArray = exam.Split(new char[] { '#' });
                     builder.Append("<item ");
                     builder.AppendFormat("ID=\"{0}\"", strArray[3]);
                     builder.AppendFormat(" ExamCode=\"{0}\"", strArray[0]);

@@ -69,7 +69,7 @@ namespace WebRoot.PropertyManagement.charge.ChargeRemittingBank
                 decimal CreditLimit = 0;
                 decimal totalAmount = 0;
                 DateTime cdate = DateTime.Now;
-                string str1 = string.Empty;
+                string agreementNo = string.Empty;
                 string datablock = string.Empty;
                 string row = string.Empty;
 
@@ -121,7 +121,7 @@ namespace WebRoot.PropertyManagement.charge.ChargeRemittingBank
                     bank = PublicFuction.CNullToStr(dr["BankName"]);
                     CreditLimit = PublicFuction.CNullToDec(dr["ShouldPaidBalance"]) * 100;
                     city = PublicFuction.CNullToStr(dr["BankAddress"]);
-                    str1 = PublicFuction.CNullToStr(dr["Agrmno"]);
+                    agreementNo = PublicFuction.CNullToStr(dr["Agrmno"]);
                     row = (i + 1).ToString().PadLeft(5, '0');
                     //省|市
                     if (!string.IsNullOrEmpty(city))
@@ -144,7 +144,7 @@ namespace WebRoot.PropertyManagement.charge.ChargeRemittingBank
                     cells[i + 2, 9].PutValue("0");
                     cells[i + 2, 10].PutValue(Math.Ceiling(CreditLimit).ToString());
                     cells[i + 2, 11].PutValue("CNY");
-                    cells[i + 2, 12].PutValue(str1);
+                    cells[i + 2, 12].PutValue(agreementNo);
                     cells[i + 2, 14].PutValue("身份证");
                     cells[i + 2, 15].PutValue(PublicFuction.CNullToStr(dr["IDNumber"]));
                     cells[i + 2, 16].PutValue(PublicFuction.CNullToStr(dr["MobilePhone"]));

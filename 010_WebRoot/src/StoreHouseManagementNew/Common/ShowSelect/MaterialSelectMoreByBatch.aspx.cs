@@ -76,14 +76,14 @@ namespace WebRoot.StoreHouseManagementNew.Common.ShowSelect
         /// <returns>已将不正确的 HTML 字符转换为与 XML 兼容的字符串。</returns>
         private string StrReplace(string text)
         {
-            char[] chArray1 = text.ToCharArray();
-            for (int num1 = 0; num1 < chArray1.Length; num1++)
+            char[] chars = text.ToCharArray();
+            for (int i = 0; i < chars.Length; i++)
             {
-                int num2 = ":\"\"''&#".IndexOf(chArray1[num1]);
-                if (num2 != -1)
-                    chArray1[num1] = "：“”‘’＆＃"[num2];
+                int index = ":\"\"''&#".IndexOf(chars[i]);
+                if (index != -1)
+                    chars[i] = "：“”‘’＆＃"[index];
             }
-            return new string(chArray1);
+            return new string(chars);
         }
 
 
