@@ -617,7 +617,7 @@ namespace SqlServer
         /// <summary>End (exclusive) of the simple statement starting at i: the next statement's first token.</summary>
         public static int StatementEnd(IList<Tok> t, int i)
         {
-            Tok k0 = t[i];
+            Tok first = t[i];
             int depth = 0, caseDepth = 0;
             bool seenMain = false, seenSet = false, insertAfterWith = false;
             int j = i + 1;
@@ -631,20 +631,20 @@ namespace SqlServer
                 if (k.Kind == TK.Word && j + 1 < t.Count && t[j + 1].IsSym(":") && !t[j - 1].IsSym(":")) break;   // a label
                 if (k.Is("CASE")) { caseDepth++; continue; }
                 if (k.Is("END")) { if (caseDepth > 0) { caseDepth--; continue; } break; }
-                if (k.Is("VALUES") && k0.Is("INSERT")) { seenMain = true; continue; }
+                if (k.Is("VALUES") && first.Is("INSERT")) { seenMain = true; continue; }
                 if (caseDepth > 0 || !IsStarter(t, j)) continue;
                 Tok prev = t[j - 1];
                 if (k.Is("SELECT"))
                 {
                     if (prev.Is("UNION") || prev.Is("ALL") || prev.Is("EXCEPT") || prev.Is("INTERSECT")) continue;
-                    if ((k0.Is("INSERT") || k0.Is("WITH") || k0.Is("CREATE") || k0.Is("ALTER")) && !seenMain) { seenMain = true; continue; }   // CREATE VIEW v AS SELECT
+                    if ((first.Is("INSERT") || first.Is("WITH") || first.Is("CREATE") || first.Is("ALTER")) && !seenMain) { seenMain = true; continue; }   // CREATE VIEW v AS SELECT
                     if (insertAfterWith) { insertAfterWith = false; continue; }   // WITH ... INSERT INTO t SELECT
                 }
-                else if ((k.Is("EXEC") || k.Is("EXECUTE")) && k0.Is("INSERT") && !seenMain) { seenMain = true; continue; }
-                else if (k.Is("SET") && (k0.Is("UPDATE") || (k0.Is("WITH") && prev.Kind == TK.Word && t.Take(j).Any(x => x.Is("UPDATE")))) && !seenSet) { seenSet = true; continue; }   // [WITH ...] UPDATE t SET
-                else if ((k.Is("INSERT") || k.Is("UPDATE") || k.Is("DELETE")) && (k0.Is("MERGE") || (k0.Is("WITH") && !seenMain))) { seenMain = true; insertAfterWith = k.Is("INSERT") && k0.Is("WITH"); continue; }
-                else if (k.Is("DELETE") && prev.Is("ON") && (k0.Is("CREATE") || k0.Is("ALTER"))) continue;   // ON DELETE of a foreign key
-                else if (k.Is("ALTER") && k0.Is("ALTER") && j + 1 < t.Count && t[j + 1].Is("COLUMN")) continue;   // ALTER TABLE t ALTER COLUMN
+                else if ((k.Is("EXEC") || k.Is("EXECUTE")) && first.Is("INSERT") && !seenMain) { seenMain = true; continue; }
+                else if (k.Is("SET") && (first.Is("UPDATE") || (first.Is("WITH") && prev.Kind == TK.Word && t.Take(j).Any(x => x.Is("UPDATE")))) && !seenSet) { seenSet = true; continue; }   // [WITH ...] UPDATE t SET
+                else if ((k.Is("INSERT") || k.Is("UPDATE") || k.Is("DELETE")) && (first.Is("MERGE") || (first.Is("WITH") && !seenMain))) { seenMain = true; insertAfterWith = k.Is("INSERT") && first.Is("WITH"); continue; }
+                else if (k.Is("DELETE") && prev.Is("ON") && (first.Is("CREATE") || first.Is("ALTER"))) continue;   // ON DELETE of a foreign key
+                else if (k.Is("ALTER") && first.Is("ALTER") && j + 1 < t.Count && t[j + 1].Is("COLUMN")) continue;   // ALTER TABLE t ALTER COLUMN
                 else if (k.Is("IF") && IfExistsAfter.Contains(prev.Text) && prev.Kind == TK.Word) continue;   // CREATE TABLE IF NOT EXISTS, DROP ... IF EXISTS
                 break;
             }
