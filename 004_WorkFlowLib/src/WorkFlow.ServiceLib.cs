@@ -57,7 +57,7 @@ namespace WorkFlowLib
                 eSubProgress.ProgressID = progress.Info.ProgressID;
                 eSubProgress.FlowID = progress.Info.FlowID;
                 eSubProgress.StepID = progress.CurrFlow.BeginStep.Info.StepID;
-                eSubProgress.OperatorStatus = 3;
+                eSubProgress.OperatorStatus = (short)OperatorStatusType.Wait;
                 eSubProgress.UserID = progress.Info.Writer;
                 new Activity(eSubProgress).save();
                 return (int)progress.Info.ProgressID;

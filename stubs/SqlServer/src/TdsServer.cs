@@ -152,7 +152,7 @@ namespace SqlServer
             w.EnvChangeCollation();
             w.EnvChangeString(4, packetSize.ToString(), "4096");
             w.LoginAck();
-            w.Done(0, 0, 0);
+            w.Done(TokenWriter.DoneFinal, 0, 0);
             Send(w.ToArray());
             return true;
         }
