@@ -1,6 +1,6 @@
 #!/bin/bash
-# Page check: with the site started (010_WebRoot/start.sh), signs in through Login.aspx (curl, cookie jar),
-# GETs every .aspx / .ashx under 010_WebRoot/src and classifies each answer:
+# Page check: with the site started (WebRoot/start.sh), signs in through Login.aspx (curl, cookie jar),
+# GETs every .aspx / .ashx under WebRoot/src and classifies each answer:
 #   OK           the page was built by ASP.NET and answered (2xx/3xx, or a handler's own answer); a page that
 #                refuses the user for want of a menu right (BelleRia.Base.Authorization) is OK too, counted apart
 #   DB           the database's error (the SQL Server stand-in's SqlException text, also when the page shows it
@@ -19,7 +19,7 @@
 #   Settings: CHECK_USER / CHECK_PASSWORD (admin / Admin@123), CHECK_TIMEOUT seconds per request (300).
 set -u
 ROOT="$(cd "$(dirname "$0")/.." && pwd)"
-SITE="$ROOT/010_WebRoot/src"
+SITE="$ROOT/WebRoot/src"
 JOBS=4; OUT=""; VERBOSE=0
 while getopts "j:o:v" opt; do
     case "$opt" in

@@ -2,7 +2,7 @@
 # Stand-in for SQL Server (not the real product): starts Debian's PostgreSQL 15 in a private
 # cluster, (re)creates the database and its role, loads sql/tsql-helpers.sql, starts the TDS stand-in
 # (bin/Debug/SqlServer.exe under Mono) in the background, waits until it accepts connections, then
-# loads the project's T-SQL schema files (010_WebRoot/src/App_Data/*.sql, in name order) through it,
+# loads the project's T-SQL schema files (WebRoot/src/App_Data/*.sql, in name order) through it,
 # batch by batch at the GO lines, as sqlcmd would load them into SQL Server.
 #
 #   start-db.sh [start]   start (a running stand-in is restarted; the database is made anew)
@@ -11,7 +11,7 @@
 #
 # Settings (environment): SQLSERVER_PORT (TDS port, 14330), SQLSERVER_PG_PORT (55432),
 # SQLSERVER_DIR (cluster, logs, pid: /tmp/sqlserver-standin), SQLSERVER_DB / SQLSERVER_USER /
-# SQLSERVER_PASSWORD (wygl / wygl / wygl), SQLSERVER_SCHEMA_DIR (../../010_WebRoot/src/App_Data),
+# SQLSERVER_PASSWORD (wygl / wygl / wygl), SQLSERVER_SCHEMA_DIR (../../WebRoot/src/App_Data),
 # SQLSERVER_KEEP_DATA=1 keeps an existing database instead of making it anew.
 # Connection string: Data Source=127.0.0.1,14330;Initial Catalog=wygl;User ID=wygl;Password=wygl
 set -euo pipefail
@@ -24,7 +24,7 @@ DIR="${SQLSERVER_DIR:-/tmp/sqlserver-standin}"
 DB="${SQLSERVER_DB:-wygl}"
 DB_USER="${SQLSERVER_USER:-wygl}"
 DB_PASSWORD="${SQLSERVER_PASSWORD:-wygl}"
-SCHEMA_DIR="${SQLSERVER_SCHEMA_DIR:-$ROOT/010_WebRoot/src/App_Data}"
+SCHEMA_DIR="${SQLSERVER_SCHEMA_DIR:-$ROOT/WebRoot/src/App_Data}"
 PGBIN=/usr/lib/postgresql/15/bin
 EXE="$HERE/bin/Debug/SqlServer.exe"
 DATA="$DIR/pgdata"

@@ -30,7 +30,7 @@ namespace CheckHouseLib.Tests
             using (var c = new SqlConnection(SysConfig.ConnectionString))
             {
                 c.Open();
-                // the schema's tables (010_WebRoot/src/App_Data; check classes 1 墙面 and 2 门窗 are seeded); this test's result 9001
+                // the schema's tables (WebRoot/src/App_Data; check classes 1 墙面 and 2 门窗 are seeded); this test's result 9001
                 new SqlCommand(@"DELETE FROM CheckHouse_CheckResultDetail WHERE CheckResultID = 9001
 DELETE FROM CheckHouse_CheckResult WHERE ID = 9001
 SET IDENTITY_INSERT CheckHouse_CheckResult ON

@@ -10,7 +10,7 @@ using Xunit;
 
 namespace RegisterManager.Tests
 {
-    // The database stand-in with the site's schema (010_WebRoot/src/App_Data), started by stubs/SqlServer/start-db.sh
+    // The database stand-in with the site's schema (WebRoot/src/App_Data), started by stubs/SqlServer/start-db.sh
     // unless it runs; the connection strings are App.config's, as the site's web.config gives them.
     public class Db
     {
@@ -33,8 +33,8 @@ namespace RegisterManager.Tests
         public static void SignedIn()
         {
             string dir = AppDomain.CurrentDomain.BaseDirectory;
-            while (dir != null && !File.Exists(Path.Combine(dir, "010_WebRoot", "src", "web.config"))) dir = Path.GetDirectoryName(dir);
-            string site = Path.Combine(dir, "010_WebRoot", "src") + Path.DirectorySeparatorChar;
+            while (dir != null && !File.Exists(Path.Combine(dir, "WebRoot", "src", "web.config"))) dir = Path.GetDirectoryName(dir);
+            string site = Path.Combine(dir, "WebRoot", "src") + Path.DirectorySeparatorChar;
             AppDomain.CurrentDomain.SetData(".appPath", site);
             AppDomain.CurrentDomain.SetData(".appVPath", "/");
             HttpContext context = new HttpContext(new Request());

@@ -31,7 +31,7 @@ namespace SalesLib.Tests
             using (var c = new SqlConnection(SysConfig.ConnectionString))
             {
                 c.Open();
-                // the schema's tables (010_WebRoot/src/App_Data); this test's plans are user 7's in precinct 3
+                // the schema's tables (WebRoot/src/App_Data); this test's plans are user 7's in precinct 3
                 new SqlCommand(@"DELETE FROM Sales_PlanDetail WHERE PlanID IN (SELECT ID FROM Sales_Plan WHERE UserID = 7 AND PrecinctID = 3)
 DELETE FROM Sales_Plan WHERE UserID = 7 AND PrecinctID = 3", c).ExecuteNonQuery();
             }

@@ -28,7 +28,7 @@ namespace WebRoot.Tests
         public void SavedProjectsAreCountedPerPropertyTypeAndAFailedSaveChangesNothing()
         {
             Assert.NotNull(SiteContext.Site);
-            // the schema's tables (010_WebRoot/src/App_Data); this test's declarations 9001 and 9002
+            // the schema's tables (WebRoot/src/App_Data); this test's declarations 9001 and 9002
             Assert.Equal(100, DataSource.Execute("DELETE FROM Register_CompanyProject WHERE developId IN (9001, 9002);\n" +
                 "DELETE FROM Register_CompanyDeveloperInfo WHERE ID = 9001;\n" +
                 "SET IDENTITY_INSERT Register_CompanyDeveloperInfo ON;\n" +

@@ -12,18 +12,18 @@ namespace WebRoot.Tests
 {
     /// <summary>
     /// An HttpContext for one request (headers, posted body, session) outside a web server, in an application
-    /// whose folder is the site's (010_WebRoot/src): the appSettings read under a request are web.config's; the database
+    /// whose folder is the site's (WebRoot/src): the appSettings read under a request are web.config's; the database
     /// stand-in is started when it does not run.
     /// </summary>
     public static class SiteContext
     {
-        /// <summary>The site's folder (010_WebRoot/src/), ending with a separator.</summary>
+        /// <summary>The site's folder (WebRoot/src/), ending with a separator.</summary>
         public static readonly string Site;
 
         static SiteContext()
         {
             string root = AppDomain.CurrentDomain.BaseDirectory;
-            while (root != null && !File.Exists(Path.Combine(root, "010_WebRoot", "src", "web.config")))
+            while (root != null && !File.Exists(Path.Combine(root, "WebRoot", "src", "web.config")))
                 root = Path.GetDirectoryName(root.TrimEnd(Path.DirectorySeparatorChar));
             // the database stand-in the site's connection string names (started unless it runs already)
             ProcessStartInfo psi = new ProcessStartInfo("bash", "\"" + Path.Combine(root, "stubs", "SqlServer", "start-db.sh") + "\" ensure")
@@ -35,7 +35,7 @@ namespace WebRoot.Tests
                 if (p.ExitCode != 0) throw new InvalidOperationException("start-db.sh failed: " + output);
             }
             // the site's folder as this application's, so that the web configuration read under a request is the site's web.config
-            string site = Path.Combine(root, "010_WebRoot", "src") + Path.DirectorySeparatorChar;
+            string site = Path.Combine(root, "WebRoot", "src") + Path.DirectorySeparatorChar;
             Site = site;
             AppDomain.CurrentDomain.SetData(".appPath", site);
             AppDomain.CurrentDomain.SetData(".appVPath", "/");

@@ -21,7 +21,7 @@ namespace WyglClass.Tests
         public void RefusedPostIsRecordedWithTheConfiguredMessageUntilResent()
         {
             string connectionString = StartDatabase();
-            // the schema's tables (010_WebRoot/src/App_Data); this test's rows under its own IDs
+            // the schema's tables (WebRoot/src/App_Data); this test's rows under its own IDs
             Execute(connectionString, @"DELETE FROM Wygl_Charge_ParkingCloudErrorRecord
 DELETE FROM Wygl_Charge_ParkingCloudErrorMsg
 DELETE FROM Wygl_Tenement_AutoRecord WHERE ID IN (9005, 9006)

@@ -22,7 +22,7 @@ namespace WyglClass.Tests
             using (SqlConnection c = new SqlConnection(connectionString))
             {
                 c.Open();
-                // the schema's tables (010_WebRoot/src/App_Data); this test's bills 9001 and 9002
+                // the schema's tables (WebRoot/src/App_Data); this test's bills 9001 and 9002
                 new SqlCommand(@"DELETE FROM SH_InterfaceLog WHERE BillID IN (9001, 9002)
 DELETE FROM SH_StoreHouseBill WHERE ID IN (9001, 9002)
 SET IDENTITY_INSERT SH_StoreHouseBill ON

@@ -1,5 +1,5 @@
 // Example of the workflow engine's part (the engine is an outside server and is not rebuilt here): it creates a
-// process's handler (a BelleRia.BPMWorkFlow.CustomBPMHandler of 002_PrideNex/src/Process) as the engine would, with
+// process's handler (a BelleRia.BPMWorkFlow.CustomBPMHandler of PrideNex/src/Process) as the engine would, with
 // the task and step it acts on, and calls its hooks in the engine's order: the Before* check first, the action only
 // where the check returns true, printing what each hook returns. No engine logic beyond that order: the task, its
 // steps and the form data are the rows and the XML given to it.

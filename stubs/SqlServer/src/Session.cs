@@ -4,7 +4,7 @@
 // PostgreSQL as parameters; IF / ELSE / WHILE / BEGIN..END / TRY..CATCH are followed here.
 //
 // Stored procedures (for the schema writers): the project's procedures are T-SQL, in the schema
-// files (010_WebRoot/src/App_Data/*.sql, batches separated by GO, loaded in name order through this
+// files (WebRoot/src/App_Data/*.sql, batches separated by GO, loaded in name order through this
 // endpoint by start-db.sh as sqlcmd would load them into SQL Server).
 //   * CREATE PROCEDURE / ALTER PROCEDURE / CREATE OR ALTER PROCEDURE, as the whole batch, keeps the
 //     procedure's text (src/Modules.cs); DROP PROCEDURE [IF EXISTS] removes it.
