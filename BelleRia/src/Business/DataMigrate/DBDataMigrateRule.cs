@@ -780,7 +780,7 @@ namespace BelleRia.Business.DataMigrate
                         sb.Append(" where ID=@ID");
                         ParameterList ps1 = new ParameterList();
                         ps1.addParameter("@ID", id);
-                        ps1.addParameter("@PrecinctDeleted", ((int)1).ToString());
+                        ps1.addParameter("@PrecinctDeleted", 1.ToString());
                         ps1.addParameter("@PrecinctDelUserID", SystemUsers.UserID.ToString());
                         ps1.addParameter("@PrecinctDelUserName", SystemUsers.UserName.ToString());
                         ps1.addParameter("@PrecinctDelTime", DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss"));

@@ -521,7 +521,7 @@ namespace WebRoot.OfficeManagement.RoutinelyManager.News
 
                         System.Collections.Hashtable addParams = new System.Collections.Hashtable();
 
-                        addParams.Add("TypeID", (int)1);//资源类型：1：信息，2：多媒体
+                        addParams.Add("TypeID", 1);//资源类型：1：信息，2：多媒体
                         addParams.Add("KindID", pageData.getValue("resourceKind"));
                         addParams.Add("keyWords", pageData.getValue("keyWords"));
 
@@ -540,7 +540,7 @@ namespace WebRoot.OfficeManagement.RoutinelyManager.News
 
                         addParams.Add("State", PublicFuction.CStrToSnt(pageData.getValue("pRange")));
                         addParams.Add("FromBy", pageData.getValue("fromBy"));
-                        addParams.Add("Hits", (int)0);
+                        addParams.Add("Hits", 0);
                         addParams.Add("FileId", FileIDNum);
                         addParams.Add("ImgFileID", imgFileID.Value);
                         addParams.Add("MobileImgFileID", mobileFileID.Value);
