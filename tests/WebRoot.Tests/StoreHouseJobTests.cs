@@ -535,7 +535,7 @@ namespace WebRoot.Tests
         public void PartyAMaterialImportSavesTheRowsOfKnownAssetCodesAndRefusesTheOthers()
         {
             NewMaterial("IM" + Run, "地砖" + Run);
-            // the uploaded sheet as PartyAMaterialUpload.2 keeps it in the session (its template's columns)
+            // the uploaded sheet as PartyAMaterialUploadFull keeps it in the session (its template's columns)
             DataTable sheet = new DataTable("dt0");
             string[] columns = { "甲供材类型", "材料类别", "资产分类编码", "SAP物料编码", "资产名称", "品牌", "规格", "型号", "色号", "单位", "单价", "单位/最小单位换算比例", "供应商编码", "供应商", "供应商版本", "供货周期", "使用位置", "备注" };
             foreach (string c in columns) sheet.Columns.Add(c);

@@ -1,4 +1,4 @@
-<%@ Page Language="C#" AutoEventWireup="true" CodeBehind="MaterialScrapDisposalBillDetail.2.aspx.cs" Inherits="WebRoot.StoreHouseManagementNew.Report.MaterialScrapDisposalBillDetailView" %>
+<%@ Page Language="C#" AutoEventWireup="true" CodeBehind="MaterialScrapDisposalBillDetailView.aspx.cs" Inherits="WebRoot.StoreHouseManagementNew.Report.MaterialScrapDisposalBillDetailView" %>
 <%@ Register TagPrefix="cc1" Namespace="WebRoot.ExtendControl" Assembly="WebRoot" %>
 <!DOCTYPE html>
 <html>

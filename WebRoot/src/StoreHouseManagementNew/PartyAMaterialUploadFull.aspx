@@ -1,4 +1,4 @@
-<%@ Page Language="C#" AutoEventWireup="true" CodeBehind="PartyAMaterialUpload.2.aspx.cs" Inherits="WebRoot.StoreHouseManagementNew.PartyAMaterialUploadFull" %>
+<%@ Page Language="C#" AutoEventWireup="true" CodeBehind="PartyAMaterialUploadFull.aspx.cs" Inherits="WebRoot.StoreHouseManagementNew.PartyAMaterialUploadFull" %>
 <!DOCTYPE html>
 <html>
 <head runat="server">
