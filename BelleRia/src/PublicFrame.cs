@@ -229,6 +229,32 @@ namespace BelleRia
             return true;
         }
 
+        private static readonly string[] ConditionOperators = { "=", "<>", "!=", "<", ">", "<=", ">=", "LIKE", "IN", "NOT IN", "EQUEL", "YES", "NO" };
+
+        /// <summary>
+        /// 条件中写入SQL的别名、列名、表名只含字母数字下划线（LIKE 的列名以^相隔，外查以-代_），运算符为 FormatCondition 所处理的；不然此条件不写入SQL
+        /// </summary>
+        private static bool IsSqlCondition(string[] c)
+        {
+            string type = c[2].ToUpper();
+            if (type == "+")
+                return c.Length > 7 && IsSqlName(c[0]) && IsSqlName(c[1]) && IsSqlName(c[3]) && IsSqlName(c[4]);
+            if (type == "M")
+                return true;
+            if (c.Length < 4 || !IsSqlName(c[0]) || !IsSqlName(type == "S" && c[3].ToUpper() == "LIKE" ? c[1].Replace("^", "") : c[1])
+                || Array.IndexOf(ConditionOperators, c[3].ToUpper()) < 0)
+                return false;
+            if (type == "OUT" && (c.Length == 8 || c.Length == 10 || c.Length == 12))
+            {
+                for (int k = 5; k < c.Length; k++)
+                {
+                    if ((k < 8 || k % 2 == 0) && !IsSqlName(c[k].Replace("-", "_")))
+                        return false;
+                }
+            }
+            return true;
+        }
+
         private static string ToSqlInList(string val)
         {
             string[] items = val.Split(',');
@@ -258,7 +284,7 @@ namespace BelleRia
                 if (!String.IsNullOrEmpty(AndString[i]))
                 {
                     string[] Condition = AndString[i].Split('_');
-                    if (Condition.Length > 2)
+                    if (Condition.Length > 2 && IsSqlCondition(Condition))
                     {
                         switch (Condition[2].ToUpper())
                         {
