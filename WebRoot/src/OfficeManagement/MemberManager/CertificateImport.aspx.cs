@@ -244,13 +244,19 @@ namespace WebRoot.OfficeManagement.MemberManager
 
         private DataTable Query(string dBTableName, string Condition)
         {
+            DataTable dt = new DataTable();
+            ParameterList paraOut = new ParameterList();
+            paraOut.addParameter("@DBTableName", SqlDbType.NVarChar, 200, dBTableName);
+            DataSource.Query("Select DBTableName From System_SystemDataUpload Where DBTableName=@DBTableName", paraOut, dt);
+            if (dt.Rows.Count <= 0)
+                return dt;
             string Query = @"Select A.* 
- from " + dBTableName + @" a 
+ from " + dt.Rows[0]["DBTableName"] + @" a 
  Where 1=1 
 ";
             if (Condition != null)
                 Query = Query + Condition;
-            DataTable dt = new DataTable();
+            dt = new DataTable();
             DataSource.Query(Query, null, dt);
             return dt;
         }
