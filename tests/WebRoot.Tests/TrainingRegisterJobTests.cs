@@ -228,6 +228,17 @@ namespace WebRoot.Tests
         }
 
         [Fact]
+        public void TheNoticeEditListsTheClassesOfItsResource()
+        {
+            SignIn();
+            long classId = NewTrainingClass("列班" + Mark, 100);
+            long resourceId = Scalar("SELECT ResourceID FROM Register_TrainingClass WHERE ID = " + classId);
+            string grid = Text(new RM.TrainingClassEdit().Grid(20, 1, "A_ResourceID_I_=_" + resourceId + "§"));
+            Assert.Contains("<Count>1</Count>", grid);
+            Assert.Contains("列班" + Mark, grid);
+        }
+
+        [Fact]
         public void ANewTrainingNoticeKeepsItsCourseStartDate()
         {
             SignIn();

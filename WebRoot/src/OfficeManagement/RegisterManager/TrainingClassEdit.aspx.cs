@@ -411,7 +411,7 @@ namespace WebRoot.OfficeManagement.RegisterManager
             CurrentPage--;//当前页码；
             CurrentPage = (CurrentPage < 0 ? 0 : CurrentPage);
             TrainingClass entity = new TrainingClass();
-            DataTable dt = entity.Query(Condition);
+            DataTable dt = entity.Query(PublicFrame.FormatCondition(Condition));
             if (dt == null)
             {
                 PageString.Append("<TABLE>");
