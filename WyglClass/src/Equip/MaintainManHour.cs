@@ -34,7 +34,7 @@ namespace WyglClass.Equip
                          " left join Wygl_Equip_Maintain  b on a.MaintainID=b.ID\r\n" +
                          " left join System_Users c on a.MaintianManID = c.UserID\r\n" +
                          " left join System_Department d on c.DepartmentID = d.DepartmentID\r\n" +
-                         " where 1=1 " + SqlWhere + " and d.DepartmentID in" + DepartmentIDs + "\r\n" +
+                         " where 1=1 " + SqlWhere + " and d.DepartmentID in(" + ToIdList((DepartmentIDs ?? "").Trim('(', ')', ' ')) + ")\r\n" +
                          " group by MaintianManID  \r\n" +
                          " select a.*,isnull(b.UserName,'') MaintianManName,isnull(d.DepartmentName,'') +' '+isnull(c.DepartmentName,'') DepartmentName from #temp a \r\n" +
                          " left join System_Users b on a.MaintianManID = b.UserID\r\n" +
