@@ -82,5 +82,21 @@ SET IDENTITY_INSERT SH_StoreHouseBill OFF");
             Assert.Equal(0m, Convert.ToDecimal(balance.Rows[0]["Balance"]));
             Assert.Equal(3m, Convert.ToDecimal(balance.Rows[0]["FreezeAmount"]));
         }
+
+        [Fact]
+        public void LossBillKeepsRemarksWithAnApostrophe()
+        {
+            string connectionString = Prepare();
+            string today = DateTime.Today.ToString("yyyy-MM-dd");
+            // fields: -, material code, batch, price, amount, value, bought, sent out, check result, remark, source line
+            int rc = new StoreHouseBill().addLoss("T45-LOSS2", true, today, "9015", "9045", "1", "1", "1", "O'Neil's van",
+                new[] { "0&T45-M1&T45-B1&2&1&2&&&&dropped at O'Neil's&0" }, "1");
+
+            Assert.True(rc > 0, "addLoss returned " + rc);
+            DataTable saved = Query(connectionString, "SELECT b.Remark, d.Remark AS LineRemark FROM SH_StoreHouseBill b JOIN SH_StoreHouseBillDetail d ON d.StoreHouseBillID = b.ID WHERE b.BillNo = 'T45-LOSS2'");
+            Assert.Equal(1, saved.Rows.Count);
+            Assert.Equal("O'Neil's van", saved.Rows[0]["Remark"]);
+            Assert.Equal("dropped at O'Neil's", saved.Rows[0]["LineRemark"]);
+        }
     }
 }

@@ -33,6 +33,15 @@ namespace WyglClass.StoreHouse
             {
                 return -3;
             }
+            StoreHouseID = SqlNumber(StoreHouseID);
+            InOutUserID = SqlNumber(InOutUserID);
+            CreateUserID = SqlNumber(CreateUserID);
+            UpdateUserID = SqlNumber(UpdateUserID);
+            LossCheckUserID = SqlNumber(LossCheckUserID);
+            BillNo = SqlText(BillNo);
+            InOutOpDate = SqlText(InOutOpDate);
+            Flag = SqlText(Flag);
+            Remark = SqlText(Remark);
 
             string sqlStr = "INSERT INTO SH_StoreHouseBill(BillNo,StoreHouseID,InStoreHouseID,InOutOpdate,BusinessFlag,InOutUserID,CreateUserID,UpdateUserID,Remark,LossCheckUserID) " +
                                 "VALUES('" + BillNo + "'," + StoreHouseID + "," + StoreHouseID + ",'" + InOutOpDate + "','" + Flag + "'," + InOutUserID + "," + CreateUserID + "," + UpdateUserID + ",'" + Remark + "'," + LossCheckUserID + ") ";
@@ -44,16 +53,16 @@ namespace WyglClass.StoreHouse
                 {
                     i++;
                     string OrderID = i.ToString();
-                    string MaterialCode = billdetail.Split('&')[1];
-                    string BatchNo = billdetail.Split('&')[2];
-                    string Price = billdetail.Split('&')[3];
-                    string Amount = billdetail.Split('&')[4];
-                    string Balance = billdetail.Split('&')[5];
-                    string LossMaterialBuyDate = billdetail.Split('&')[6];
-                    string LossMaterialOutDate = billdetail.Split('&')[7];
-                    string LossCheckResult = billdetail.Split('&')[8];
-                    string DetailRemark = billdetail.Split('&')[9];
-                    string fromDetialID = billdetail.Split('&')[10];
+                    string MaterialCode = SqlText(billdetail.Split('&')[1]);
+                    string BatchNo = SqlText(billdetail.Split('&')[2]);
+                    string Price = SqlNumber(billdetail.Split('&')[3]);
+                    string Amount = SqlNumber(billdetail.Split('&')[4]);
+                    string Balance = SqlNumber(billdetail.Split('&')[5]);
+                    string LossMaterialBuyDate = SqlText(billdetail.Split('&')[6]);
+                    string LossMaterialOutDate = SqlText(billdetail.Split('&')[7]);
+                    string LossCheckResult = SqlText(billdetail.Split('&')[8]);
+                    string DetailRemark = SqlText(billdetail.Split('&')[9]);
+                    string fromDetialID = SqlText(billdetail.Split('&')[10]);
                     sqlStrDetail = sqlStrDetail + " SELECT @MaterialID=ID FROM Sh_Material   with (nolock) WHERE MaterialCode='" + MaterialCode + "' " +
                                                 " SELECT @BillID=ID FROM SH_StoreHouseBill   with (nolock) where BillNo='" + BillNo + "' " +
                                            "INSERT INTO Sh_StoreHouseBillDetail(StoreHouseBillID,OrderID,MaterialID,BatchNo,Price,Amount,Balance,UpdateUserID,LossMaterialBuyDate,LossMaterialOutDate,LossCheckResult,Remark,fromDetialID)" +
@@ -78,7 +87,7 @@ namespace WyglClass.StoreHouse
             for (int i = 0; i < dtdd.Rows.Count; i++)
             {
                 string StoreHouseID = dtdd.Rows[i]["StoreHouseID"].ToString();
-                string BatchNo = dtdd.Rows[i]["BatchNo"].ToString();
+                string BatchNo = SqlText(dtdd.Rows[i]["BatchNo"].ToString());
                 string MaterialID = dtdd.Rows[i]["MaterialID"].ToString();
                 string Amount = dtdd.Rows[i]["Amount"].ToString();
                 string Price = dtdd.Rows[i]["Price"].ToString();
@@ -104,7 +113,7 @@ namespace WyglClass.StoreHouse
                 for (int i = 0; i < dtdd.Rows.Count; i++)
                 {
                     string StoreHouseID = dtdd.Rows[i]["StoreHouseID"].ToString();
-                    string BatchNo = dtdd.Rows[i]["BatchNo"].ToString();
+                    string BatchNo = SqlText(dtdd.Rows[i]["BatchNo"].ToString());
                     string MaterialID = dtdd.Rows[i]["MaterialID"].ToString();
                     string Amount = dtdd.Rows[i]["Amount"].ToString();
                     string Price = dtdd.Rows[i]["Price"].ToString();
@@ -137,7 +146,20 @@ namespace WyglClass.StoreHouse
             MonthClosing BB = new MonthClosing();
             BB.DoPreMonthClosing(YearF, MonthF, UpdateUserID, StoreHouseID);
             #endregion
-
+            ID = SqlNumber(ID);
+            BuyBillID = SqlNumber(BuyBillID);
+            StoreHouseID = SqlNumber(StoreHouseID);
+            PurveyID = SqlNumber(PurveyID);
+            IsEstimated = SqlNumber(IsEstimated);
+            InOutUserID = SqlNumber(InOutUserID);
+            UpdateUserID = SqlNumber(UpdateUserID);
+            BillNo = SqlText(BillNo);
+            InOutOpDate = SqlText(InOutOpDate);
+            PurveyCompanyName = SqlText(PurveyCompanyName);
+            InVoiceNo = SqlText(InVoiceNo);
+            UpdateDate = SqlText(UpdateDate);
+            Remark = SqlText(Remark);
+            ManuBillNo = SqlText(ManuBillNo);
 
             string sqlStr = "UPDATE SH_StoreHouseBill SET BillNo='" + BillNo + "'" +
                             ",BuyBillID=" + BuyBillID + ",InVoiceNo='" + InVoiceNo +
@@ -159,24 +181,24 @@ namespace WyglClass.StoreHouse
                 {
                     i++;
                     string OrderID = i.ToString();
-                    string MaterialApplyBuyDetailID = billdetail.Split('&')[0];//申购单详细ID
-                    string MaterialCode = billdetail.Split('&')[1];
+                    string MaterialApplyBuyDetailID = SqlNumber(billdetail.Split('&')[0]);//申购单详细ID
+                    string MaterialCode = SqlText(billdetail.Split('&')[1]);
                     string BatchNo = BillNo;
-                    string Price = billdetail.Split('&')[3];
-                    string Amount = billdetail.Split('&')[4];
-                    string Balance = billdetail.Split('&')[5];
-                    string DetailRemark = billdetail.Split('&')[6];
-                    string Purvey = billdetail.Split('&')[7];
-                    string DetailPurveyID = billdetail.Split('&')[8];
-                    string PurveyPhone = billdetail.Split('&')[9];
-                    string ProductDate = billdetail.Split('&')[10];
-                    string ValidDate = billdetail.Split('&')[11];
+                    string Price = SqlNumber(billdetail.Split('&')[3]);
+                    string Amount = SqlNumber(billdetail.Split('&')[4]);
+                    string Balance = SqlNumber(billdetail.Split('&')[5]);
+                    string DetailRemark = SqlText(billdetail.Split('&')[6]);
+                    string Purvey = SqlText(billdetail.Split('&')[7]);
+                    string DetailPurveyID = SqlText(billdetail.Split('&')[8]);
+                    string PurveyPhone = SqlText(billdetail.Split('&')[9]);
+                    string ProductDate = SqlText(billdetail.Split('&')[10]);
+                    string ValidDate = SqlText(billdetail.Split('&')[11]);
                     string NoTaxAmount = "";
                     string TaxRate = "";
                     if (billdetail.Split('&').Length > 13)
                     {
-                        NoTaxAmount = billdetail.Split('&')[12];
-                        TaxRate = billdetail.Split('&')[13];
+                        NoTaxAmount = SqlNumber(billdetail.Split('&')[12]);
+                        TaxRate = SqlText(billdetail.Split('&')[13]);
                     }
                     sqlStrDetail = sqlStrDetail + " SELECT @MaterialID=ID FROM Sh_Material   with (nolock) WHERE MaterialCode='" + MaterialCode + "' " +
                                                         " SELECT @BillID=ID FROM SH_StoreHouseBill  with (nolock)  where BillNo='" + BillNo + "' " +
@@ -295,6 +317,23 @@ namespace WyglClass.StoreHouse
             MonthClosing BB = new MonthClosing();
             BB.DoPreMonthClosing(YearF, MonthF, UpdateUserID, StoreHouseID);
             #endregion
+            ID = SqlNumber(ID);
+            Flag = SqlNumber(Flag);
+            StoreHouseID = SqlNumber(StoreHouseID);
+            PurveyID = SqlNumber(PurveyID);
+            IsEstimated = SqlNumber(IsEstimated);
+            InOutUserID = SqlNumber(InOutUserID);
+            UpdateUserID = SqlNumber(UpdateUserID);
+            BillNo = SqlText(BillNo);
+            InOutOpDate = SqlText(InOutOpDate);
+            BalanceDate = SqlText(BalanceDate);
+            InvoiceDate = SqlText(InvoiceDate);
+            sBillType = SqlText(sBillType);
+            PurveyCompanyName = SqlText(PurveyCompanyName);
+            UpdateDate = SqlText(UpdateDate);
+            Remark = SqlText(Remark);
+            InvoiceNo = SqlText(InvoiceNo);
+            ManuBillNo = SqlText(ManuBillNo);
 
             string sqlStr = "UPDATE SH_StoreHouseBill SET BillNo='" + BillNo + "'" +
                             ",BuyBillID=0" +
@@ -324,30 +363,30 @@ namespace WyglClass.StoreHouse
                 {
                     i++;
                     string OrderID = i.ToString();
-                    string MaterialCode = billdetail.Split('&')[1];
-                    string BatchNo = billdetail.Split('&')[2];
-                    string Price = billdetail.Split('&')[3];
-                    string Amount = billdetail.Split('&')[4];
-                    string Balance = billdetail.Split('&')[5];
-                    string NoTaxAmount = billdetail.Split('&')[6];
-                    string TaxRate = billdetail.Split('&')[7];
-                    string Application = billdetail.Split('&')[8];
-                    string DetailRemark = billdetail.Split('&')[9];
-                    string Purvey = billdetail.Split('&')[10];
-                    string DetailPurveyID = billdetail.Split('&')[11];
-                    string PurveyPhone = billdetail.Split('&')[12];
+                    string MaterialCode = SqlText(billdetail.Split('&')[1]);
+                    string BatchNo = SqlText(billdetail.Split('&')[2]);
+                    string Price = SqlNumber(billdetail.Split('&')[3]);
+                    string Amount = SqlNumber(billdetail.Split('&')[4]);
+                    string Balance = SqlNumber(billdetail.Split('&')[5]);
+                    string NoTaxAmount = SqlNumber(billdetail.Split('&')[6]);
+                    string TaxRate = SqlText(billdetail.Split('&')[7]);
+                    string Application = SqlText(billdetail.Split('&')[8]);
+                    string DetailRemark = SqlText(billdetail.Split('&')[9]);
+                    string Purvey = SqlText(billdetail.Split('&')[10]);
+                    string DetailPurveyID = SqlText(billdetail.Split('&')[11]);
+                    string PurveyPhone = SqlText(billdetail.Split('&')[12]);
 
                     string ProductDate = "";
                     string ValidDate = "";
 
                     if (IsProductDate == "0")
                     {
-                        ProductDate = billdetail.Split('&')[13];
-                        ValidDate = billdetail.Split('&')[14];
+                        ProductDate = SqlText(billdetail.Split('&')[13]);
+                        ValidDate = SqlText(billdetail.Split('&')[14]);
                     }
                     else
                     {
-                        ValidDate = billdetail.Split('&')[13];
+                        ValidDate = SqlText(billdetail.Split('&')[13]);
                     }
                     sqlStrDetail = sqlStrDetail + " SELECT @MaterialID=ID FROM Sh_Material   with (nolock) WHERE MaterialCode='" + MaterialCode + "' " +
                                                        " SELECT @BillID=ID FROM SH_StoreHouseBill  with (nolock)  where BillNo='" + BillNo + "' " +
