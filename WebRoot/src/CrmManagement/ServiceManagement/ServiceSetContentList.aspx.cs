@@ -1,5 +1,6 @@
 using System;
 using System.Data;
+using System.Linq;
 using System.Web;
 using System.Web.Security;
 using System.Web.UI;
@@ -47,7 +48,7 @@ namespace WebRoot.CrmManagement.ServiceManagement
                 model.Content = arr[2];
                 model.CreateDate = arr[3];
 
-                sqlWhere = arr[4];
+                sqlWhere = BelleRia.PublicFrame.FormatCondition(arr.Skip(4).ToArray());
 
             }
 
