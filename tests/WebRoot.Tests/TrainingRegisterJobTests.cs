@@ -182,6 +182,23 @@ namespace WebRoot.Tests
         }
 
         [Fact]
+        public void PermitPrintListsTheStudentsOfTheTermItIsOpenedFor()
+        {
+            SignIn();
+            long term = NewTerm(Mark + "p", 2);
+            PermitPrintPage page = new PermitPrintPage();
+            Post(page, "/OfficeManagement/RegisterManager/Training/MemberPermitPrint.aspx?Condition=" + HttpUtility.UrlEncode("A_TermID_I_=_" + term + "§"), "");
+            Assert.Equal(2, page.Permits.Items.Count);
+        }
+
+        /// <summary>The permit print with the repeater its markup declares.</summary>
+        class PermitPrintPage : RM.Training.MemberPermitPrint
+        {
+            public PermitPrintPage() { rptPermit = new System.Web.UI.WebControls.Repeater(); }
+            public System.Web.UI.WebControls.Repeater Permits { get { return rptPermit; } }
+        }
+
+        [Fact]
         public void FeedbackIsRepliedAndTeachingEvaluationsListed()
         {
             SignIn();

@@ -32,7 +32,7 @@ namespace WebRoot.OfficeManagement.RegisterManager.Training
             DataTable dtValue = param.queryParam(" and  ParamTypeID='10403015' and  ParamValueID=0 ");
             cID = dtValue.Rows[0]["ParamValue"].ToString();
 
-            string condition = PublicFuction.CNullToStr(Request.QueryString["Condition"]);
+            string condition = BelleRia.PublicFrame.FormatCondition(PublicFuction.CNullToStr(Request.QueryString["Condition"]));
             int totalCount = 0;
             this.rptPermit.DataSource = new TermStudent().GetByQuery(100, 0, condition, null, out totalCount);
             this.rptPermit.DataBind();
