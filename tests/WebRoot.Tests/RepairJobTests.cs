@@ -176,6 +176,17 @@ namespace WebRoot.Tests
         }
 
         [Fact]
+        public void VisaIsSavedUnderTheSignedInUserNotTheUserIDThePagePosts()
+        {
+            RepairVisaAdd page = new RepairVisaAdd();
+            long visa = TreeCode(page.Save(0, "签证人" + tag, 0, 1, "", 0, "", "", "", 0, 0, 0, 0, "", 0, precinctID.ToString(), 0, ""));
+            Assert.Equal(visa, TreeCode(page.Save(visa, "签证人" + tag, 0, 1, "", 90015, "", "", "", 0, 0, 0, 0, "", 0, precinctID.ToString(), 0, "")));
+            DataRow row = Rows("SELECT CreateUserID, UpdateUserID FROM SR_RepairVisa WHERE ID = " + visa).Rows[0];
+            Assert.Equal(1L, PublicFuction.CNullToInt64(row["CreateUserID"]));
+            Assert.Equal(1L, PublicFuction.CNullToInt64(row["UpdateUserID"]));
+        }
+
+        [Fact]
         public void DeletingATopConstructionUnitRemovesItsTeamsFromTheListAndThePicker()
         {
             long unit = TreeCode(new RepairConstructionAddTop().Save(0, 0, "D" + tag, "删单位" + tag, 0, 1, "", 1, 0));

@@ -150,6 +150,7 @@ namespace WebRoot.CrmManagement.RepairManagement
         [AjaxPro.AjaxMethod(AjaxPro.HttpSessionStateRequirement.Read)]
         public String Save(long iD, string  className,long parentID, int orderID, string remark, long userID, string Brand, string Unit, string JY, double MaterialPrice, double MaterialLoss, double OtherFee, double DismantlePrice, string Code, int IsClose, string PrecinctID,int CalTaxRate,string VisaNo)
         {
+            userID = PublicFuction.CNullToInt64(HttpContext.Current.Session["UserID"]);
             ReturnCode rc = bllRepairVisa.TreeInsertUpdate(iD, parentID, className, orderID, remark, userID, Brand, Unit, JY, MaterialPrice, MaterialLoss, OtherFee, DismantlePrice, Code, IsClose, PrecinctID,CalTaxRate, VisaNo);
             if (rc.Code == -1)
                 rc.Summary = "总序号重复";
