@@ -10,7 +10,7 @@ using Xunit;
 
 namespace RegisterManager.Tests
 {
-    // Activities (CreditManager / NorsalixCreditPlatform / StarRating / PractitionersInfo / ActivityRegister activity lists),
+    // Activities (CreditManager / NorsalixCreditPlatform / StarRating / PractitionersInfo / ActivityRegister activity lists; StarRating / PractitionersInfo activity saves),
     // members' declarations, star rating, practitioners' information, third parties, company score settings and meetings.
     [Collection("register database")]
     public class ActivityJobTests
@@ -42,6 +42,32 @@ namespace RegisterManager.Tests
             Assert.StartsWith("-9011#", page.Delete(open));
             Assert.StartsWith("100#", page.Delete(expired));
             Assert.Contains("<Count>1</Count>", Microsoft.JScript.GlobalObject.unescape(page.Grid(20, 1, "a_Title_S_LIKE_" + mark + "§")));
+        }
+
+        /// <summary>A file the signed-in user (1) uploaded for an activity not saved yet; returns its row ID.</summary>
+        static string PendingFile(string mark)
+        {
+            return Db.Value("INSERT INTO System_File (FileID, FileName, CreateUserID) VALUES (0, N'" + mark + ".doc', 1)\nSELECT SCOPE_IDENTITY()");
+        }
+
+        [Fact]
+        public void PractitionersActivityIsSavedUnderTheSignedInUserNotTheUserIDThePagePosts()
+        {
+            string mark = Db.Mark(), file = PendingFile(mark);
+            Db.SignedIn();
+            new WebRoot.OfficeManagement.PractitionersInfo.ActivityAdd().Save(0, mark + "季报", "内容", "2026-01-01", "2026-01-01", 30, 1, 0, 0, "1", 2026);
+            Assert.Equal("1", Db.Value("SELECT CreateBy FROM WEB_Resource WHERE Title = N'" + mark + "季报'"));
+            Assert.Equal(Db.Value("SELECT FileId FROM WEB_Resource WHERE Title = N'" + mark + "季报'"), Db.Value("SELECT FileID FROM System_File WHERE ID = " + file));
+        }
+
+        [Fact]
+        public void StarRatingActivityIsSavedUnderTheSignedInUserNotTheUserIDThePagePosts()
+        {
+            string mark = Db.Mark(), file = PendingFile(mark);
+            Db.SignedIn();
+            Assert.True(WebRoot.OfficeManagement.StarRating.ActivityAdd.Save(0, mark, "", "内容", "2026-01-01", "2026-01-01", "2026-02-01", 1, 0, 0, "1", "2027-01-01", 0, "1").Code >= 0);
+            Assert.Equal("1", Db.Value("SELECT CreateBy FROM WEB_Resource WHERE Title = N'" + mark + "'"));
+            Assert.Equal(Db.Value("SELECT FileId FROM WEB_Resource WHERE Title = N'" + mark + "'"), Db.Value("SELECT FileID FROM System_File WHERE ID = " + file));
         }
 
         [Fact]

@@ -141,6 +141,7 @@ namespace WebRoot.OfficeManagement.PractitionersInfo
         [AjaxMethod(HttpSessionStateRequirement.Read)]
         public string Save(Int64 id, string title, string content, string publicDate, string startDate, int limitDay, int typeId, long fileId, Int64 userID, string memberType, int year)
         {
+            userID = PublicFuction.CNullToInt64(HttpContext.Current.Session["UserID"]);
             Hashtable ht = new Hashtable();
             if (fileId <= 0)
             {

@@ -238,6 +238,7 @@ namespace WebRoot.OfficeManagement.StarRating
         [System.Web.Services.WebMethod]
         public static ReturnCode Save(long id, string title, string keywords, string content, string publicDate, string startDate, string endDate, int typeId, long fileId, long userID, string memberType, string certificateValidityDate,int topDays, string registerType)
         {
+            userID = PublicFuction.CNullToInt64(HttpContext.Current.Session["UserID"]);
             System.Collections.Hashtable ht = new System.Collections.Hashtable();
 
             if (!(fileId > 0))
