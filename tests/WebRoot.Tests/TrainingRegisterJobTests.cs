@@ -134,6 +134,15 @@ namespace WebRoot.Tests
         }
 
         [Fact]
+        public void MessageToARegistrationIsLoggedUnderTheSignedInUserNotTheUserIDThePagePosts()
+        {
+            SignIn();
+            long reg = Scalar("INSERT INTO Register_MemberRegister (RegisterID, Status) VALUES ('M" + Mark + "', 2)\nSELECT SCOPE_IDENTITY()");
+            Assert.StartsWith("({Code:100,", new RM.MemberRegister_SendMsg().SendMsg(1, reg, "13900000001", "已通过审核", 0));
+            Assert.Equal(1, Scalar("SELECT UserID FROM Register_SendMsg WHERE MemberRegisterID = " + reg));
+        }
+
+        [Fact]
         public void InvoiceReportFindsARegistrationByThePaymentDateOfItsClass()
         {
             SignIn();

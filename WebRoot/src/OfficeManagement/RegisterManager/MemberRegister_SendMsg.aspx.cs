@@ -73,6 +73,7 @@ namespace WebRoot.OfficeManagement.RegisterManager
         [AjaxMethod(HttpSessionStateRequirement.Read)]
         public string SendMsg(int type, long id, string phones, string msg, long userID)
         {
+            userID = PublicFuction.CNullToInt64(HttpContext.Current.Session["UserID"]);
             ParameterList ps = new ParameterList();
             ps.addParameter("@ErrMsg", System.Data.SqlDbType.NVarChar, 500);
             ps.addParameter("@Type", System.Data.SqlDbType.Int, 8, type);
