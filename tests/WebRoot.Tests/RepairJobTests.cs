@@ -187,6 +187,18 @@ namespace WebRoot.Tests
         }
 
         [Fact]
+        public void ConstructionUnitAndTeamAreSavedUnderTheSignedInUserNotTheUserIDThePagePosts()
+        {
+            long unit = TreeCode(new RepairConstructionAddTop().Save(0, 0, "W" + tag, "签单位" + tag, 0, 1, "", 90015, 0));
+            long team = TreeCode(new RepairConstructionAdd().Save(0, precinctID, "WG" + tag, "签班组" + tag, unit, 1, "", 90015, 0, ""));
+            Assert.Equal(team, TreeCode(new RepairConstructionAdd().Save(team, precinctID, "WG" + tag, "签班组" + tag, unit, 1, "", 90015, 0, "")));
+            DataTable rows = Rows("SELECT CreateUserID, UpdateUserID FROM SR_RepairConstruction WHERE ID IN (" + unit + ", " + team + ") ORDER BY ID");
+            Assert.Equal(1L, PublicFuction.CNullToInt64(rows.Rows[0]["CreateUserID"]));
+            Assert.Equal(1L, PublicFuction.CNullToInt64(rows.Rows[1]["CreateUserID"]));
+            Assert.Equal(1L, PublicFuction.CNullToInt64(rows.Rows[1]["UpdateUserID"]));
+        }
+
+        [Fact]
         public void DeletingATopConstructionUnitRemovesItsTeamsFromTheListAndThePicker()
         {
             long unit = TreeCode(new RepairConstructionAddTop().Save(0, 0, "D" + tag, "删单位" + tag, 0, 1, "", 1, 0));

@@ -149,6 +149,7 @@ namespace WebRoot.CrmManagement.RepairManagement
         public string Save(long iD, long precinctID, string Code, string className, long parentID, int orderID, string remark,
             long userID, int IsClose, string PhoneNum) 
         {
+            userID = PublicFuction.CNullToInt64(HttpContext.Current.Session["UserID"]);
            ReturnCode rt= bllRepairConstruction.TreeInsertUpdate(iD, precinctID, Code, parentID, className, orderID, remark, userID, IsClose, PhoneNum);
             if (rt.Code == -100)
             {

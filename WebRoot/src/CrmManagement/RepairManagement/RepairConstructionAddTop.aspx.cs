@@ -90,6 +90,7 @@ namespace WebRoot.CrmManagement.RepairManagement
         public string Save(long iD, long precinctID, string Code, string Name, long parentID, int orderID, string remark,
             long userID, int IsClose)
         {
+            userID = PublicFuction.CNullToInt64(HttpContext.Current.Session["UserID"]);
             Authorization bllPermissionAgent = new Authorization(MenuID);
             if (iD > 0 ? !bllPermissionAgent.Modify : !bllPermissionAgent.Add)
             {
