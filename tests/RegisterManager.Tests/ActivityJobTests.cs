@@ -10,7 +10,7 @@ using Xunit;
 
 namespace RegisterManager.Tests
 {
-    // Activities (CreditManager / NorsalixCreditPlatform / StarRating / PractitionersInfo / ActivityRegister activity lists; StarRating / PractitionersInfo activity saves),
+    // Activities (CreditManager / NorsalixCreditPlatform / StarRating / PractitionersInfo / ActivityRegister activity lists; CreditManager / NorsalixCreditPlatform / ActivityRegister / StarRating / PractitionersInfo activity saves),
     // members' declarations, star rating, practitioners' information, third parties, company score settings and meetings.
     [Collection("register database")]
     public class ActivityJobTests
@@ -66,6 +66,36 @@ namespace RegisterManager.Tests
             string mark = Db.Mark(), file = PendingFile(mark);
             Db.SignedIn();
             Assert.True(WebRoot.OfficeManagement.StarRating.ActivityAdd.Save(0, mark, "", "内容", "2026-01-01", "2026-01-01", "2026-02-01", 1, 0, 0, "1", "2027-01-01", 0, "1").Code >= 0);
+            Assert.Equal("1", Db.Value("SELECT CreateBy FROM WEB_Resource WHERE Title = N'" + mark + "'"));
+            Assert.Equal(Db.Value("SELECT FileId FROM WEB_Resource WHERE Title = N'" + mark + "'"), Db.Value("SELECT FileID FROM System_File WHERE ID = " + file));
+        }
+
+        [Fact]
+        public void CreditActivityIsSavedUnderTheSignedInUserNotTheUserIDThePagePosts()
+        {
+            string mark = Db.Mark(), file = PendingFile(mark);
+            Db.SignedIn();
+            Assert.True(WebRoot.OfficeManagement.CreditManager.ActivityAdd.Save(0, mark, "", "内容", "2026-01-01", "2026-01-01", 30, 1, 0, 0, "1").Code >= 0);
+            Assert.Equal("1", Db.Value("SELECT CreateBy FROM WEB_Resource WHERE Title = N'" + mark + "'"));
+            Assert.Equal(Db.Value("SELECT FileId FROM WEB_Resource WHERE Title = N'" + mark + "'"), Db.Value("SELECT FileID FROM System_File WHERE ID = " + file));
+        }
+
+        [Fact]
+        public void NorsalixCreditActivityIsSavedUnderTheSignedInUserNotTheUserIDThePagePosts()
+        {
+            string mark = Db.Mark(), file = PendingFile(mark);
+            Db.SignedIn();
+            Assert.True(WebRoot.OfficeManagement.NorsalixCreditPlatform.ActivityAdd.Save(0, mark, "", "内容", "2026-01-01", "2026-01-01", 30, 1, 0, 0, "1").Code >= 0);
+            Assert.Equal("1", Db.Value("SELECT CreateBy FROM WEB_Resource WHERE Title = N'" + mark + "'"));
+            Assert.Equal(Db.Value("SELECT FileId FROM WEB_Resource WHERE Title = N'" + mark + "'"), Db.Value("SELECT FileID FROM System_File WHERE ID = " + file));
+        }
+
+        [Fact]
+        public void RegisterActivityIsSavedUnderTheSignedInUserNotTheUserIDThePagePosts()
+        {
+            string mark = Db.Mark(), file = PendingFile(mark);
+            Db.SignedIn();
+            new WebRoot.OfficeManagement.ActivityRegister.ActivityAdd_bellato().Save(0, mark, "", "内容", "2026-01-01", "2026-01-01", 30, 1, 0, 0, "1");
             Assert.Equal("1", Db.Value("SELECT CreateBy FROM WEB_Resource WHERE Title = N'" + mark + "'"));
             Assert.Equal(Db.Value("SELECT FileId FROM WEB_Resource WHERE Title = N'" + mark + "'"), Db.Value("SELECT FileID FROM System_File WHERE ID = " + file));
         }
@@ -150,6 +180,15 @@ namespace RegisterManager.Tests
             DataRow[] quarter = bll.GetQuarterData().Select("Year=2025 AND Quarter=1");
             Assert.Equal(1, quarter.Length);
             Assert.True(PublicFuction.CNullToInt(quarter[0]["PractitionersNum"]) >= 30);
+        }
+
+        [Fact]
+        public void PractitionersReportIsSentBackUnderTheSignedInUserNotTheUserIDThePagePosts()
+        {
+            string id = Db.Value("INSERT INTO Register_WebResourcePractitionersInfo (ResourceID, MemberID, status, PractitionersNum, ManagerNum) VALUES (" + Activity("10600117", Db.Mark(), 0) + ", 0, 1, 10, 1)\nSELECT SCOPE_IDENTITY()");
+            Db.SignedIn();
+            new WebRoot.OfficeManagement.PractitionersInfo.WebResourcePractitionersInfoReject().Reject(id, 0, "人数有误");
+            Assert.Equal("1", Db.Value("SELECT CheckerUserID FROM Register_WebResourcePractitionersInfo WHERE ID = " + id));
         }
 
         [Fact]

@@ -136,6 +136,7 @@ namespace WebRoot.OfficeManagement.ActivityRegister
         [AjaxPro.AjaxMethod(AjaxPro.HttpSessionStateRequirement.Read)]
         public string Save(long id, string title, string keywords, string content, string publicDate, string startDate, int limitDay, int typeId, long fileId, long userID, string memberType)
         {
+            userID = PublicFuction.CNullToInt64(HttpContext.Current.Session["UserID"]);
             Hashtable ht = new Hashtable();
             bool isNewFileId = false;
             if (!(fileId > 0))

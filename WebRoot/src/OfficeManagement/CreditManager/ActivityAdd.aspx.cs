@@ -144,6 +144,7 @@ namespace WebRoot.OfficeManagement.CreditManager
         [WebMethod]
         public static ReturnCode Save(long id , string title, string keywords, string content,  string publicDate, string startDate, int limitDay, int typeId, long fileId, long userID,string memberType)
         {
+            userID = PublicFuction.CNullToInt64(HttpContext.Current.Session["UserID"]);
             Hashtable ht = new Hashtable();
 
             if (!(fileId > 0))

@@ -21,6 +21,7 @@ namespace WebRoot.OfficeManagement.PractitionersInfo
         [AjaxPro.AjaxMethod(AjaxPro.HttpSessionStateRequirement.ReadWrite)]
         public string Reject(string ids, long userID,string checkerReason)
         {
+            userID = PublicFuction.CNullToInt64(HttpContext.Current.Session["UserID"]);
 
             BelleRia.Base.ReturnCode returnCode = bllWebResourcePractitionersInfo.Audit(ids, (byte)global::RegisterManager.Activity.WebResourcePractitionersInfoEntity.EnumStatus.Back, userID, checkerReason);
             return Microsoft.JScript.GlobalObject.escape(Newtonsoft.Json.JsonConvert.SerializeObject(returnCode));
