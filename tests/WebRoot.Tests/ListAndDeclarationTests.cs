@@ -10,8 +10,8 @@ using Xunit;
 namespace WebRoot.Tests
 {
     /// <summary>
-    /// The class-move list, the park-fee group message details and the member declarations (delete from the list, the audit
-    /// page's checkers) through their pages and library classes, on the database stand-in, signed in as the administrator.
+    /// The class-move list, the park-fee group message details and the member declarations (delete from the list, pass and fail,
+    /// the audit page's checkers, city audits) through their pages and library classes, on the database stand-in, signed in as the administrator.
     /// </summary>
     [Collection("site database")]
     public class ListAndDeclarationTests
@@ -51,6 +51,15 @@ namespace WebRoot.Tests
             Assert.Contains("<Count>1</Count>", grid);
             Assert.Contains("R" + Mark, grid);
             Assert.DoesNotContain("L" + Mark, grid);
+        }
+
+        [Fact]
+        public void ClassMoveIsRecordedUnderTheSignedInUserNotTheUserIDThePagePosts()
+        {
+            SignIn("/OfficeManagement/RegisterManager/Training/StudentList.aspx");
+            long termStudent = Scalar("INSERT INTO Register_TrainingTermStudent (TermID, MemberID, StudentNo) VALUES (0, 0, 'A" + Mark + "')\nSELECT SCOPE_IDENTITY()");
+            Assert.StartsWith("100#", GlobalObject.unescape(new OfficeManagement.RegisterManager.Training.StudentList().Alter(termStudent.ToString(), 0)));
+            Assert.Equal(1, Scalar("SELECT UserID FROM Register_TrainingTermStudentAlter WHERE TermStudentID = " + termStudent));
         }
 
         [Fact]
@@ -104,6 +113,32 @@ namespace WebRoot.Tests
             Assert.True(starRating.InsertCityAudit(new Hashtable { { "ProjectName", Mark } }, out cityAudit).Code >= 0 && cityAudit > 0);
             Assert.Equal(100, starRating.DeleteCityAudit(cityAudit.ToString()).Code);
             Assert.Equal(0, Scalar("SELECT COUNT(1) FROM Register_StarRating_CityAudit WHERE ID = " + cityAudit));
+        }
+
+        [Fact]
+        public void DeclarationsArePassedAndFailedUnderTheSignedInUserNotTheUserIDThePagePosts()
+        {
+            SignIn("/OfficeManagement/ActivityRegister/WebResourceActivityList.aspx");
+            string[] ids = new string[4];
+            for (int i = 0; i < ids.Length; i++)
+                ids[i] = Scalar("INSERT INTO Register_WebResourceActivity (ResourceID, MemberID, TypeID, status) VALUES (0, 0, 1, 2)\nSELECT SCOPE_IDENTITY()").ToString();
+            new OfficeManagement.ActivityRegister.WebResourceActivityList_bellato().Pass(ids[0], 0);
+            new OfficeManagement.ActivityRegister.WebResourceActivityList_bellato().NoPass(ids[1], "资料不全", 0);
+            new OfficeManagement.ActivityRegister.WebResourceActivityList_Garveria().Pass(ids[2], 0);
+            new OfficeManagement.ActivityRegister.WebResourceActivityList_Garveria().NoPass(ids[3], "资料不全", 0);
+            Assert.Equal(4, Scalar("SELECT COUNT(1) FROM Register_WebResourceActivity WHERE CheckerUserID = 1 AND ID IN (" + string.Join(",", ids) + ")"));
+        }
+
+        [Fact]
+        public void CityAuditIsSavedUnderTheSignedInUserNotTheUserIDThePagePosts()
+        {
+            SignIn("/OfficeManagement/StarRating/CityAuditEdit.aspx");
+            OfficeManagement.StarRating.CityAuditEdit page = new OfficeManagement.StarRating.CityAuditEdit();
+            page.Save(0, 2026, "城审" + Mark, "", "", 1, "", "", "2026-01-01", "2026-12-31", 90015);
+            long id = Scalar("SELECT ID FROM Register_StarRating_CityAudit WHERE ProjectName = N'城审" + Mark + "'");
+            page.Save(id, 2026, "城审" + Mark, "", "", 1, "", "", "2026-01-01", "2026-12-31", 90015);
+            Assert.Equal(1, Scalar("SELECT CreateUserID FROM Register_StarRating_CityAudit WHERE ID = " + id));
+            Assert.Equal(1, Scalar("SELECT UpdateUserID FROM Register_StarRating_CityAudit WHERE ID = " + id));
         }
 
         [Fact]

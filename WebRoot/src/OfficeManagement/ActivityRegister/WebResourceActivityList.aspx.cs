@@ -1661,6 +1661,7 @@ namespace WebRoot.OfficeManagement.ActivityRegister
         [AjaxMethod(HttpSessionStateRequirement.Read)]
         public string Pass(string ids,long userID)
         {
+            userID = PublicFuction.CNullToInt64(HttpContext.Current.Session["UserID"]);
             ReturnCode value = bllWebResourceActivity.Audit( ids, 3, "通过", userID);
             return GlobalObject.escape(JsonConvert.SerializeObject(value));
         }
@@ -1668,6 +1669,7 @@ namespace WebRoot.OfficeManagement.ActivityRegister
         [AjaxMethod(HttpSessionStateRequirement.Read)]
         public string NoPass(string ids, string rmk,long userID)
         {
+            userID = PublicFuction.CNullToInt64(HttpContext.Current.Session["UserID"]);
             ReturnCode value = bllWebResourceActivity.Audit( ids, 4, rmk, userID);
             return GlobalObject.escape(JsonConvert.SerializeObject(value));
         }

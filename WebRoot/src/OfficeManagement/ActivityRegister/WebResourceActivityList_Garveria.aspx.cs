@@ -1541,12 +1541,14 @@ namespace WebRoot.OfficeManagement.ActivityRegister
         [AjaxPro.AjaxMethodAttribute(AjaxPro.HttpSessionStateRequirement.Required)]
         public string Pass(string ids, long userID)
         {
+            userID = PublicFuction.CNullToInt64(HttpContext.Current.Session["UserID"]);
             ReturnCode r = bllWebResourceActivity.Audit(ids, 3, "通过", userID);
             return GlobalObject.escape(JsonConvert.SerializeObject(r));
         }
         [AjaxPro.AjaxMethodAttribute(AjaxPro.HttpSessionStateRequirement.Required)]
         public string NoPass(string ids, string rmk, long userID)
         {
+            userID = PublicFuction.CNullToInt64(HttpContext.Current.Session["UserID"]);
             ReturnCode r = bllWebResourceActivity.Audit(ids, 4, rmk, userID);
             return GlobalObject.escape(JsonConvert.SerializeObject(r));
         }

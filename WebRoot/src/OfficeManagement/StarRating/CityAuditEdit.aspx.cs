@@ -51,6 +51,7 @@ namespace WebRoot.OfficeManagement.StarRating
         public string Save(long id, int cityYear, string projectName, string companyName, string city, int projectType,
             string projectManger, string phone, string startDate, string endDate, long userID)
         {
+            userID = PublicFuction.CNullToInt64(HttpContext.Current.Session["UserID"]);
             ReturnCode code = new ReturnCode();
             Hashtable table = new Hashtable();
             table.Add("CityYear", cityYear);

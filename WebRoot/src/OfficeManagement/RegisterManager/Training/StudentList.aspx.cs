@@ -277,6 +277,7 @@ namespace WebRoot.OfficeManagement.RegisterManager.Training
         [AjaxPro.AjaxMethod(AjaxPro.HttpSessionStateRequirement.Read)]
         public string Alter(string ids, long userID)
         {
+            userID = PublicFuction.CNullToInt64(HttpContext.Current.Session["UserID"]);
             if (!new BelleRia.Base.Authorization(this.MenuID).Modify)
             {
                 throw new UnauthorizedAccessException();
