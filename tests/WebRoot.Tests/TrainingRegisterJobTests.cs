@@ -191,6 +191,18 @@ namespace WebRoot.Tests
         }
 
         [Fact]
+        public void ExamScoreIsRecordedUnderTheSignedInUserNotTheUserIDThePagePosts()
+        {
+            SignIn();
+            long member = Scalar("INSERT INTO Register_Member (RegisterID, MemberName) VALUES ('X" + Mark + "', N'考生')\nSELECT SCOPE_IDENTITY()");
+            Assert.StartsWith("100#", new RM.MemberExamScoreAdd().Save("0", "0", member.ToString(), "期中" + Mark, "80", "2026-12-22", "90015", ""));
+            long scoreId = Scalar("SELECT ID FROM Register_MemberExamScore WHERE ExamName = N'期中" + Mark + "'");
+            Assert.Equal(1, Scalar("SELECT UserID FROM Register_MemberExamScore WHERE ID = " + scoreId));
+            Assert.StartsWith("100#", new RM.MemberExamScoreAdd().Save(scoreId.ToString(), "0", member.ToString(), "期中" + Mark, "60", "2026-12-22", "90015", ""));
+            Assert.Equal(1, Scalar("SELECT UserID FROM Register_MemberExamScore WHERE ID = " + scoreId));
+        }
+
+        [Fact]
         public void FeedbackIsRepliedAndTeachingEvaluationsListed()
         {
             SignIn();
@@ -201,6 +213,15 @@ namespace WebRoot.Tests
             long permit = Scalar("INSERT INTO Register_MemberClassPermit (MemberID, TrainingClassID, StudentID) VALUES (0, 0, 1)\nSELECT SCOPE_IDENTITY()");
             Assert.StartsWith("100#", new RM.TeachingEvaluationDetail().Save(0, 0, permit, "法规", "张老师" + Mark, "实操", "李老师", "好", ""));
             Assert.Equal(1, new RegisterManagerLib.TeachingEvaluation().GetByQuery(20, 0, " and V.TheoryTeacher='张老师" + Mark + "'", "").Rows.Count);
+        }
+
+        [Fact]
+        public void FeedbackReplyIsRecordedUnderTheSignedInUserNotTheUserIDThePagePosts()
+        {
+            SignIn();
+            long fb = Scalar("INSERT INTO Register_Feedback (FeedbackTitle, IsReply) VALUES (N'答复人" + Mark + "', 0)\nSELECT SCOPE_IDENTITY()");
+            Assert.StartsWith("100#", Text(new RM.FeedbackAdd().Save(fb, 1, 0, "答复", "已处理")));
+            Assert.Equal(1, Scalar("SELECT ReplyUserID FROM Register_Feedback WHERE ID = " + fb));
         }
 
         [Fact]
@@ -234,6 +255,15 @@ namespace WebRoot.Tests
             Assert.Equal(1, notice.IsExist(roomId, 1));
             Assert.Contains("教室" + Mark, Text(new RM.TrainingNoticeList().Grid(20, 1, "A_NoticeTitle_S_LIKE_" + Mark + "§")));
             Assert.Contains("<fStartData><![CDATA[\n2026-12-25", Text(new RM.TrainingClassIndex().Grid(20, 1, "a_Title_S_LIKE_通知室班" + Mark + "§")));   // the notice's start date
+        }
+
+        [Fact]
+        public void TrainingNoticeIsSavedUnderTheSignedInUserNotTheUserIDThePagePosts()
+        {
+            SignIn();
+            Text(new RM.TrainingClassEdit().Save("0", "0", "90015", "通知人" + Mark, "", "2026-12-01", "2026-12-20", "协会", "2026-12-25", "30", "0",
+                0, "", "企业报名表", "个人报名表", 0, 0, 0, 0, "", "1111", 1, "", "", 0, "0", "0"));
+            Assert.Equal(1, Scalar("SELECT CreateBy FROM WEB_Resource WHERE Title = N'通知人" + Mark + "'"));
         }
 
         [Fact]
@@ -315,6 +345,21 @@ namespace WebRoot.Tests
             Assert.StartsWith("100#", Text(new RM.Training.StudentList().Delete(students.Rows[1]["ID"].ToString())));
             Assert.Equal(1, new global::RegisterManager.Training.TermStudent().GetStusNoByTermId(termId.ToString()).Rows.Count);
         }
+        [Fact]
+        public void TermGroupsCopiesAndMessagesAreRecordedUnderTheSignedInUserNotTheUserIDThePagePosts()
+        {
+            SignIn();
+            long term = NewTerm("G" + Mark, 1), other = NewTerm("H" + Mark, 0);
+            long student = Scalar("SELECT ID FROM Register_TrainingTermStudent WHERE TermID = " + term);
+            Scalar("UPDATE Register_Member SET Mobile = '13900000002' WHERE ID = (SELECT MemberID FROM Register_TrainingTermStudent WHERE ID = " + student + ")\nSELECT 0");
+            new RM.Training.TrainingGroupAdd().Save(term, "0,组" + Mark + ",1", 0);
+            Assert.Equal(1, Scalar("SELECT UserID FROM Register_TrainingGroup WHERE TermID = " + term));
+            new RM.Training.StudentCopyTo().CopyTo(other, student.ToString(), 0);
+            Assert.Equal(1, Scalar("SELECT UserID FROM Register_TrainingTermStudent WHERE TermID = " + other));
+            new RM.Training.StudentListSendMsg().SendMsg(student.ToString(), "", "开课通知", 0);
+            Assert.Equal(1, Scalar("SELECT UserID FROM Register_TrainingTermStudentMsg WHERE TermStudentID = " + student));
+        }
+
         [Fact]
         public void ExamAndEvaluationReportSumsTheScoresEntered()
         {

@@ -68,6 +68,7 @@ namespace WebRoot.OfficeManagement.RegisterManager
 		[AjaxMethod(AjaxPro.HttpSessionStateRequirement.Read)]
 		public string Save(long id, string agencyCode, string agencyName, string agencyAddress, string introduction, string linkMan, string linkPhone, byte status, long insertUserID)
 		{
+			insertUserID = PublicFuction.CNullToInt64(HttpContext.Current.Session["UserID"]);
 			BelleRia.Base.Authorization authorization = new BelleRia.Base.Authorization(MenuID);
 			if (id > 0 ? !authorization.Modify : !authorization.Add)
 			{

@@ -69,6 +69,7 @@ namespace WebRoot.OfficeManagement.RegisterManager
         [AjaxPro.AjaxMethod(AjaxPro.HttpSessionStateRequirement.Read)]
         public string Save(long iD, byte isReply, long replyUserID, string replyTitle, string replyContent)
         {
+            replyUserID = PublicFuction.CNullToInt64(HttpContext.Current.Session["UserID"]);
 
             Hashtable htData = new Hashtable();
 

@@ -76,6 +76,7 @@ namespace WebRoot.OfficeManagement.RegisterManager
         [AjaxPro.AjaxMethod(AjaxPro.HttpSessionStateRequirement.ReadWrite)]
         public string Save(string ID, string TrainingClassID, string MemberID, string ExamName, string ExamScore, string ExamDate, string UserID, string Remark)
         {
+            UserID = PublicFuction.CNullToStr(HttpContext.Current.Session["UserID"]);
             BelleRia.Base.ReturnCode Rc = new ReturnCode();
             BelleRia.Base.Authorization auth = new BelleRia.Base.Authorization(MenuID);
             if (ID=="0"|| string.IsNullOrEmpty(ID))

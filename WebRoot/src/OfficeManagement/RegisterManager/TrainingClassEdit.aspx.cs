@@ -302,6 +302,7 @@ namespace WebRoot.OfficeManagement.RegisterManager
             string companyReportName, string personalReportName, int printPaged, int isShowHotel, int hotelDateModify,
             int isHotelFeeUnion, string warmTips, string payModeShow, int studentType, string agencyIds, string agencyNames, int memberType, string ViewDeptID,string IsShowCerMailAddr)
         {
+            userId = getSession("userid").ToString();
 
             string operateInfo = "";
 

@@ -65,6 +65,7 @@ namespace WebRoot.OfficeManagement.RegisterManager.Training
         [AjaxPro.AjaxMethod(AjaxPro.HttpSessionStateRequirement.ReadWrite)]
         public string CopyTo(long toTermID, string ids, long userID)
         {
+            userID = PublicFuction.CNullToInt64(HttpContext.Current.Session["UserID"]);
             TermStudent bll = new TermStudent();
 
             ReturnCode rc = bll.StudentCopy(toTermID, ids, userID);

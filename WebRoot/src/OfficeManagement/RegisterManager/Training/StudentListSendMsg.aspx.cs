@@ -28,6 +28,7 @@ namespace WebRoot.OfficeManagement.RegisterManager.Training
         [AjaxPro.AjaxMethod(AjaxPro.HttpSessionStateRequirement.Read)]
         public String SendMsg(String termStudentIDs, String phs, String msg,long userID)
         {
+            userID = PublicFuction.CNullToInt64(HttpContext.Current.Session["UserID"]);
             BelleRia.Base.ReturnCode code = new global::RegisterManager.Training.TermStudent().SendMsg(termStudentIDs, phs, msg, userID);
             return Microsoft.JScript.GlobalObject.escape(BelleRia.Base.PublicFunction.Code2Json(code));
         }

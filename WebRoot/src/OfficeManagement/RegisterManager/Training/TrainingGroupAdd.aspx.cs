@@ -74,6 +74,7 @@ namespace WebRoot.OfficeManagement.RegisterManager.Training
         [AjaxMethod(HttpSessionStateRequirement.Read)]
         public string Save(long termID, string saveStr, long userID)
         {
+            userID = PublicFuction.CNullToInt64(System.Web.HttpContext.Current.Session["UserID"]);
             var code = bllTrainingGroup.Save(termID, saveStr, userID);
             return GlobalObject.escape(JsonConvert.SerializeObject(code));
         }
