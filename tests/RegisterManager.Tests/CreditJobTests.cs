@@ -89,6 +89,37 @@ namespace RegisterManager.Tests
             Assert.Equal(1, credit.GetCreditScoreReleaseByQuery(20, 0, " and A.CompanyName='" + mark + "'", ref count).Rows.Count);
         }
 
+        /// <summary>The pre-fill audit page with the controls its markup declares.</summary>
+        class PreAuditPage : WebRoot.OfficeManagement.NorsalixCreditPlatform.CreditInfoPreAudit
+        {
+            public PreAuditPage() { hidID = new System.Web.UI.HtmlControls.HtmlInputHidden(); }
+        }
+
+        // the pre-fill audit page opened with a pre-fill's ID by a user, as the site serves it; what it sent
+        static string OpenPreAudit(string pre, string userID)
+        {
+            Db.SignedIn();
+            System.IO.StringWriter sent = new System.IO.StringWriter();
+            HttpContext context = new HttpContext(new System.Web.Hosting.SimpleWorkerRequest("OfficeManagement/NorsalixCreditPlatform/CreditInfoPreAudit.aspx", "id=" + pre, sent));
+            System.Web.SessionState.SessionStateUtility.AddHttpSessionStateToContext(context, new System.Web.SessionState.HttpSessionStateContainer("preaudit",
+                new System.Web.SessionState.SessionStateItemCollection(), new HttpStaticObjectsCollection(), 20, true, HttpCookieMode.UseCookies, System.Web.SessionState.SessionStateMode.InProc, false));
+            HttpContext.Current = context;
+            context.Session["UserID"] = userID;
+            try { new PreAuditPage().ProcessRequest(context); } catch (System.Threading.ThreadAbortException) { System.Threading.Thread.ResetAbort(); }
+            context.Response.Flush();
+            return sent.ToString();
+        }
+
+        [Fact]
+        public void PreFillAuditIsRefusedToAnInstitutionsUser()
+        {
+            string pre = Db.Value("INSERT INTO Register_CreditInfoPre (MemberID, CompanyName) VALUES (0, N'" + Db.Mark() + "')\nSELECT SCOPE_IDENTITY()");
+            string user = (49000000 + new System.Random().Next(999999)).ToString();
+            Db.Value("INSERT INTO Register_CreditUserAuth (Kind, UserID, AuthCode) VALUES ('0', " + user + ", '0')\nSELECT 0");
+            Assert.Contains("你没有操作的权限", OpenPreAudit(pre, user));
+            Assert.DoesNotContain("你没有操作的权限", OpenPreAudit(pre, "1"));   // the association's user
+        }
+
         [Fact]
         public void ReportOpensForAuditWithItsLinesAndTheirScores()
         {

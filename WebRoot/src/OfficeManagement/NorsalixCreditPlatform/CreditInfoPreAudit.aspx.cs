@@ -44,7 +44,11 @@ namespace WebRoot.OfficeManagement.NorsalixCreditPlatform
         {
             AjaxPro.Utility.RegisterTypeForAjax(typeof(CreditInfoPreAudit));
             string ssoUserType = string.Empty;
-            ssoUserType = Session["UserID"].ToString();
+            DataTable dtUserAuth = creditInfoBll.GetCreditUserAuth("0", Session["UserID"].ToString());
+            if (dtUserAuth != null && dtUserAuth.Rows != null && dtUserAuth.Rows.Count > 0)
+            {
+                ssoUserType = PublicFuction.CNullToStr(dtUserAuth.Rows[0]["AuthCode"]);
+            }
             UserID = Session["UserID"].ToString();
             string method = Request.QueryString["method"];
             id = Request.QueryString["id"];
