@@ -37,7 +37,13 @@ namespace WebRoot.OfficeManagement.RegisterManager
             AjaxPro.Utility.RegisterTypeForAjax(typeof(MemberRegisterIndex));
             if (!String.IsNullOrEmpty(Request.QueryString["MenuID"]))
             {
-                MenuID = Request.QueryString["MenuID"];
+                //只取打开本页的菜单
+                ParameterList menuParas = new ParameterList();
+                menuParas.addParameter("@MenuID", SqlDbType.VarChar, 50, Request.QueryString["MenuID"]);
+                DataTable dtMenu = new DataTable();
+                BelleRia.DataSource.Query("select MenuID from System_Menu WITH(NOLOCK) where MenuID=@MenuID and URL like '%MemberRegisterPaymentIndex.aspx%'", menuParas, dtMenu);
+                if (dtMenu.Rows.Count > 0)
+                    MenuID = Request.QueryString["MenuID"];
             }
             Authorization myAuth = new Authorization(this.MenuID);//权限判断设置                          
             if (!Page.IsPostBack)
