@@ -42,10 +42,10 @@ namespace WebRoot.Tests
         static long Scalar(string sql) { return PublicFuction.CNullToInt64(Rows(sql).Rows[0][0]); }
 
         /// <summary>A page posted as a form (or opened with a query string), signed in as the administrator; what it sent back.</summary>
-        static System.IO.Stream Post(System.Web.IHttpHandler page, string path, string form)
+        static System.IO.Stream Post(System.Web.IHttpHandler page, string path, string form, string userID = "1")
         {
             SiteContext.Begin("POST", path, form, new System.Collections.Generic.Dictionary<string, string> { { "Content-Type", "application/x-www-form-urlencoded" } });
-            HttpContext.Current.Session["UserID"] = "1";
+            HttpContext.Current.Session["UserID"] = userID;
             System.IO.MemoryStream sent = new System.IO.MemoryStream();
             HttpContext.Current.Response.Filter = sent;
             try { page.ProcessRequest(HttpContext.Current); } catch (System.Threading.ThreadAbortException) { System.Threading.Thread.ResetAbort(); }
@@ -415,6 +415,58 @@ namespace WebRoot.Tests
                 btnShowDelete = btnSend = btnAlter = btnCopy = btnAddAlter = new System.Web.UI.HtmlControls.HtmlInputButton();
                 CT1 = new RM.UserControl.CategoryTermStu();
             }
+        }
+
+        /// <summary>A user of a role with the given rights (MenuRight) on one menu; returns the user ID.</summary>
+        static string UserWithRight(string menuID, string menuRight)
+        {
+            long user = 49000000 + new Random().Next(999999);
+            DataSource.Execute("INSERT INTO System_RoleUser (RoleID, UserID) VALUES (" + user + ", " + user + ")\n" +
+                "INSERT INTO System_RoleRight (RoleID, MenuID, MenuRight, ViewRight) VALUES (" + user + ", '" + menuID + "', '" + menuRight + "', '" + menuRight + "')", null);
+            return user.ToString();
+        }
+
+        /// <summary>The payment list with the controls its markup declares.</summary>
+        class PaymentIndexPage : RM.MemberRegisterPaymentIndex
+        {
+            public PaymentIndexPage()
+            {
+                litTrainingClassType = new System.Web.UI.WebControls.Literal();
+                sltTrainingCate = new System.Web.UI.HtmlControls.HtmlSelect();
+            }
+        }
+
+        // The payment list is refused to a user without its rights, also when its address names a menu that user may open
+        [Fact]
+        public void PaymentListIsRefusedWithoutItsRightWhateverMenuTheAddressNames()
+        {
+            SignIn();
+            string user = UserWithRight("106015", "1000000000");
+            string sent = new System.IO.StreamReader(Post(new PaymentIndexPage(), "/OfficeManagement/RegisterManager/MemberRegisterPaymentIndex.aspx?MenuID=106015", "", user)).ReadToEnd();
+            Assert.Contains(Authorization.NoRightMessage, sent);
+            Assert.DoesNotContain(Authorization.NoRightMessage, new System.IO.StreamReader(Post(new PaymentIndexPage(), "/OfficeManagement/RegisterManager/MemberRegisterPaymentIndex.aspx", "")).ReadToEnd());
+        }
+
+        /// <summary>The category page with the controls its markup declares.</summary>
+        class CategoryAddPage : RM.Training.CategoryAdd
+        {
+            public CategoryAddPage()
+            {
+                btnSave = new System.Web.UI.HtmlControls.HtmlInputButton();
+            }
+        }
+
+        // A category is saved by a user with the modify right, not by one who may only open the page
+        [Fact]
+        public void CategoryIsNotSavedWithoutTheModifyRight()
+        {
+            SignIn();
+            string user = UserWithRight("10601505", "1000000000");
+            string form = "method=save&tName=" + HttpUtility.UrlEncode("班别" + Mark) + "&tFileCard=&examStr=&tCode=";
+            try { Post(new CategoryAddPage(), "/OfficeManagement/RegisterManager/Training/CategoryAdd.aspx", form + "R" + Mark, user); } catch (Exception) { }
+            Assert.Equal(0, Scalar("SELECT COUNT(1) FROM Register_TrainingCategory WHERE TrainingCode = 'R" + Mark + "'"));
+            Post(new CategoryAddPage(), "/OfficeManagement/RegisterManager/Training/CategoryAdd.aspx", form + "M" + Mark);
+            Assert.Equal(1, Scalar("SELECT COUNT(1) FROM Register_TrainingCategory WHERE TrainingCode = 'M" + Mark + "'"));
         }
 
         [Fact]

@@ -127,6 +127,8 @@ namespace WebRoot.OfficeManagement.RegisterManager.Training
             }
             else
             {
+                if (!authorization.Modify)
+                    throw new UnauthorizedAccessException();
                 this.Save(s);
             }
         }
