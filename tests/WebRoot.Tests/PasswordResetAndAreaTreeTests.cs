@@ -36,6 +36,27 @@ namespace WebRoot.Tests
             Assert.Equal("old", user.Rows[0][0].ToString());
         }
 
+        // SystemUsers.SendResetPassWord: the right code sent to the phone sets the new password.
+        [Fact]
+        public void PhoneResetCodeSetsThePassword()
+        {
+            SiteContext.Begin("POST", "/Login.aspx");
+            DataSource.Execute("DELETE FROM System_Users WHERE UserID = 9054", null);
+            DataSource.Execute("DELETE FROM System_UserPermission WHERE UserID = 9054", null);
+            DataSource.Execute("INSERT INTO System_Users (UserID, CompanyID, Account, UserName, Password, MobilePhone, UserStatus) VALUES (9054, 1, 'm54reset', N'测试重置', 'old', '13900000054', 1)", null);
+            DataSource.Execute("INSERT INTO System_UserPermission (UserID) VALUES (9054)", null);
+            BelleRia.Ado.SystemUsers users = new BelleRia.Ado.SystemUsers();
+            Assert.True(users.SendResetPassWord("13900000054").Code >= 0);
+            DataTable sent = new DataTable();
+            DataSource.Query("SELECT CheckCode FROM System_UserPermission WHERE UserID = 9054", null, sent);
+            string code = sent.Rows[0][0].ToString();
+            ReturnCode rc = users.SendResetPassWord("13900000054", code, "Wq8Lp3Mz7");
+            Assert.True(rc.Code >= 0, rc.Summary);
+            DataTable user = new DataTable();
+            DataSource.Query("SELECT Password FROM System_Users WHERE UserID = 9054", null, user);
+            Assert.NotEqual("old", user.Rows[0][0].ToString());
+        }
+
         // AreaTreeMany: the whole area tree asked for after the top areas in one session still has its cities and districts.
         [Fact]
         public void WholeAreaTreeAfterTopAreasKeepsItsChildren()

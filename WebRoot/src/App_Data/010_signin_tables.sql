@@ -54,6 +54,7 @@ CREATE TABLE System_UserPermission (
     LoginError int DEFAULT 0,
     CheckCode nvarchar(20),
     CheckCodeTime datetime,
+    CheckCodeRun int DEFAULT 0,
     UpdatePowerTime datetime,
     ExecPowerTime datetime
 )
