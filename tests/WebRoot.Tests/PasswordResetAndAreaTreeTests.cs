@@ -36,6 +36,29 @@ namespace WebRoot.Tests
             Assert.Equal("old", user.Rows[0][0].ToString());
         }
 
+        // SystemUsers.SendResetPassWord: a code sent to the phone and typed wrong once is spent; the right code afterwards resets nothing.
+        [Fact]
+        public void PhoneResetCodeTypedWrongIsSpent()
+        {
+            SiteContext.Begin("POST", "/Login.aspx");
+            DataSource.Execute("DELETE FROM System_Users WHERE UserID = 9053", null);
+            DataSource.Execute("DELETE FROM System_UserPermission WHERE UserID = 9053", null);
+            DataSource.Execute("INSERT INTO System_Users (UserID, CompanyID, Account, UserName, Password, MobilePhone, UserStatus) VALUES (9053, 1, 'm53reset', N'测试重置', 'old', '13900000053', 1)", null);
+            DataSource.Execute("INSERT INTO System_UserPermission (UserID) VALUES (9053)", null);
+            BelleRia.Ado.SystemUsers users = new BelleRia.Ado.SystemUsers();
+            Assert.True(users.SendResetPassWord("13900000053").Code >= 0);
+            DataTable sent = new DataTable();
+            DataSource.Query("SELECT CheckCode FROM System_UserPermission WHERE UserID = 9053", null, sent);
+            string code = sent.Rows[0][0].ToString();
+            string wrong = code == "1234" ? "4321" : "1234";
+
+            Assert.Equal(-100, users.SendResetPassWord("13900000053", wrong).Code);
+            Assert.True(users.SendResetPassWord("13900000053", code, "Wq8Lp3Mz7").Code < 0);
+            DataTable user = new DataTable();
+            DataSource.Query("SELECT Password FROM System_Users WHERE UserID = 9053", null, user);
+            Assert.Equal("old", user.Rows[0][0].ToString());
+        }
+
         // SystemUsers.SendResetPassWord: the right code sent to the phone sets the new password.
         [Fact]
         public void PhoneResetCodeSetsThePassword()

@@ -663,6 +663,8 @@ Where A.UserID=@UserID And P.CheckCode=@Code ";
             }
             else
             {
+                // 校验码错误后作废，需重新获取
+                DataSource.Execute("Update System_UserPermission Set CheckCode=NULL Where UserID=@UserID", pl);
                 rc.Code = -100;
                 rc.Summary = "校验码错误";
                 return rc;
