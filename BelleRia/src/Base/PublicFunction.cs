@@ -2040,24 +2040,24 @@ namespace BelleRia.Base
             return System.Text.Encoding.UTF8.GetString(outPutBytes);
         }
         /// <summary>
-        /// 默认key进行加密
+        /// 默认key（web.config 的 AppEncryptKey）进行加密
         /// </summary>
         /// <param name="toEncrypt"></param>
         /// <returns></returns>
         public static string AppEncrypt(string toEncrypt)
         {
-            string key = "01234567890123456789012345678901";
+            string key = System.Configuration.ConfigurationManager.AppSettings["AppEncryptKey"];
 
             return AppEncrypt(toEncrypt, key);
         }
         /// <summary>
-        /// 默认key进行解密
+        /// 默认key（web.config 的 AppEncryptKey）进行解密
         /// </summary>
         /// <param name="toDecrypt"></param>
         /// <returns></returns>
         public static string AppDecrypt(string toDecrypt)
         {
-            string key = "01234567890123456789012345678901";
+            string key = System.Configuration.ConfigurationManager.AppSettings["AppEncryptKey"];
 
             return AppDecrypt(toDecrypt, key);
         }
