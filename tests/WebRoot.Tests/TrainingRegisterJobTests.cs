@@ -407,6 +407,39 @@ namespace WebRoot.Tests
             Assert.Equal(6, cells.MaxColumn);
         }
 
+        [Fact]
+        public void StudentEditShowsNoPasswordAndKeepsItWhenLeftEmpty()
+        {
+            SignIn();
+            string stored = PublicFuction.Encrypt("Pw" + Mark);
+            long member = Scalar("INSERT INTO Register_Member (RegisterID, Password, MemberName) VALUES ('e" + Mark + "', '" + stored + "', N'编" + Mark + "')\nSELECT SCOPE_IDENTITY()");
+            const string path = "/OfficeManagement/RegisterManager/Training/StudentEdit.aspx";
+            StudentEditPage page = new StudentEditPage();
+            Post(page, path + "?Id=" + member, "");
+            Assert.Equal("e" + Mark, page.Shown("txtUserName"));
+            Assert.Equal("", page.Shown("txtPassword"));
+
+            Post(new StudentEditPage(), path, "method=save&id=" + member + "&mName=" + HttpUtility.UrlEncode("编" + Mark) + "&mPassword=");
+            Assert.Equal(stored, Rows("SELECT Password FROM Register_Member WHERE ID = " + member).Rows[0][0].ToString());
+            Post(new StudentEditPage(), path, "method=save&id=" + member + "&mName=" + HttpUtility.UrlEncode("编" + Mark) + "&mPassword=New" + Mark);
+            Assert.Equal(PublicFuction.Encrypt("New" + Mark), Rows("SELECT Password FROM Register_Member WHERE ID = " + member).Rows[0][0].ToString());
+        }
+
+        /// <summary>The student edit page with the controls its markup declares; what a text field shows.</summary>
+        class StudentEditPage : RM.Training.StudentEdit
+        {
+            public StudentEditPage()
+            {
+                foreach (System.Reflection.FieldInfo field in typeof(RM.Training.StudentEdit).GetFields(System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic))
+                    if (typeof(System.Web.UI.Control).IsAssignableFrom(field.FieldType)) field.SetValue(this, Activator.CreateInstance(field.FieldType));
+            }
+
+            public string Shown(string field)
+            {
+                return ((System.Web.UI.HtmlControls.HtmlInputText)typeof(RM.Training.StudentEdit).GetField(field, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(this)).Value;
+            }
+        }
+
         /// <summary>The student list with the controls its markup declares.</summary>
         class StudentListPage : RM.Training.StudentList
         {

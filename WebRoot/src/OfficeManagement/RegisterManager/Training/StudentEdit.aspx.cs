@@ -20,7 +20,8 @@ namespace WebRoot.OfficeManagement.RegisterManager.Training
                 id = Request.Form["id"];
                 System.Collections.Hashtable htb = new System.Collections.Hashtable();
                 htb.Add("MemberName", Request.Form["mName"]);
-                htb.Add("PassWord", BelleRia.Base.PublicFuction.Encrypt(Request.Form["mPassword"]));
+                if (!String.IsNullOrEmpty(Request.Form["mPassword"])) // 密码留空时不修改
+                    htb.Add("PassWord", BelleRia.Base.PublicFuction.Encrypt(Request.Form["mPassword"]));
                 htb.Add("Sex", Request.Form["mSex"]);
                 htb.Add("WorkCompany", Request.Form["mCompany"]);
                 htb.Add("JobTitle", Request.Form["mJobTitle"]);
@@ -79,7 +80,7 @@ namespace WebRoot.OfficeManagement.RegisterManager.Training
                     {
                         System.Data.DataRow row = dt.Rows[0];
                         this.txtUserName.Value = BelleRia.Base.PublicFuction.CNullToStr(row["RegisterID"]);
-                        this.txtPassword.Value = BelleRia.Base.PublicFuction.Decrypt(BelleRia.Base.PublicFuction.CNullToStr(row["PassWord"]));
+                        this.txtPassword.Value = ""; // 密码不回显，留空保存时不修改
 
                         this.txtCompany.Value = BelleRia.Base.PublicFuction.CNullToStr(row["WorkCompany"]);
 
