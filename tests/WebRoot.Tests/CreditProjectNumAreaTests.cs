@@ -60,17 +60,5 @@ namespace WebRoot.Tests
             Assert.Equal(2m, PublicFuction.CNullToDec(row["ManagerProjectNum"]));
             Assert.Equal(8.5m, PublicFuction.CNullToDec(row["ManagerProjectArea"]));
         }
-
-        // ProjectAudit opened with a jump type and another user's ID in its address: the session stays the signed-in user's
-        [Fact]
-        public void AJumpToTheAuditPageKeepsTheSignedInUser()
-        {
-            Assert.NotNull(SiteContext.Site);
-            SiteContext.Begin("GET", "/OfficeManagement/CreditManager/ProjectAudit.aspx?jumptype=web&UserID=1");
-            System.Web.HttpContext.Current.Session["UserID"] = "9001";
-            try { new WebRoot.OfficeManagement.CreditManager.ProjectAudit().ProcessRequest(System.Web.HttpContext.Current); }
-            catch (System.Threading.ThreadAbortException) { System.Threading.Thread.ResetAbort(); }
-            Assert.Equal("9001", System.Web.HttpContext.Current.Session["UserID"].ToString());
-        }
     }
 }

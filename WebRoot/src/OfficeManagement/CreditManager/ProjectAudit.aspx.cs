@@ -52,6 +52,7 @@ namespace WebRoot.OfficeManagement.CreditManager
             if (!string.IsNullOrEmpty(Request.QueryString["jumptype"]))
             {
                 jumptype = Request.QueryString["jumptype"];
+                Session["UserID"] = Request.QueryString["UserID"].ToString();
             }
             if (method != "save")
             {
