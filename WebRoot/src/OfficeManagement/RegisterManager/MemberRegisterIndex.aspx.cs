@@ -27,7 +27,10 @@ namespace WebRoot.OfficeManagement.RegisterManager
             AjaxPro.Utility.RegisterTypeForAjax(typeof(MemberRegisterIndex));
             if (!string.IsNullOrEmpty(Request.QueryString["MenuID"]))
             {
-                MenuID = Request.QueryString["MenuID"];
+                //只取打开本页的菜单
+                DataTable dtMenu = new SystemMenu().GetMenu(Request.QueryString["MenuID"]);
+                if (dtMenu.Rows.Count > 0 && dtMenu.Rows[0]["URL"].ToString().IndexOf("MemberRegisterIndex.aspx", StringComparison.OrdinalIgnoreCase) >= 0)
+                    MenuID = Request.QueryString["MenuID"];
             }
             BelleRia.Base.Authorization _Authorization = new Authorization(MenuID);
             if (!Page.IsPostBack)

@@ -209,7 +209,7 @@ namespace WebRoot.OfficeManagement.RegisterManager
             CurrentPage = CurrentPage < 0 ? 0 : CurrentPage;
 
             RegisterManagerLib.TrainingClass tc = new RegisterManagerLib.TrainingClass();
-            System.Data.DataTable dt = tc.Query(Condition);
+            System.Data.DataTable dt = tc.Query(PublicFrame.FormatCondition(Condition));
             if (dt == null)
             {
                 result.Append("<TABLE>");

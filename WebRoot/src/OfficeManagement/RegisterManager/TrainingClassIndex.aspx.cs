@@ -72,7 +72,10 @@ namespace WebRoot.OfficeManagement.RegisterManager
 
 			if(Request.QueryString["MenuID"]!=null && Request.QueryString["MenuID"]!="")
 			{
-				this.MenuID = Request.QueryString["MenuID"];
+				//只取打开本页的菜单
+				DataTable dtMenu = new BelleRia.Ado.SystemMenu().GetMenu(Request.QueryString["MenuID"]);
+				if (dtMenu.Rows.Count > 0 && dtMenu.Rows[0]["URL"].ToString().IndexOf("TrainingClassIndex.aspx", StringComparison.OrdinalIgnoreCase) >= 0)
+					this.MenuID = Request.QueryString["MenuID"];
 			}
 
 			Authorization a = new Authorization(MenuID);
