@@ -28,8 +28,11 @@ namespace WebRoot.OfficeManagement.RegisterManager
             if (!string.IsNullOrEmpty(Request.QueryString["MenuID"]))
             {
                 //只取打开本页的菜单
-                DataTable dtMenu = new SystemMenu().GetMenu(Request.QueryString["MenuID"]);
-                if (dtMenu.Rows.Count > 0 && dtMenu.Rows[0]["URL"].ToString().IndexOf("MemberRegisterIndex.aspx", StringComparison.OrdinalIgnoreCase) >= 0)
+                ParameterList menuParas = new ParameterList();
+                menuParas.addParameter("@MenuID", SqlDbType.VarChar, 50, Request.QueryString["MenuID"]);
+                DataTable dtMenu = new DataTable();
+                BelleRia.DataSource.Query("select MenuID from System_Menu WITH(NOLOCK) where MenuID=@MenuID and URL like '%MemberRegisterIndex.aspx%'", menuParas, dtMenu);
+                if (dtMenu.Rows.Count > 0)
                     MenuID = Request.QueryString["MenuID"];
             }
             BelleRia.Base.Authorization _Authorization = new Authorization(MenuID);

@@ -73,8 +73,11 @@ namespace WebRoot.OfficeManagement.RegisterManager
 			if(Request.QueryString["MenuID"]!=null && Request.QueryString["MenuID"]!="")
 			{
 				//只取打开本页的菜单
-				DataTable dtMenu = new BelleRia.Ado.SystemMenu().GetMenu(Request.QueryString["MenuID"]);
-				if (dtMenu.Rows.Count > 0 && dtMenu.Rows[0]["URL"].ToString().IndexOf("TrainingClassIndex.aspx", StringComparison.OrdinalIgnoreCase) >= 0)
+				ParameterList menuParas = new ParameterList();
+				menuParas.addParameter("@MenuID", SqlDbType.VarChar, 50, Request.QueryString["MenuID"]);
+				DataTable dtMenu = new DataTable();
+				BelleRia.DataSource.Query("select MenuID from System_Menu WITH(NOLOCK) where MenuID=@MenuID and URL like '%TrainingClassIndex.aspx%'", menuParas, dtMenu);
+				if (dtMenu.Rows.Count > 0)
 					this.MenuID = Request.QueryString["MenuID"];
 			}
 
