@@ -42,10 +42,10 @@ namespace WebRoot.Tests
         static long Scalar(string sql) { return PublicFuction.CNullToInt64(Rows(sql).Rows[0][0]); }
 
         /// <summary>A page posted as a form (or opened with a query string), signed in as the administrator; what it sent back.</summary>
-        static System.IO.Stream Post(System.Web.IHttpHandler page, string path, string form)
+        static System.IO.Stream Post(System.Web.IHttpHandler page, string path, string form, string userID = "1")
         {
             SiteContext.Begin("POST", path, form, new System.Collections.Generic.Dictionary<string, string> { { "Content-Type", "application/x-www-form-urlencoded" } });
-            HttpContext.Current.Session["UserID"] = "1";
+            HttpContext.Current.Session["UserID"] = userID;
             System.IO.MemoryStream sent = new System.IO.MemoryStream();
             HttpContext.Current.Response.Filter = sent;
             try { page.ProcessRequest(HttpContext.Current); } catch (System.Threading.ThreadAbortException) { System.Threading.Thread.ResetAbort(); }
@@ -134,6 +134,15 @@ namespace WebRoot.Tests
         }
 
         [Fact]
+        public void MessageToARegistrationIsLoggedUnderTheSignedInUserNotTheUserIDThePagePosts()
+        {
+            SignIn();
+            long reg = Scalar("INSERT INTO Register_MemberRegister (RegisterID, Status) VALUES ('M" + Mark + "', 2)\nSELECT SCOPE_IDENTITY()");
+            Assert.StartsWith("({Code:100,", new RM.MemberRegister_SendMsg().SendMsg(1, reg, "13900000001", "已通过审核", 0));
+            Assert.Equal(1, Scalar("SELECT UserID FROM Register_SendMsg WHERE MemberRegisterID = " + reg));
+        }
+
+        [Fact]
         public void InvoiceReportFindsARegistrationByThePaymentDateOfItsClass()
         {
             SignIn();
@@ -182,6 +191,35 @@ namespace WebRoot.Tests
         }
 
         [Fact]
+        public void PermitPrintListsTheStudentsOfTheTermItIsOpenedFor()
+        {
+            SignIn();
+            long term = NewTerm(Mark + "p", 2);
+            PermitPrintPage page = new PermitPrintPage();
+            Post(page, "/OfficeManagement/RegisterManager/Training/MemberPermitPrint.aspx?Condition=" + HttpUtility.UrlEncode("A_TermID_I_=_" + term + "§"), "");
+            Assert.Equal(2, page.Permits.Items.Count);
+        }
+
+        /// <summary>The permit print with the repeater its markup declares.</summary>
+        class PermitPrintPage : RM.Training.MemberPermitPrint
+        {
+            public PermitPrintPage() { rptPermit = new System.Web.UI.WebControls.Repeater(); }
+            public System.Web.UI.WebControls.Repeater Permits { get { return rptPermit; } }
+        }
+
+        [Fact]
+        public void ExamScoreIsRecordedUnderTheSignedInUserNotTheUserIDThePagePosts()
+        {
+            SignIn();
+            long member = Scalar("INSERT INTO Register_Member (RegisterID, MemberName) VALUES ('X" + Mark + "', N'考生')\nSELECT SCOPE_IDENTITY()");
+            Assert.StartsWith("100#", new RM.MemberExamScoreAdd().Save("0", "0", member.ToString(), "期中" + Mark, "80", "2026-12-22", "90015", ""));
+            long scoreId = Scalar("SELECT ID FROM Register_MemberExamScore WHERE ExamName = N'期中" + Mark + "'");
+            Assert.Equal(1, Scalar("SELECT UserID FROM Register_MemberExamScore WHERE ID = " + scoreId));
+            Assert.StartsWith("100#", new RM.MemberExamScoreAdd().Save(scoreId.ToString(), "0", member.ToString(), "期中" + Mark, "60", "2026-12-22", "90015", ""));
+            Assert.Equal(1, Scalar("SELECT UserID FROM Register_MemberExamScore WHERE ID = " + scoreId));
+        }
+
+        [Fact]
         public void FeedbackIsRepliedAndTeachingEvaluationsListed()
         {
             SignIn();
@@ -192,6 +230,15 @@ namespace WebRoot.Tests
             long permit = Scalar("INSERT INTO Register_MemberClassPermit (MemberID, TrainingClassID, StudentID) VALUES (0, 0, 1)\nSELECT SCOPE_IDENTITY()");
             Assert.StartsWith("100#", new RM.TeachingEvaluationDetail().Save(0, 0, permit, "法规", "张老师" + Mark, "实操", "李老师", "好", ""));
             Assert.Equal(1, new RegisterManagerLib.TeachingEvaluation().GetByQuery(20, 0, " and V.TheoryTeacher='张老师" + Mark + "'", "").Rows.Count);
+        }
+
+        [Fact]
+        public void FeedbackReplyIsRecordedUnderTheSignedInUserNotTheUserIDThePagePosts()
+        {
+            SignIn();
+            long fb = Scalar("INSERT INTO Register_Feedback (FeedbackTitle, IsReply) VALUES (N'答复人" + Mark + "', 0)\nSELECT SCOPE_IDENTITY()");
+            Assert.StartsWith("100#", Text(new RM.FeedbackAdd().Save(fb, 1, 0, "答复", "已处理")));
+            Assert.Equal(1, Scalar("SELECT ReplyUserID FROM Register_Feedback WHERE ID = " + fb));
         }
 
         [Fact]
@@ -225,6 +272,26 @@ namespace WebRoot.Tests
             Assert.Equal(1, notice.IsExist(roomId, 1));
             Assert.Contains("教室" + Mark, Text(new RM.TrainingNoticeList().Grid(20, 1, "A_NoticeTitle_S_LIKE_" + Mark + "§")));
             Assert.Contains("<fStartData><![CDATA[\n2026-12-25", Text(new RM.TrainingClassIndex().Grid(20, 1, "a_Title_S_LIKE_通知室班" + Mark + "§")));   // the notice's start date
+        }
+
+        [Fact]
+        public void TheNoticeEditListsTheClassesOfItsResource()
+        {
+            SignIn();
+            long classId = NewTrainingClass("列班" + Mark, 100);
+            long resourceId = Scalar("SELECT ResourceID FROM Register_TrainingClass WHERE ID = " + classId);
+            string grid = Text(new RM.TrainingClassEdit().Grid(20, 1, "A_ResourceID_I_=_" + resourceId + "§"));
+            Assert.Contains("<Count>1</Count>", grid);
+            Assert.Contains("列班" + Mark, grid);
+        }
+
+        [Fact]
+        public void TrainingNoticeIsSavedUnderTheSignedInUserNotTheUserIDThePagePosts()
+        {
+            SignIn();
+            Text(new RM.TrainingClassEdit().Save("0", "0", "90015", "通知人" + Mark, "", "2026-12-01", "2026-12-20", "协会", "2026-12-25", "30", "0",
+                0, "", "企业报名表", "个人报名表", 0, 0, 0, 0, "", "1111", 1, "", "", 0, "0", "0"));
+            Assert.Equal(1, Scalar("SELECT CreateBy FROM WEB_Resource WHERE Title = N'通知人" + Mark + "'"));
         }
 
         [Fact]
@@ -306,6 +373,21 @@ namespace WebRoot.Tests
             Assert.StartsWith("100#", Text(new RM.Training.StudentList().Delete(students.Rows[1]["ID"].ToString())));
             Assert.Equal(1, new global::RegisterManager.Training.TermStudent().GetStusNoByTermId(termId.ToString()).Rows.Count);
         }
+        [Fact]
+        public void TermGroupsCopiesAndMessagesAreRecordedUnderTheSignedInUserNotTheUserIDThePagePosts()
+        {
+            SignIn();
+            long term = NewTerm("G" + Mark, 1), other = NewTerm("H" + Mark, 0);
+            long student = Scalar("SELECT ID FROM Register_TrainingTermStudent WHERE TermID = " + term);
+            Scalar("UPDATE Register_Member SET Mobile = '13900000002' WHERE ID = (SELECT MemberID FROM Register_TrainingTermStudent WHERE ID = " + student + ")\nSELECT 0");
+            new RM.Training.TrainingGroupAdd().Save(term, "0,组" + Mark + ",1", 0);
+            Assert.Equal(1, Scalar("SELECT UserID FROM Register_TrainingGroup WHERE TermID = " + term));
+            new RM.Training.StudentCopyTo().CopyTo(other, student.ToString(), 0);
+            Assert.Equal(1, Scalar("SELECT UserID FROM Register_TrainingTermStudent WHERE TermID = " + other));
+            new RM.Training.StudentListSendMsg().SendMsg(student.ToString(), "", "开课通知", 0);
+            Assert.Equal(1, Scalar("SELECT UserID FROM Register_TrainingTermStudentMsg WHERE TermStudentID = " + student));
+        }
+
         [Fact]
         public void ExamAndEvaluationReportSumsTheScoresEntered()
         {
@@ -407,6 +489,39 @@ namespace WebRoot.Tests
             Assert.Equal(6, cells.MaxColumn);
         }
 
+        [Fact]
+        public void StudentEditShowsNoPasswordAndKeepsItWhenLeftEmpty()
+        {
+            SignIn();
+            string stored = PublicFuction.Encrypt("Pw" + Mark);
+            long member = Scalar("INSERT INTO Register_Member (RegisterID, Password, MemberName) VALUES ('e" + Mark + "', '" + stored + "', N'编" + Mark + "')\nSELECT SCOPE_IDENTITY()");
+            const string path = "/OfficeManagement/RegisterManager/Training/StudentEdit.aspx";
+            StudentEditPage page = new StudentEditPage();
+            Post(page, path + "?Id=" + member, "");
+            Assert.Equal("e" + Mark, page.Shown("txtUserName"));
+            Assert.Equal("", page.Shown("txtPassword"));
+
+            Post(new StudentEditPage(), path, "method=save&id=" + member + "&mName=" + HttpUtility.UrlEncode("编" + Mark) + "&mPassword=");
+            Assert.Equal(stored, Rows("SELECT Password FROM Register_Member WHERE ID = " + member).Rows[0][0].ToString());
+            Post(new StudentEditPage(), path, "method=save&id=" + member + "&mName=" + HttpUtility.UrlEncode("编" + Mark) + "&mPassword=New" + Mark);
+            Assert.Equal(PublicFuction.Encrypt("New" + Mark), Rows("SELECT Password FROM Register_Member WHERE ID = " + member).Rows[0][0].ToString());
+        }
+
+        /// <summary>The student edit page with the controls its markup declares; what a text field shows.</summary>
+        class StudentEditPage : RM.Training.StudentEdit
+        {
+            public StudentEditPage()
+            {
+                foreach (System.Reflection.FieldInfo field in typeof(RM.Training.StudentEdit).GetFields(System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic))
+                    if (typeof(System.Web.UI.Control).IsAssignableFrom(field.FieldType)) field.SetValue(this, Activator.CreateInstance(field.FieldType));
+            }
+
+            public string Shown(string field)
+            {
+                return ((System.Web.UI.HtmlControls.HtmlInputText)typeof(RM.Training.StudentEdit).GetField(field, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(this)).Value;
+            }
+        }
+
         /// <summary>The student list with the controls its markup declares.</summary>
         class StudentListPage : RM.Training.StudentList
         {
@@ -415,6 +530,58 @@ namespace WebRoot.Tests
                 btnShowDelete = btnSend = btnAlter = btnCopy = btnAddAlter = new System.Web.UI.HtmlControls.HtmlInputButton();
                 CT1 = new RM.UserControl.CategoryTermStu();
             }
+        }
+
+        /// <summary>A user of a role with the given rights (MenuRight) on one menu; returns the user ID.</summary>
+        static string UserWithRight(string menuID, string menuRight)
+        {
+            long user = 49000000 + new Random().Next(999999);
+            DataSource.Execute("INSERT INTO System_RoleUser (RoleID, UserID) VALUES (" + user + ", " + user + ")\n" +
+                "INSERT INTO System_RoleRight (RoleID, MenuID, MenuRight, ViewRight) VALUES (" + user + ", '" + menuID + "', '" + menuRight + "', '" + menuRight + "')", null);
+            return user.ToString();
+        }
+
+        /// <summary>The payment list with the controls its markup declares.</summary>
+        class PaymentIndexPage : RM.MemberRegisterPaymentIndex
+        {
+            public PaymentIndexPage()
+            {
+                litTrainingClassType = new System.Web.UI.WebControls.Literal();
+                sltTrainingCate = new System.Web.UI.HtmlControls.HtmlSelect();
+            }
+        }
+
+        // The payment list is refused to a user without its rights, also when its address names a menu that user may open
+        [Fact]
+        public void PaymentListIsRefusedWithoutItsRightWhateverMenuTheAddressNames()
+        {
+            SignIn();
+            string user = UserWithRight("106015", "1000000000");
+            string sent = new System.IO.StreamReader(Post(new PaymentIndexPage(), "/OfficeManagement/RegisterManager/MemberRegisterPaymentIndex.aspx?MenuID=106015", "", user)).ReadToEnd();
+            Assert.Contains(Authorization.NoRightMessage, sent);
+            Assert.DoesNotContain(Authorization.NoRightMessage, new System.IO.StreamReader(Post(new PaymentIndexPage(), "/OfficeManagement/RegisterManager/MemberRegisterPaymentIndex.aspx", "")).ReadToEnd());
+        }
+
+        /// <summary>The category page with the controls its markup declares.</summary>
+        class CategoryAddPage : RM.Training.CategoryAdd
+        {
+            public CategoryAddPage()
+            {
+                btnSave = new System.Web.UI.HtmlControls.HtmlInputButton();
+            }
+        }
+
+        // A category is saved by a user with the modify right, not by one who may only open the page
+        [Fact]
+        public void CategoryIsNotSavedWithoutTheModifyRight()
+        {
+            SignIn();
+            string user = UserWithRight("10601505", "1000000000");
+            string form = "method=save&tName=" + HttpUtility.UrlEncode("班别" + Mark) + "&tFileCard=&examStr=&tCode=";
+            try { Post(new CategoryAddPage(), "/OfficeManagement/RegisterManager/Training/CategoryAdd.aspx", form + "R" + Mark, user); } catch (Exception) { }
+            Assert.Equal(0, Scalar("SELECT COUNT(1) FROM Register_TrainingCategory WHERE TrainingCode = 'R" + Mark + "'"));
+            Post(new CategoryAddPage(), "/OfficeManagement/RegisterManager/Training/CategoryAdd.aspx", form + "M" + Mark);
+            Assert.Equal(1, Scalar("SELECT COUNT(1) FROM Register_TrainingCategory WHERE TrainingCode = 'M" + Mark + "'"));
         }
 
         [Fact]

@@ -302,6 +302,7 @@ namespace WebRoot.OfficeManagement.RegisterManager
             string companyReportName, string personalReportName, int printPaged, int isShowHotel, int hotelDateModify,
             int isHotelFeeUnion, string warmTips, string payModeShow, int studentType, string agencyIds, string agencyNames, int memberType, string ViewDeptID,string IsShowCerMailAddr)
         {
+            userId = getSession("userid").ToString();
 
             string operateInfo = "";
 
@@ -411,7 +412,7 @@ namespace WebRoot.OfficeManagement.RegisterManager
             CurrentPage--;//当前页码；
             CurrentPage = (CurrentPage < 0 ? 0 : CurrentPage);
             TrainingClass entity = new TrainingClass();
-            DataTable dt = entity.Query(Condition);
+            DataTable dt = entity.Query(PublicFrame.FormatCondition(Condition));
             if (dt == null)
             {
                 PageString.Append("<TABLE>");

@@ -72,7 +72,13 @@ namespace WebRoot.OfficeManagement.RegisterManager
 
 			if(Request.QueryString["MenuID"]!=null && Request.QueryString["MenuID"]!="")
 			{
-				this.MenuID = Request.QueryString["MenuID"];
+				//只取打开本页的菜单
+				ParameterList menuParas = new ParameterList();
+				menuParas.addParameter("@MenuID", SqlDbType.VarChar, 50, Request.QueryString["MenuID"]);
+				DataTable dtMenu = new DataTable();
+				BelleRia.DataSource.Query("select MenuID from System_Menu WITH(NOLOCK) where MenuID=@MenuID and URL like '%TrainingClassIndex.aspx%'", menuParas, dtMenu);
+				if (dtMenu.Rows.Count > 0)
+					this.MenuID = Request.QueryString["MenuID"];
 			}
 
 			Authorization a = new Authorization(MenuID);
