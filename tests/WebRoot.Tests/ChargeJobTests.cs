@@ -438,5 +438,25 @@ namespace WebRoot.Tests
             Assert.Contains("水费" + tag, items);
             Assert.Contains("电费" + tag, items);
         }
+
+        // UFIDA charge item list (ChargeItemInfoXml.ashx), plain and with Type: the Condition given in the project's condition format filters the items.
+        [Fact]
+        public void ChargeItemXmlListFiltersByTheGivenCondition()
+        {
+            SignedIn();
+            DataSource.Execute("INSERT INTO Wygl_Charge_ChargeItem (ChargeItemName) VALUES (N'暖气费" + tag + "')", null);
+            foreach (string type in new[] { "", "1" })
+            {
+                FakeWorkerRequest wr = SiteContext.Begin("GET", "/PropertyManagement/FinancialInterface/UFIDA/ChargeItemInfoXml.ashx?DbID=1&Type=" + type +
+                    "&Condition=" + System.Web.HttpUtility.UrlEncode("A_ChargeItemName_S_LIKE_暖气费" + tag + "§"));
+                System.Web.HttpContext.Current.Session["UserID"] = "1";
+                // the appSettings the handler reads under a request (web.config's under the site)
+                System.Configuration.ConfigurationManager.AppSettings.Set("ConnectionString", SysConfig.ConnectionString);
+                try { new PropertyManagement.FinancialInterface.UFIDA.ChargeItemInfoXml().ProcessRequest(System.Web.HttpContext.Current); }
+                catch (System.Threading.ThreadAbortException) { System.Threading.Thread.ResetAbort(); }
+                Assert.Contains("暖气费" + tag, wr.ResponseJson);
+                Assert.DoesNotContain("物业管理费", wr.ResponseJson);
+            }
+        }
     }
 }

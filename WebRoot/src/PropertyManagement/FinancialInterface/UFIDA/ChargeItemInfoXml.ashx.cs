@@ -22,7 +22,7 @@ namespace WebRoot.PropertyManagement.FinancialInterface.UFIDA
         {
             context.Response.ContentType = "text/xml";
             string HouseID=PublicFuction.CNullToStr(context.Request["HouseID"]);
-            string Condition=PublicFuction.CNullToStr(context.Request["Condition"]);
+            string Condition=PublicFrame.FormatCondition(PublicFuction.CNullToStr(context.Request["Condition"]));
             string type = PublicFuction.CNullToStr(context.Request["Type"]);
             string DbID = PublicFuction.CNullToStr(context.Request["DbID"]);
             string ChargeItemTypeID = PublicFuction.CNullToStr(context.Request["ChargeItemTypeID"]);
@@ -98,7 +98,7 @@ namespace WebRoot.PropertyManagement.FinancialInterface.UFIDA
             string ConnSubStr=SubConnStringRouteByDBID(DbID);
             SqlConnection SubConn = new SqlConnection(PublicFuction.Decrypt(ConnSubStr));
             DataTable dt = new DataTable();
-            string sql = @"select ID,ChargeItemName from Wygl_Charge_ChargeItem   where 1=1 " + Condition + " and isnull(IsWork,'1')='1' ";
+            string sql = @"select ID,ChargeItemName from Wygl_Charge_ChargeItem A  where 1=1 " + Condition + " and isnull(IsWork,'1')='1' ";
             DataSource.Query(SubConn, sql, null, dt);
 
             //配置数据集xml
