@@ -215,5 +215,24 @@ namespace WebRoot.Tests
             DataTable dt = new ReportManagerLib.Report().ReportProc("Exec Register_CompanyMember_GetProvinceCitys N'广东省'");
             Assert.Contains(dt.Rows.Cast<DataRow>(), r => r["City"].ToString() == "广州市");
         }
+
+        // GetFileResponse.aspx sends a file of the site's folder, and none from outside it.
+        [Fact]
+        public void FileResponseSendsFilesOfTheSiteFolderOnly()
+        {
+            Assert.NotNull(SiteContext.Site);
+            string outside = System.IO.Path.GetTempFileName();
+            System.IO.File.WriteAllText(outside, "T29");
+            foreach (string name in new[] { SiteContext.Site + "upload/DevelopInfoChange/DevelopInfoChangeTemplate.docx", outside })
+            {
+                SiteContext.Begin("GET", "/PropertyManagement/Report/GetFileResponse.aspx?FullName=" + System.Web.HttpUtility.UrlEncode(name));
+                bool sent = true;
+                try { new PropertyManagement.Report.GetFileResponse().ProcessRequest(System.Web.HttpContext.Current); }
+                catch (System.Threading.ThreadAbortException) { System.Threading.Thread.ResetAbort(); }
+                catch (System.Web.HttpException) { sent = false; }
+                Assert.Equal(name != outside, sent);
+            }
+            System.IO.File.Delete(outside);
+        }
     }
 }

@@ -12,6 +12,9 @@ namespace WebRoot.PropertyManagement.Report
         {
             string varFullName = Request["FullName"];
             FileInfo f = new FileInfo(varFullName);
+            // 只发送站点目录下的文件
+            if (!f.FullName.StartsWith(Request.PhysicalApplicationPath, StringComparison.OrdinalIgnoreCase))
+                throw new HttpException(404, f.Name);
             Response.Clear();
             Response.Charset = "GB2312";
             Response.ContentEncoding = System.Text.Encoding.Default;
