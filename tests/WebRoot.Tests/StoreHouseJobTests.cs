@@ -238,6 +238,18 @@ namespace WebRoot.Tests
         }
 
         [Fact]
+        public void OldOutBillIsMadeByTheSignedInUserNotTheUserIdItsFormPosts()
+        {
+            JObject saved = JObject.Parse(PostForm("/StoreHouseManagement/Common/HandlerStoreHouseOut.ashx",
+                "InOutDate=2026-12-13&StoreHouseID=1&IsRed=0&InOutUserID=1&DrawUserID=1&DrawDepartmentID=1&Flag=9002&BillDetails=%5B%5D&UserId=90015&rmk=OP" + Run,
+                () => new StoreHouseManagement.Common.SaveOutStoreHouseBill()));
+            Assert.Equal("100", (string)saved["SuccessCode"]);
+            DataRow bill = Query("SELECT CreateUserID, UpdateUserID FROM SH_StoreHouseBill WHERE Remark = @p0", "OP" + Run).Rows[0];
+            Assert.Equal(1L, PublicFuction.CNullToInt64(bill["CreateUserID"]));
+            Assert.Equal(1L, PublicFuction.CNullToInt64(bill["UpdateUserID"]));
+        }
+
+        [Fact]
         public void DeniedOutBillReleasesItsFrozenStock()
         {
             long material = NewMaterial("DN" + Run, "投影仪" + Run);

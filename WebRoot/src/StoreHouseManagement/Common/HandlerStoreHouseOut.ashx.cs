@@ -50,7 +50,7 @@ namespace WebRoot.StoreHouseManagement.Common
             string ApplyBillID = (Request["ApplyBillID"] != null) ? Request["ApplyBillID"].ToString() : "";
 
             // 操作人ID
-            string UserId = (Request["UserId"] != null) ? Request["UserId"].ToString() : "";
+            string UserId = PublicFuction.CNullToStr(HttpContext.Current.Session["UserID"]);
             //客户及服务信息模型
             StoreHouseBillEntity storeHouseBillEntity = new StoreHouseBillEntity();
             storeHouseBillEntity.NCBusinessClassCode = Request["e[NCBusinessClassCode]"] != null ? Request["e[NCBusinessClassCode]"].ToString() : "";
@@ -150,7 +150,7 @@ namespace WebRoot.StoreHouseManagement.Common
             string ApplyBillID = (Request["ApplyBillID"] != null) ? Request["ApplyBillID"].ToString() : "";
 
             // 操作人ID
-            string UserId = (Request["UserId"] != null) ? Request["UserId"].ToString() : "";
+            string UserId = PublicFuction.CNullToStr(HttpContext.Current.Session["UserID"]);
 
             // 客户及服务信息模型
             StoreHouseBillEntity storeHouseBillEntity = Newtonsoft.Json.JsonConvert.DeserializeObject<StoreHouseBillEntity>(Request["e"].ToString());
