@@ -20,6 +20,26 @@ namespace WebRoot.Tests
                 Assert.Equal(0, Count(Grid("StoreHouseManagementNew." + page, "")));
         }
 
+        /// <summary>The old storehouse's project picker with the place holder its markup gives it.</summary>
+        class ProjectPicker : StoreHouseManagement.HouseForSelect
+        {
+            public ProjectPicker() { jsHolder = new System.Web.UI.WebControls.PlaceHolder(); }
+            public int Offered { get { return HouseCount; } }
+        }
+
+        [Fact]
+        public void ProjectPickerOffersTheSignedInOperatorsProjectsWhateverItsAddressAsks()
+        {
+            foreach (string user in new[] { "1", "9055" })
+            {
+                SiteContext.Begin("GET", "/StoreHouseManagement/HouseForSelect.aspx?NoPower=1");
+                System.Web.HttpContext.Current.Session["UserID"] = user;
+                ProjectPicker page = new ProjectPicker();
+                page.ProcessRequest(System.Web.HttpContext.Current);
+                if (user == "1") Assert.True(page.Offered > 0); else Assert.Equal(0, page.Offered);
+            }
+        }
+
         [Fact]
         public void AssetBuyBillPickerReportsTheFirstPageAsPageZero()
         {

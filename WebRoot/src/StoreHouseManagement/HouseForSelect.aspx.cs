@@ -30,7 +30,7 @@ namespace WebRoot.StoreHouseManagement
         /// </summary>
         protected int ShowMode = 0;
         protected long DBAccessID = 0;
-        protected int NoPower = 0;//弹出页面是否显示所有项目（1：无权限限制 默认0：受权限限制）
+        protected int NoPower = 0;//弹出页面是否显示所有项目（1：无权限限制，仅超级管理员 默认0：受权限限制）
 
         protected void Page_Load(object sender, EventArgs e)
         {
@@ -46,7 +46,7 @@ namespace WebRoot.StoreHouseManagement
             this.DBAccessID = PublicFuction.CNullToInt64(Request.QueryString["DBAccessID"]);
 
             this.ShowMode = PublicFuction.CNullToInt((new SystemParamValue()).getParamValue("30150605", "1"));
-            NoPower = PublicFuction.CNullToInt(Request.QueryString["NoPower"]);
+            NoPower = new PublicFrame(Session).IsSuperOperator() ? PublicFuction.CNullToInt(Request.QueryString["NoPower"]) : 0;
 
             DataTable ProjDt = new DataTable();
 

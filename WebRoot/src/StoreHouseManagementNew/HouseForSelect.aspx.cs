@@ -46,7 +46,7 @@ namespace WebRoot.StoreHouseManagementNew
             BelleRia.Ado.SystemParamValue spv = new BelleRia.Ado.SystemParamValue();
             ShowMode = PublicFuction.CNullToInt(spv.getParamValue("30150605", "1"));
 
-            NoPower = PublicFuction.CNullToInt(Request.QueryString["NoPower"]);
+            NoPower = new PublicFrame(Session).IsSuperOperator() ? PublicFuction.CNullToInt(Request.QueryString["NoPower"]) : 0;
 
             //取地产
             DataTable dtHouse = new DataTable();

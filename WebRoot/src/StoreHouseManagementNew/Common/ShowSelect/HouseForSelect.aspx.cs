@@ -33,7 +33,7 @@ namespace WebRoot.StoreHouseManagementNew.Common.ShowSelect
             ShowMode = PublicFuction.CNullToInt(new SystemParamValue().getParamValue("30150605", "1"));
 
             //是否有楼盘权限
-            NoPower = PublicFuction.CNullToInt(Request.QueryString["NoPower"]);
+            NoPower = new PublicFrame(Session).IsSuperOperator() ? PublicFuction.CNullToInt(Request.QueryString["NoPower"]) : 0;
 
             string departId = PublicFuction.CNullToStr(Request.QueryString["departId"]);//选中部门
             //houseCount

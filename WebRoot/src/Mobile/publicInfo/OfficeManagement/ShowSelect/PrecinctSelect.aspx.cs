@@ -23,7 +23,7 @@ namespace WebRoot.Mobile.publicInfo.OfficeManagement.ShowSelect
         {
             string PrecinctIDs = PublicFuction.CNullToStr(Request.QueryString["PrecinctIDs"]);
             DBAccessID = PublicFuction.CNullToInt64(Request.QueryString["DBAccessID"]);
-            NoPower = PublicFuction.CNullToInt(Request.QueryString["NoPower"]);
+            NoPower = new PublicFrame(Session).IsSuperOperator() ? PublicFuction.CNullToInt(Request.QueryString["NoPower"]) : 0;
             if (PublicFuction.CNullToInt64(Session["UserID"]) <= 0)
             {
                 resultJson = JsonConvert.SerializeObject(new DataTable());
