@@ -170,6 +170,20 @@ namespace WebRoot.Tests
         }
 
         [Fact]
+        public void HouseTreeOfAnOperatorWithoutProjectsStaysEmptyWhateverItsAddressAsks()
+        {
+            Assert.NotNull(SiteContext.Site);
+            long project = Scalar("SELECT MIN(ID) FROM CRM_HouseInfo WHERE ParentID = 0");
+            foreach (string query in new[] { "FatherDepartmentID=1&NoPower=1", "ParentID=" + project + "&NoPower=1" })
+            {
+                FakeWorkerRequest wr = SiteContext.Begin("GET", "/StoreHouseManagementNew/Common/ShowSelect/QueryChildren.aspx?" + query);
+                HttpContext.Current.Session["UserID"] = "9055";
+                new WebRoot.StoreHouseManagementNew.Common.ShowSelect.QueryChildren().ProcessRequest(HttpContext.Current);
+                Assert.DoesNotContain("text=", wr.ResponseJson);
+            }
+        }
+
+        [Fact]
         public void NewReturnListsTheIssuedLineWithItsUnreturnedAmount()
         {
             long material;

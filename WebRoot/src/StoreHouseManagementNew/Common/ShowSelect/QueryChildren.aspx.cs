@@ -18,7 +18,7 @@ namespace WebRoot.StoreHouseManagementNew.Common.ShowSelect
         {
             string parentID = PublicFuction.CNullToStr(Request.QueryString["ParentID"]);
             string fatherDepartmentID = PublicFuction.CNullToStr(Request.QueryString["FatherDepartmentID"]);
-            string noPower = PublicFuction.CNullToStr(Request.QueryString["NoPower"]);
+            string noPower = new PublicFrame(Session).IsSuperOperator() ? PublicFuction.CNullToStr(Request.QueryString["NoPower"]) : "";
             string depAncestorID = PublicFuction.CNullToStr(Request.QueryString["DepAncestorID"]);
             int showPrecinct = PublicFuction.CNullToInt(Request.QueryString["ShowPrecinct"]);
             string connConfigId = PublicFuction.CNullToStr(Request.QueryString["connConfigID"]);
