@@ -280,6 +280,9 @@ namespace WebRoot.CrmManagement.MessageGroup
         [AjaxMethod]
         public string Delete(string id)
         {
+            DataTable dt = bll.GetByID(PublicFuction.CNullToInt64(id));
+            if (dt.Rows.Count > 0 && dt.Rows[0]["CreateUserID"].ToString() != SystemUsers.UserID.ToString())
+                throw new UnauthorizedAccessException();
             ReturnCode rc = bll.Delete(id);
             return Microsoft.JScript.GlobalObject.escape(JsonConvert.SerializeObject(rc));
         }
