@@ -584,6 +584,20 @@ namespace WebRoot.Tests
             Assert.Equal(1, Scalar("SELECT COUNT(1) FROM Register_TrainingCategory WHERE TrainingCode = 'M" + Mark + "'"));
         }
 
+        // An attendance is saved by a user with the add right, not by one who may only open the list
+        [Fact]
+        public void AttendanceIsNotSavedWithoutTheAddRight()
+        {
+            SignIn();
+            long permit = Scalar("INSERT INTO Register_MemberClassPermit (MemberID, TrainingClassID, StudentID) VALUES (0, 0, 1)\nSELECT SCOPE_IDENTITY()");
+            HttpContext.Current.Session["UserID"] = UserWithRight("10602520", "1000000000");
+            Assert.Throws<UnauthorizedAccessException>(() => new RM.StudentAttendanceAdd().Save(0, permit, "2026-12-21", "2026-12-21 08:20", 1));
+            Assert.Equal(0, Scalar("SELECT COUNT(1) FROM Register_StudentAttendance WHERE MemberClassPermitID = " + permit));
+            HttpContext.Current.Session["UserID"] = "1";
+            new RM.StudentAttendanceAdd().Save(0, permit, "2026-12-21", "2026-12-21 08:20", 1);
+            Assert.Equal(1, Scalar("SELECT COUNT(1) FROM Register_StudentAttendance WHERE MemberClassPermitID = " + permit));
+        }
+
         [Fact]
         public void MarketReportCountsJobTitlesUnderTheirOwnHeadings()
         {

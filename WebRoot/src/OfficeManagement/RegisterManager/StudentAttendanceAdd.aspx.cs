@@ -85,15 +85,18 @@ namespace WebRoot.OfficeManagement.RegisterManager
         {
             Hashtable ht = new Hashtable();
             BelleRia.Base.ReturnCode rc = new ReturnCode();
+            BelleRia.Base.Authorization menu = new BelleRia.Base.Authorization(MenuID);
             ht.Add("SignDate", signDate);
             ht.Add("SignInTime", signInTime);
             ht.Add("SignInStatus", signInStatus);
             if (id > 0)
             {
+                if (!menu.Modify) throw new UnauthorizedAccessException();
                 rc = bllStudentAttendance.Update(ht, id);
             }
             else
             {
+                if (!menu.Add) throw new UnauthorizedAccessException();
                 ht.Add("MemberClassPermitID", memberClassPermitID);
                 rc = bllStudentAttendance.Insert(ht, out id);
             }
