@@ -598,6 +598,20 @@ namespace WebRoot.Tests
             Assert.Equal(1, Scalar("SELECT COUNT(1) FROM Register_StudentAttendance WHERE MemberClassPermitID = " + permit));
         }
 
+        // A teaching evaluation is deleted by a user with the delete right, not by one who may only open the list
+        [Fact]
+        public void TeachingEvaluationIsNotDeletedWithoutTheDeleteRight()
+        {
+            SignIn();
+            long eval = Scalar("INSERT INTO Register_TeachingEvaluation (TheoryTeacher) VALUES (N'删" + Mark + "')\nSELECT SCOPE_IDENTITY()");
+            HttpContext.Current.Session["UserID"] = UserWithRight("10605005", "1000000000");
+            Assert.Throws<UnauthorizedAccessException>(() => new RM.TeachingEvaluationList().Delete(eval.ToString()));
+            Assert.Equal(1, Scalar("SELECT COUNT(1) FROM Register_TeachingEvaluation WHERE ID = " + eval));
+            HttpContext.Current.Session["UserID"] = "1";
+            new RM.TeachingEvaluationList().Delete(eval.ToString());
+            Assert.Equal(0, Scalar("SELECT COUNT(1) FROM Register_TeachingEvaluation WHERE ID = " + eval));
+        }
+
         [Fact]
         public void MarketReportCountsJobTitlesUnderTheirOwnHeadings()
         {

@@ -91,6 +91,9 @@ namespace WebRoot.OfficeManagement.RegisterManager
         [AjaxMethod(HttpSessionStateRequirement.Read)]
         public string Delete(string ids)
         {
+            Authorization mr = new Authorization(MenuID);
+            if (!mr.Delete)
+                throw new UnauthorizedAccessException();
             ReturnCode rc = bllTeachingEvaluation.Delete(ids);
             return GlobalObject.escape(rc.Code + "#" + rc.Summary);
         }
