@@ -612,6 +612,33 @@ namespace WebRoot.Tests
             Assert.Equal(0, Scalar("SELECT COUNT(1) FROM Register_TeachingEvaluation WHERE ID = " + eval));
         }
 
+        // The member edit pages show no password; a save with the field left empty (or holding the cipher of an empty one) keeps it
+        [Fact]
+        public void MemberEditPagesShowNoPasswordAndKeepItWhenLeftEmpty()
+        {
+            SignIn();
+            string stored = PublicFuction.Encrypt("Pw" + Mark);
+            long member = Scalar("INSERT INTO Register_Member (RegisterID, Password, MemberName, MemberType) VALUES ('q" + Mark + "', '" + stored + "', N'编" + Mark + "', 1)\nSELECT SCOPE_IDENTITY()");
+            foreach (System.Web.UI.Page page in new System.Web.UI.Page[] { new RM.MemberEdit(), new RM.PersonMemberEdit() })
+            {
+                System.Reflection.FieldInfo[] fields = page.GetType().GetFields(System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic);
+                foreach (System.Reflection.FieldInfo field in fields)
+                    if (typeof(System.Web.UI.Control).IsAssignableFrom(field.FieldType)) field.SetValue(page, Activator.CreateInstance(field.FieldType));
+                Post(page, "/OfficeManagement/RegisterManager/" + page.GetType().Name + ".aspx?ID=" + member, "");
+                Func<string, string> shown = name => ((System.Web.UI.HtmlControls.HtmlInputText)fields.First(f => f.Name == name).GetValue(page)).Value;
+                Assert.Equal("q" + Mark, shown("RegisterID"));
+                Assert.Equal("", shown("PassWord"));
+            }
+            foreach (Func<string, string> save in new Func<string, string>[] { new RM.MemberEdit().Save, new RM.PersonMemberEdit().Save })
+                foreach (string empty in new[] { "", PublicFuction.Encrypt("") })
+                {
+                    Assert.Equal("100", save("ID∝" + member + "§MemberName∝编" + Mark + "§PassWord∝" + empty));
+                    Assert.Equal(stored, Rows("SELECT Password FROM Register_Member WHERE ID = " + member).Rows[0][0].ToString());
+                }
+            Assert.Equal("100", new RM.PersonMemberEdit().Save("ID∝" + member + "§PassWord∝" + PublicFuction.Encrypt("New" + Mark)));
+            Assert.Equal(PublicFuction.Encrypt("New" + Mark), Rows("SELECT Password FROM Register_Member WHERE ID = " + member).Rows[0][0].ToString());
+        }
+
         [Fact]
         public void MarketReportCountsJobTitlesUnderTheirOwnHeadings()
         {

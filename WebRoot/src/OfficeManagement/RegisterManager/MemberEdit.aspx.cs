@@ -140,7 +140,7 @@ namespace WebRoot.OfficeManagement.RegisterManager
 
                 if (dt.Rows[0]["Password"].ToString().Length > 0)
                 {
-                    this.PassWord.Value = PublicFuction.Decrypt(dt.Rows[0]["Password"].ToString());
+                    this.PassWord.Value = ""; // 密码不回显，留空保存时不修改
                 }
 
                 this.Address.Value = dt.Rows[0]["Address"].ToString();
@@ -170,6 +170,10 @@ namespace WebRoot.OfficeManagement.RegisterManager
                 ID = SaveData["ID"].ToString();
                 SaveData.Remove("ID");
             }
+            if (PublicFuction.CNullToInt64(ID) > 0) // 修改时密码留空（或为空串的密文）则不修改
+                foreach (string key in new ArrayList(SaveData.Keys))
+                    if (key.Equals("Password", StringComparison.OrdinalIgnoreCase) && (SaveData[key].ToString() == "" || SaveData[key].ToString() == PublicFuction.Encrypt("")))
+                        SaveData.Remove(key);
             RegisterManagerLib.Member member = new RegisterManagerLib.Member();
             BelleRia.Base.ReturnCode code = member.Edit(SaveData, ID);
             if (code.Code > 0)

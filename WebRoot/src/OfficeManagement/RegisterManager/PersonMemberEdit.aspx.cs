@@ -106,7 +106,7 @@ namespace WebRoot.OfficeManagement.RegisterManager
                 MemberID.Value = dt.Rows[0]["ID"].ToString();
                 if (dt.Rows[0]["Password"].ToString().Length > 0)
                 {
-                    PassWord.Value = BelleRia.Base.PublicFuction.Decrypt(dt.Rows[0]["Password"].ToString());
+                    PassWord.Value = ""; // 密码不回显，留空保存时不修改
                 }
                 Address.Value = dt.Rows[0]["Address"].ToString();
                 this.Mobile.Value = dt.Rows[0]["Mobile"].ToString();
@@ -130,6 +130,10 @@ namespace WebRoot.OfficeManagement.RegisterManager
                 MemberID = saveHash["ID"].ToString();
                 saveHash.Remove("ID");
             }
+            if (BelleRia.Base.PublicFuction.CNullToInt64(MemberID) > 0) // 修改时密码留空（或为空串的密文）则不修改
+                foreach (string key in new ArrayList(saveHash.Keys))
+                    if (key.Equals("Password", StringComparison.OrdinalIgnoreCase) && (saveHash[key].ToString() == "" || saveHash[key].ToString() == BelleRia.Base.PublicFuction.Encrypt("")))
+                        saveHash.Remove(key);
             ReturnCode rCode = new Member().PersonEdit(saveHash, MemberID);
 
             if (rCode.Code > 0)
