@@ -295,6 +295,9 @@ namespace WebRoot.CrmManagement.MessageGroup
         [AjaxMethod(HttpSessionStateRequirement.ReadWrite)]
         public string Send(string id)
         {
+            DataTable dt = bll.GetByID(PublicFuction.CNullToInt64(id));
+            if (dt.Rows.Count > 0 && dt.Rows[0]["CreateUserID"].ToString() != SystemUsers.UserID.ToString())
+                throw new UnauthorizedAccessException();
             ReturnCode rc = bll.UpdateMessageGroupStatus(id, "4");
             return Microsoft.JScript.GlobalObject.escape(JsonConvert.SerializeObject(rc));
         }
@@ -307,6 +310,9 @@ namespace WebRoot.CrmManagement.MessageGroup
         [AjaxMethod(HttpSessionStateRequirement.ReadWrite)]
         public string RegularSend(string id, string regularJobStatus)
         {
+            DataTable dt = bll.GetByID(PublicFuction.CNullToInt64(id));
+            if (dt.Rows.Count > 0 && dt.Rows[0]["CreateUserID"].ToString() != SystemUsers.UserID.ToString())
+                throw new UnauthorizedAccessException();
             ReturnCode rc = bll.UpdateRegularJobStatus(id, regularJobStatus);
             return Microsoft.JScript.GlobalObject.escape(JsonConvert.SerializeObject(rc));
         }
