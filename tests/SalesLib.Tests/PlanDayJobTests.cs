@@ -1,10 +1,13 @@
 using System;
 using System.Diagnostics;
 using System.IO;
+using System.Web;
+using System.Web.SessionState;
 using BelleRia.Base;
 using BelleRia.Tools.Json;
 using ObteLix.Sales.SalesProcess.SalesPlan.Model;
 using ObteLix.Sales.SalesProcess.SalesPlan.Service;
+using webroot.SalesManagement.SalesProcess;
 using Xunit;
 
 namespace SalesLib.Tests
@@ -26,7 +29,7 @@ namespace SalesLib.Tests
                 if (p.ExitCode != 0) throw new InvalidOperationException("start-db.sh failed: " + output);
             }
             SysConfig.OnApplicationStart(AppDomain.CurrentDomain.BaseDirectory);
-            BelleRia.DataSource.Execute("DELETE FROM Sales_PlanDay WHERE UserID = 18", null);
+            BelleRia.DataSource.Execute("DELETE FROM Sales_PlanDay WHERE UserID IN (18, 19)", null);
         }
 
         [Fact]
@@ -51,6 +54,52 @@ namespace SalesLib.Tests
             Assert.Equal(9, audited.CallPlan);
             Assert.Equal(1, audited.Sta);
             Assert.Equal("同意", audited.Opinion);
+        }
+
+        [Fact]
+        public void HandlerAuditsOnlyAPlanOfTheSignedInUsersUnderling()
+        {
+            // the administrator's underling is user 18: his plan is audited, user 19's is not, whatever user the request names
+            var service = new PlanDayService();
+            int own = service.Save(new PlanDay { UserID = 18, PrecinctID = 8, PlanDate = new DateTime(2025, 6, 3), PlanResultJson = "[]", NextVisitJson = "[]" });
+            int other = service.Save(new PlanDay { UserID = 19, PrecinctID = 8, PlanDate = new DateTime(2025, 6, 3), PlanResultJson = "[]", NextVisitJson = "[]" });
+            BelleRia.DataSource.Execute("UPDATE System_Users SET UnderLings = '18' WHERE UserID = 1", null);
+            try
+            {
+                Assert.Equal("审核成功！", HandlerAudit(own, "18"));
+                Assert.Equal("无权审核！", HandlerAudit(other, "18"));
+                Assert.Equal(1, service.Get("18", "", new DateTime(2025, 6, 3), false).Sta);
+                Assert.Equal(0, service.Get("19", "", new DateTime(2025, 6, 3), false).Sta);
+            }
+            finally
+            {
+                BelleRia.DataSource.Execute("UPDATE System_Users SET UnderLings = NULL WHERE UserID = 1", null);
+            }
+        }
+
+        /// <summary>SalesPlanHandler.ashx?method=audit for the signed-in administrator (user 1); answers its reply.</summary>
+        static string HandlerAudit(int id, string userid)
+        {
+            // this folder as the web application's (its web configuration, read under a request)
+            AppDomain.CurrentDomain.SetData(".appPath", AppDomain.CurrentDomain.BaseDirectory);
+            AppDomain.CurrentDomain.SetData(".appVPath", "/");
+            var writer = new StringWriter();
+            var context = new HttpContext(new HttpRequest("SalesPlanHandler.ashx", "http://127.0.0.1/SalesManagement/SalesProcess/SalesPlanHandler.ashx",
+                "method=audit&leader=admin&opinion=ok&audittype=day&sta=1&id=" + id + "&userid=" + userid), new HttpResponse(writer));
+            SessionStateUtility.AddHttpSessionStateToContext(context, new HttpSessionStateContainer(Guid.NewGuid().ToString("N"),
+                new SessionStateItemCollection(), new HttpStaticObjectsCollection(), 20, true, HttpCookieMode.UseCookies, SessionStateMode.InProc, false));
+            context.Request.ContentEncoding = System.Text.Encoding.UTF8;
+            context.Session["UserID"] = "1";
+            HttpContext.Current = context;
+            try
+            {
+                new SalesPlanHandler().ProcessRequest(context);
+            }
+            finally
+            {
+                HttpContext.Current = null;
+            }
+            return writer.ToString();
         }
 
         [Fact]

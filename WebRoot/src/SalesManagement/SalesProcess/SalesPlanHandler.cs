@@ -242,6 +242,12 @@ namespace webroot.SalesManagement.SalesProcess
         }
         private System.String Audit(System.String leader, System.String opinion, System.Int32 id, System.String userid, System.Boolean isDay, Int32 sta)
         {
+            // 审核权限按所审计划的本人判断（不按请求所报的userid）
+            BelleRia.Base.ParameterList pl = new BelleRia.Base.ParameterList();
+            pl.addParameter("@ID", SqlDbType.Int, 4, id);
+            DataTable dt = new DataTable();
+            BelleRia.DataSource.Query("select UserID from " + (isDay ? "Sales_PlanDay" : "Sales_Plan") + " where ID=@ID", pl, dt);
+            userid = dt.Rows.Count > 0 ? BelleRia.Base.PublicFuction.CNullToStr(dt.Rows[0]["UserID"]) : "";
             if (service.ChecUser(userid))
             {
                 if (isDay)
