@@ -34,6 +34,15 @@ namespace WebRoot.Tests
             return PublicFuction.CNullToInt64(Rows(sql).Rows[0][0]);
         }
 
+        /// <summary>A user of a role with the given rights (MenuRight) on one menu; returns the user ID.</summary>
+        static string UserWithRight(string menuID, string menuRight)
+        {
+            long user = 49000000 + new Random().Next(999999);
+            DataSource.Execute("INSERT INTO System_RoleUser (RoleID, UserID) VALUES (" + user + ", " + user + ")\n" +
+                "INSERT INTO System_RoleRight (RoleID, MenuID, MenuRight, ViewRight) VALUES (" + user + ", '" + menuID + "', '" + menuRight + "', '" + menuRight + "')", null);
+            return user.ToString();
+        }
+
         /// <summary>A project with two rooms, a customer in each with one unpaid charge detail of the given amounts.</summary>
         long[] Estate(decimal should1, decimal should2)
         {
@@ -79,6 +88,21 @@ namespace WebRoot.Tests
 
             Assert.StartsWith("100|", Microsoft.JScript.GlobalObject.unescape(list.DoDelete(b.ToString())));
             Assert.Equal(0, Rows("SELECT ID FROM Wygl_Charge_BankQuota WHERE ID = " + b).Rows.Count);
+        }
+
+        // A user who may only open the bank quota list neither adds a quota nor edits one.
+        [Fact]
+        public void BankQuotaIsNotSavedWithoutTheAddOrModifyRight()
+        {
+            SignedIn();
+            var add = new PropertyManagement.charge.ChargeSet.ChargeBankQuotaAdd();
+            Assert.Equal("100", add.Save("BankID∝102§BankCode∝E" + tag + "§BankCardType∝1§Quota∝50000§Remark∝甲"));
+            long a = Id("SELECT ID FROM Wygl_Charge_BankQuota WHERE BankCode = 'E" + tag + "'");
+            System.Web.HttpContext.Current.Session["UserID"] = UserWithRight("30350555", "1000000000");
+            Assert.NotEqual("100", add.Save("BankID∝102§BankCode∝N" + tag + "§BankCardType∝1§Quota∝50000§Remark∝乙"));
+            Assert.NotEqual("100", add.Save("ID∝" + a + "§BankID∝102§BankCode∝E" + tag + "§BankCardType∝1§Quota∝1§Remark∝改"));
+            Assert.Equal(0, Rows("SELECT ID FROM Wygl_Charge_BankQuota WHERE BankCode = 'N" + tag + "'").Rows.Count);
+            Assert.Equal(50000m, PublicFuction.CNullToDec(Rows("SELECT Quota FROM Wygl_Charge_BankQuota WHERE ID = " + a).Rows[0][0]));
         }
 
         // Charge set-up: parking discount programmes are added with their policies, one per parking space, charge and period;

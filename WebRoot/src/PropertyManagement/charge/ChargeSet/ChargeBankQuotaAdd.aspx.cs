@@ -79,8 +79,13 @@ namespace WebRoot.PropertyManagement.charge.ChargeSet
             ReturnCode rc = new ReturnCode();
             ChargeAllinpayBank client = new ChargeAllinpayBank();
             Hashtable htbH = PublicFunction.Str2HashTable(SaveString);
+            Authorization author = new Authorization("30350555");
             if (htbH["ID"] != null && Convert.ToInt64(htbH["ID"]) > 0)
             {
+                if (!author.Modify)
+                {
+                    return Microsoft.JScript.GlobalObject.escape("没有修改权限");
+                }
                 htbH["UpdateUserID"] = SystemUsers.UserID;
                 htbH["UpdateDate"] = DateTime.Now;
                 rc = client.EditBankQuota(htbH);
@@ -88,6 +93,10 @@ namespace WebRoot.PropertyManagement.charge.ChargeSet
             else
             {
 
+                if (!author.Add)
+                {
+                    return Microsoft.JScript.GlobalObject.escape("没有添加权限");
+                }
                 rc = client.AddBankQuota(htbH);
             }
             if (rc.Code > 0)
