@@ -339,10 +339,10 @@ namespace WebRoot.Tests
         /// <summary>The class edit page opened to add a class (its controls as the markup declares them), then its button clicked.</summary>
         class ClassEdit : PropertyManagement.charge.ChargeSet.ChargeItemClassEdit
         {
-            public string Add(string name, string code, long parent)
+            public string Add(string name, string code, long parent, string user = "1")
             {
                 SiteContext.Begin("GET", "/PropertyManagement/charge/ChargeSet/Charge_ChargeItemClass_Edit.aspx");
-                System.Web.HttpContext.Current.Session["UserID"] = "1";
+                System.Web.HttpContext.Current.Session["UserID"] = user;
                 btnSave = new System.Web.UI.WebControls.Button();
                 txt_parentID = new System.Web.UI.WebControls.TextBox();
                 ProcessRequest(System.Web.HttpContext.Current);
@@ -377,6 +377,20 @@ namespace WebRoot.Tests
             Assert.Equal("0", page.del(middle.ToString()));
             Assert.Equal("1", page.del(bottom.ToString()));
             Assert.Equal(2, Rows("SELECT ID FROM Wygl_Charge_ChargeItem_Class WHERE ID IN (" + top + ", " + middle + ", " + bottom + ")").Rows.Count);
+        }
+
+        // A user who may only open the class page neither adds a class with its button nor deletes an empty one.
+        [Fact]
+        public void ChargeItemClassIsNotSavedOrDeletedWithoutTheModifyRight()
+        {
+            SignedIn();
+            Assert.Equal("添加成功", new ClassEdit().Add("空" + tag, "K" + tag, 0));
+            long empty = Id("SELECT ID FROM Wygl_Charge_ChargeItem_Class WHERE ClassCode = 'K" + tag + "'");
+            string user = UserWithRight("30350545", "1000000000");
+            Assert.NotEqual("添加成功", new ClassEdit().Add("读" + tag, "R" + tag, 0, user));
+            Assert.Equal(0, Rows("SELECT ID FROM Wygl_Charge_ChargeItem_Class WHERE ClassCode = 'R" + tag + "'").Rows.Count);
+            Assert.Equal("0", new PropertyManagement.charge.ChargeSet.ChargeItemClassEdit().del(empty.ToString())); // still that user's session
+            Assert.Equal(1, Rows("SELECT ID FROM Wygl_Charge_ChargeItem_Class WHERE ID = " + empty).Rows.Count);
         }
 
         /// <summary>A developer batch as the import leaves it: the project's summary row and a should row of 1200 and 800 for its rooms.</summary>

@@ -62,6 +62,11 @@ namespace WebRoot.PropertyManagement.charge.ChargeSet
         }
         protected void btnSave_Click(object sender, EventArgs e)
         {
+            if (!new Authorization("30350545").Modify)
+            {
+                Message = "没有修改权限";
+                return;
+            }
             int id = PublicFuction.CNullToInt(Request["id"]); ;//id
             string parentid = hd_parentid.Value;//父类别ID
             int pid = 0;
@@ -166,6 +171,10 @@ namespace WebRoot.PropertyManagement.charge.ChargeSet
         [AjaxPro.AjaxMethod(AjaxPro.HttpSessionStateRequirement.ReadWrite)]
         public string del(string id)
         {
+            if (!new Authorization("30350545").Modify)
+            {
+                return "0";
+            }
             try
             {
                 string sql = "";
