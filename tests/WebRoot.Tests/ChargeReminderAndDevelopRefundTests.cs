@@ -50,6 +50,35 @@ namespace WebRoot.Tests
             Assert.DoesNotContain("checked=\"checked\"", Microsoft.JScript.GlobalObject.unescape(page.QueryData(10, 1, condition)));
         }
 
+        // ChargeReminderAppDialog.SaveConfig and ChargeReminderApp.SendCheck: a user with the page's config and push rights saves
+        // the houses' notice settings and pushes the ticked rows; a user without them does neither.
+        [Fact]
+        public void ReminderConfigAndPushNeedTheirRights()
+        {
+            SignedIn();
+            DataSource.Execute("INSERT INTO CRM_HouseInfo (HouseName, ParentID, AncestorID, ResKind) VALUES (N'催" + tag + "', 0, '|0|', 2)", null);
+            long house = Id("SELECT ID FROM CRM_HouseInfo WHERE HouseName = N'催" + tag + "'");
+            DataSource.Execute("INSERT INTO Wygl_Charge_CustomerChargeDetail (HouseID, CustomerID, ChargeItemID, CalcStartDate, CalcEndDate, ShouldCharge, ActualChargeSum, LackChargeSum, PrecinctID) VALUES ("
+                + house + ", 0, 1, '2026-01-01', '2026-01-31', 100, 100, 100, " + house + ")", null);
+            long detail = Id("SELECT ID FROM Wygl_Charge_CustomerChargeDetail WHERE HouseID = " + house);
+            var dialog = new PropertyManagement.charge.ChargeReminder.ChargeReminderAppDialog();
+            var page = new PropertyManagement.charge.ChargeReminder.ChargeReminderApp();
+
+            long user = 49000000 + new Random().Next(999999);
+            DataSource.Execute("INSERT INTO System_RoleUser (RoleID, UserID) VALUES (" + user + ", " + user + ")", null);
+            System.Web.HttpContext.Current.Session["UserID"] = user.ToString();
+            Assert.Equal("0", dialog.SaveConfig("5", "15", "2", house.ToString()));
+            Assert.StartsWith("0|", Microsoft.JScript.GlobalObject.unescape(page.SendCheck(detail.ToString(), "1")));
+            Assert.Equal(0, Id("SELECT ISNULL(NoticeCount, 0) FROM CRM_HouseInfo WHERE ID = " + house));
+            Assert.Equal(0, Id("SELECT COUNT(1) FROM Wygl_Charge_ReminderAppPush WHERE ReminderID = " + detail));
+
+            System.Web.HttpContext.Current.Session["UserID"] = "1";
+            Assert.Equal("1", dialog.SaveConfig("5", "15", "2", house.ToString()));
+            Assert.StartsWith("1|", Microsoft.JScript.GlobalObject.unescape(page.SendCheck(detail.ToString(), "1")));
+            Assert.Equal(2, Id("SELECT NoticeCount FROM CRM_HouseInfo WHERE ID = " + house));
+            Assert.Equal(1, Id("SELECT COUNT(1) FROM Wygl_Charge_ReminderAppPush WHERE ReminderID = " + detail));
+        }
+
         // DevelopOperationDetail.CancelBackMoney: a refund cancelled twice (a double click) gives its amount back once.
         [Fact]
         public void RefundCancelledTwiceIsGivenBackOnce()

@@ -436,6 +436,11 @@ BEGIN
 END
 GO
 
+-- 催缴页的“勾选推送”（菜单 3035230602）与“催缴设置”（3035230603）：系统管理员角色有其全部权限，同 030 的其余菜单
+INSERT INTO System_RoleRight (RoleID, MenuID, MenuRight, ViewRight) VALUES (1, '3035230602', '1111111111', '1111111111')
+INSERT INTO System_RoleRight (RoleID, MenuID, MenuRight, ViewRight) VALUES (1, '3035230603', '1111111111', '1111111111')
+GO
+
 -- 托收批次（银行代扣，ChargeTrustPayBankList）：KStatus 0 待发送，1 已发送，2 已回盘，3 业务存疑，4 失败，-1 已删除
 CREATE TABLE Wygl_Charge_KftRemittingBank (
     ID bigint IDENTITY(1,1) PRIMARY KEY,

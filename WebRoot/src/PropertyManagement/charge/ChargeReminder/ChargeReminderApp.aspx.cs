@@ -164,6 +164,10 @@ namespace WebRoot.PropertyManagement.charge.ChargeReminder
         [AjaxPro.AjaxMethod(AjaxPro.HttpSessionStateRequirement.ReadWrite)]
         public string SendCheck(string ids,string state)
         {
+            if (!new BelleRia.Ado.SystemMenu().IsMenuRightByUserID(BelleRia.Ado.SystemUsers.UserID, "3035230602"))
+            {
+                return Microsoft.JScript.GlobalObject.escape("0|无权限");
+            }
             string result = service.PushReminderData(ids, state);
             return Microsoft.JScript.GlobalObject.escape(result.ToString());
         }

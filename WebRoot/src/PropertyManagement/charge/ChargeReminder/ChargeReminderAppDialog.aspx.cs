@@ -32,6 +32,10 @@ namespace WebRoot.PropertyManagement.charge.ChargeReminder
         [AjaxPro.AjaxMethod(AjaxPro.HttpSessionStateRequirement.ReadWrite)]
         public string SaveConfig(string date1, string date2, string count, string houseList)
         {
+            if (!new BelleRia.Ado.SystemMenu().IsMenuRightByUserID(BelleRia.Ado.SystemUsers.UserID, "3035230603"))
+            {
+                return "0";
+            }
             int noticeCount;
             if (!int.TryParse(count, out noticeCount))
             {
