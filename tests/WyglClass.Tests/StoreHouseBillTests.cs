@@ -98,5 +98,26 @@ SET IDENTITY_INSERT SH_StoreHouseBill OFF");
             Assert.Equal("O'Neil's van", saved.Rows[0]["Remark"]);
             Assert.Equal("dropped at O'Neil's", saved.Rows[0]["LineRemark"]);
         }
+
+        [Fact]
+        public void LossCheckTakesTheLossOutOfStockAndUncheckPutsItBack()
+        {
+            string connectionString = Prepare();
+            ParkingCloudTrustPayTests.Execute(connectionString, @"SET IDENTITY_INSERT SH_StoreHouseBill ON
+INSERT INTO SH_StoreHouseBill (ID, BillNo, StoreHouseID, InStoreHouseID, InOutOpdate, BusinessFlag, IsCheck) VALUES (9045, 'T45-LOSS3', 9045, 9045, GETDATE(), '9015', 0)
+SET IDENTITY_INSERT SH_StoreHouseBill OFF
+INSERT INTO SH_StoreHouseBillDetail (StoreHouseBillID, OrderID, MaterialID, BatchNo, Price, Amount, Balance) VALUES (9045, 1, 9045, 'T45-B1', 2, 3, 6)
+UPDATE SH_MaterialBalance SET FreezeAmount = 3 WHERE StoreHouseID = 9045");
+            const string balance = "SELECT b.Amount, b.Balance, b.FreezeAmount, h.IsCheck FROM SH_MaterialBalance b, SH_StoreHouseBill h WHERE b.StoreHouseID = 9045 AND h.ID = 9045";
+
+            Assert.True(new StoreHouseBill().LossCheck("9045", "1", "1") > 0);
+            DataRow checkedRow = Query(connectionString, balance).Rows[0];
+            Assert.Equal(new object[] { 7m, 14m, 0m, 1 }, new object[] { Convert.ToDecimal(checkedRow["Amount"]), Convert.ToDecimal(checkedRow["Balance"]), Convert.ToDecimal(checkedRow["FreezeAmount"]), Convert.ToInt32(checkedRow["IsCheck"]) });
+
+            // an id list ending in a comma: its empty piece is no bill, the others are unchecked
+            Assert.True(new StoreHouseBill().uncheck("9045,") > 0);
+            DataRow uncheckedRow = Query(connectionString, balance).Rows[0];
+            Assert.Equal(new object[] { 10m, 20m, 3m, 0 }, new object[] { Convert.ToDecimal(uncheckedRow["Amount"]), Convert.ToDecimal(uncheckedRow["Balance"]), Convert.ToDecimal(uncheckedRow["FreezeAmount"]), Convert.ToInt32(uncheckedRow["IsCheck"]) });
+        }
     }
 }

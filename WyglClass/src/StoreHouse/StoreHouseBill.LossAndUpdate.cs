@@ -80,6 +80,7 @@ namespace WyglClass.StoreHouse
 
         public int LossCheck(string LossID, string CheckUserID, string UpdateUserID)
         {
+            LossID = SqlNumber(LossID);
             string sqlStr = "";
             string sq = "select a.StoreHouseID,b.* from SH_StoreHouseBill a   with (nolock) left join SH_StoreHouseBillDetail b   with (nolock) on a.ID = b.StoreHouseBillID where a.isCheck=0 and a.ID=" + LossID + " ";
             DataTable dtdd = new DataTable();
@@ -104,6 +105,7 @@ namespace WyglClass.StoreHouse
             string sqlStr = "";
             DataTable dt = new DataTable();
             sqlStr += " ";
+            CID = SqlIdList(CID);
             string[] c = CID.Split(',');
             for (int j = 0; j < c.Length; ++j)
             {
