@@ -8,7 +8,7 @@ using Xunit;
 namespace WebRoot.Tests
 {
     /// <summary>
-    /// The new storehouse's upload grids before any upload, the asset buy bill picker's page,
+    /// The new storehouse's upload grids before any upload, an attachment's owner, the asset buy bill picker's page,
     /// and the requisition form sent to the LanLing workflow engine.
     /// </summary>
     public partial class StoreHouseJobTests
@@ -18,6 +18,18 @@ namespace WebRoot.Tests
         {
             foreach (string page in new[] { "ApplyBuyMaterialUpload", "ContractMaterialUpload", "PartyAMaterialUpload", "UnBuyMaterialInUpload" })
                 Assert.Equal(0, Count(Grid("StoreHouseManagementNew." + page, "")));
+        }
+
+        [Fact]
+        public void AttachmentRecordedWithoutASessionBelongsToNoUserWhateverItsRequestNames()
+        {
+            SiteContext.Begin("POST", "/OfficeManagement/StudyCenter/StudyAdd.aspx?UserID=9055");
+            System.Collections.Hashtable ht = new System.Collections.Hashtable();
+            ht.Add("FileID", "0");
+            ht.Add("FileName", "附件" + Run + ".txt");
+            ht.Add("URL", "upload/file/public/附件" + Run + ".txt");
+            new BelleRia.Ado.SystemFile().Add(ht);
+            Assert.Equal(0, Scalar("SELECT CreateUserID FROM System_File WHERE [FileName] = @p0", "附件" + Run + ".txt"));
         }
 
         /// <summary>The old storehouse's project picker with the place holder its markup gives it.</summary>

@@ -1310,7 +1310,7 @@ namespace BelleRia.Ado
                 strSql.Append("Begin Transaction \nInsert Into System_File\n(");
                 if (ht["CreateUserID"] == null)
                 {
-                    ht.Add("CreateUserID", HttpContext.Current.Session["UserID"] != null ? HttpContext.Current.Session["UserID"].ToString() : HttpContext.Current.Request.QueryString["UserID"] != null ? ((string)HttpContext.Current.Request.QueryString["UserID"]).ToString() : HttpContext.Current.Request.Form["UserID"] != null ? ((string)HttpContext.Current.Request.Form["UserID"]).ToString() : "0");
+                    ht.Add("CreateUserID", HttpContext.Current.Session["UserID"] != null ? HttpContext.Current.Session["UserID"].ToString() : "0");
                 }
                 IDictionaryEnumerator ienu = ht.GetEnumerator();
                 while (ienu.MoveNext())
