@@ -123,7 +123,10 @@ namespace ServiceLib
         /// <param name="SelectValue"></param>
         public void PrecinctSelectStyleIDs(ListControl ddlTmp, string StyleIDs, string SelectValue)
         {
-            DataTable Dt = query(" And A.StyleID IN(" + StyleIDs + ") ");
+            string[] styleIDs = (StyleIDs ?? "").Split(',');
+            for (int i = 0; i < styleIDs.Length; i++)
+                styleIDs[i] = styleIDs[i].Trim().Trim('\'').Replace("'", "''");
+            DataTable Dt = query(" And A.StyleID IN('" + String.Join("','", styleIDs) + "') ");
 
             string sTmp = "";
 
