@@ -198,6 +198,25 @@ namespace WebRoot.Tests
             Assert.Equal(1L, PublicFuction.CNullToInt64(rows.Rows[1]["UpdateUserID"]));
         }
 
+        // A team is added, edited and deleted by a user with the add or modify right, not by one who may only open the page
+        [Fact]
+        public void ConstructionTeamIsNotSavedOrDeletedWithoutTheRights()
+        {
+            long unit = TreeCode(new RepairConstructionAddTop().Save(0, 0, "R" + tag, "权单位" + tag, 0, 1, "", 1, 0));
+            long team = TreeCode(new RepairConstructionAdd().Save(0, precinctID, "RG" + tag, "权班组" + tag, unit, 1, "", 1, 0, ""));
+            long user = 49000000 + new Random().Next(999999);
+            DataSource.Execute("INSERT INTO System_RoleUser (RoleID, UserID) VALUES (" + user + ", " + user + ")\n" +
+                "INSERT INTO System_RoleRight (RoleID, MenuID, MenuRight, ViewRight) VALUES (" + user + ", '602220', '1000000000', '1000000000')", null);
+            HttpContext.Current.Session["UserID"] = user.ToString();
+            RepairConstructionAdd page = new RepairConstructionAdd();
+            Assert.Equal(-1, TreeCode(page.Save(0, precinctID, "RK" + tag, "权新班组" + tag, unit, 2, "", 1, 0, "")));
+            Assert.Equal(-1, TreeCode(page.Save(team, precinctID, "RG" + tag, "权改班组" + tag, unit, 1, "", 1, 0, "")));
+            Assert.StartsWith("-1#", page.Delete(team));
+            DataTable teams = Rows("SELECT ConstructionName FROM SR_RepairConstruction WHERE ParentID = " + unit);
+            Assert.Equal(1, teams.Rows.Count);
+            Assert.Equal("权班组" + tag, teams.Rows[0][0].ToString());
+        }
+
         [Fact]
         public void DeletingATopConstructionUnitRemovesItsTeamsFromTheListAndThePicker()
         {

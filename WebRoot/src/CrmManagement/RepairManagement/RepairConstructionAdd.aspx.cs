@@ -150,6 +150,11 @@ namespace WebRoot.CrmManagement.RepairManagement
             long userID, int IsClose, string PhoneNum) 
         {
             userID = PublicFuction.CNullToInt64(HttpContext.Current.Session["UserID"]);
+            Authorization bllPermissionAgent = new Authorization(MenuID);
+            if (iD > 0 ? !bllPermissionAgent.Modify : !bllPermissionAgent.Add)
+            {
+                return Microsoft.JScript.GlobalObject.escape("-1#没有操作权限！");
+            }
            ReturnCode rt= bllRepairConstruction.TreeInsertUpdate(iD, precinctID, Code, parentID, className, orderID, remark, userID, IsClose, PhoneNum);
             if (rt.Code == -100)
             {
@@ -169,6 +174,10 @@ namespace WebRoot.CrmManagement.RepairManagement
         [AjaxPro.AjaxMethod(AjaxPro.HttpSessionStateRequirement.ReadWrite)]
         public string Delete(long id) 
         {
+            if (!new Authorization(MenuID).Modify)
+            {
+                return "-1#没有操作权限！";
+            }
             ReturnCode rt = bllRepairConstruction.Delete(id);
             if (rt.Code < 0)
             { rt.Summary ="施工单位已被维保修单选择";
