@@ -98,12 +98,20 @@ namespace WebRoot.OfficeManagement.RegisterManager
 		[AjaxMethod(AjaxPro.HttpSessionStateRequirement.Read)]
 		public string Delete(string ids)
 		{
+			if (!new BelleRia.Base.Authorization(MenuID).Delete)
+			{
+				throw new UnauthorizedAccessException();
+			}
 			ReturnCode rtn = bllAgency.Delete(ids);
 			return Microsoft.JScript.GlobalObject.escape(rtn.Code + "#" + rtn.Summary);  
 		}
 		[AjaxMethod(AjaxPro.HttpSessionStateRequirement.Read)]
 		public string DeleteOne(long id)
 		{
+			if (!new BelleRia.Base.Authorization(MenuID).Delete)
+			{
+				throw new UnauthorizedAccessException();
+			}
 			ReturnCode rtn = bllAgency.Delete(id);
 			return Microsoft.JScript.GlobalObject.escape(rtn.Code + "#" + rtn.Summary);
 		}
