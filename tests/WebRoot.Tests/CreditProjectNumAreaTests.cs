@@ -8,7 +8,8 @@ namespace WebRoot.Tests
 {
     /// <summary>
     /// CreditManager/ProjectAudit: after a project list is saved, CompanyDeveloperInfo.UpdateNumArea recounts the declaration's
-    /// project numbers and building areas per property type from the projects' SonProperty on the database stand-in.
+    /// project numbers and building areas per property type from the projects' SonProperty on the database stand-in;
+    /// a member edits and deletes only the projects of its own declaration.
     /// </summary>
     [Collection("site database")]
     public class CreditProjectNumAreaTests
@@ -59,6 +60,50 @@ namespace WebRoot.Tests
             Assert.Equal(1m, PublicFuction.CNullToDec(row["OtherProjectArea"]));
             Assert.Equal(2m, PublicFuction.CNullToDec(row["ManagerProjectNum"]));
             Assert.Equal(8.5m, PublicFuction.CNullToDec(row["ManagerProjectArea"]));
+        }
+
+        /// <summary>The project page as a site serves it to a member, where the page is made login-free (setting 90100513).</summary>
+        class ProjectAuditPage : WebRoot.OfficeManagement.CreditManager.ProjectAudit
+        {
+            protected override void OnPreInit(System.EventArgs e) { }
+        }
+
+        static long Id(string sql)
+        {
+            DataTable dt = new DataTable();
+            DataSource.Query(sql + "\nSELECT SCOPE_IDENTITY()", null, dt);
+            return PublicFuction.CNullToInt64(dt.Rows[0][0]);
+        }
+
+        /// <summary>A request of the project page by the member 9101 (its session's WEBUserID); returns what it answers.</summary>
+        static string Member(string query, string form)
+        {
+            FakeWorkerRequest wr = SiteContext.Begin("POST", "/OfficeManagement/CreditManager/ProjectAudit.aspx?" + query, form,
+                new System.Collections.Generic.Dictionary<string, string> { { "Content-Type", "application/x-www-form-urlencoded" } });
+            System.Web.HttpContext.Current.Session["WEBUserID"] = "9101";
+            try { new ProjectAuditPage().ProcessRequest(System.Web.HttpContext.Current); }
+            catch (System.Threading.ThreadAbortException) { System.Threading.Thread.ResetAbort(); }
+            return wr.ResponseJson;
+        }
+
+        // A member edits and deletes the projects of its own declaration, not those of another company's
+        [Fact]
+        public void MemberEditsAndDeletesOnlyTheProjectsOfItsOwnDeclaration()
+        {
+            Assert.NotNull(SiteContext.Site);
+            long own = Id("INSERT INTO Register_CompanyProject (developId, ProjectName) VALUES (" + Id("INSERT INTO Register_CompanyDeveloperInfo (CreateUserID) VALUES (9101)") + ", N'本')");
+            long other = Id("INSERT INTO Register_CompanyProject (developId, ProjectName) VALUES (" + Id("INSERT INTO Register_CompanyDeveloperInfo (CreateUserID) VALUES (9102)") + ", N'他')");
+            Assert.Contains("\"code\":-1", Member("method=save&id=" + other, "ProjectName=" + System.Web.HttpUtility.UrlEncode("改")));
+            Assert.Contains("\"code\":-1", Member("method=del&id=" + own + "," + other, ""));
+            DataTable dt = new DataTable();
+            DataSource.Query("SELECT ProjectName FROM Register_CompanyProject WHERE ID IN (" + own + ", " + other + ") ORDER BY ID", null, dt);
+            Assert.Equal(2, dt.Rows.Count);
+            Assert.Equal("他", dt.Rows[1][0].ToString());
+            Assert.Contains("\"code\":100", Member("method=save&id=" + own, "ProjectName=" + System.Web.HttpUtility.UrlEncode("改")));
+            Assert.Contains("\"code\":100", Member("method=del&id=" + own, ""));
+            dt = new DataTable();
+            DataSource.Query("SELECT ID FROM Register_CompanyProject WHERE ID IN (" + own + ", " + other + ")", null, dt);
+            Assert.Equal(1, dt.Rows.Count);
         }
     }
 }

@@ -96,7 +96,24 @@ namespace WebRoot.OfficeManagement.CreditManager
 
             //=====Ajax方法
 
-            if (method == "getCity")//取市
+            //会员只能修改、删除本公司申报的项目（申报信息由该会员创建，同下面打开申报时的判断）
+            bool otherCompanyProject = false;
+            if ((method == "save" || method == "del") && !string.IsNullOrEmpty(id) && Session["WEBUserID"] != null && Session["UserID"] == null)
+            {
+                ParameterList owner = new ParameterList();
+                owner.addParameter("@IDs", SqlDbType.NVarChar, -1, id);
+                DataTable dtOwner = new DataTable();
+                DataSource.Query("select D.CreateUserID from Register_CompanyProject P inner join Register_CompanyDeveloperInfo D on D.ID=P.developId where CAST(P.ID AS nvarchar(20)) in (select LTRIM(RTRIM(F1)) from f_splitstr(@IDs, ','))", owner, dtOwner);
+                otherCompanyProject = dtOwner.Select().Any(r => PublicFuction.CNullToStr(r["CreateUserID"]) != Session["WEBUserID"].ToString());
+            }
+
+            if (otherCompanyProject)
+            {
+                Response.Clear();
+                Response.Write(JsonConvert.SerializeObject(new { code = -1, summary = "你没有操作的权限！", id = "-1" }));
+                Response.End();
+            }
+            else if (method == "getCity")//取市
             {
                 string areaCode = Request.Form["areaCode"];
                 DataTable cityTable = developBll.GetCitys2(areaCode);
