@@ -191,6 +191,17 @@ namespace RegisterManager.Tests
             Assert.Equal("1", Db.Value("SELECT CheckerUserID FROM Register_WebResourcePractitionersInfo WHERE ID = " + id));
         }
 
+        // A report is sent back by a user who may open the report list (menu 107515), not by one without that right
+        [Fact]
+        public void PractitionersReportIsNotSentBackByAUserWhoMayNotOpenTheList()
+        {
+            string id = Db.Value("INSERT INTO Register_WebResourcePractitionersInfo (ResourceID, MemberID, status, PractitionersNum, ManagerNum) VALUES (" + Activity("10600117", Db.Mark(), 0) + ", 0, 1, 10, 1)\nSELECT SCOPE_IDENTITY()");
+            Db.SignedIn();
+            System.Web.HttpContext.Current.Session["UserID"] = "49100001";
+            Assert.Throws<System.UnauthorizedAccessException>(() => new WebRoot.OfficeManagement.PractitionersInfo.WebResourcePractitionersInfoReject().Reject(id, 0, "人数有误"));
+            Assert.Equal("1", Db.Value("SELECT status FROM Register_WebResourcePractitionersInfo WHERE ID = " + id));
+        }
+
         [Fact]
         public void ThirdPartyBusinessIsAuditedPutOnShelfAndListedWithItsEntrustType()
         {

@@ -12,6 +12,7 @@ namespace WebRoot.OfficeManagement.PractitionersInfo
         protected string TreatmentLinkDisplay = "none";
         protected string ID = "";
         protected string BusinessID = "";
+        private string MenuID = "107515";//驳回由上报列表（WebResourcePractitionersInfoList）打开，按列表的菜单判断权限
         WebResourcePractitionersInfo bllWebResourcePractitionersInfo = new WebResourcePractitionersInfo();
         protected void Page_Load(object sender, EventArgs e)
         {
@@ -22,6 +23,10 @@ namespace WebRoot.OfficeManagement.PractitionersInfo
         public string Reject(string ids, long userID,string checkerReason)
         {
             userID = PublicFuction.CNullToInt64(HttpContext.Current.Session["UserID"]);
+            if (!new BelleRia.Base.Authorization(MenuID).Read)
+            {
+                throw new UnauthorizedAccessException();
+            }
 
             BelleRia.Base.ReturnCode returnCode = bllWebResourcePractitionersInfo.Audit(ids, (byte)global::RegisterManager.Activity.WebResourcePractitionersInfoEntity.EnumStatus.Back, userID, checkerReason);
             return Microsoft.JScript.GlobalObject.escape(Newtonsoft.Json.JsonConvert.SerializeObject(returnCode));
