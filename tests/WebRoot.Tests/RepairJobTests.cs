@@ -217,6 +217,29 @@ namespace WebRoot.Tests
             Assert.Equal("权班组" + tag, teams.Rows[0][0].ToString());
         }
 
+        // Visa items, repair persons, check dates and assign jobs are changed by a user with the right each page shows its buttons by,
+        // not by one who may only open the pages
+        [Fact]
+        public void RepairBaseDataAndAssignJobsAreNotChangedByAUserWhoMayOnlyOpenTheirPages()
+        {
+            long visa = NewVisa("权签证" + tag, 30, 0);
+            long user = 49000000 + new Random().Next(999999);
+            DataSource.Execute("INSERT INTO System_RoleUser (RoleID, UserID) VALUES (" + user + ", " + user + ")\n" +
+                "INSERT INTO System_RoleRight (RoleID, MenuID, MenuRight, ViewRight) SELECT " + user + ", MenuID, '1000000000', '1000000000' " +
+                "FROM (VALUES ('602210'), ('602270'), ('602255'), ('602290')) m (MenuID)", null);
+            HttpContext.Current.Session["UserID"] = user.ToString();
+            Assert.Throws<UnauthorizedAccessException>(() => new RepairVisaAdd().Save(visa, "改" + tag, 0, 1, "", 1, "", "", "", 0, 0, 0, 0, "", 0, precinctID.ToString(), 0, ""));
+            Assert.Throws<UnauthorizedAccessException>(() => new RepairVisaAdd().Delete(visa));
+            Assert.Throws<UnauthorizedAccessException>(() => new RepairPersonAdd().Save(JsonConvert.SerializeObject(new { ID = 0, PrecinctID = precinctID.ToString(), Name = "权师傅" + tag, RepairJob = 1 })));
+            Assert.Throws<UnauthorizedAccessException>(() => new RepairCheckDateAdd().Save(roomID + "$2026-05-01"));
+            Assert.Throws<UnauthorizedAccessException>(() => new RepairCheckDateAdd().Cancel(roomID.ToString()));
+            Assert.Throws<UnauthorizedAccessException>(() => new RepairOtherAssignJobAdd().Save(precinctID + "^9^0^1^1^^巡检"));
+            Assert.Equal("", new RepairAssignJobCheckList().Check("0"));
+            Assert.Equal("", new RepairAssignJobCheckList().Cancel("0"));
+            Assert.Equal("权签证" + tag, Rows("SELECT VisaName FROM SR_RepairVisa WHERE ID = " + visa).Rows[0][0].ToString());
+            Assert.Equal(0, Rows("SELECT ID FROM SR_RepairPerson WHERE Name = '权师傅" + tag + "'").Rows.Count);
+        }
+
         [Fact]
         public void DeletingATopConstructionUnitRemovesItsTeamsFromTheListAndThePicker()
         {

@@ -173,12 +173,20 @@ namespace WebRoot.CrmManagement.RepairManagement
         [AjaxPro.AjaxMethod(AjaxPro.HttpSessionStateRequirement.Read)]
         public string Check(string ids)
         {
+            if (!new BelleRia.Base.Authorization(this.MenuID).Modify)
+            {
+                return string.Empty;
+            }
             BelleRia.Base.ReturnCode rCode = this.bll.Check(ids);
             return Microsoft.JScript.GlobalObject.escape(Newtonsoft.Json.JsonConvert.SerializeObject(rCode));
         }
         [AjaxPro.AjaxMethod(AjaxPro.HttpSessionStateRequirement.Read)]
         public string Cancel(string ids)
         {
+            if (!new BelleRia.Base.Authorization(this.MenuID).Modify)
+            {
+                return string.Empty;
+            }
             BelleRia.Base.ReturnCode rCode = this.bll.Cancel(ids);
             return Microsoft.JScript.GlobalObject.escape(Newtonsoft.Json.JsonConvert.SerializeObject(rCode));
         }

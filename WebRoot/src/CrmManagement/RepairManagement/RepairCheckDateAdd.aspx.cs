@@ -63,6 +63,7 @@ namespace WebRoot.CrmManagement.RepairManagement
         [AjaxPro.AjaxMethod(HttpSessionStateRequirement.ReadWrite)]
         public string Save(string saveStr)
         {
+            if (!new BelleRia.Base.Authorization(MenuID).Modify) throw new UnauthorizedAccessException();
             string[] strs = saveStr.Split('$');
             ReturnCode rc = new ReturnCode();
             rc = bll.SaveCheckDate(strs[0],strs[1], SystemUsers.UserID,1);
@@ -72,6 +73,7 @@ namespace WebRoot.CrmManagement.RepairManagement
         [AjaxPro.AjaxMethod(HttpSessionStateRequirement.ReadWrite)]
         public string Cancel(string Str)
         {
+            if (!new BelleRia.Base.Authorization(MenuID).Delete) throw new UnauthorizedAccessException();
             ReturnCode rc = new ReturnCode();
             rc = bll.CancelCheckDate(Str, SystemUsers.UserID,0);
             return Microsoft.JScript.GlobalObject.escape(JsonConvert.SerializeObject(rc));

@@ -32,6 +32,7 @@ namespace WebRoot.CrmManagement.RepairManagement
         [AjaxMethod(HttpSessionStateRequirement.ReadWrite)]
         public string Save(string saveStr)
         {
+            if (!new Authorization(MenuID).Add) throw new UnauthorizedAccessException();
             ReturnCode rc = new ReturnCode();
             rc = bll.SaveOtherAssignJob(saveStr);
             return GlobalObject.escape(JsonConvert.SerializeObject(rc));

@@ -46,6 +46,8 @@ namespace WebRoot.CrmManagement.RepairManagement
             ReturnCode rc = new ReturnCode();
             ServiceLib.RepairManagement.RepairPersonE rpe =
                 JsonConvert.DeserializeObject<ServiceLib.RepairManagement.RepairPersonE>(saveJson);
+            Authorization auth = new Authorization(MenuID);
+            if (rpe.ID > 0 ? !auth.Modify : !auth.Add) throw new UnauthorizedAccessException();
             if (rpe.ID > 0)
             {
                 rc = bll.Update(rpe);

@@ -151,6 +151,8 @@ namespace WebRoot.CrmManagement.RepairManagement
         public String Save(long iD, string  className,long parentID, int orderID, string remark, long userID, string Brand, string Unit, string JY, double MaterialPrice, double MaterialLoss, double OtherFee, double DismantlePrice, string Code, int IsClose, string PrecinctID,int CalTaxRate,string VisaNo)
         {
             userID = PublicFuction.CNullToInt64(HttpContext.Current.Session["UserID"]);
+            Authorization auth = new Authorization(MenuID);
+            if (iD > 0 ? !auth.Modify : !auth.Add) throw new UnauthorizedAccessException();
             ReturnCode rc = bllRepairVisa.TreeInsertUpdate(iD, parentID, className, orderID, remark, userID, Brand, Unit, JY, MaterialPrice, MaterialLoss, OtherFee, DismantlePrice, Code, IsClose, PrecinctID,CalTaxRate, VisaNo);
             if (rc.Code == -1)
                 rc.Summary = "总序号重复";
@@ -163,6 +165,7 @@ namespace WebRoot.CrmManagement.RepairManagement
         [AjaxPro.AjaxMethod(AjaxPro.HttpSessionStateRequirement.Read)]
         public string Delete(long id)
         {
+            if (!new Authorization(MenuID).Modify) throw new UnauthorizedAccessException();
             ReturnCode rc = bllRepairVisa.Delete(id);
             if (rc.Code < 0)
                 rc.Summary = "签证已被维保修单选择";
