@@ -99,6 +99,10 @@ namespace WebRoot.OfficeManagement.RegisterManager
         [AjaxPro.AjaxMethod(AjaxPro.HttpSessionStateRequirement.Read)]
         public string Delete(string ids)
         {
+            if (!new BelleRia.Base.Authorization(MenuID).Delete)
+            {
+                throw new UnauthorizedAccessException();
+            }
             ReturnCode r = this.bllTrainingNotice.Delete(ids);
             return  GlobalObject.escape(r.Code+"#"+r.Summary);
         }
