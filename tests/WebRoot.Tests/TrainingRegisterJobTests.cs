@@ -612,6 +612,20 @@ namespace WebRoot.Tests
             Assert.Equal(0, Scalar("SELECT COUNT(1) FROM Register_TeachingEvaluation WHERE ID = " + eval));
         }
 
+        // A training class is deleted by a user with the delete right, not by one who may only open the page
+        [Fact]
+        public void TrainingClassIsNotDeletedWithoutTheDeleteRight()
+        {
+            SignIn();
+            long cls = Scalar("INSERT INTO Register_TrainingClass (TrainingClassName) VALUES (N'删班" + Mark + "')\nSELECT SCOPE_IDENTITY()");
+            HttpContext.Current.Session["UserID"] = UserWithRight("101000", "1000000000");
+            Assert.Throws<UnauthorizedAccessException>(() => new RM.TrainingClassAdd().Delete(cls.ToString()));
+            Assert.Equal(1, Scalar("SELECT COUNT(1) FROM Register_TrainingClass WHERE ID = " + cls));
+            HttpContext.Current.Session["UserID"] = "1";
+            new RM.TrainingClassAdd().Delete(cls.ToString());
+            Assert.Equal(0, Scalar("SELECT COUNT(1) FROM Register_TrainingClass WHERE ID = " + cls));
+        }
+
         // The member edit pages show no password; a save with the field left empty (or holding the cipher of an empty one) keeps it
         [Fact]
         public void MemberEditPagesShowNoPasswordAndKeepItWhenLeftEmpty()

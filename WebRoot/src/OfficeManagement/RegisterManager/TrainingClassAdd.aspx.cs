@@ -325,6 +325,8 @@ namespace WebRoot.OfficeManagement.RegisterManager
         [AjaxPro.AjaxMethod(HttpSessionStateRequirement.ReadWrite)]
         public String Delete(string IDList)
         {
+            if (!new Authorization("101000").Delete)
+                throw new UnauthorizedAccessException();
             string[] arrIDList = IDList.Split(',');
             string _ids = "-1";
 
