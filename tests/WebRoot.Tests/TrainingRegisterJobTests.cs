@@ -567,8 +567,22 @@ namespace WebRoot.Tests
         {
             public CategoryAddPage()
             {
-                btnSave = new System.Web.UI.HtmlControls.HtmlInputButton();
+                foreach (System.Reflection.FieldInfo field in typeof(RM.Training.CategoryAdd).GetFields(System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic))
+                    if (typeof(System.Web.UI.Control).IsAssignableFrom(field.FieldType)) field.SetValue(this, Activator.CreateInstance(field.FieldType));
             }
+            public string ExamRows { get { return strBuilder.ToString(); } }
+        }
+
+        // The category's edit page writes the stored codes and names of its exams into the rows' fields as text
+        [Fact]
+        public void CategoryEditWritesItsExamNamesIntoTheFieldsAsText()
+        {
+            SignIn();
+            long cate = Scalar("INSERT INTO Register_TrainingCategory (TrainingCode, TrainingName) VALUES ('N" + Mark + "', N'班别')\nSELECT SCOPE_IDENTITY()");
+            Scalar("INSERT INTO Register_TrainingCategoryExam (TrainingCategoryID, ExamCode, ExamName, ExamKind) VALUES (" + cate + ", 'N" + Mark + "01', N'物业''实务''', 1)\nSELECT 0");
+            CategoryAddPage page = new CategoryAddPage();
+            Post(page, "/OfficeManagement/RegisterManager/Training/CategoryAdd.aspx?id=" + cate, "");
+            Assert.Contains("value='物业&#39;实务&#39;'", page.ExamRows);
         }
 
         // A category is saved by a user with the modify right, not by one who may only open the page
