@@ -640,6 +640,24 @@ namespace WebRoot.Tests
             Assert.Equal(0, Scalar("SELECT COUNT(1) FROM Register_TrainingClass WHERE ID = " + cls));
         }
 
+        // QR codes are written into the folder the call names when it lies in the site's folder, and nowhere else
+        [Fact]
+        public void QRCodesAreWrittenOnlyIntoAFolderOfTheSite()
+        {
+            SignIn();
+            string student = Scalar("SELECT ID FROM Register_TrainingTermStudent WHERE TermID = " + NewTerm(Mark + "c", 1)).ToString();
+            string outside = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "qr" + Mark) + "/";
+            Assert.StartsWith("-1#", new RM.Training.QRCodeStudentList().CreateCode(student, outside));
+            Assert.False(System.IO.Directory.Exists(outside));
+            string inside = SiteContext.Site + "upload/file/qr" + Mark + "/";
+            try
+            {
+                Assert.StartsWith("100#", new RM.Training.QRCodeStudentList().CreateCode(student, inside));
+                Assert.Single(System.IO.Directory.GetFiles(inside, "*.jpg"));
+            }
+            finally { if (System.IO.Directory.Exists(inside)) System.IO.Directory.Delete(inside, true); }
+        }
+
         // The member edit pages show no password; a save with the field left empty (or holding the cipher of an empty one) keeps it
         [Fact]
         public void MemberEditPagesShowNoPasswordAndKeepItWhenLeftEmpty()

@@ -212,6 +212,8 @@ namespace WebRoot.OfficeManagement.RegisterManager.Training
         [AjaxPro.AjaxMethod(AjaxPro.HttpSessionStateRequirement.ReadWrite)]
         public string CreateCode(string ids, string QRCodeSaveDir)
         {
+            if (string.IsNullOrEmpty(QRCodeSaveDir) || !Path.GetFullPath(QRCodeSaveDir).StartsWith(
+                HttpContext.Current.Request.PhysicalApplicationPath, StringComparison.OrdinalIgnoreCase)) return "-1#二维码保存目录不在站点目录下";
             if (!Directory.Exists(QRCodeSaveDir))
             {
                 Directory.CreateDirectory(QRCodeSaveDir);
