@@ -567,8 +567,22 @@ namespace WebRoot.Tests
         {
             public CategoryAddPage()
             {
-                btnSave = new System.Web.UI.HtmlControls.HtmlInputButton();
+                foreach (System.Reflection.FieldInfo field in typeof(RM.Training.CategoryAdd).GetFields(System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic))
+                    if (typeof(System.Web.UI.Control).IsAssignableFrom(field.FieldType)) field.SetValue(this, Activator.CreateInstance(field.FieldType));
             }
+            public string ExamRows { get { return strBuilder.ToString(); } }
+        }
+
+        // The category's edit page writes the stored codes and names of its exams into the rows' fields as text
+        [Fact]
+        public void CategoryEditWritesItsExamNamesIntoTheFieldsAsText()
+        {
+            SignIn();
+            long cate = Scalar("INSERT INTO Register_TrainingCategory (TrainingCode, TrainingName) VALUES ('N" + Mark + "', N'班别')\nSELECT SCOPE_IDENTITY()");
+            Scalar("INSERT INTO Register_TrainingCategoryExam (TrainingCategoryID, ExamCode, ExamName, ExamKind) VALUES (" + cate + ", 'N" + Mark + "01', N'物业''实务''', 1)\nSELECT 0");
+            CategoryAddPage page = new CategoryAddPage();
+            Post(page, "/OfficeManagement/RegisterManager/Training/CategoryAdd.aspx?id=" + cate, "");
+            Assert.Contains("value='物业&#39;实务&#39;'", page.ExamRows);
         }
 
         // A category is saved by a user with the modify right, not by one who may only open the page
@@ -610,6 +624,38 @@ namespace WebRoot.Tests
             HttpContext.Current.Session["UserID"] = "1";
             new RM.TeachingEvaluationList().Delete(eval.ToString());
             Assert.Equal(0, Scalar("SELECT COUNT(1) FROM Register_TeachingEvaluation WHERE ID = " + eval));
+        }
+
+        // A training class is deleted by a user with the delete right, not by one who may only open the page
+        [Fact]
+        public void TrainingClassIsNotDeletedWithoutTheDeleteRight()
+        {
+            SignIn();
+            long cls = Scalar("INSERT INTO Register_TrainingClass (TrainingClassName) VALUES (N'删班" + Mark + "')\nSELECT SCOPE_IDENTITY()");
+            HttpContext.Current.Session["UserID"] = UserWithRight("101000", "1000000000");
+            Assert.Throws<UnauthorizedAccessException>(() => new RM.TrainingClassAdd().Delete(cls.ToString()));
+            Assert.Equal(1, Scalar("SELECT COUNT(1) FROM Register_TrainingClass WHERE ID = " + cls));
+            HttpContext.Current.Session["UserID"] = "1";
+            new RM.TrainingClassAdd().Delete(cls.ToString());
+            Assert.Equal(0, Scalar("SELECT COUNT(1) FROM Register_TrainingClass WHERE ID = " + cls));
+        }
+
+        // QR codes are written into the folder the call names when it lies in the site's folder, and nowhere else
+        [Fact]
+        public void QRCodesAreWrittenOnlyIntoAFolderOfTheSite()
+        {
+            SignIn();
+            string student = Scalar("SELECT ID FROM Register_TrainingTermStudent WHERE TermID = " + NewTerm(Mark + "c", 1)).ToString();
+            string outside = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "qr" + Mark) + "/";
+            Assert.StartsWith("-1#", new RM.Training.QRCodeStudentList().CreateCode(student, outside));
+            Assert.False(System.IO.Directory.Exists(outside));
+            string inside = SiteContext.Site + "upload/file/qr" + Mark + "/";
+            try
+            {
+                Assert.StartsWith("100#", new RM.Training.QRCodeStudentList().CreateCode(student, inside));
+                Assert.Single(System.IO.Directory.GetFiles(inside, "*.jpg"));
+            }
+            finally { if (System.IO.Directory.Exists(inside)) System.IO.Directory.Delete(inside, true); }
         }
 
         // The member edit pages show no password; a save with the field left empty (or holding the cipher of an empty one) keeps it
