@@ -573,6 +573,16 @@ namespace WebRoot.Tests
             public string ExamRows { get { return strBuilder.ToString(); } }
         }
 
+        // A category keeps the names of its exams as they are typed, quotes, ampersands and brackets too
+        [Fact]
+        public void CategoryKeepsItsExamNamesAsTyped()
+        {
+            SignIn();
+            Post(new CategoryAddPage(), "/OfficeManagement/RegisterManager/Training/CategoryAdd.aspx", "method=save&tCode=Q" + Mark + "&tName=" + HttpUtility.UrlEncode("班别")
+                + "&tFileCard=&examStr=" + HttpUtility.UrlEncode("#物业\"实务\" & <法规>#8##1"));
+            Assert.Equal("物业\"实务\" & <法规>", Rows("SELECT E.ExamName FROM Register_TrainingCategoryExam E INNER JOIN Register_TrainingCategory C ON C.ID = E.TrainingCategoryID WHERE C.TrainingCode = 'Q" + Mark + "'").Rows[0][0].ToString());
+        }
+
         // The category's edit page writes the stored codes and names of its exams into the rows' fields as text
         [Fact]
         public void CategoryEditWritesItsExamNamesIntoTheFieldsAsText()

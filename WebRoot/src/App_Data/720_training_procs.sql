@@ -40,7 +40,7 @@ BEGIN
     BEGIN
         SET @p = @p + LEN(@key)
         SET @e = CHARINDEX('"', @Item, @p)
-        IF @e >= @p SET @Value = SUBSTRING(@Item, @p, @e - @p)
+        IF @e >= @p SET @Value = REPLACE(REPLACE(REPLACE(REPLACE(REPLACE(SUBSTRING(@Item, @p, @e - @p), '&quot;', '"'), '&apos;', ''''), '&lt;', '<'), '&gt;', '>'), '&amp;', '&')
     END
 END
 GO

@@ -162,11 +162,11 @@ namespace WebRoot.OfficeManagement.RegisterManager.Training
                 {
                     string[] strArray = exam.Split(new char[] { '#' });
                     builder.Append("<item ");
-                    builder.AppendFormat("ID=\"{0}\"", strArray[3]);
-                    builder.AppendFormat(" ExamCode=\"{0}\"", strArray[0]);
-                    builder.AppendFormat(" ExamName=\"{0}\"", strArray[1]);
-                    builder.AppendFormat(" ExamKind=\"{0}\"", strArray[4]);
-                    builder.AppendFormat(" StudyHours=\"{0}\"", strArray[2]);
+                    builder.AppendFormat("ID=\"{0}\"", System.Security.SecurityElement.Escape(strArray[3]));
+                    builder.AppendFormat(" ExamCode=\"{0}\"", System.Security.SecurityElement.Escape(strArray[0]));
+                    builder.AppendFormat(" ExamName=\"{0}\"", System.Security.SecurityElement.Escape(strArray[1]));
+                    builder.AppendFormat(" ExamKind=\"{0}\"", System.Security.SecurityElement.Escape(strArray[4]));
+                    builder.AppendFormat(" StudyHours=\"{0}\"", System.Security.SecurityElement.Escape(strArray[2]));
                     builder.Append("></item>");
                 }
             }
