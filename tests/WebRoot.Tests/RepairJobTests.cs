@@ -198,6 +198,48 @@ namespace WebRoot.Tests
             Assert.Equal(1L, PublicFuction.CNullToInt64(rows.Rows[1]["UpdateUserID"]));
         }
 
+        // A team is added, edited and deleted by a user with the add or modify right, not by one who may only open the page
+        [Fact]
+        public void ConstructionTeamIsNotSavedOrDeletedWithoutTheRights()
+        {
+            long unit = TreeCode(new RepairConstructionAddTop().Save(0, 0, "R" + tag, "权单位" + tag, 0, 1, "", 1, 0));
+            long team = TreeCode(new RepairConstructionAdd().Save(0, precinctID, "RG" + tag, "权班组" + tag, unit, 1, "", 1, 0, ""));
+            long user = 49000000 + new Random().Next(999999);
+            DataSource.Execute("INSERT INTO System_RoleUser (RoleID, UserID) VALUES (" + user + ", " + user + ")\n" +
+                "INSERT INTO System_RoleRight (RoleID, MenuID, MenuRight, ViewRight) VALUES (" + user + ", '602220', '1000000000', '1000000000')", null);
+            HttpContext.Current.Session["UserID"] = user.ToString();
+            RepairConstructionAdd page = new RepairConstructionAdd();
+            Assert.Equal(-1, TreeCode(page.Save(0, precinctID, "RK" + tag, "权新班组" + tag, unit, 2, "", 1, 0, "")));
+            Assert.Equal(-1, TreeCode(page.Save(team, precinctID, "RG" + tag, "权改班组" + tag, unit, 1, "", 1, 0, "")));
+            Assert.StartsWith("-1#", page.Delete(team));
+            DataTable teams = Rows("SELECT ConstructionName FROM SR_RepairConstruction WHERE ParentID = " + unit);
+            Assert.Equal(1, teams.Rows.Count);
+            Assert.Equal("权班组" + tag, teams.Rows[0][0].ToString());
+        }
+
+        // Visa items, repair persons, check dates and assign jobs are changed by a user with the right each page shows its buttons by,
+        // not by one who may only open the pages
+        [Fact]
+        public void RepairBaseDataAndAssignJobsAreNotChangedByAUserWhoMayOnlyOpenTheirPages()
+        {
+            long visa = NewVisa("权签证" + tag, 30, 0);
+            long user = 49000000 + new Random().Next(999999);
+            DataSource.Execute("INSERT INTO System_RoleUser (RoleID, UserID) VALUES (" + user + ", " + user + ")\n" +
+                "INSERT INTO System_RoleRight (RoleID, MenuID, MenuRight, ViewRight) SELECT " + user + ", MenuID, '1000000000', '1000000000' " +
+                "FROM (VALUES ('602210'), ('602270'), ('602255'), ('602290')) m (MenuID)", null);
+            HttpContext.Current.Session["UserID"] = user.ToString();
+            Assert.Throws<UnauthorizedAccessException>(() => new RepairVisaAdd().Save(visa, "改" + tag, 0, 1, "", 1, "", "", "", 0, 0, 0, 0, "", 0, precinctID.ToString(), 0, ""));
+            Assert.Throws<UnauthorizedAccessException>(() => new RepairVisaAdd().Delete(visa));
+            Assert.Throws<UnauthorizedAccessException>(() => new RepairPersonAdd().Save(JsonConvert.SerializeObject(new { ID = 0, PrecinctID = precinctID.ToString(), Name = "权师傅" + tag, RepairJob = 1 })));
+            Assert.Throws<UnauthorizedAccessException>(() => new RepairCheckDateAdd().Save(roomID + "$2026-05-01"));
+            Assert.Throws<UnauthorizedAccessException>(() => new RepairCheckDateAdd().Cancel(roomID.ToString()));
+            Assert.Throws<UnauthorizedAccessException>(() => new RepairOtherAssignJobAdd().Save(precinctID + "^9^0^1^1^^巡检"));
+            Assert.Equal("", new RepairAssignJobCheckList().Check("0"));
+            Assert.Equal("", new RepairAssignJobCheckList().Cancel("0"));
+            Assert.Equal("权签证" + tag, Rows("SELECT VisaName FROM SR_RepairVisa WHERE ID = " + visa).Rows[0][0].ToString());
+            Assert.Equal(0, Rows("SELECT ID FROM SR_RepairPerson WHERE Name = '权师傅" + tag + "'").Rows.Count);
+        }
+
         [Fact]
         public void DeletingATopConstructionUnitRemovesItsTeamsFromTheListAndThePicker()
         {

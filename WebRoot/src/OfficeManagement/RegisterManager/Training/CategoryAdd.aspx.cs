@@ -106,7 +106,7 @@ namespace WebRoot.OfficeManagement.RegisterManager.Training
                         foreach (DataRow examRow in examsByCateID.Rows)
                         {
                             bool flag = PublicFuction.CNullToInt(examRow["ExamKind"]) == 1;
-                            this.strBuilder.AppendFormat("<tr class='{6}'><td><input type='text' name='txtExamCode' value='{0}' disabled='true'/></td><td><input type='text' name='txtExamName' class='ExamName' value='{1}'/></td><td><select name='selExamKind'><option value='1' {2}>考试</option><option value='2' {3}>考核</option></select></td><td><input type='text' name='txtHours' value='{4}'/></td><td><a href='#' onclick='CategoryAdd.DelExam(this);return false;'>删除</a><input type='hidden' name='hidExamID' value='{5}' /></td></tr>", new object[] { PublicFuction.CNullToStr(examRow["ExamCode"]), PublicFuction.CNullToStr(examRow["ExamName"]), flag ? "selected='selected'" : "", flag ? "" : "selected='selected'", PublicFuction.CNullToStr(examRow["StudyHours"]), PublicFuction.CNullToStr(examRow["ID"]), (num % 2 == 1) ? "RowMeta" : "" });
+                            this.strBuilder.AppendFormat("<tr class='{6}'><td><input type='text' name='txtExamCode' value='{0}' disabled='true'/></td><td><input type='text' name='txtExamName' class='ExamName' value='{1}'/></td><td><select name='selExamKind'><option value='1' {2}>考试</option><option value='2' {3}>考核</option></select></td><td><input type='text' name='txtHours' value='{4}'/></td><td><a href='#' onclick='CategoryAdd.DelExam(this);return false;'>删除</a><input type='hidden' name='hidExamID' value='{5}' /></td></tr>", new object[] { HttpUtility.HtmlAttributeEncode(PublicFuction.CNullToStr(examRow["ExamCode"])), HttpUtility.HtmlAttributeEncode(PublicFuction.CNullToStr(examRow["ExamName"])), flag ? "selected='selected'" : "", flag ? "" : "selected='selected'", PublicFuction.CNullToStr(examRow["StudyHours"]), PublicFuction.CNullToStr(examRow["ID"]), (num % 2 == 1) ? "RowMeta" : "" });
                             num++;
                         }
                     }
@@ -162,11 +162,11 @@ namespace WebRoot.OfficeManagement.RegisterManager.Training
                 {
                     string[] strArray = exam.Split(new char[] { '#' });
                     builder.Append("<item ");
-                    builder.AppendFormat("ID=\"{0}\"", strArray[3]);
-                    builder.AppendFormat(" ExamCode=\"{0}\"", strArray[0]);
-                    builder.AppendFormat(" ExamName=\"{0}\"", strArray[1]);
-                    builder.AppendFormat(" ExamKind=\"{0}\"", strArray[4]);
-                    builder.AppendFormat(" StudyHours=\"{0}\"", strArray[2]);
+                    builder.AppendFormat("ID=\"{0}\"", System.Security.SecurityElement.Escape(strArray[3]));
+                    builder.AppendFormat(" ExamCode=\"{0}\"", System.Security.SecurityElement.Escape(strArray[0]));
+                    builder.AppendFormat(" ExamName=\"{0}\"", System.Security.SecurityElement.Escape(strArray[1]));
+                    builder.AppendFormat(" ExamKind=\"{0}\"", System.Security.SecurityElement.Escape(strArray[4]));
+                    builder.AppendFormat(" StudyHours=\"{0}\"", System.Security.SecurityElement.Escape(strArray[2]));
                     builder.Append("></item>");
                 }
             }
