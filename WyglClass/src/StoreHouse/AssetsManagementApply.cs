@@ -290,8 +290,9 @@ and a.ControlID IN(
                     }
                 }
                 // The whole batch, including any completion inserts appended above, runs between
-                // one BEGIN and COMMIT.
-                sql = @"BEGIN TRANSACTION 
+                // one BEGIN and COMMIT; XACT_ABORT ON rolls all of it back when one statement fails.
+                sql = @"SET XACT_ABORT ON 
+BEGIN TRANSACTION 
 " + sql + @" 
 COMMIT TRANSACTION";
                 rc = BelleRia.DataSource.Execute(sql, pl);
@@ -345,7 +346,8 @@ COMMIT TRANSACTION";
                                 FROM SH_Assets a WITH(NOLOCK)
                                 INNER JOIN SH_AssetsManagementApplyDetail b WITH(NOLOCK) on a.ID = B.AssetsID 
                                 WHERE b.ManagementApplyID=@ID ";
-                sql = @"BEGIN TRANSACTION 
+                sql = @"SET XACT_ABORT ON 
+BEGIN TRANSACTION 
 " + sql + @" 
 COMMIT TRANSACTION";
                 rc = BelleRia.DataSource.Execute(sql, pl);
