@@ -259,7 +259,7 @@ and a.ControlID IN(
             ParameterList pl = new ParameterList();
             pl.addParameter("@ID", SqlDbType.BigInt, 8, ID);
             pl.addParameter("@UserID", SqlDbType.BigInt, 500, BelleRia.Ado.SystemUsers.UserID);
-            ReturnCode rc = BelleRia.DataSource.RunProc("SH_AssetsApply_SubmitCheck", pl);
+            ReturnCode rc = BelleRia.DataSource.RunProc("SH_AssetsInventoryPlanDetail_SubmitCheck", pl);
             return rc;
         }
         /// <summary>
@@ -271,7 +271,7 @@ and a.ControlID IN(
             ParameterList pl = new ParameterList();
             pl.addParameter("@ID", SqlDbType.BigInt, 8, ID);
             pl.addParameter("@UserID", SqlDbType.BigInt, 500, BelleRia.Ado.SystemUsers.UserID);
-            ReturnCode rc = BelleRia.DataSource.RunProc("SH_AssetsApply_CheckPass", pl);
+            ReturnCode rc = BelleRia.DataSource.RunProc("SH_AssetsInventoryPlanDetail_CheckPass", pl);
             return rc;
         }
         /// <summary>
@@ -283,7 +283,7 @@ and a.ControlID IN(
             ParameterList pl = new ParameterList();
             pl.addParameter("@ID", SqlDbType.BigInt, 8, ID);
             pl.addParameter("@UserID", SqlDbType.BigInt, 500, BelleRia.Ado.SystemUsers.UserID);
-            ReturnCode rc = BelleRia.DataSource.RunProc("SH_AssetsApply_CheckReturn", pl);
+            ReturnCode rc = BelleRia.DataSource.RunProc("SH_AssetsInventoryPlanDetail_CheckReturn", pl);
             return rc;
         }
         /// <summary>
@@ -296,7 +296,7 @@ and a.ControlID IN(
             pl.addParameter("@ID", SqlDbType.BigInt, 8, ID);
             pl.addParameter("@UserID", SqlDbType.BigInt, 500, BelleRia.Ado.SystemUsers.UserID);
             // The procedure name is spelled this way in the database and must be kept as it is.
-            ReturnCode rc = BelleRia.DataSource.RunProc("SH_AssetsApply_CheckRufuse", pl);
+            ReturnCode rc = BelleRia.DataSource.RunProc("SH_AssetsInventoryPlanDetail_CheckRufuse", pl);
             return rc;
         }
 
