@@ -195,7 +195,7 @@ namespace WyglClass.StoreHouse
                     string PurveyPhone = SqlText(billdetail.Split('&')[9]);
                     string ProductDate = SqlText(billdetail.Split('&')[10]);
                     string ValidDate = SqlText(billdetail.Split('&')[11]);
-                    string NoTaxAmount = "";
+                    string NoTaxAmount = "0";
                     string TaxRate = "";
                     if (billdetail.Split('&').Length > 13)
                     {
