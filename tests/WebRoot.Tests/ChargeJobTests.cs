@@ -90,7 +90,7 @@ namespace WebRoot.Tests
             Assert.Equal(0, Rows("SELECT ID FROM Wygl_Charge_BankQuota WHERE ID = " + b).Rows.Count);
         }
 
-        // A user who may only open the bank quota list neither adds a quota nor edits one.
+        // A user who may only open the bank quota list neither adds a quota, edits one nor syncs them to the other databases.
         [Fact]
         public void BankQuotaIsNotSavedWithoutTheAddOrModifyRight()
         {
@@ -103,6 +103,7 @@ namespace WebRoot.Tests
             Assert.NotEqual("100", add.Save("ID∝" + a + "§BankID∝102§BankCode∝E" + tag + "§BankCardType∝1§Quota∝1§Remark∝改"));
             Assert.Equal(0, Rows("SELECT ID FROM Wygl_Charge_BankQuota WHERE BankCode = 'N" + tag + "'").Rows.Count);
             Assert.Equal(50000m, PublicFuction.CNullToDec(Rows("SELECT Quota FROM Wygl_Charge_BankQuota WHERE ID = " + a).Rows[0][0]));
+            Assert.Throws<UnauthorizedAccessException>(() => new PropertyManagement.charge.ChargeSet.ChargeBankQuotaList().DoSync());
         }
 
         // Charge set-up: parking discount programmes are added with their policies, one per parking space, charge and period;

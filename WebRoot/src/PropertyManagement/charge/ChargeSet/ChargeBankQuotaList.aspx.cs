@@ -143,6 +143,7 @@ namespace WebRoot.PropertyManagement.charge.ChargeSet
         [AjaxPro.AjaxMethod(AjaxPro.HttpSessionStateRequirement.ReadWrite)]
         public int DoSync()
         {
+            if (!new Authorization("30350555").Add) throw new UnauthorizedAccessException();
             SystemParamValue SPV = new SystemParamValue();
             DataTable dt = SPV.queryParam(90100585);
 
