@@ -116,5 +116,26 @@ namespace WebRoot.Tests
             Assert.Equal(2, left.Rows.Count);
             Assert.Equal(d[3], PublicFuction.CNullToInt64(left.Rows[0][0]));
         }
+
+        // DevelopDetailSum.ClosingAll / unClosingAll close and reopen a batch's rows with the modify right of the list's menu;
+        // a user who may only read it does neither.
+        [Fact]
+        public void BatchIsClosedAndReopenedOnlyWithTheModifyRight()
+        {
+            SignedIn();
+            long[] d = Batch("D" + tag);
+            var page = new PropertyManagement.charge.Develop.DevelopDetailSum();
+            string closed = "SELECT ID FROM Wygl_Charge_DevelpChargeDetail WHERE BatchID = " + d[1] + " AND IsDayClosing = 1";
+            string reader = ChargeJobTests.UserWithRight("30356504", "1000000000");
+            System.Web.HttpContext.Current.Session["UserID"] = reader;
+            Assert.NotEqual("1", page.ClosingAll("2026-12-13", d[1].ToString(), "", "", ""));
+            Assert.Equal(0, Rows(closed).Rows.Count);
+            System.Web.HttpContext.Current.Session["UserID"] = "1";
+            Assert.Equal("1", page.ClosingAll("2026-12-13", d[1].ToString(), "", "", ""));
+            Assert.Equal(2, Rows(closed).Rows.Count);
+            System.Web.HttpContext.Current.Session["UserID"] = reader;
+            Assert.NotEqual("1", page.unClosingAll("", d[1].ToString(), "", "", ""));
+            Assert.Equal(2, Rows(closed).Rows.Count);
+        }
     }
 }

@@ -35,7 +35,7 @@ namespace WebRoot.Tests
         }
 
         /// <summary>A user of a role with the given rights (MenuRight) on one menu; returns the user ID.</summary>
-        static string UserWithRight(string menuID, string menuRight)
+        internal static string UserWithRight(string menuID, string menuRight)
         {
             long user = 49000000 + new Random().Next(999999);
             DataSource.Execute("INSERT INTO System_RoleUser (RoleID, UserID) VALUES (" + user + ", " + user + ")\n" +

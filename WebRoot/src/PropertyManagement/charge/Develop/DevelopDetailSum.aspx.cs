@@ -141,12 +141,14 @@ namespace WebRoot.PropertyManagement.charge.Develop
         [AjaxMethod(HttpSessionStateRequirement.ReadWrite)]
         public string ClosingAll(string ClosingDate, string BatchID,string HouseName,string Name,string HouseID)
         { //条件批量日结
+            if (!new BelleRia.Base.AuthorizationNoMsg("30356504").Modify) return "没有修改权限";
             string result = new WyglClass.Charge.ChargeDevelop().ClosingAll(ClosingDate, BatchID, HouseName, Name,HouseID);
             return result;
         }
         [AjaxMethod(HttpSessionStateRequirement.ReadWrite)]
         public string unClosingAll(string ClosingDate, string BatchID, string HouseName, string Name,string HouseID)
         { //条件批量反日结
+            if (!new BelleRia.Base.AuthorizationNoMsg("30356504").Modify) return "没有修改权限";
             string result = new WyglClass.Charge.ChargeDevelop().unClosingAll(ClosingDate, BatchID, HouseName, Name,HouseID);
             return result;
         }
