@@ -718,16 +718,17 @@ where z.OperatorCode = @UserID";
                 sb.Append(GetClear());
                 // Transfer out uses 301007, so the amount is negated, and the out row's ID lands
                 // in @preBusinessID.
-                sb.Append(GetPrePaymentSql(CustomerID, HouseID, ChargeItemID, "301007", "1", Balance, "0", UserID, false, string.Empty, string.Empty, remark, "0", IsDevelopers));
+                sb.Append(GetPrePaymentSql(CustomerID, HouseID, ChargeItemID, "301007", "1", Balance, "0", UserID, false, string.Empty, string.Empty, string.Empty, "0", IsDevelopers));
 
                 //转入
                 sb.Append(GetClear());
                 // Transfer in uses 301006 with the same positive amount, and its ID lands in
                 // @preBusinessID2.
-                sb.Append(GetPrePaymentSql(toCustomerID, toHouseID, toChargeItemID, "301006", "1", Balance, "0", UserID, false, string.Empty, string.Empty, remark, "0", IsDevelopers));
+                sb.Append(GetPrePaymentSql(toCustomerID, toHouseID, toChargeItemID, "301006", "1", Balance, "0", UserID, false, string.Empty, string.Empty, string.Empty, "0", IsDevelopers));
 
-                // Links the pair: each row's TransID points at the other row's ID.
+                // Links the pair: each row's TransID points at the other row's ID; both rows keep the remark.
                 sb.Append(GetPostfixNew());
+                sb.Append("update Wygl_Charge_PrePaymentDetail set Remark = '" + SqlText(remark) + "' where ID in (@preBusinessID, @preBusinessID2)\r\n");
             }
 
             // All entries run as one Execute call. Any error in the batch surfaces here as a
