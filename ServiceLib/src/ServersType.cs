@@ -72,8 +72,8 @@ namespace ServiceLib
         {
             for (int i = 0; i < item.Childs.Length; i++)
             {
-                addTree(item.Childs[i]);
                 depList.Add(item.Childs[i]);
+                addTree(item.Childs[i]);
             }
 
         }
