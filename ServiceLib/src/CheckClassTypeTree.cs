@@ -43,11 +43,10 @@ namespace ServiceLib
             CheckClassTypeSet itemset = new CheckClassTypeSet();
             SetRoot(itemset.Query(StyleCatalog, PrecinctID));           
         }
-        public void load(string type)
+        public void load(string StyleCatalog)
         {
             CheckClassTypeSet classTypeSet = new CheckClassTypeSet();
-            classTypeSet.findAll();
-            SetRoot(classTypeSet.Datatable);
+            SetRoot(classTypeSet.queryAll(StyleCatalog));
         }
         public void load(String str, string type)
         {
