@@ -49,11 +49,10 @@ namespace ServiceLib
             SetRoot(Dtbl);
         }
 
-        public void load(String type)
+        public void load(String StyleCatalog)
         {
             CommitteeDeptSet cs = new CommitteeDeptSet();
-            cs.findAll();
-            SetRoot(cs.Datatable);
+            SetRoot(cs.queryAll(StyleCatalog));
         }
          /// <summary>
          ///整体加载树形菜单
