@@ -83,13 +83,12 @@ namespace ServiceLib
         /// <summary>
         /// 构造并载入树
         /// </summary>
-        public void load(string type)
+        public void load(string StyleCatalog)
         {
 
             EquipTypeSet da = new EquipTypeSet();
 
-            da.findAll();
-            SetRoot(da.Datatable);
+            SetRoot(da.queryAll(StyleCatalog));
         }
 
         /// <summary>
