@@ -53,11 +53,10 @@ namespace ServiceLib
             SetRoot(dt);
         }
 
-        public void load(string type)
+        public void load(string StyleCatalog)
         {
             PositionTypeSet set = new PositionTypeSet();
-            set.findAll();
-            SetRoot(set.Datatable);
+            SetRoot(set.queryAll(StyleCatalog));
         }
 
 
