@@ -28,5 +28,17 @@ namespace WyglClass.Tests
             Assert.Equal("墙面", tree.findParentById(3).Name);
             Assert.Null(tree.findParentById(1));
         }
+
+        [Fact]
+        public void EquipTreeLeavesOutARowWhoseParentIsMissing()
+        {
+            DataTable dt = Rows();
+            dt.Rows.Add("5", "0301", "水泵", "", "2", "1", "|0|", "");
+            Equip.Tree tree = new Equip.Tree(dt);
+
+            Assert.Equal(2, tree.Root.Childs.Length);
+            Assert.Equal("墙面", tree.findParentById(3).Name);
+            Assert.Null(tree.findById(5));
+        }
     }
 }

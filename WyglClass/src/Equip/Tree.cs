@@ -51,8 +51,8 @@ namespace WyglClass.Equip
                 DataRow dr = dt.Rows[j];
                 it = new Item(dr);
                 // Rows of layer 1 hang off the root. Deeper rows look up their parent anywhere in
-                // the tree, so a parent's row must come before its children or the lookup has
-                // nothing to add to.
+                // the tree, so a parent's row must come before its children; a row whose parent is
+                // not in the tree is left out, as the other tree loaders leave it.
                 if(it.LayerID== 1)
                 {
                     root.addChild(it);
@@ -60,7 +60,8 @@ namespace WyglClass.Equip
                 else
                 {
                     // A ParentID that is null converts to 0 through CNullToInt before the lookup.
-                    root.getChildById(PublicFuction.CNullToInt(dr["ParentID"])).addChild(it);
+                    Item parent = root.getChildById(PublicFuction.CNullToInt(dr["ParentID"]));
+                    if (parent != null) parent.addChild(it);
              
                 }
             }
