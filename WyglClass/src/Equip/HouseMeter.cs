@@ -629,6 +629,7 @@ Where 1=1
             {
                 strTemp = @"
         set @Index1=@MaxID
+        select @Count1=Max(ID) from Wygl_Equip_HouseMeter where ID>@MaxID and right(MeterID,2)<>'_2'
         while(@Index1<@Count1)
         begin
             set @Index1=@Index1+1
