@@ -442,6 +442,7 @@ namespace WyglClass.Tenement
                               + CustomerID + "," + HouseID + ",'" + EscapeSql(FitmentID) + "','" + EscapeSql(ApplyDate) + "','" + EscapeSql(AuditDate) + "','" + EscapeSql(AskFitment) + "','" + EscapeSql(CompanyID) + "','" + EscapeSql(TakeChargeBy) + "','" + EscapeSql(ApproveBy) + "','" + EscapeSql(ConfirmOpinion) + "','" + EscapeSql(FireOpinion) + "','" + EscapeSql(BeginDate) + "','" + EscapeSql(EndDate) + "','" + EscapeSql(CheckBy) + "','" + EscapeSql(CheckDate) + "','" + EscapeSql(CheckRemark) + "','" + EscapeSql(ProcessState) + "',@RoomFlag,'" + EscapeSql(CancelCause) + "','" + EscapeSql(FaceTakeChargeBy) + "','" + EscapeSql(FaceTakeChargeByPhone) + "','" + EscapeSql(FileID) + "','" + EscapeSql(CompanyLicenseNo) + "','" + EscapeSql(CompanyLevel) + "','" + EscapeSql(CompanyRecordNO) + "','" + EscapeSql(CompanyMaster) + "','" + EscapeSql(CompanyMasterIDCard) + "','" + EscapeSql(CompanyMasterPhone) + "','" + EscapeSql(CompanyMasterMobilePhone) + "'," + RentCustomerID + "," + IsIllegal + ",'" + EscapeSql(IsIllegalResult) + "','" + EscapeSql(ForRecordNo) + "','" + EscapeSql(ForRecordDate) + "','" + EscapeSql(StructIsChange) + "','" + EscapeSql(CheckBillNo) + "','" + StaffCount + "','" + StaffCountOvernight + "') if @@Error<>0 \n"
                               + "begin \n"
                               + " rollback transaction \n"
+                              + " return \n"
                               + "end \n"
 
                               + "declare @oldRoomStatus char(10),@RoomStatus char(10) \n"
@@ -478,6 +479,7 @@ namespace WyglClass.Tenement
                               + "if @@Error<>0 \n"
                               + "begin \n"
                               + " rollback transaction \n"
+                              + " return \n"
                               + "end \n"
                               + "    declare @SystemCode varchar(200)  exec System_GetSystemCode @CodeTypeID='302525',@SystemCode=@SystemCode output commit transaction ";// 加入自动生成code的处理
 
@@ -513,6 +515,7 @@ namespace WyglClass.Tenement
                               + "if @@Error<>0 \n"
                               + "begin \n"
                               + " rollback transaction \n"
+                              + " return \n"
                               + "end \n"
                               + "if(@MaxID=" + ID + ") \n"
                               + "begin \n"
@@ -579,6 +582,7 @@ namespace WyglClass.Tenement
 
                               + "begin \n"
                               + " rollback transaction \n"
+                              + " return \n"
                               + "end \n"
                               + "  select SCOPE_IDENTITY() \n"
 
@@ -618,6 +622,7 @@ namespace WyglClass.Tenement
                               + "if @@Error<>0 \n"
                               + "begin \n"
                               + " rollback transaction \n"
+                              + " return \n"
                               + "end \n"
                               + "    declare @SystemCode varchar(200)  exec System_GetSystemCode @CodeTypeID='302525',@SystemCode=@SystemCode output commit transaction ";
 
@@ -653,6 +658,7 @@ namespace WyglClass.Tenement
                               + "if @@Error<>0 \n"
                               + "begin \n"
                               + " rollback transaction \n"
+                              + " return \n"
                               + "end \n"
                               + "if(@MaxID=" + ID + ") \n"
                               + "begin \n"
