@@ -1430,3 +1430,18 @@ GO
 IF NOT EXISTS (SELECT 1 FROM INFORMATION_SCHEMA.COLUMNS WHERE LOWER(TABLE_NAME) = 'crm_houseinfo' AND LOWER(COLUMN_NAME) = 'subhouseid')
     ALTER TABLE CRM_HouseInfo ADD SubHouseID bigint
 GO
+
+-- equipment categories (WyglClass.Equip.EquipClass, ServiceLib.EquipTypeSet): ParentID 0 at layer 1, AncestorID '|0|' at
+-- layer 1, else the ancestors' IDs '|5|9|'; AncestorName the names from layer 2 down joined by '->'
+CREATE TABLE Wygl_Equip_EquipClass (
+    ID bigint IDENTITY(1,1) PRIMARY KEY,
+    Code varchar(50),
+    Name nvarchar(100),
+    ParentID varchar(50) DEFAULT '0',
+    LayerID int DEFAULT 1,
+    OrderID int DEFAULT 0,
+    AncestorID varchar(1000),
+    AncestorName nvarchar(1000),
+    Remark nvarchar(500)
+)
+GO

@@ -301,7 +301,13 @@ namespace WyglClass.Equip
         /// 修改设备分类
         /// </summary>
         public int update(string Code,string Name, string ParentID, string OrderID, string Remark, string id)  {
-            
+            // The category stays under its stored parent; its AncestorName is built again as add
+            // builds it, so a new name shows in it.
+            DataTable itemTable = findItem(id);
+            DataTable parentTable = findItem(itemTable.Rows[0]["ParentID"].ToString());
+            string oldAncestorName = itemTable.Rows[0]["AncestorName"].ToString();
+            string ancestorName = (parentTable.Rows.Count > 0 && PublicFuction.CNullToInt(parentTable.Rows[0]["LayerID"]) > 1 ? parentTable.Rows[0]["AncestorName"].ToString() + "->" : "") + Name;
+            Parameters.addParameter("@AncestorName", ancestorName);
             if (Code != null) Parameters.addParameter("@Code", Code);
             Parameters.addParameter("@Name", Name);
             if (OrderID != null) Parameters.addParameter("@OrderID", OrderID);
@@ -309,7 +315,19 @@ namespace WyglClass.Equip
             // The id is converted to long before it is spliced in, so a non-numeric id throws
             // instead of reaching the SQL.
             Parameters.addConditions("AND", "ID=" + Convert.ToInt64(id));
-            return submit(OperatorType.Update);
+            int rc = submit(OperatorType.Update);
+            // Below layer 1 the category's AncestorName begins the AncestorName of each category
+            // under it ("Pumps->" in "Pumps->Valves"), so those take the new name too.
+            if (rc > 0 && oldAncestorName != ancestorName && PublicFuction.CNullToInt(itemTable.Rows[0]["LayerID"]) > 1)
+            {
+                string sql = "UPDATE Wygl_Equip_EquipClass SET AncestorName = @NewName + SUBSTRING(AncestorName, LEN(@OldName + 'x'), 4000) WHERE AncestorID LIKE '%|' + @ID + '|%' AND LEFT(AncestorName, LEN(@OldName + '->')) = @OldName + '->'";
+                ParameterList parameters = new ParameterList();
+                parameters.addParameter("@NewName", SqlDbType.NVarChar, 4000, ancestorName);
+                parameters.addParameter("@OldName", SqlDbType.NVarChar, 4000, oldAncestorName);
+                parameters.addParameter("@ID", SqlDbType.VarChar, 50, Convert.ToInt64(id).ToString());
+                DataSource.Execute(sql, parameters);
+            }
+            return rc;
         }
 
         /// <summary>

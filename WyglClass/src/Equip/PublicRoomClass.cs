@@ -313,6 +313,13 @@ namespace WyglClass.Equip
         /// <returns></returns>
         public int update(string Name, string ParentID, string OrderID, string Remark, string id)
         {
+            // The class stays under its stored parent; its AncestorName is built again as add
+            // builds it, so a new name shows in it.
+            DataTable dtItem = this.findItem(id);
+            DataTable dtParent = this.findItem(dtItem.Rows[0]["ParentID"].ToString());
+            string OldAncestorName = dtItem.Rows[0]["AncestorName"].ToString();
+            string AncestorName = (dtParent.Rows.Count > 0 && PublicFuction.CNullToInt(dtParent.Rows[0]["LayerID"]) > 1 ? dtParent.Rows[0]["AncestorName"].ToString() + "->" : "") + Name;
+            this.Parameters.addParameter("@AncestorName", AncestorName);
             this.Parameters.addParameter("@Name", Name);
             if (OrderID != null) this.Parameters.addParameter("@OrderID", OrderID);
             if (Remark != null) this.Parameters.addParameter("@Remark", Remark);
@@ -322,7 +329,19 @@ namespace WyglClass.Equip
             // becomes an empty string through Convert.ToString and also gives 0.
             long.TryParse(Convert.ToString(id).Trim(), out recordID);
             this.Parameters.addConditions("AND", "ID=" + recordID.ToString());
-            return this.submit(BelleRia.BusinessBase.OperatorType.Update);
+            int rc = this.submit(BelleRia.BusinessBase.OperatorType.Update);
+            // Below layer 1 the class's AncestorName begins the AncestorName of each class under
+            // it, so those take the new name too.
+            if (rc > 0 && OldAncestorName != AncestorName && PublicFuction.CNullToInt(dtItem.Rows[0]["LayerID"]) > 1)
+            {
+                string sql = "UPDATE Wygl_Equip_PublicRoomClass SET AncestorName = @NewName + SUBSTRING(AncestorName, LEN(@OldName + 'x'), 4000) WHERE AncestorID LIKE '%|' + @ID + '|%' AND LEFT(AncestorName, LEN(@OldName + '->')) = @OldName + '->'";
+                ParameterList para = new ParameterList();
+                para.addParameter("@NewName", SqlDbType.NVarChar, 4000, AncestorName);
+                para.addParameter("@OldName", SqlDbType.NVarChar, 4000, OldAncestorName);
+                para.addParameter("@ID", SqlDbType.VarChar, 50, recordID.ToString());
+                DataSource.Execute(sql, para);
+            }
+            return rc;
         }
 
         /// <summary>
