@@ -234,5 +234,26 @@ namespace WebRoot.Tests
             }
             System.IO.File.Delete(outside);
         }
+
+        // TargetDataFill.GetTargetDataListToExcel: a quarterly export for one quarter ("2025-2") gives that quarter's saved report
+        [Fact]
+        public void QuarterlyTargetExportGivesTheReportOfTheChosenQuarter()
+        {
+            Assert.NotNull(SiteContext.Site);
+            SiteContext.Begin("GET", "/");
+            System.Web.HttpContext.Current.Session["UserID"] = 9059;
+            DataSource.Execute("DELETE FROM Target_Data_Detail WHERE TargetItem LIKE N'T59%'\n" +
+                "DELETE FROM Target_Data_List WHERE DepartmentID = 9059\n" +
+                "DELETE FROM System_UserDepartmentRight WHERE UserID = 9059\n" +
+                "INSERT INTO System_UserDepartmentRight (UserID, DepartmentID) VALUES (9059, 9059)", null);
+            foreach (int quarter in new[] { 1, 2 })
+            {
+                long target = Insert("INSERT INTO Target_Data_List (DepartmentID, DepartmentName, ReportType, FillYear, FillQuarter, IsSave) VALUES (9059, N'T59公司', 2, 2025, " + quarter + ", 1)");
+                DataSource.Execute("INSERT INTO Target_Data_Detail (TargetID, TargetType, TargetItem, ShouldTarget) VALUES (" + target + ", '1', N'T59收缴率" + quarter + "', '95')", null);
+            }
+            DataTable dt = new WyglClass.DashBorad.TargetDataFill().GetTargetDataListToExcel("9059", "2025-2", 2, "");
+            Assert.Equal(1, dt.Rows.Count);
+            Assert.Equal("T59收缴率2", dt.Rows[0]["指标项"].ToString());
+        }
     }
 }

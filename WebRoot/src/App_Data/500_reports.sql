@@ -1222,3 +1222,38 @@ GO
 -- 产业集团租赁系统地址（DrumpNoLogin 跳转；外部系统，指向本机）
 INSERT INTO System_ParamValue (ParamTypeID, ParamValueID, ParamValue, ParamValueName) VALUES (30150778, 1, 'http://127.0.0.1:6889', '租赁系统地址')
 GO
+
+-- 指标填报（WyglClass.DashBorad.TargetDataFill）：ReportType 0 月报 1 年报 2 季报（FillQuarter 1-4，FillMonth 0）；
+-- TargetLevel 0 部门 1 公司 2 集团 3 网点（PrecinctID）；IsSave 1 已保存，IsCurrent 1 当前的一份
+CREATE TABLE Target_Data_List (
+    ID bigint IDENTITY(1,1) PRIMARY KEY,
+    DepartmentID bigint,
+    DepartmentName nvarchar(200),
+    CompanyID varchar(50),
+    GroupID varchar(50),
+    PrecinctID bigint,
+    TargetLevel int DEFAULT 0,
+    ReportType int DEFAULT 0,
+    FillYear int,
+    FillMonth int DEFAULT 0,
+    FillQuarter int DEFAULT 0,
+    IsSave int DEFAULT 0,
+    IsCurrent int DEFAULT 1,
+    IsSystem int DEFAULT 0,
+    Remark nvarchar(500),
+    UserName nvarchar(50),
+    CreateTime datetime DEFAULT getdate()
+)
+GO
+
+-- 指标明细：TargetType 指标项类型（参数 90001560 的 ParamValue）
+CREATE TABLE Target_Data_Detail (
+    ID bigint IDENTITY(1,1) PRIMARY KEY,
+    TargetID bigint,
+    TargetType nvarchar(50),
+    TargetItem nvarchar(200),
+    Unit nvarchar(50),
+    ShouldTarget nvarchar(100),
+    ActualTarget nvarchar(100)
+)
+GO

@@ -348,6 +348,12 @@ namespace WyglClass.DashBorad
                 {
                     fillYear = PublicFuction.CNullToInt(fillDate);
                 }
+                else if (reportType == 2)//季报
+                {
+                    fillYear = PublicFuction.CNullToInt(fillDate.Substring(0, 4));
+                    parm.addParameter("@FillQuarter", System.Data.SqlDbType.Int, 0, PublicFuction.CNullToInt(fillDate.Substring(5, 1)));
+                    stSql.AppendLine("AND Isnull(a.FillQuarter,0)=@FillQuarter ");
+                }
                 parm.addParameter("@FillYear", System.Data.SqlDbType.Int, 0, fillYear);
                 parm.addParameter("@FillMonth", System.Data.SqlDbType.Int, 0, fillMonth);
                 stSql.AppendLine("AND a.FillYear=@FillYear AND a.FillMonth=@FillMonth ");
