@@ -324,9 +324,9 @@ namespace WyglClass.Equip
             if (OrderID != null) this.Parameters.addParameter("@OrderID", OrderID);
             if (Remark != null) this.Parameters.addParameter("@Remark", Remark);
             long recordID;
-            // An ID that does not parse leaves recordID at 0, so the condition becomes ID=0. The
-            // parsed long is what goes into the condition text, never the raw string. A null id
-            // becomes an empty string through Convert.ToString and also gives 0.
+            // An ID that matches no row (a null or non-numeric one too) has already thrown at the
+            // lookup of the stored row above. The parsed long is what goes into the condition
+            // text, never the raw string.
             long.TryParse(Convert.ToString(id).Trim(), out recordID);
             this.Parameters.addConditions("AND", "ID=" + recordID.ToString());
             int rc = this.submit(BelleRia.BusinessBase.OperatorType.Update);
