@@ -312,8 +312,8 @@ namespace WyglClass.Equip
             Parameters.addParameter("@Name", Name);
             if (OrderID != null) Parameters.addParameter("@OrderID", OrderID);
             if (Remark != null) Parameters.addParameter("@Remark", Remark);
-            // The id is converted to long before it is spliced in, so a non-numeric id throws
-            // instead of reaching the SQL.
+            // The id is converted to long before it is spliced in, so a non-numeric id never
+            // reaches the SQL text; having no row, it throws at the lookup above already.
             Parameters.addConditions("AND", "ID=" + Convert.ToInt64(id));
             int rc = submit(OperatorType.Update);
             // Below layer 1 the category's AncestorName begins the AncestorName of each category
