@@ -126,6 +126,18 @@ namespace RegisterManager.Tests
         }
 
         [Fact]
+        public void DeclarationIsAuditedUnderTheSignedInUserNotTheCheckerThePagePosts()
+        {
+            string id = Declaration("0", 2);
+            Db.SignedIn();
+            WebRoot.OfficeManagement.ActivityRegister.WebResourceActivityAdd_Garveria page = new WebRoot.OfficeManagement.ActivityRegister.WebResourceActivityAdd_Garveria();
+            page.Save("{\"ID\":" + id + ",\"status\":3,\"AuditRemark\":\"通过\",\"CheckerUserID\":2}");
+            page.Save("{\"ID\":" + id + ",\"status\":6,\"AuditRemark\":\"资料不全\",\"CheckerUserID\":2}");
+            Assert.Equal("1", Db.Value("SELECT CheckerUserID FROM Register_WebResourceActivity WHERE ID = " + id));
+            Assert.Equal("1", Db.Value("SELECT EndCheckerUserID FROM Register_WebResourceActivity WHERE ID = " + id));
+        }
+
+        [Fact]
         public void DeclarationExportedToWordIsComparedWithTheMembersEarlierOne()
         {
             string mark = Db.Mark(), current = "";

@@ -92,6 +92,7 @@ namespace WebRoot.OfficeManagement.ActivityRegister
             long id = 0;
             ReturnCode resultInfo = new ReturnCode();
             WebResourceActivityEntity entity = JsonConvert.DeserializeObject<WebResourceActivityEntity>(saveJson);
+            entity.CheckerUserID = PublicFuction.CNullToInt64(HttpContext.Current.Session["UserID"]);
             if (entity.ID > 0)
             {//找到 
 
