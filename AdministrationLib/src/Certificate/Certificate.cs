@@ -60,17 +60,12 @@ namespace AdministrationLib.Certificate
             Parameters.addParameter("@FileCount", iCount.ToString());
             Parameters.addParameter("@Remark", Ht["Remark"].ToString());
 
-            // A failed insert returns its code here, without reading the newest ID below.
-            code.Code = submit(OperatorType.Add, LoggerType.None);
+            // The new certificate's ID is read in the insert's own batch (SCOPE_IDENTITY), so another
+            // user's insert at the same time cannot be taken for it. A failed insert returns its code here.
+            code.Code = submit(Parameters.InsertText + " Select SCOPE_IDENTITY() AS ID");
             if (code.Code != 100)
                 return code;
-            DataSet oDS = new DataSet();
-            StringBuilder sb = new StringBuilder();
-            // Takes the highest ID in the table as the new certificate's ID. This holds only if no
-            // other insert lands between the submit and this query.
-            sb.Append("Select Top 1 ID From Certificate_Info(nolock) Order By ID Desc");
-            code = DataSource.Query(sb.ToString(), oDS);
-            string certID = oDS.Tables[0].Rows[0][0].ToString();
+            string certID = fieldByName("ID").ToString();
             code.ReturnData = certID;
             //关联用户
             CreateRelation(certID, HttpContext.Current.Session["UserID"].ToString());
