@@ -40,11 +40,11 @@ namespace TrainingManagerLib
             string sql = "Select " + (top > 0 ? "top " + top : "") + cols + "\n"
             + @" From TR_AQ_Answer A WITH(NOLOCK) 
  Inner join System_Users U WITH(NOLOCK)  On A.CreateUserID = U.UserID
- Inner join System_Department D WITH(NOLOCK)  On A.CreateUserID = D.UserID Where 1=1 " + "\n";
+ Inner join System_Department D WITH(NOLOCK)  On U.DepartmentID = D.DepartmentID Where 1=1 " + "\n";
 
             if (pageIndex > 1)
             {
-                sql = sql + " And A.ID<(Select min(ID) From (Select top " + (pageIndex - 1) * top + " A.ID From TR_AQ_Answer A WITH(NOLOCK) Inner join System_Users U WITH(NOLOCK) On A.CreateUserID = U.UserID Inner join System_Department D WITH(NOLOCK) On A.CreateUserID = D.UserID Where 1=1 " + ((Condition != null) ? Condition : "") + " Order By A.ID desc) as tb)";
+                sql = sql + " And A.ID<(Select min(ID) From (Select top " + (pageIndex - 1) * top + " A.ID From TR_AQ_Answer A WITH(NOLOCK) Inner join System_Users U WITH(NOLOCK) On A.CreateUserID = U.UserID Inner join System_Department D WITH(NOLOCK) On U.DepartmentID = D.DepartmentID Where 1=1 " + ((Condition != null) ? Condition : "") + " Order By A.ID desc) as tb)";
             }
 
             if (Condition != null) sql += Condition;
