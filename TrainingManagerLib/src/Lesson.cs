@@ -188,9 +188,12 @@ namespace TrainingManagerLib {
         public DataTable ReportQuery(long StudyClassID)
         {
             string SQL = " Select A.* ,A.Score FinishScore,\nU.UserName,D.AncestorName,D.DepartmentName,B.LessonName,B.TeacherName,\nE.TotalScore,T.PassScore,E.TestStatus,C.ClassName,B.LessonScore,B.AttendScore As LessonAttendScore,B.LessonDepict,\nP.ParamValueName As PostName,S.ParamValueName As StatusName \n From TR_LessonStudy A WITH(NOLOCK)  Left Join System_Users U WITH(NOLOCK) On A.StudentID=U.UserID \n Left Join System_Department D WITH(NOLOCK) On U.DepartmentID =D.DepartmentID \n Left Join System_ParamValue P WITH(NOLOCK) On P.ParamTypeID=30 And U.Post =P.ParamValueID \n Left Join System_ParamValue S WITH(NOLOCK) On S.ParamTypeID=104030 And IsNull(A.Status,0) =S.ParamValueID \n Left Join HR_TrainingLesson B WITH(NOLOCK) On A.LessonID=B.ID \n Left Join HR_TrainingClass C WITH(NOLOCK) On B.ClassID=C.ClassID \n Left Join Exam_UserTestPaper E WITH(NOLOCK) On A.UserTestPaperID=E.ID \n Left Join Exam_TestPaper T WITH(NOLOCK) ON E.TestPaperID=T.ID \n Inner Join System_UserDepartmentRight DR WITH(NOLOCK) ON DR.UserID=" + SystemUsers.UserID + " And D.DepartmentID=DR.DepartmentID  Where 1=1  And U.IsDifficulty !=3 \n";
+            SQL += " And A.LessonID IN(Select CID From Office_RelateUser WITH(NOLOCK) Where TableName='TR_StudyClass_Lesson' And RelateID=@StudyClassID) And A.StudentID IN(Select StudentID From TR_StudyClassStudy WITH(NOLOCK) Where StudyClassID=@StudyClassID) \n";
             SQL += "  Order by D.OrderStr,U.WorkDate ";
+            ParameterList pl = new ParameterList();
+            pl.addParameter("@StudyClassID", SqlDbType.BigInt, 0, StudyClassID);
             DataTable Rel = new DataTable();
-            DataSource.Query(SQL, null, Rel);
+            DataSource.Query(SQL, pl, Rel);
             return Rel;
         }
         #region 学员主页课程列表
